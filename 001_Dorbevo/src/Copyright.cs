@@ -1,0 +1,5 @@
+enum Copyright
+{
+	OriginalCode,
+	ConvertedCode
+}

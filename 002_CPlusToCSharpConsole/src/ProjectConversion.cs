@@ -1,0 +1,269 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using System.Threading.Tasks;
+using System.IO;
+
+/// <summary>
+/// Converts every loaded source file and then adds generated files for globals, define constants
+/// and global types; results go to OutputFiles, nothing is written to disk here.
+/// </summary>
+internal sealed class ProjectConversion
+{
+    private readonly string _sourceRootPath;
+    private readonly string _targetRootPath;
+    
+    // File to its input content:
+    private readonly Dictionary<string, string> _fileContents;
+
+    // File to its encoding (only if the encoding is not UTF-8):
+    private readonly Dictionary<string, Encoding> _fileEncodings;
+
+    private readonly Dictionary<string, string> _globalNamespaces;
+
+    public List<_g2864> OutputFiles { get; } = new List<_g2864>();
+
+    /// <summary>
+    /// Must be set through SetProgress before ConvertAsync runs, because ConvertAsync reports to it
+    /// without a null check.
+    /// </summary>
+    private IProgress<string> _progress = null;
+    public ProjectConversion(string sourceRootPath, string targetRootPath, Dictionary<string, string> fileContents, Dictionary<string, Encoding> fileEncodings, Dictionary<string, string> globalNamespaces)
+    {
+        _sourceRootPath = sourceRootPath;
+        _targetRootPath = targetRootPath;
+        _fileContents = fileContents;
+        _fileEncodings = fileEncodings;
+        _globalNamespaces = globalNamespaces;
+    }
+
+    public void SetProgress(IProgress<string> progress)
+    {
+        _progress = progress;
+    }
+
+    public async Task ConvertAsync()
+    {
+        // Set for the whole run and always cleared in the finally block, even on cancellation or
+        // an exception.
+        Copyright_LorriVik_g31._g39 = true;
+        
+        Copyright_LorriVik_g2316._g3();
+        
+        HashSet<string> staticClassNames = new HashSet<string>();
+        List<string> outputFilePaths = new List<string>();
+        
+        _progress.Report("Second pass");
+
+        try
+        {
+            // Each pass checks AppCore._g68 and returns at once, so a cancelled run keeps only the
+            // outputs gathered so far.
+            foreach (string sourceFile in _fileContents.Keys) // iterate the dictionary keys that are the complete file paths
+            {
+                if (AppCore._g68)
+                {
+                    return;
+                }
+
+                // The short delay yields control on each file so a caller awaiting this task can
+                // stay responsive.
+                await Task.Delay(5);
+                
+                Copyright_LorriVik_g31._g35 = sourceFile;
+                _g158._g159();
+                
+                string sourceFileName = Path.GetFileName(sourceFile);
+
+                string inputContent = _fileContents[sourceFile];
+                
+                // need the usings for this particular file
+                string fileOnlyUsings = _g367._g460(inputContent, _globalNamespaces);
+
+                // The usings are prepended only when this file needs some, wrapped between start
+                // and end markers built from _g165._g168.
+                if (fileOnlyUsings.Length > 0)
+                {
+                    inputContent = _g165._g168 + "Dorbevo Process Only Start\r\n" + fileOnlyUsings + "\r\n" + _g165._g168 + "Dorbevo Process Only End\r\n" + inputContent;
+                }
+
+                // Passed by ref so the first pass can switch it on for the later passes of the
+                // same file.
+                bool concatenateStringsWithNoKnownType = false;
+                // New per file, so pointer-member and loop-index tracking never leaks from one
+                // file into the next.
+                _g1552 instancesWithPointerMembers = new _g1552();
+                _g1527 generatedForLoopIndexVariables = new _g1527();
+
+                string modifiedInput = _g367.Copyright_LorriVik_g411(inputContent, false, false, sourceFileName, ref concatenateStringsWithNoKnownType, instancesWithPointerMembers, generatedForLoopIndexVariables);
+                if (AppCore._g68)
+                {
+                    return;
+                }
+                modifiedInput = _g367._g413(modifiedInput, sourceFileName);
+                if (AppCore._g68)
+                {
+                    return;
+                }
+                Copyright_LorriVik_g1._g4(modifiedInput, _g0.OptimizeCode, false, false, sourceFileName);
+                if (AppCore._g68)
+                {
+                    return;
+                }
+                Copyright_LorriVik_g1._g4(modifiedInput, _g0.PreferChar, false, false, sourceFileName);
+                if (AppCore._g68)
+                {
+                    return;
+                }
+                Copyright_LorriVik_g1._g4(modifiedInput, _g0.PreferStringView, false, concatenateStringsWithNoKnownType, sourceFileName);
+                if (AppCore._g68)
+                {
+                    return;
+                }
+                Copyright_LorriVik_g1._g4(modifiedInput, _g0.VbUpgradeComments, false, false, sourceFileName);
+                if (AppCore._g68)
+                {
+                    return;
+                }
+                Copyright_LorriVik_g1._g4(modifiedInput, _g0.AddDorbevoCommentToCodeLines, false, false, sourceFileName);
+                if (AppCore._g68)
+                {
+                    return;
+                }
+                modifiedInput = _g2343._g4(modifiedInput, false, false, false, concatenateStringsWithNoKnownType, sourceFileName, staticClassNames, instancesWithPointerMembers, generatedForLoopIndexVariables);
+                if (AppCore._g68)
+                {
+                    return;
+                }
+
+                // When the option is off, global definitions are appended to each file and the
+                // shared list is reset; when it is on they are gathered into one ConversionGlobals
+                // file after the loop.
+                if (!Options.Copyright_LorriVik_g856._g863)
+                {
+                    modifiedInput = modifiedInput + "\r\n\r\n" + _g652._g663();
+                    _g652._g3();
+                }
+
+                modifiedInput = Copyright_LorriVik_g2311._g4(modifiedInput, staticClassNames, sourceFileName, false).TrimStart('\n', '\r');
+                
+                // A file that converts to blank text gets no output entry and takes no output
+                // path.
+                if (!string.IsNullOrWhiteSpace(modifiedInput))
+                {
+                    string outputFilePath = OutputPaths.GetOutputFilePath(sourceFile, _sourceRootPath, _targetRootPath, outputFilePaths);
+                    // Recording each path lets GetOutputFilePath spot a later source that maps to
+                    // the same .cs name.
+                    outputFilePaths.Add(outputFilePath);
+                    
+                    OutputFiles.Add(new _g2864(modifiedInput, GetFileEncoding(_fileEncodings, sourceFile), outputFilePath));
+                }
+            }
+            
+            // The contents are gone after this, so ConvertAsync can run only once per instance.
+            _fileContents.Clear(); // release memory during long task
+            
+            if (Options.Copyright_LorriVik_g856._g863 && _g652.Copyright_LorriVik_g666 == true)
+            {
+                string updatedGlobalDefinitions = "";
+                foreach (string globalDefinition in _g652._g662)
+                {
+                    string updatedDefinition = _g652._g668(globalDefinition, false);
+                    updatedDefinition = Copyright_LorriVik_g2311._g4(updatedDefinition, null, "ConversionGlobals", false).TrimStart('\n', '\r');
+
+                    // Definitions are separated by one blank line, with no separator before the
+                    // first.
+                    if (updatedGlobalDefinitions.Length > 0)
+                    {
+                        updatedGlobalDefinitions += "\r\n\r\n";
+                    }
+                    updatedGlobalDefinitions += updatedDefinition;
+                }
+                StringBuilder sbGlobalUsings = _g652._g670(updatedGlobalDefinitions);
+
+                string globalFilePath = "ConversionGlobals" + _g78._g108;
+                globalFilePath = _targetRootPath + Path.DirectorySeparatorChar + globalFilePath;
+                OutputFiles.Add(new _g2864(sbGlobalUsings.ToString(), new UTF8Encoding(_g2789.Copyright_LorriVik_g2861), globalFilePath));
+            }
+
+            string definitions = _g1514.Copyright_LorriVik_g1526;
+            if (definitions.Length > 0)
+            {
+                definitions = Copyright_LorriVik_g2311._g4(definitions, null, "DefineConstants", false).TrimStart('\n', '\r');
+
+                // Add the new file to the output files collection:
+                string definitionsFilePath = "DefineConstants" + _g78._g108;
+                definitionsFilePath = _targetRootPath + Path.DirectorySeparatorChar + definitionsFilePath;
+
+                OutputFiles.Add(new _g2864(definitions, new UTF8Encoding(_g2789.Copyright_LorriVik_g2861), definitionsFilePath));
+            }
+
+            // Each global type name gets its own file; "A.B.C" yields class C inside namespace
+            // A.B, and a name with no dot gets no namespace block.
+            foreach (string globalTypeName in _g633._g645)
+            {
+                if (AppCore._g68)
+                {
+                    return;
+                }
+
+                // Generate an output file for each global type:
+                int sepIndex = globalTypeName.LastIndexOf('.');
+                string globalClassName;
+                string globalNamespaceName;
+                string namespaceDefinition = "";
+                string indent = "";
+                if (sepIndex > -1)
+                {
+                    globalClassName = globalTypeName.Substring(sepIndex + 1);
+                    globalNamespaceName = globalTypeName.Substring(0, sepIndex);
+                    namespaceDefinition += "namespace " + globalNamespaceName;
+                    namespaceDefinition += "\r\n{";
+                    indent += Copyright_LorriVik_g2216.Copyright_LorriVik_g2231;
+                    namespaceDefinition += "\r\n";
+                }
+                else
+                {
+                    globalClassName = globalTypeName;
+                    globalNamespaceName = "";
+                }
+                namespaceDefinition += "\r\n" + indent + "public class " + globalClassName;
+                namespaceDefinition += "\r\n" + indent + "{";
+                _g633.Copyright_LorriVik_g646(ref namespaceDefinition, globalTypeName, indent);
+                namespaceDefinition += "\r\n" + indent + "}";
+                // Closes the namespace brace opened above only when a namespace was written.
+                if (globalNamespaceName.Length > 0)
+                {
+                    namespaceDefinition += "\r\n}";
+                }
+
+                namespaceDefinition = Copyright_LorriVik_g2311._g4(namespaceDefinition, staticClassNames, "", false).TrimStart('\n', '\r');
+
+                // Add the new file to the output files collection:
+                string globalFilePath = OutputPaths.GetOutputFilePath(_sourceRootPath + Path.DirectorySeparatorChar + globalTypeName + _g78._g108, _sourceRootPath, _targetRootPath, outputFilePaths);
+                outputFilePaths.Add(globalFilePath);
+
+                OutputFiles.Add(new _g2864(namespaceDefinition, new UTF8Encoding(_g2789.Copyright_LorriVik_g2861), globalFilePath));
+            }
+            // Runs only after the whole loop; an early return on cancellation skips it.
+            _g633._g643();
+        }
+        finally
+        {
+            Copyright_LorriVik_g31._g39 = false;
+            Copyright_LorriVik_g31._g35 = null;
+        }
+    }
+
+    /// <summary>
+    /// Files missing from the dictionary were UTF-8, so they get a new UTF-8 encoding.
+    /// </summary>
+    private static Encoding GetFileEncoding(Dictionary<string, Encoding> fileEncodings, string sourceFile)
+    {
+        if (!fileEncodings.TryGetValue(sourceFile, out Encoding value))
+        {
+            return new UTF8Encoding(_g2789.Copyright_LorriVik_g2861);
+        }
+        return value;
+    }
+}

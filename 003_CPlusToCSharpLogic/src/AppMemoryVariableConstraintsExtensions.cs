@@ -1,0 +1,118 @@
+using System;
+using System.Collections.Generic;
+
+internal static class AppMemoryVariableConstraintsExtensions
+{
+	/// <summary>
+	/// Each class reference gets the pointer identifier as prefix. With pointer "p" and reference
+	/// "Node", the replacement is "p_Node". Nothing changes when either input is empty.
+	/// </summary>
+	public static void PrefixClassReferences(ref string cvObjectExpression, string cvPointerIdentifier, List<string> cvClassReferences)
+	{
+		if (cvClassReferences.Count > 0 && cvPointerIdentifier.Length > 0)
+			for (int i = 0; i < cvClassReferences.Count; ++i)
+				cvObjectExpression = _g1668._g1703(cvObjectExpression, cvClassReferences[i], cvPointerIdentifier + "_" + cvClassReferences[i], true, true);
+	}
+	
+	/// <summary>
+	/// Removes static local declarations that follow cvLineIndex, leaving marker comments, and
+	/// re-inserts them above cvLineIndex with each name given the conversion prefix. With prefix
+	/// "F", "count" becomes "F_count". Scanning stops at the first line _g128 reports as a
+	/// delimiter.
+	/// </summary>
+	public static bool MoveStaticLocalVariables(List<string> sourceLines, int cvLineIndex, bool madeStatic, List<string> cvDefinedIdentifiers, string cvConversionPrefix, string cvNamespaceTypeAccessModifier)
+	{
+		 string nonStaticCopy = _g1668._g1679(sourceLines[cvLineIndex]);
+		 bool hasLocalStatics = false;
+		 List<string> transformedStatics = new List<string>();
+		 
+		WhichMutationsToTrack staticStringMutations = new WhichMutationsToTrack();
+		for (int j = cvLineIndex + 1; j < sourceLines.Count; j++)
+		{	
+			string lvalue = sourceLines[j];
+			if (_g1668._g1684(lvalue, 0, _g165._g168, true, true))
+				continue;
+			
+			string lvalue_dup;
+			_g165._g174(ref lvalue, out lvalue_dup);
+			
+			bool isDelimitor;
+			if (staticStringMutations._g128(lvalue.Trim(), out isDelimitor))
+			{
+				if (!isDelimitor)
+					continue;
+				break;
+			}
+			else
+			{
+				_g2253._g2265(ref lvalue);
+				bool wrongCase = false, isCase;
+				
+				if (_g1830._g1902(lvalue, out wrongCase, out isCase) && _g1668._g1684(lvalue, 0, ReplaceableTokenCasePreserver._g328 + " ", true, true))
+				{
+					sourceLines[j] = _g165.Copyright_LorriVik_g176(sourceLines[j]);
+					_g1257.Copyright_LorriVik_g1281(sourceLines, j, CommentIndentWhitespacePreserver.WhichConstructType.StaticLocalVariableMoved);
+					// Skips the marker line just inserted so j stays on the declaration.
+					++j;
+					hasLocalStatics = true;
+					
+					lvalue = _g1668.Copyright_LorriVik_g1701(lvalue, ReplaceableTokenCasePreserver._g328 + " ", "", false, true);
+					
+					string type = _g1830._g1895(lvalue, -1, WhichTypeSymbolicConstantsToRemove.None).Trim();
+					string typeMinusPtr = type.TrimEnd(new char[] { '*', ' ' });
+					
+					List<string> multipleVariables = _g1668._g1704(lvalue, ',', false);
+					if (multipleVariables.Count > 1)
+					{
+						// Inserting at j + 1 from the last variable backwards keeps the original
+						// order. "static int a, b, c;" leaves "a;" here with "b" and "c" on the
+						// next lines in order.
+						for (int z = multipleVariables.Count - 1; z > 0; z--)
+						{
+							string nextVariable = _g1668._g1679(lvalue) + ReplaceableTokenCasePreserver._g328 + " " + type + " " + multipleVariables[z];
+							if (!nextVariable.EndsWith(';'))
+								nextVariable += ";";
+							sourceLines.Insert(j + 1, nextVariable);
+						}
+						lvalue = multipleVariables[0].TrimEnd() + ";";
+					}
+					
+					string staticVariableName = _g507._g512(lvalue, typeMinusPtr, out _);
+					if (cvDefinedIdentifiers != null)
+						cvDefinedIdentifiers.Add(staticVariableName);
+					
+					string transformed = nonStaticCopy;
+					transformed += lvalue.Trim();
+					if (madeStatic)
+						transformed = nonStaticCopy + ReplaceableTokenCasePreserver._g328 + " " + transformed.TrimStart();
+
+					transformed = _g1668._g1703(transformed, staticVariableName, cvConversionPrefix + "_" + staticVariableName, true, true);
+					transformedStatics.Add(transformed);
+				}
+			}
+		}
+		
+		if (hasLocalStatics)
+		{
+			int n = 0;
+			for (int i = 0; i < transformedStatics.Count; i++)
+			{
+				if (!_g2507._g2508.Copyright_LorriVik_g1441)
+				{
+					_g1257.Copyright_LorriVik_g1281(sourceLines, cvLineIndex + n, CommentIndentWhitespacePreserver.WhichConstructType.StaticLocalVariable);
+					++n;
+				}
+				// Each moved variable gets its own "private:" line ahead of it.
+				sourceLines.Insert(cvLineIndex + n, "private:");
+				++n;
+				sourceLines.Insert(cvLineIndex + n, transformedStatics[i]);
+				++n;
+			}
+			if (cvNamespaceTypeAccessModifier.Length > 0)
+				sourceLines.Insert(cvLineIndex + n, cvNamespaceTypeAccessModifier + ":");
+			// Inserted at the same index as the modifier line, so the empty line ends up above it.
+			sourceLines.Insert(cvLineIndex + n, "");
+		}
+		return hasLocalStatics;
+	}
+}

@@ -1,0 +1,143 @@
+using System;
+using System.Collections.Generic;
+
+namespace CPlusToCSharpLogic;
+
+internal static class CodeHelpers
+{
+    /// <summary>
+    /// Returns the length of the longest run of consecutive double quotes, e.g. 3 for a"""b"c;
+    /// returns 0 when there are none.
+    /// </summary>
+    public static int GetLongestQuoteRun(string text)
+    {
+		int longestConsecutiveQuotes = 0;
+
+		int i = -1;
+		while ((i = text.IndexOf('"', i + 1)) > -1)
+		{
+			int tempCount = 1;
+			for (int j = i + 1; j < text.Length; j++)
+			{
+				if (text[j] != '"')
+					break;
+
+				// i is moved past each quote in the run, so the next search starts after the run.
+				i++;
+				tempCount++;
+			}
+
+			if (tempCount > longestConsecutiveQuotes)
+				longestConsecutiveQuotes = tempCount;
+		}
+
+		return longestConsecutiveQuotes;
+    }
+
+    /// <summary>
+    /// When the option is on, removes the type after "= new" when that type already appears earlier
+    /// in the line, e.g. "Foo x = new Foo()" becomes "Foo x = new ()".
+    /// </summary>
+    public static void UseTargetTypedNew(ref string line)
+    {
+		if (Options._g748._g750)
+		{
+			int assignmentNewPos = _g1668._g1710(line, "new", 0, true);
+
+			if (assignmentNewPos > 0 && _g1668._g1725(line, assignmentNewPos - 1) == '=')
+			{
+				int bracketPos = line.IndexOf('(', assignmentNewPos);
+
+				if (bracketPos > -1)
+				{
+					int nameEnds = assignmentNewPos + "new".Length;
+
+					string potentialTypeName = line.Substring(nameEnds, bracketPos - nameEnds).Trim();
+
+					if (Copyright_LorriVik_g1636._g1647(line, potentialTypeName) < assignmentNewPos)
+						line = line.Remove(nameEnds, bracketPos - nameEnds);
+				}
+			}
+		}
+    }
+
+    public static bool StartsWithAccessModifier(string line)
+    {
+        string input = line.TrimStart();
+
+		return Copyright_LorriVik_g1636._g1643(input, "private ") || Copyright_LorriVik_g1636._g1643(input, "public ") || Copyright_LorriVik_g1636._g1643(input, "protected ") || Copyright_LorriVik_g1636._g1643(input, "internal ");
+    }
+
+    public static bool IsAccessModifier(string word)
+    {
+        return word == "public" || word == "private" || word == "internal" || word == "protected" ||
+            (_g78._g79 && word == "private protected") || word == "protected internal" || word == "internal protected";
+    }
+
+    /// <summary>
+    /// Type codes the first check accepts give "0" before the switch runs; anything not handled
+    /// falls back to "null".
+    /// </summary>
+    public static string GetDefaultValue(_g184 typeCode)
+    {
+		if (_g2090._g2144(typeCode))
+			return "0";
+
+		switch (typeCode)
+		{
+			case _g184.String:
+				return "null";
+			case _g184.Double:
+					if (_g78._g79)
+						return "0R";
+					return "0D";
+			case _g184.Float:
+				return "0F";
+			case _g184.Boolean:
+				return "false";
+			case _g184.Object:
+				return "null";
+			case _g184.Char:
+					if (_g78._g90)
+						return "Microsoft.VisualBasic.ControlChars.NullChar";
+					return "'\\0'";
+			case _g184.Decimal:
+					return "0";
+			case _g184.Date:
+					if (_g78._g79)
+						return "default(System.DateTime)";
+					return "default(DateTime)";
+			case _g184.IntPtr:
+				return "System.IntPtr.Zero";
+			case _g184.UIntPtr:
+				return "System.UIntPtr.Zero";
+		}
+
+		return "null";
+    }
+
+    /// <summary>
+    /// When skipTypeCode is false, known type codes take priority. Pointer-like types get
+    /// default(typeName), and all others get null.
+    /// </summary>
+    public static string GetDefaultValue(string typeName, string context, bool skipTypeCode)
+    {
+        if (!skipTypeCode)
+        {
+			_g184 initializerTypeCode = _g2090._g2153(typeName);
+
+			if (initializerTypeCode != _g184.None)
+				return GetDefaultValue(initializerTypeCode);
+		}
+
+		if (_g2538._g2508._g1769(typeName))
+			return "0";
+
+		_g1060 info = new _g1060(typeName, context);
+
+		if (info.pointerIndirectionLevel > -1 || info.Copyright_LorriVik_g1061 > -1)
+			return "default(" + typeName + ")";
+
+		return "null";
+    }
+}

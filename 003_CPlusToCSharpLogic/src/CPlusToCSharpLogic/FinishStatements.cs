@@ -1,0 +1,558 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+namespace CPlusToCSharpLogic;
+
+internal sealed class StringPair
+{
+    public string First { get; private set; }
+    public string Second { get; private set; }
+
+    public StringPair(string first, string second)
+    {
+        First = first;
+        Second = second;
+    }
+
+    /// <summary>
+    /// MemberwiseClone gives a shallow copy; the two strings are shared, which is harmless only
+    /// because both setters are private.
+    /// </summary>
+    public StringPair Copy => (StringPair)MemberwiseClone();
+}
+
+internal static class StatementFinisher
+{
+    public const string Indirection = "indirection";
+    public const string Dereference = "dereference";
+
+    /// <summary>
+    /// Returns an empty string for any type code not listed, so callers must treat "" as "no parse
+    /// method".
+    /// </summary>
+    public static string GetParseMethod(_g184 typeCode)
+    {
+        switch (typeCode)
+        {
+            case _g184.Boolean:
+                return "bool.Parse";
+            case _g184.Byte:
+                return "byte.Parse";
+            case _g184.Char:
+                return "char.Parse";
+            case _g184.Double:
+                return "double.Parse";
+            case _g184.Float:
+                return "float.Parse";
+            case _g184.Int:
+                return "int.Parse";
+            case _g184.Long:
+                return "long.Parse";
+            case _g184.SByte:
+                return "sbyte.Parse";
+            case _g184.Short:
+                return "short.Parse";
+            case _g184.UnsignedInt:
+                return "uint.Parse";
+            case _g184.UnsignedLong:
+                return "ulong.Parse";
+            case _g184.UnsignedShort:
+                return "ushort.Parse";
+            default:
+                return "";
+        }
+    }
+
+
+    /// <summary>
+    /// Entries may be written with "::"; they are compared in dotted form, so "std::bad_alloc"
+    /// matches "std.bad_alloc".
+    /// </summary>
+    public static bool IsListedException(string typeName)
+    {
+		foreach (string unusedExceptionName in _g1927._g2048)
+		{
+			string name = unusedExceptionName.Replace("::", ".");
+
+			if (name == typeName)
+				return true;
+			else if (name.IndexOf('.') > -1 && _g2090._g2193(typeName, name))
+				return true;
+		}
+		return false;
+    }
+
+    /// <summary>
+    /// Scans the lines after lineIndex for a declaration of the loop variable. A plain declaration
+    /// is rewritten in place and rescanned; a single smart-pointer declaration of typeName is
+    /// lifted to just after lineIndex along with the block that follows it.
+    /// </summary>
+    public static bool ConvertForLoopDeclaration(List<string> lines, string name, string typeName, int lineIndex, string contextName, string contextPath, StringBuilder output)
+    {
+		for (int j = lineIndex + 1; j < lines.Count; j++)
+		{
+			string line = lines[j];
+			string comment;
+			_g165._g174(ref line, out comment);
+
+			if (_g1668._g1707(line, _g507._g532(name), 0, true) > -1 && _g507._g528(line))
+			{
+				bool smartPointerDeclaration = _g904._g909(line, lines, j);
+
+				bool ignore;
+				if (_g507._g542(line, "", smartPointerDeclaration, out ignore))
+				{
+					if (!smartPointerDeclaration)
+					{
+						string temp = line.TrimEnd();
+						bool ignoreRef;
+
+						// On success the rewritten line is stored and j is decremented, so the
+						// same line is scanned again in its new form.
+						if (_g187.Copyright_LorriVik_g196(ref temp, lines, j, contextName, output, contextPath, _g507._g532(name), false, false, true, null, out ignoreRef, null))
+						{
+							lines[j] = temp;
+							j--;
+						}
+					}
+					else
+					{
+						var vals = _g507._g557(line);
+						var vars = _g507.Copyright_LorriVik_g546(line);
+
+						// Only a declaration with exactly one value and one variable, whose value
+						// equals typeName, is moved; anything else is left alone and the scan goes
+						// on.
+						if (vals.Count == 1 && vars.Count == 1 && typeName == vals[0])
+						{
+							string temp2 = vars[0];
+							string indent = _g1668._g1682;
+							string indentPlusComment = _g1668._g1679(line);
+
+							// Removing line j shifts every later line up by one, so m starts at j
+							// and is incremented before each read.
+							lines.RemoveAt(j);
+
+							// k walks forward from the line after lineIndex, so moved lines keep
+							// their relative order ahead of whatever used to follow lineIndex.
+							int k = lineIndex + 1;
+							lines.Insert(k, Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + indent + Copyright_LorriVik_g956._g998);
+
+							bool blockEnds = false;
+							_g124 blockTracker = new _g124();
+							int m = j;
+							while (true)
+							{
+                                // Stopping here returns false even though lines have already been
+                                // removed and inserted, so the list is left part-way rewritten.
+                                if (AppCore._g68)
+                                    return false;
+								
+								// Each pass removes line m and inserts it at k, which is never
+								// after m, so the remaining source lines keep their indexes; that
+								// lets m advance by one each time.
+								m++;
+
+								// If the block never closes, the copy runs to the end of the list.
+								if (m > lines.Count - 1)
+									break;
+
+								string replacementLine = lines[m];
+								string replacementLineComment;
+								_g165._g174(ref replacementLine, out replacementLineComment);
+
+								replacementLine = _g1668._g1733(replacementLine, indentPlusComment, indent);
+								replacementLine = _g1668.Copyright_LorriVik_g1701(replacementLine, temp2, Copyright_LorriVik_g956._g1008, true, true);
+
+								lines.RemoveAt(m);
+								k++;
+
+								// The trailing comment is split off before re-indenting and
+								// appended again after the rewritten code.
+								if (replacementLineComment.Length > 0)
+									lines.Insert(k, Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + replacementLine + " " + _g165._g167 + replacementLineComment);
+								else
+									lines.Insert(k, Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + replacementLine);
+
+								// The copy stops at the line where the tracker reports the block
+								// closes; that line is itself moved.
+								if (blockTracker._g128(replacementLine.Trim(), out blockEnds) && blockEnds)
+									break;
+							}
+
+							return true;
+						}
+					}
+				}
+			}
+		}
+        return false;
+    }
+
+    /// <summary>
+    /// Works like ConvertForLoopDeclaration, but compares the text before the name against typeName
+    /// and does no renaming inside the moved block.
+    /// </summary>
+    public static bool ConvertForEachLoopDeclaration(List<string> lines, string name, string typeName, int lineIndex, string contextName, string contextPath, StringBuilder output)
+    {
+		for (int j = lineIndex + 1; j < lines.Count; j++)
+		{
+			string line = lines[j];
+			string comment;
+			_g165._g174(ref line, out comment);
+
+			if (_g1668._g1707(line, _g507.Copyright_LorriVik_g531(name), 0, true) > -1 && _g507._g528(line))
+			{
+				bool smartPointerDeclaration = _g904._g909(line, lines, j);
+
+				bool ignore;
+				if (_g507._g542(line, "", smartPointerDeclaration, out ignore))
+				{
+					if (!smartPointerDeclaration)
+					{
+						string temp = line.TrimEnd();
+						bool ignoreRef;
+
+						if (_g187.Copyright_LorriVik_g196(ref temp, lines, j, contextName, output, contextPath, _g507.Copyright_LorriVik_g531(name), false, false, true, null, out ignoreRef, null))
+						{
+							lines[j] = temp;
+							j--;
+						}
+					}
+					else
+					{
+						// The type is taken from the text that comes before the variable name, so
+						// a declaration like "T x" yields T for the comparison.
+						int nameEnds = Copyright_LorriVik_g1636._g1647(line, _g507.Copyright_LorriVik_g531(name));
+						string type = _g1069._g1075(line.Substring(0, nameEnds), -1);
+
+						if (typeName == type)
+						{
+							string indent = _g1668._g1682;
+							string indentPlusComment = _g1668._g1679(line);
+
+							lines.RemoveAt(j);
+
+							int k = lineIndex + 1;
+							lines.Insert(k, Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + indent + Copyright_LorriVik_g956._g978);
+
+							bool blockEnds = false;
+							_g124 blockTracker = new _g124();
+							int m = j;
+							while (true)
+							{
+                                if (AppCore._g68)
+                                    return false;
+								
+								m++;
+
+								if (m > lines.Count - 1)
+									break;
+
+								string replacementLine = lines[m];
+								string replacementLineComment;
+								_g165._g174(ref replacementLine, out replacementLineComment);
+
+								replacementLine = _g1668._g1733(replacementLine, indentPlusComment, indent);
+
+								lines.RemoveAt(m);
+								k++;
+
+								if (replacementLineComment.Length > 0)
+									lines.Insert(k, Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + replacementLine + " " + _g165._g167 + replacementLineComment);
+								else
+									lines.Insert(k, Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + replacementLine);
+
+								if (blockTracker._g128(replacementLine.Trim(), out blockEnds) && blockEnds)
+									break;
+							}
+
+							return true;
+						}
+					}
+				}
+			}
+		}
+
+        return false;
+    }
+
+    /// <summary>
+    /// When the option is on, folds each "{ namespace Inner" that directly follows into the outer
+    /// name, e.g. "A" then "B" gives "namespace A::B", and repeats for deeper levels.
+    /// </summary>
+    public static void MergeNestedNamespaces(ref string line, List<string> lines, int lineIndex, ref string namespaceName)
+    {
+		if (Options.Copyright_LorriVik_g856.Copyright_LorriVik_g851)
+		{
+			int k = lineIndex + 1;
+			while (true)
+			{
+                if (AppCore._g68)
+                    return;
+				
+				int j = _g1830.Copyright_LorriVik_g1886(lines, k, true);
+
+				if (j <= -1 || !_g1668._g1684(lines[j], 0, '{', true))
+					break;
+
+				int m = _g1830.Copyright_LorriVik_g1886(lines, j + 1, true);
+
+				// The test j <= -1 can never be true here, because the earlier check already
+				// stopped the loop in that case.
+				if (m <= -1 || !_g1668._g1684(lines[m], 0, "namespace ", true, true) || j <= -1)
+					break;
+
+				int n = _g904._g910(lines, j);
+
+				if (n <= -1)
+					break;
+
+				namespaceName = namespaceName + "::" + _g507.Copyright_LorriVik_g526(lines[m]);
+				line = _g1668._g1679(line) + "namespace " + namespaceName;
+
+				int codeLength = _g1668._g1679(lines[m]).Length;
+
+				// The body is de-indented by one indent width only when the inner namespace is
+				// indented more than the outer line.
+				if (codeLength > _g1668._g1679(line).Length && codeLength >= Copyright_LorriVik_g2216.Copyright_LorriVik_g2231.Length)
+				{
+					for (int l = j + 1; l < n; l++)
+					{
+						string temp = lines[l];
+						temp = _g1668._g1735(temp, Copyright_LorriVik_g2216.Copyright_LorriVik_g2231.Length);
+
+						lines[l] = temp;
+					}
+				}
+
+				k = m + 1;
+
+				// The merged opening brace, inner namespace line and matching closing brace are
+				// marked "ignore" rather than removed, so indexes in lines do not shift.
+				lines[m] = "ignore";
+				lines[j] = "ignore";
+				lines[n] = "ignore";
+			}
+		}
+    }
+
+    /// <summary>
+    /// Does nothing unless an opening brace follows lineIndex. Each "[[expects: c]]" or "[[ensures:
+    /// c]]" is cut from line and turned into a contract call on the line after the brace.
+    /// </summary>
+    public static void ConvertContractAttributes(ref string line, List<string> lines, int lineIndex)
+    {
+        int bracePos;
+        if (_g904.Copyright_LorriVik_g911(lines, "{", lineIndex + 1, true, false, out bracePos, "", false))
+        {
+            bool converted = false;
+
+			int expectCommentPos = Copyright_LorriVik_g1636._g1647(line, "[[expects");
+
+			if (expectCommentPos > -1)
+			{
+				int expectCommentEnds = _g132._g137(line, expectCommentPos);
+
+				if (expectCommentEnds > -1)
+				{
+					int colonPos = line.IndexOf(':', expectCommentPos);
+
+					if (colonPos > -1 && colonPos < expectCommentEnds)
+					{
+						// The condition runs from just after the colon to just before the closing
+						// "]]"; the attribute is found only when the colon sits before its end.
+						string requiresCondition = line.Substring(colonPos + 1, expectCommentEnds - colonPos - "]]".Length).Trim();
+
+						line = line.Remove(expectCommentPos, 1 + expectCommentEnds - expectCommentPos);
+
+						string replacementLine = _g1668._g1679(line) + Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + 
+                            "System.Diagnostics.Contracts.Contract.Requires(" + requiresCondition + ");";
+
+						// Both calls are inserted at bracePos + 1, so an Ensures call ends up
+						// above an earlier Requires; the blank line is added once, after the first
+						// insert only.
+						lines.Insert(bracePos + 1, replacementLine);
+						if (!converted)
+							lines.Insert(bracePos + 2, "");
+
+						converted = true;
+
+						CodeComment._g1279(Copyright_LorriVik_g346.ContractAttributesConverted);
+					}
+				}
+			}
+
+			int ensuresCommentPos = Copyright_LorriVik_g1636._g1647(line, "[[ensures");
+
+			if (ensuresCommentPos > -1)
+			{
+				int ensuresCommentEnds = _g132._g137(line, ensuresCommentPos);
+
+				if (ensuresCommentEnds > -1)
+				{
+					int colonPos = line.IndexOf(':', ensuresCommentPos);
+
+					if (colonPos > -1 && colonPos < ensuresCommentEnds)
+					{
+						string ensuresCondition = line.Substring(colonPos + 1, ensuresCommentEnds - colonPos - "]]".Length).Trim();
+
+						line = line.Remove(ensuresCommentPos, 1 + ensuresCommentEnds - ensuresCommentPos);
+
+						string replacementLine = _g1668._g1679(line) + Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + "System.Diagnostics.Contracts.Contract.Ensures(" + ensuresCondition + ");";
+
+						lines.Insert(bracePos + 1, replacementLine);
+						if (!converted)
+							lines.Insert(bracePos + 2, "");
+
+						converted = true;
+
+						CodeComment._g1279(Copyright_LorriVik_g346.ContractAttributesConverted);
+					}
+				}
+			}
+		}
+    }
+
+    /// <summary>
+    /// Literal operators (those starting with "") get a note and are refused; new and new[] are
+    /// also refused.
+    /// </summary>
+    public static bool CanConvertOperator(string operatorName)
+    {
+		if (Copyright_LorriVik_g1636._g1643(operatorName, "\"\""))
+		{
+			CodeComment._g1279(Copyright_LorriVik_g346.NoEquivalentToCPlusUserDefinedLiterals);
+			return false;
+		}
+
+		if (operatorName == "new" || operatorName == "new[]")
+			return false;
+
+		// Compound assignments, &&, ||, ->*, delete, comma and plain assignment return false;
+		// every operator not listed returns true.
+		switch (Copyright_LorriVik_g1636._g1640(operatorName))
+		{
+			case "--":
+			case "++":
+				return true;
+
+			case "-=":
+			case "+=":
+			case "&&":
+			case "&=":
+			case "||":
+			case "|=":
+			case "*=":
+			case "/=":
+			case "^=":
+			case "%=":
+			case "->*":
+			case "<<=":
+			case ">>=":
+			case "delete":
+			case "delete[]":
+			case ",":
+			case "=":
+				return false;
+
+			case "*":
+				return true;
+
+			default:
+				return true;
+		}
+    }
+
+    /// <summary>
+    /// Puts qualifier plus "." in front of each global field or variable reference that the helper
+    /// accepts. With no namespace the lookup key is "Globals", prefixed when the prefix string is
+    /// set.
+    /// </summary>
+    public static void QualifyGlobalReferences(ref string line, string qualifier, string namespaceName, bool isStaticContext, IReadOnlyDictionary<string, List<_g2557>> fieldsByClass, IReadOnlyDictionary<string, List<_g2592>> variablesByClass)
+    {
+        if (fieldsByClass.Count == 0 && variablesByClass.Count == 0)
+            return;
+
+        string key, namespaceToCompare;
+
+        if (namespaceName.Length == 0)
+        {
+            if (_g2507._g2508._g1478.Length > 0)
+                key = _g2507._g2508._g1478 + ".Globals";
+            else
+                key = "Globals";
+                
+            namespaceToCompare = "Globals";
+        }
+        else
+        {
+            key = _g2507._g2508.Copyright_LorriVik_g1481;
+            namespaceToCompare = namespaceName;
+        }
+
+        if (fieldsByClass.Count > 0)
+        {
+            List<_g2557> currentFieldsInfo;
+            if (fieldsByClass.ContainsKey(key))
+                currentFieldsInfo = fieldsByClass[key];
+            else
+                return;
+
+            foreach (_g2557 currentFieldInfo in currentFieldsInfo)
+            {
+                if (!currentFieldInfo._g607._g328)
+                {
+                    int j = -1;
+                    while ((j = _g1668._g1710(line, currentFieldInfo._g607._g324, j + 1, true)) > -1)
+                    {
+                        if (AppCore._g68)
+                            return;
+                        
+                        string ignored;
+                        int ignorePos, ignorableAssignmentOperatorPos;
+                        string classCallPrefix;
+                        if (_g1184.Copyright_LorriVik_g1196(line, currentFieldInfo._g607._g324, j, CodeMemberType.ClassLevel, currentFieldInfo._g2530, currentFieldInfo._g2564, currentFieldInfo._g2565, out ignored, out ignorePos, out ignorableAssignmentOperatorPos, out classCallPrefix, false, namespaceToCompare, currentFieldInfo._g607, isStaticContext, TranslatingState.UserCode, currentFieldInfo._g1532, currentFieldInfo.Copyright_LorriVik_g2531, currentFieldInfo._g2562, false, false))
+                        {
+                            line = line.Insert(j, qualifier + ".");
+                            // Skips past the inserted prefix so the same match is not found and
+                            // prefixed twice.
+                            j += qualifier.Length + 1;
+                        }
+                    }
+                }
+            }
+        }
+
+        if (variablesByClass.Count > 0)
+        {
+            List<_g2592> currentVariablesInfo;
+            if (variablesByClass.ContainsKey(key))
+                currentVariablesInfo = variablesByClass[key];
+            else
+                return;
+
+            foreach (_g2592 currentVariableInfo in currentVariablesInfo)
+            {
+                if (!currentVariableInfo._g328)
+                {
+                    int j = -1;
+                    while ((j = _g1668._g1710(line, currentVariableInfo._g324, j + 1, true)) > -1)
+                    {
+                        if (AppCore._g68)
+                            return;
+                        
+                        string ignored;
+                        int ignorePos, ignorableAssignmentOperatorPos;
+                        if (_g1184._g1197(line, currentVariableInfo._g324, j, CodeMemberType.ClassLevel, currentVariableInfo._g328, currentVariableInfo._g2530, currentVariableInfo._g2564, currentVariableInfo._g2565, out ignored, out ignorePos, out ignorableAssignmentOperatorPos, false, namespaceToCompare, isStaticContext, TranslatingState.UserCode, false))
+                        {
+                            line = line.Insert(j, qualifier + ".");
+                            j += qualifier.Length + 1;
+                        }
+                    }
+                }
+            }
+        }
+    }
+}

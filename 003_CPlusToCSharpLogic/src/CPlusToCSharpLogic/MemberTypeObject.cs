@@ -1,0 +1,1122 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics.CodeAnalysis;
+using System.Linq;
+using System.Net.Http;
+
+namespace CPlusToCSharpLogic
+{
+    // Class: MemberTypeObject
+    //
+    // Description: This holds info about a variable or read/write property, so how it is used and if it needs to be indirectly accessed (by pointer notation or custom dereference notation).
+    //
+    internal sealed class MemberTypeObject
+    {
+        private readonly _g2485 scopeAndIndexing;
+        private readonly bool isReference;
+        private readonly bool isArray;
+        private readonly bool isMultiDimensionalArray;
+        private readonly IReadOnlyList<_g1215> typeHandlers;
+        private readonly bool isWrappedGenericType;
+        private readonly bool isGenericValueContainer;
+        private readonly string defaultTypeArgumentValue;
+        private readonly bool isObject;
+        private readonly bool isSystemType;
+        private readonly bool isTuple;
+        private readonly bool isCharEnumerator;
+        private readonly MemberTypeObject elementType;
+        private readonly bool isNumeric;
+        private readonly bool needsIntCast;
+        private readonly bool isString;
+        private readonly bool isComplex;
+        private readonly bool needsReferenceHandling;
+        private readonly IReadOnlyList<Copyright_LorriVik_g726> typeArgumentInfos;
+        private readonly int jaggedDimensionCount;
+        private readonly int genericArgumentCount;
+        private bool isVector;
+        private bool isLinkedListOrDeque;
+        private bool isQueue;
+        private bool isStack;
+        private bool isMap;
+        private bool isSet;
+        private bool isException;
+        private bool isContainerIterator;
+        private bool isMapIterator;
+        private MemberTypeObject originalIndexerType;
+
+        public bool IsSmartPointer { get; }
+        public bool IsPointer { get; }
+        public bool UsesIndirection { get; }
+        public bool UsesDereference { get; }
+        public bool IsIterator { get; }
+        public _g505 TypeKind { get; }
+        public bool IsCharPointer { get; }
+        public bool IsEnum { get; }
+
+        public _g1060 TypeConversion { get; }
+
+        public string ArrayDimensions { get; } = "";
+
+        public MemberTypeObject ArrayElementType { get; }
+
+        public string TypeName { get; private set; } = "";
+        public bool HasTypeArguments { get; private set; }
+        public bool HasOriginalIndexer { get; private set; }
+
+        public string GenericArguments { get; private set; } = "";
+
+        public MemberTypeObject(string typeName, bool isPointer, bool isReference, _g505 typeKind, bool isCharPointer, string genericArguments, string arrayDimensions)
+        {
+            TypeConversion = new _g1060(typeName, genericArguments);
+
+            TypeName = typeName;
+            this.GenericArguments = genericArguments;
+
+            if (GenericArguments.Length > 0)
+            {
+                genericArgumentCount = _g1042.Copyright_LorriVik_g1051(GenericArguments);
+            }
+
+            if (arrayDimensions.Length > 0)
+            {
+                ArrayDimensions = arrayDimensions;
+                // Counts '[' characters, so "[][][]" gives 3 jagged dimensions. A rectangular
+                // "[,]" gives 1.
+                jaggedDimensionCount = _g1668.Copyright_LorriVik_g1721(ArrayDimensions, '[');
+            }
+
+            _g2580 typeInfo;
+            bool isKnownType = _g2538._g2508._g1758(TypeName, genericArgumentCount, out typeInfo);
+
+            IReadOnlyList<_g339> templateParameters;
+            if (isKnownType)
+            {
+                TypeName = typeInfo.Copyright_LorriVik_g681;
+                IsSmartPointer = typeInfo._g2585;
+                templateParameters = typeInfo._g1489;
+            }
+            else
+                templateParameters = null;
+
+            typeHandlers = _g1415.Copyright_LorriVik_g1421(TypeName, GenericArguments, templateParameters);
+
+            // A name in std:: or System. is not searched for nested template parameters.
+            bool isUsingCSharpSystemNamespace = Copyright_LorriVik_g1636._g1643(TypeName, "std::") || Copyright_LorriVik_g1636._g1643(TypeName, "System.");
+
+            if (ArrayDimensions.Length > 0)
+            {
+                isArray = true;
+                // A comma in the dimensions means a rectangular array. Such arrays skip the
+                // single-dimension rewrite in ConvertAccess.
+                isMultiDimensionalArray = ArrayDimensions.IndexOf(',') > -1;
+            }
+
+            TypeKind = typeKind;
+            IsCharPointer = isCharPointer;
+            if (IsCharPointer)
+                needsReferenceHandling = true;
+
+            // The C++ basic type is only looked up for a bare, non-generic, non-array name that is
+            // not already a known type. Everything else counts as None.
+            _g184 cplusType = isKnownType ? _g184.None : this.ArrayDimensions.Length > 0 || this.GenericArguments.Length > 0 ? _g184.None : _g2090._g2153(TypeName);
+            if (this.ArrayDimensions.Length == 0)
+            {
+                if (cplusType != _g184.None)
+                {
+                    isNumeric = _g2090._g2144(cplusType);
+                    // These three types are flagged so that AddShiftOperandIntCast casts them when
+                    // they appear as a shift count.
+                    if (isNumeric && (cplusType == _g184.Long || cplusType == _g184.UnsignedLong || cplusType == _g184.UnsignedInt))
+                        needsIntCast = true;
+                }
+
+                if (!isNumeric)
+                {
+                    switch (cplusType)
+                    {
+                        case _g184.Double:
+                        case _g184.Float:
+                            break;
+                        case _g184.String:
+                            isString = true;
+                            needsReferenceHandling = true;
+                            break;
+                        default:
+                            if (isUsingCSharpSystemNamespace && TypeName == "System.Numerics.Complex")
+                                isComplex = true;
+                            else if (TypeName == "object")
+                                isObject = true;
+                            else if (TypeName == "System.Type")
+                                isSystemType = true;
+                            else if (GenericArguments.Length > 0 && _g2090._g2199(TypeName))
+                                isWrappedGenericType = true;
+                            else if (GenericArguments.Length > 0 && _g507._g509(TypeName))
+                            {
+                                // The container is treated as holding a value only when its first
+                                // type argument passes this check. defaultTypeArgumentValue is
+                                // then computed from that argument.
+                                if (_g2090._g2155(_g1042._g1057(GenericArguments)))
+                                    isGenericValueContainer = true;
+                            }
+                            else if (!IsCharPointer)
+                            {
+                                IsEnum = isKnownType && typeInfo._g1444 == _g185.EnumType;
+                                if (!IsEnum) //indirection level handled separately
+                                {
+                                    needsReferenceHandling = !_g507._g565(TypeName);
+                                    if (typeInfo != null)
+                                    {
+                                        UsesIndirection = typeInfo._g2583;
+                                        UsesDereference = typeInfo._g2584;
+                                    }
+                                }
+                            }
+
+                            if (isWrappedGenericType || isGenericValueContainer)
+                            {
+                                string genericArgs = _g1042._g1057(this.GenericArguments);
+                                defaultTypeArgumentValue = Copyright_LorriVik_g866.Copyright_LorriVik_g871(genericArgs, "", false);
+                            }
+
+                            break;
+                    }
+                }
+
+                // Container, iterator, tuple and exception classification applies only to
+                // non-array types that are not basic types, enums or wrapped generics.
+                if (cplusType == _g184.None && !IsEnum && !isWrappedGenericType)
+                {
+                    if (TypeName == "System.CharEnumerator")
+                    {
+                        isCharEnumerator = true;
+                    }
+                    else if (isUsingCSharpSystemNamespace && TypeName == "System.Tuple")
+                        isTuple = true;
+                    else
+                    {
+                        CategorizeType(TypeName);
+                        if (!isUsingCSharpSystemNamespace && templateParameters != null)
+                        {
+                            foreach (_g339 p in templateParameters)
+                            {
+                                this.CategorizeTemplateParameter(p);
+                            }
+                        }
+                    }
+
+                    IsIterator = isContainerIterator || isCharEnumerator;
+                    if (isCharEnumerator)
+                        elementType = new MemberTypeObject("char", false, false, _g505.FundamentalType, false, "", "");
+                    else if (isContainerIterator && GenericArguments.Length > 0 && _g1042.Copyright_LorriVik_g1051(GenericArguments) == 1)
+                    {
+                        string templateArg = _g1042._g1058(GenericArguments);
+
+                        elementType = new MemberTypeObject(templateArg, false, false, _g2538._g2508._g779(templateArg), false, "", "");
+                    }
+
+                    if (typeInfo != null)
+                        typeArgumentInfos = typeInfo._g1592;
+                    else
+                        typeArgumentInfos = null;
+
+                    HasTypeArguments = typeArgumentInfos != null && typeArgumentInfos.Count > 0;
+                    ResolveIfThereIsOriginalContainedTemplateArgument();
+                }
+            }
+
+            // IntPtr and UIntPtr are treated as pointers. Pointer notation then replaces any
+            // custom indirection or dereference.
+            IsPointer = isPointer || cplusType == _g184.IntPtr || cplusType == _g184.UIntPtr;
+
+            this.isReference = isReference;
+
+            if (IsPointer)
+            {
+                UsesIndirection = false;
+                UsesDereference = false;
+            }
+
+            scopeAndIndexing = new _g2485(TypeName, GenericArguments, ArrayDimensions, IsPointer);
+
+            if (ArrayDimensions.Length > 0)
+            {
+                // The element type keeps the pointer, reference and generic details but has no
+                // dimensions, so this recursion goes one level deep.
+                ArrayElementType = new MemberTypeObject(TypeName, isPointer, isReference, typeKind, isCharPointer, this.GenericArguments, "");
+            }
+        }
+
+        public bool SupportsIndexing
+        {
+            // Strings, arrays, char pointers and types with type arguments are the ones whose
+            // subscripts are converted.
+            get { return isString || ArrayDimensions.Length > 0 || HasTypeArguments || IsCharPointer; }
+        }
+
+        public bool IsClassicUserDefinedValue
+        {
+            get { return !IsPointer && ArrayDimensions.Length == 0 && TypeKind == _g505.ClassicUserDefinedType; }
+        }
+
+        void CategorizeTemplateParameter(_g339 templateParameter)
+        {
+            if (templateParameter != null)
+            {
+                this.CategorizeType(templateParameter._g342);
+
+                _g2580 nestedTypeInfo;
+                if (!Copyright_LorriVik_g1636._g1643(templateParameter._g342, "System.") && !Copyright_LorriVik_g1636._g1643(templateParameter._g342, "std::") && _g2538._g2508._g1758(templateParameter._g342, templateParameter._g344, out nestedTypeInfo) && nestedTypeInfo._g1489 != null)
+                {
+                    foreach (_g339 p in nestedTypeInfo._g1489)
+                    {
+                        // A parameter that refers back to the same type with the same argument
+                        // count is skipped, so the walk does not loop on itself.
+                        if (nestedTypeInfo._g1443 != p._g340 || nestedTypeInfo._g344 != p._g344)
+                        {
+                            if (AppCore._g68) // recursive/cyclical structure
+                                return;
+                            CategorizeTemplateParameter(p);
+                        }
+                    }
+                }
+            }
+        }
+
+        void CategorizeType(string typeName)
+        {
+            if (typeName == "System.Exception")
+            {
+                isException = true;
+                return;
+            }
+
+            var stlCategory = _g1614._g1628(typeName);
+            switch (stlCategory)
+            {
+                case _g1613.STLLinkedList:
+                case _g1613.STLDeque:
+                    isLinkedListOrDeque = true;
+                    break;
+                case _g1613.STLMap:
+                case _g1613.STLUnorderedMap:
+                    isMap = true;
+                    break;
+                case _g1613.STLQueue:
+                    isQueue = true;
+                    break;
+                case _g1613.STLSet:
+                case _g1613.STLUnorderedSet:
+                    isSet = true;
+                    break;
+                case _g1613.STLStack:
+                    isStack = true;
+                    break;
+                case _g1613.STLVector:
+                    isVector = true;
+                    break;
+                case _g1613.None:
+                {
+                    var iteratorCategory = _g1614._g1632(typeName);
+
+                    switch (iteratorCategory)
+                    {
+                        case _g1613.STLVector:
+                        case _g1613.STLLinkedList:
+                        case _g1613.STLStack:
+                        case _g1613.STLQueue:
+                        case _g1613.STLSet:
+                        case _g1613.STLUnorderedSet:
+                            isContainerIterator = true;
+                            break;
+                        case _g1613.STLMap:
+                        case _g1613.STLUnorderedMap:
+                            isContainerIterator = true;
+                            isMapIterator = true;
+                            break;
+                        case _g1613.None:
+                        case _g1613.STLDeque:
+                            break;
+                        default:
+                            break;
+                    }
+
+                    break;
+                }
+                default:
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Indicates if the element type reached through the original indexer is an enum.
+        /// </summary>
+        public bool OriginalIndexerIsEnum
+        {
+            get { return originalIndexerType != null && originalIndexerType.IsEnum; }
+        }
+
+        /// <summary>
+        /// Indicates if the element type reached through the original indexer is an array.
+        /// </summary>
+        public bool OriginalIndexerIsArray
+        {
+            get { return this.originalIndexerType != null && this.originalIndexerType.ArrayDimensions.Length > 0; }
+        }
+
+        /// <summary>
+        /// Indicates if the element type reached through the original indexer is a pointer.
+        /// </summary>
+        public bool OriginalIndexerIsPointer
+        {
+            get { return this.originalIndexerType != null && this.originalIndexerType.IsPointer; }
+        }
+
+        /// <summary>
+        /// This flag is shared by every instance. It is set only while the element type for a type
+        /// argument that names the outer type itself is being built, so the nested constructor
+        /// skips this branch and the recursion stops.
+        /// </summary>
+        private static bool resolvingTypeArgument = false;
+
+        void ResolveIfThereIsOriginalContainedTemplateArgument()
+        {
+            if (GenericArguments.Length > 0)//original type can be indexed in original because container type or custom type defining op[]
+            {
+                // Only types known to define an original indexer get an element type reached
+                // through "[]".
+                this.HasOriginalIndexer = _g1830.Copyright_LorriVik_g1856(TypeName);
+
+                if (this.HasOriginalIndexer)
+                {
+                    string templateArg = _g1042._g1057(this.GenericArguments);
+                    // Without a first type argument there is nothing to index into, so the indexer
+                    // flag is withdrawn.
+                    if (templateArg.Length == 0)
+                    {
+                        this.HasOriginalIndexer = false;
+                        return;
+                    }
+
+                    this.HasTypeArguments = true;
+
+                    string indexerTypeName;
+                    string indexerGenericArguments;
+                    string indexerArrayDimensions;
+                    _g1830._g1873(templateArg, out indexerTypeName, out indexerGenericArguments, out indexerArrayDimensions);
+                    _g505 indexerTypeKind = _g2538._g2508._g779(indexerTypeName);
+
+                    originalIndexerType = new MemberTypeObject(indexerTypeName, false, false, indexerTypeKind, false, indexerGenericArguments, indexerArrayDimensions);
+                    return;
+                }
+            }
+            else if (HasTypeArguments && !resolvingTypeArgument && typeArgumentInfos != null)
+            {
+                string standardTypeName, standardGenericArguments, standardArrayDimensions;
+                _g1830._g1873(typeArgumentInfos[0]._g727, out standardTypeName, out standardGenericArguments, out standardArrayDimensions);
+
+                string standardNameForOuterType = _g1830._g1880(standardTypeName);
+                // For example, TypeName "Ns.Node" with a standard outer name of "Node" matches
+                // through the "." suffix test, and so does an exact "Node".
+                resolvingTypeArgument = TypeName == standardNameForOuterType || Copyright_LorriVik_g1636._g1645(TypeName, "." + standardNameForOuterType);
+                try
+                {
+                    _g505 typeArgumentKind = _g2538._g2508._g779(standardTypeName);
+                    this.typeArgumentIndexerType = new MemberTypeObject(standardTypeName, false, false, typeArgumentKind, false, standardGenericArguments, standardArrayDimensions);
+                }
+                finally
+                {
+                    resolvingTypeArgument = false;
+                }
+            }
+        }
+
+        MemberTypeObject typeArgumentIndexerType = null;
+
+        /// <summary>
+        /// Moves past one subscript starting at position and appends the consumed text to
+        /// accessText. It returns the type reached through that subscript, or null when nothing can
+        /// be indexed there, and then position is left unchanged. referenceKind reports which of
+        /// the three indexing routes matched.
+        /// </summary>
+        private MemberTypeObject GetIndexedElementType(ref string code, ref string accessText, ref int position, out _g179 referenceKind)
+        {
+            referenceKind = _g179.None;
+            if (ArrayDimensions.Length > 0)
+            {
+                if (position < code.Length && _g1668._g1723(code, position) == '[')
+                {
+                    int index = code.IndexOf('[', position);
+                    char nextChar = _g1668._g1723(code, index + 1);
+                    // An empty "[]", a "[," or a "[[" directly after the opening bracket is not an
+                    // element access, so no element type is returned.
+                    if (nextChar != ']' && nextChar != ',' && nextChar != '[')
+                    {
+                        int end, matchedCount;
+                        // position moves past the matched brackets even when fewer than
+                        // jaggedDimensionCount were found. In that case the method still returns
+                        // null.
+                        end = _g132._g152(code, index, this.jaggedDimensionCount, out matchedCount);
+                        if (end > -1)
+                        {
+                            position = end + 1;
+
+                            // A jagged array is only reduced to its element type when every
+                            // dimension is subscripted. For "[][]" the count is 2, so "a[i][j]" is
+                            // accepted but "a[i]" falls through to null.
+                            if (matchedCount == this.jaggedDimensionCount)
+                            {
+                                accessText = accessText + code.Substring(index, 1 + end - index);
+
+                                if (ArrayElementType != null)
+                                {
+                                    referenceKind = _g179.ArrayObjectType;
+                                    return ArrayElementType;
+                                }
+
+                                return null;
+                            }
+                        }
+                    }
+                }
+            }
+            else if (HasOriginalIndexer)
+            {
+                if (originalIndexerType == null)
+                    return null;
+
+                if (position < code.Length && _g1668._g1723(code, position) == '[')
+                {
+                    int index = code.IndexOf('[', position);
+                    int end = _g132._g137(code, index);
+                    if (end > -1)
+                    {
+                        // The slice starts at position, not at index, so any whitespace between
+                        // the name and '[' is kept in accessText.
+                        accessText = accessText + code.Substring(position, 1 + end - position);
+                        position = end + 1;
+                        referenceKind = _g179._g1845;
+                        return originalIndexerType;
+                    }
+                }
+            }
+            else if (typeArgumentIndexerType != null && position < code.Length && _g1668._g1723(code, position) == '[')
+            {
+                int index = code.IndexOf('[', position);
+                if (_g1668._g1723(code, index + 1) != ']')
+                {
+                    int end = _g132._g137(code, index);
+                    if (end > -1)
+                    {
+                        accessText = accessText + code.Substring(position, 1 + end - position);
+                        position = end + 1;
+
+                        referenceKind = _g179.NonGenericTypeWithIndexer;
+                        return this.typeArgumentIndexerType;
+                    }
+                }
+            }
+
+            return null;
+        }
+
+        /// <summary>
+        /// This translates access to a C++ container type indexer into the emulated C# style.
+        /// </summary>
+        public static void ConvertAccess(MemberTypeObject memberType, ref string code, ref int start, ref int end, bool suppressAssignmentRewrite, bool isIndirection)
+        {
+            bool isQuoted = _g1830._g1869(code, start, end);
+            if (isQuoted)
+            {
+                //want to get to the outside of the quotes
+                end = end + 1;
+                start = start - 1;
+            }
+
+            try
+            {
+                string name = code.Substring(start, end - start);
+
+                if (!isIndirection)
+                {
+                    if (AppCore._g68)
+                        return;
+
+                    int indexStart, indexEnd;
+                    // The expression inside this name's subscript is converted first. If that
+                    // rewrite moved the name, the offsets are stale and the method stops, after
+                    // pointing start and end at the name's new position when it can be found.
+                    if (_g873._g898(code, start, end, out indexStart, out indexEnd))
+                    {
+                        int afterIndexEnd = indexEnd + 1;
+                        ConvertAccess(memberType, ref code, ref indexStart, ref afterIndexEnd, false, false);
+
+                        int newIndex = _g1668._g1710(code, name, start, true);
+
+                        if (newIndex != start)
+                        {
+                            if (newIndex > -1)
+                            {
+                                start = newIndex;
+                                end = (start + name.Length);
+                            }
+
+                            return;
+                        }
+                    }
+                }
+
+                bool doResolve = true;
+                // The first pass handles the variable itself. Each later pass consumes one
+                // subscript through GetIndexedElementType and continues with the element type, so
+                // "v[i][j]" is processed level by level until no indexable type or no subscript
+                // remains.
+                while (doResolve || memberType.HasOriginalIndexer
+                                 || memberType.typeArgumentIndexerType != null
+                                 || memberType.ArrayDimensions.Length > 0)
+                {
+                    if (!doResolve)
+                    {
+                        _g179 referenceKind;
+                        memberType = memberType.GetIndexedElementType(ref code, ref name, ref end, out referenceKind);
+                        if (memberType == null)
+                        {
+                            return;
+                        }
+                    }
+                    else
+                        doResolve = false;
+
+                    if (isIndirection)
+                    {
+                        if (!memberType.IsPointer)
+                        {
+                            if (memberType.UsesIndirection)
+                            {
+                                _g1415._g1425(ref code, name, memberType.TypeName, "indirection", false, ref start, ref end);
+                            }
+
+                            if (memberType.UsesDereference)
+                            {
+                                _g1415._g1424(ref code, memberType.TypeName, "dereference", end);
+                            }
+                        }
+                    }
+                    else
+                    {
+                        // Single-dimension arrays and char pointers get this rewrite. Rectangular
+                        // arrays ("[,]") do not.
+                        if ((memberType.ArrayDimensions.Length > 0 && !memberType.isMultiDimensionalArray) || memberType.IsCharPointer)
+                        {
+                            _g1415._g1428(ref code, name, ref start, ref end);
+                        }
+
+                        AdjustVariableUsage(ref code, memberType, name, ref start, ref end);
+
+                        memberType.scopeAndIndexing.Copyright_LorriVik_g2496(ref code, ref start, ref end);
+
+                        if (memberType.ArrayDimensions.Length > 0)
+                        {
+                            // At the end of the code, continue lets the next pass find no
+                            // subscript and return null, which ends the loop.
+                            if (end >= code.Length)
+                                continue;
+
+                            if (_g792.Copyright_LorriVik_g836(ref code, name, start, end))
+                                return;
+
+                            if (_g1415._g1417(ref code, name, memberType.TypeName, start))
+                                return;
+
+                            // Arrays skip the per-category rewrites below and go straight on to
+                            // the next subscript.
+                            continue;
+                        }
+
+                        _g1215 matchedHandler;
+                        // When a registered type handler matches, it owns the rewrite and none of
+                        // the category conversions below run.
+                        if (memberType.typeHandlers != null && Copyright_LorriVik_g1241._g1255(ref code, memberType.typeHandlers, name, ref start, ref end, out matchedHandler))
+                            return;
+
+                        // The category checks are exclusive apart from the numeric or enum casts,
+                        // so the first matching category decides the rewrite.
+                        if (memberType.isNumeric)
+                        {
+                            if (memberType.needsIntCast)
+                            {
+                                AddShiftOperandIntCast(ref code, ref start, ref end);
+                            }
+                            AddNumericOperandCast(ref code, memberType.TypeName, ref start, ref end);
+                        }
+                        else if (memberType.IsEnum)
+                            AddEnumIndexCast(ref code, name, ref start, ref end);
+
+                        if (memberType.isString || memberType.IsCharPointer)
+                        {
+                            ConvertStringUsage(ref code, memberType.isString, memberType.IsCharPointer, memberType.IsPointer, suppressAssignmentRewrite, name, ref start, ref end);
+                        }
+                        else if (memberType.isComplex)
+                        {
+                            _g792._g808(ref code, name, ref start, ref end);
+                        }
+                        else if (memberType.isObject)
+                        {
+                            _g792._g795(ref code, ref end);
+                        }
+                        else if (memberType.isSystemType)
+                        {
+                            _g792.Copyright_LorriVik_g796(ref code, ref end);
+                        }
+                        else if (memberType.isVector)
+                        {
+                            _g792._g822(ref code, name, memberType.GenericArguments, ref start, ref end);
+                        }
+                        else if (memberType.isLinkedListOrDeque)
+                        {
+                            _g792.Copyright_LorriVik_g826(ref code, name, memberType.GenericArguments, ref start, ref end);
+                        }
+                        else if (memberType.isQueue)
+                        {
+                            _g792._g825(ref code, memberType.GenericArguments, ref start, ref end);
+                        }
+                        else if (memberType.isStack)
+                        {
+                            _g792._g823(ref code, memberType.GenericArguments, ref start, ref end);
+                        }
+                        else if (memberType.isMap)
+                        {
+                            _g792._g828(ref code, name, ref start, ref end);
+                        }
+                        else if (memberType.isSet)
+                        {
+                            _g792._g827(ref code, name, ref start, ref end);
+                        }
+                        else if (memberType.isContainerIterator || memberType.isCharEnumerator)
+                        {
+                            _g792._g837(ref code, name, memberType.isCharEnumerator, memberType.isMapIterator, ref start, ref end);
+
+                            if (memberType.elementType != null)
+                            {
+                                // When the iterator is followed by ".Current", the element
+                                // conversion is applied to the text after ".Current", so
+                                // comparisons and casts act on the element value rather than on
+                                // the iterator.
+                                if (end < code.Length && _g1668._g1684(code, end, ".Current", false, true))
+                                {
+                                    int currentEnd = end + ".Current".Length;
+                                    MemberTypeObject.ConvertAccess(memberType.elementType, ref code, ref start, ref currentEnd, suppressAssignmentRewrite, isIndirection);
+                                }
+                                else
+                                    MemberTypeObject.ConvertAccess(memberType.elementType, ref code, ref start, ref end, suppressAssignmentRewrite, isIndirection);
+                            }
+                        }
+                        else if (memberType.isException)
+                        {
+                            _g792._g824(ref code, end);
+                        }
+                        else if (memberType.isTuple)
+                        {
+                            _g792.Copyright_LorriVik_g801(ref code, name, memberType.GenericArguments, ref start, ref end);
+                        }
+                        else if (memberType.isGenericValueContainer)
+                        {
+                            _g792._g803(ref code, name, memberType.defaultTypeArgumentValue, ref start, ref end);
+                        }
+                        else if (memberType.IsSmartPointer)
+                        {
+                            _g1415._g1422(ref code, end);
+                        }
+                    }
+                }
+            }
+            finally
+            {
+                if (isQuoted)
+                {
+                    start = start + 1;
+                    end = end - 1;
+                }
+            }
+        }
+
+        private static void AdjustVariableUsage(ref string code, MemberTypeObject memberType, string name, ref int start, ref int end)
+        {
+            _g1830._g1879(ref code, name);
+
+            if (memberType.isArray)
+            {
+                // Spacing "]=" as "] =" lets the array helpers below match an assignment after a
+                // subscript.
+                code = _g1668.Copyright_LorriVik_g1701(code, "]=", "] =", true, true);
+            }
+            if (memberType.isArray)
+            {
+                _g734._g735(ref code, name, ref start, ref end);
+            }
+
+            bool arrayedInitialization = false;
+            // Only pointers, strings and arrays are checked for an initializer that becomes an
+            // array.
+            if (memberType.IsPointer || memberType.isString || memberType.isArray)
+            {
+                arrayedInitialization = _g734._g737(ref code, name, memberType.isString || memberType.isArray, ref start, ref end);
+            }
+            if (memberType.isArray)
+            {
+                _g734._g743(ref code, name, ref start, ref end);
+            }
+
+            if (!memberType.isString && !memberType.isArray && !memberType.isReference && !memberType.IsCharPointer)
+            {
+                // Pointers are rewritten here only when they were initialized as an array or when
+                // the name is "this" or "base".
+                if (arrayedInitialization || !memberType.IsPointer || name == "this" || name == "base")
+                {
+                    if (Options.Copyright_LorriVik_g691._g709)
+                    {
+                        // The statement must begin with "name=" and have nothing but whitespace
+                        // before the name.
+                        if (string.IsNullOrWhiteSpace(code.Substring(0, start)) && _g1668._g1684(Copyright_LorriVik_g1636._g1640(code), 0, name + "=", false, true))
+                        {
+                            _g1415._g1423(ref code, name, memberType.TypeKind, memberType.IsPointer, memberType.TypeName, memberType.GenericArguments, arrayedInitialization);
+                        }
+                        else if (code.Substring(0, start).Trim() == Copyright_LorriVik_g956.Copyright_LorriVik_g996 && _g1668._g1723(code, end) == ';')
+                        {
+                            _g1415.Copyright_LorriVik_g1426(ref code, name, memberType, ref start, ref end);
+                        }
+                    }
+                }
+            }
+
+            if (memberType.needsReferenceHandling)
+            {
+                _g734._g743(ref code, name, ref start, ref end);
+            }
+        }
+
+        private static void ConvertStringUsage(ref string code, bool isString, bool isCharPointer, bool isPointer, bool suppressAssignmentRewrite, string name, ref int start, ref int end)
+        {
+            if (isCharPointer && !suppressAssignmentRewrite)
+            {
+                ConvertCharPointerArithmetic(ref code, name, start, end);
+            }
+
+            if (isString)
+            {
+                _g792._g829(ref code, name, ref start, ref end);
+
+                if (ConvertStringComparison(ref code, name, start, end))
+                    return;
+            }
+
+            // "s[i] = c" with a single '=' is a character store, which C# strings do not allow.
+            // "==" is a comparison and is left for other handling.
+            if (!isPointer && !suppressAssignmentRewrite && _g1668._g1723(code, end) == '[')
+            {
+                int openIndex = code.IndexOf('[', end);
+                int closeIndex = _g132._g137(code, openIndex);
+                if (closeIndex > -1 && closeIndex + 1 < code.Length && _g1668._g1723(code, closeIndex + 1) == '=')
+                {
+                    int eqIndex = code.IndexOf('=', closeIndex + 1);
+                    if (eqIndex + 1 < code.Length && _g1668._g1723(code, eqIndex + 1) != '=')
+                    {
+                        ConvertCharacterAssignment(ref code, name, openIndex, closeIndex);
+                        return;
+                    }
+                }
+            }
+
+            // Char pointers get this final rewrite unless the character-assignment path above
+            // already returned.
+            if (isCharPointer)
+            {
+                _g1415._g1427(ref code, ref start, ref end);
+            }
+        }
+
+        /// <summary>
+        /// This rewrites a relational operator on a string into an ordinal comparison. For example,
+        /// "s &lt; t" becomes "string.CompareOrdinal(s, t) &lt; 0". It returns true when the
+        /// operator was recognised, even if the operand was null and the code was left as it was.
+        /// </summary>
+        private static bool ConvertStringComparison(ref string code, string name, int start, int end)
+        {
+            if (end < code.Length)
+            {
+                // When the text before the name ends with ')', the expression is not rewritten.
+                if (code.Substring(0, start).EndsWith(')'))
+                {
+                    return false;
+                }
+                string comparisonType = "";
+                char currentChar = _g1668._g1723(code, end);
+                if (currentChar == '<')
+                {
+                    // "<<" and ">>" are shift or stream operators, not comparisons.
+                    if (_g1668._g1684(code, end, "<<", true, true))
+                    {
+                        return false;
+                    }
+                    code = _g1668.Copyright_LorriVik_g1701(code, name + "<", name + " <", false, true);
+                    if (end < code.Length && _g1668._g1684(code, end, "<=", true, true))
+                    {
+                        comparisonType = "<=";
+                    }
+                    else
+                    {
+                        comparisonType = "<";
+                    }
+                }
+                else if (currentChar == '>')
+                {
+                    if (_g1668._g1684(code, end, ">>", true, true))
+                    {
+                        return false;
+                    }
+                    char beforeChar;
+                    if (start > 0)
+                    {
+                        beforeChar = _g1668._g1725(code, start - 1);
+                    }
+                    else
+                    {
+                        beforeChar = '\0';
+                    }
+                    // A '>' after '<' or ',' closes a generic argument list rather than comparing.
+                    if (beforeChar != '<' && beforeChar != ',')
+                    {
+                        code = _g1668.Copyright_LorriVik_g1701(code, name + ">", name + " >", false, true);
+                        if (end < code.Length && _g1668._g1684(code, end, ">=", true, true))
+                        {
+                            comparisonType = ">=";
+                        }
+                        else
+                        {
+                            comparisonType = ">";
+                        }
+                    }
+                }
+                if (comparisonType.Length > 0)
+                {
+                    if (start > 0)
+                    {
+                        char charToCheck = _g1668._g1725(code, start - 1);
+                        // When a unary or arithmetic operator comes right before the name, the
+                        // string is only part of a larger operand, so wrapping it alone would
+                        // change the meaning.
+                        if (precedingOperatorChars.Contains(charToCheck))
+                        {
+                            return false;
+                        }
+                    }
+                    // The Replace above put one space after the name, so the operator starts at
+                    // end + 1. For "s <t", the space is inserted at end + 1 + 1.
+                    int afterComparisonTypeSpot = end + 1 + comparisonType.Length;
+                    if (code[afterComparisonTypeSpot] != ' ')
+                    {
+                        code = code.Insert(afterComparisonTypeSpot, " ");
+                    }
+
+                    int spot = Copyright_LorriVik_g1636._g1647(code, comparisonType, end);
+                    string possibleComparisonVariable = _g1830._g1895(code, spot + comparisonType.Length - 1, _g1828.None);
+
+                    // A comparison with null stays a plain reference comparison.
+                    if (possibleComparisonVariable.Trim() != "null")
+                    {
+                        int endOfVariablePos = Copyright_LorriVik_g1636._g1647(code, possibleComparisonVariable, spot) + possibleComparisonVariable.Length;
+                        code = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(code, start, endOfVariablePos - start, "string.CompareOrdinal(" + name + ", " + possibleComparisonVariable.Trim() + ") " + comparisonType + " 0");
+                    }
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// An enum used as a subscript needs an int cast. This covers a name that directly follows
+        /// '[' or that follows ',' and directly precedes ']'. For example, "a[e]" becomes
+        /// "a[(int)e]".
+        /// </summary>
+        private static void AddEnumIndexCast(ref string code, string name, ref int start, ref int end)
+        {
+            bool result = false;
+            if (start > 0)
+            {
+                if (_g1668._g1725(code, start - 1) == '[')
+                {
+                    result = true;
+                }
+                else if (_g1668._g1725(code, start - 1) == ',' && end < code.Length && _g1668._g1723(code, end) == ']')
+                {
+                    result = true;
+                }
+            }
+
+            if (result)
+            {
+                code = code.Insert(start, "(int)");
+                // The name is looked up again after the insert, because it shifted by five
+                // characters.
+                start = _g1668._g1710(code, name, start, true);
+                end = start + name.Length;
+            }
+        }
+
+        private static void AddShiftOperandIntCast(ref string code, ref int start, ref int end)
+        {
+            // Fewer than three characters before the name cannot hold an operand plus a
+            // two-character shift operator.
+            if (start < 3)
+                return;
+
+            string ss = code.Substring(0, start).TrimEnd();
+            // C# needs an int shift count, so long, unsigned long and unsigned int variables used
+            // after "<<" or ">>" get an (int) cast. For example, "x << n" becomes "x << (int)n".
+            if (Copyright_LorriVik_g1636._g1645(ss, "<<") || Copyright_LorriVik_g1636._g1645(ss, ">>"))
+            {
+                code = code.Insert(start, "(int)");
+                start = start + "(int)".Length;
+                end = end + "(int)".Length;
+            }
+        }
+
+        /// <summary>
+        /// Emulates char-pointer arithmetic on a C# string.
+        /// </summary>
+        private static void ConvertCharPointerArithmetic(ref string code, string name, int start, int end)
+        {
+            string statement = Copyright_LorriVik_g1636._g1640(code);
+
+            // Writing 0 at index 0 sets the string to a constant. Writing 0 at index n truncates
+            // it, so "p[n]=0;" becomes "p = p.Substring(0, n);".
+            if (Copyright_LorriVik_g1636._g1645(statement.TrimEnd(';'), "]=0"))
+            {
+                if (statement.TrimEnd(';') == name + "[0]=0")
+                {
+                    code = _g1668._g1679(code) + name + " = " + _g1140._g1183 + ";";
+                    return;
+                }
+                else
+                {
+                    int lastClosingBracketLoc = code.LastIndexOf(']');
+                    int OpeningBracketLoc = _g132._g138(code, lastClosingBracketLoc);
+                    if (OpeningBracketLoc > -1 && statement == name + Copyright_LorriVik_g1636._g1640(code.Substring(OpeningBracketLoc)))
+                    {
+                        string arraySubscriptString = _g132._g134(code, OpeningBracketLoc, lastClosingBracketLoc);
+
+                        code = _g1668._g1679(code) + name + " = " + name + ".Substring(0, " + arraySubscriptString + ");";
+                        return;
+                    }
+                }
+            }
+
+            code = _g1668._g1703(code, name + "+", name + " +", true, true);
+
+            // "p++;" and "++p;" both become "p = p + 1;", which the pointer-addition step below
+            // can turn into a Substring call.
+            if (Copyright_LorriVik_g1636._g1640(code) == name + "++;")
+            {
+                code = _g1668._g1679(code) + name + " = " + name + " + 1;";
+            }
+            else if (Copyright_LorriVik_g1636._g1640(code) == "++" + name + ";")
+            {
+                code = _g1668._g1679(code) + name + " = " + name + " + 1;";
+            }
+
+            if (Copyright_LorriVik_g1636._g1643(Copyright_LorriVik_g1636._g1640(code), name + "+="))
+            {
+                code = _g1668.Copyright_LorriVik_g1701(code, "+=", "= " + name + " +", false, true);
+            }
+
+            //Just in case it is a pointer we need to deal with like an array, add a substring instead:
+            if (end < code.Length && _g1668._g1723(code, end) == '+')
+            {
+                int addPosition = code.IndexOf('+', end) + 1;
+                // "++" and "+=" are not pointer additions.
+                if (code[addPosition] != '+' && code[addPosition] != '=')
+                {
+                    if (code[addPosition] != ' ')
+                    {
+                        code = code.Insert(addPosition, " ");
+                    }
+                    string stringVariableToAdd = _g1830._g1895(code, addPosition, _g1828.None);
+                    // Only an integer literal or a numeric variable counts as an offset. "p + 3"
+                    // becomes "p.Substring(3)", and any Convert.ToString wrapper around the result
+                    // is removed because it already yields a string.
+                    if (_g1333.Copyright_LorriVik_g1336(stringVariableToAdd) ||
+                        (_g1069._g1074(stringVariableToAdd) && _g2090._g2144(_g2090._g1770(stringVariableToAdd, false))))
+                    {
+                        int postAdditionPosition = Copyright_LorriVik_g1636._g1647(code, stringVariableToAdd, addPosition) + stringVariableToAdd.Length;
+                        string substringStatement = name + ".Substring(" + stringVariableToAdd.Trim() + ")";
+                        code = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(code, start, postAdditionPosition - start, substringStatement);
+                        code = _g1668._g1703(code, "Convert.ToString(" + substringStatement + ")", substringStatement, true, true);
+                        code = _g1668._g1703(code, "System.Convert.ToString(" + substringStatement + ")", substringStatement, true, true);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Runs only when the statement begins with "name[". For example, "s[i] = c;" becomes "s =
+        /// &lt;helper&gt;.ChangeCharacter(s, i, c);", and the string helper is marked as required
+        /// so that it is emitted.
+        /// </summary>
+        private static void ConvertCharacterAssignment(ref string code, string name, int openIndex, int closeIndex)
+        {
+            if (_g1668._g1684(code, 0, name + "[", true, true))
+            {
+                int eqIndex = code.IndexOf('=', closeIndex);
+                string rightSideOfAssignment = code.Substring(eqIndex + 1).Trim().TrimEnd(';');
+                string firstIndex = _g132._g133(code, openIndex);
+                string changedText = HelperClasses.StringFunctionsClassName + "." + "ChangeCharacter" + "(" + name + ", " + firstIndex + ", " + rightSideOfAssignment + ");";
+
+                code = _g1668._g1679(code) + name + " = " + changedText;
+
+                Copyright_LorriVik_g2316.Copyright_LorriVik_g2326(_g2315.StringFunctionsHelper);
+            }
+        }
+
+        /// <summary>
+        /// After an operator that follows a numeric variable, the next recognised word is cast to
+        /// this variable's type. "&amp;&amp;" and "||" are excluded because they are logical
+        /// operators. A word that needs grouping is wrapped as "(T)(word)". For example, "x + y"
+        /// with x of type long gives "x + (long)y".
+        /// </summary>
+        private static void AddNumericOperandCast(ref string code, string typeName, ref int start, ref int end)
+        {
+            if (end < code.Length)
+            {
+                char nextChar = _g1668._g1723(code, end);
+                if (_g507._g508.Contains(nextChar))
+                {
+                    int opPos = code.IndexOf(nextChar, end);
+                    if (opPos + 1 < code.Length)
+                    {
+                        if (nextChar == '&' && code[opPos + 1] == '&')
+                        {
+                            return;
+                        }
+                        if (nextChar == '|' && code[opPos + 1] == '|')
+                        {
+                            return;
+                        }
+                        string outputNextWord = _g1830._g1895(code, opPos, _g1828.None).Trim();
+                        if (_g2538._g2508.Copyright_LorriVik_g1821(outputNextWord))
+                        {
+                            int nextWordPos = Copyright_LorriVik_g1636._g1647(code, outputNextWord, opPos + 1);
+                            if (_g1830.Copyright_LorriVik_g1906(outputNextWord))
+                            {
+                                code = code.Insert(nextWordPos + outputNextWord.Length, ")");
+                                code = code.Insert(nextWordPos, "(" + typeName + ")(");
+                                return;
+                            }
+                            code = code.Insert(nextWordPos, "(" + typeName + ")");
+                        }
+                    }
+                }
+            }
+        }
+
+        private static readonly char[] precedingOperatorChars = { '+', '-', '!', '~', '*', '/', '%' };
+    }
+}

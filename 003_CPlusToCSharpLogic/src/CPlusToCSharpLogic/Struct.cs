@@ -1,0 +1,576 @@
+using CustomExtensions;
+using static CSharpSyntaxCopyright_LorriVik_g.CustomRegexes;
+
+namespace CPlusToCSharpLogic;
+
+/// <summary>
+/// Describes one converted structure instance: its type and instance names, members, accessor and
+/// enumerator state, and the scope flags that decide how uses of its fields are rewritten in the
+/// code text.
+/// </summary>
+internal sealed class Struct
+{
+    internal IReadOnlyList<Copyright_LorriVik_g2501> Members { get; private set; }
+    internal bool HasComparator { get; }
+    internal bool HasEqualityComparer { get; }
+    internal bool HasHashCode { get; }
+    public string Context { get; }
+    internal List<string> ParentNames { get; private set; } = [];
+    internal _g323 Definition { get; }
+    internal bool IsResolved { get; private set; }
+    internal bool IsDeferred { get; private set; }
+    internal bool IsStatic { get; private set; }
+    internal bool IsGlobal { get; private set; }
+    internal _g2420 Accessor { get; private set; }
+    internal string TypeName { get; private set; }
+    internal string InstanceName { get; private set; }
+    internal int NestingLevel { get; private set; }
+    internal _g2537 EnumeratorKind { get; private set; }
+    internal string EnumeratorBody { get; private set; }
+
+    internal Struct(string declaration, string typeName,
+        string instanceName, bool isStatic, bool isGlobal, bool isReference, int pointerDepth, int arrayDepth,
+        IReadOnlyList<Copyright_LorriVik_g2501> members, bool modifyAccessor, bool hasAccessor, bool isConst, string macroBody, string macroName,
+        string macroCall, _g505 macroInfo, bool accessorOption1, bool accessorOption2, _g2537 enumeratorKind,
+        string enumeratorBody, bool hasComparator, bool hasEqualityComparer, bool hasHashCode)
+    {
+        Members = members;
+        _g1060 macroBodyTranslation = new(macroBody,
+            macroName);
+
+        Definition = new(declaration, hasAccessor, false, isConst,
+            pointerDepth, arrayDepth, false, isReference, macroBodyTranslation.Copyright_LorriVik_g1066);
+
+        Context = Copyright_LorriVik_g31._g34.Trim();
+
+        IsStatic = isStatic;
+        IsGlobal = isGlobal;
+        NestingLevel = _g2507._g2508._g1463;
+
+        TypeName = typeName;
+        InstanceName = instanceName;
+
+        EnumeratorKind = enumeratorKind;
+        EnumeratorBody = enumeratorBody;
+        HasComparator = hasComparator;
+        HasEqualityComparer = hasEqualityComparer;
+        HasHashCode = hasHashCode;
+
+        // An accessor is built when one is requested, or when the definition flag is set and a
+        // macro body exists; with an empty macro body and no request, Accessor stays null and
+        // HasAccessor is false.
+        if (hasAccessor || Definition._g327 && macroBody.Length > 0)
+        {
+            Accessor = new(macroBody, accessorOption1, accessorOption2,
+                macroInfo, modifyAccessor, macroName, macroCall);
+        }
+    }
+
+    internal Struct Clone
+    {
+        get
+        {
+            // MemberwiseClone alone would leave the clone sharing the Members and ParentNames
+            // lists, so a parent name added to a nested clone would also show up on the parent;
+            // both lists are rebuilt here.
+            Struct lClass = (Struct)MemberwiseClone();
+            lClass.Members = _g163._g164(Members, c => c._g164);
+            lClass.ParentNames = _g163._g164(ParentNames, null);
+            return lClass;
+        }
+    }
+
+    internal bool HasAccessor =>
+        Accessor is not null;
+
+    internal void MarkResolved()
+    {
+        IsResolved = true;
+        // Resolving clears the deferred flag, so a struct is never both resolved and deferred
+        // after this call.
+        IsDeferred = false;
+    }
+
+    internal void MarkDeferred()
+    {
+        IsDeferred = true;
+    }
+
+    internal static Struct CreateNested(Struct parent, string typeName,
+        int nestingLevel, string instanceName,
+        string parentName, bool isStatic, bool isGlobal)
+    {
+        Struct clone = parent.Clone;
+        // The parent name is added to the clone's own list, which Clone rebuilt, so the original
+        // struct's ParentNames is left unchanged.
+        clone.ParentNames.Add(parentName);
+        clone.TypeName = typeName;
+        clone.InstanceName = instanceName;
+        clone.NestingLevel = nestingLevel;
+        clone.IsStatic = isStatic;
+        clone.IsGlobal = isGlobal;
+        return clone;
+    }
+
+    /// <summary>
+    /// Resets the enumerator so that ConvertReference no longer swaps the matched pattern for an
+    /// enumerator body.
+    /// </summary>
+    internal void ClearEnumerator()
+    {
+        EnumeratorKind = _g2537.None;
+        EnumeratorBody = "";
+    }
+
+    internal void SetEnumerator(_g2537 enumeratorKind, bool includeReference)
+    {
+        EnumeratorKind = enumeratorKind;
+        EnumeratorBody = Options._g217._g248(Definition._g324, includeReference, Copyright_LorriVik_g186.None);
+    }
+
+    /// <summary>
+    /// True only with an accessor whose first or second flag is set; in accessor-only mode,
+    /// conversion is skipped without them.
+    /// </summary>
+    private bool HasAccessorFlags =>
+        Accessor is not null && (Accessor._g2454 || Accessor._g2455);
+
+    /// <summary>
+    /// Tries to convert the one use at cursor in global scope. It first tries a field reference and
+    /// then a pointer use, and returns true as soon as either changes the code.
+    /// </summary>
+    internal bool ConvertGlobalUsage(ref string code, ref int cursor,
+        string variableName, bool checkScope,
+        IReadOnlyDictionary<string, List<int>> keywordLocations, bool accessorOnly)
+    {
+        if (Definition.Copyright_LorriVik_g326)
+            return false;
+
+        if (TypeName.Length > 0)
+        {
+            // In accessor-only mode, a struct without accessor flags has nothing to rewrite, so
+            // the match is not even searched for.
+            if (accessorOnly && !HasAccessorFlags)
+                return false;
+
+            if (_g1184.Copyright_LorriVik_g1196(code, Definition._g324, cursor, _g183.Global,
+                InstanceName, NestingLevel, ParentNames, out string baseReference,
+                out int referenceStart, out int referenceEnd, out string keywords, true, variableName, Definition, checkScope, Copyright_LorriVik_g181.UserCode, Members, IsResolved, IsDeferred, false, false))
+            {
+                if (Definition._g328)
+                {
+                    Copyright_LorriVik_g461._g465(ref code, ref baseReference,
+                        Definition._g324, InstanceName, ref referenceEnd, ref cursor);
+                }
+
+                if (ConvertReference(ref code, Definition._g324, accessorOnly, baseReference, keywords,
+                    keywordLocations, ref referenceStart, ref cursor, ref referenceEnd))
+                {
+                    return true;
+                }
+            }
+
+            if (ConvertPointerUsage(ref code, variableName, _g183.Global, checkScope,
+                ref cursor))
+            {
+                return true;
+            }
+        }
+
+        return false;
+    }
+
+    /// <summary>
+    /// The "= &amp;instance.pattern" form has "= &amp;" replaced with "= ", because no address-of
+    /// is taken here.
+    /// </summary>
+    private bool ConvertPointerUsage(ref string code, string variableName, _g183 scope, bool checkScope,
+        ref int cursor)
+    {
+        if (!Definition._g327)
+        {
+            // check for a pointer to the struct instance/variable
+            int baseClassReferenceStart = _g1668._g1707(code, "= &" + InstanceName + "." +
+                Definition._g324, 0, true);
+            if (baseClassReferenceStart > -1)
+            {
+                code = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(code, baseClassReferenceStart, "= &".Length, "= ");
+            }
+
+            if (_g1184._g1197(code, Definition._g324, cursor, scope, Definition._g328,
+                InstanceName, NestingLevel, ParentNames, out string baseReference,
+                out int referenceStart, out int referenceEnd, true, variableName, checkScope, Copyright_LorriVik_g181.UserCode, false))
+            {
+                // When the reference sits right after ')' and that ')' itself follows another ')',
+                // the text from the comma index up to and including the inner ')' is removed. The
+                // cursor is moved back by the same length so it still points at the same
+                // character.
+                if (referenceStart - 1 > 0 && _g1668._g1725(code, referenceStart - 1) == ')')
+                {
+                    int doubleParenthesesIndex = code.LastIndexOf(')', cursor - 1);
+
+                    if (doubleParenthesesIndex - 1 > 0 && _g1668._g1725(code, doubleParenthesesIndex - 1) == ')')
+                    {
+                        int commaIndex = _g132._g138(code, doubleParenthesesIndex);
+                        if (commaIndex > -1)
+                        {
+                            // The count includes both ends. For example, a comma at 10 and ')' at
+                            // 14 gives 1 + 14 - 10 = 5 characters.
+                            int commaRemoveLength = 1 + doubleParenthesesIndex - commaIndex;
+                            code = code.Remove(commaIndex, commaRemoveLength);
+                            cursor -= commaRemoveLength;
+                        }
+                    }
+                }
+
+                return true;
+            }
+        }
+
+        return false;
+    }
+
+    internal void ConvertClassLevel(ref string code, string variableName, bool checkScope,
+        IReadOnlyDictionary<string, List<int>> keywordLocations, bool accessorOnly)
+    {
+        if (Definition.Copyright_LorriVik_g326)
+            return;
+
+        // A quick search for the pattern anywhere in the code skips the whole conversion loop when
+        // the struct is never referenced.
+        if (_g1668._g1707(code, Definition._g324, 0, true) > -1)
+        {
+            ConvertAll(ref code, Definition._g324, _g183.ClassLevel, variableName,
+                checkScope, keywordLocations, accessorOnly);
+        }
+    }
+
+    internal void ConvertScoped(ref string code, string classVariableName, string globalVariableName, bool checkScope,
+        IReadOnlyDictionary<string, List<int>> keywordLocations, bool accessorOnly)
+    {
+        if (Definition.Copyright_LorriVik_g326)
+            return;
+
+        // This definition flag takes priority over the static and global flags: it always converts
+        // at class level with the class variable name, and never reaches the global branches.
+        if (Definition._g328)
+        {
+            if (_g1668._g1707(code, Definition._g324, 0, true) > -1)
+            {
+                ConvertAll(ref code, Definition._g324, _g183.ClassLevel,
+                    classVariableName, checkScope, keywordLocations, accessorOnly);
+            }
+
+            return;
+        }
+
+        if (IsStatic)
+        {
+            if (_g1668._g1707(code, Definition._g324, 0, true) > -1)
+            {
+                ConvertAll(ref code, Definition._g324, _g183.Global, globalVariableName,
+                    checkScope, keywordLocations, accessorOnly);
+            }
+        }
+        else if (IsGlobal)
+        {
+            if (_g1668._g1707(code, Definition._g324, 0, true) > -1)
+            {
+                ConvertAll(ref code, Definition._g324, _g183.Global,
+                    globalVariableName, checkScope, keywordLocations, accessorOnly);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Converts every match of searchPattern. Each search resumes one past the last match index,
+    /// which ConvertReference moves past its own edits, so the loop keeps making progress.
+    /// </summary>
+    private void ConvertAll(ref string code, string searchPattern, _g183 scope, string variableName, bool checkScope,
+        IReadOnlyDictionary<string, List<int>> keywordLocations, bool accessorOnly)
+    {
+        if (accessorOnly && !HasAccessorFlags)
+            return;
+
+        int searchStart = -1;
+
+        while ((searchStart = _g1668._g1707(code, searchPattern, searchStart + 1, true)) > -1)
+        {
+            // Checked on each match so that a long loop can stop early while the code is only
+            // partly converted.
+            if (AppCore._g68)
+                return;
+
+            if (_g1184.Copyright_LorriVik_g1196(code, searchPattern, searchStart, scope, InstanceName,
+                NestingLevel, ParentNames, out string baseReference,
+                out int referenceStart, out int referenceEnd, out string keywords, false, variableName, Definition, checkScope, Copyright_LorriVik_g181.UserCode, Members, IsResolved, IsDeferred, false, false))
+            {
+                ConvertReference(ref code, searchPattern, accessorOnly, baseReference, keywords,
+                    keywordLocations, ref referenceStart, ref searchStart, ref referenceEnd);
+            }
+        }
+
+        // Pointer references are handled after all field references have been converted.
+        ConvertPointerReferences(ref code, variableName, scope, checkScope);
+    }
+
+    private void ConvertPointerReferences(ref string code, string variableName, _g183 scope, bool checkScope)
+    {
+        if (!Definition._g327)
+        {
+            // check for a pointer to the struct instance/variable
+            int nestingLevelReferenceStart = _g1668._g1707(code, "= &" + InstanceName + "." +
+                Definition._g324, 0, true);
+            if (nestingLevelReferenceStart > -1)
+            {
+                code = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(code, nestingLevelReferenceStart, "= &".Length, "= ");
+            }
+
+            int searchStart = -1;
+
+            while ((searchStart = _g1668._g1707(code, Definition._g324, searchStart + 1, true)) > -1)
+            {
+                if (AppCore._g68)
+                    return;
+
+                if (_g1184._g1197(code, Definition._g324, searchStart, scope, Definition._g328,
+                    InstanceName, NestingLevel, ParentNames, out string baseReference,
+                    out int referenceStart, out int referenceEnd, false, variableName, checkScope, Copyright_LorriVik_g181.UserCode, false))
+                {
+                    if (referenceStart - 1 > 0 && _g1668._g1725(code, referenceStart - 1) == ')')
+                    {
+                        int doubleParenthesesIndex = code.LastIndexOf(')', searchStart - 1);
+
+                        if (doubleParenthesesIndex - 1 > 0 && _g1668._g1725(code, doubleParenthesesIndex - 1) == ')')
+                        {
+                            int commaIndex = _g132._g138(code, doubleParenthesesIndex);
+                            if (commaIndex > -1)
+                            {
+                                int commaRemoveLength = 1 + doubleParenthesesIndex - commaIndex;
+                                code = code.Remove(commaIndex, commaRemoveLength);
+                                searchStart -= commaRemoveLength;
+                                // After the removal, both indexes are moved back by the removed
+                                // length so the next search resumes at the same logical position.
+                                referenceStart -= commaRemoveLength;
+                            }
+                        }
+                    }
+                }
+            }
+        }
+    }
+
+    private bool ConvertReference(ref string code, string searchPattern, bool accessorOnly, string baseReference, string keywords,
+        IReadOnlyDictionary<string, List<int>> keywordLocations, ref int referenceStart, ref int instanceIndex, ref int referenceEnd)
+    {
+        _g2420? accessor;
+
+        if (Accessor is not null)
+        {
+            // The keywords are computed here only when none were passed in and the members hold
+            // something to match against.
+            if (Definition._g325 && keywords.Length == 0 && Definition._g330 > 0)
+            {
+                keywords = _g1042._g1045(code, instanceIndex, referenceEnd, Members);
+            }
+
+            string newClassMacroBodyTranslation = Accessor.Copyright_LorriVik_g316;
+            string newClassTypesEndParentheses = Accessor._g2462;
+            string newClassControlFunctionPrefix = Accessor._g338;
+
+            // When the keywords change the accessor parts, a new accessor is built for this use
+            // only, and the struct's own Accessor stays unchanged.
+            if (_g1042.Copyright_LorriVik_g1046(keywords, Accessor._g2460, baseReference, ref newClassMacroBodyTranslation, ref newClassTypesEndParentheses,
+                ref newClassControlFunctionPrefix, false))
+            {
+                _g505 macroInfo = _g2538._g2508._g779(newClassMacroBodyTranslation);
+                accessor = new(newClassMacroBodyTranslation, false, false,
+                    macroInfo, false, newClassTypesEndParentheses, newClassControlFunctionPrefix);
+            }
+            else
+            {
+                accessor = Accessor;
+            }
+        }
+        else
+        {
+            accessor = null;
+        }
+
+        if (accessorOnly)
+        {
+            if (accessor is not null)
+            {
+                // The start is recorded before the accessor rewrite so that instanceIndex can be
+                // moved by however much the rewrite grows or shrinks the text in front of it.
+                int extraLength = referenceStart;
+
+                _g2420._g2475(accessor, ref code, ref referenceStart, ref referenceEnd, true, true);
+                instanceIndex += referenceStart - extraLength;
+            }
+
+            // Accessor-only mode always reports success, even with no accessor, so the comparison
+            // and enumerator steps below never run in this mode.
+            return true;
+        }
+
+        if (!Definition._g327)
+        {
+            int comparisonOperatorIndex = _g1830.Copyright_LorriVik_g1871(code, instanceIndex, searchPattern, out keywords);
+            // Without a comparison operator followed by a parenthesised argument, the use is left
+            // unchanged and reported as not converted.
+            if (comparisonOperatorIndex == -1)
+                return false;
+
+            int followingParenthesesIndex = _g132._g137(code, comparisonOperatorIndex);
+            if (followingParenthesesIndex == -1)
+                return false;
+
+            string followingParenthesesArgument = _g132._g134(code, comparisonOperatorIndex, followingParenthesesIndex);
+            if (followingParenthesesArgument.Length > 0)
+            {
+                string newFollowingParenthesesArgument = _g2413._g2414(followingParenthesesArgument, Members, baseReference, keywords,
+                    keywordLocations, Definition._g324);
+                code = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(code, comparisonOperatorIndex + 1, followingParenthesesIndex - comparisonOperatorIndex - 1,
+                    newFollowingParenthesesArgument);
+
+                // The argument is rewritten in place, which moves its closing parenthesis.
+                // referenceEnd is shifted by the same distance so it still marks the end of the
+                // reference.
+                int followingParenthesesIndexBackup = followingParenthesesIndex;
+                followingParenthesesIndex = _g132._g137(code, comparisonOperatorIndex);
+
+                if (followingParenthesesIndex < followingParenthesesIndexBackup)
+                {
+                    referenceEnd -= followingParenthesesIndexBackup - followingParenthesesIndex;
+                }
+                else if (followingParenthesesIndex > followingParenthesesIndexBackup)
+                {
+                    referenceEnd += followingParenthesesIndex - followingParenthesesIndexBackup;
+                }
+            }
+        }
+
+        // remove any double parentheses
+
+        if (referenceStart > 0 && referenceEnd < code.Length && _g1668._g1685(code, referenceStart - 1, "((", true, true))
+        {
+            // Both "((" just before the start and "))" at the end must match; only then is one
+            // parenthesis removed on each side. The later one is removed first so the earlier
+            // index stays valid.
+            if (_g1668._g1684(code, referenceEnd, "))", true, true))
+            {
+                int extraParenthesesIndex = code.IndexOf(')', referenceEnd);
+                code = code.Remove(extraParenthesesIndex, 1);
+
+                int extraEndParenthesesIndex = code.LastIndexOf('(', referenceStart - 1);
+                code = code.Remove(extraEndParenthesesIndex, 1);
+
+                // All three indexes lie after the removed '(' so each shifts back by one; the ')'
+                // removed lies beyond them.
+                referenceStart--;
+                instanceIndex--;
+                referenceEnd--;
+            }
+        }
+
+        // The accessor is applied only while the pattern is still at instanceIndex, because the
+        // earlier edits may have moved it.
+        if (accessor is not null && instanceIndex < code.Length && _g1668._g1684(code, instanceIndex, searchPattern, false, true))
+        {
+            int extraLength = referenceStart;
+            _g2420._g2475(accessor, ref code, ref referenceStart, ref referenceEnd, true, false);
+            instanceIndex += referenceStart - extraLength;
+        }
+
+        if (instanceIndex < code.Length && _g1668._g1684(code, instanceIndex, searchPattern, false, true))
+        {
+            // get new instance name
+
+            string newInstance = "";
+
+            // When an enumerator body exists, it always replaces the pattern. A qualifying prefix
+            // is added only when there is no base reference and a check on the body or pattern
+            // passes.
+            if (EnumeratorBody.Length > 0)
+            {
+                if (baseReference.Length == 0)
+                {
+                    if (_g2538._g2508._g1778(EnumeratorBody) || _g2538._g2508._g1780(Definition._g324, EnumeratorBody))
+                    {
+                        if (Definition._g328)
+                        {
+                            newInstance = TypeName;
+                        }
+                        else
+                        {
+                            newInstance = Copyright_LorriVik_g956._g1002;
+                        }
+                    }
+                }
+
+                code = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(code, instanceIndex, searchPattern.Length,
+                    EnumeratorBody);
+            }
+            else if (baseReference.Length == 0 && _g2538._g2508._g1779(Definition._g324))
+            {
+                if (Definition._g328)
+                {
+                    newInstance = TypeName;
+                }
+                else
+                {
+                    newInstance = Copyright_LorriVik_g956._g1002;
+                }
+
+            }
+
+            // The inserted prefix and its dot are added to instanceIndex so it goes on pointing at
+            // the converted pattern.
+            if (newInstance.Length > 0)
+            {
+                code = code.Insert(instanceIndex, newInstance +
+                    ".");
+                instanceIndex += (newInstance + ".").Length;
+            }
+        }
+
+        return true;
+    }
+
+    internal void RenameMembers(IReadOnlyList<string> namesBefore, IReadOnlyList<string> namesAfter)
+    {
+        if (Members is null || Members.Count == 0)
+            return;
+
+        // Names are renamed pairwise by index, so the call is ignored when either list is null or
+        // the two lengths differ.
+        if (namesBefore is not null && namesAfter is not null && namesBefore.Count == namesAfter.Count)
+        {
+            for (int j = 0; j < Members.Count; j++)
+            {
+                Members[j]._g2505(namesBefore, namesAfter);
+            }
+        }
+    }
+
+    internal void RenameAccessor(IReadOnlyList<string> namesBefore, IReadOnlyList<string> namesAfter)
+    {
+        if (namesBefore is not null && namesAfter is not null && namesBefore.Count == namesAfter.Count)
+        {
+            for (int j = 0; j < namesBefore.Count; j++)
+            {
+                // Only the first matching name replaces the accessor, and the new accessor drops
+                // the options and flags of the old one.
+                if (Accessor.Copyright_LorriVik_g316 == namesBefore[j])
+                {
+                    _g1830._g1873(namesAfter[j], out string? newMacroBodyTranslation, out string? newClassTypesEndParentheses, out string? newClassControlFunctionPrefix);
+                    Accessor = new(newMacroBodyTranslation, false, false,
+                        _g2538._g2508._g779(newMacroBodyTranslation), false, newClassTypesEndParentheses, newClassControlFunctionPrefix);
+
+                    break;
+                }
+            }
+        }
+    }
+}

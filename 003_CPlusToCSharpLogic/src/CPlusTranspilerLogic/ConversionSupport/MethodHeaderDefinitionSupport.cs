@@ -1,0 +1,2060 @@
+using CPlusTranspilerLogic.ConversionSupport;
+using System.Collections.Generic;
+using System.Text;
+using ElnoTro.GenericStringExtensionMethods;
+using ElnoTro.GenericCharExtensionMethods;
+using CPlusTranspilerLogic.ProgramDBSupport;
+using CPlusTranspilerLogic.SourceFileSupport;
+using ElnoTro.GenericArrayExtensionMethods;
+using ElnoTro.GenericListExtensionMethods;
+using CPlusTranspilerLogic.ConversionMetadataSupport;
+using CPlusTranspilerLogic.PreprocessorSupport;
+
+namespace CPlusTranspilerLogic.ConversionSupport;
+
+internal static class MethodHeaderDefinitionSupport
+{
+	public static void RemoveZeroInitializations(ref string line)
+	{
+		line = _g1668.Copyright_LorriVik_g1701(line, "=0;", ";", false, true);
+		line = _g1668.Copyright_LorriVik_g1701(line, "= 0;", ";", false, true);
+		line = _g1668.Copyright_LorriVik_g1701(line, " ;", ";", false, true);
+	}
+
+	/// <summary>
+	/// Rewrites a C++ function pointer declaration "ret (*name)(params)" into the form "ret
+	/// name(params)". For ordinary variables, it also registers a delegate type and adds a delegate
+	/// variable line after the declaration.
+	/// </summary>
+	public static void ConvertFunctionPointerDeclaration(ref string line, List<string> lines, ref int lineIndex, bool isInsideMethod, bool isParameter, bool isTypeDefinition,
+		string className)
+	{
+		if (Copyright_LorriVik_g1636._g1645(line, "=null;") || Copyright_LorriVik_g1636._g1645(line, "= null;"))
+		{
+			//remove initialization to null
+			int equalsIndex = line.LastIndexOf('=');
+			line = line.Substring(0, equalsIndex).TrimEnd() + ";";
+		}
+
+		bool isTypedef = _g1668._g1684(line, 0, "typedef", true, true);
+		if (isTypedef)
+		{
+			line = _g1668.Copyright_LorriVik_g1701(line, "typedef ", "", false, true);
+		}
+		// closeParen marks the end of the "(*name)" group. Every later edit made before this
+		// position must adjust closeParen to keep it in step.
+		int openParen = _g1668._g1707(line, '(', 0);
+		int closeParen = _g132._g137(line, openParen);
+		string name =
+			_g507.Copyright_LorriVik_g516(line, out int nameIndex);
+		string initialization = "";
+		if (isTypedef == false && isParameter == false && isTypeDefinition == false)
+		{
+			string arrayPart;
+			if (_g1668._g1723(line, nameIndex) == '[')
+			{
+				//array of function pointers
+				int openBracket = line.IndexOf('[', nameIndex);
+				int closeBracket = _g132._g153(line, openBracket);
+				arrayPart = line.Substring(openBracket, 1 + closeBracket - openBracket);
+				line = line.Remove(openBracket, arrayPart.Length);
+				// The array suffix is taken out of the signature and added back only in the
+				// variable initialization, for example "(*fp[3])" becomes "fp[3]" in the delegate
+				// line.
+				closeParen -= arrayPart.Length;
+			}
+			else
+			{
+				arrayPart = "";
+			}
+
+			string originalDeclaration = line
+				.TrimStart();
+			originalDeclaration =
+				originalDeclaration.TrimEnd(new char[]
+				{
+					';',
+					' '
+				});
+			// The declared name becomes "nameDelegate", which turns the signature into a delegate
+			// type. The variable keeps the original name.
+			line = line.Insert(nameIndex, "Delegate");
+			closeParen += "Delegate".Length;
+			string delegateName =
+				name + "Delegate";
+			string enclosingTypeName =
+				_g2507._g2508.Copyright_LorriVik_g1481;
+			string qualifiedDelegateName;
+			string qualifiedName;
+			if (enclosingTypeName.Length > 0)
+			{
+				qualifiedDelegateName = enclosingTypeName + "." +
+				                        delegateName;
+				qualifiedName =
+					enclosingTypeName +
+					"::" + name;
+			}
+			else
+			{
+				qualifiedDelegateName = delegateName;
+				qualifiedName = name;
+			}
+
+			_g2538._g2508.Copyright_LorriVik_g776(delegateName,
+				qualifiedDelegateName, _g505.FunctionPointerType);
+			bool isStatic =
+				_g1668._g1684(line, 0, Copyright_LorriVik_g956._g328, true, true);
+			if (_g78.Copyright_LorriVik_g86 && !isStatic)
+			{
+				initialization = delegateName + " " +
+					name + arrayPart +
+					" = new " + delegateName + "();";
+			}
+			else
+			{
+				initialization =
+					(isStatic ? Copyright_LorriVik_g956._g328 + " " : "") +
+					delegateName + " " + name +
+					arrayPart + ";";
+			}
+
+			// For a static member, the matching out-of-class "T (*Cls::name)(...)" definition is
+			// turned into "ignore" here, because the initialization line replaces it.
+			if (isStatic && Copyright_LorriVik_g1636._g1647(qualifiedName, "::") > -1)
+			{
+				//remove "static" from member delegate declaration
+				originalDeclaration =
+					_g1668._g1703(originalDeclaration, Copyright_LorriVik_g956._g328 + " ", "",
+						false, true);
+				//qualify the name with the enclosing type name
+				originalDeclaration =
+					_g1668._g1703(originalDeclaration,
+						name, qualifiedName, false, true);
+				if (_g904.Copyright_LorriVik_g911(lines,
+					    originalDeclaration, lineIndex, false, true, out int definitionIndex))
+				{
+					//drop the out-of-class definition
+					lines[definitionIndex] = "ignore";
+				}
+			}
+		}
+
+		int parameterOpenParen = line.IndexOf('(', closeParen);
+		int parameterCloseParen = _g132._g137(line, parameterOpenParen);
+		if (line.Length > parameterCloseParen + 1)
+		{
+			// An initializer that follows the parameter list, whether "= f" or "const = f", is
+			// moved into the delegate initialization with any leading '&' removed. If there is no
+			// delegate initialization, it is moved to a separate assignment line instead.
+			if (_g1668._g1723(line, parameterCloseParen + 1) == '=' ||
+			    Copyright_LorriVik_g1636._g1643(Copyright_LorriVik_g1636._g1640(line.Substring(parameterCloseParen + 1)),
+				    Copyright_LorriVik_g956._g964 + "="))
+			{
+				int equalsIndex = line.IndexOf('=', parameterCloseParen);
+				if (initialization.Length > 0)
+				{
+					//move the assigned value into the delegate initialization
+					initialization =
+						initialization.TrimEnd(';') + " = " +
+						line
+							.Substring(equalsIndex + 1)
+							.TrimStart(new char[]
+							{
+								'&',
+								' '
+							});
+				}
+				else
+				{
+					// lineIndex is moved forward to each inserted line, so the caller continues
+					// after everything this method added.
+					lineIndex = lineIndex + 1;
+					lines.Insert(lineIndex, _g1668._g1682 + name + " " +
+					               line.Substring(equalsIndex));
+				}
+
+				line = line.Substring(0, equalsIndex).TrimEnd();
+				line = line + ";";
+			}
+		}
+
+		if (initialization.Length > 0)
+		{
+			//insert initialization after declaration
+			lineIndex = lineIndex + 1;
+			lines.Insert(lineIndex, _g1668._g1682 + initialization);
+		}
+
+		if (_g1668._g1685(line, line.Length - 1, Copyright_LorriVik_g956._g964 + ";", false, true))
+		{
+			_g1257._g1279(Copyright_LorriVik_g346.ConstDelegates);
+			line = line.TrimEnd(new char[]
+			{
+				';',
+				' '
+			});
+			line = line.Substring(0, line.Length - Copyright_LorriVik_g956._g964.Length).TrimEnd();
+			line = line + ";";
+		}
+
+		// Removes the ')' of "(*name)" before the '(' is removed. This order keeps openParen
+		// correct for the edits that follow.
+		line = line.Remove(closeParen, 1);
+
+		int asteriskIndex = line.IndexOf('*', openParen);
+		if (asteriskIndex > -1 &&
+		    asteriskIndex < closeParen)
+		{
+			int modifierLength =
+				asteriskIndex - 1 - openParen;
+			if (modifierLength > 0)
+			{
+				string modifier =
+					line.Substring(openParen + 1, modifierLength).Trim();
+				// A qualifier ending in ':' (as in "Cls::*") or '>' is part of the pointer's
+				// scope, not a modifier, so no note is added for it.
+				if (modifier.Length > 0 &&
+				    !modifier.EndsWith(':') &&
+				    !modifier.EndsWith('>'))
+				{
+					//a modifier precedes the '*', so give a comment
+					_g1257._g1279(Copyright_LorriVik_g346.FunctionPointerContainedUnconvertedModifier);
+				}
+			}
+
+			line = line.Remove(openParen + 1, asteriskIndex - openParen);
+		}
+
+		line = line.Remove(openParen, 1);
+		// Makes sure there is exactly one space between the return type and the name once the
+		// parentheses are gone.
+		if (line[openParen - 1] != ' ')
+		{
+			line = line.Insert(openParen, " ");
+			openParen++;
+		}
+
+		if (line[openParen] == ' ')
+		{
+			line = line.Remove(openParen, 1);
+		}
+
+		line = line.Replace(":: ", "::");
+	}
+
+	/// <summary>
+	/// Handles constructor declarations: removes friend, tries to join with the out-of-class
+	/// definition, and otherwise strips explicit and calling-convention keywords.
+	/// </summary>
+	public static void ConvertConstructorDeclaration(ref string line, Copyright_LorriVik_g506 headerType, bool addComments, List<string> lines, ref int lineIndex, out bool isConstructorDeclaration, StringBuilder otherDefinitions, string originalMethodName, string className, 
+		string headerPrefix, out bool notJoined, out bool joined, out string methodName, List<string> movedLines, out bool removedPreprocessor,
+		Stack<string> originNotesStack
+	)
+	{
+		joined = false;
+		notJoined = false;
+		isConstructorDeclaration = false;
+		removedPreprocessor = false;
+
+		methodName = _g507._g560(line);
+
+		bool friend;
+		if (_g1668._g1684(line, 0, "friend ", true, true))
+		{
+			if (addComments)
+			{
+				_g1257._g1279(Copyright_LorriVik_g346.TargetLanguageHasNoConceptOfFriendFunction);
+			}
+
+			line = _g1668.Copyright_LorriVik_g1701(line, "friend ", "", false, true);
+			friend = true;
+		}
+		else
+		{
+			friend = false;
+		}
+
+		if (headerType == Copyright_LorriVik_g506.ConstructorMethodHeaderDeclaration)
+		{
+			isConstructorDeclaration = true;
+			if (JoinDeclarationWithDefinition(ref line, lines, lineIndex, className, otherDefinitions, originalMethodName, methodName, friend, false, false, movedLines,
+				out removedPreprocessor, originNotesStack))
+			{
+				if (headerPrefix.Length > 0)
+				{
+					//this allows partial join to method implementation
+					lines[lineIndex] = _g1668._g1679(line) + headerPrefix + " " + line.TrimStart();
+				}
+				else
+				{
+					lines[lineIndex] = line;
+				}
+
+				//step back so the joined header is processed again
+				lineIndex = lineIndex - 1;
+				joined = true;
+				return;
+			}
+			else
+			{
+				notJoined = true;
+			}
+		}
+
+		RemoveExplicitKeyword(ref line);
+		RemoveCallingConventionModifiers(ref line);
+	}
+
+	/// <summary>
+	/// Normalises a method declaration header by removing export, friend and volatile, and trailing
+	/// return types. When it is a declaration, it then tries to join it with its definition. On a
+	/// successful join, lineIndex goes back one so the merged header is processed again.
+	/// </summary>
+	public static void ConvertMethodHeaderDeclaration(ref string line, ref Copyright_LorriVik_g506 headerType, bool addComments, List<string> lines, ref int lineIndex, StringBuilder otherDefinitions,
+		ref int insertionIndex, bool isClassScope, string originalMethodName, string templatePrefix, string headerPrefix, string className, out bool joined, out bool hasNoMethodName,
+		out string joinedMethodName, out bool notJoined, out bool isDeclaration, List<string> movedLines, out bool removedPreprocessor,
+		Stack<string> originNotesStack)
+	{
+		joined = false;
+		hasNoMethodName = false;
+		joinedMethodName = "";
+		notJoined = false;
+		isDeclaration = false;
+		removedPreprocessor = false;
+
+		if (_g1668._g1684(line, 0, "export ", true, true))
+		{
+			line = _g1668._g1703(line, "export ", "", false, true);
+		}
+
+		//check for suffix return type.  Do this check before checking for standard header declaration
+		int arrowIndex = Copyright_LorriVik_g1636._g1647(line, "->");
+		// A "->" right after ')' that is not inside parentheses is a trailing return type. Any
+		// "->" inside the parameter list is left unchanged.
+		if (arrowIndex > -1 && _g1668._g1725(line, arrowIndex - 1) == ')' && !_g132._g144(line, arrowIndex, _g130.Round))
+		{
+			_g1257._g1279(Copyright_LorriVik_g346.NoEquivalentToCPlusSuffixReturnTypeSyntax);
+			if (line.EndsWith(';'))
+			{
+				line = line.Substring(0, arrowIndex).TrimEnd() + ";";
+			}
+			else
+			{
+				line = line.Remove(arrowIndex).TrimEnd();
+			}
+		}
+
+		if (headerType == Copyright_LorriVik_g506.StandardMethodHeaderDeclaration ||
+		    (headerType == Copyright_LorriVik_g506.StandardMethodHeader && _g507._g514(line)))
+		{
+			if (SplitMultipleDeclarations(ref line, lines, ref insertionIndex))
+			{
+				headerType = _g507.Copyright_LorriVik_g511(line, isClassScope, originalMethodName, lines, lineIndex, templatePrefix.Length > 0, headerPrefix);
+			}
+		}
+
+		bool friend;
+		if (_g1668._g1684(line, 0, "friend ", true, true))
+		{
+			if (addComments)
+			{
+				_g1257._g1279(Copyright_LorriVik_g346.TargetLanguageHasNoConceptOfFriendFunction);
+			}
+
+			line = _g1668.Copyright_LorriVik_g1701(line, "friend ", "", false, true);
+			friend = true;
+		}
+		else
+		{
+			friend = false;
+		}
+
+		if (_g1668._g1684(line, 0, "volatile ", true, true))
+		{
+			line = _g1668.Copyright_LorriVik_g1701(line, "volatile ", "", false, true);
+		}
+
+		if (headerType == Copyright_LorriVik_g506.StandardMethodHeaderDeclaration)
+		{
+			isDeclaration = true;
+			string methodName = _g507._g560(line);
+
+			// Stops early when no name can be extracted. The caller handles this case through
+			// hasNoMethodName.
+			if (methodName.Length == 0)
+			{
+				hasNoMethodName = true;
+				return;
+			}
+
+			bool isOperator = _g1668._g1684(methodName, 0, Copyright_LorriVik_g956._g987, false, true);
+			bool isProperty = _g507._g528(line);
+			if (JoinDeclarationWithDefinition(ref line, lines, lineIndex, className, otherDefinitions, originalMethodName, methodName, friend,
+				    isOperator, isProperty,
+				    movedLines, out removedPreprocessor, originNotesStack))
+			{
+				if (headerPrefix.Length > 0)
+				{
+					//this allows partial join to method implementation
+					lines[lineIndex] = _g1668._g1679(line) + headerPrefix + " " + line.TrimStart();
+				}
+				else
+				{
+					lines[lineIndex] = line;
+				}
+				lineIndex = lineIndex - 1;
+				joinedMethodName = methodName;
+				joined = true;
+				return;
+			}
+			else
+			{
+				notJoined = true;
+			}
+		}
+	}
+
+
+	/// <summary>
+	/// Splits "ret f(a), g(b);" or "ret f(a)=0, g(b);" into the first declaration and a new line
+	/// for the rest, which gets the shared prefix placed before the first name. Returns true if a
+	/// split happened so the caller can reclassify the header. Only one split is done per call.
+	/// </summary>
+	private static bool SplitMultipleDeclarations(ref string line,
+		List<string> lines, ref int insertionIndex)
+	{
+		if (!_g1668._g1685(line, line.Length - 1, ';', true))
+		{
+			return false;
+		}
+
+		//confirm line includes a parameter list
+		int openParen = _g1668._g1707(line, '(', 0);
+		if (-1 < openParen)
+		{
+			int closeParen = _g132._g137(line, openParen);
+			if (closeParen > -1 &&
+			    closeParen < line.Length - 2)
+			{
+				//see if there's another pair of parens after the first parameter list
+				int nextOpenParen = _g1668._g1707(line, '(', closeParen + 1);
+				if (nextOpenParen > -1)
+				{
+					//now verify that the char after the parameter list is , or =0,
+					if (_g1668._g1723(line, closeParen + 1) == ',' ||
+					    Copyright_LorriVik_g1636._g1643(Copyright_LorriVik_g1636._g1640(line.Substring(closeParen + 1)), "=0,"))
+					{
+						// The comma that separates the declarations is the last one before the
+						// next parameter list.
+						int commaIndex = line.LastIndexOf(',', nextOpenParen);
+						//this is possible collection of multiple method decl
+						string firstName = _g1069.Copyright_LorriVik_g1076(line, openParen - 1);
+						int firstNameIndex = Copyright_LorriVik_g1636._g1652(line, firstName, openParen);
+						string nextDeclaration = line.Substring(0, firstNameIndex) + line.Substring(commaIndex + 1).TrimStart(new char[]
+						{
+							'*',
+							' '
+						});
+						insertionIndex = insertionIndex + 1;
+						lines.Insert(insertionIndex, nextDeclaration);
+						line = line.Substring(0, commaIndex).TrimEnd();
+						line = line + ";";
+						return true;
+					}
+				}
+			}
+		}
+
+		return false;
+	}
+
+	/// <summary>
+	/// Converts the header for the target language: copy assignment becomes a copy method, main
+	/// gets the entry-point form, destructors become Dispose, close or def close, and trailing
+	/// modifiers are handled.
+	/// </summary>
+	public static void ConvertMethodHeader(ref string line, Copyright_LorriVik_g506 headerType, bool addComments, List<string> lines,
+		int lineIndex, string className, out bool isDestructorConverted, ref string methodName, out bool isDeclaration, bool forceDeclaration, out bool isDuplicateDestructor, out bool isDestructorDeclaration, out bool isDestructor)
+	{
+		isDestructorConverted = false;
+		isDuplicateDestructor = false;
+		isDeclaration = false;
+		isDestructorDeclaration = false;
+		isDestructor = false;
+		methodName = _g507._g560(line);
+		if (_g78._g84 && methodName == Copyright_LorriVik_g956._g987 + " =" &&
+		    _g1668._g1707(line, "&&", 0, true) == -1)
+		{
+			if (addComments)
+			{
+				_g1257._g1279(Copyright_LorriVik_g346.CopyFromMethodConvertedFromCopyAssignmentOperator);
+			}
+
+			line = _g1668.Copyright_LorriVik_g1701(line, Copyright_LorriVik_g956._g987 + " =", _g507._g590, false, true);
+			methodName = _g507._g590;
+		}
+
+		if (methodName == "main" && className.Length == 0)
+		{
+			if (_g78._g84)
+			{
+				line = _g1668.Copyright_LorriVik_g1701(line, "main", "Main", false, true);
+				methodName = "Main";
+			}
+
+			if (!_g78.Copyright_LorriVik_g86 &&
+				_g1668._g1707(line, Copyright_LorriVik_g956._g328, 0, true) == -1)
+			{
+				line = _g1668._g1679(line) + Copyright_LorriVik_g956._g328 + " " + line.Trim();
+			}
+
+			// The body of main is scanned for argv, argc and return statements. "return 0" lines
+			// are dropped. Main becomes void unless another return value is found.
+			int bodyEndIndex = _g904._g910(lines, lineIndex);
+			if (bodyEndIndex > -1)
+			{
+				string intTypeName = _g2090._g2157(_g184.Int);
+
+				bool returnsInt;
+				if (_g78.Copyright_LorriVik_g86)
+				{
+					returnsInt = _g1668._g1684(line, 0, intTypeName + " ", true, true);
+				}
+				else
+				{
+					returnsInt = _g1668._g1684(line, 0, "static " + intTypeName + " ", true, true);
+				}
+
+				//if this is set then main returns something other than 0, so then don't make main void
+				bool returnsValue = false;
+				bool argcUsedInBody = false;
+				bool argcUsed = _g1668._g1710(line, "argc", 0, true) > -1;
+				bool argvUsed = _g1668._g1710(line, "argv", 0, true) > -1;
+				if (_g78._g85 && !argvUsed)
+				{
+					//ensure main has an args parameter
+					int openParen = line.IndexOf('(');
+					// Adds an args parameter only when the parameter list is empty, that is, when
+					// the next non-space character after '(' is ')'.
+					if (_g1668._g1723(line, openParen + 1) == ')')
+					{
+						line = line.Insert(openParen + 1, "char** args");
+					}
+				}
+				if (argvUsed)
+				{
+					line = _g1668._g1703(line, "argv", "args", true, true);
+				}
+
+				for (int i = lineIndex + 1; i < bodyEndIndex; i++)
+				{
+					string bodyLine = lines[i];
+					if (argvUsed)
+					{
+						bodyLine = _g1668._g1703(bodyLine, "argv", "args", true, true);
+						lines[i] = bodyLine;
+					}
+					if (returnsInt && _g1668._g1684(bodyLine, 0, _g1140._g1178 + " ", true,
+						    true))
+					{
+						if (_g1668._g1684(bodyLine, 0, _g1140._g1178 + " 0", true, true))
+						{
+							lines[i] = "ignore";
+						}
+						else
+						{
+							returnsValue = true;
+						}
+					}
+
+					if (argcUsed && _g1668._g1710(bodyLine, "argc", 0, true) > -1)
+					{
+						argcUsedInBody = true;
+					}
+				}
+
+				if (!returnsValue)
+				{
+					line = _g1668._g1703(line, intTypeName, "void", false, true);
+				}
+
+				// An argc that is never used is removed, but only when it is written in the exact
+				// form "int argc,".
+				if (!argcUsedInBody && line.Contains(intTypeName + " argc,"))
+				{
+					//remove it
+					line = line.Replace(intTypeName + " argc,", "");
+				}
+			}
+
+		}
+
+		if (forceDeclaration)
+		{
+			isDeclaration = true;
+		}
+		else if (_g507._g514(line))
+		{
+			isDeclaration = true;
+		}
+		else if (headerType == Copyright_LorriVik_g506.APIDeclaration)
+		{
+			isDeclaration = true;
+		}
+		else
+		{
+			isDeclaration = false;
+		}
+
+		RemoveExplicitKeyword(ref line);
+		if (_g1668._g1684(line, 0, '~', true) || _g1668._g1684(line, 0, Copyright_LorriVik_g956._g1010 + " ~", true, true))
+		{
+			isDestructor = true;
+			bool isVirtual =
+				_g1668._g1684(line, 0, Copyright_LorriVik_g956._g1010, true, true);
+			_g2580 currentType =
+				_g2538._g2508._g1755;
+			bool hasBaseDestructor =
+				currentType !=
+				null &&
+				currentType
+					._g1598;
+			// The type has a base with a destructor, so this Dispose may duplicate one; the caller
+			// decides what to do based on isDuplicateDestructor.
+			if (hasBaseDestructor)
+			{
+				//potential duplicate dtor
+				isDuplicateDestructor = true;
+			}
+
+			if (addComments)
+			{
+				RemoveNoExcept(ref line);
+			}
+
+			isDestructorDeclaration = isDeclaration;
+			if (_g78._g84)
+			{
+				if (isDeclaration)
+				{
+					line = _g1668._g1679(line) + Copyright_LorriVik_g956._g993 + " " + Copyright_LorriVik_g956.Copyright_LorriVik_g1011 + " Dispose();";
+				}
+				else if (hasBaseDestructor)
+				{
+					if (isVirtual)
+					{
+						line = _g1668._g1679(line) + Copyright_LorriVik_g956._g993 + " " + Copyright_LorriVik_g956._g989 + " " +
+						      Copyright_LorriVik_g956.Copyright_LorriVik_g1011 + " Dispose()";
+					}
+					else
+					{
+						line = _g1668._g1679(line) + Copyright_LorriVik_g956._g993 + " " + _g1140._g1177 + " " +
+						      Copyright_LorriVik_g956.Copyright_LorriVik_g1011 + " Dispose()";
+					}
+				}
+				else if (isVirtual)
+				{
+					//virtual destructor
+					line = _g1668._g1679(line) + Copyright_LorriVik_g956._g993 + " " + Copyright_LorriVik_g956._g1010 + " " +
+					      Copyright_LorriVik_g956.Copyright_LorriVik_g1011 + " Dispose()";
+				}
+				else
+				{
+					line = _g1668._g1679(line) + Copyright_LorriVik_g956._g993 + " " + Copyright_LorriVik_g956.Copyright_LorriVik_g1011 + " Dispose()";
+				}
+			}
+			else if (_g78._g85)
+			{
+				//close() method
+				if (isVirtual)
+				{
+					line = _g1668._g1679(line) + Copyright_LorriVik_g956._g993 + " " + Copyright_LorriVik_g956.Copyright_LorriVik_g1011 + " close()";
+				}
+				else
+				{
+					line = _g1668._g1679(line) + Copyright_LorriVik_g956._g993 + " " + Copyright_LorriVik_g956._g974 + " " +
+					      Copyright_LorriVik_g956.Copyright_LorriVik_g1011 + " close()";
+				}
+				if (isDeclaration)
+				{
+					line = line + ";";
+				}
+			}
+			else if (_g78.Copyright_LorriVik_g86)
+			{
+				line = _g1668._g1679(line) + "def close(self):";
+				if (isDeclaration)
+				{
+					// The three inserts are placed at the same index, so they end up in reverse
+					// order: "{", then "pass", then "}".
+					lines.Insert(lineIndex + 1, _g1668._g1679(line) + "}");
+					lines.Insert(lineIndex + 1, _g1668._g1679(line) + Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + "pass");
+					lines.Insert(lineIndex + 1, _g1668._g1679(line) + "{");
+				}
+			}
+
+			isDestructorConverted = true;
+		}
+		else
+		{
+			//not a destructor
+			int closeParen = line.LastIndexOf(')');
+			if (closeParen > -1)
+			{
+				MoveTrailingModifiersToFront(ref line, closeParen);
+			}
+
+			RemoveCallingConventionModifiers(ref line);
+
+			int explicitObjectIndex = _g1668._g1710(line, Copyright_LorriVik_g956._g1002 + " ", 0, true);
+			if (explicitObjectIndex > -1)
+			{
+				line = line.Remove(explicitObjectIndex, Copyright_LorriVik_g956._g1002.Length + 1);
+				_g1257._g1279(Copyright_LorriVik_g346.ExplicitObjectParameter);
+			}
+
+		}
+	}
+
+	/// <summary>
+	/// Removes "explicit" from constructors. It is kept on conversion operators, whether written in
+	/// the class or qualified.
+	/// </summary>
+	private static void RemoveExplicitKeyword(ref string line)
+	{
+		if (_g1668._g1684(line, 0, "explicit", true, true))
+		{
+			if (!_g1668._g1684(line, 0, "explicit " + Copyright_LorriVik_g956._g987, true, true))
+			{
+				if (_g1668._g1707(line, "::operator", 0, true) == -1)
+				{
+					line = _g1668.Copyright_LorriVik_g1701(line, "explicit ", "", false, true);
+				}
+			}
+		}
+	}
+
+	private static void RemoveCallingConventionModifiers(ref string line)
+	{
+		// Only one of inline and forceinline is removed per call.
+		if (_g1668._g1710(line, "inline ", 0, true) > -1)
+		{
+			line = _g1668._g1703(line, "inline ", "", false, true);
+		}
+		else if (_g1668._g1710(line, "forceinline ", 0, true) > -1)
+		{
+			line = _g1668._g1703(line, "forceinline ", "", false, true);
+		}
+
+		if (_g1668._g1710(line, "CALLBACK ", 0, true) > -1)
+		{
+			line = _g1668._g1703(line, "CALLBACK ", "", false, true);
+			_g1257._g1279(Copyright_LorriVik_g346.CallbackNotAvailable);
+		}
+
+		if (_g1668._g1710(line, "WINAPI ", 0, true) > -1)
+		{
+			line = _g1668._g1703(line, "WINAPI ", "", false, true);
+			_g1257._g1279(Copyright_LorriVik_g346.WINAPINotAvailable);
+		}
+
+		if (_g1668._g1710(line, "APIENTRY ", 0, true) > -1)
+		{
+			line = _g1668._g1703(line, "APIENTRY ", "", false, true);
+			_g1257._g1279(Copyright_LorriVik_g346.APIENTRYNotAvailable);
+		}
+
+		if (_g1668._g1710(line, "EXPORT ", 0, true) > -1)
+		{
+			line = _g1668._g1703(line, "EXPORT ", "", false, true);
+			_g1257._g1279(Copyright_LorriVik_g346.EXPORTNotAvailable);
+		}
+
+		if (_g1668._g1710(line, "EXAPI ", 0, true) > -1)
+		{
+			line = _g1668._g1703(line, "EXAPI ", "", false, true);
+			_g1257._g1279(Copyright_LorriVik_g346.EXAPINotAvailable);
+		}
+
+		if (_g1668._g1710(line, "_fastcall ", 0, true) > -1)
+		{
+			line = _g1668._g1703(line, "_fastcall ", "", false, true);
+			_g1257._g1279(Copyright_LorriVik_g346.FastcallNotAvailable);
+		}
+
+		if (_g1668._g1710(line, "__fastcall ", 0, true) > -1)
+		{
+			line = _g1668._g1703(line, "__fastcall ", "", false, true);
+			_g1257._g1279(Copyright_LorriVik_g346.FastcallNotAvailable);
+		}
+
+		if (_g1668._g1710(line, "_saveregs ", 0, true) > -1)
+		{
+			line = _g1668._g1703(line, "_saveregs ", "", false, true);
+			_g1257._g1279(Copyright_LorriVik_g346.SaveregsNotAvailable);
+		}
+
+		if (_g1668._g1710(line, "__stdcall ", 0, true) > -1)
+		{
+			line = _g1668._g1703(line, "__stdcall ", "", false, true);
+			_g1257._g1279(Copyright_LorriVik_g346.StdcallNotAvailable);
+		}
+
+		if (_g1668._g1710(line, "__checkReturn ", 0, true) > -1)
+		{
+			line = _g1668._g1703(line, "__checkReturn ", "", false,true);
+			_g1257._g1279(Copyright_LorriVik_g346.CheckReturnNotAvailable);
+		}
+
+		if (_g1668._g1710(line, "__cdecl ", 0, true) > -1)
+		{
+			line = _g1668._g1703(line, "__cdecl ", "", false, true);
+			_g1257._g1279(Copyright_LorriVik_g346.CDeclNotAvailable);
+		}
+
+		// interrupt and far are left in the line; only a note is added for them.
+		if (_g1668._g1710(line, "interrupt ", 0, true) > -1)
+		{
+			//will not know what's available so just comment
+			_g1257._g1279(Copyright_LorriVik_g346.InterruptModifer);
+		}
+
+		if (_g1668._g1710(line, "far ", 0, true) > -1)
+		{
+			_g1257._g1279(Copyright_LorriVik_g346.FarModifier);
+		}
+	}
+
+
+	/// <summary>
+	/// Searches forward from the declaration for its out-of-class definition, first as a relative
+	/// name, then as a fully qualified name when still in the class's scope. On a match whose
+	/// parameter types agree, the definition header and body are moved under the declaration and
+	/// MethodHeader becomes the merged header. Returns false if no definition is found or the run
+	/// is cancelled.
+	/// </summary>
+	public static bool JoinDeclarationWithDefinition(
+		ref string MethodHeader,
+		List<string> Lines, int IndexOfMethodHeader,
+		string StructOrClassName,
+		StringBuilder OtherDefinitions,
+		string OriginalMethodName,
+		string MethodName, bool IsFriend, bool LooseMatch, bool IsProperty, List<string> MovedLines,
+		out bool RemovedPreprocessor, Stack<string> OriginNotesStack)
+	{
+		RemovedPreprocessor = false;
+		string RelativeQualifiedName, FullyQualifiedName;
+		if (!IsFriend)
+		{
+			string namespaceName = _g2507._g2508._g1474.Replace(".", "::");
+			string scope = (StructOrClassName.Length > 0 ? StructOrClassName + "::" : "") + namespaceName;
+			RelativeQualifiedName = scope.Length > 0
+				? scope + "::" + MethodName
+				: MethodName;
+			FullyQualifiedName = namespaceName.Length > 0
+				? namespaceName + "::" + MethodName
+				: MethodName;
+		}
+		else
+		{
+			RelativeQualifiedName = MethodName;
+			FullyQualifiedName = MethodName;
+		}
+
+		_g507._g545(MethodHeader, out List<string> parameterTypes, out List<string> parameterNames, out List<string> defaultValues);
+
+		int parameterCount = parameterTypes.Count;
+		int insertIndex = 0;
+
+		string headerIndent = _g1668._g1679(MethodHeader);
+		string currentScope = StructOrClassName;
+		Stack<string> originFiles = null;
+		// Copies the origin-notes stack so it can be pushed and popped while scanning ahead. The
+		// array is iterated in reverse so the copy keeps the same top element as OriginNotesStack.
+		if (Options.Copyright_LorriVik_g691._g707 && OriginNotesStack != null)
+		{
+			originFiles = new Stack<string>();
+			if (OriginNotesStack.Count > 0)
+			{
+				string[] notes = OriginNotesStack.ToArray();
+				for (int noteIndex = notes.Length - 1; noteIndex >= 0; noteIndex--)
+				{
+					originFiles.Push(notes[noteIndex]);
+				}
+			}
+		}
+		int preprocessorIndex = -1;
+		bool codeAfterPreprocessor = false;
+		string preprocessorCondition = "";
+		for (int i = IndexOfMethodHeader + 1; i < Lines.Count; i++)
+		{
+			string line = Lines[i].TrimEnd();
+			if (_g1668._g1684(line, 0, _g165._g168, true, true))
+			{
+				if (Options.Copyright_LorriVik_g691._g707 && originFiles != null)
+				{
+					if (line.Contains("Dorbevo Original File Option Start"))
+					{
+						int colonIndex = line.IndexOf(':');
+						if (colonIndex > -1)
+						{
+							string originFile = line.Substring(colonIndex + 1);
+							originFiles.Push(originFile);
+						}
+					}
+					else if (line.Contains("Dorbevo Original File Option End"))
+					{
+						if (originFiles.Count > 0)
+						{
+							originFiles.Pop();
+						}
+					}
+				}
+			}
+			else
+			{
+				if (_g1668._g1684(line, 0, '#', true))
+				{
+					if (_g1668._g1684(line, 0, "#if", true, true))
+					{
+						preprocessorIndex = i;
+						preprocessorCondition = line.TrimStart().Substring("#if".Length).Trim();
+						continue;
+					}
+					else if (_g1668._g1684(line, 0, "#elif", true, true))
+					{
+						preprocessorIndex = i;
+						preprocessorCondition = line.TrimStart().Substring("#elif".Length).Trim();
+						continue;
+					}
+				}
+				else if (preprocessorIndex > -1)
+				{
+					// A preprocessor block is treated as the definition's enclosing block only
+					// until the second non-empty code line after it. After that the #if no longer
+					// counts as wrapping the definition.
+					if (i > preprocessorIndex + 1 && line.Length > 0)
+					{
+						if (codeAfterPreprocessor)
+						{
+							//second code line after the directive, so done with block.
+							preprocessorIndex = -1;
+							codeAfterPreprocessor = false;
+						}
+						else
+						{
+							codeAfterPreprocessor = true;
+						}
+					}
+				}
+
+				_g165._g174(ref line, out string trailingComment);
+				if (line.Length == 0)
+				{
+					//skip it...comment line took up whole non-whitespace line
+					continue;
+				}
+
+				_g2065._g2073(ref line, true);
+
+				if (_g1668._g1684(line, 0, "namespace ", true, true) && _g904._g909(line,
+					    Lines, i))
+				{
+					currentScope = _g507.Copyright_LorriVik_g526(line);
+				}
+
+				string matchedName = "";
+				bool isMatch = false;
+				if (_g1668._g1707(line, RelativeQualifiedName, 0, true) > -1 || (LooseMatch &&
+					    _g1668._g1709(Copyright_LorriVik_g1636._g1640(line), Copyright_LorriVik_g1636._g1640(RelativeQualifiedName), 0, true) > -1))
+				{
+					matchedName = RelativeQualifiedName;
+					isMatch = true;
+				}
+				else if (currentScope == StructOrClassName)
+				{
+					if (_g1668._g1707(line, FullyQualifiedName, 0, true) > -1 || (LooseMatch &&
+						    _g1668._g1709(Copyright_LorriVik_g1636._g1640(line), Copyright_LorriVik_g1636._g1640(FullyQualifiedName),
+							    0, true) > -1))
+					{
+						matchedName = FullyQualifiedName;
+						isMatch = true;
+					}
+				}
+
+				if (isMatch &&
+				    _g904._g909(line, Lines, i))
+				{
+					if (_g507._g542(line, OriginalMethodName, true, out bool _))
+					{
+						//all parameter types must match
+						_g507._g545(line, out List<string> definitionTypes, out List<string> definitionNames,
+							out List<string> definitionDefaults);
+
+						if (_g507._g579(parameterTypes, definitionTypes))
+						{
+							string arguments = "";
+							int openParen = _g1668._g1707(line, "(", 0, true);
+							int closeParen = -1;
+							if (openParen > -1)
+							{
+								closeParen = _g132._g137(line, openParen);
+								arguments = _g132._g133(line, openParen,
+									closeParen);
+							}
+
+							// Missing parameter names and default values in the definition are
+							// filled in from the declaration, by position. This relies on both
+							// lists having the same length, which the earlier type comparison is
+							// expected to ensure.
+							if (parameterCount > 0 && !string.IsNullOrWhiteSpace(arguments))
+							{
+								//get all args as string
+								string newArguments = "";
+								List<string> argumentList = _g1668._g1704(arguments, ',', false);
+								for (int argumentIndex = 0; argumentIndex < argumentList.Count; argumentIndex++)
+								{
+									if (argumentIndex > 0)
+									{
+										newArguments = newArguments + ", ";
+									}
+
+									newArguments = newArguments + argumentList[argumentIndex].Trim();
+									if (parameterNames[argumentIndex].Length > 0 && definitionNames[argumentIndex].Length == 0)
+									{
+										newArguments = newArguments + " " + parameterNames[argumentIndex];
+									}
+
+									if (defaultValues[argumentIndex].Length > 0 && definitionDefaults[argumentIndex].Length == 0)
+									{
+										newArguments += defaultValues[argumentIndex];
+									}
+
+								}
+
+								//update args on definition header
+								line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, openParen, 1 + closeParen - openParen, "(" + newArguments + ")");
+							}
+
+							string definitionIndent = _g1668._g1679(line);
+							// The definition header is taken out first, so index i now points at
+							// the body's first line; the body loop below starts at i - 1 for that
+							// reason.
+							Lines.RemoveAt(i);
+
+							insertIndex = IndexOfMethodHeader;
+
+							//gather up comments preceding the definition
+							bool hasComments = false;
+							Stack<string> comments = new Stack<string>();
+							// Walks upward from the definition, collecting its leading comments
+							// and blank lines in reverse order. The first code line stops the
+							// walk, and only then are the collected comments written to
+							// OtherDefinitions.
+							for (int j = i - 1; j > -1; j--)
+							{
+								if (_g507._g519(Lines[j]))
+								{
+									Lines[j] = "ignore";
+								}
+								else if (string.IsNullOrWhiteSpace(Lines[j]))
+								{
+									comments.Push(Lines[j]);
+									hasComments = true;
+									Lines[j] = "ignore";
+								}
+								else if (_g1668._g1684(Lines[j], 0, _g165._g167, true, true))
+								{
+									string comment = Lines[j];
+									//don't remove original file option comments
+									if (!_g1668._g1684(comment, 0, _g165._g167 + "Dorbevo Original File Option Start", true, true) && !_g1668._g1684(comment, 0, _g165._g167 + "Dorbevo Original File Option End", true, true))
+									{
+										if (!_g1257.Copyright_LorriVik_g1266(comment))
+										{
+											comment = _g1668._g1733(comment, definitionIndent, headerIndent);
+											comments.Push(comment);
+											hasComments = true;
+										}
+
+										Lines[j] = "ignore";
+									}
+								}
+								else
+								{
+									if (!hasComments)
+									{
+										break;
+									}
+
+									// Blank lines that come before the first real comment are
+									// merged into one line break instead of being copied one by
+									// one.
+									bool atStart = true;
+									bool pendingBlankLine = false;
+									while (comments.Count > 0)
+									{
+										if (AppCore._g68)
+										{
+											return false;
+										}
+										string comment = comments.Pop();
+										if (atStart && string.IsNullOrWhiteSpace(comment))
+										{
+											pendingBlankLine = true;
+											continue;
+										}
+
+										if (atStart)
+										{
+											atStart = false;
+										}
+
+										if (pendingBlankLine)
+										{
+											if (OtherDefinitions != null)
+											{
+												OtherDefinitions.Append("\r\n");
+											}
+
+											pendingBlankLine = false;
+										}
+
+										if (OtherDefinitions != null)
+										{
+											OtherDefinitions.Append("\r\n" + comment);
+										}
+									}
+									break;
+								}
+							}
+
+							bool hadPreprocessor;
+							if (preprocessorIndex > -1)
+							{
+								hadPreprocessor = true;
+								if (MovedLines != null)
+								{
+									// The lines from the opening #if or #elif up to the definition
+									// are moved out, so the definition no longer sits inside that
+									// conditional block.
+									for (int k = preprocessorIndex; k < i; k++)
+									{
+										MovedLines.Add(Lines[k]);
+										Lines[k] = "ignore";
+									}
+								}
+
+								preprocessorIndex = -1;
+							}
+							else
+							{
+								hadPreprocessor = false;
+							}
+
+							//move the method body up to the declaration
+							_g124 braceCounter = new _g124();
+							int bodyIndex = i - 1;
+							bool pastEnd = false;
+							string bodyLine;
+							// Moves one line at a time from the definition to the position just
+							// after the declaration, until the brace counter reports the body is
+							// closed. Each removal shifts later lines up, so bodyIndex is
+							// incremented and then refers to the next remaining line.
+							do
+							{
+								if (AppCore._g68)
+								{
+									return false;
+								}
+								bodyIndex++;
+								if (bodyIndex > Lines.Count - 1)
+								{
+									pastEnd = true;
+									break;
+								}
+								bodyLine = Lines[bodyIndex].TrimEnd();
+
+								_g165._g174(ref bodyLine, out string bodyComment);
+
+								bodyLine = _g1668._g1733(bodyLine, definitionIndent, headerIndent);
+								if (!_g1668._g1684(bodyLine, 0, _g165._g168, true, true))
+								{
+									bodyLine = _g1668.Copyright_LorriVik_g1701(bodyLine, matchedName, MethodName, false, true);
+								}
+
+								Lines.RemoveAt(bodyIndex);
+								insertIndex++;
+								if (bodyComment.Length > 0)
+								{
+									Lines.Insert(insertIndex, bodyLine + " " + _g165._g167 + bodyComment);
+								}
+								else
+								{
+									Lines.Insert(insertIndex, bodyLine);
+								}
+							} while (!braceCounter._g128(bodyLine.Trim(), out bool isClosed) || !isClosed);
+							// Adds a blank separator after the moved body unless it is already
+							// followed by a blank line or a closing brace.
+							if (!pastEnd && insertIndex + 1 < Lines.Count && !string.IsNullOrWhiteSpace(Lines[insertIndex + 1]) && Lines[insertIndex + 1].Trim() != "}" && Lines[insertIndex + 1].Trim() != "};")
+							{
+								Lines.Insert(insertIndex + 1, "");
+							}
+
+							// After the body is gone, the directive that closed the removed
+							// #if/#elif block is fixed up: #endif is dropped, #elif becomes #if,
+							// and #else becomes #if ! with the saved condition, so the remaining
+							// branch still parses.
+							if (hadPreprocessor && bodyIndex < Lines.Count)
+							{
+								//remove any closing preproc.
+								int closingIndex = _g1830._g1884(Lines, bodyIndex);
+								if (closingIndex > -1)
+								{
+									string directive = Lines[closingIndex].Trim();
+									if (Copyright_LorriVik_g1636._g1643(directive, "#endif"))
+									{
+										RemovedPreprocessor = true;
+										Lines[closingIndex] = "ignore";
+									}
+									else if (Copyright_LorriVik_g1636._g1643(directive, "#elif"))
+									{
+										RemovedPreprocessor = true;
+										directive = directive.Replace("#elif", "#if");
+										Lines[closingIndex] = _g1668._g1679(Lines[closingIndex]) + directive;
+									}
+									else if (Copyright_LorriVik_g1636._g1643(directive, "#else"))
+									{
+										RemovedPreprocessor = true;
+										Lines[closingIndex] = _g1668._g1679(Lines[closingIndex]) + "#if ! " + preprocessorCondition;
+									}
+								}
+
+								preprocessorCondition = "";
+							}
+
+							line = _g1668.Copyright_LorriVik_g1701(line, matchedName, MethodName, false, true);
+							// Keywords that appear only on the declaration (static, virtual,
+							// override, final) are carried over to the merged header, because
+							// definitions usually leave them out.
+							bool keepStatic = _g1668._g1710(MethodHeader, Copyright_LorriVik_g956._g328, 0, true) > -1 && _g1668._g1710(line, Copyright_LorriVik_g956._g328, 0, true) == -1;
+							bool keepVirtual = _g1668._g1710(MethodHeader, Copyright_LorriVik_g956._g1010, 0, true) > -1 && _g1668._g1710(line, Copyright_LorriVik_g956._g1010, 0, true) == -1;
+							bool keepOverride = _g1668._g1710(MethodHeader, Copyright_LorriVik_g956._g997, 0, true) > -1 && _g1668._g1710(line, Copyright_LorriVik_g956._g997, 0, true) == -1;
+							bool keepFinal = _g1668._g1710(MethodHeader, Copyright_LorriVik_g956._g989, 0, true) > -1 && _g1668._g1710(line, Copyright_LorriVik_g956._g989, 0, true) == -1;
+							if (IsProperty)
+							{
+								MethodHeader = _g1668._g1679(MethodHeader) + (keepStatic ? Copyright_LorriVik_g956._g328 + " " : "") + (keepVirtual ? Copyright_LorriVik_g956._g1010 + " " : "") + "__property " + line.Trim() + _g165._g167 + trailingComment;
+							}
+							else
+							{
+								// A trailing ") =" suffix on the declaration, such as a pure or
+								// defaulted marker, is added back after the definition header.
+								int assignmentIndex = Copyright_LorriVik_g1636._g1647(MethodHeader, ") =");
+								string assignmentSuffix;
+								if (assignmentIndex > -1)
+								{
+									assignmentSuffix = MethodHeader.Substring(assignmentIndex + 1).TrimEnd(new char[]
+									{
+										';',
+										' '
+									});
+								}
+								else
+								{
+									assignmentSuffix = "";
+								}
+
+								MethodHeader = _g1668._g1679(MethodHeader) + (keepStatic ? Copyright_LorriVik_g956._g328 + " " : "") +
+								       (keepVirtual ? Copyright_LorriVik_g956._g1010 + " " : "") + line.Trim() + assignmentSuffix;
+								if (Options.Copyright_LorriVik_g691._g707 && originFiles != null && originFiles.Count > 0)
+								{
+									MethodHeader = MethodHeader + " " + _g165._g168 + "Method definition originates from: " +
+									               originFiles.Peek();
+								}
+							}
+
+							if (keepOverride)
+							{
+								MethodHeader = MethodHeader + " " + Copyright_LorriVik_g956._g997;
+							}
+
+							if (keepFinal)
+							{
+								MethodHeader = MethodHeader + " " + Copyright_LorriVik_g956._g989;
+							}
+
+							return true;
+						}
+					}
+				}
+			}
+		}
+		//didn't find definition
+		return false;
+	}
+
+	public static void RemoveMethodQualifiers(ref string line, string methodName, bool isDeclaration, bool suppressComments, out bool isConst)
+	{
+		RemoveNoExcept(ref line);
+
+		RemoveTrailingQualifiers(ref line, isDeclaration, suppressComments, out isConst);
+		RemoveExternLinkage(ref line, methodName);
+
+		int constevalIndex = _g1668._g1710(line, "consteval ", 0, true);
+		if (constevalIndex > -1)
+		{
+			line = line.Remove(constevalIndex, "consteval ".Length);
+			_g1257._g1279(Copyright_LorriVik_g346.ConstEvalMethod);
+		}
+	}
+
+	/// <summary>
+	/// Removes a trailing noexcept or noexcept(...) only when nothing but ';' follows it or it ends
+	/// the line. Any other noexcept is left as it is.
+	/// </summary>
+	private static void RemoveNoExcept(ref string line)
+	{
+		int noexceptIndex = Copyright_LorriVik_g1636._g1647(line, "noexcept");
+		bool remove = false;
+		int removeEndIndex = -1;
+		if (noexceptIndex > -1)
+		{
+			if (noexceptIndex + "noexcept".Length == line.Length)
+			{
+				remove = true;
+				// removeEndIndex is inclusive, so the Remove length is 1 + end - start. The ';'
+				// case stops one character before the semicolon, which keeps it.
+				removeEndIndex = line.Length - 1;
+			}
+			else
+			{
+				char ch = _g1668._g1723(line, noexceptIndex + "noexcept".Length);
+				if (ch == ';')
+				{
+					remove = true;
+					removeEndIndex = line.IndexOf(';', noexceptIndex) - 1;
+				}
+				else if (ch == '(')
+				{
+					int openParen = line.IndexOf('(', noexceptIndex);
+					int closeParen = _g132._g137(line, openParen);
+					if (closeParen > -1)
+					{
+						//noexcept with a condition
+						if (closeParen == line.Length - 1)
+						{
+							remove = true;
+							removeEndIndex = line.Length - 1;
+						}
+						else if (_g1668._g1723(line, closeParen + 1) == ';')
+						{
+							//next char after whitespace is ';'
+							remove = true;
+							removeEndIndex = line.IndexOf(';', closeParen + 1) - 1;
+						}
+					}
+				}
+			}
+
+			if (remove)
+			{
+				line = line.Remove(noexceptIndex, 1 + removeEndIndex - noexceptIndex);
+				_g1257._g1279(Copyright_LorriVik_g346.NoEquivalentToNoExcept);
+			}
+		}
+	}
+
+	/// <summary>
+	/// Removes trailing const volatile, const, constexpr and volatile qualifiers, including the
+	/// pure virtual "=0;" form. "volatile const" is first rewritten so both orders match.
+	/// </summary>
+	private static void RemoveTrailingQualifiers(ref string line, bool isDeclaration, bool suppressComments, out bool isConst)
+	{
+		isConst = false;
+		line = _g1668._g1703(line, "volatile const", "const volatile", false, true);
+
+		bool const_volatile = false;
+		if (isDeclaration)
+		{
+			if (_g1668._g1685(line, line.Length - 1, "const volatile;", false, true))
+			{
+				const_volatile = true;
+				line = line.TrimEnd(new char[]
+				{
+					';',
+					' '
+				});
+				line = line.Substring(0, line.Length - "const volatile".Length).TrimEnd() + ";";
+			}
+			else if (Copyright_LorriVik_g1636._g1645(Copyright_LorriVik_g1636._g1640(line), Copyright_LorriVik_g1636._g1640("const volatile=0;")))
+			{
+				//pure virtual
+				const_volatile = true;
+				int qualifierIndex = _g1668._g1713(line, "const volatile", -1, true);
+				line = line.Remove(qualifierIndex, "const volatile".Length);
+				_g1668.Copyright_LorriVik_g1711(ref line);
+			}
+		}
+		else if (_g1668._g1685(line, line.Length - 1, "const volatile", false, true))
+		{
+			const_volatile = true;
+			line = line.Substring(0, line.Length - "const volatile".Length).TrimEnd();
+		}
+
+		if (const_volatile)
+		{
+			if (!suppressComments)
+			{
+				_g1257._g1279(Copyright_LorriVik_g346.ConstVolatileMethodsNotAvailable);
+			}			
+			// When the combined qualifier was removed, the separate const and volatile checks are
+			// skipped and isConst stays false.
+			return;
+		}
+
+		if (isDeclaration)
+		{
+			//check the end of the line for const
+			if (_g1668._g1685(line, line.Length - 1, Copyright_LorriVik_g956._g964 + ";", false, true))
+			{
+				isConst = true;
+				line = line.TrimEnd(new char[]
+				{
+					';',
+					' '
+				});
+				line = line.Substring(0, line.Length - Copyright_LorriVik_g956._g964.Length).TrimEnd() + ";";
+			}
+			else if (_g1668._g1685(line, line.Length - 1, "constexpr;", false, true))
+			{
+				isConst = true;
+				line = line.TrimEnd(new char[]
+				{
+					';',
+					' '
+				});
+				line = line.Substring(0, line.Length - "constexpr".Length).TrimEnd() + ";";
+			}
+			else if (Copyright_LorriVik_g1636._g1645(Copyright_LorriVik_g1636._g1640(line), Copyright_LorriVik_g956._g964 + "=0;"))
+			{
+				//pure virtual
+				isConst = true;
+				int qualifierIndex = _g1668._g1713(line, Copyright_LorriVik_g956._g964, -1, true);
+				line = line.Remove(qualifierIndex, Copyright_LorriVik_g956._g964.Length);
+				//remove preceding space
+				_g1668.Copyright_LorriVik_g1711(ref line);
+			}
+		}
+		else if (_g1668._g1685(line, line.Length - 1, Copyright_LorriVik_g956._g964, false, true))
+		{
+			isConst = true;
+			line = line.Substring(0, line.Length - Copyright_LorriVik_g956._g964.Length).TrimEnd();
+		}
+		else if (_g1668._g1685(line, line.Length - 1, "constexpr", false, true))
+		{
+			isConst = true;
+			line = line.Substring(0, line.Length - "constexpr".Length).TrimEnd();
+		}
+
+		if (isConst && !suppressComments)
+		{
+			_g1257._g1279(Copyright_LorriVik_g346.ConstMethodsNotAvailable);			
+		}
+
+		bool isVolatile = false;
+		if (isDeclaration)
+		{
+			//check the end of the line for volatile
+			if (_g1668._g1685(line, line.Length - 1, "volatile;", false, true))
+			{
+				isVolatile = true;
+				line = line.TrimEnd(new char[]
+				{
+					';',
+					' '
+				});
+				line = line.Substring(0, line.Length - "volatile".Length).TrimEnd() + ";";
+			}
+			else if (Copyright_LorriVik_g1636._g1645(Copyright_LorriVik_g1636._g1640(line), "volatile=0;"))
+			{
+				//pure virtual
+				isVolatile = true;
+				int qualifierIndex = _g1668._g1713(line, "volatile", -1, true);
+				line = line.Remove(qualifierIndex, "volatile".Length);
+				_g1668.Copyright_LorriVik_g1711(ref line);
+			}
+		}
+		else if (_g1668._g1685(line, line.Length - 1, "volatile", false, true))
+		{
+			isVolatile = true;
+			line = line.Substring(0, line.Length - "volatile".Length).TrimEnd();
+		}
+
+		if (isVolatile && !suppressComments)
+		{
+			_g1257._g1279(Copyright_LorriVik_g346.VolatileMethodsNotAvailable);			
+		}
+	}
+
+	/// <summary>
+	/// Removes linkage specifications. A bare extern is removed only when it appears before the
+	/// method name.
+	/// </summary>
+	private static void RemoveExternLinkage(ref string line, string methodName)
+	{
+		//remove extern "C" / extern "c" / extern "C++" / extern "c++"
+		line = _g1668._g1703(line, Copyright_LorriVik_g956._g972 + " \"C\" ", "", false, true);
+		line = _g1668._g1703(line, Copyright_LorriVik_g956._g972 + " \"c\" ", "", false, true);
+		line = _g1668._g1703(line, Copyright_LorriVik_g956._g972 + " \"C++\" ", "", false, true);
+		line = _g1668._g1703(line, Copyright_LorriVik_g956._g972 + " \"c++\" ", "", false, true);
+
+		int methodNameIndex = _g1668._g1710(line, methodName, 0, true);
+		if (methodNameIndex > -1)
+		{
+			int externIndex = _g1668._g1710(line, Copyright_LorriVik_g956._g972, 0, true);
+			if (externIndex > -1 && externIndex < methodNameIndex)
+			{
+				line = line.Remove(externIndex, Copyright_LorriVik_g956._g972.Length + 1);
+			}
+		}
+	}
+
+	/// <summary>
+	/// Moves override (or the Java form when override is absent) and final from after the parameter
+	/// list to the front of the header. A final that moves also drops virtual.
+	/// </summary>
+	private static void MoveTrailingModifiersToFront(ref string line, int closeParenIndex)
+	{
+		bool hasTrailingOverride = _g1668._g1707(line, " " + Copyright_LorriVik_g956._g997, 0, true) > closeParenIndex;
+		bool hasTrailingJavaModifier = !hasTrailingOverride && _g1668._g1707(line, " " + Copyright_LorriVik_g956._g974, 0, true) > closeParenIndex;
+		if (hasTrailingOverride | hasTrailingJavaModifier)
+		{
+			if (hasTrailingOverride)
+			{
+				line = _g1668.Copyright_LorriVik_g1701(line, " " + Copyright_LorriVik_g956._g997, "", false, true);
+			}
+			else if (hasTrailingJavaModifier)
+			{
+				line = _g1668.Copyright_LorriVik_g1701(line, " " + Copyright_LorriVik_g956._g974, "", false, true);
+			}
+
+			if (_g78._g84)
+			{
+				line = _g1668._g1679(line) + Copyright_LorriVik_g956._g997 + " " + line.Trim();
+			}
+			else if (_g78._g85)
+			{
+				line = _g1668._g1679(line) + Copyright_LorriVik_g956._g974 + " " + line.Trim();
+			}
+		}
+
+		if (_g1668._g1707(line, " " + Copyright_LorriVik_g956._g989, 0, true) > closeParenIndex)
+		{
+			line = _g1668.Copyright_LorriVik_g1701(line, " " + Copyright_LorriVik_g956._g989, "", false, true);
+			if (_g78._g84 || _g78._g85)
+			{
+				line = _g1668._g1679(line) + Copyright_LorriVik_g956._g989 + " " + line.Trim();
+			}
+
+			line = _g1668._g1703(line, Copyright_LorriVik_g956._g1010 + " ", "", false, true);
+		}
+	}
+
+	/// <summary>
+	/// Removes up to two const and two constexpr keywords before nameIndex, then moves nameIndex
+	/// left by the number of characters removed.
+	/// </summary>
+	public static void RemoveLeadingConstKeywords(ref string line, ref int nameIndex)
+	{
+		string indent = _g1668._g1679(line);
+		int originalLength = line.Trim().Length;
+		for (int i = 1; i <= 2; i++)
+		{
+			int constIndex = _g1668._g1710(line, Copyright_LorriVik_g956._g964, 0, true);
+			if (constIndex <= -1 || constIndex >= nameIndex)
+			{
+				break;
+			}
+
+			int constLength = Copyright_LorriVik_g956._g964.Length;
+			line = line.Remove(constIndex, constLength);
+			_g1668.Copyright_LorriVik_g1711(ref line);
+			//addresses potential left over empty whitespace
+			line = indent + line.TrimStart();
+		}
+
+		for (int i = 1; i <= 2; i++)
+		{
+			int constexprIndex = _g1668._g1710(line, "constexpr", 0, true);
+			if (constexprIndex <= -1 || constexprIndex >= nameIndex)
+			{
+				break;
+			}
+
+			int constexprLength = "constexpr".Length;
+			line = line.Remove(constexprIndex, constexprLength);
+			_g1668.Copyright_LorriVik_g1711(ref line);
+			//addresses potential left over empty whitespace
+			line = indent + line.TrimStart();
+		}
+
+		if (originalLength > line.Trim().Length)
+		{
+			nameIndex -= (originalLength - line.Trim().Length);
+		}
+	}
+
+	public static bool RemoveTemplateSpecialization(ref string line, int openParenIndex)
+	{
+		// A '>' just before '(' marks a template specialization, but "<=>" is the spaceship
+		// operator and is left unchanged.
+		if (_g1668._g1725(line, openParenIndex - 1) == '>' && !_g1668._g1685(line, openParenIndex - 1, "<=>", true, true))
+		{
+			int closeAngleIndex = line.LastIndexOf('>', openParenIndex);
+			int openAngleIndex = _g132._g138(line, closeAngleIndex);
+			if (openAngleIndex > -1)
+			{
+				line = line.Remove(openAngleIndex, 1 + closeAngleIndex - openAngleIndex);
+				_g1257._g1279(Copyright_LorriVik_g346.CPlusTemplateSpecializationIsRemoved);
+				return true;
+			}
+		}
+		return false;
+	}
+
+	private static readonly IReadOnlyList<string> RestrictKeywords = new b<string>(new string[]
+	{
+		"restrict",
+		"__restrict__",
+		"__restrict"
+	});
+
+	/// <summary>
+	/// Removes restrict keywords that start right after index, unless the keyword ends the line.
+	/// </summary>
+	public static void RemoveRestrictKeywords(ref string line, int index)
+	{
+		foreach (string keyword in RestrictKeywords)
+		{
+			if (_g1668._g1684(line, index + 1, keyword, true, true) && !_g1668._g1685(line, line.Length - 1, keyword, true, true))
+			{
+				//keeps restrict when last char
+				int keywordIndex = Copyright_LorriVik_g1636._g1647(line, keyword, index + 1);
+				line = line.Remove(keywordIndex, keyword.Length);
+			}
+		}
+	}
+
+	/// <summary>
+	/// Converts K&amp;R-style headers such as "f(a, b) int a; char *b;" into "f(int a, char *b)".
+	/// The header type becomes a definition only if every parameter name gets a declared type.
+	/// </summary>
+	public static void ConvertOldStyleParameterDeclarations(ref string line, ref Copyright_LorriVik_g506 headerType, List<string> lines, int lineIndex)
+	{
+		Copyright_LorriVik_g506 originalHeaderType = headerType;
+		if (headerType != Copyright_LorriVik_g506.StandardMethodHeaderDeclaration && headerType != Copyright_LorriVik_g506.ConstructorMethodHeaderDeclaration && headerType != Copyright_LorriVik_g506.APIDeclaration)
+		{
+			return;
+		}
+
+		if (!line.EndsWith(';'))
+		{
+			return;
+		}
+
+		// If ')' or '}' comes right before ';', this is an ordinary prototype, not a K&R header.
+		char lastChar = _g1668._g1725(line, line.Length - 2);
+		if (lastChar == ')' || lastChar == '}')
+		{
+			return;
+		}
+
+		int closeParen = line.LastIndexOf(')');
+		if (closeParen == -1)
+		{
+			return;
+		}
+
+		string trimmedLine = line.TrimEnd().TrimEnd(new char[]
+		{
+			';',
+			' '
+		});
+		if (Copyright_LorriVik_g1636._g1645(trimmedLine, Copyright_LorriVik_g956._g997))
+		{
+			return;
+		}
+
+		if (Copyright_LorriVik_g1636._g1645(trimmedLine, Copyright_LorriVik_g956._g989))
+		{
+			return;
+		}
+
+		int openParen = _g132._g138(line, closeParen);
+		if (openParen == -1)
+		{
+			return;
+		}
+
+		string parameterList = _g132._g134(line, openParen, closeParen);
+		if (parameterList.Length == 0)
+		{
+			return;
+		}
+
+		List<string> parameters = _g1668._g1704(parameterList, ',', false);
+		//all parameters must be identifiers (no number literals, etc.)
+
+		foreach (string parameter 
+		         in parameters)
+		{
+			if (_g1069._g1078(parameter, 0) != parameter.Trim())
+			{
+				return;
+			}
+		}
+
+		List<int> ignoredIndexes = new List<int>();
+		Dictionary<string, string> declarations = new Dictionary<string, string>();
+		AddParameterDeclarations(declarations, line.Substring(closeParen + 1).TrimStart());
+		bool canRemoveDeclarations = true;
+
+		int declarationIndex = lineIndex;
+		while ((declarationIndex = _g1830.Copyright_LorriVik_g1886(lines, declarationIndex + 1, true)) > -1)
+		{
+			if (AppCore._g68)
+			{
+				return;
+			}
+			if (declarationIndex > lineIndex + 1)
+			{
+				int previousIndex = declarationIndex - 1;
+				//should be exactly preproc if..., but could be comments line above preproc if
+				if (_g1668._g1684(lines[declarationIndex - 1], 0, "#if", true, true))
+				{
+					ignoredIndexes.Add(declarationIndex - 1);
+					previousIndex--;
+				}
+
+				// If an #if block surrounding the declarations has #elif or #else branches, those
+				// lines are left in place because they differ between branches.
+				if (lines[previousIndex].Trim() == "#endif")
+				{
+					for (int k = lineIndex + 1; k < previousIndex; k++)
+					{
+						if (_g1668._g1684(lines[k], 0, "#elif", true, true) || _g1668._g1684(lines[k], 0, "#else", true, true))
+						{
+							//an alternative branch prevents removing the declarations
+							canRemoveDeclarations = false;
+							break;
+						}
+					}
+				}
+			}
+
+			string declarationLine = lines[declarationIndex].TrimEnd();
+			if (_g1668._g1684(declarationLine, 0, "#elif", true, true) || _g1668._g1684(declarationLine, 0, "#else", true, true))
+			{
+				ignoredIndexes.Add(declarationIndex);
+				int depth = 0;
+				for (int k = declarationIndex + 1; k < lines.Count; k++)
+				{
+					if (_g1668._g1684(lines[k], 0, "#if", true, true))
+					{
+						depth += 1;
+					}
+					else if (_g1668._g1684(lines[k], 0, "#endif", true, true))
+					{
+						if (depth == 0)
+						{
+							// Jumps to the first line after the matching #endif, skipping nested
+							// #if blocks by tracking depth. All skipped lines are marked to be
+							// ignored.
+							declarationIndex = k + 1;
+							declarationLine = lines[declarationIndex].TrimEnd();
+							ignoredIndexes.Add(k);
+                            break;
+						}
+
+						depth -= 1;
+					}
+
+					ignoredIndexes.Add(k);
+				}
+			}
+
+			if (!declarationLine.EndsWith(';'))
+			{
+				//no more decl to collect
+				break;
+			}
+
+			AddParameterDeclarations(declarations, declarationLine);
+			if (canRemoveDeclarations)
+			{
+				ignoredIndexes.Add(declarationIndex);
+			}
+		}
+
+		if (declarations.Count == parameters.Count)
+		{
+			//all parameters had corresponding declarations
+			string newParameters = "";
+			for (int i = 0; i < parameters.Count; i++)
+			{
+				if (i > 0)
+				{
+					newParameters = newParameters + ", ";
+				}
+
+				//prepend type name
+				string name = parameters[i].Trim();
+				if (declarations.ContainsKey(name))
+				{
+					string typeName = declarations[name];
+					newParameters = newParameters + typeName + name;
+				}
+				else
+				{
+					//no matching entries so exit as failure
+					return;
+				}
+			}
+
+			line = line.Substring(0, closeParen + 1);
+			line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, openParen + 1, closeParen - openParen - 1, newParameters);
+
+			if (canRemoveDeclarations)
+			{
+				//remove the parameter declaration lines
+				foreach (int ignoredIndex in ignoredIndexes)
+				{
+					lines[ignoredIndex] = "ignore";
+				}
+			}
+
+			//properly convert method decl
+			if (originalHeaderType == Copyright_LorriVik_g506.ConstructorMethodHeaderDeclaration)
+			{
+				headerType = Copyright_LorriVik_g506.ConstructorMethodHeader;
+			}
+			else
+			{
+				headerType = Copyright_LorriVik_g506.StandardMethodHeader;
+			}
+		}
+	}
+
+	/// <summary>
+	/// Records name to type for a single or comma-separated declaration line. Pointer or reference
+	/// markers are split off per name, for example "char *a, **b" gives "char *" and "char **".
+	/// </summary>
+	private static void AddParameterDeclarations(Dictionary<string, string> declarations, string line)
+	{
+		string declaration = line.Trim().TrimEnd(new char[]
+		{
+			';',
+			' '
+		});
+		int commaIndex = declaration.IndexOf(',');
+		string name;
+		string typeName;
+		string modifiers;
+		char ch;
+		if (commaIndex > -1)
+		{
+			string firstDeclaration = declaration.Substring(0, commaIndex).TrimEnd();
+			name = _g1069._g1075(firstDeclaration, -1);
+			typeName = firstDeclaration.Substring(0, firstDeclaration.Length - name.Length);
+			modifiers = "";
+			for (int i = typeName.Length - 1; i > 0; i--)
+			{
+				ch = typeName[i];
+				if (ch != '*' && ch != '&' && ch != ' ')
+				{
+					break;
+				}
+
+				modifiers = ch + modifiers;
+			}
+
+			typeName = typeName.Substring(0, typeName.Length - modifiers.Length);
+			// If the first name is already recorded, the whole line is skipped so an existing type
+			// is never overwritten.
+			if (declarations.ContainsKey(name))
+			{
+				//cannot have duplicate decl conflicts
+				return;
+			}
+
+			declarations.Add(name, typeName + modifiers);
+			List<string> otherDeclarations = _g1668._g1704(declaration.Substring(commaIndex + 1), ',', false);
+			for (int i = 0; i < otherDeclarations.Count; i++)
+			{
+				string otherDeclaration = otherDeclarations[i];
+				string otherModifiers = "";
+				for (int j = 0; j < otherDeclaration.Length; j++)
+				{
+					ch = otherDeclaration[j];
+					if (ch != '*' && ch != '&' && ch != ' ')
+					{
+						break;
+					}
+
+					// The markers are prepended while scanning forward. That only matters for
+					// mixed sequences, since runs of identical markers read the same either way.
+					otherModifiers = ch + otherModifiers;
+				}
+
+				string otherName = otherDeclaration.TrimStart(new char[]
+				{
+					'*',
+					'&',
+					' '
+				});
+                declarations.TryAdd(otherName, typeName + otherModifiers);
+            }
+
+			return;
+		}
+
+		string singleName = _g1069._g1075(declaration, -1);
+		string singleTypeName = declaration.Substring(0, declaration.Length - singleName.Length);
+		declarations.TryAdd(singleName, singleTypeName);
+	}
+
+	/// <summary>
+	/// Maps std::initializer_list&lt;T&gt; to the vector type and returns the element type through
+	/// elementType.
+	/// </summary>
+	public static bool ConvertInitializerListParameter(ref string line, out bool isInitializerList, out string elementType, ref string typeName, string fullTypeName)
+	{
+		isInitializerList = false;
+		elementType = "";
+		if (_g507._g582("initializer_list"))
+		{
+			typeName = _g1668._g1703(typeName, "initializer_list", "std::initializer_list", true, true);
+		}
+
+		if (typeName == "std::initializer_list")
+		{
+			isInitializerList = true;
+			elementType = _g132._g134(fullTypeName, 0);
+
+			string vectorTypeName = _g1614._g1629(_g1613.STLVector);
+			line = line.Replace("std::initializer_list", vectorTypeName);
+			typeName = vectorTypeName;
+			return true;
+		}
+
+		return false;
+	}
+
+
+	/// <summary>
+	/// Moves nested type definitions out to the class's indentation and places them after its
+	/// closing brace. If a definition's end line lacks ';', its type name is added to the line
+	/// after it so a member declared there keeps its type.
+	/// </summary>
+	public static bool MoveNestedTypeDefinitionsAfterClass(List<string> lines, int classLineIndex)
+	{
+		string classIndent = _g1668._g1679(lines[classLineIndex]);
+		bool moved = false;
+		List<string> movedLines = new List<string>();
+		_g124 braceCounter = new _g124();
+		int classEndIndex = -1;
+
+		for (int i = classLineIndex + 1; i < lines.Count; i++)
+		{
+			string line = lines[i];
+			if (_g1668._g1684(line, 0, _g165._g168, true, true))
+			{
+				continue;
+			}
+
+			_g165._g174(ref line, out _);
+			// A line that closes the outer class brace marks the insertion point and ends the
+			// scan.
+			if (braceCounter._g128(line.Trim(), out bool isClosed))
+			{
+				if (!isClosed)
+				{
+					continue;
+				}
+				classEndIndex = i;
+				break;
+			}
+
+			if (_g904._g909(line, lines, i, out int openBraceIndex))
+			{
+				bool isFirstKind = _g507._g538(line);
+				bool isSecondKind = !isFirstKind && _g507._g537(line);
+				bool isThirdKind = !isFirstKind && !isSecondKind && _g507._g513(line);
+				bool isUnion =
+					!isFirstKind &&
+					!isSecondKind &&
+					!isThirdKind &&
+					_g507.Copyright_LorriVik_g541(line);
+				if (isFirstKind || isSecondKind || isThirdKind || isUnion)
+				{
+					int endIndex = _g904._g910(lines, openBraceIndex);
+					if (endIndex > -1)
+					{
+						if (!lines[endIndex].EndsWith(';'))
+						{
+							string typeName;
+							if (isFirstKind)
+							{
+								typeName = _g507._g539(line, Copyright_LorriVik_g956._g999);
+							}
+							else if (isSecondKind)
+							{
+								typeName = _g507._g539(line, Copyright_LorriVik_g956._g963);
+							}
+							else if (isThirdKind)
+							{
+								typeName = _g507._g539(line, Copyright_LorriVik_g956._g970);
+							}
+							else if (isUnion)
+							{
+								typeName = _g507._g539(line, "union");
+							}
+							else
+							{
+								return moved;
+							}
+
+							lines[endIndex + 1] = _g1668._g1679(lines[endIndex + 1]) + typeName + " " + lines[endIndex + 1].TrimStart();
+						}
+
+						string typeIndent = _g1668._g1679(line);
+
+						moved = true;
+						for (int k = i; k <= endIndex; k++)
+						{
+							string typeLine = lines[k];
+							typeLine = _g1668._g1733(typeLine, typeIndent, classIndent);
+							movedLines.Add(typeLine);
+							lines[k] = "ignore";
+						}
+
+					}
+				}
+			}
+		}
+
+		//insert the type definitions after the class
+		if (moved && classEndIndex > -1)
+		{
+			// A blank line is inserted first; the moved lines follow it in their original order.
+			int offset = 0;
+			offset++;
+			lines.Insert(classEndIndex + offset, "");
+			for (int k = 0; k < movedLines.Count; k++)
+			{
+				offset++;
+				lines.Insert(classEndIndex + offset, movedLines[k]);
+			}
+		}
+		return moved;
+	}
+}

@@ -1,0 +1,2310 @@
+using VelreRaL88;
+
+/// <summary>
+/// Rewrites single C++ source lines in place for the target language chosen by the _g78 flags. The
+/// list-type and string-conversion tables are static, so they are shared by every caller.
+/// </summary>
+public static class Copyright_LorriVik_g601
+{
+    /// <summary>
+    /// A rule that rewrites calls to one std::string member with a given argument count. It
+    /// replaces the matched span with the configured string type.
+    /// </summary>
+    private sealed class StringMemberConversion
+    {
+        private readonly string _className;
+        private readonly string _stringType;
+        private readonly _g323 _member;
+        private readonly _g2420 _replacementType;
+
+        /// <summary>
+        /// followReplacement only matters when className is non-empty. In that case the constructor
+        /// may register further conversions for the replacement member.
+        /// </summary>
+        public StringMemberConversion(string memberName, string className, bool followReplacement, int argumentCount, string stringType)
+        {
+            _className = className;
+            _stringType = stringType;
+            // The minimum and maximum argument counts are both argumentCount, so each instance
+            // matches exactly one arity. That is why "substr" is registered twice, once for 1
+            // argument and once for 2.
+            _member = new _g323(memberName, true, false, false, argumentCount, argumentCount, false, followReplacement, false);
+
+            _replacementType = new _g2420(_stringType, false, false, _g505.ClassicUserDefinedType, false, "", "");
+
+            // Registering happens from inside the constructor, straight into the static
+            // _stringConversions list. This only runs while AddStringConversions is building the
+            // list, never while _g613 is iterating over it.
+            if (followReplacement && _className.Length > 0)
+            {
+                _g1215 replacement;
+                replacement = Copyright_LorriVik_g1241.Copyright_LorriVik_g1246(_className, _member._g330, _member._g324);
+                if (replacement is not null)
+                {
+                    int replacementArgCount;
+                    // An empty replacement argument list counts as zero arguments. Splitting an
+                    // empty string on ',' would otherwise report one argument.
+                    if (replacement.Copyright_LorriVik_g1226.Length == 0)
+                    {
+                        replacementArgCount = 0;
+                    }
+                    else
+                    {
+                        replacementArgCount = _g1668._g1704(replacement.Copyright_LorriVik_g1226, ',', false).Count;
+                    }
+
+                    if (replacement.Copyright_LorriVik_g1221)
+                    {
+                        // The "VelreRaPostfix" suffix is appended to the replacement member name.
+                        // The chained rule therefore matches the renamed member and does not match
+                        // the original name again.
+                        _stringConversions.Add(new StringMemberConversion(replacement._replacementMember + "VelreRaPostfix", _className, false, replacementArgCount, _stringType));
+                    }
+                    else
+                    {
+                        _stringConversions.Add(new StringMemberConversion(replacement._replacementMember + "VelreRaPostfix", replacement._g1224, true, replacementArgCount, _stringType));
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Rewrites every match of the member on the line. The line is passed by ref because each
+        /// rewrite changes its length.
+        /// </summary>
+        public void Apply(ref string line, string primaryListType, bool option)
+        {
+            int begin = -1;
+            // The next search starts one past the previous hit. This guarantees progress even when
+            // a match is left unchanged.
+            while ((begin = _g1668._g1707(line, _member._g324, begin + 1, true)) > -1)
+            {
+                // _g68 is checked on each pass so a long-running conversion can be abandoned
+                // part-way. The line keeps any rewrites already made.
+                if (AppCore._g68)
+                {
+                    return;
+                }
+                string declaration;
+                int start, end;
+                string arguments;
+                if (_g1184.Copyright_LorriVik_g1196(line, _member._g324, begin, _g183.Global, _className, 0, null, out declaration, out start, out end, out arguments, false, primaryListType, _member, option, Copyright_LorriVik_g181.UserCode, null, false, false, false, false))
+                {
+                    // start and end come from the matcher for this hit. They are used only for
+                    // this replacement, and the search resumes from begin, not from end.
+                    _g2420._g2475(_replacementType, ref line, ref start, ref end, true, false);
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Alignment parsed from a std::format spec. Center alignment has no entry because it is
+    /// reported and rejected before this value matters.
+    /// </summary>
+    private enum Alignment
+    {
+        LeftAligned,
+        RightAligned,
+        DefaultAligned
+    }
+
+    /// <summary>
+    /// Type names that _g619 scans for as constructor calls. It is filled once in the static
+    /// constructor with the STL names from _g1614, the target string type, and target-specific
+    /// exception and utility types.
+    /// </summary>
+    private static readonly System.Collections.Generic.List<string> _listTypes = new System.Collections.Generic.List<string>();
+    private static readonly System.Collections.Generic.List<StringMemberConversion> _stringConversions = new System.Collections.Generic.List<StringMemberConversion>();
+    /// <summary>
+    /// Memory functions that are reported as having no equivalent when no malloc/calloc/free
+    /// rewrite applied to the line.
+    /// </summary>
+    private static readonly System.Collections.Generic.IReadOnlyList<string> _memoryFunctions = new System.Collections.Generic.List<string>{"alloca", "brk", "calloc", "farcalloc", "farmalloc", "halloc", "heapcheck", "heapcheckfree", "heapchecknode", "heapfillfree", "heapwalk", "malloc", "memccpy", "memchr", "memcmp", "memcpy", "memcpy_s", "memicmp", "memmove", "memset", "peek", "peekb", "poke", "pokeb", "realloc", "swab", "wmemchr", "wmemcmp", "wmemcpy", "wmemmove", "wmemset"};
+    /// <summary>
+    /// Only these allocators are rewritten to a "new" expression, and only in the single-sizeof
+    /// form.
+    /// </summary>
+    private static readonly System.Collections.Generic.IReadOnlyList<string> _allocFunctions = new System.Collections.Generic.List<string>{"malloc", "calloc"};
+
+    /// <summary>
+    /// The order here matters. AddStringConversions needs the string type from _g2090, and
+    /// _listTypes gets the target string type after the STL names.
+    /// </summary>
+    static Copyright_LorriVik_g601()
+    {
+        AddStringConversions();
+        _g1614._g1624(_listTypes);
+        string value = _g2090._g2157(_g184.String);
+        _listTypes.Add(value);
+        // The Java and C# branches add the exception and helper types whose C++ constructor-call
+        // form still needs a "new" keyword inserted by _g619. Python adds none.
+        if (_g78._g85)
+        {
+            _listTypes.Add("RuntimeException");
+            _listTypes.Add("IllegalArgumentException");
+            _listTypes.Add("ArrayIndexOutOfBoundsException");
+        }
+        else if (_g78._g84)
+        {
+            _listTypes.Add("System.Exception");
+            _listTypes.Add("System.ArgumentException");
+            _listTypes.Add("System.OverflowException");
+            _listTypes.Add("System.IndexOutOfRangeException");
+            _listTypes.Add("System.Numerics.Complex");
+            _listTypes.Add("System.Tuple");
+            _listTypes.Add("System.CharEnumerator");
+        }
+    }
+
+    /// <summary>
+    /// Rebuilds the conversion table, for example after settings that affect the target string type
+    /// change. Clear is required because the constructors append to the list and would otherwise
+    /// duplicate entries.
+    /// </summary>
+    public static void Copyright_LorriVik_g611()
+    {
+        _stringConversions.Clear();
+        AddStringConversions();
+    }
+
+    private static void AddStringConversions()
+    {
+        // Every conversion is given the same replacement type, the target-language string type.
+        string argType = _g2090._g2157(_g184.String);
+        _stringConversions.Add(new StringMemberConversion("erase", "std::string", false, 2, argType));
+        _stringConversions.Add(new StringMemberConversion("insert", "std::string", false, 2, argType));
+        _stringConversions.Add(new StringMemberConversion("substr", "std::string", false, 1, argType));
+        _stringConversions.Add(new StringMemberConversion("substr", "std::string", false, 2, argType));
+    }
+
+    /// <summary>
+    /// Applies every registered std::string member conversion to one line, in table order. Chained
+    /// conversions come after the rule that created them.
+    /// </summary>
+    public static void _g613(ref string line, bool option)
+    {
+        // The primary list type is read once per line and shared by all conversions.
+        string primaryListType = _g2507._g2508._g1472();
+        foreach (StringMemberConversion item in _stringConversions)
+        {
+            item.Apply(ref line, primaryListType, option);
+        }
+    }
+
+    /// <summary>
+    /// Converts a scanf-style call into a sequence of console-read lines inserted after
+    /// lines[lineIndex].
+    /// </summary>
+    public static bool _g614(ref string line, string functionName, System.Collections.Generic.List<string> lines, ref int lineIndex)
+    {
+        // The call must be at the start of the line. A scanf used inside a larger expression is
+        // not converted.
+        if (!_g1668._g1684(line, 0, functionName + "(", true, true))
+        {
+            return false;
+        }
+        int nameEnd;
+        nameEnd = line.IndexOf('(');
+        // A second call to the same function on one line is not handled.
+        if (_g1668._g1710(line, functionName + "(", nameEnd, true) != -1)
+        {
+            return false;
+        }
+        string arguments;
+        arguments = _g132._g134(line, nameEnd);
+        if (arguments.Length == 0)
+        {
+            return false;
+        }
+
+        System.Collections.Generic.List<string> args;
+        args = _g1668._g1704(arguments, ',', false);
+        // A single argument means there are no targets to read into, so there is nothing to
+        // convert.
+        if (args.Count == 1)
+        {
+            return false;
+        }
+        if (!_g1668._g1684(args[0], 0, "\"", true, true))
+        {
+            return false;
+        }
+        // Scansets ("["), "%n" and "%p" have no mapping here, so the whole call is left alone.
+        if (args[0].IndexOf('[') != -1 || Copyright_LorriVik_g1636._g1647(args[0], "%n") != -1 || Copyright_LorriVik_g1636._g1647(args[0], "%p") != -1)
+        {
+            return false;
+        }
+        string firstArg = args[0].Trim();
+        // This strips the surrounding quotes. It relies on the first argument both starting and
+        // ending with '"', and only the start is checked above.
+        string args0Inner = firstArg.Substring(1, firstArg.Length - 2);
+
+        // Counts the target arguments consumed. It starts at 0 because args[0] is the format
+        // string and it is incremented before each use.
+        int argument = 0;
+        string indent = _g1668._g1679(line);
+        // A format without any '%' reads nothing, so the call is left as is.
+        if (args0Inner.IndexOf('%') == -1)
+        {
+            return false;
+        }
+
+        int i = 0;
+        int percentStart;
+        while ((percentStart = args0Inner.IndexOf('%', i)) > -1)
+        {
+            if (AppCore._g68)
+            {
+                return false;
+            }
+            // A "%%" literal is not a conversion, so the scan jumps to the next '%'. If there is
+            // none, the call is rejected.
+            if (args0Inner[percentStart + 1] == '%')
+            {
+                percentStart = args0Inner.IndexOf('%', percentStart + 2);
+                if (percentStart == -1)
+                {
+                    return false;
+                }
+            }
+            string prefix;
+            // Literal text before the '%' becomes a prefix string the helper must match. With no
+            // preceding text, the _g1183 marker stands in.
+            if (percentStart == i)
+            {
+                prefix = _g1140._g1183; // first character is '%'
+            }
+            else
+            {
+                prefix = '"' + args0Inner.Substring(i, percentStart - i) + '"';
+                // Inside the prefix, "%%" is collapsed to a single '%' because the helper compares
+                // against literal input.
+                prefix = prefix.Replace("%%", "%");
+            }
+            // From here on i walks the conversion spec, always pointing at the last character
+            // consumed.
+            i = percentStart;
+            
+            string fieldWidth = "";
+            int j;
+            for (j = i + 1; j < args0Inner.Length; j++)
+            {
+                if (char.IsDigit(args0Inner[j]))
+                {
+                    fieldWidth += args0Inner[j];
+                    // i tracks the last digit, so the next checks look at the character right
+                    // after the width.
+                    i = j;
+                }
+                else
+                {
+                    break;
+                }
+            }
+            if (fieldWidth.Length == 0)
+            {
+                // "-1" is used as a sentinel for "no width", and the code below compares against
+                // that exact string.
+                fieldWidth = "-1"; // no field-width present
+            }
+
+            bool isAssigned;
+            string arg;
+            // "%*" reads and discards. No target argument is consumed, so argument stays
+            // unchanged.
+            if (args0Inner[i + 1] == '*')
+            {
+                isAssigned = true;
+                ++i;
+                arg = "";
+            }
+            else
+            {
+                isAssigned = false;
+                ++argument;
+                // A leading '&' is removed because the target languages assign directly instead of
+                // passing an address. For example, "&x" becomes "x".
+                arg = args[argument].Trim().TrimStart('&', ' ');
+            }
+
+            // Skip past the size modifier.
+            if (args0Inner[i + 1] == 'h') // "hh" and "h" size modifiers
+            {
+                ++i;
+                if (args0Inner[i + 1] == 'h')
+                {
+                    ++i;
+                }
+            }
+            else if (args0Inner[i + 1] == 'l') // "ll" and "l" size modifiers
+            {
+                ++i;
+                if (args0Inner[i + 1] == 'l')
+                {
+                    ++i;
+                }
+            }
+            else if (args0Inner[i + 1] == 'j') // "j" size modifier
+            {
+                ++i;
+            }
+            else if (args0Inner[i + 1] == 'z') // "z" size modifier
+            {
+                ++i;
+            }
+            else if (args0Inner[i + 1] == 't') // "t" size modifier
+            {
+                ++i;
+            }
+            else if (args0Inner[i + 1] == 'L') // "L" size modifier
+            {
+                ++i;
+            }
+
+            // i now points at the conversion letter.
+            ++i;
+            char conversionSpecifier;
+            conversionSpecifier = args0Inner[i];
+            switch (conversionSpecifier)
+            {
+            case 'c':
+            case 'A':
+            case 'E':
+            case 'F':
+            case 'G':
+            case 'O':
+            case 'X':
+            case 'a':
+            case 'd':
+            case 'e':
+            case 'f':
+            case 'g':
+            case 'i':
+            case 'o':
+            case 's':
+            case 'u':
+            case 'x':
+                // %c with no width reads exactly one character. "%c" becomes width "1", while
+                // "%3c" keeps "3".
+                if (conversionSpecifier == 'c' && fieldWidth == "-1") // A character reads exactly one character unless a field-width is given
+                {
+                    fieldWidth = "1";
+                }
+                string scanfMethod;
+                // The helper method name depends on the target. For targets other than Java and C#
+                // it is empty, which produces a call with no method name.
+                if (_g78._g85)
+                {
+                    scanfMethod = "scanfRead";
+                }
+                else if (_g78._g84)
+                {
+                    scanfMethod = "ScanfRead";
+                }
+                else
+                {
+                    scanfMethod = "";
+                }
+                // A suppressed read emits only the helper call, with no variable or assignment.
+                if (isAssigned) // This is "%*" in the format-string that causes the argument not to be assigned.
+                {
+                    lineIndex = lineIndex + 1;
+                    // The width-bearing form is used whenever a width exists, even when the prefix
+                    // is the _g1183 marker.
+                    if (fieldWidth != "-1")
+                    {
+                        lines.Insert(lineIndex, indent + HelperClasses.ConsoleInputClassName + "." + scanfMethod + "(" + prefix + ", " + fieldWidth + ");");
+                    }
+                    else if (prefix != _g1140._g1183)
+                    {
+                        lines.Insert(lineIndex, indent + HelperClasses.ConsoleInputClassName + "." + scanfMethod + "(" + prefix + ");");
+                    }
+                    else
+                    {
+                        lines.Insert(lineIndex, indent + HelperClasses.ConsoleInputClassName + "." + scanfMethod + "();");
+                    }
+                }
+                else
+                {
+                    string value;
+                    value = Copyright_LorriVik_g2216._g2244;
+
+                    string typeName;
+                    typeName = _g2090._g2157(_g184.String);
+                    lineIndex = lineIndex + 1;
+                    if (fieldWidth != "-1")
+                    {
+                        lines.Insert(lineIndex, indent + typeName + ' ' + value + " = " + HelperClasses.ConsoleInputClassName + "." + scanfMethod + "(" + prefix + ", " + fieldWidth + ");");
+                    }
+                    else if (prefix != _g1140._g1183)
+                    {
+                        lines.Insert(lineIndex, indent + typeName + ' ' + value + " = " + HelperClasses.ConsoleInputClassName + "." + scanfMethod + "(" + prefix + ");");
+                    }
+                    else
+                    {
+                        lines.Insert(lineIndex, indent + typeName + ' ' + value + " = " + HelperClasses.ConsoleInputClassName + "." + scanfMethod + "();");
+                    }
+
+                    lineIndex = lineIndex + 1;
+                    // The guard has no braces, so the assignment inserted on the next line is its
+                    // only body. No other line may be inserted between the two.
+                    lines.Insert(lineIndex, indent + "if (" + value + " != " + _g1140._g1183 + ")");
+                    _g184 typeEnum;
+                    typeEnum = _g2090.Copyright_LorriVik_g2161(arg);
+                    lineIndex = lineIndex + 1;
+                    // A char target takes the first character of the read text instead of going
+                    // through a conversion method.
+                    if (typeEnum == _g184.Char)
+                    {
+                        if (_g78._g85)
+                        {
+                            lines.Insert(lineIndex, indent + Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + arg + " = " + value + ".charAt(0);");
+                        }
+                        else if (_g78._g84)
+                        {
+                            lines.Insert(lineIndex, indent + Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + arg + " = " + value + "[0];");
+                        }
+                    }
+                    else
+                    {
+                        string convertMethod;
+                        convertMethod = "";
+                        switch (typeEnum)
+                        {
+                        // None and String need no conversion call, so the read string is assigned
+                        // directly.
+                        case _g184.None:
+                        case _g184.String:
+                            break;
+                        default:
+                            convertMethod = _g844._g847(typeEnum);
+                            break;
+                        }
+                        if (convertMethod.Length > 0)
+                        {
+                            lines.Insert(lineIndex, indent + Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + arg + " = " + convertMethod + "(" + value + ");");
+                        }
+                        else
+                        {
+                            lines.Insert(lineIndex, indent + Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + arg + " = " + value + ";");
+                        }
+                    }
+                }
+                // Moves past the conversion letter so the next '%' search starts after it.
+                ++i;
+                break;
+
+            default:
+                // Any other conversion letter rejects the call. Lines already inserted for earlier
+                // specifiers stay in the list.
+                return false;
+            }
+        }
+
+        return true;
+    }
+
+    /// <summary>
+    /// Converts a one-argument line-read call at the start of the line into "arg = &lt;read a
+    /// line&gt;" for the target language. Returns true whenever a single argument was found, even
+    /// if no target flag matched and the line is unchanged.
+    /// </summary>
+    public static bool _g615(ref string line, string functionName)
+    {
+        bool result = false;
+        if (_g1668._g1684(line, 0, functionName, true, true))
+        {
+            int nameEnd = _g1668._g1710(line, functionName, 0, true);
+            // The replaced span runs from the function name through its closing parenthesis. For
+            // example, "gets(buf);" becomes "buf = Console.ReadLine();".
+            int start = _g1668._g1707(line, '(', nameEnd);
+            int end = _g132._g137(line, start);
+            if (end > -1)
+            {
+                string inner = _g132._g134(line, start, end);
+                if (inner.Length > 0)
+                {
+                    System.Collections.Generic.List<string> originalParams = _g1668._g1704(inner, ',', false);
+                    if (originalParams.Count == 1)
+                    {
+                        if (_g78._g85)
+                        {
+                            line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = new Scanner(System.in).nextLine()");
+                        }
+                        else if (_g78._g84)
+                        {
+                            line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = Console.ReadLine()");
+                        }
+                        else if (_g78.Copyright_LorriVik_g86)
+                        {
+                            line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = input()");
+                        }
+                        result = true;
+                    }
+                }
+            }
+        }
+        return result;
+    }
+
+    /// <summary>
+    /// Same rewrite as _g615, applied to a different function name supplied by the caller.
+    /// </summary>
+    public static bool Copyright_LorriVik_g616(ref string line, string functionName)
+    {
+        bool result = false;
+        if (_g1668._g1684(line, 0, functionName, true, true))
+        {
+            int nameEnd = _g1668._g1710(line, functionName, 0, true);
+            int start = _g1668._g1707(line, '(', nameEnd);
+            int end = _g132._g137(line, start);
+            if (end > -1)
+            {
+                string inner = _g132._g134(line, start, end);
+                if (inner.Length > 0)
+                {
+                    System.Collections.Generic.List<string> originalParams = _g1668._g1704(inner, ',', false);
+                    if (originalParams.Count == 1)
+                    {
+                        if (_g78._g85)
+                        {
+                            line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = new Scanner(System.in).nextLine()");
+                        }
+                        else if (_g78._g84)
+                        {
+                            line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = Console.ReadLine()");
+                        }
+                        else if (_g78.Copyright_LorriVik_g86)
+                        {
+                            line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = input()");
+                        }
+                        result = true;
+                    }
+                }
+            }
+        }
+        return result;
+    }
+
+    /// <summary>
+    /// Rewrites every three-argument call of the named function to keep only its first two
+    /// arguments. For example, "f(a, b, c)" becomes "f(a, b)". Calls with any other argument count
+    /// are left alone.
+    /// </summary>
+    public static void _g617(ref string line, string functionName)
+    {
+        int begin = -1;
+        while ((begin = _g1668._g1710(line, functionName, begin + 1, true)) > -1)
+        {
+            if (AppCore._g68)
+            {
+                return;
+            }
+            // The name must be immediately followed by '('. A longer identifier or a non-call use
+            // does not match.
+            if (_g1668._g1723(line, begin + functionName.Length) == '(')
+            {
+                // The '(' searched from begin is the one checked above, because _g1723 found it
+                // right after the name.
+                int parenPos = line.IndexOf('(', begin);
+                int end = _g132._g137(line, parenPos);
+                if (end > -1)
+                {
+                    string inner = _g132._g134(line, parenPos, end);
+                    if (inner.Length > 0)
+                    {
+                        System.Collections.Generic.List<string> originalParams = _g1668._g1704(inner, ',', false);
+                        if (originalParams.Count == 3)
+                        {
+                            // The result is rebuilt from the trimmed arguments, so spacing inside
+                            // the call is normalised.
+                            string result = "(";
+
+                            int i;
+                            for (i = 0; i < 2; i++)
+                            {
+                                if (i > 0)
+                                {
+                                    result += ", ";
+                                }
+                                result += originalParams[i].Trim();
+                            }
+                            result += ")";
+
+                            line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, parenPos, 1 + end - parenPos, result);
+                        }
+                    }
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Converts C string copy and concatenation calls into assignments or "+=". The unqualified
+    /// names are only touched when the usage directive is in effect, while the "std::" forms are
+    /// always tried.
+    /// </summary>
+    public static void _g618(ref string line)
+    {
+        bool usageDirective = _g507._g582("");
+
+        if (usageDirective)
+        {
+            ConvertStrcpy(ref line, "strcpy");
+            ConvertStrcpy(ref line, "strcpy_s");
+            ConvertStrcpy(ref line, "wcscpy");
+            ConvertStrcpy(ref line, "wcscpy_s");
+            ConvertStrcpy(ref line, "_tcscpy");
+            ConvertStrcpy(ref line, "_tcscpy_s");
+            ConvertStrcpy(ref line, "_mbscpy");
+            ConvertStrcpy(ref line, "_mbscpy_s");
+        }
+        ConvertStrcpy(ref line, "std::strcpy");
+        ConvertStrcpy(ref line, "std::strcpy_s");
+        ConvertStrcpy(ref line, "std::wcscpy");
+        ConvertStrcpy(ref line, "std::wcscpy_s");
+        ConvertStrcpy(ref line, "std::_tcscpy");
+        ConvertStrcpy(ref line, "std::_tcscpy_s");
+        ConvertStrcpy(ref line, "std::_mbscpy");
+        ConvertStrcpy(ref line, "std::_mbscpy_s");
+        // The strncpy and strdup rewrites are skipped when _g503 reports that name as already
+        // handled for "std" with that argument count.
+        if (!Copyright_LorriVik_g501._g503("strncpy", "std", 3))
+        {
+            if (usageDirective)
+            {
+                ConvertStrncpy(ref line, "strncpy");
+            }
+            ConvertStrncpy(ref line, "std::strncpy");
+        }
+        if (!Copyright_LorriVik_g501._g503("strncpy_s", "std", 3))
+        {
+            if (usageDirective)
+            {
+                ConvertStrncpy(ref line, "strncpy_s");
+            }
+            ConvertStrncpy(ref line, "std::strncpy_s");
+        }
+        if (!Copyright_LorriVik_g501._g503("strdup", "std", 1))
+        {
+            if (usageDirective)
+            {
+                ConvertStrdup(ref line, "strdup");
+            }
+            ConvertStrdup(ref line, "std::strdup");
+        }
+        if (usageDirective)
+        {
+            ConvertStrcat(ref line, "strcat");
+            ConvertStrcat(ref line, "wcscat");
+            ConvertStrcat(ref line, "strcat_s");
+            ConvertStrcat(ref line, "wcsncat_s");
+        }
+        ConvertStrcat(ref line, "std::strcat");
+        ConvertStrcat(ref line, "std::wcscat");
+        ConvertStrcat(ref line, "std::strcat_s");
+        ConvertStrcat(ref line, "std::wcsncat_s");
+
+
+        // Further string rewrites for this line happen in _g792, after the calls above have
+        // already become assignments.
+        _g792._g618(ref line, usageDirective);
+    }
+
+    /// <summary>
+    /// Rewrites constructor-style uses of the known list, string and exception types. It inserts
+    /// the target's "new" keyword where needed, and turns iterator-range, sized and filled vector
+    /// constructions into slices, sublists or helper calls.
+    /// </summary>
+    public static void _g619(ref string line)
+    {
+        // Without '(' or '<' no type on the line can be a constructor call, so the scan is
+        // skipped.
+        if (line.IndexOf('(') == -1 && line.IndexOf('<') == -1)
+        {
+            return;
+        }
+        bool usageDirective = _g507._g582("");
+
+        foreach (string listType in _listTypes)
+        {
+            int from = -1;
+            while ((from = _g1668._g1707(line, listType, from + 1, true)) > -1)
+            {
+                if (AppCore._g68)
+                {
+                    return;
+                }
+                int typeStart;
+                // When the type is qualified, typeStart is moved back to the start of the
+                // qualifier. Both the "new" insertion and the helper replacements then cover the
+                // whole name.
+                if (_g1069._g1077(line, from, out typeStart))
+                {
+                    string before;
+                    before = _g1069.Copyright_LorriVik_g1076(line, typeStart - 1);
+                    typeStart = Copyright_LorriVik_g1636._g1652(line, before, typeStart);
+                }
+                else
+                {
+                    typeStart = from;
+                }
+
+                int afterIndex;
+                afterIndex = from + listType.Length;
+                // The type name ends the line, so nothing can follow it. Later matches would also
+                // lie at or past the end, which is why this breaks instead of continuing.
+                if (afterIndex == line.Length)
+                {
+                    break;
+                }
+
+                // A type used as a template argument (directly after '<') is not a construction.
+                if (typeStart > 0 && _g1668._g1725(line, typeStart - 1) == '<')
+                {
+                    continue;
+                }
+
+                char charAfter;
+                charAfter = _g1668._g1723(line, afterIndex);
+                // Only "Type(...)" or "Type<...>(...)" counts as a construction. Anything else is
+                // left alone.
+                if (charAfter == '(' || charAfter == '<')
+                {
+                    bool isTemplate;
+                    isTemplate = (charAfter == '<');
+
+                    bool wantNewKeyword;
+                    wantNewKeyword = true;
+
+                    if (isTemplate)
+                    {
+                        int fromTemplIn;
+                        fromTemplIn = line.IndexOf('<', afterIndex);
+                        int templInEnd;
+                        templInEnd = _g132._g155(line, fromTemplIn);
+                        // The template argument list must be closed and directly followed by '('.
+                        if (templInEnd == -1 || templInEnd + 1 == line.Length || _g1668._g1723(line, templInEnd + 1) != '(')
+                        {
+                            continue;
+                        }
+                        string afterTemplIn;
+                        afterTemplIn = line.Substring(fromTemplIn, 1 + templInEnd - fromTemplIn);
+                        if (_g1668._g1723(line, templInEnd + 1) == '(')
+                        {
+                            int fromParen;
+                            fromParen = line.IndexOf('(', templInEnd + 1);
+                            int end;
+                            end = _g132._g137(line, fromParen);
+                            // The vector-specific rewrites apply only when this list type is the
+                            // STL vector name. Other types fall through to the plain "new"
+                            // insertion.
+                            if (end > -1 && listType == _g1614._g1629(_g1613.STLVector))
+                            {
+                                string inner;
+                                inner = _g132._g134(line, fromParen, end);
+                                if (inner.Length > 0)
+                                {
+                                    System.Collections.Generic.List<string> originalParams;
+                                    originalParams = _g1668._g1704(inner, ',', false);
+                                    if (originalParams.Count == 1)
+                                    {
+                                        string lhsTypeName;
+                                        string prefixData;
+                                        string suffixData;
+                                        // A single numeric argument is a size. It has to be a bare
+                                        // numeric type with no prefix or suffix, or it is treated
+                                        // as something else.
+                                        if (_g2090._g1772(originalParams[0].Trim(), out lhsTypeName, out prefixData, out suffixData, false, false) && prefixData.Length == 0 && suffixData.Length == 0 && _g2090._g2148(lhsTypeName))
+                                        {
+                                            string arrayType;
+                                            arrayType = _g1042._g1057(afterTemplIn);
+
+                                            string listSize;
+                                            listSize = originalParams[0].Trim();
+                                            if (_g78._g84)
+                                            {
+                                                string result;
+                                                result = "new " + arrayType + "[" + listSize + "]";
+                                                // Java and C# keep the type name and replace only
+                                                // the text between the parentheses. Python replaces
+                                                // from the type name through ")" because it has no
+                                                // constructor call.
+                                                line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, fromParen + 1, end - fromParen - 1, result);
+                                            }
+                                            else if (_g78._g85)
+                                            {
+                                                string result;
+                                                result = "Arrays.asList(new " + arrayType + "[" + listSize + "])";
+                                                line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, fromParen + 1, end - fromParen - 1, result);
+                                            }
+                                            else if (_g78.Copyright_LorriVik_g86)
+                                            {
+                                                // In Python every replacement below covers the type
+                                                // name itself, so no "new" keyword may be inserted.
+                                                wantNewKeyword = false;
+                                                _g184 enumVal;
+                                                // A generic element type is not looked up and
+                                                // defaults to None.
+                                                if (arrayType.EndsWith('>'))
+                                                {
+                                                    enumVal = _g184.None;
+                                                }
+                                                else
+                                                {
+                                                    enumVal = _g2090._g2153(arrayType);
+                                                }
+                                                string initValue;
+                                                if (_g2090._g2148(enumVal))
+                                                {
+                                                    initValue = "0";
+                                                }
+                                                else if (enumVal == _g184.Boolean)
+                                                {
+                                                    initValue = "False";
+                                                }
+                                                else if (enumVal == _g184.Char)
+                                                {
+                                                    initValue = "'\\0'";
+                                                }
+                                                else
+                                                {
+                                                    initValue = "None";
+                                                }
+                                                string result;
+                                                // For example, "vector<int>(3)" becomes "[0 for _ in
+                                                // range(3)]".
+                                                result = '[' + initValue + " for _ in range(" + listSize + ")]";
+                                                line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, from, 1 + end - from, result);
+                                                // A "new" keyword left from an earlier pass before
+                                                // the replaced text is removed, because the result
+                                                // is now a Python list expression.
+                                                if (_g1668._g1685(line, from - 1, "new ", false, true))
+                                                {
+                                                    int keywordStart;
+                                                    keywordStart = Copyright_LorriVik_g1636._g1652(line, "new ", from);
+                                                    line = line.Remove(keywordStart, "new ".Length);
+                                                }
+                                            }
+                                        }
+                                    }
+                                    else if (originalParams.Count == 2)
+                                    {
+                                        string firstParam;
+                                        firstParam = originalParams[0].Trim();
+                                        string secondParam;
+                                        secondParam = originalParams[1].Trim();
+                                        // A two-argument form starting with "x.begin()" or
+                                        // "x.cbegin()" is an iterator-range copy from container x.
+                                        if (Copyright_LorriVik_g1636._g1645(firstParam, ".begin()") || Copyright_LorriVik_g1636._g1645(firstParam, ".cbegin()")) // is list
+                                        {
+                                            int iDot;
+                                            iDot = firstParam.LastIndexOf('.');
+                                            string list;
+                                            list = firstParam.Substring(0, iDot);
+                                            if (Copyright_LorriVik_g1636._g1645(secondParam, ".end()") || Copyright_LorriVik_g1636._g1645(secondParam, ".cend()")) // copy whole list
+                                            {
+                                                int iDot2;
+                                                iDot2 = secondParam.LastIndexOf('.');
+                                                string list2;
+                                                list2 = secondParam.Substring(0, iDot2);
+                                                // A whole-container copy requires both iterators to
+                                                // refer to the same container name. For example,
+                                                // "(v.begin(), v.end())" copies v.
+                                                if (list == list2) 
+                                                {
+                                                    if (_g78.Copyright_LorriVik_g86) // copy whole list
+                                                    {
+                                                        wantNewKeyword = false;
+                                                        line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, from, 1 + end - from, list + "[:]");
+                                                    }
+                                                    else
+                                                    {
+                                                        line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, fromParen + 1, end - fromParen - 1, list);
+                                                    }
+                                                }
+                                            }
+                                            else if (Copyright_LorriVik_g1636._g1643(secondParam, list + ".begin()") || Copyright_LorriVik_g1636._g1643(secondParam, list + ".cbegin()")) // iterator-range (partial-list) constructor
+                                            {
+                                                // Handles "(v.begin(), v.begin() + n)", which copies
+                                                // the first n elements.
+                                                int dotBraceEnd;
+                                                dotBraceEnd = secondParam.IndexOf(')', list.Length);
+                                                // This branch requires text after the closing ')' of
+                                                // the second argument's begin call. Only a "+ count"
+                                                // form is converted.
+                                                if (dotBraceEnd < secondParam.Length - 1)
+                                                {
+                                                    string afterDot;
+                                                    afterDot = secondParam.Substring(dotBraceEnd + 1).TrimStart();
+                                                    if (afterDot.StartsWith('+'))
+                                                    {
+                                                        string endPos;
+                                                        endPos = afterDot.TrimStart('+', ' ');
+                                                        if (_g78._g85)
+                                                        {
+                                                            line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, fromParen + 1, end - fromParen - 1, list + ".subList(0, " + endPos + ")");
+                                                        }
+                                                        else if (_g78._g84)
+                                                        {
+                                                            line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, fromParen + 1, end - fromParen - 1, list + ".GetRange(0, " + endPos + ")");
+                                                        }
+                                                        else if (_g78.Copyright_LorriVik_g86)
+                                                        {
+                                                            wantNewKeyword = false;
+                                                            line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, from, 1 + end - from, list + "[:" + endPos + "]");
+                                                        }
+                                                    }
+                                                }
+                                            }
+                                        }
+                                        else if (_g1668._g1707(firstParam, ".begin() + ", 0, true) != -1 || _g1668._g1707(firstParam, ".cbegin() + ", 0, true) != -1)
+                                        {
+                                            int iDot = _g1668._g1707(firstParam, ".begin() + ", 0, true);
+                                            if (iDot == -1)
+                                            {
+                                                iDot = _g1668._g1707(firstParam, ".cbegin() + ", 0, true);
+                                            }
+                                            string list;
+                                            list = firstParam.Substring(0, iDot);
+                                            int iPlus;
+                                            iPlus = firstParam.IndexOf('+', iDot);
+                                            string startPos;
+                                            // startPos is the raw text after '+', so it may be any
+                                            // expression.
+                                            startPos = firstParam.Substring(iPlus + 1).TrimStart();
+
+                                            if (secondParam == list + ".end()" || secondParam == list + ".cend()")
+                                            {
+                                                if (_g78._g85)
+                                                {
+                                                    line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, fromParen + 1, end - fromParen - 1, list + ".subList(" + startPos + ", " + list + ".size())");
+                                                }
+                                                else if (_g78._g84)
+                                                {
+                                                    // C# GetRange takes a count, not an end index.
+                                                    // "(v.begin() + 2, v.end())" becomes "v.GetRange(2,
+                                                    // v.Count - 2)".
+                                                    line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, fromParen + 1, end - fromParen - 1, list + ".GetRange(" + startPos + ", " + list + ".Count - " + startPos + ")");
+                                                }
+                                                else if (_g78.Copyright_LorriVik_g86)
+                                                {
+                                                    wantNewKeyword = false;
+                                                    line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, from, 1 + end - from, list + "[" + startPos + ":]");
+                                                }
+                                            }
+                                            else if (Copyright_LorriVik_g1636._g1643(secondParam, list + ".begin() + ") || Copyright_LorriVik_g1636._g1643(secondParam, list + ".cbegin() + "))
+                                            {
+                                                iDot = _g1668._g1707(secondParam, ".begin() + ", 0, true);
+                                                if (iDot == -1)
+                                                {
+                                                    iDot = _g1668._g1707(secondParam, ".cbegin() + ", 0, true);
+                                                }
+                                                iPlus = secondParam.IndexOf('+', iDot);
+                                                string endPos;
+                                                endPos = secondParam.Substring(iPlus + 1).TrimStart();
+                                                if (_g78._g85)
+                                                {
+                                                    line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, fromParen + 1, end - fromParen - 1, list + ".subList(" + startPos + ", " + endPos + ")");
+                                                }
+                                                else if (_g78._g84)
+                                                {
+                                                    // When both offsets are numeric literals, the count
+                                                    // is computed now. Offsets 2 and 5 give "GetRange(2,
+                                                    // 3)". Otherwise the subtraction is emitted as text.
+                                                    if (_g1333._g1338(startPos) && _g1333._g1338(endPos))
+                                                    {
+                                                        int length;
+                                                        length = _g1333._g1360(endPos) - _g1333._g1360(startPos);
+                                                        line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, fromParen + 1, end - fromParen - 1, list + ".GetRange(" + startPos + ", " + length.ToString() + ")");
+                                                    }
+                                                    else
+                                                    {
+                                                        line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, fromParen + 1, end - fromParen - 1, list + ".GetRange(" + startPos + ", " + endPos + " - " + startPos + ")");
+                                                    }
+                                                }
+                                                else if (_g78.Copyright_LorriVik_g86)
+                                                {
+                                                    wantNewKeyword = false;
+                                                    line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, from, 1 + end - from, list + "[" + startPos + ":" + endPos + "]");
+                                                }
+                                            }
+                                        }
+                                        else if (Copyright_LorriVik_g1636._g1643(firstParam, "std::begin(") || Copyright_LorriVik_g1636._g1643(firstParam, "std::cbegin(") || (usageDirective && Copyright_LorriVik_g1636._g1643(firstParam, "begin(")) || (usageDirective && Copyright_LorriVik_g1636._g1643(firstParam, "cbegin(")))
+                                        {
+                                            int parenPos;
+                                            parenPos = firstParam.IndexOf('(');
+                                            int paramEnd;
+                                            paramEnd = _g132._g137(firstParam, parenPos);
+                                            if (paramEnd > -1)
+                                            {
+                                                string param;
+                                                param = _g132._g134(firstParam, parenPos, paramEnd);
+                                                if (Copyright_LorriVik_g1636._g1643(secondParam, "std::end(") || Copyright_LorriVik_g1636._g1643(secondParam, "std::cend(") || (usageDirective && Copyright_LorriVik_g1636._g1643(secondParam, "end(")) || (usageDirective && Copyright_LorriVik_g1636._g1643(secondParam, "cend(")))
+                                                {
+                                                    int parenPos2;
+                                                    parenPos2 = secondParam.IndexOf('(');
+                                                    int end2;
+                                                    end2 = _g132._g137(secondParam, parenPos2);
+                                                    // The end call must end the argument exactly. A
+                                                    // trailing "+ n" on std::end is not converted.
+                                                    if (end2 == secondParam.Length - 1)
+                                                    {
+                                                        string param2;
+                                                        param2 = _g132._g134(secondParam, parenPos2, end2);
+                                                        if (param == param2)
+                                                        {
+                                                            // No offset after the begin call means the whole
+                                                            // array is copied.
+                                                            if (paramEnd == firstParam.Length - 1) // copy whole array
+                                                            {
+                                                                if (_g78.Copyright_LorriVik_g86)
+                                                                {
+                                                                    wantNewKeyword = false;
+                                                                    line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, from, 1 + end - from, param + "[:]");
+                                                                }
+                                                                else
+                                                                {
+                                                                    line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, fromParen + 1, end - fromParen - 1, param);
+                                                                }
+                                                            }
+                                                            else
+                                                            {
+                                                                string afterParen;
+                                                                afterParen = firstParam.Substring(paramEnd + 1).TrimStart();
+                                                                if (afterParen.StartsWith('+'))
+                                                                {
+                                                                    string arrayCount;
+                                                                    arrayCount = afterParen.TrimStart('+', ' ');
+                                                                    if (_g78._g85)
+                                                                    {
+                                                                        line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, fromParen + 1, end - fromParen - 1, param + ".subList(" + arrayCount + ", " + param + ".size())");
+                                                                    }
+                                                                    else if (_g78._g84)
+                                                                    {
+                                                                        line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, fromParen + 1, end - fromParen - 1, param + ".GetRange(" + arrayCount + ", " + param + ".Count - " + arrayCount + ")");
+                                                                    }
+                                                                    else if (_g78.Copyright_LorriVik_g86)
+                                                                    {
+                                                                        wantNewKeyword = false;
+                                                                        line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, from, 1 + end - from, param + '[' + arrayCount + ":]");
+                                                                    }
+                                                                }
+                                                            }
+                                                        }
+                                                    }
+                                                }
+                                                else if (Copyright_LorriVik_g1636._g1643(secondParam, "std::begin(") || Copyright_LorriVik_g1636._g1643(secondParam, "std::cbegin(") || (usageDirective && Copyright_LorriVik_g1636._g1643(secondParam, "begin(")) || (usageDirective && Copyright_LorriVik_g1636._g1643(secondParam, "cbegin(")))
+                                                {
+                                                    int parenPos2;
+                                                    parenPos2 = secondParam.IndexOf('(');
+                                                    int end2;
+                                                    end2 = _g132._g137(secondParam, parenPos2);
+                                                    // Here the second argument is "begin(a) + n", so it
+                                                    // must have text after its ')'.
+                                                    if (end2 < secondParam.Length - 1)
+                                                    {
+                                                        string param2;
+                                                        param2 = _g132._g134(secondParam, parenPos2, end2);
+                                                        if (param == param2)
+                                                        {
+                                                            string afterParen;
+                                                            afterParen = secondParam.Substring(end2 + 1).TrimStart();
+                                                            if (afterParen.StartsWith('+'))
+                                                            {
+                                                                string arrayCount;
+                                                                arrayCount = afterParen.TrimStart('+', ' ');
+
+                                                                // When the first argument has no offset, the range
+                                                                // starts at 0. For example, "(std::begin(a),
+                                                                // std::begin(a) + 4)" takes the first 4 elements.
+                                                                if (paramEnd == firstParam.Length - 1)
+                                                                {
+                                                                    if (_g78._g85)
+                                                                    {
+                                                                        line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, fromParen + 1, end - fromParen - 1, param + ".subList(0, " + arrayCount + ")");
+                                                                    }
+                                                                    else if (_g78._g84)
+                                                                    {
+                                                                        line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, fromParen + 1, end - fromParen - 1, param + ".GetRange(0, " + arrayCount + ")");
+                                                                    }
+                                                                    else if (_g78.Copyright_LorriVik_g86)
+                                                                    {
+                                                                        wantNewKeyword = false;
+                                                                        line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, from, 1 + end - from, param + "[:" + arrayCount + "]");
+                                                                    }
+                                                                }
+                                                                else
+                                                                {
+                                                                    string afterParen3;
+                                                                    afterParen3 = firstParam.Substring(paramEnd + 1).TrimStart();
+                                                                    if (afterParen3.StartsWith('+'))
+                                                                    {
+                                                                        string startPos;
+                                                                        startPos = afterParen3.TrimStart('+', ' ');
+                                                                        if (_g78._g85)
+                                                                        {
+                                                                            line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, fromParen + 1, end - fromParen - 1, param + ".subList(" + startPos + ", " + arrayCount + ")");
+                                                                        }
+                                                                        else if (_g78._g84)
+                                                                        {
+                                                                            // As above, literal offsets are turned into a count.
+                                                                            // Start 1 and end 4 give "GetRange(1, 3)".
+                                                                            if (_g1333._g1338(startPos) && _g1333._g1338(arrayCount))
+                                                                            {
+                                                                                int length;
+                                                                                length = _g1333._g1360(arrayCount) - _g1333._g1360(startPos);
+                                                                                line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, fromParen + 1, end - fromParen - 1, param + ".GetRange(" + startPos + ", " + length.ToString() + ")");
+                                                                            }
+                                                                            else
+                                                                            {
+                                                                                line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, fromParen + 1, end - fromParen - 1, param + ".GetRange(" + startPos + ", " + arrayCount + " - " + startPos + ")");
+                                                                            }
+                                                                        }
+                                                                        else if (_g78.Copyright_LorriVik_g86)
+                                                                        {
+                                                                            wantNewKeyword = false;
+                                                                            line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, from, 1 + end - from, param + "[" + startPos + ":" + arrayCount + "]");
+                                                                        }
+                                                                    }
+                                                                }
+                                                            }
+                                                        }
+                                                    }
+                                                }
+                                            }
+                                        }
+                                        else
+                                        {
+                                            string typeParam;
+                                            typeParam = originalParams[0].Trim();
+                                            // Otherwise this is the (count, value) fill
+                                            // constructor. The first argument must pass _g2138 for
+                                            // that.
+                                            if (_g2090._g2138(typeParam))
+                                            {
+                                                string argType;
+
+                                                argType = _g1042._g1057(afterTemplIn);
+                                                if (argType.Length > 0)
+                                                {
+                                                    bool wantColorList;
+
+                                                    string primaryListType;
+
+                                                    wantColorList = false;
+                                                    primaryListType = _g1614._g1629(_g1613.STLVector);
+                                                    // wantColorList is true when the element type is
+                                                    // itself the vector type with its own template
+                                                    // argument. That is the nested-list case, handled by
+                                                    // the helper's NestedList.
+                                                    if (Copyright_LorriVik_g1636._g1643(argType, primaryListType))
+                                                    {
+                                                        wantColorList = _g1668._g1684(argType, primaryListType.Length, '<', true);
+                                                        if (wantColorList)
+                                                        {
+                                                            int intAppendPos;
+                                                            intAppendPos = argType.IndexOf('<');
+                                                            int intAppendEnd;
+                                                            intAppendEnd = _g132._g155(argType, intAppendPos);
+                                                            if (intAppendEnd == argType.Length - 1)
+                                                            {
+                                                                string setTypeArg;
+                                                                setTypeArg = _g1042._g1057(argType.Substring(intAppendPos, 1 + intAppendEnd - intAppendPos));
+                                                                // Only one level of nesting is supported. A deeper
+                                                                // vector inside the element type is left to the
+                                                                // plain fill path below.
+                                                                if (Copyright_LorriVik_g1636._g1647(setTypeArg, primaryListType) == -1) // if no nested list
+                                                                {
+                                                                    // The inner value must be a constructor call such as
+                                                                    // "vector<int>(m)" or "vector<int>(m, x)". Its one
+                                                                    // or two arguments become the inner size and fill
+                                                                    // value.
+                                                                    if (secondParam.EndsWith(')'))
+                                                                    {
+                                                                        int fromCtor;
+                                                                        fromCtor = secondParam.Length - 1;
+                                                                        int ctorStart;
+                                                                        ctorStart = _g132._g138(secondParam, fromCtor);
+                                                                        if (ctorStart > -1)
+                                                                        {
+                                                                            string ctorInner;
+                                                                            ctorInner = _g132._g134(secondParam, ctorStart, fromCtor);
+                                                                            if (ctorInner.Length > 0)
+                                                                            {
+                                                                                System.Collections.Generic.List<string> ctorParams;
+                                                                                ctorParams = _g1668._g1704(ctorInner, ',', false);
+                                                                                if (ctorParams.Count == 1 || ctorParams.Count == 2)
+                                                                                {
+                                                                                    string second;
+                                                                                    second = ctorParams[0].Trim();
+                                                                                    string third;
+                                                                                    if (ctorParams.Count == 2)
+                                                                                    {
+                                                                                        third = ctorParams[1].Trim();
+                                                                                    }
+                                                                                    else
+                                                                                    {
+                                                                                        third = "";
+                                                                                    }
+
+                                                                                    int insertPoint;
+                                                                                    // A "new" already present before the type is
+                                                                                    // included in the replaced span, so the helper call
+                                                                                    // is not preceded by "new".
+                                                                                    if (_g1069.Copyright_LorriVik_g1076(line, typeStart - 1) == _g1140._g1177)
+                                                                                    {
+                                                                                        insertPoint = Copyright_LorriVik_g1636._g1652(line, _g1140._g1177, typeStart);
+                                                                                    }
+                                                                                    else
+                                                                                    {
+                                                                                        insertPoint = typeStart;
+                                                                                    }
+
+                                                                                    // The explicit element type argument is only emitted
+                                                                                    // for the size-only form. For example, "(n,
+                                                                                    // vector<int>(m))" becomes "...NestedList<int>(n,
+                                                                                    // m)" and "(n, vector<int>(m, 0))" becomes
+                                                                                    // "...NestedList(n, m, 0)".
+                                                                                    string replacement = HelperClasses.VectorHelperClassName + ".NestedList" + (third.Length == 0 ? "<" + setTypeArg + ">" : "") + "(" + typeParam + ", " + second + (third.Length > 0 ? ", " + third : "") + ")";
+                                                                                    line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, insertPoint, 1 + end - insertPoint, replacement);
+                                                                                    // Records that the vector helper class must be
+                                                                                    // generated for this output.
+                                                                                    Copyright_LorriVik_g2316.Copyright_LorriVik_g2326(_g2315.VectorHelper);
+                                                                                    wantNewKeyword = false;
+                                                                                }
+                                                                            }
+                                                                        }
+                                                                    }
+                                                                }
+                                                            }
+                                                        }
+                                                    }
+                                                    // This also runs when the nested-list checks matched
+                                                    // the element type but the inner constructor form
+                                                    // was not recognised. wantColorList stays true in
+                                                    // that case, so it does not.
+                                                    if (!wantColorList)
+                                                    {
+                                                        string fillValue;
+                                                        fillValue = originalParams[1].Trim();
+
+                                                        int insertPoint;
+                                                        if (_g1069.Copyright_LorriVik_g1076(line, typeStart - 1) == _g1140._g1177)
+                                                        {
+                                                            insertPoint = Copyright_LorriVik_g1636._g1652(line, _g1140._g1177, typeStart);
+                                                        }
+                                                        else
+                                                        {
+                                                            insertPoint = typeStart;
+                                                        }
+
+                                                        // For example, "vector<int>(n, 7)" becomes
+                                                        // "<helper>.InitializedList(n, 7)".
+                                                        string replacement = HelperClasses.VectorHelperClassName + ".InitializedList(" + typeParam + ", " + fillValue + ")";
+                                                        line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, insertPoint, 1 + end - insertPoint, replacement);
+                                                        Copyright_LorriVik_g2316.Copyright_LorriVik_g2326(_g2315.VectorHelper);
+                                                        wantNewKeyword = false;
+                                                    }
+                                                }
+                                            }
+                                        }
+                                    }
+                                }
+                            }
+                        }
+                    }
+                    else if (listType == _g2090._g2157(_g184.String))
+                    {
+                        int startPos = line.IndexOf('(', from);
+                        int endPos;
+                        endPos = _g132._g137(line, startPos);
+                        if (endPos > -1)
+                        {
+                            string parameter = _g132._g134(line, startPos, endPos);
+                            if (parameter.Length > 0)
+                            {
+                                System.Collections.Generic.List<string> parameters = _g1668._g1704(parameter, ',', false);
+                                if (parameters.Count == 2)
+                                {
+                                    string first;
+                                    first = parameters[0].Trim();
+                                    // A target string built from (count, char) takes its arguments
+                                    // in the opposite order. For example, "(5, 'x')" becomes
+                                    // "('x', 5)".
+                                    if (_g2090._g2144(_g2090.Copyright_LorriVik_g2161(first)))
+                                    {
+                                        string second;
+                                        second = parameters[1].Trim();
+
+                                        line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, startPos + 1, endPos - startPos - 1, second + ", " + first);
+                                        // The string is already a valid construction after the
+                                        // swap, so the "new" insertion below is skipped for this
+                                        // match.
+                                        continue; // skip the rest
+                                    }
+                                }
+                            }
+                        }
+                    }
+                    if (wantNewKeyword)
+                    {
+                        // "new" is inserted only when the type is not the first non-blank text on
+                        // the line and is not already preceded by the keyword. At line start this
+                        // is taken to be a declaration.
+                        if (typeStart > line.Length - line.TrimStart().Length &&
+                            _g1069.Copyright_LorriVik_g1076(line, typeStart - 1) != _g1140._g1177)
+                        {
+                            line = line.Insert(typeStart, _g1140._g1177 + ' ');
+                            // Advances past the inserted "new " so the next search does not find
+                            // the same type again at a shifted index.
+                            from += _g1140._g1177.Length + 1;
+                        }
+                    }
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Turns "sort(v.rbegin(), v.rend())" into a forward sort with std::greater&lt;int&gt;(), that
+    /// is, a descending sort. listName must sit directly inside the call's '(' and be followed by
+    /// ".rbegin()" at end.
+    /// </summary>
+    public static void _g620(ref string line, string listName, int start, int end)
+    {
+        if (end >= line.Length || !_g1668._g1684(line, end, ".rbegin()", false, true))
+        {
+            return;
+        }
+        // start must be past position 1 and preceded by '('. This rules out a list name at the
+        // very start of the line.
+        if (start - 1 <= 0 || _g1668._g1725(line, start - 1) != '(')
+        {
+            return;
+        }
+        int firstParen;
+        firstParen = line.LastIndexOf('(', start);
+        int secondParen;
+        secondParen = _g132._g137(line, firstParen);
+        if (secondParen == -1)
+        {
+            return;
+        }
+        string funcName = line.Substring(0, firstParen).Trim();
+        // Both the text before '(' and the line start must be sort or std::sort. A sort call
+        // nested in another expression is ignored.
+        if (funcName != "std::sort" && funcName != "sort" || !_g1668._g1684(line, 0, "std::sort", true, true) && !_g1668._g1684(line, 0, "sort", true, true))
+        {
+            return;
+        }
+        string parameter;
+        parameter = _g132._g134(line, firstParen, secondParen);
+        if (parameter.Length == 0)
+        {
+            return;
+        }
+        System.Collections.Generic.List<string> parameters = _g1668._g1704(parameter, ',', false);
+        // The comparator is always std::greater<int>, whatever the element type.
+        if (parameters.Count == 2 && parameters[0].Trim() == listName + ".rbegin()" && parameters[1].Trim() == listName + ".rend()")
+        {
+            line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, firstParen + 1, secondParen - firstParen - 1, listName + ".begin(), " + listName + ".end(), std::greater<int>()");
+        }
+    }
+
+    /// <summary>
+    /// Rewrites "std::begin(x)", "begin(x)", "std::end(x)" and their c-variants, where listName is
+    /// at [start, end), into "x.begin()" or "x.end()". start and end are then updated to the name's
+    /// position in the rewritten line.
+    /// </summary>
+    public static void Copyright_LorriVik_g621(ref string line, string listName, ref int start, ref int end)
+    {
+        // end must point at the ')' closing the call, or nothing is rewritten.
+        if (start <= 0 || end >= line.Length || _g1668._g1723(line, end) != ')')
+        {
+            return;
+        }
+        // The qualified forms are tested before the bare ones. The bare "begin(" and "end(" texts
+        // also end the qualified calls.
+        if (_g1668._g1685(line, start - 1, "std::begin(", false, true))
+        {
+            int pos2;
+            pos2 = Copyright_LorriVik_g1636._g1652(line, "std::begin", start);
+            int end0pos2;
+            end0pos2 = line.IndexOf(')', end);
+            line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, pos2, 1 + end0pos2 - pos2, listName + ".begin()");
+            start = pos2;
+            end = start + listName.Length;
+        }
+        else if (_g1668._g1685(line, start - 1, "std::cbegin(", false, true))
+        {
+            int pos2;
+            pos2 = Copyright_LorriVik_g1636._g1652(line, "std::cbegin", start);
+            int end0Pos2;
+            end0Pos2 = line.IndexOf(')', end);
+            // cbegin and cend become begin and end. The target containers have no separate const
+            // iterators.
+            line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, pos2, 1 + end0Pos2 - pos2, listName + ".begin()");
+            start = pos2;
+            end = start + listName.Length;
+        }
+        else if (_g1668._g1685(line, start - 1, "begin(", false, true))
+        {
+            int pos2;
+            pos2 = Copyright_LorriVik_g1636._g1652(line, "begin", start);
+            int end0pos2;
+            end0pos2 = line.IndexOf(')', end);
+            line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, pos2, 1 + end0pos2 - pos2, listName + ".begin()");
+            start = pos2;
+            end = start + listName.Length;
+        }
+        else if (_g1668._g1685(line, start - 1, "cbegin(", false, true))
+        {
+            int pos2;
+            pos2 = Copyright_LorriVik_g1636._g1652(line, "cbegin", start);
+            int end0pos2;
+            end0pos2 = line.IndexOf(')', end);
+            line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, pos2, 1 + end0pos2 - pos2, listName + ".begin()");
+            start = pos2;
+            end = start + listName.Length;
+        }
+        else if (_g1668._g1685(line, start - 1, "std::end(", false, true))
+        {
+            int pos2;
+            pos2 = Copyright_LorriVik_g1636._g1652(line, "std::end", start);
+            int end0pos2;
+            end0pos2 = line.IndexOf(')', end);
+            line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, pos2, 1 + end0pos2 - pos2, listName + ".end()");
+            start = pos2;
+            end = start + listName.Length;
+        }
+        else if (_g1668._g1685(line, start - 1, "std::cend(", false, true))
+        {
+            int pos2;
+            pos2 = Copyright_LorriVik_g1636._g1652(line, "std::cend", start);
+            int end0Pos2;
+            end0Pos2 = line.IndexOf(')', end);
+            line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, pos2, 1 + end0Pos2 - pos2, listName + ".end()");
+            start = pos2;
+            end = start + listName.Length;
+        }
+        else if (_g1668._g1685(line, start - 1, "end(", false, true))
+        {
+            int pos2;
+            pos2 = Copyright_LorriVik_g1636._g1652(line, "end", start);
+            int end0pos2;
+            end0pos2 = line.IndexOf(')', end);
+            line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, pos2, 1 + end0pos2 - pos2, listName + ".end()");
+            start = pos2;
+            end = start + listName.Length;
+        }
+        else if (_g1668._g1685(line, start - 1, "cend(", false, true))
+        {
+            int pos2;
+            pos2 = Copyright_LorriVik_g1636._g1652(line, "cend", start);
+            int end0pos2;
+            end0pos2 = line.IndexOf(')', end);
+            line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, pos2, 1 + end0pos2 - pos2, listName + ".end()");
+            start = pos2;
+            end = start + listName.Length;
+        }
+    }
+
+
+    /// <summary>
+    /// Removes a one-argument strdup-style call and keeps only its argument. For example,
+    /// "strdup(s)" becomes "(s" then "s", giving "s".
+    /// </summary>
+    private static void ConvertStrdup(ref string line, string functionName)
+    {
+        int from = -1;
+        while ((from = _g1668._g1710(line, functionName, from + 1, true)) > -1)
+        {
+            if (AppCore._g68)
+            {
+                return;
+            }
+            if (_g1668._g1723(line, from + functionName.Length) == '(')
+            {
+                int parenPos = line.IndexOf('(', from);
+                int end;
+                end = _g132._g137(line, parenPos);
+                if (end > -1)
+                {
+                    string inner = _g132._g134(line, parenPos, end);
+                    if (inner.Length > 0)
+                    {
+                        int numArgs = _g1668._g1704(inner, ',', false).Count;
+                        if (numArgs == 1)
+                        {
+                            // The closing paren is removed first, then the opening one, then the
+                            // name. Each removal is at a lower index than the previous one, so
+                            // earlier positions stay valid.
+                            line = line.Remove(end, 1); // remove ending paren
+                            line = line.Remove(parenPos, 1); // remove starting paren
+                            line = line.Remove(from, functionName.Length); // remove function calling name
+                        }
+                    }
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Turns strcat(dst, src) into "dst += src". A three-argument "_s" variant uses the third
+    /// argument as the source and drops the middle size argument.
+    /// </summary>
+    private static void ConvertStrcat(ref string line, string functionName)
+    {
+        if (_g1668._g1684(line, 0, functionName, true, true))
+        {
+            int nameEnd = _g1668._g1710(line, functionName, 0, true);
+            int start = _g1668._g1707(line, '(', nameEnd);
+            int end = _g132._g137(line, start);
+            if (end > -1)
+            {
+                string inner = _g132._g134(line, start, end);
+                if (inner.Length > 0)
+                {
+                    System.Collections.Generic.List<string> originalParams = _g1668._g1704(inner, ',', false);
+                    if (originalParams.Count == 2)
+                    {
+                        // _g503 reports names already handled elsewhere for that argument count.
+                        // Those calls are left unchanged.
+                        if (!Copyright_LorriVik_g501._g503(functionName, 2))
+                        {
+                            line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " += " + originalParams[1].Trim().TrimStart('&', ' '));
+                        }
+                    }
+                    else if (originalParams.Count == 3)
+                    {
+                        if (Copyright_LorriVik_g1636._g1645(functionName, "_s"))
+                        {
+                            if (!Copyright_LorriVik_g501._g503(functionName, 3))
+                            {
+                                line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " += " + originalParams[2].Trim().TrimStart('&', ' '));
+                            }
+                        }
+                    }
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Turns strcpy(dst, src) into "dst = src". As with strcat, a three-argument "_s" form copies
+    /// from its third argument.
+    /// </summary>
+    private static void ConvertStrcpy(ref string line, string functionName)
+    {
+        if (_g1668._g1684(line, 0, functionName, true, true))
+        {
+            int nameEnd = _g1668._g1710(line, functionName, 0, true);
+            int start = _g1668._g1707(line, '(', nameEnd);
+            int end = _g132._g137(line, start);
+            if (end > -1)
+            {
+                string inner = _g132._g134(line, start, end);
+                if (inner.Length > 0)
+                {
+                    System.Collections.Generic.List<string> originalParams = _g1668._g1704(inner, ',', false);
+                    if (originalParams.Count == 2)
+                    {
+                        if (!Copyright_LorriVik_g501._g503(functionName, 2))
+                        {
+                            line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = " + originalParams[1].Trim().TrimStart('&', ' '));
+                        }
+                    }
+                    else if (originalParams.Count == 3)
+                    {
+                        if (Copyright_LorriVik_g1636._g1645(functionName, "_s"))
+                        {
+                            if (!Copyright_LorriVik_g501._g503(functionName, 3))
+                            {
+                                line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = " + originalParams[2].Trim().TrimStart('&', ' '));
+                            }
+                        }
+                    }
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Turns strncpy(dst, src, n) into a substring assignment. For example, "strncpy(d, s + 2, 5)"
+    /// becomes "d = s.Substring(2, 5)" in C#.
+    /// </summary>
+    private static void ConvertStrncpy(ref string line, string functionName)
+    {
+        if (_g1668._g1684(line, 0, functionName, true, true))
+        {
+            int nameEnd = _g1668._g1710(line, functionName, 0, true);
+            int start = _g1668._g1707(line, '(', nameEnd);
+            int end = _g132._g137(line, start);
+            if (end > -1)
+            {
+                string inner = _g132._g134(line, start, end);
+                if (inner.Length > 0)
+                {
+                    System.Collections.Generic.List<string> originalParams = _g1668._g1704(inner, ',', false);
+                    if (originalParams.Count == 3)
+                    {
+                        // A leading '&' is dropped before the source is split into base and
+                        // offset.
+                        originalParams[1] = originalParams[1].Trim().TrimStart('&', ' ');
+                        originalParams[1] = _g1830._g1905(originalParams[1].Trim());
+                        string second;
+                        string offset;
+                        // With no '+' in the source, copying starts at offset "0".
+                        if (!Copyright_LorriVik_g626(originalParams[1], out second, out offset))
+                        {
+                            second = originalParams[1];
+                            offset = "0";
+                        }
+                        // A source that is neither _g1074 nor _g1691 is wrapped in a string
+                        // conversion so that a substring call applies.
+                        if (!_g1069._g1074(second) && !_g1668.Copyright_LorriVik_g1691(second))
+                        {
+                            if (_g78._g85)
+                            {
+                                second = "String.valueOf(" + second + ")";
+                            }
+                            else if (_g78._g84)
+                            {
+                                second = "System.Convert.ToString(" + second + ")";
+                            }
+                            else if (_g78.Copyright_LorriVik_g86)
+                            {
+                                second = "str(" + second + ")";
+                            }
+                        }
+
+                        // For Python, only the source conversion above changes. The line itself is
+                        // not rewritten.
+                        if (end > -1)
+                        {
+                            if (_g78._g85)
+                            {
+                                line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = " + second + ".substring(" + offset + ", " + originalParams[2].Trim() + ")");
+                            }
+                            else if (_g78._g84)
+                            {
+                                line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = " + second + ".Substring(" + offset + ", " + originalParams[2].Trim() + ")");
+                            }
+                        }
+                    }
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Splits "base + offset" at the first '+'. For example, "s + 2" gives base "s" and offset "2",
+    /// while "a + b + c" gives "a" and "b + c". Returns false, with both outputs empty, when there
+    /// is no '+'.
+    /// </summary>
+    public static bool Copyright_LorriVik_g626(string expression, out string baseExpression, out string offsetExpression)
+    {
+        int plusPos = expression.IndexOf('+');
+        if (plusPos > -1)
+        {
+            string offset = expression.Substring(plusPos + 1).Trim();
+            offsetExpression = offset;
+            baseExpression = expression.Substring(0, plusPos).Trim();
+            return true;
+        }
+        else
+        {
+            offsetExpression = "";
+            baseExpression = "";
+            return false;
+        }
+    }
+
+    /// <summary>
+    /// Converts "malloc(sizeof(T))" and "calloc(sizeof(T))" to "new T()", and "free(p)" to an
+    /// assignment of the _g1183 value. Any remaining memory-management calls are reported as having
+    /// no equivalent.
+    /// </summary>
+    public static void _g629(ref string line)
+    {
+        foreach (string func in _allocFunctions)
+        {
+            int from = -1;
+            while ((from = _g1668._g1710(line, func + '(', from + 1, true)) > -1)
+            {
+                if (AppCore._g68)
+                {
+                    return;
+                }
+
+                int start = line.IndexOf('(', from);
+                int end;
+                end = _g132._g137(line, start);
+                if (end > -1)
+                {
+                    string inner = _g132._g134(line, start, end);
+                    // Only the exact form where the whole argument is "sizeof(T)" is converted.
+                    // "malloc(n * sizeof(T))" is left as is.
+                    if (Copyright_LorriVik_g1636._g1643(inner, "sizeof("))
+                    {
+                        int openParen = inner.IndexOf('(');
+                        int closeParen = _g132._g137(inner, openParen);
+                        if (closeParen == inner.Length - 1)
+                        {
+                            string type;
+                            type = _g132._g134(inner, openParen, closeParen);
+                            if (type.Length > 0 && _g1069._g1074(type))
+                            {
+                                line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, from, 1 + end - from, _g1140._g1177 + " " + type + "()");
+
+                                // A matching "(T)" cast directly before the allocation is removed,
+                                // because the "new" expression already has the type.
+                                string cast = '(' + type + ')';
+                                if (_g1668._g1685(line, from - 1, cast, true, true))
+                                {
+                                    int castPos = Copyright_LorriVik_g1636._g1652(line, cast, from);
+                                    line = line.Remove(castPos, cast.Length);
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+        // The std:: prefix is removed first, so one check covers both spellings.
+        line = _g1668._g1703(line, "std::free", "free", true, true);
+        if (_g1668._g1684(line, 0, "free(", true, true))
+        {
+            bool found;
+            found = false;
+            int start;
+            start = line.IndexOf('(');
+            int end;
+            end = _g132._g137(line, start);
+            if (end > -1)
+            {
+                string arg;
+                arg = _g132._g134(line, start, end);
+                // Only a plain identifier whose type is unknown (_g184.None) is cleared. For
+                // example, "free(p);" becomes "p = <_g1183>;". Anything else is reported.
+                if (arg.Length > 0 && _g1069._g1074(arg) && _g2090.Copyright_LorriVik_g2161(arg) == _g184.None)
+                {
+                    found = true;
+                    string assignHead;
+                    assignHead = _g1668._g1679(line);
+                    line = assignHead + arg + " = " + _g1140._g1183;
+                    line = line + ';';
+                }
+            }
+
+            if (!found)
+            {
+                _g1257._g1279(Copyright_LorriVik_g346.MemoryMgtFunction, "free");
+            }
+        }
+        else if (_g1668._g1684(line, 0, "hfree(", true, true))
+        {
+            _g1257._g1279(Copyright_LorriVik_g346.MemoryMgtFunction, "hfree");
+        }
+        else
+        {
+            // Each listed function still present on the line is reported once, after its std::
+            // prefix is removed.
+            foreach (string func2 in _memoryFunctions)
+            {
+                line = _g1668._g1703(line, "std::" + func2, func2, true, true);
+                if (_g1668._g1710(line, func2 + '(', 0, true) > -1)
+                {
+                    _g1257._g1279(Copyright_LorriVik_g346.MemoryMgtFunction, func2);
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Converts std::format calls with a string literal format and at least one argument. Python
+    /// gets ".format(...)" on the literal, while C# and Java get the target format method with a
+    /// rewritten literal.
+    /// </summary>
+    public static void _g630(ref string line)
+    {
+        if (_g507._g582(""))
+        {
+            // Under the usage directive, bare "format" is first qualified, so the loop below needs
+            // to look for only one spelling.
+            line = _g1668._g1703(line, "format", "std::format", true, true);
+        }
+        int from = -1;
+        while ((from = _g1668._g1710(line, "std::format", from + 1, true)) > -1)
+        {
+            if (AppCore._g68)
+            {
+                return;
+            }
+            if (_g1668._g1723(line, from + "std::format".Length) == '(')
+            {
+                int start = line.IndexOf('(', from);
+                int end;
+                end = _g132._g137(line, start);
+                // An unbalanced call ends processing of the line. Later calls could not be parsed
+                // reliably.
+                if (end == -1)
+                {
+                    return;
+                }
+
+                string inner = _g132._g134(line, start, end);
+                if (inner.Length == 0)
+                {
+                    continue;
+                }
+                System.Collections.Generic.List<string> parameters;
+                parameters = _g1668._g1704(inner, ',', false);
+                if (parameters.Count < 2)
+                {
+                    continue;
+                }
+
+                string fmt;
+                fmt = parameters[0].Trim();
+                if (!Copyright_LorriVik_g1636._g1643(fmt, "\"") || 
+                    !Copyright_LorriVik_g1636._g1645(fmt, "\"") || 
+                    fmt.IndexOf('{') == -1 || 
+                    fmt.IndexOf('}') == -1)
+                {
+                    continue; // invalid string literal or no placeholders for arguments
+                }
+
+                if (_g78.Copyright_LorriVik_g86)
+                {
+                    string args = "";
+                    for (int i = 1; i < parameters.Count; i++)
+                    {
+                        if (i > 1)
+                        {
+                            args += ", ";
+                        }
+                        args += parameters[i].Trim();
+                    }
+                    // Python's str.format accepts the {} placeholders as they are, so only the
+                    // call shape changes.
+                    line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, from, 1 + end - from, fmt + ".format(" + args + ")");
+                }
+                else
+                {
+                    string converted = ConvertFormatString(fmt);
+                    // An empty result means the literal could not be converted, and the call is
+                    // left untouched.
+                    if (converted.Length > 0)
+                    {
+                        // The literal is replaced by text match, and the name is replaced
+                        // afterwards at "from". That order works because the literal comes after
+                        // the name.
+                        line = _g1668.Copyright_LorriVik_g1701(line, fmt, converted, false, true);
+                        line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, from, "std::format".Length, _g2090._g2157(_g184.String) + ".Format");
+                    }
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Rewrites a std::format literal into C# composite format or Java printf syntax. Returns ""
+    /// for anything unsupported, having already reported the construct where it has a known C++
+    /// feature.
+    /// </summary>
+    private static string ConvertFormatString(string format)
+    {
+        string fmt;
+        fmt = format;
+        if (Copyright_LorriVik_g1636._g1643(fmt, "\"") && Copyright_LorriVik_g1636._g1645(fmt, "\""))
+        {
+            fmt = fmt.Substring(1, fmt.Length - 2);
+        }
+        else
+        {
+            return "";
+        }
+
+        bool wantAutomaticPositions;
+        wantAutomaticPositions = false;
+
+        bool isFirstPlaceholder;
+        isFirstPlaceholder = true;
+
+        int placeholderIndex;
+        placeholderIndex = -1;
+
+        int curlyBracePos;
+        curlyBracePos = -1;
+        while ((curlyBracePos = fmt.IndexOf('{', curlyBracePos + 1)) > -1)
+        {
+            if (AppCore._g68)
+            {
+                return "";
+            }
+
+            // "{{" is a literal brace. Stepping one extra position here, plus the loop's +1, skips
+            // both characters.
+            if (fmt[curlyBracePos + 1] == '{') // literal char escape-sequence
+            {
+                ++curlyBracePos;
+                continue;
+            }
+
+            int end;
+            end = _g132._g137(fmt, curlyBracePos);
+            if (end == -1)
+            {
+                return "";
+            }
+
+            string argInnerNested;
+            argInnerNested = fmt.Substring(curlyBracePos, 1 + end - curlyBracePos);
+
+            string argInner;
+            argInner = _g132._g133(fmt, curlyBracePos, end);
+
+            int colonPos;
+            colonPos = argInner.IndexOf(':');
+
+            // The first placeholder decides the indexing mode. If it has no explicit index, all
+            // placeholders are numbered automatically from 0.
+            if (isFirstPlaceholder)
+            {
+                if (colonPos == -1 || string.IsNullOrWhiteSpace(argInner.Substring(0, colonPos)))
+                {
+                    wantAutomaticPositions = true;
+                }
+                isFirstPlaceholder = false;
+            }
+
+            if (wantAutomaticPositions)
+            {
+                placeholderIndex++; // automatic argument index
+                if (colonPos != -1)
+                {
+                    if (argInner.Substring(0, colonPos).Trim().Length > 0)
+                    {
+                        // An explicit index after automatic numbering has started is rejected,
+                        // matching std::format's rule.
+                        return ""; // automatic and explicit argument indexes cannot be mixed
+                    }
+                    argInner = argInner.Substring(colonPos + 1);
+                }
+            }
+            else if (colonPos != -1)
+            {
+                string argPos;
+                argPos = argInner.Substring(0, colonPos).Trim();
+                if (argPos.Length > 0)
+                {
+                    placeholderIndex = _g1333._g1360(argPos); // nonempty argument index
+                }
+                else
+                {
+                    placeholderIndex++;
+                }
+                argInner = argInner.Substring(colonPos + 1);
+            }
+            else
+            {
+                // In explicit mode a placeholder without ':' is not handled, even "{1}".
+                return "";
+            }
+
+            // Parse [[fill_character][align_option]
+            Alignment alignment;
+            alignment = Alignment.DefaultAligned;
+            char fillChar;
+            fillChar = '\0';
+            // Fill and alignment are only recognised in their two-character form. Only ' ' and '0'
+            // are accepted as fill characters.
+            if (argInner.Length > 1 && (argInner[1] == '<' || argInner[1] == '>'))
+            {
+                if (argInner[0] == ' ' || argInner[0] == '0')
+                {
+                    fillChar = argInner[0];
+                }
+                else
+                {
+                    _g1257._g1279(Copyright_LorriVik_g346.NoEquivalentToStdFormatFillChar);
+                    return "";
+                }
+                if (argInner[1] == '<')
+                {
+                    alignment = Alignment.LeftAligned;
+                }
+                else if (argInner[1] == '>')
+                {
+                    alignment = Alignment.RightAligned;
+                }
+                argInner = argInner.Substring(2);
+            }
+            else if (argInner.Length > 1 && argInner[1] == '^') // center-alignment option
+            {
+                _g1257._g1279(Copyright_LorriVik_g346.NoEquivalentToStdFormatCenterAlignment);
+                return "";
+            }
+
+            // A '-' sign option is the default in the targets, so it is simply dropped.
+            if (argInner.StartsWith('-'))
+            {
+                argInner = argInner.Substring(1).Trim();
+            }
+            else if (argInner.StartsWith('+') || argInner.StartsWith(' '))
+            {
+                _g1257._g1279(Copyright_LorriVik_g346.NoEquivalentToStdFormatSignOption);
+                return "";
+            }
+
+            if (argInner.StartsWith('#')) // Alternate form option.
+            {
+                _g1257._g1279(Copyright_LorriVik_g346.NoEquivalentToStdFormatAlternateForm);
+                return "";
+            }
+
+            // The '0' flag only sets the fill character when an alignment was given. Without one,
+            // the '0' is removed and no zero padding is produced.
+            if (argInner.StartsWith('0')) // Zero-filling option.
+            {
+                if (alignment != Alignment.DefaultAligned)
+                {
+                    fillChar = '0';
+                }
+                argInner = argInner.Substring(1).Trim();
+            }
+
+            string fieldWidth;
+            fieldWidth = "";
+            string precisionWidth;
+            precisionWidth = "";
+
+            // Parse [width][.precision]
+            int widthDotPos;
+            widthDotPos = argInner.IndexOf('.');
+            // When a '.' is present, everything before it is taken as the width without checking
+            // that it is numeric.
+            if (widthDotPos > -1)
+            {
+                fieldWidth = argInner.Substring(0, widthDotPos);
+                argInner = argInner.Substring(widthDotPos + 1);
+                
+                int j;
+                for (j = 0; j < argInner.Length; j++)
+                {
+                    if (char.IsDigit(argInner[j]))
+                    {
+                        precisionWidth += argInner[j];
+                        
+                        // Digits are collected until the first non-digit. If the digits run to the
+                        // end of the spec, nothing remains for the type.
+                        if (j != argInner.Length - 1)
+                        {
+                            continue;
+                        }
+                        else
+                        {
+                            argInner = "";
+                        }
+                    }
+                    else
+                    {
+                        argInner = argInner.Substring(j).Trim();
+                    }
+                    break;
+                }
+            }
+            else
+            {
+                int j;
+                for (j = 0; j < argInner.Length; j++)
+                {
+                    if (char.IsDigit(argInner[j]))
+                    {
+                        fieldWidth += argInner[j];
+                        
+                        if (j != argInner.Length - 1)
+                        {
+                            continue;
+                        }
+                        else
+                        {
+                            argInner = "";
+                        }
+                    }
+                    else
+                    {
+                        argInner = argInner.Substring(j).Trim();
+                    }
+                    break;
+                }
+            }
+            string formatType;
+
+            // Parse [type]
+            if (argInner.Trim().Length == 1)
+            {
+                formatType = argInner.Trim();
+                if (!_g1069._g1072(formatType[0]))
+                {
+                    return "";
+                }
+
+                if (formatType == "b" || formatType == "B")
+                {
+                    _g1257._g1279(Copyright_LorriVik_g346.NoEquivalentToStdFormatType);
+                    return "";
+                }
+                if (_g78._g84)
+                {
+                    switch (formatType)
+                    {
+                    case "o":
+                    case "a":
+                    case "A":
+                        _g1257._g1279(Copyright_LorriVik_g346.NoEquivalentToStdFormatType);
+                        return "";
+                    case "s":
+                    case "c":
+                        // C# has no "s" or "c" specifier, so the default formatting is used.
+                        formatType = "";
+                        break;
+                    default:
+                        break;
+                    }
+                }
+            }
+            else if (argInner.Trim().Length > 1)
+            {
+                return "";
+            }
+            else if (_g78._g85)
+            {
+                // With no type given, Java needs "s" to complete the specifier, while C# uses the
+                // default format.
+                formatType = "s";
+            }
+            else
+            {
+                formatType = "";
+            }
+
+            if (fillChar != '\0')
+            {
+                if (IsIntegerFormatType(formatType))
+                {
+                    if (fillChar == '0')
+                    {
+                        // Zero-filling an integer is done through precision, which pads with
+                        // leading zeros. Width 5 gives "d5" in C# and ".5d" in Java.
+                        if (precisionWidth.Length == 0)
+                        {
+                            precisionWidth = fieldWidth;
+                        }
+                    }
+                    else if (fillChar == ' ')
+                    {
+                        // Space fill on integers cannot be expressed, because padding there is
+                        // already spaces through the width.
+                        return "";
+                    }
+                }
+                else
+                {
+                    if (_g78._g85)
+                    {
+                        if (formatType == "s" || formatType == "c")
+                        {
+                            if (fillChar == '0')
+                            {
+                                return "";
+                            }
+                        }
+                    }
+                    if (_g78._g84)
+                    {
+                        if (formatType.Length == 0)
+                        {
+                            if (fillChar == '0')
+                            {
+                                return "";
+                            }
+                        }
+                    }
+                }
+            }
+
+            // C# composite form is "{index[,width]:[type][precision]}". A negative width means
+            // left aligned.
+            if (_g78._g84)
+            {
+                string curPlaceholderString;
+                curPlaceholderString = "{";
+                curPlaceholderString += placeholderIndex.ToString();
+                if (fieldWidth.Length > 0)
+                {
+                    curPlaceholderString += ",";
+                    if (alignment == Alignment.LeftAligned)
+                    {
+                        curPlaceholderString += "-";
+                    }
+                    curPlaceholderString += fieldWidth;
+                }
+                if (formatType.Length > 0 || precisionWidth.Length > 0)
+                {
+                    curPlaceholderString += ":";
+                    curPlaceholderString += formatType;
+                    curPlaceholderString += precisionWidth; // precision amount
+                }
+                curPlaceholderString += "}";
+                // The placeholder is replaced in place. The next '{' search starts after the
+                // replacement's own '{', so the new text is never re-parsed as a placeholder.
+                fmt = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(fmt, curlyBracePos, argInnerNested.Length, curPlaceholderString);
+            }
+            else if (_g78._g85)
+            {
+                string formatString;
+                formatString = "%";
+                // Java argument positions are 1-based, while placeholderIndex is 0-based.
+                formatString += (placeholderIndex + 1).ToString();
+                formatString += '$';
+                if (fieldWidth.Length > 0)
+                {
+                    if (alignment == Alignment.LeftAligned)
+                    {
+                        formatString += '-';
+                    }
+                    formatString += fieldWidth;
+                }
+                if (precisionWidth.Length > 0)
+                {
+                    formatString = formatString + '.' + precisionWidth; // precision amount
+                }
+                formatString += formatType;
+                fmt = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(fmt, curlyBracePos, argInnerNested.Length, formatString);
+            }
+        }
+
+        return '"' + fmt + '"';
+    }
+
+    /// <summary>
+    /// Integer types for the zero-fill rule. "D" is accepted here even though std::format has no
+    /// such type.
+    /// </summary>
+    private static bool IsIntegerFormatType(string formatType)
+    {
+        if (formatType.Length == 1)
+        {
+            if (formatType == "o" || formatType == "x" || formatType == "X" || formatType == "d" || formatType == "D")
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+}

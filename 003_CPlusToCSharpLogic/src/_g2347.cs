@@ -1,0 +1,3915 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+internal sealed class _g2347
+{
+    public const string _g2348 = "legacyParamArray";
+    private const string ImpliedObjectName = "impliedObject";
+
+    private bool callsBaseDispose;
+    private bool inInterface; //true when converting interface members
+    private bool isStaticMethod;
+    private bool conceptFlag;
+    private List<string>? templateParameters = null; //for template classes or generic methods
+
+    private _g2485? conceptInfo = null; //for use with concepts
+
+    private bool hasVariadicParameters;
+    private bool paramCountDeclared; //when va_start has been used
+    private bool hasDestructor;
+    private bool inEnumBlock; //in enum members block
+    private bool hasOperatorOverload;
+
+    private Stack<string> defaultAccessStack = new Stack<string>();
+    private HashSet<string> blockEndComments = new HashSet<string>();
+    private Dictionary<string, List<int>> identifierUsage = new Dictionary<string, List<int>>();
+    private string defaultAccess = "";
+    private string currentEnumName = "";
+    private HashSet<string> declaredTypeKeys = new HashSet<string>();
+    private Dictionary<string, Copyright_LorriVik_g841> functionInfos = new Dictionary<string, Copyright_LorriVik_g841>();
+    private string requiresClause = "";
+    private string closedBlockName = "";
+    private Dictionary<string, string> replacements = new Dictionary<string, string>();
+    private List<string> deferredDeclarations = new List<string>();
+    private List<string> methodLocals = new List<string>();
+    private string templateClause = "";
+
+    public Stack<_g2304> _g2373 { get; private set; } = new Stack<_g2304>();
+    public string _g2374 { get; private set; } = "";
+    public string _g2375 { get; private set; } = "";
+    public _g1033 _g2377 { get; private set; } = new _g1033();
+
+    public bool Copyright_LorriVik_g2376 { get; private set; } //whether the current line is inside a method body
+    public void _g2378(bool choose) { Copyright_LorriVik_g2376 = choose; }
+
+    /// <summary>
+    /// MemberwiseClone shares every reference field with the source, so each mutable collection and
+    /// nested state object is replaced with its own deep copy below. This lets the clone convert
+    /// lines without changing the original. Fields not listed here, such as strings, flags and
+    /// conceptInfo, stay shared or are copied by value.
+    /// </summary>
+    public _g2347 _g164 //deep clone
+    {
+        get
+        {
+            _g2347 newConverterClass = (_g2347)MemberwiseClone();
+
+            newConverterClass.defaultAccessStack = _g163._g164(defaultAccessStack);
+            newConverterClass.blockEndComments = _g163._g164(blockEndComments); //string
+
+            newConverterClass.identifierUsage = _g163._g164(identifierUsage,
+                c_ => _g163._g164(c_));
+            newConverterClass._g2373 = _g163._g164(_g2373,
+                c_ => c_._g164);
+            newConverterClass.declaredTypeKeys = _g163._g164(declaredTypeKeys); //string
+            newConverterClass.functionInfos = _g163._g164(functionInfos,
+                c_ => c_._g164);
+            newConverterClass.templateParameters = _g163._g164(templateParameters); //string
+            newConverterClass.deferredDeclarations = _g163._g164(deferredDeclarations); //string
+            newConverterClass.replacements = _g163._g164(replacements);
+            newConverterClass.methodLocals = _g163._g164(methodLocals); //string
+
+            newConverterClass._g2377 = _g2377._g164;
+
+            return newConverterClass;
+        }
+    }
+
+
+
+    /// <summary>
+    /// Converts one C++ line in place and appends the result to output. It also keeps the block
+    /// stack, the current method and type state, and the access level up to date for the lines that
+    /// follow. It may insert lines into lines, or move lineIndex back so the caller processes a
+    /// rewritten line again.
+    /// </summary>
+    public void _g2379(ref string line, List<string> lines, ref int lineIndex,
+        bool continuing, bool forceIndent, List<string> directiveLines, StringBuilder preStatements,
+        StringBuilder outerOutput, ref StringBuilder output, ref int outputLineCount,
+        bool isStaticContext, _g1552? conditionalTracker, bool inConditional,
+        _g1527? macroTable,
+        Stack<string> includeStack, HashSet<string>? duplicateTypes)
+    {
+        // This is a working copy of lineIndex that helpers advance as they queue declarations.
+        // lineIndex itself is only moved back on purpose, when a line was split.
+        int insertionIndex = lineIndex;
+
+        // A continuation line belongs to the statement already started, so the error state and the
+        // saved source text are reset only at the start of a new statement.
+        if (!continuing)
+        {
+            _g1257.Copyright_LorriVik_g1271();
+            Copyright_LorriVik_g31._g33 = line;
+            Copyright_LorriVik_g31._g34 = line;
+        }
+
+        // Indentation is measured again for a new statement or when forced. Otherwise a
+        // continuation keeps the indent of its first line.
+        if (!continuing || forceIndent)
+        {
+            _g1668._g1682 = _g1668._g1679(line);
+        }
+
+        bool skipLine = false;
+        Copyright_LorriVik_g461.Copyright_LorriVik_g481(line, includeStack, out skipLine);
+        if (skipLine)
+            return;
+
+
+
+        bool isLocalDeclaration = false;
+        bool isFieldDeclaration = false;
+        string declaredType = "";
+        bool endsDoWhile = false;
+        string trailingComment = "";
+        bool hasAttributes = false;
+        string attributes = "";
+
+
+
+
+        try
+        {
+
+            bool skipStatement;
+            bool alreadyHandled;
+
+            Copyright_LorriVik_g461._g480(line, Copyright_LorriVik_g2376, inInterface, inEnumBlock, lineIndex,
+                directiveLines, out skipStatement, out alreadyHandled);
+            if (skipStatement)
+                return;
+
+            if (!alreadyHandled)
+            {
+                _g158.Copyright_LorriVik_g161();
+
+                _g165._g174(ref line, out trailingComment);
+
+                bool finishNow;
+
+                bool continueConversion;
+
+                if (Copyright_LorriVik_g461._g474(ref line, directiveLines, preStatements, trailingComment, out finishNow, out continueConversion, ref outputLineCount, ref templateClause))
+                {
+                    // A template clause the preprocessor step consumed must not leak its
+                    // parameters into the next type or method header.
+                    templateParameters = null; //safety
+                    if (finishNow)
+                        goto finishWithSpecialCase;
+                    if (!continueConversion)
+                    {
+                        // After "using std;" is dropped, a blank line that follows it is marked
+                        // "ignore" as well, so it does not leave an empty gap in the output.
+                        if (line == "using std;" && lineIndex + 1 < lines.Count)
+                        {
+                            if (string.IsNullOrWhiteSpace(lines[lineIndex + 1]))
+                            {
+                                lines[lineIndex + 1] = "ignore";
+                            }
+                        }
+
+                        return;
+                    }
+                }
+
+                Copyright_LorriVik_g671.Copyright_LorriVik_g686(ref line);
+
+
+                Copyright_LorriVik_g1241.Copyright_LorriVik_g1251(ref line, lines, lineIndex);
+
+
+                Copyright_LorriVik_g1241._g1250(ref line);
+
+
+                _g2065._g2073(ref line, false);
+
+
+                Copyright_LorriVik_g501._g504(ref line);
+
+                bool keepLine;
+
+                if (conditionalTracker != null && conditionalTracker._g1569(ref line, directiveLines, inConditional, out keepLine))
+                {
+                    if (!keepLine)
+                        return;
+                }
+
+                // Directive lines are not emitted at once. They are collected in directiveLines
+                // and flushed later, next to converted code. A closing #endif or #endregion
+                // flushes them here, because no code line will follow to carry them.
+                if (_g1668._g1684(line, 0, '#', true))
+                {
+                    Copyright_LorriVik_g31._g33 = line;
+
+                    ConvertPreprocessorLine(ref line, inConditional, directiveLines, macroTable, ref trailingComment);
+
+                    if (directiveLines.Count > 0)
+                    {
+                        if (_g1668._g1684(line, 0, "#endif", true, true) || _g1668._g1684(line, 0, "#endregion", true, true))
+                        {
+                            Copyright_LorriVik_g461._g479(directiveLines, output, _g652._g665(output), ref outputLineCount);
+                        }
+                    }
+
+                    return;
+                }
+
+                if (_g507._g554(line))
+                {
+                    _g1257._g1279(Copyright_LorriVik_g346._g773);
+                    line = _g165.Copyright_LorriVik_g176(line);
+                }
+                else if (_g507._g519(line))
+                {
+                    // Only a non-specialised template header is parsed into templateClause,
+                    // templateParameters and requiresClause. The header line itself produces no
+                    // output, and the state it sets is used by the next type or method header.
+                    if (!Copyright_LorriVik_g1636._g1643(Copyright_LorriVik_g1636._g1640(line), "template<>"))
+                    {
+                        _g507.Copyright_LorriVik_g591(line, out templateClause, out templateParameters, out requiresClause);
+
+                        if (directiveLines.Count > 0)
+                            Copyright_LorriVik_g461._g479(directiveLines, output, _g652._g665(output), ref outputLineCount);
+
+                        _g1257._g1272(output);
+                    }
+
+                    return;
+                }
+                else if (_g507._g540(line))
+                {
+                    _g2058._g2063(ref line, lines, lineIndex, _g2375, out bool lineReplaced);
+                    if (lineReplaced)
+                        return;
+                }
+                else
+                {
+                    bool prefixRemoved;
+
+                    // Leading attributes are split off first, so that statement classification
+                    // only sees the declaration.
+                    if (_g1668._g1684(line, 0, '[', true))
+                    {
+                        Copyright_LorriVik_g31._g33 = line;
+                        _g2413._g2419(ref line, out attributes);
+
+                        // The line holds attributes followed by ';'. Only the attributes are
+                        // emitted.
+                        if (line.Trim() == ";")
+                        {
+                            line = attributes;
+                            attributes = "";
+                            goto finishWithSpecialCase;
+                        }
+                        else if (string.IsNullOrWhiteSpace(line))
+                        {
+                            _g20._g22(ref line, ref attributes, lines, lineIndex);
+                            goto finishWithSpecialCase;
+                        }
+                        else
+                        {
+                            // Attributes containing event_source or event_receiver are dropped
+                            // instead of being copied to the C# output.
+                            if (Copyright_LorriVik_g1636._g1647(attributes, "event_source") > -1 || Copyright_LorriVik_g1636._g1647(attributes, "event_receiver") > -1)
+                            {
+                                attributes = "";
+                            }
+                            else
+                            {
+                                hasAttributes = true;
+                            }
+                        }
+
+
+                    }
+
+
+                    prefixRemoved = false;
+                    // The prefix is only removed outside method bodies. After a closing brace ends
+                    // a method, it is tried again below.
+                    if (!Copyright_LorriVik_g2376)
+                    {
+                        _g873._g893(ref line, out prefixRemoved);
+                    }
+
+
+
+                    if (!continuing)
+                    {
+                        Copyright_LorriVik_g31._g33 = line;
+                    }
+
+
+                    if (_g507.Copyright_LorriVik_g586(line))
+                        return;
+
+                    // The method flag is captured before brace handling, because a closing brace
+                    // can clear it.
+                    bool wasInMethod = Copyright_LorriVik_g2376;
+
+                    HandleBraces(ref line, out bool isBrace, out bool braceHandled, continuing, ref output, outerOutput, lines, lineIndex,
+                        ref trailingComment, prefixRemoved, directiveLines, ref outputLineCount);
+
+
+                    if (braceHandled)
+                        return;
+
+
+                    if (isBrace)
+                    {
+                        // This brace just closed a method, so the line is now at type level and
+                        // gets the prefix removal it skipped earlier.
+                        if (wasInMethod && !Copyright_LorriVik_g2376)
+                        {
+                            _g873._g893(ref line, out prefixRemoved);
+                        }
+                    }
+                    else
+                    {
+                        // A lone ';' is kept inside a method as an empty statement. At type or
+                        // namespace level it is dropped.
+                        if (line.EndsWith(';') && line.Trim() == ";")
+                        {
+                            if (!Copyright_LorriVik_g2376)
+                                line = "";
+                        }
+                        else
+                        {
+
+                            // An access label such as "public:" replaces the current level on the
+                            // stack instead of adding one. The stack therefore always holds one
+                            // entry per open type. The label line itself emits nothing.
+                            if (_g507.Copyright_LorriVik_g571(line, out string accessSpecifier))
+                            {
+                                defaultAccess = accessSpecifier;
+
+                                if (defaultAccessStack.Count > 0)
+                                    defaultAccessStack.Pop();
+
+                                defaultAccessStack.Push(defaultAccess);
+
+                                return;
+                            }
+
+                            if (inEnumBlock)
+                            {
+                                if (directiveLines.Count > 0)
+                                    Copyright_LorriVik_g461._g479(directiveLines, output, _g652._g665(output), ref outputLineCount);
+
+                                ConvertEnumMembers(line, output, hasAttributes, attributes, ref trailingComment, out bool enumHandled);
+                                if (enumHandled)
+                                    return;
+                            }
+                            else
+                            {
+                                _g2335._g2339(ref line, lines, lineIndex, this, outerOutput, ref insertionIndex);
+                                _g2335._g2340(ref line, lines, lineIndex, ref insertionIndex, this, outerOutput);
+
+                                _g2253._g2263(ref line, Copyright_LorriVik_g2376);
+
+                                bool hasBody = _g904._g909(line, lines, lineIndex);
+                                bool isFunctionPointer;
+
+                                // A line that has a body cannot be a function pointer declaration,
+                                // so the function pointer check only runs for bodiless lines.
+                                if (hasBody)
+                                    isFunctionPointer = false;
+                                else
+                                    isFunctionPointer = _g507._g517(line);
+
+                                Copyright_LorriVik_g506 statementType;
+
+                                // Inside a method body every line is method logic. Declarations
+                                // are only classified outside methods, except for function
+                                // pointers.
+                                if (Copyright_LorriVik_g2376 && !isFunctionPointer)
+                                {
+                                    statementType = Copyright_LorriVik_g506.MethodLogic;
+                                }
+                                else
+                                {
+                                    if (isFunctionPointer)
+                                        statementType = Copyright_LorriVik_g506.FunctionPointer;
+                                    else
+                                        statementType = _g507.Copyright_LorriVik_g511(line, hasBody, _g2507._g2508._g1472(), lines, lineIndex, closedBlockName.Length > 0, attributes);
+
+                                    // A field may directly follow a closed type or enum (for
+                                    // example "} name;"), so closedBlockName survives only for
+                                    // field declarations.
+                                    if (statementType != Copyright_LorriVik_g506.FieldDeclaration)
+                                        closedBlockName = "";
+
+                                    switch (statementType)
+                                    {
+                                        case Copyright_LorriVik_g506.APIDeclaration:
+                                        case Copyright_LorriVik_g506.FunctionPointer:
+                                        case Copyright_LorriVik_g506.DeclspecProperty:
+                                        case Copyright_LorriVik_g506.StandardMethodHeader:
+                                        case Copyright_LorriVik_g506.StandardMethodHeaderDeclaration:
+                                        case Copyright_LorriVik_g506.ConstructorMethodHeader:
+                                        case Copyright_LorriVik_g506.ConstructorMethodHeaderDeclaration:
+
+                                            if (Copyright_LorriVik_g461._g482(ref line, lines, lineIndex))
+                                                goto finishWithSpecialCase;
+
+
+                                            // Template parameters collected for a method header
+                                            // are handed to the type-state object and cleared, so
+                                            // a following type header does not reuse them.
+                                            if (templateParameters != null)
+                                            {
+                                                _g2507._g2508._g1485(templateParameters);
+                                                templateParameters = null;
+                                            }
+
+
+                                            List<string> extraLines = new List<string>();
+                                            bool needsEndif;
+                                            bool isPrototype;
+                                            bool isMacro;
+
+                                            if (statementType == Copyright_LorriVik_g506.ConstructorMethodHeader || statementType == Copyright_LorriVik_g506.ConstructorMethodHeaderDeclaration)
+                                            {
+                                                ConvertConstructorHeader(ref line, ref statementType, isStaticContext, ref output, outerOutput, lines, ref lineIndex, ref insertionIndex,
+                                                    attributes, ref trailingComment, out isPrototype, out isMacro, extraLines, out needsEndif);
+                                            }
+                                            else
+                                            {
+                                                ConvertMethodHeader(ref line, ref statementType, isStaticContext, ref output, outerOutput, lines, ref lineIndex, ref insertionIndex,
+                                                    hasBody, attributes, isFunctionPointer, ref trailingComment, out isPrototype, out isMacro, extraLines, out needsEndif);
+                                            }
+
+                                            // The header converter produced extra lines. They are
+                                            // inserted right after the current line, in their
+                                            // original order, and are converted on the following
+                                            // iterations, so this line emits nothing now.
+                                            if (extraLines.Count > 0)
+                                            {
+                                                int offset = 0;
+
+                                                foreach (string extraLine in extraLines)
+                                                {
+                                                    // offset starts at 1 for the first extra line.
+                                                    // Example: two extra lines go to lineIndex+1 and
+                                                    // lineIndex+2.
+                                                    offset++;
+                                                    lines.Insert(lineIndex + offset, extraLine);
+                                                }
+
+                                                // An "#endif" goes right after the matching closing
+                                                // line. That line is searched for only after the
+                                                // insertion, so the search sees the final line
+                                                // positions.
+                                                if (needsEndif)
+                                                {
+                                                    int closingIndex = _g904._g910(lines, lineIndex + 1);
+                                                    if (closingIndex > -1)
+                                                        lines.Insert(closingIndex + 1, "#endif");
+                                                }
+
+                                                return;
+                                            }
+                                            else if (isPrototype)
+                                            {
+                                                _g1257._g1272(outerOutput);
+                                                return; //for a prototype
+                                            }
+                                            else if (isMacro)
+                                            {
+                                                goto finishWithSpecialCase;
+                                            }
+                                            else
+                                            {
+                                                // A function pointer declared inside a method is
+                                                // moved out of the method. It is queued only once
+                                                // per declaration text, or always when not nested in
+                                                // a type, and is written after the method closes.
+                                                if (isFunctionPointer && Copyright_LorriVik_g2376)
+                                                {
+                                                    string declaration = line.TrimStart();
+
+                                                    if (_g2507._g2508._g1464 == 0 || !_g2507._g2508._g2515(declaration))
+                                                    {
+                                                        _g2507._g2508.Copyright_LorriVik_g2516(declaration);
+                                                        deferredDeclarations.Add(declaration);
+                                                    }
+
+                                                    return;
+                                                }
+                                            }
+
+                                            break;
+
+                                        case Copyright_LorriVik_g506.ClassHeader:
+                                        case Copyright_LorriVik_g506.StructureHeader:
+                                        case Copyright_LorriVik_g506.UnionHeader:
+                                            {
+                                                // Type headers are written to the outer output,
+                                                // never into the wrapper used for static members.
+                                                output = outerOutput;
+
+                                                _g158._g160();
+                                                ConvertTypeHeader(ref line, statementType, lines, lineIndex, duplicateTypes);
+
+                                                if (Options.Copyright_LorriVik_g691._g707)
+                                                {
+                                                    if (includeStack.Count > 0) { trailingComment = "Type originates from: " + includeStack.Peek(); }
+                                                }
+
+                                                _g2580 typeInfo = _g2538._g2508._g1755;
+
+                                                // For a type with this property, a "public:" label,
+                                                // an empty default constructor and a blank line are
+                                                // inserted after the opening brace when the type has
+                                                // no constructor of its own. They go in as C++ lines
+                                                // and are converted normally later.
+                                                if (typeInfo != null && typeInfo._g2587)
+                                                {
+                                                    int braceIndex = _g1830._g1884(lines, lineIndex + 1);
+                                                    if (braceIndex > -1 && _g1668._g1684(lines[braceIndex], 0, '{', true))
+                                                    {
+                                                        string memberIndent = _g1668._g1679(line) + Copyright_LorriVik_g2216.Copyright_LorriVik_g2231;
+
+                                                        //if extra indents are being added, remove it here
+                                                        if (_g2507._g2508._g1468 > 0 && memberIndent.Length > Copyright_LorriVik_g2216.Copyright_LorriVik_g2231.Length)
+                                                        {
+                                                            memberIndent = memberIndent.Substring(Copyright_LorriVik_g2216.Copyright_LorriVik_g2231.Length);
+                                                        }
+
+                                                        if (!typeInfo._g1583)
+                                                        {
+                                                            // braceIndex is incremented before each insert, so
+                                                            // it always points at the last inserted line. _g2590
+                                                            // continues inserting after it.
+                                                            braceIndex++;
+                                                            lines.Insert(braceIndex, "public:");
+
+                                                            braceIndex++;
+                                                            lines.Insert(braceIndex, memberIndent + _g2507._g2508._g1472() + "()");
+
+                                                            braceIndex++;
+                                                            lines.Insert(braceIndex, memberIndent + "{");
+
+                                                            braceIndex++;
+                                                            lines.Insert(braceIndex, memberIndent + "}");
+
+                                                            braceIndex++;
+                                                            lines.Insert(braceIndex, "");
+                                                        }
+
+                                                        typeInfo._g2590(lines, braceIndex, memberIndent);
+                                                    }
+                                                }
+
+                                                break;
+                                            }
+
+                                        case Copyright_LorriVik_g506.EnumHeader:
+
+                                            output = outerOutput;
+
+                                            inEnumBlock = true;
+
+                                            if (_g1668._g1684(line, 0, "export ", true, true))
+                                            {
+                                                line = _g1668._g1703(line, "export ", "", false, true);
+                                            }
+
+                                            // A top-level enum with no access keyword gets one
+                                            // prepended. A nested enum gets the access level in
+                                            // effect for its enclosing type.
+                                            if (_g2507._g2508._g1464 == 0)
+                                            {
+                                                if (!Copyright_LorriVik_g866._g869(line))
+                                                {
+                                                    line = _g1668._g1679(line) + Copyright_LorriVik_g956._g993 + " " + line.Trim();
+                                                }
+                                            }
+                                            else
+                                            {
+                                                _g2413._g2417(ref line, defaultAccess, _g2507._g2508._g1493, false);
+                                            }
+
+                                            // "enum class" and "enum struct" are both reduced to
+                                            // the plain enum keyword.
+                                            line = _g1668.Copyright_LorriVik_g1701(line, Copyright_LorriVik_g956._g970 + " " + Copyright_LorriVik_g956._g963, Copyright_LorriVik_g956._g970, false, true);
+                                            line = _g1668.Copyright_LorriVik_g1701(line, Copyright_LorriVik_g956._g970 + " " + Copyright_LorriVik_g956._g999, Copyright_LorriVik_g956._g970, false, true);
+
+
+                                            currentEnumName = _g507._g527(line);
+
+                                            // An anonymous enum gets a generated name, and the
+                                            // missing name is reported, because C# enums must be
+                                            // named.
+                                            if (currentEnumName.Length == 0)
+                                            {
+                                                currentEnumName = "AnonymousEnum";
+                                                _g2538._g2508._g769(ref currentEnumName);
+                                                _g1257._g1279(Copyright_LorriVik_g346.EnumsMustBeNamed);
+                                                line = _g1668.Copyright_LorriVik_g1701(line, Copyright_LorriVik_g956._g970, Copyright_LorriVik_g956._g970 + " " + currentEnumName, false, true);
+                                            }
+
+
+                                            // The enum block is pushed here. The matching closing
+                                            // brace clears inEnumBlock and currentEnumName.
+                                            _g2373.Push(new _g2304(_g2303.EnumBlock, currentEnumName));
+
+
+                                            if (Options.Copyright_LorriVik_g691._g707)
+                                            {
+                                                if (includeStack.Count > 0) { trailingComment = "Type originates from: " + includeStack.Peek(); }
+                                            }
+
+
+                                            string originalName;
+
+                                            if (_g1082._g1122(currentEnumName, out originalName))
+                                            {
+                                                line = _g1668._g1703(line, currentEnumName, originalName, false, true);
+                                            }
+
+                                            break;
+
+                                        case Copyright_LorriVik_g506.AccessRedeclaration:
+
+                                            _g1257._g1279(Copyright_LorriVik_g346.AccessDeclarations);
+
+                                            line = _g165.Copyright_LorriVik_g176(line);
+
+                                            goto finishWithSpecialCase;
+
+                                        case Copyright_LorriVik_g506.FieldDeclaration:
+
+                                            // A template clause on a variable cannot be converted.
+                                            // It is discarded and reported so it does not attach
+                                            // to the next declaration.
+                                            if (templateClause.Length > 0)
+                                            {
+                                                templateClause = "";
+                                                _g1257._g1279(Copyright_LorriVik_g346.TemplateOnVariable);
+                                            }
+
+
+                                            // At the top level of a file, fields go into the
+                                            // static wrapper output instead of the current output.
+                                            if (isStaticContext && _g2507._g2508._g1464 == 0 && !inInterface)
+                                            {
+                                                _g652._g664(ref output);
+                                            }
+
+
+
+                                            // Extern variable declarations are reported and
+                                            // commented out, not converted.
+                                            if (_g1668._g1707(line, Copyright_LorriVik_g956._g972, 0, true) > -1)
+                                            {
+                                                _g1257._g1279(Copyright_LorriVik_g346.ExternVariableDeclarations);
+                                                line = _g165.Copyright_LorriVik_g176(line);
+
+                                                goto finishWithSpecialCase;
+                                            }
+
+
+                                            bool isStaticField = _g1668._g1710(line, Copyright_LorriVik_g956._g328, 0, true) > -1;
+                                            isFieldDeclaration = true;
+
+
+                                            string unusedFieldInfo;
+                                            _g2600._g2602(ref line, lines, lineIndex, ref insertionIndex, _g2507._g2508._g1472(), closedBlockName, out declaredType, defaultAccess, _g0.None, out unusedFieldInfo);
+
+
+                                            // Inside the static wrapper, a field that is not
+                                            // already static and lacks the other modifier checked
+                                            // here gets a static prefix.
+                                            if (!isStaticField && _g1668._g1710(line, Copyright_LorriVik_g956._g964, 0, true) == -1 && _g652._g665(output))
+                                            {
+                                                line = _g1668._g1679(line) + Copyright_LorriVik_g956._g328 + " " + line.TrimStart();
+                                            }
+
+                                            // Fields in the static wrapper get a fixed access
+                                            // level: one keyword for static fields, another for
+                                            // all others. Fields in types use the access currently
+                                            // in effect.
+                                            if (_g652._g665(output))
+                                            {
+                                                if (isStaticField)
+                                                {
+                                                    _g2413._g2417(ref line, Copyright_LorriVik_g956._g983, _g2507._g2508._g1493, false);
+                                                }
+                                                else
+                                                {
+                                                    _g2413._g2417(ref line, Copyright_LorriVik_g956._g993, _g2507._g2508._g1493, false);
+                                                }
+                                            }
+                                            else
+                                            {
+                                                _g2413._g2417(ref line, defaultAccess, _g2507._g2508._g1493, false);
+                                            }
+
+                                            closedBlockName = "";
+
+                                            break;
+
+                                        case Copyright_LorriVik_g506.NamespaceAlias:
+
+                                            output = outerOutput;
+
+                                            // Example: "namespace fs = std::filesystem;" becomes
+                                            // "using fs = std.filesystem;".
+                                            line = _g1668.Copyright_LorriVik_g1701(line, "namespace", "using", false, true);
+
+                                            line = line.Replace("::", ".");
+
+                                            goto finishWithSpecialCase;
+
+
+                                        case Copyright_LorriVik_g506.NamespaceStatement:
+
+                                            output = outerOutput;
+
+                                            string namespaceName = _g507.Copyright_LorriVik_g526(line);
+
+                                            // An anonymous namespace is reported and commented
+                                            // out. Its opening brace is marked "ignore" and its
+                                            // closing brace becomes a comment, so its members end
+                                            // up in the enclosing scope and no block is pushed for
+                                            // it.
+                                            if (namespaceName.Length == 0)
+                                            {
+                                                _g1257._g1279(Copyright_LorriVik_g346.AnonymousNamespace);
+                                                line = _g165.Copyright_LorriVik_g176(line);
+
+                                                int openBraceIndex = _g1830.Copyright_LorriVik_g1886(lines, lineIndex + 1, true);
+                                                if (openBraceIndex > -1 && _g1668._g1684(lines[openBraceIndex], 0, '{', true))
+                                                {
+                                                    int closeBraceIndex = _g904._g910(lines, openBraceIndex);
+
+                                                    if (closeBraceIndex > -1)
+                                                    {
+                                                        lines[openBraceIndex] = "ignore";
+                                                        lines[closeBraceIndex] = _g165._g167 + "Dorbevo Anonymous Namespace End";
+                                                    }
+                                                }
+
+                                                goto finishWithSpecialCase;
+                                            }
+                                            else
+                                            {
+                                                _g844.Copyright_LorriVik_g851(ref line, lines, lineIndex, ref namespaceName);
+
+                                            }
+
+                                            _g2375 = namespaceName;
+
+                                            // Example: "namespace a::b" becomes "namespace a.b".
+                                            if (namespaceName.Contains("::"))
+                                                line = line.Replace("::", ".");
+
+                                            _g2373.Push(new _g2304(_g2303.NamespaceBlock));
+
+                                            _g2507._g2508._g1469(_g2375);
+                                            goto finishWithSpecialCase;
+
+                                        // The declaration was not recognised. If it has a body, it
+                                        // is still tracked as a method so its closing brace
+                                        // balances the block stack.
+                                        default:
+                                            {
+                                                if (_g904._g909(line, lines, lineIndex))
+                                                {
+                                                    Copyright_LorriVik_g2376 = true;
+                                                    _g2303 blockType = _g2303.MethodBlock;
+                                                    _g2373.Push(new _g2304(blockType));
+                                                    _g1257._g1279(Copyright_LorriVik_g346.MethodFormatNotRecognized);
+                                                    goto finishWithSpecialCase;
+                                                }
+
+                                                _g1257._g1279(Copyright_LorriVik_g346.StatementNotRecognized);
+                                                goto finishWithSpecialCase;
+                                            }
+
+                                    }
+                                }
+
+                                if (statementType == Copyright_LorriVik_g506.None)
+                                {
+                                    closedBlockName = "";
+
+                                    if (_g873._g888(line))
+                                    {
+                                        // Statement keywords mark the line as method logic. This
+                                        // also covers code that the classifier reached at top
+                                        // level.
+                                        Copyright_LorriVik_g2376 = true;
+                                        _g904._g919(lines, lineIndex); //can't combine conditional with declaration, except in for statements
+
+                                        _g507._g573(line, lines, lineIndex, _g1829.IfBlock, out bool ifSplit);
+                                        if (ifSplit)
+                                        {
+                                            // The helper split the line in lines. The index is
+                                            // moved back so that the caller, which advances it,
+                                            // converts the rewritten line next.
+                                            lineIndex = lineIndex - 1;
+                                            return;
+                                        }
+
+                                        _g2373.Push(new _g2304(_g2303.IfBlock));
+                                    }
+                                    else if (_g873._g889(line))
+                                    {
+                                        Copyright_LorriVik_g2376 = true;
+
+                                        _g507._g573(line, lines, lineIndex, _g1829.ElseIfBlock, out bool elseIfSplit);
+                                        if (elseIfSplit)
+                                        {
+                                            lineIndex = lineIndex - 1;
+                                            return;
+                                        }
+
+
+                                        _g2373.Push(new _g2304(_g2303.ElseIfBlock));
+                                    }
+                                    else if (_g873._g890(line))
+                                    {
+                                        Copyright_LorriVik_g2376 = true;
+
+                                        _g904._g919(lines, lineIndex); //can't combine conditional with declaration, except in for statements
+
+                                        // ConvertForStatement may emit the init-statement to
+                                        // outerOutput ahead of the loop, and may hand back a
+                                        // complete replacement loop.
+                                        ConvertForStatement(ref line, lines, lineIndex, ref insertionIndex, outerOutput, out declaredType, out bool replaceLoop, out string replacementLoop);
+
+
+                                        Copyright_LorriVik_g2331._g2333(ref line, lines, lineIndex, replaceLoop);
+
+
+                                        if (replaceLoop)
+                                        {
+                                            line = replacementLoop;
+                                        }
+
+                                        _g2304 forBlock = new _g2304(_g2303.ForBlock);
+                                        _g2373.Push(forBlock);
+                                    }
+                                    else if (_g873.Copyright_LorriVik_g891(line, out bool isWhile, out bool isDoWhileEnd))
+                                    {
+                                        Copyright_LorriVik_g2376 = true;
+
+                                        if (isWhile)
+                                        {
+                                            _g507._g573(line, lines, lineIndex, _g1829.WhileBlock, out bool whileSplit);
+                                            if (whileSplit)
+                                            {
+                                                lineIndex = lineIndex - 1;
+                                                return;
+                                            }
+
+                                            Copyright_LorriVik_g2331._g2332(ref line, lines, lineIndex);
+
+                                            // A C++ "while (...);" with an empty body becomes a
+                                            // header followed by a separate, further-indented ";"
+                                            // line, so the loop header and its empty body are
+                                            // emitted as two lines.
+                                            if (line.EndsWith(';'))
+                                            {
+                                                lines.Insert(lineIndex + 1, _g1668._g1679(line) + Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + ";");
+
+                                                line = line.TrimEnd(';');
+                                            }
+
+                                            _g904._g919(lines, lineIndex); //can't combine conditional with declaration, except in for statements
+
+                                            _g2373.Push(new _g2304(_g2303.WhileBlock));
+                                        }
+                                        else
+                                        {
+                                            // The "while" that ends a do-while only counts as the
+                                            // end when the innermost open block is a do-while. The
+                                            // block is popped after the line is written.
+                                            if (isDoWhileEnd && _g2373.Count > 0 && _g2373.Peek().Copyright_LorriVik_g2306 == _g2303.DoWhileBlock)
+                                            {
+                                                endsDoWhile = true;
+                                            }
+                                        }
+                                    }
+                                    else if (_g1668._g1684(line, 0, Copyright_LorriVik_g956._g962, true, true)) //catch block
+                                    {
+                                        // "catch (...)" becomes a bare catch.
+                                        if (Copyright_LorriVik_g1636._g1640(line) == Copyright_LorriVik_g956._g962 + "(...)")
+                                        {
+                                            line = _g1668._g1679(line) + Copyright_LorriVik_g956._g962;
+                                        }
+                                        else
+                                        {
+                                            int openParen = line.IndexOf('(');
+                                            if (openParen > -1)
+                                            {
+                                                int closeParen = _g132._g137(line, openParen);
+                                                // Trailing '&', '*' and spaces are removed from the
+                                                // caught type. Example: "const E& e" gives "const
+                                                // E". A declaration that still contains a space is
+                                                // converted like a local variable. A single name is
+                                                // kept as is.
+                                                string exceptionDeclaration = _g132._g134(line, openParen).TrimEnd(new char[3] { '&', '*', ' ' });
+                                                if (exceptionDeclaration.IndexOf(' ') > -1)
+                                                {
+                                                    string declarationStatement = exceptionDeclaration + ";";
+                                                    _g2600.Copyright_LorriVik_g2601(ref declarationStatement, lines, lineIndex, ref insertionIndex, false, _g2373.Count, out declaredType);
+                                                    line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, openParen + 1, closeParen - openParen - 1, declarationStatement.TrimEnd(';'));
+                                                }
+                                                else
+                                                {
+                                                    line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, openParen + 1, closeParen - openParen - 1, exceptionDeclaration);
+                                                }
+                                            }
+                                        }
+
+                                        _g2373.Push(new _g2304(_g2303.CatchBlock));
+                                    }
+                                    else if (_g1668._g1684(line, 0, "__except", true, true))
+                                    {
+                                        _g1257._g1279(Copyright_LorriVik_g346.ExceptBlocks);
+                                        _g2373.Push(new _g2304(_g2303.ExceptBlock));
+                                        goto finishWithSpecialCase;
+                                    }
+                                    else if (_g1668._g1684(line, 0, Copyright_LorriVik_g956.Copyright_LorriVik_g961, true, true))
+                                    {
+                                        Copyright_LorriVik_g2376 = true;
+
+                                        // When the helper reports that the label needs it, an
+                                        // explicit "goto" to the label is written before it.
+                                        if (_g873._g882(line, lines, lineIndex))
+                                        {
+                                            outerOutput.Append("\r\n" + _g1668._g1679(line) + Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + "goto " + line.Trim().TrimEnd(new char[2] { ':', ' ' }) + ";");
+                                        }
+                                    }
+                                    else if (_g1668._g1684(line, 0, Copyright_LorriVik_g956.Copyright_LorriVik_g1001, true, true)) //switch
+                                    {
+                                        Copyright_LorriVik_g2376 = true;
+
+                                        _g507._g573(line, lines, lineIndex, _g1829.SwitchBlock, out bool switchSplit);
+                                        if (switchSplit)
+                                        {
+                                            lineIndex = lineIndex - 1;
+                                            return;
+                                        }
+
+                                        _g2373.Push(new _g2304(_g2303.SwitchBlock));
+                                    }
+                                    else if (Copyright_LorriVik_g1636._g1640(line) == Copyright_LorriVik_g956.Copyright_LorriVik_g966 + ":")
+                                    {
+                                        Copyright_LorriVik_g2376 = true;
+
+                                        if (_g873._g882(line, lines, lineIndex))
+                                        {
+                                            outerOutput.Append("\r\n" + _g1668._g1679(line) + Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + "goto " + line.Trim().TrimEnd(new char[2] { ':', ' ' }) + ";");
+                                        }
+
+                                        // A case or default label that directly precedes '}' gets
+                                        // a "break;" inserted, so the final section has a
+                                        // terminating statement.
+                                        int nextIndex = _g1830._g1884(lines, lineIndex + 1);
+                                        if (nextIndex > -1 && lines[nextIndex].Trim().StartsWith('}'))
+                                        {
+                                            lines.Insert(nextIndex, _g1668._g1679(line) + Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + "break;");
+                                        }
+                                    }
+                                    else if (_g507._g563(line))
+                                    {
+                                        _g904.Copyright_LorriVik_g906(ref line, lines, lineIndex);
+                                        return;
+                                    }
+                                    else if (Copyright_LorriVik_g2376 && _g1830._g1902(line, out bool isMemberPointer, out bool isRValueReference))
+                                    {
+                                        if (_g1668._g1707(line, Copyright_LorriVik_g956._g972, 0, true) > -1)
+                                        {
+                                            _g1257._g1279(Copyright_LorriVik_g346.ExternVariableDeclarations);
+                                            line = _g165.Copyright_LorriVik_g176(line);
+
+                                            goto finishWithSpecialCase;
+                                        }
+
+                                        // Pointers to data members and rvalue references are
+                                        // reported. Member pointers are commented out, and rvalue
+                                        // references are passed through unchanged.
+                                        if (isMemberPointer)
+                                        {
+                                            _g1257._g1279(Copyright_LorriVik_g346.DataMemberPointer);
+                                            line = _g165.Copyright_LorriVik_g176(line);
+
+                                            goto finishWithSpecialCase;
+                                        }
+
+
+                                        if (isRValueReference)
+                                        {
+                                            _g1257._g1279(Copyright_LorriVik_g346.RValueReference);
+
+                                            goto finishWithSpecialCase;
+                                        }
+
+
+                                        _g2600.Copyright_LorriVik_g2601(ref line, lines, lineIndex, ref insertionIndex, true, _g2373.Count, out declaredType);
+                                        isLocalDeclaration = true;
+                                    }
+
+                                    // Example: if T is listed, "T()" becomes "default(T)". Both
+                                    // lists of type names are applied.
+                                    ConvertDefaultConstructions(ref line, _g2507._g2508._g1462);
+                                    ConvertDefaultConstructions(ref line, _g2507._g2508.Copyright_LorriVik_g1451);
+
+                                    // A member operator is turned into a static method whose first
+                                    // parameter is named impliedObject, so "this" in its body is
+                                    // renamed to match.
+                                    if (hasOperatorOverload)
+                                    {
+                                        line = _g1668._g1703(line, "this", ImpliedObjectName, true, true);
+                                        _g2538._g2508._g854(ref line, ImpliedObjectName, isLocalDeclaration);
+                                    }
+
+                                    if (ConvertLock(ref line, lines, lineIndex))
+                                    {
+                                        _g2373.Push(new _g2304(_g2303.ConvertedLockBlock));
+                                        goto finishWithSpecialCase;
+                                    }
+
+                                    _g792._g818(ref line, replacements, functionInfos, blockEndComments);
+                                    _g652._g667(ref line, declaredType);
+                                    Copyright_LorriVik_g461._g475(ref line, false);
+                                    _g23.Copyright_LorriVik_g26(ref line);
+                                    Copyright_LorriVik_g461.Copyright_LorriVik_g466(ref line);
+                                    Copyright_LorriVik_g461._g467(ref line);
+
+                                    // Each of these helpers may write the line itself. If one
+                                    // does, nothing is left to emit here.
+                                    Copyright_LorriVik_g351._g354(ref line, output, lines, lineIndex, endsDoWhile, out bool handled);
+                                    if (handled)
+                                        return;
+
+                                    _g483.Copyright_LorriVik_g496(ref line, output, lines, lineIndex, endsDoWhile, out handled);
+                                    if (handled)
+                                        return;
+
+                                    _g792._g813(ref line, lines, ref insertionIndex, isLocalDeclaration, out handled);
+                                    if (handled)
+                                        return;
+
+                                    Copyright_LorriVik_g601._g618(ref line);
+                                    _g792._g798(ref line);
+                                    _g792._g799(ref line);
+                                    _g792._g797(ref line);
+                                    _g792.Copyright_LorriVik_g821(ref line);
+                                    ConvertCasts(ref line);
+                                    _g23._g25(ref line);
+                                    _g23._g28(ref line);
+                                    _g507._g555(line);
+                                    Copyright_LorriVik_g461._g468(ref line);
+                                    Copyright_LorriVik_g601._g613(ref line, isLocalDeclaration);
+                                    ConvertTypeId(ref line);
+
+                                    // va_list, va_start, va_end and va_arg are only rewritten in
+                                    // methods that were declared with variadic parameters.
+                                    if (hasVariadicParameters)
+                                    {
+                                        ConvertVariadicArguments(ref line, output, out bool variadicHandled);
+                                        if (variadicHandled)
+                                            goto finishWithSpecialCase;
+                                    }
+                                }
+
+                                // The first comparison is against false, so the step runs for
+                                // every statement type the helper rejects.
+                                if (_g507._g533(statementType) == false)
+                                {
+                                    _g367._g448(ref line, isFieldDeclaration);
+                                }
+
+                                switch (statementType)
+                                {
+                                    case Copyright_LorriVik_g506.MethodLogic:
+                                    case Copyright_LorriVik_g506.StandardMethodHeader:
+                                    case Copyright_LorriVik_g506.ConstructorMethodHeader:
+                                    case Copyright_LorriVik_g506.FieldDeclaration:
+                                        _g358._g365(ref line, _g2375, "");
+
+                                        break;
+                                }
+
+                                // Inside a method that has concept information, the expression
+                                // after this keyword is rewritten when the helper can do it.
+                                if (statementType == Copyright_LorriVik_g506.None && _g1668._g1684(line, 0, Copyright_LorriVik_g956.Copyright_LorriVik_g996, true, true) && !object.ReferenceEquals(conceptInfo, null))
+                                {
+                                    int keywordIndex = Copyright_LorriVik_g1636._g1647(line, Copyright_LorriVik_g956.Copyright_LorriVik_g996);
+                                    if (keywordIndex > -1)
+                                    {
+                                        string expression = line.Substring(keywordIndex + Copyright_LorriVik_g956.Copyright_LorriVik_g996.Length).TrimStart().TrimEnd(new char[2] { ';', ' ' });
+                                        if (conceptInfo._g2494(ref expression, false))
+                                        {
+                                            line = _g1668._g1679(line) + Copyright_LorriVik_g956.Copyright_LorriVik_g996 + " " + expression + ";";
+                                        }
+                                    }
+                                }
+
+                                _g23._g27(ref line);
+
+                                _g734.Copyright_LorriVik_g736(ref line, identifierUsage);
+                                _g734._g737(ref line, Copyright_LorriVik_g956._g1002);
+
+                                if (statementType == Copyright_LorriVik_g506.None || statementType == Copyright_LorriVik_g506.FieldDeclaration)
+                                {
+                                    _g734.Copyright_LorriVik_g741(ref line);
+                                    _g792._g820(ref line);
+
+                                    Copyright_LorriVik_g461._g469(ref line, _g2507._g2508.Copyright_LorriVik_g1491, isStaticMethod, "", isLocalDeclaration || isFieldDeclaration);
+
+                                    Copyright_LorriVik_g461._g470(ref line, isStaticMethod);
+                                }
+
+                                if (statementType == Copyright_LorriVik_g506.None || statementType == Copyright_LorriVik_g506.FieldDeclaration)
+                                {
+                                    // Member references and member access are converted in two
+                                    // passes. The first (firstPass true) runs only when this
+                                    // option is set. The second always runs for plain statements
+                                    // and fields. Between them, _g471 adjusts the line.
+                                    if (Copyright_LorriVik_g1._g2)
+                                    {
+                                        ConvertMemberReferences(ref line, statementType, isLocalDeclaration, out bool ignoreLine, true);
+                                        if (ignoreLine)
+                                            return;
+
+                                        if (!inInterface && statementType == Copyright_LorriVik_g506.None)
+                                        {
+                                            ConvertMemberAccess(ref line, statementType, isLocalDeclaration, true);
+                                        }
+                                    }
+                                }
+
+                                Copyright_LorriVik_g461.Copyright_LorriVik_g471(ref line);
+
+
+                                if (statementType == Copyright_LorriVik_g506.None || statementType == Copyright_LorriVik_g506.FieldDeclaration)
+                                {
+                                    _g789._g790(ref line, _g2374, methodLocals);
+
+                                    ConvertMemberReferences(ref line, statementType, isLocalDeclaration, out bool secondIgnore, false);
+                                    // A line set to "ignore" means the whole line was consumed, so
+                                    // nothing is emitted.
+                                    if (line == "ignore")
+                                        return;
+
+
+                                    if (!inInterface && statementType == Copyright_LorriVik_g506.None)
+                                    {
+                                        _g2538._g2508
+                                            .Copyright_LorriVik_g2541(ref line, _g2507._g2508.Copyright_LorriVik_g1491,
+                                            isLocalDeclaration || statementType == Copyright_LorriVik_g506.FieldDeclaration);
+
+                                        ConvertMemberAccess(ref line, statementType, isLocalDeclaration, false);
+                                    }
+
+                                    ConvertConditions(ref line);
+                                    Copyright_LorriVik_g461._g463(ref line);
+                                    ConvertSizeOf(ref line);
+                                    _g792._g802(ref line);
+                                    _g792._g800(ref line);
+                                    Copyright_LorriVik_g601._g630(ref line);
+                                }
+
+                                ConvertDelete(ref line);
+                                Copyright_LorriVik_g601._g629(ref line);
+
+                                if (statementType == Copyright_LorriVik_g506.None)
+                                {
+                                    ConvertThrow(ref line);
+
+                                    if (_g792._g834(ref line, output))
+                                    {
+                                        return;
+                                    }
+
+                                    ConvertStructuredBinding(ref line);
+                                }
+                                // Declarations are passed to an extra helper only when this option
+                                // is set.
+                                if ((isLocalDeclaration || isFieldDeclaration) && Options._g748._g750)
+                                {
+                                    Copyright_LorriVik_g866._g868(ref line);
+                                }
+                            }
+
+                            Copyright_LorriVik_g11.Copyright_LorriVik_g16(ref line);
+                            _g1082._g1139(ref line);
+                        }
+                    }
+
+                }
+            }
+            // Every early exit that still has to emit the line jumps here. It flushes pending
+            // directives, writes attributes and the line, and ends a do-while block if needed.
+            finishWithSpecialCase:
+            {
+
+                // Lines that are already comments skip the final rewrites.
+                if (line.Length > 0 && !_g1668._g1684(line, 0, _g165._g167, true, true))
+                {
+                    _g792._g833(ref line);
+
+                    _g1614._g1635(ref line);
+
+                    // The last rewrite is skipped only when all three conditions fail: the flag is
+                    // off, the output is the static wrapper, and the option is set.
+                    if (Copyright_LorriVik_g31._g40 || _g652._g665(output) == false || Options.Copyright_LorriVik_g856._g863 == false)
+                        _g2377._g1039(ref line);
+                }
+
+                if (directiveLines.Count > 0)
+                    Copyright_LorriVik_g461._g479(directiveLines, output, _g652._g665(output), ref outputLineCount);
+
+                if (continuing == false)
+                {
+                    _g1257._g1272(output);
+                }
+
+                if (hasAttributes)
+                {
+                    // Each bracketed attribute gets a line of its own above the statement, at the
+                    // statement's indent, plus one unit inside the static wrapper.
+                    foreach (string attribute in SplitAttributes(attributes))
+                    {
+                        if (_g652._g665(output))
+                            output.Append("\r\n" + Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + _g1668._g1679(line) + attribute);
+                        else
+                            output.Append("\r\n" + _g1668._g1679(line) + attribute);
+                    }
+                }
+
+
+                if (!_g2335.Copyright_LorriVik_g2341(ref line, output, this))
+                {
+                    // Lines in the static wrapper are indented one extra unit, because they sit
+                    // inside the generated class.
+                    if (_g652._g665(output) && line.Length > 0)
+                    {
+                        output.Append((output.Length > 0 ? "\r\n" : "") + Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + line);
+                    }
+                    else
+                    {
+                        output.Append((output.Length > 0 ? "\r\n" : "") + line);
+                    }
+                }
+
+                if (trailingComment.Length > 0)
+                {
+                    output.Append(" " + _g165._g167 + trailingComment);
+                }
+
+
+                // The do-while block is popped after its "while" line has been written.
+                // Notification uses the depth before the pop, so that depth + 1 matches the
+                // closing-brace path.
+                if (endsDoWhile && _g2373.Count > 0)
+                {
+                    bool closedClass;
+                    bool closedInterface;
+                    bool closedMethod;
+                    bool closedEnum;
+                    bool closedNamespace;
+                    PopBlock(lines, lineIndex, false,
+                        out closedClass, out closedInterface, out closedMethod, out closedEnum, out closedNamespace);
+
+                    _g2538._g2508._g905(_g2373.Count + 1);
+                }
+            }
+        }
+        catch (Exception exception)
+        {
+            _g1257._g1288(output, continuing, exception);
+        }
+    }
+
+    /// <summary>
+    /// Clears all per-method state. It runs when a method or a class closes, so flags such as the
+    /// variadic or operator flags never carry into the next method.
+    /// </summary>
+    private void ResetMethodState()
+    {
+        _g2507._g2508._g1449();
+        Copyright_LorriVik_g2376 = false;
+        hasOperatorOverload = false;
+        _g2374 = "";
+        hasDestructor = false;
+        conceptFlag = false;
+        isStaticMethod = false;
+        hasVariadicParameters = false;
+        paramCountDeclared = false;
+        callsBaseDispose = false;
+        conceptInfo = null;
+        methodLocals.Clear();
+        _g158._g162();
+    }
+
+    /// <summary>
+    /// Comments collected while converting a type are written once, after a blank line, when the
+    /// type closes. The set is then cleared, so each comment appears once.
+    /// </summary>
+    internal void Copyright_LorriVik_g2381(StringBuilder output) //attach documentation at end of block
+    {
+        if (blockEndComments.Count > 0)
+        {
+            output.Append("\r\n");
+
+            foreach (string comment in blockEndComments)
+            {
+                output.Append("\r\n" + comment);
+            }
+
+            blockEndComments.Clear();
+        }
+    }
+
+
+    /// <summary>
+    /// Member access is resolved against the current class first, then against each recorded base
+    /// class, and then by the two general passes.
+    /// </summary>
+    private void ConvertMemberAccess(ref string line, Copyright_LorriVik_g506 statementType, bool isDeclaration, bool firstPass)
+    {
+        _g2538._g2508._g2539(ref line, _g2507._g2508._g1472(), false, isDeclaration || statementType == Copyright_LorriVik_g506.FieldDeclaration, identifierUsage, firstPass);
+
+        if (_g2507._g2508._g1472().Length > 0)
+        {
+            if (_g2538._g2508._g772 != null)
+            {
+                foreach (string baseClass in _g2538._g2508._g772)
+                {
+                    _g2538._g2508._g2539(ref line, baseClass, true, isDeclaration || statementType == Copyright_LorriVik_g506.FieldDeclaration, identifierUsage, firstPass);
+                }
+            }
+        }
+
+        _g2538._g2508._g2540(ref line, _g2507._g2508._g1472(), isDeclaration || statementType == Copyright_LorriVik_g506.FieldDeclaration, identifierUsage, firstPass);
+        _g2538._g2508._g2542(ref line, _g2507._g2508._g1472(), isDeclaration || statementType == Copyright_LorriVik_g506.FieldDeclaration, identifierUsage, firstPass);
+    }
+
+
+    /// <summary>
+    /// Runs in the same order as ConvertMemberAccess. Plain statements get one more pass. A result
+    /// of "ignore" means the whole line was consumed.
+    /// </summary>
+    private void ConvertMemberReferences(ref string line, Copyright_LorriVik_g506 statementType, bool isDeclaration, out bool ignoreLine, bool firstPass)
+    {
+        _g2538._g2508._g2549(ref line, _g2507._g2508._g1472(), false, isDeclaration || statementType == Copyright_LorriVik_g506.FieldDeclaration, firstPass);
+
+        if (_g2507._g2508._g1472().Length > 0)
+        {
+            if (_g2538._g2508._g772 != null)
+            {
+                foreach (string baseClass in _g2538._g2508._g772)
+                {
+                    _g2538._g2508._g2549(ref line, baseClass, true, isDeclaration || statementType == Copyright_LorriVik_g506.FieldDeclaration, firstPass);
+                }
+            }
+        }
+
+        _g2538._g2508._g2550(ref line, _g2507._g2508._g1472(), isDeclaration || statementType == Copyright_LorriVik_g506.FieldDeclaration, firstPass);
+        _g2538._g2508._g2552(ref line, _g2507._g2508._g1472(), isDeclaration || statementType == Copyright_LorriVik_g506.FieldDeclaration, firstPass);
+
+        if (statementType == Copyright_LorriVik_g506.None)
+        {
+            _g2538._g2508.Copyright_LorriVik_g2551(ref line, _g2507._g2508._g1472(), isDeclaration, firstPass);
+        }
+
+        if (line == "ignore")
+        {
+            ignoreLine = true;
+            return;
+        }
+
+        ignoreLine = false;
+    }
+
+    /// <summary>
+    /// Converts a method header: access, static, override or new, operator forms and parameters.
+    /// skipRest means the line is already handled. commentedOut means it became a comment.
+    /// extraLines means other lines will be converted in its place.
+    /// </summary>
+    private void ConvertMethodHeader(ref string line, ref Copyright_LorriVik_g506 statementType, bool isStaticContext, ref StringBuilder output, StringBuilder outerOutput,
+        List<string> lines, ref int lineIndex, ref int insertionIndex, bool hasBody, string attributes, bool isFunctionPointer,
+        ref string trailingComment, out bool skipRest, out bool commentedOut, List<string> extraLines, out bool needsEndif)
+    {
+        skipRest = false;
+        commentedOut = false;
+        needsEndif = false;
+
+        if (_g507.Copyright_LorriVik_g551(line))
+        {
+            commentedOut = true;
+            line = _g165.Copyright_LorriVik_g176(line);
+            trailingComment = "";
+            return;
+        }
+        _g187.Copyright_LorriVik_g206(ref line, ref statementType, lines, lineIndex);
+
+        // An orphan is an implementation found outside its class. It is written to the outer
+        // output and marked with a trailing comment instead of getting the static wrapper.
+        bool isOrphan = _g633._g647(statementType, line);
+        if (isOrphan && _g507._g562(line, lines, lineIndex))
+        {
+            skipRest = true;
+            return;
+        }
+
+        if (isStaticContext && _g2507._g2508._g1464 == 0 && !inInterface && !isOrphan && !isFunctionPointer)
+        {
+            _g652._g664(ref output);
+        }
+        else if (isOrphan)
+        {
+            output = outerOutput;
+        }
+
+
+        string className = _g2507._g2508._g1472();
+
+        bool isDeclaration = false;
+        bool marksDisposable = false;
+        bool alreadyConverted;
+        bool isPrototype;
+        string methodName;
+        bool implementationNotFound;
+        bool skipAccessModifier;
+        _g187.Copyright_LorriVik_g191(ref line, ref statementType, true, lines, ref lineIndex,
+            output, ref insertionIndex, hasBody, className, closedBlockName, attributes, _g1069._g1075(_g2375, -1),
+                out alreadyConverted, out isPrototype, out methodName,
+                out implementationNotFound, out skipAccessModifier, extraLines, out needsEndif, null);
+
+        _g2374 = methodName;
+        // Prototypes and headers that are already converted skip parameter conversion, but _g2374
+        // still keeps the method name.
+        if (!alreadyConverted && !isPrototype)
+        {
+            if (isFunctionPointer)
+            {
+                _g187._g189(ref line, lines, ref insertionIndex, Copyright_LorriVik_g2376, false, false, defaultAccess);
+            }
+
+            if (_g507._g517(line))
+            {
+                if (_g507._g568(line, out string pointerDeclaration))
+                {
+                    _g2405._g2409(ref line, ref pointerDeclaration, this, lines, lineIndex, ref insertionIndex, output, defaultAccess);
+                }
+            }
+
+            bool defaultCase;
+
+            _g187._g193(ref line, statementType, true, lines, lineIndex,
+                className, out isPrototype, ref methodName, out isDeclaration, implementationNotFound,
+                out callsBaseDispose, out defaultCase, out marksDisposable);
+
+            _g2374 = methodName;
+        }
+
+        if (marksDisposable)
+        {
+            hasDestructor = true;
+        }
+
+        // Extra lines replace this header and are converted later, so nothing else is done to this
+        // line now.
+        if (extraLines.Count > 0)
+        {
+            return;
+        }
+        if (alreadyConverted)
+        {
+            skipRest = true;
+            return;
+        }
+
+        bool isStatic = _g1668._g1707(line, Copyright_LorriVik_g956._g328, 0, true) > -1;
+
+        if (!isFunctionPointer && !isDeclaration && !skipAccessModifier)
+        {
+            _g187._g209(lines, lineIndex);
+
+            // The helper rewrote lines starting at this header. Leaving the method and moving the
+            // index back makes the rewritten header be processed again from the start.
+            if (_g789.Copyright_LorriVik_g791(lines, lineIndex, isStatic || (_g652._g665(output) && !isOrphan), methodLocals, _g2374, defaultAccess))
+            {
+                skipRest = true;
+                Copyright_LorriVik_g2376 = false;
+                lineIndex -= 1;
+
+                return;
+            }
+        }
+
+        // Only a real definition opens a method block. Declarations and function pointers have no
+        // body to close.
+        if (!isDeclaration && !isFunctionPointer && !skipAccessModifier)
+        {
+            Copyright_LorriVik_g2376 = true;
+            _g2373.Push(new _g2304(_g2303.MethodBlock));
+        }
+
+        if (isPrototype)
+        {
+            if (implementationNotFound)
+            {
+                if (Copyright_LorriVik_g31._g40)
+                {
+                    _g1257._g1279(Copyright_LorriVik_g346.MethodImplementationNotFound);
+                    line = _g165.Copyright_LorriVik_g176(line);
+                }
+                else
+                {
+                    line = _g165.Copyright_LorriVik_g176(line) + "Dorbevo Method Implementation Not Found" + _g2507._g2508.Copyright_LorriVik_g1481 + "-" + _g2374;
+                }
+
+                commentedOut = true;
+            }
+
+            return;
+        }
+        else if (isStatic && isFunctionPointer)
+        {
+            line = _g1668._g1703(line, Copyright_LorriVik_g956._g328 + " ", "", false, true);
+            isStatic = false;
+        }
+
+        isStaticMethod = isStatic;
+
+        int parameterCount = _g507._g543(line);
+
+        List<string> pendingLines = new List<string>();
+
+        _g337 conceptSource;
+
+
+        bool addPendingLines;
+        _g2405.Copyright_LorriVik_g2406(ref line, lines, ref lineIndex, ref insertionIndex, output, _g2374,
+            out hasVariadicParameters, pendingLines, className, _g2507._g2508.Copyright_LorriVik_g1491, isDeclaration, isStatic, templateClause, out conceptFlag,
+            false, functionInfos, defaultAccess, false, statementType, this, out conceptSource, out addPendingLines, "");
+
+        // A base type can require that this override modifier be removed from the header.
+        if (_g1668._g1710(line, Copyright_LorriVik_g956._g989, 0, true) > -1)
+        {
+            IReadOnlyList<_g339> baseTypes = _g2507._g2508.Copyright_LorriVik_g1491;
+            if (baseTypes != null)
+            {
+                foreach (_g339 baseType in baseTypes)
+                {
+                    if (baseType._g345)
+                    {
+                        _g2580 baseTypeInfo = _g2538._g2508._g1757(baseType._g342, baseType._g344);
+
+                        if (baseTypeInfo != null && baseTypeInfo._g1599(_g2374, Copyright_LorriVik_g31._g33, out bool removeModifier, out _))
+                        {
+                            if (removeModifier)
+                            {
+                                line = _g1668._g1703(line, Copyright_LorriVik_g956._g989 + " ", "", false, true);
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+
+
+
+        // Main keeps its name. Other methods can be renamed, and their access changed, when the
+        // type-state lookup asks for it. Later steps use the new name.
+        if (!_g1668._g1684(line, 0, "static void Main(", true, true) && !_g1668._g1684(line, 0, "static int Main(", true, true)
+            && _g2538._g2508._g1789(out string newMethodName,
+                out _g2537 changeAccessTo))
+        {
+            if (changeAccessTo != _g2537.None)
+            {
+                _g2538._g2508._g2553(_g2374, changeAccessTo);
+            }
+            line = _g1668._g1703(line, _g2374, newMethodName, false, true);
+            _g2374 = newMethodName;
+        }
+
+        if (!ReferenceEquals(conceptSource, null))
+        {
+            conceptInfo = new _g2485(conceptSource.Copyright_LorriVik_g316, conceptSource._g317, conceptSource._g338, conceptFlag);
+        }
+        else
+        {
+            conceptInfo = null;
+        }
+
+
+
+        if (isOrphan)
+        {
+            trailingComment = trailingComment + "Dorbevo Orphaned Method Implementation" + _g2374;
+
+            // Example: an orphan "Run" in scope "A" adds "Dorbevo Orphaned Method
+            // ImplementationRun:A" to the trailing comment.
+            if (_g2507._g2508._g1468 > 0)
+            {
+                string scope = ":";
+                scope += _g2507._g2508._g1478;
+                trailingComment = trailingComment + scope;
+            }
+        }
+
+        if (implementationNotFound)
+        {
+            if (Copyright_LorriVik_g31._g40)
+            {
+                _g1257._g1279(Copyright_LorriVik_g346.MethodImplementationNotFound);
+                line = _g165.Copyright_LorriVik_g176(line);
+            }
+            else
+            {
+                line = _g165.Copyright_LorriVik_g176(line) + "Dorbevo Method Implementation Not Found" + _g2507._g2508.Copyright_LorriVik_g1481 + "-" + _g2374;
+            }
+
+            commentedOut = true;
+            return;
+        }
+
+        templateClause = "";
+
+        if (isDeclaration)
+        {
+            if (_g1668._g1684(line, 0, Copyright_LorriVik_g956._g1010, true, true))
+            {
+                line = _g1668._g1703(line, Copyright_LorriVik_g956._g1010 + " ", "", false, true);
+            }
+
+            // A pure virtual "... = 0;" declaration gets the abstract prefix unless it is an
+            // interface member, where members carry no such keyword.
+            if (Copyright_LorriVik_g1636._g1645(Copyright_LorriVik_g1636._g1640(line), "=0;"))
+            {
+                _g187._g188(ref line);
+
+                if (!inInterface)
+                {
+                    line = _g1668._g1679(line) + Copyright_LorriVik_g956._g957 + " " + line.Trim();
+                }
+
+            }
+        }
+
+        bool isOperatorOverload = false;
+
+        if (statementType == Copyright_LorriVik_g506.DeclspecProperty)
+        {
+            // The declspec property name is the method name without its first three characters, so
+            // the method name must have at least three characters.
+            string propertyName = _g2374.Substring(3);
+
+            if (!isDeclaration)
+            {
+                _g2405.Copyright_LorriVik_g2411(ref line, this, propertyName, lines, lineIndex, className, output);
+            }
+
+            line = _g1668.Copyright_LorriVik_g1701(line, " " + _g2374, " " + propertyName, false, true);
+
+            int propertyIndex = _g1668._g1710(line, "__property ", 0, true);
+            // When a trailing comment exists, the comment is dropped and "__property " is removed
+            // from the line.
+            if (propertyIndex > -1 && trailingComment.Length > 0)
+            {
+                trailingComment = "";
+                line = line.Remove(propertyIndex, "__property ".Length);
+            }
+        }
+        else
+        if (_g507._g524(line))
+        {
+            isOperatorOverload = true;
+
+            bool returnsReference = Copyright_LorriVik_g1636._g1640(Copyright_LorriVik_g31._g33).Contains("&operator");
+
+            _g2405._g2410(ref line, lines, lineIndex, isDeclaration, returnsReference);
+        }
+
+
+        bool isOperator = false;
+        bool isIndirection = false;
+        bool isCallOperator = false;
+
+        if (!isOperatorOverload)
+        {
+            isOperator = _g1668._g1684(_g2374, 0, Copyright_LorriVik_g956._g987, false, true);
+
+            string operatorSymbol = "";
+            bool cannotOverload = false;
+            if (isOperator)
+            {
+                operatorSymbol = _g2374.Substring(Copyright_LorriVik_g956._g987.Length).Trim();
+
+                // For conversion operators the '*' is removed before the parameter list. They are
+                // marked explicit when the source says explicit, and implicit when the operator
+                // symbol starts with a character _g1072 accepts, except for new and delete.
+                if (_g1668._g1710(line, "explicit", 0, true) > -1)
+                {
+                    line = line.Replace("*(", "(");
+                    line = line.Replace("* (", "(");
+
+                    if (isOrphan)
+                    {
+                        trailingComment = trailingComment.Replace("Dorbevo Orphaned Method Implementation", "Dorbevo Orphaned Method Implementationexplicit ");
+                        line = _g1668._g1703(line, "explicit ", "", false, true);
+                        line = _g1668.Copyright_LorriVik_g1701(line, Copyright_LorriVik_g956._g987, "explicit " + Copyright_LorriVik_g956._g987, false, true);
+                    }
+                }
+                else if ((operatorSymbol.Length > 0 && _g1069._g1072(operatorSymbol[0]) && operatorSymbol != "delete" && operatorSymbol != "delete[]" && operatorSymbol != "new" && operatorSymbol != "new[]"))
+                {
+                    line = _g1668.Copyright_LorriVik_g1701(line, Copyright_LorriVik_g956._g987, "implicit " + Copyright_LorriVik_g956._g987, false, true);
+                    line = line.Replace("*(", "(");
+                    line = line.Replace("* (", "(");
+
+                    if (isOrphan)
+                    {
+                        trailingComment = trailingComment.Replace("Dorbevo Orphaned Method Implementation", "Dorbevo Orphaned Method Implementationimplicit ");
+                    }
+                }
+
+                // An operator symbol C# cannot overload is reported, and the operator rewrite
+                // below is skipped.
+                if (!_g844._g853(operatorSymbol))
+                {
+                    _g1257._g1279(Copyright_LorriVik_g346.OperatorCannotBeOverloaded, operatorSymbol);
+
+                    cannotOverload = true;
+                }
+            }
+
+            if (isOperator && !cannotOverload && line.EndsWith(')') && className.Length > 0)
+            {
+                // The header must end with ')'. openParen is the match of that final parenthesis,
+                // so the parameter list is the text between them.
+                int openParen = _g132._g138(line, line.Length - 1);
+
+                if (openParen > -1)
+                {
+                    // The call operator is renamed to a plain method name, because C# has no
+                    // operator().
+                    if (operatorSymbol == "()")
+                    {
+                        isCallOperator = true;
+
+                        line = _g1668._g1703(line, Copyright_LorriVik_g956._g987 + " ()", _g1415.Copyright_LorriVik_g1416, false, true);
+                    }
+                    else if (!isStatic)
+                    {
+                        string parameters = _g132._g133(line, openParen);
+                        int operandCount;
+                        if (parameters.Length > 0)
+                        {
+                            // Operands are counted by top-level commas. An empty list counts as 0.
+                            operandCount = _g1668._g1704(parameters, ',', false).Count;
+                        }
+                        else
+                        {
+                            operandCount = 0;
+                        }
+
+                        if (_g507._g578(operatorSymbol, operandCount))
+                        {
+                            // Member "->" and unary "*" become the methods dereference and
+                            // indirection, because C# cannot overload them.
+                            if (operatorSymbol == "->")
+                            {
+                                line = line.Replace("operator ->", "dereference");
+                                isIndirection = true;
+                            }
+                            else if (operatorSymbol == "*" && operandCount == 0)
+                            {
+                                line = line.Replace("operator *", "indirection");
+                                isIndirection = true;
+                            }
+                            else
+                            {
+                                // Other member operators become static. The object is passed as a
+                                // first parameter. Example: "operator + (int b)" in class C
+                                // becomes "(C impliedObject, int b)". The replaced span runs from
+                                // after '(' up to, not including, the last ')'.
+                                hasOperatorOverload = true;
+
+                                string newParameters;
+                                if (parameters.Length > 0)
+                                {
+                                    newParameters = className + " " + ImpliedObjectName + ", " + parameters;
+                                }
+                                else
+                                {
+                                    newParameters = className + " " + ImpliedObjectName;
+                                }
+
+                                line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, openParen + 1, line.Length - openParen - 2, newParameters);
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+        bool isVirtual = _g1668._g1710(line, Copyright_LorriVik_g956._g1010, 0, true) > -1;
+        bool isSealed = _g1668._g1710(line, Copyright_LorriVik_g956._g997, 0, true) > -1;
+
+        // C# does not allow virtual together with sealed, so both keywords are removed. The sealed
+        // and override case below may add them back.
+        if (isVirtual && isSealed)
+        {
+            line = _g1668._g1703(line, Copyright_LorriVik_g956._g1010 + " ", "", false, true);
+            line = _g1668._g1703(line, Copyright_LorriVik_g956._g997 + " ", "", false, true);
+        }
+
+        bool isOverride = _g1668._g1710(line, Copyright_LorriVik_g956._g989, 0, true) > -1;
+
+        // An override cannot also be declared virtual, so virtual is removed.
+        if (isVirtual && isOverride)
+        {
+            line = _g1668._g1703(line, Copyright_LorriVik_g956._g1010 + " ", "", false, true);
+            isVirtual = false;
+        }
+
+
+
+        // A definition that matches a base method gets override, or sealed override, or keeps
+        // virtual turned into override. A name that only hides a base member gets new.
+        if (!isDeclaration && !isFunctionPointer && statementType == Copyright_LorriVik_g506.StandardMethodHeader && !isOverride)
+        {
+            if (_g2538._g2508._g777(_g2374, _g2507._g2508.Copyright_LorriVik_g1481, _g2507._g2508._g1463, out bool overridesBase, out bool excluded) && !excluded)
+            {
+                if (isVirtual)
+                {
+                    if (isSealed)
+                    {
+                        line = _g1668._g1679(line) + Copyright_LorriVik_g956._g997 + " " + Copyright_LorriVik_g956._g989 + " " + line.TrimStart();
+                    }
+                    else
+                    {
+                        line = _g1668._g1703(line, Copyright_LorriVik_g956._g1010, Copyright_LorriVik_g956._g989, false, true);
+                    }
+                }
+                else if (overridesBase)
+                {
+                    line = _g1668._g1679(line) + Copyright_LorriVik_g956._g989 + " " + line.TrimStart();
+                }
+                else
+                {
+                    line = _g1668._g1679(line) + Copyright_LorriVik_g956._g984 + " " + line.TrimStart();
+                }
+            }
+        }
+
+        if (!inInterface)
+        {
+            if (!isStatic && !isFunctionPointer)
+            {
+                // In the static wrapper every member must be static. Conversion operators are
+                // forced static too, as C# requires.
+                if ((_g652._g665(output) && !isOrphan) || (isOperator && !isOperatorOverload && !isIndirection && !isCallOperator))
+                {
+                    line = _g1668._g1679(line) + Copyright_LorriVik_g956._g328 + " " + line.TrimStart();
+                }
+            }
+
+
+
+            if (!skipAccessModifier)
+            {
+                // Orphans and static-wrapper members get fixed access. Local function pointers
+                // inside a method get another fixed keyword. Everything else uses the access
+                // currently in effect.
+                if (isOrphan)
+                {
+                    _g2413._g2417(ref line, Copyright_LorriVik_g956._g993, _g2507._g2508._g1493, isFunctionPointer);
+                }
+                else if (_g652._g665(output))
+                {
+                    if (isStatic)
+                    {
+                        _g2413._g2417(ref line, Copyright_LorriVik_g956._g983, _g2507._g2508._g1493, isFunctionPointer);
+                    }
+                    else
+                    {
+                        _g2413._g2417(ref line, Copyright_LorriVik_g956._g993, _g2507._g2508._g1493, isFunctionPointer);
+                    }
+                }
+                else if (isFunctionPointer && Copyright_LorriVik_g2376)
+                {
+                    _g2413._g2417(ref line, Copyright_LorriVik_g956.Copyright_LorriVik_g991, _g2507._g2508._g1493, isFunctionPointer);
+                }
+                else
+                {
+                    _g2413._g2417(ref line, defaultAccess, _g2507._g2508._g1493, isFunctionPointer);
+                }
+            }
+        }
+
+        // Both conditions are always evaluated, because this is the non-short-circuit '&'. The
+        // outcome is the same as with '&&'.
+        if (pendingLines.Count > 0 & addPendingLines)
+        {
+            _g2405._g2408(this, line, pendingLines, output, false, _g1668._g1710(line, Copyright_LorriVik_g956.Copyright_LorriVik_g1011, 0, true) == -1);
+        }
+
+        // Inside a type the name can be changed by the overload helper, which gets the parameter
+        // count taken earlier and whether the method is an instance method.
+        if (_g2507._g2508._g1464 > 0)
+        {
+            methodName = _g2374;
+
+            _g2065._g2080(ref line, ref methodName, parameterCount, !isStaticMethod);
+
+            _g2374 = methodName;
+        }
+
+        // A pending requires clause is emitted as where constraints on this header and then
+        // cleared, so it applies to one declaration only.
+        if (requiresClause.Length > 0)
+        {
+            AppendConstraints(ref line);
+            requiresClause = "";
+        }
+    }
+
+
+    /// <summary>
+    /// Converts a constructor header. The rules for orphans, the static wrapper, extra lines and
+    /// the prototype cases match ConvertMethodHeader. Constructors are never static and have no
+    /// concept information.
+    /// </summary>
+    private void ConvertConstructorHeader(ref string line, ref Copyright_LorriVik_g506 statementType, bool isStaticContext, ref StringBuilder output, StringBuilder outerOutput,
+        List<string> lines, ref int lineIndex, ref int insertionIndex, string attributes, ref string trailingComment,
+        out bool skipRest, out bool commentedOut, List<string> extraLines, out bool needsEndif)
+    {
+        skipRest = false;
+        commentedOut = false;
+        isStaticMethod = false;
+        conceptInfo = null;
+
+        _g187.Copyright_LorriVik_g206(ref line, ref statementType, lines, lineIndex);
+
+        bool isOrphan = _g633._g647(statementType, line);
+
+        if (isStaticContext && _g2507._g2508._g1464 == 0 && !inInterface && !isOrphan)
+        {
+            _g652._g664(ref output);
+        }
+        else if (isOrphan)
+        {
+            output = outerOutput;
+        }
+
+
+        string className = _g2507._g2508._g1472();
+
+        bool isDeclaration;
+        bool implementationNotFound;
+        bool alreadyConverted;
+        string constructorName;
+
+        _g187._g190(ref line, statementType, true, lines, ref lineIndex,
+            out isDeclaration, null,
+            className, _g1069._g1075(_g2375, -1), attributes, out implementationNotFound,
+                out alreadyConverted, out constructorName, extraLines, out needsEndif, null);
+
+        _g2374 = constructorName;
+
+        if (className.Length == 0)
+        {
+            _g1257._g1279(Copyright_LorriVik_g346.ConstructorDeclaredOutsideOfClass);
+        }
+
+        if (extraLines.Count > 0)
+        {
+            return;
+        }
+        if (alreadyConverted)
+        {
+            skipRest = true;
+            return;
+        }
+
+        if (!isDeclaration)
+        {
+            _g187._g209(lines, lineIndex);
+
+            if (_g789.Copyright_LorriVik_g791(lines, lineIndex, _g652._g665(output) && !isOrphan, methodLocals, _g2374, defaultAccess))
+            {
+                skipRest = true;
+                Copyright_LorriVik_g2376 = false;
+                lineIndex -= 1;
+
+                return;
+            }
+
+            Copyright_LorriVik_g2376 = true;
+
+            _g2373.Push(new _g2304(_g2303.ConstructorBlock));
+        }
+
+        List<string> pendingLines = new List<string>();
+
+        _g337 conceptSource;
+        bool addPendingLines;
+        _g2405.Copyright_LorriVik_g2406(ref line, lines, ref lineIndex, ref insertionIndex, output, _g2374,
+            out hasVariadicParameters, pendingLines, className, _g2507._g2508.Copyright_LorriVik_g1491, false, false, templateClause, out conceptFlag,
+            true, functionInfos, defaultAccess, false, statementType, this, out conceptSource, out addPendingLines, "");
+        templateClause = "";
+
+
+        if (isOrphan)
+        {
+            trailingComment = trailingComment + "Dorbevo Orphaned Method Implementation" + _g2374;
+
+            if (_g2507._g2508._g1468 > 0)
+            {
+                string scope = ":";
+                scope += _g2507._g2508._g1478;
+                trailingComment = trailingComment + scope;
+            }
+        }
+
+        if (implementationNotFound)
+        {
+            if (Copyright_LorriVik_g31._g40)
+            {
+                _g1257._g1279(Copyright_LorriVik_g346.MethodImplementationNotFound);
+                line = _g165.Copyright_LorriVik_g176(line);
+            }
+            else
+            {
+                line = _g165.Copyright_LorriVik_g176(line) + "Dorbevo Method Implementation Not Found" + _g2507._g2508.Copyright_LorriVik_g1481 + "-" + _g2374;
+            }
+
+            commentedOut = true;
+
+            return;
+        }
+
+        if (!inInterface)
+        {
+            if (_g652._g665(output) && !isOrphan)
+            {
+                line = _g1668._g1679(line) + Copyright_LorriVik_g956._g328 + " " + line.TrimStart();
+            }
+
+            if (!isDeclaration)
+            {
+                if (isOrphan)
+                {
+                    _g2413._g2417(ref line, Copyright_LorriVik_g956._g993, _g2507._g2508._g1493, false);
+                }
+                else if (_g652._g665(output))
+                {
+                    _g2413._g2417(ref line, Copyright_LorriVik_g956._g993, _g2507._g2508._g1493, false);
+                }
+                else
+                {
+                    _g2413._g2417(ref line, defaultAccess, _g2507._g2508._g1493, false);
+                }
+            }
+        }
+
+        if (pendingLines.Count > 0 & addPendingLines)
+        {
+            _g2405._g2408(this, line, pendingLines, output, true, _g1668._g1710(line, Copyright_LorriVik_g956.Copyright_LorriVik_g1011, 0, true) == -1);
+        }
+
+        if (requiresClause.Length > 0)
+        {
+            AppendConstraints(ref line);
+            requiresClause = "";
+        }
+
+        if (_g1082._g1122(_g2374, out string originalName))
+        {
+            line = _g1668._g1703(line, _g2374, originalName, false, true);
+        }
+
+
+
+        int braceIndex = _g1830._g1884(lines, lineIndex + 1);
+
+        // If the constructor does not already call another constructor with "this(", a call line
+        // is inserted right after its opening brace, for types with this property.
+        if (braceIndex > -1 && _g1668._g1684(lines[braceIndex], 0, '{', true))
+        {
+            int insertIndex = braceIndex;
+
+            string memberIndent = _g1668._g1679(line);
+
+            //if extra indents are being added, remove it here
+            if (_g2507._g2508._g1468 > 0 && memberIndent.Length > Copyright_LorriVik_g2216.Copyright_LorriVik_g2231.Length)
+            {
+                memberIndent = memberIndent.Substring(Copyright_LorriVik_g2216.Copyright_LorriVik_g2231.Length);
+            }
+
+            //no constructor initializer
+            bool callsOtherConstructor = _g1668._g1710(line, "this(", 0, true) > -1;
+
+            _g2580 typeInfo = _g2538._g2508._g1755;
+            if (callsOtherConstructor == false && typeInfo != null && typeInfo._g2587)
+            {
+                insertIndex++;
+                lines.Insert(insertIndex, memberIndent + Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + Copyright_LorriVik_g2216.Copyright_LorriVik_g2236 + "();");
+            }
+        }
+    }
+
+    /// <summary>
+    /// Turns a directive into a line in directiveLines instead of output. When macros are replaced
+    /// in code, a #define is reduced to its name, and a conditionally defined macro is reported.
+    /// </summary>
+    private void ConvertPreprocessorLine(ref string line, bool inConditional, List<string> directiveLines, _g1527? macroTable, ref string trailingComment)
+    {
+        if (_g1668._g1684(line, 0, "#define ", true, true))
+        {
+            int defineIndex = Copyright_LorriVik_g1636._g1647(line, "#define ");
+            string definition = line.Substring(defineIndex + "#define ".Length).Trim();
+            string macroName = _g1069._g1078(definition, 0);
+
+            if (Options.Copyright_LorriVik_g691.Copyright_LorriVik_g711)
+            {
+                if (definition != macroName)
+                {
+                    if (inConditional && macroTable != null && macroTable._g1540(macroName))
+                    {
+                        _g1257._g1279(Copyright_LorriVik_g346.DefineMacroDefinedInConditionalsCanOnlyBeReplacedWithinConditionalScope);
+                    }
+
+                    if (Options.Copyright_LorriVik_g691._g713)
+                    {
+                        _g1257._g1279(Copyright_LorriVik_g346.MacroReplacedInLine);
+                    }
+                }
+
+                line = _g1668._g1679(line) + "#define " + macroName;
+            }
+            else if (!Options.Copyright_LorriVik_g691._g713)
+            {
+                // With both macro options off, a #define is dropped entirely.
+                return;
+            }
+        }
+
+        _g1257._g1274(directiveLines);
+
+        // A trailing comment stays attached to the directive it followed.
+        if (trailingComment.Length > 0)
+        {
+            line = line + " " + _g165._g167 + trailingComment;
+            trailingComment = "";
+        }
+
+        directiveLines.Add(line);
+    }
+
+    /// <summary>
+    /// Converts a class, struct or union header and pushes its block. It also sets the default
+    /// access: the class default for classes and the other default for structs. It records the type
+    /// and its bases for later lookups.
+    /// </summary>
+    private void ConvertTypeHeader(ref string line, Copyright_LorriVik_g506 statementType, List<string> lines, int lineIndex, HashSet<string>? duplicateTypes)
+    {
+        // Unions are reported and passed to the helper. If the union ends without ';' and the next
+        // line ends with one, that next line holds the declarator and is commented out.
+        if (statementType == Copyright_LorriVik_g506.UnionHeader)
+        {
+            _g1257._g1279(Copyright_LorriVik_g346.UnionsNotSupported);
+
+            int closingIndex = _g904._g910(lines, lineIndex);
+
+            if (closingIndex > -1)
+            {
+                _g904._g907(ref line, lines, lineIndex);
+
+                if (!lines[closingIndex].EndsWith(';') && closingIndex + 1 < lines.Count && lines[closingIndex + 1].EndsWith(';'))
+                {
+                    lines[closingIndex + 1] = _g165.Copyright_LorriVik_g176(lines[closingIndex + 1]);
+                }
+            }
+
+            return;
+        }
+
+        bool modifierFlag;
+        bool secondModifierFlag;
+        string typeKeyword;
+        string typeName;
+
+        _g507._g552(line, statementType, out modifierFlag, out secondModifierFlag, out typeKeyword, out typeName);
+
+        if (statementType != Copyright_LorriVik_g506.UnionHeader)
+        {
+            _g2058.Copyright_LorriVik_g2061(ref line, typeKeyword, typeName, out bool hadUnconvertedModifiers);
+
+            if (hadUnconvertedModifiers)
+            {
+                _g1257._g1279(Copyright_LorriVik_g346.OriginalTypeDeclarationContainedUnconvertedModifiers);
+            }
+        }
+
+        int templateParameterCount = templateParameters?.Count ?? 0;
+
+        _g2058._g2059(ref line, typeName, templateParameterCount,
+            typeKeyword, Copyright_LorriVik_g866._g869(line), defaultAccess, secondModifierFlag);
+
+        List<_g339> baseTypes = new List<_g339>();
+
+        if (statementType == Copyright_LorriVik_g506.ClassHeader || statementType == Copyright_LorriVik_g506.StructureHeader)
+        {
+            _g2058._g2062(ref line, statementType == Copyright_LorriVik_g506.StructureHeader, baseTypes, out Copyright_LorriVik_g761 unusedInfo);
+
+            _g507._g572(baseTypes, templateParameters);
+        }
+
+        // An anonymous type gets a generated name, and the missing name is reported, because C#
+        // types must be named.
+        if (typeName.Length == 0)
+        {
+            typeName = "AnonymousClass";
+            _g2538._g2508._g768(ref typeName);
+            _g1257._g1279(Copyright_LorriVik_g346.ClassesMustBeNamed);
+
+            line = _g1668.Copyright_LorriVik_g1701(line, typeKeyword, typeKeyword + " " + typeName, false, true);
+        }
+
+        line = _g1668._g1703(line, Copyright_LorriVik_g956._g999, Copyright_LorriVik_g956._g963, false, true);
+
+        string classKeyword = Copyright_LorriVik_g956._g963;
+
+        _g2058._g2060(ref line);
+
+        // The modifier found here is replaced by a sealed-style keyword inserted before the class
+        // keyword.
+        if (_g1668._g1707(line, " " + Copyright_LorriVik_g956._g974, 0, true) > -1)
+        {
+            line = _g1668.Copyright_LorriVik_g1701(line, " " + Copyright_LorriVik_g956._g974, "", false, true);
+            int keywordIndex = _g1668._g1710(line, classKeyword, 0, true);
+
+            line = line.Insert(keywordIndex, Copyright_LorriVik_g956._g997 + " ");
+        }
+
+        line = _g1668.Copyright_LorriVik_g1701(line, Copyright_LorriVik_g956._g957 + " " + Copyright_LorriVik_g956._g997, Copyright_LorriVik_g956._g328, false, true);
+
+        if (statementType == Copyright_LorriVik_g506.ClassHeader)
+        {
+            defaultAccess = Copyright_LorriVik_g956.Copyright_LorriVik_g991;
+        }
+        else
+        {
+            defaultAccess = Copyright_LorriVik_g956._g993;
+        }
+
+        // Each open type adds one level. The matching closing brace removes it and restores the
+        // enclosing type's access.
+        defaultAccessStack.Push(defaultAccess);
+
+
+        bool isInterface = false;
+
+        // A type that carries this keyword and is flagged in type info, along with one of the
+        // modifiers, becomes an interface. The keyword is removed and the class keyword swapped.
+        if (_g1668._g1710(line, Copyright_LorriVik_g956._g957, 0, true) > -1)
+        {
+            _g2580 typeInfo = _g2538._g2508.Copyright_LorriVik_g1756(typeName, templateParameterCount);
+            if (!ReferenceEquals(typeInfo, null) && typeInfo._g1593 && (modifierFlag || secondModifierFlag))
+            {
+                line = _g1668._g1703(line, Copyright_LorriVik_g956._g957 + " ", "", false, true);
+
+                line = _g1668._g1703(line, Copyright_LorriVik_g956._g963, Copyright_LorriVik_g956._g982, false, true);
+
+                isInterface = true;
+                inInterface = true;
+            }
+        }
+
+        if (isInterface)
+        {
+            _g2373.Push(new _g2304(_g2303.InterfaceBlock, typeName));
+        }
+        else
+        {
+            _g2373.Push(new _g2304(_g2303.ClassBlock, typeName));
+        }
+
+        if (baseTypes.Count > 0)
+        {
+            int classBaseCount = 0;
+
+            // Counts class bases in order and stops at the first base _g561 accepts. Multiple
+            // inheritance is reported once, when a second base is counted.
+            foreach (_g339 baseType in baseTypes)
+            {
+                if (_g507.Copyright_LorriVik_g561(baseType._g342, baseType._g344))
+                {
+                    break;
+                }
+
+                classBaseCount++;
+
+                if (classBaseCount > 1)
+                {
+                    _g1257._g1279(Copyright_LorriVik_g346.MultipleInheritance);
+                    break;
+                }
+            }
+        }
+
+
+
+        if (templateClause.Length > 0)
+        {
+            line = line + " " + templateClause;
+            _g1668.Copyright_LorriVik_g1711(ref line);
+
+            templateClause = "";
+        }
+
+
+        _g2507._g2508._g2512(typeName, templateParameters, _g185.ClassType, baseTypes, modifierFlag, secondModifierFlag);
+
+        _g2065._g2077(typeName, _g1042._g1043(templateParameters!));
+
+        templateParameters = null;
+
+        if (!isInterface && baseTypes != null)
+        {
+            List<string> baseNames = new List<string>();
+
+            foreach (_g339 baseType in baseTypes)
+            {
+                baseNames.Add(baseType._g342 + baseType._g343);
+            }
+
+            _g2065._g2078(baseNames);
+        }
+
+
+        if (duplicateTypes != null)
+        {
+            string scopeName = _g2507._g2508._g1478;
+            string fileName = _g2507._g2508._g1473;
+            // Example: scope "A" and file "b" give the key "A.b", which is stored as "A.b-2" for a
+            // type with two template parameters. A second type with the same key is added to
+            // duplicateTypes once.
+            string typeKey = (scopeName.Length > 0 ? scopeName + "." : "") + fileName;
+
+            if (declaredTypeKeys.Contains(typeKey + "-" + templateParameterCount.ToString()))
+            {
+                if (!duplicateTypes.Contains(typeName))
+                {
+                    duplicateTypes.Add(typeName);
+                }
+            }
+            else
+            {
+                declaredTypeKeys.Add(typeKey + "-" + templateParameterCount.ToString());
+            }
+        }
+
+        _g2507._g2508._g1495(baseTypes);
+
+
+
+        // Example: bases X and Y<T> are appended as " : X, Y<T>".
+        for (int baseIndex = 0; baseIndex < baseTypes.Count; baseIndex++)
+        {
+            if (baseIndex == 0)
+            {
+                line = line + " : ";
+            }
+            else
+            {
+                line = line + ", ";
+            }
+
+            line = line + baseTypes[baseIndex].Copyright_LorriVik_g341 + baseTypes[baseIndex]._g343;
+        }
+
+        _g2580 currentTypeInfo = _g2538._g2508._g1755;
+
+        if (currentTypeInfo != null)
+        {
+            // A type flagged by type info that has no bases derives from System.Exception. One
+            // flagged as disposable gets System.IDisposable, which is added as the first base or
+            // after the others, unless the name is already present.
+            if (baseTypes.Count == 0 && currentTypeInfo._g1584)
+            {
+                line = line + " : System.Exception";
+            }
+
+            if (currentTypeInfo._g1585 && currentTypeInfo._g1598 == false)
+            {
+                if (Copyright_LorriVik_g1636._g1647(line, "IDisposable") == -1)
+                {
+                    if (baseTypes.Count == 0)
+                    {
+                        line = line + " : System.IDisposable";
+                    }
+                    else
+                    {
+                        line = line + ", System.IDisposable";
+                    }
+                }
+            }
+        }
+
+
+        if (_g1082._g1122(typeName, out string originalName))
+        {
+            line = _g1668._g1703(line, typeName, originalName, false, true);
+        }
+
+
+
+        // Some modified types switch back to the other type keyword after all other rewrites are
+        // done.
+        if ((secondModifierFlag || modifierFlag) && _g844._g848(typeName))
+        {
+            line = _g1668._g1703(line, Copyright_LorriVik_g956._g963, Copyright_LorriVik_g956._g999, false, true);
+        }
+
+
+        if (requiresClause.Length > 0)
+        {
+            AppendConstraints(ref line);
+            requiresClause = "";
+        }
+    }
+
+    /// <summary>
+    /// Keeps the block stack in step with braces and get/set/else/try/do lines. handled means the
+    /// line has been fully emitted here. isBrace tells the caller to skip classifying the
+    /// statement.
+    /// </summary>
+    private void HandleBraces(ref string line,
+        out bool isBrace, out bool handled,
+        bool continuing, ref StringBuilder output, StringBuilder outerOutput,
+        List<string> lines, int lineIndex,
+        ref string trailingComment, bool prefixRemoved, List<string> directiveLines,
+        ref int outputLineCount)
+    {
+        handled = false;
+
+        bool isGet = false;
+        bool isSet = false;
+        bool isTry = false;
+        bool isElse = false;
+        bool isDo = false;
+        bool isOpenBrace = false;
+        bool isCloseBrace = false;
+        string trimmedLine = line.TrimEnd(new char[2] { ';', ' ' }).Trim();
+
+        if (!inEnumBlock && trimmedLine == Copyright_LorriVik_g956._g978)
+        {
+            isGet = true;
+            isBrace = true;
+        }
+        else if (!inEnumBlock && trimmedLine == Copyright_LorriVik_g956._g998)
+        {
+            isSet = true;
+            isBrace = true;
+        }
+        else
+        {
+            _g507._g510(line, inEnumBlock, out isBrace, out isTry, out isElse, out isDo, out bool unusedFlag1, out bool unusedFlag2, out isOpenBrace, out isCloseBrace);
+        }
+
+        if (isBrace)
+        {
+            if (isOpenBrace)
+            {
+                _g2304 currentBlock;
+
+                if (_g2373.Count > 0)
+                {
+                    currentBlock = _g2373.Peek();
+                }
+                else
+                {
+                    currentBlock = new _g2304(_g2303.UnknownBlock);
+                }
+
+                // For an extern or __except block, the opening brace only marks the block as
+                // opened and emits nothing.
+                if (_g2373.Count > 0 && currentBlock._g2307 != _g872.WaitingForClosingBrace && (currentBlock.Copyright_LorriVik_g2306 == _g2303.ExternBlock || currentBlock.Copyright_LorriVik_g2306 == _g2303.ExceptBlock))
+                {
+                    currentBlock._g2308();
+                    return;
+                }
+
+
+                // No block is waiting for a brace. If the next line is something _g570 recognises,
+                // the brace line takes that line's text and the brace moves to the next line.
+                // Otherwise an unknown block is pushed, already waiting for its closing brace.
+                if (_g2373.Count == 0 || currentBlock._g2307 != _g872.WaitingForOpeningBrace)
+                {
+                    if (JoinFollowingLine(ref line, lines, lineIndex))
+                    {
+                        isBrace = false;
+                        return;
+                    }
+
+                    _g2373.Push(new _g2304(_g2303.UnknownBlock, _g872.WaitingForClosingBrace));
+                    return;
+                }
+
+                currentBlock._g2308();
+                return;
+            }
+            else
+            {
+                if (isCloseBrace)
+                {
+                    if (_g2373.Count > 0)
+                    {
+                        // After the prefix was removed, the closing brace cannot name a following
+                        // field declaration.
+                        if (prefixRemoved)
+                        {
+                            closedBlockName = "";
+                        }
+                        else
+                        {
+                            switch (_g2373.Peek().Copyright_LorriVik_g2306)
+                            {
+                                case _g2303.EnumBlock:
+                                case _g2303.ClassBlock:
+                                case _g2303.InterfaceBlock:
+                                    // The type or enum name is kept, so a declarator after the
+                                    // brace (for example "} x;") can be converted as a field of
+                                    // that type.
+                                    closedBlockName = _g2373.Peek()._g2305;
+                                break;
+
+                                case _g2303.SwitchBlock:
+                                    // When a switch closes and the helper says so, a statement
+                                    // from _g960 is appended at the indent of the previous line.
+                                    if (_g873._g882(line, lines, lineIndex))
+                                    {
+                                        int previousIndex = _g1830._g1887(lines, lineIndex - 1);
+                                        if (previousIndex > -1)
+                                        {
+                                            string previousIndent = _g1668._g1679(lines[previousIndex]);
+                                            output.Append("\r\n" + previousIndent + Copyright_LorriVik_g956._g960 + ";");
+                                        }
+                                    }
+                                break;
+
+                                default:
+                                    closedBlockName = "";
+                                break;
+                            }
+                        }
+
+                        _g2304? closedBlock = PopBlock(lines, lineIndex, true, out bool closedClass, out bool closedInterface, out bool closedMethod, out bool closedEnum, out bool closedNamespace);
+                        if (closedEnum)
+                        {
+                            inEnumBlock = false;
+                            currentEnumName = "";
+                        }
+                        else if (closedNamespace)
+                        {
+                            output = outerOutput;
+                            _g2507._g2508._g1470();
+                            _g2375 = _g2507._g2508._g1477();
+                        }
+                        else if (closedMethod)
+                        {
+                            // A method that calls base Dispose gets "base.Dispose();" appended
+                            // before its closing brace.
+                            if (callsBaseDispose)
+                            {
+                                outerOutput.Append("\r\n" + _g1668._g1679(line) + Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + "base.Dispose();");
+                            }
+
+                            ResetMethodState();
+                        }
+
+                        // Closing a type removes its access level and restores the enclosing
+                        // type's level, or "" at the top level.
+                        if (closedClass || closedInterface)
+                        {
+                            if (defaultAccessStack.Count > 0)
+                            {
+                                defaultAccessStack.Pop();
+
+                                if (defaultAccessStack.Count > 0)
+                                {
+                                    defaultAccess = defaultAccessStack.Peek();
+                                }
+                                else
+                                {
+                                    defaultAccess = "";
+                                }
+                            }
+                        }
+
+
+                        if (closedInterface)
+                        {
+                            inInterface = false;
+                            _g2507._g2508._g1467();
+                        }
+                        else if (closedClass)
+                        {
+                            _g158._g160();
+                            Copyright_LorriVik_g2381(output);
+                            _g2507._g2508._g1467();
+                            ResetMethodState();
+                        }
+
+                        if (continuing == false)
+                        {
+                            _g1257._g1272(output);
+                        }
+
+                        if (directiveLines.Count > 0)
+                        {
+                            Copyright_LorriVik_g461._g479(directiveLines, output, _g652._g665(output), ref outputLineCount);
+                        }
+
+                        if (closedBlock != null)
+                            closedBlock._g2310(line, output, ref trailingComment, Copyright_LorriVik_g2376);
+
+                        handled = true;
+
+                        // Function-pointer declarations deferred from the method body are written
+                        // after the method, each preceded by a blank line. They are written only
+                        // once the method is fully closed.
+                        if (closedMethod && !Copyright_LorriVik_g2376)
+                        {
+                            if (deferredDeclarations.Count > 0)
+                            {
+                                foreach (string declaration in deferredDeclarations)
+                                {
+                                    if (_g652._g665(output))
+                                        output.Append("\r\n\r\n" + Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + _g1668._g1679(line) + declaration);
+                                    else
+                                        output.Append("\r\n\r\n" + _g1668._g1679(line) + declaration);
+                                }
+
+                                deferredDeclarations.Clear();
+                            }
+                        }
+                    }
+
+                    // Receives the depth the closed block had, which is the stack count after the
+                    // pop plus one.
+                    _g2538._g2508._g905(_g2373.Count + 1);
+                    return;
+                }
+
+                if (isElse)
+                {
+                    Copyright_LorriVik_g2376 = true;
+                    _g2373.Push(new _g2304(_g2303.ElseBlock));
+                }
+                else if (isTry)
+                {
+                    Copyright_LorriVik_g2376 = true;
+                    _g2373.Push(new _g2304(_g2303.TryBlock));
+                }
+                else if (isGet)
+                {
+                    Copyright_LorriVik_g2376 = true;
+                    _g2373.Push(new _g2304(_g2303.GetBlock));
+                }
+                else if (isSet)
+                {
+                    Copyright_LorriVik_g2376 = true;
+                    _g2373.Push(new _g2304(_g2303.SetBlock));
+                }
+                else if (isDo)
+                {
+                    Copyright_LorriVik_g2376 = true;
+
+                    _g904._g919(lines, lineIndex);
+
+                    _g2373.Push(new _g2304(_g2303.DoWhileBlock));
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Collects consecutive bracketed attributes, for example "[A][B(1)]" gives "[A]" and "[B(1)]".
+    /// It stops at the first non-'[' after a ']', and returns null when cancelled or when a bracket
+    /// is unmatched.
+    /// </summary>
+    private List<string> SplitAttributes(string attributes)
+    {
+        List<string> attributeList = new List<string>();
+        int openIndex = -1;
+
+        for (int closeIndex; (openIndex = attributes.IndexOf('[', openIndex + 1)) > -1; openIndex = closeIndex)
+        {
+            if (AppCore._g68)
+                return null;
+
+            closeIndex = _g132._g137(attributes, openIndex);
+
+            if (closeIndex == -1)
+                return null;
+
+            attributeList.Add(attributes.Substring(openIndex, 1 + closeIndex - openIndex));
+
+            if (closeIndex + 1 == attributes.Length || _g1668._g1723(attributes, closeIndex + 1) != '[')
+                break;
+        }
+
+        return attributeList;
+    }
+
+    /// <summary>
+    /// Writes an enum line member by member. Each member goes on its own line, a comma follows
+    /// every member except the last on the line, and attributes are placed above their member.
+    /// Brace lines and blank lines are left to the caller.
+    /// </summary>
+    private void ConvertEnumMembers(string line, StringBuilder output, bool hasAttributes, string attributes, ref string trailingComment, out bool handled)
+    {
+        handled = false;
+
+        if (!string.IsNullOrWhiteSpace(line))
+        {
+            if (line.Trim() != "{" && line.Trim() != "};")
+            {
+                string indent = _g1668._g1679(line);
+
+                if (hasAttributes)
+                {
+                    output.Append("\r\n" + indent + attributes);
+                }
+
+                List<string> members = _g1668._g1704(line, ',', false);
+
+                for (int memberIndex = 0; memberIndex < members.Count; memberIndex++)
+                {
+                    string member = members[memberIndex].Trim();
+
+                    if (member.Length != 0)
+                    {
+                        string memberAttributes;
+
+                        if (member.StartsWith('['))
+                        {
+                            _g2413._g2419(ref member, out memberAttributes);
+                        }
+                        else
+                        {
+                            memberAttributes = "";
+                        }
+
+                        int equalsIndex = member.IndexOf('=');
+
+                        if (equalsIndex > -1)
+                        {
+                            _g23._g25(ref member);
+
+                            // Only the value after '=' is rewritten. The member is rebuilt as
+                            // "name = value" only when the value changed.
+                            string originalValue = member.Substring(equalsIndex + 1);
+                            string value = originalValue;
+
+                            _g358._g365(ref value, _g2375, currentEnumName);
+
+                            if (value != originalValue)
+                            {
+                                member = member.Substring(0, equalsIndex).TrimEnd() + " = " + value.TrimStart();
+                            }
+                        }
+
+                        string memberName = _g1069._g1078(member, 0);
+
+                        if (_g1082._g1132(memberName, out string newName))
+                        {
+                            member = _g1668._g1703(member, memberName, newName, false, true);
+                        }
+
+                        if (_g1082.Copyright_LorriVik_g1116 != Copyright_LorriVik_g1081.None)
+                        {
+                            _g2538._g2508._g2552(ref member, "", false, false);
+                            _g2538._g2508._g2548(ref member, currentEnumName);
+                        }
+
+                        if (memberIndex < members.Count - 1)
+                        {
+                            if (memberAttributes.Length > 0)
+                            {
+                                output.Append("\r\n" + indent + memberAttributes);
+                            }
+
+                            output.Append("\r\n" + indent + member + ",");
+                        }
+                        else
+                        {
+                            if (memberAttributes.Length > 0)
+                            {
+                                output.Append("\r\n" + indent + memberAttributes);
+                            }
+
+                            output.Append("\r\n" + indent + member);
+                        }
+                    }
+                }
+
+                if (trailingComment.Length > 0)
+                {
+                    output.Append(" " + _g165._g167 + trailingComment);
+                    trailingComment = "";
+                }
+
+                handled = true;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Rewrites a C++ for statement. A range-for becomes foreach. A counted loop keeps its form
+    /// with converted declarations, unless _g584 supplies a full replacement loop. A declared
+    /// iterator is registered with its element type.
+    /// </summary>
+    private void ConvertForStatement(ref string line, List<string> lines, int lineIndex, ref int insertionIndex, StringBuilder outerOutput,
+        out string declaredType, out bool replaceLoop, out string replacementLoop)
+    {
+        declaredType = "";
+        replaceLoop = false;
+        replacementLoop = "";
+
+        int openParen = line.IndexOf('(');
+        string forContent = _g132._g134(line, openParen);
+
+        if (forContent.Length == 0)
+        {
+            return;
+        }
+
+        if (Copyright_LorriVik_g1636._g1643(forContent, "const "))
+        {
+            forContent = forContent.Substring("const ".Length);
+        }
+
+        List<string> forParts = _g1668._g1704(forContent, ';', false);
+
+        // A range-for with an init statement ("for (init; x : v)") has its init statement written
+        // before the loop, and what remains is parsed as a range-for.
+        if (forParts.Count == 2)
+        {
+            string initStatement = forParts[0].Trim() + ";";
+            forContent = forParts[1].Trim();
+            forParts = _g1668._g1704(forContent, ';', false);
+
+
+            initStatement = _g2343._g2345(initStatement, true, this, false);
+
+            outerOutput.Append("\r\n" + _g1668._g1679(line) + initStatement);
+        }
+
+        if (forParts.Count == 1)
+        {
+            int colonIndex = -1;
+
+            // Finds the single ':' of a range-for and skips '::' pairs, so "std::string s : v"
+            // splits after "s".
+            while (true)
+            {
+                colonIndex = forContent.IndexOf(':', colonIndex + 1);
+
+                if (colonIndex == forContent.Length || forContent[colonIndex + 1] != ':')
+                    break;
+
+                colonIndex++;
+            }
+
+            if (colonIndex > -1)
+            {
+                string loopVariable = forContent.Substring(0, colonIndex).Trim();
+                loopVariable = loopVariable.Replace("&", " ");
+                _g1668.Copyright_LorriVik_g1711(ref loopVariable);
+
+                bool usesAuto = _g1668._g1684(loopVariable, 0, "auto", false, true);
+                string rangeExpression = forContent.Substring(colonIndex + 1).Trim();
+                string firstElement = "";
+
+                string declaration;
+
+                // A braced list used with auto is wrapped in a list typed from its first element.
+                // Example: "{1, 2}" becomes "new List<int>() {1, 2}" when the first element's type
+                // is found as int.
+                if (rangeExpression.StartsWith('{'))
+                {
+                    if (usesAuto)
+                    {
+                        string initializerList = _g132._g134(rangeExpression, 0);
+                        if (initializerList.Length > 0)
+                        {
+                            firstElement = _g1668._g1704(initializerList, ',', false)[0].Trim();
+
+                            _g507._g575(firstElement, out string elementType, out string indirection, out string arraysAndOrCallerIDString);
+                            if (elementType.Length > 0)
+                            {
+                                string fullElementType = elementType + indirection + arraysAndOrCallerIDString;
+                                rangeExpression = "new List<" + fullElementType + ">() " + rangeExpression;
+                            }
+                        }
+                    }
+                }
+
+                // For auto, the type is inferred through a temporary declaration initialised from
+                // the first element or from "range[0]". The initialiser is then cut off at the
+                // last '='.
+                if (usesAuto)
+                {
+                    if (firstElement.Length > 0)
+                    {
+                        declaration = loopVariable + " = " + firstElement + ";";
+
+                    }
+                    else
+                    {
+                        declaration = loopVariable + " = " + rangeExpression + "[0];";
+
+                    }
+                }
+                else
+                {
+                    declaration = loopVariable + ";";
+                }
+
+                // Structured bindings ("auto [a, b]") are not sent through declaration conversion.
+                if (!usesAuto || (!Copyright_LorriVik_g1636._g1643(declaration, "auto[") && !Copyright_LorriVik_g1636._g1643(declaration, "auto [")))
+                {
+                    _g2600.Copyright_LorriVik_g2601(ref declaration, lines, lineIndex, ref insertionIndex, false, _g2373.Count, out declaredType);
+                }
+
+                if (usesAuto)
+                {
+                    int equalsIndex = declaration.LastIndexOf('=');
+                    declaration = declaration.Substring(0, equalsIndex).TrimEnd();
+                }
+                else
+                {
+                    declaration = declaration.TrimEnd(';');
+                }
+
+                // Example: "for (int x : v)" becomes "foreach (int x in v)".
+                line = _g1668._g1679(line) + "foreach (" + declaration + " in " + rangeExpression + ")";
+
+                return;
+            }
+        }
+
+        if (_g507._g584(line, forParts, _g2373.Count, lines, lineIndex, out replaceLoop, out replacementLoop, out _))
+        {
+            return;
+        }
+
+        bool hasDeclaration = false;
+        string initializers = "";
+        bool unconvertible = false;
+        bool usesAutoType = false;
+
+        if (!string.IsNullOrWhiteSpace(forParts[0]))
+        {
+            List<string> initParts = _g1668._g1704(forParts[0], ',', false);
+
+            string firstType = "";
+
+            for (int partIndex = 0; partIndex < initParts.Count; partIndex++)
+            {
+                // Each comma-separated init part is parsed. Later parts without a type reuse the
+                // first part's type. A part with a name but no initial value makes the whole init
+                // list unconvertible.
+                _g873._g884(initParts[partIndex].Trim(), partIndex == 0, partIndex > 0 && firstType.Length > 0, out string variableName, out string variableType, out string initialValue, out bool isPointer, out bool declaresVariable);
+
+                if (variableName.Length == 0)
+                {
+                    continue;
+                }
+
+                if (declaresVariable)
+                {
+                    hasDeclaration = true;
+                }
+
+                if (!unconvertible)
+                {
+                    if (variableName.Length > 0 && initialValue.Length > 0)
+                    {
+                        if (initializers.Length > 0)
+                        {
+                            initializers += ", ";
+                        }
+
+                        if (variableType.Length > 0)
+                        {
+                            if (variableType == Copyright_LorriVik_g956._g958)
+                            {
+                                usesAutoType = true;
+
+                                initializers = initializers + Copyright_LorriVik_g956._g1009 + " ";
+                            }
+                            else
+                            {
+                                initializers = initializers + variableType + " ";
+                            }
+                        }
+
+                        if (isPointer && initParts[partIndex].IndexOf('*') > -1)
+                        {
+                            initializers += "*";
+                        }
+
+                        initializers = initializers + variableName + " = " + initialValue;
+                    }
+                    else
+                    {
+                        unconvertible = true;
+                    }
+                }
+
+                // Example: "vector<int*>" gives "vector<int>", and the loop line is changed to
+                // match.
+                if (variableType.EndsWith('>'))
+                {
+                    int openAngle = _g132._g138(variableType, variableType.Length - 1);
+
+                    if (openAngle > -1)
+                    {
+                        string typeArguments = _g132._g134(variableType, openAngle, variableType.Length - 1);
+                        typeArguments = typeArguments.Replace("*", "");
+
+                        _g1668.Copyright_LorriVik_g1711(ref typeArguments);
+
+                        {
+                            string cleanedType = variableType.Substring(0, openAngle) + "<" + typeArguments + ">";
+
+                            if (cleanedType != variableType)
+                            {
+                                line = line.Replace(variableType, cleanedType);
+                                variableType = cleanedType;
+                            }
+                        }
+                    }
+                }
+
+                if (partIndex == 0 && variableType.Length > 0)
+                {
+                    firstType = variableType;
+                }
+
+                if (firstType.Length > 0)
+                {
+                    _g1830._g1873(firstType, out string baseType, out string firstArgument, out string secondArgument);
+                    string containerName = "";
+
+                    // Free begin(c) and end(c) calls, with or without std:: and the c prefix,
+                    // become c.begin() and c.end() in the line, the loop content and the
+                    // initialisers, so all three stay consistent.
+                    if (Copyright_LorriVik_g1636._g1643(initialValue, "std::begin(") || Copyright_LorriVik_g1636._g1643(initialValue, "std::cbegin(") || (_g507._g582("begin") && (Copyright_LorriVik_g1636._g1643(initialValue, "begin(") || Copyright_LorriVik_g1636._g1643(initialValue, "cbegin("))))
+                    {
+                        openParen = initialValue.IndexOf('(');
+
+                        int closeParen = _g132._g137(initialValue, openParen);
+
+                        if (closeParen > -1)
+                        {
+                            containerName = _g132._g134(initialValue, openParen, closeParen);
+
+                            line = _g1668._g1703(line, "std::begin(" + containerName + ")", containerName + ".begin()", false, true);
+                            line = _g1668._g1703(line, "std::cbegin(" + containerName + ")", containerName + ".begin()", false, true);
+                            line = _g1668._g1703(line, "std::end(" + containerName + ")", containerName + ".end()", false, true);
+                            line = _g1668._g1703(line, "std::cend(" + containerName + ")", containerName + ".end()", false, true);
+                            line = _g1668._g1703(line, "begin(" + containerName + ")", containerName + ".begin()", false, true);
+                            line = _g1668._g1703(line, "cbegin(" + containerName + ")", containerName + ".begin()", false, true);
+                            line = _g1668._g1703(line, "end(" + containerName + ")", containerName + ".end()", false, true);
+                            line = _g1668._g1703(line, "cend(" + containerName + ")", containerName + ".end()", false, true);
+                            forContent = _g1668._g1703(forContent, "std::begin(" + containerName + ")", containerName + ".begin()", false, true);
+                            forContent = _g1668._g1703(forContent, "std::cbegin(" + containerName + ")", containerName + ".begin()", false, true);
+                            forContent = _g1668._g1703(forContent, "std::end(" + containerName + ")", containerName + ".end()", false, true);
+                            forContent = _g1668._g1703(forContent, "std::cend(" + containerName + ")", containerName + ".end()", false, true);
+                            forContent = _g1668._g1703(forContent, "begin(" + containerName + ")", containerName + ".begin()", false, true);
+                            forContent = _g1668._g1703(forContent, "cbegin(" + containerName + ")", containerName + ".begin()", false, true);
+                            forContent = _g1668._g1703(forContent, "end(" + containerName + ")", containerName + ".end()", false, true);
+                            forContent = _g1668._g1703(forContent, "cend(" + containerName + ")", containerName + ".end()", false, true);
+
+                            if (initializers.Length > 0)
+                            {
+                                initializers = _g1668._g1703(initializers, "std::begin(" + containerName + ")", containerName + ".begin()", false, true);
+                                initializers = _g1668._g1703(initializers, "std::cbegin(" + containerName + ")", containerName + ".begin()", false, true);
+                                initializers = _g1668._g1703(initializers, "std::end(" + containerName + ")", containerName + ".end()", false, true);
+                                initializers = _g1668._g1703(initializers, "std::cend(" + containerName + ")", containerName + ".end()", false, true);
+                                initializers = _g1668._g1703(initializers, "begin(" + containerName + ")", containerName + ".begin()", false, true);
+                                initializers = _g1668._g1703(initializers, "cbegin(" + containerName + ")", containerName + ".begin()", false, true);
+                                initializers = _g1668._g1703(initializers, "end(" + containerName + ")", containerName + ".end()", false, true);
+                                initializers = _g1668._g1703(initializers, "cend(" + containerName + ")", containerName + ".end()", false, true);
+                            }
+                        }
+                    }
+                    else if (Copyright_LorriVik_g1636._g1645(initialValue, ".begin()"))
+                    {
+                        containerName = initialValue.Substring(0, initialValue.Length - ".begin()".Length);
+                    }
+                    else if (Copyright_LorriVik_g1636._g1645(initialValue, ".cbegin()"))
+                    {
+                        containerName = initialValue.Substring(0, initialValue.Length - ".cbegin()".Length);
+                    }
+
+                    // For an auto iterator, the element type comes from the container. The vector
+                    // type name is mapped to its replacement.
+                    if (containerName.Length > 0 && baseType == Copyright_LorriVik_g956._g958 && _g2090._g1772(containerName, out string containerType, out string containerArgument, out string containerSecondArgument, false, false))
+                    {
+                        baseType = (containerType == _g1614._g1629(_g1613.STLVector) ? _g1614._g1630(_g1613.STLVector) : containerType);
+                        firstArgument = containerArgument;
+                        secondArgument = containerSecondArgument;
+                    }
+
+                    _g2538._g2508._g2543(variableName, baseType, _g2373.Count + 1, isPointer, false, _g2538._g2508._g779(baseType), false, secondArgument, firstArgument, false);
+                }
+            }
+        }
+
+        // The header is rebuilt from the converted initialisers plus the condition and step of the
+        // loop content. This needs three ';' parts.
+        if (usesAutoType || (hasDeclaration && !unconvertible))
+        {
+            if (initializers.Length > 0)
+            {
+                List<string> loopParts = _g1668._g1704(forContent, ';', false);
+
+                line = _g1668._g1679(line) + Copyright_LorriVik_g956.Copyright_LorriVik_g976 + " (" + initializers + "; " + loopParts[1].Trim() + "; " + loopParts[2].Trim() + ")";
+            }
+        }
+    }
+
+    /// <summary>
+    /// Handles static_cast and dynamic_cast. A cast followed by '.' or '-&gt;' is put in
+    /// parentheses first, so the member access applies to the cast result. The second pass then
+    /// converts those parenthesised casts.
+    /// </summary>
+    private void ConvertCasts(ref string line)
+    {
+        if (line.IndexOf('(') == -1)
+            return;
+
+        if (line.IndexOf('<') == -1)
+            return;
+
+        int castIndex = -1;
+        int staticCastIndex = -1;
+        int dynamicCastIndex = -1;
+
+        while ((staticCastIndex = _g1668._g1707(line, "static_cast<", castIndex + 1, true)) > -1 || (dynamicCastIndex = _g1668._g1707(line, "dynamic_cast<", castIndex + 1, true)) > -1)
+        {
+            if (AppCore._g68)
+            {
+                return;
+            }
+
+            if (staticCastIndex > -1)
+            {
+                castIndex = staticCastIndex;
+            }
+            else if (dynamicCastIndex > -1)
+            {
+                castIndex = dynamicCastIndex;
+            }
+            else
+            {
+                break;
+            }
+
+            // A cast already preceded by '(' is skipped. After inserting '(' the index moves one
+            // place, so the next search starts past this cast.
+            if (castIndex == 0 || _g1668._g1725(line, castIndex - 1) != '(')
+            {
+                int openAngle = line.IndexOf('<', castIndex);
+                int closeAngle = _g132._g155(line, openAngle);
+
+                if (closeAngle > -1 && _g1668._g1723(line, closeAngle + 1) == '(')
+                {
+                    int openParen = line.IndexOf('(', closeAngle + 1);
+                    int closeParen = _g132._g137(line, openParen);
+
+                    if (closeParen > -1)
+                    {
+                        int afterCast = closeParen + 1;
+
+                        if (afterCast < line.Length)
+                        {
+                            if (_g1668._g1723(line, afterCast) == '.' || _g1668._g1684(line, afterCast, "->", false, true))
+                            {
+                                line = line.Insert(afterCast, ")");
+                                line = line.Insert(castIndex, "(");
+                                castIndex++;
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+        castIndex = -1;
+
+        while ((staticCastIndex = _g1668._g1707(line, "(static_cast<", castIndex + 1, true)) > -1 || (dynamicCastIndex = _g1668._g1707(line, "(dynamic_cast<", castIndex + 1, true)) > -1)
+        {
+            if (AppCore._g68)
+                return;
+
+            if (staticCastIndex > -1)
+            {
+                castIndex = staticCastIndex;
+            }
+            else if (dynamicCastIndex > -1)
+                castIndex = dynamicCastIndex;
+            else
+                break;
+
+            int closeParen = _g132._g137(line, castIndex);
+
+            if (closeParen == -1)
+                break;
+
+            int afterCast = closeParen + 1;
+
+            bool isMemberAccess = _g1668._g1723(line, afterCast) == '.';
+
+            // "->" after a parenthesised cast becomes '.', because C# uses '.' for member access
+            // through references.
+            if (!isMemberAccess && _g1668._g1684(line, afterCast, "->", false, true))
+            {
+                line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, afterCast, "->".Length, '.');
+                isMemberAccess = true;
+            }
+
+            if (isMemberAccess)
+            {
+                int openAngle = line.IndexOf('<', castIndex);
+                string castType = _g132._g134(line, openAngle);
+
+                bool isPointer = castType.EndsWith('*');
+                bool isReference = castType.EndsWith('&');
+
+                castType = castType.TrimEnd(new char[3] { '*', '&', ' ' });
+
+                if (castType.Length == 0)
+                    break;
+
+                _g1830._g1873(castType, out string baseType, out string firstArgument, out string secondArgument);
+
+                _g2420 castInfo = new _g2420(baseType, isPointer, isReference, _g505.ClassicUserDefinedType, false, firstArgument, secondArgument);
+
+                // Pointer or reference casts get an extra rewrite before the general one.
+                if (castInfo._g2454 || castInfo._g2455)
+                {
+                    _g2420._g2475(castInfo, ref line, ref castIndex, ref afterCast, false, true);
+                }
+
+                _g2420._g2475(castInfo, ref line, ref castIndex, ref afterCast, false, false);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Only if, else-if, while and do-while conditions are passed to the condition converter. The
+    /// text inside the first parentheses is replaced when it changed.
+    /// </summary>
+    private void ConvertConditions(ref string line)
+    {
+        int openParen = line.IndexOf('(');
+
+        if (openParen == -1)
+            return; // nothing to do
+
+        string compactLine = Copyright_LorriVik_g1636._g1640(line);
+
+        if (Copyright_LorriVik_g1636._g1643(compactLine, "if(") || Copyright_LorriVik_g1636._g1643(compactLine, "else if(") || Copyright_LorriVik_g1636._g1643(compactLine, "while(") || Copyright_LorriVik_g1636._g1643(compactLine, "}while("))
+        {
+            int closeParen = _g132._g137(line, openParen);
+
+            if (closeParen > -1)
+            {
+                string condition = _g132._g134(line, openParen, closeParen);
+
+                if (_g210._g212(ref condition, false))
+                {
+                    line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, openParen + 1, closeParen - openParen - 1, condition);
+                }
+            }
+        }
+    }
+
+    private void ConvertTypeId(ref string line)
+    {
+        if (line.IndexOf('(') > -1)
+        {
+            int typeIdIndex = -1;
+
+            while ((typeIdIndex = _g1668._g1710(line, "typeid(", typeIdIndex + 1, true)) > -1)
+            {
+                if (AppCore._g68)
+                    return;
+
+                int openParen = line.IndexOf('(', typeIdIndex);
+                int closeParen = _g132._g137(line, openParen);
+
+                if (closeParen > -1)
+                {
+                    string argument = _g132._g134(line, openParen, closeParen);
+
+                    // typeid becomes typeof only when its argument is a known type name. Otherwise
+                    // it is reported and left as is.
+                    if (_g2507._g2508._g1459(argument) || _g2507._g2508._g1457(argument))
+                    {
+                        line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, typeIdIndex, "typeid".Length, "typeof");
+                    }
+                    else
+                    {
+                        _g1257._g1279(Copyright_LorriVik_g346.ClassicTypeId);
+                    }
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// The first pass gives every sizeof operand parentheses ("sizeof x" becomes "sizeof(x)") and
+    /// rewrites parenthesised arguments. The second pass relies on that form.
+    /// </summary>
+    private void ConvertSizeOf(ref string line)
+    {
+        int sizeofIndex = -1;
+
+        while ((sizeofIndex = _g1668._g1710(line, "sizeof", sizeofIndex + 1, true)) > -1)
+        {
+            if (AppCore._g68)
+                return;
+
+            int afterKeyword = sizeofIndex + "sizeof".Length;
+
+            if (_g1668._g1723(line, afterKeyword) == '(')
+            {
+                int openParen = line.IndexOf('(', sizeofIndex);
+                int closeParen = _g132._g137(line, openParen);
+
+                if (closeParen > -1)
+                {
+                    string argument = _g132._g134(line, openParen, closeParen);
+                    string originalArgument = argument;
+
+                    Copyright_LorriVik_g461._g478(ref argument);
+
+                    if (argument != originalArgument)
+                    {
+                        line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, openParen + 1, closeParen - openParen - 1, argument);
+                    }
+                }
+            }
+            else if (_g1668._g1723(line, afterKeyword) != '*')
+            {
+                string operand = _g1830._g1895(line, afterKeyword, _g1828.None);
+
+                // Operands starting with '.' are not parenthesised, because they continue a member
+                // access.
+                if (operand.Length > 0 && operand[0] != '.')
+                {
+                    int operandIndex = _g1668._g1707(line, operand, afterKeyword, true);
+
+                    line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, operandIndex, operand.Length, "(" + operand + ")");
+                }
+            }
+        }
+
+        sizeofIndex = -1;
+
+        while ((sizeofIndex = _g1668._g1710(line, "sizeof", sizeofIndex + 1, true)) > -1)
+        {
+            if (AppCore._g68)
+                return;
+
+            int openParen = line.IndexOf('(', sizeofIndex);
+            int closeParen = _g132._g137(line, openParen);
+
+            // Example: "sizeof(a) / sizeof(a[0])" becomes "a.Length" (or "(expr).Length" when
+            // _g1906 holds), and the replacement is reported.
+            if (_g1668._g1723(line, closeParen + 1) == '/')
+            {
+                int divideIndex = line.IndexOf('/', closeParen);
+
+                if (_g1668._g1684(line, divideIndex + 1, "sizeof", true, true))
+                {
+                    int secondSizeofIndex = Copyright_LorriVik_g1636._g1647(line, "sizeof", divideIndex);
+
+                    if (_g1668._g1723(line, secondSizeofIndex + "sizeof".Length) == '(')
+                    {
+                        int secondOpenParen = line.IndexOf('(', secondSizeofIndex);
+                        int secondCloseParen = _g132._g137(line, secondOpenParen);
+
+                        if (secondCloseParen > -1)
+                        {
+                            string arrayName = _g132._g134(line, openParen, closeParen);
+
+                            string lengthExpression;
+
+                            if (_g1830.Copyright_LorriVik_g1906(arrayName))
+                            {
+                                lengthExpression = "(" + arrayName + ").Length";
+                            }
+                            else
+                            {
+                                lengthExpression = arrayName + ".Length";
+                            }
+
+                            line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, sizeofIndex, 1 + secondCloseParen - sizeofIndex, lengthExpression);
+
+                            _g1257._g1279(Copyright_LorriVik_g346.SizeOfRatioWasReplaced);
+                        }
+                    }
+                }
+            }
+            else
+            {
+                int argumentOpenParen = line.IndexOf('(', sizeofIndex);
+                int argumentCloseParen = _g132._g137(line, argumentOpenParen);
+                string argument = _g132._g134(line, argumentOpenParen, argumentCloseParen);
+
+                if (argument == Copyright_LorriVik_g956._g1002)
+                {
+                    if (_g2507._g2508._g1472().Length > 0)
+                    {
+                        line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, argumentOpenParen + 1, argumentCloseParen - argumentOpenParen - 1, _g2507._g2508._g1472());
+                    }
+                }
+                else if (_g2090._g2153(argument) == _g2089.ClassType && !_g2538._g2508._g1758(argument))
+                {
+                    string replacementType = _g2090._g1770(argument, false);
+
+                    if (replacementType.Length > 0)
+                    {
+                        line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, argumentOpenParen + 1, argumentCloseParen - argumentOpenParen - 1, replacementType);
+                    }
+                }
+            }
+        }
+    }
+
+    private void ConvertDefaultConstructions(ref string line, IReadOnlyList<string>? typeNames)
+    {
+        if (typeNames != null)
+        {
+            foreach (string typeName in typeNames)
+            {
+                line = _g1668._g1703(line, typeName + "()", "default(" + typeName + ")", true, true);
+            }
+        }
+    }
+
+    /// <summary>
+    /// If the method belongs to a type with a destructor, or the target's type is disposable,
+    /// delete becomes a Dispose call, or a helper call for arrays. Otherwise it becomes "target =
+    /// null;". "delete(" is left unchanged.
+    /// </summary>
+    private void ConvertDelete(ref string line)
+    {
+        if (_g1668._g1684(line, 0, "delete", true, true))
+        {
+            string target;
+            bool isArray = false;
+
+            if (Copyright_LorriVik_g1636._g1643(Copyright_LorriVik_g1636._g1640(line), "delete[]"))
+            {
+                isArray = true;
+                int closeBracket = line.IndexOf(']');
+                target = line.Substring(closeBracket + 1).Trim().TrimEnd(';');
+            }
+            else if (Copyright_LorriVik_g1636._g1643(Copyright_LorriVik_g1636._g1640(line), "delete("))
+            {
+                return;
+            }
+            else
+            {
+                int deleteIndex = Copyright_LorriVik_g1636._g1647(line, "delete");
+                target = line.Substring(deleteIndex + "delete".Length).Trim().TrimEnd(';');
+            }
+
+            bool isDisposable = false;
+
+
+            if (!hasDestructor && _g2090._g1772(target, out string typeName, out _, out _, false, false))
+            {
+                _g2580 typeInfo = _g2538._g2508.Copyright_LorriVik_g1756(typeName);
+
+                if (typeInfo != null)
+                {
+                    if (typeInfo._g1585)
+                    {
+                        isDisposable = true;
+                    }
+                }
+            }
+
+            if (hasDestructor || isDisposable)
+            {
+                string indent = _g1668._g1679(line);
+
+                if (isArray)
+                {
+                    Copyright_LorriVik_g2316.Copyright_LorriVik_g2326(_g2315.ArrayHelper);
+
+                    line = indent + HelperClasses.ArrayHelperClassName + "::" + HelperClasses.DeleteArrayMethodName + "(" + target + ");";
+                }
+                else
+                {
+                    if (target == "this")
+                    {
+                        line = indent + target + ".Dispose();";
+                    }
+                    else
+                    {
+                        // Example: "delete p;" becomes "if (p != null)", "{", "p.Dispose();", "}"
+                        // on separate lines at the same indent, with the call indented one more
+                        // unit. "delete this;" becomes "this.Dispose();" without the check.
+                        line = indent + "if (" + target + " != null)\r\n" + indent + "{\r\n" + indent + Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + target + ".Dispose();\r\n" + indent + "}";
+                    }
+                }
+            }
+            else
+            {
+                line = _g1668._g1679(line) + target + " = null;";
+            }
+        }
+    }
+
+    /// <summary>
+    /// Turns a requires clause into where constraints. A clause containing "||" adds nothing.
+    /// Example: "requires std::derived_from&lt;T, B&gt; &amp;&amp;
+    /// std::default_initializable&lt;T&gt;" appends " where T: B, new()".
+    /// </summary>
+    private void AppendConstraints(ref string line) //requires
+    {
+        string constraints = requiresClause.Substring("requires".Length).Trim();
+
+        if (Copyright_LorriVik_g1636._g1647(constraints, "||") == -1)
+        {
+            if (constraints.Contains("&&") || constraints.Contains("||"))
+            {
+                // A conjunction without outer parentheses is wrapped, so the split below always
+                // sees "(a & b)".
+                if (!constraints.StartsWith('(') && !constraints.EndsWith(')'))
+                {
+                    constraints = "(" + constraints + ")";
+                }
+            }
+
+            constraints = constraints.Replace("&&", "&");
+
+            List<string> conditions = new List<string>();
+
+            if (constraints.StartsWith('(') && constraints.EndsWith(')'))
+            {
+                List<string> parts = _g1668._g1704(constraints.Substring(1, constraints.Length - 2), '&', false);
+
+                for (int partIndex = 0; partIndex < parts.Count; partIndex++)
+                {
+                    conditions.Add(parts[partIndex].Trim());
+                }
+            }
+            else
+            {
+                conditions.Add(constraints);
+            }
+
+            Dictionary<string, List<string>> baseConstraints = new Dictionary<string, List<string>>();
+            HashSet<string> constructibleTypes = new HashSet<string>();
+
+            foreach (string condition in conditions)
+            {
+                if (Copyright_LorriVik_g1636._g1643(condition, "derived_from<") || Copyright_LorriVik_g1636._g1643(condition, "std::derived_from<"))
+                {
+                    int openAngle = condition.IndexOf('<');
+                    List<string> arguments = _g1668._g1704(_g132._g134(condition, openAngle), ',', false);
+
+                    if (arguments.Count == 2)
+                    {
+                        string typeParameter = arguments[0].Trim();
+                        string baseType = arguments[1].Trim();
+
+                        baseConstraints.TryAdd(typeParameter, new List<string>());
+                        baseConstraints[typeParameter].Add(baseType);
+                    }
+                }
+                else if (Copyright_LorriVik_g1636._g1643(condition, "default_constructible") || Copyright_LorriVik_g1636._g1643(condition, "std::default_constructible")
+                    || Copyright_LorriVik_g1636._g1643(condition, "default_initializable") || Copyright_LorriVik_g1636._g1643(condition, "std::default_initializable"))
+                {
+                    int openAngle = condition.IndexOf('<');
+                    string typeParameter = _g132._g134(condition, openAngle);
+
+                    constructibleTypes.Add(typeParameter);
+                }
+            }
+
+
+
+            foreach (string typeParameter in baseConstraints.Keys)
+            {
+                line = line + " where " + typeParameter + ": ";
+
+                for (int baseIndex = 0; baseIndex < baseConstraints[typeParameter].Count; baseIndex++)
+                {
+                    if (baseIndex > 0)
+                    {
+                        line = line + ", ";
+                    }
+
+                    line = line + baseConstraints[typeParameter][baseIndex];
+                }
+
+                // new() is appended after the base constraints of the same type parameter and
+                // removed from the set, so a type parameter gets only one where clause.
+                if (constructibleTypes.Contains(typeParameter))
+                {
+                    line = line + ", new()";
+                    constructibleTypes.Remove(typeParameter);
+                }
+            }
+
+            foreach (string typeParameter in constructibleTypes)
+            {
+                line = line + " where " + typeParameter + ": new()";
+            }
+        }
+    }
+
+    private void ConvertThrow(ref string line)
+    {
+        // When _g1691 accepts the thrown value, it is wrapped as "new System.Exception(value)".
+        if (_g1668._g1684(line, 0, Copyright_LorriVik_g956._g1003, true, true))
+        {
+            int valueIndex = Copyright_LorriVik_g1636._g1647(line, Copyright_LorriVik_g956._g1003) + Copyright_LorriVik_g956._g1003.Length;
+            string thrownValue = line.Substring(valueIndex).Trim().TrimEnd(new char[2] { ';', ' ' });
+
+            if (_g1668.Copyright_LorriVik_g1691(thrownValue))
+            {
+                line = _g1668._g1679(line) + Copyright_LorriVik_g956._g1003 + " new System.Exception(" + thrownValue + ");";
+            }
+        }
+    }
+
+    /// <summary>
+    /// Moves the next significant line up onto this brace line and puts the brace on that line
+    /// instead. Returns true when it did so.
+    /// </summary>
+    private bool JoinFollowingLine(ref string line, List<string> lines, int lineIndex)
+    {
+        int nextIndex = _g1830.Copyright_LorriVik_g1886(lines, lineIndex + 1, true);
+
+        if (nextIndex > -1 && _g507._g570(lines[nextIndex]))
+        {
+            string indent = _g1668._g1679(line);
+
+            line = indent + lines[nextIndex].Trim();
+            lines[nextIndex] = indent + "{";
+
+            return true;
+        }
+
+        return false;
+    }
+
+    /// <summary>
+    /// Turns a statement ending in ");" that _g570 recognises into "lock (target)". Without a
+    /// following '{', the lines from lineIndex+2 up to the closing line are indented one unit.
+    /// </summary>
+    private bool ConvertLock(ref string line, List<string> lines, int lineIndex)
+    {
+        if (_g507._g570(line) && Copyright_LorriVik_g1636._g1645(line, ");"))
+        {
+            int closeParen = line.LastIndexOf(')');
+            int openParen = _g132._g138(line, closeParen);
+
+            if (openParen > -1)
+            {
+                int nextIndex = _g1830.Copyright_LorriVik_g1886(lines, lineIndex + 1, true);
+                bool needsIndent = nextIndex > -1 && !_g1668._g1684(lines[nextIndex], 0, '{', true);
+
+                _g904._g919(lines, lineIndex);
+
+                string lockTarget = _g132._g134(line, openParen, closeParen);
+
+                line = _g1668._g1679(line) + "lock (" + lockTarget + ")";
+
+                int closingIndex = _g904._g910(lines, lineIndex);
+
+                if (needsIndent)
+                {
+                    for (int index = lineIndex + 2; index < closingIndex; index++)
+                    {
+                        lines[index] = Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + lines[index];
+                    }
+                }
+
+                return true;
+            }
+        }
+
+        return false;
+    }
+
+    /// <summary>
+    /// Example: "auto [a, b] = p;" becomes "var (a, b) = p;". This happens only when '=' directly
+    /// follows the bracket.
+    /// </summary>
+    private void ConvertStructuredBinding(ref string line)
+    {
+        if (_g1668._g1684(line, 0, Copyright_LorriVik_g956._g958, true, true))
+        {
+            int keywordIndex = Copyright_LorriVik_g1636._g1647(line, Copyright_LorriVik_g956._g958);
+            int afterKeyword = keywordIndex + Copyright_LorriVik_g956._g958.Length;
+
+            if (_g1668._g1723(line, afterKeyword) == '[')
+            {
+                int openBracket = line.IndexOf('[', afterKeyword);
+                int closeBracket = _g132._g137(line, openBracket);
+
+                if (closeBracket > -1 && closeBracket + 1 < line.Length && _g1668._g1723(line, closeBracket + 1) == '=')
+                {
+                    string names = _g132._g134(line, openBracket, closeBracket);
+
+                    line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, keywordIndex, 1 + closeBracket - keywordIndex, "var (" + names + ")");
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Rewrites C varargs over the legacyParamArray parameter. va_list and va_end are commented
+    /// out. va_start becomes a reset of paramCount to -1, declared once per method because
+    /// paramCountDeclared is cleared when the method closes.
+    /// </summary>
+    private void ConvertVariadicArguments(ref string line, StringBuilder output, out bool handled)
+    {
+        handled = false;
+
+        if (_g1668._g1684(line, 0, "va_list ", true, true))
+        {
+            line = _g165.Copyright_LorriVik_g176(line);
+
+            handled = true;
+            return;
+        }
+
+        if (_g1668._g1684(line, 0, "va_start(", true, true) || _g1668._g1684(line, 0, "va_start (", true, true))
+        {
+            if (paramCountDeclared)
+            {
+                output.Append("\r\n" + _g1668._g1679(line) + "paramCount = -1;");
+            }
+            else
+            {
+                paramCountDeclared = true;
+                output.Append("\r\n" + _g1668._g1679(line) + "int paramCount = -1;");
+            }
+
+            line = _g165.Copyright_LorriVik_g176(line);
+
+            handled = true;
+            return;
+        }
+
+        if (_g1668._g1684(line, 0, "va_end(", true, true) || _g1668._g1684(line, 0, "va_end (", true, true))
+        {
+            line = _g165.Copyright_LorriVik_g176(line);
+
+            handled = true;
+            return;
+        }
+
+        int antiInfiniteLoop = -1;
+
+        while ((antiInfiniteLoop = _g1668._g1707(line, "va_arg", antiInfiniteLoop + 1, true)) > -1)
+        {
+            if (AppCore._g68)
+                return;
+
+            int openParen = _g1668._g1707(line, '(', antiInfiniteLoop);
+
+            // The '(' must come directly after va_arg, or after one space.
+            if (openParen == antiInfiniteLoop + "va_arg".Length || openParen == antiInfiniteLoop + "va_arg".Length + 1)
+            {
+                int closeParen = _g132._g137(line, openParen);
+
+                if (closeParen > -1)
+                {
+                    List<string> arguments = _g1668._g1704(_g132._g134(line, openParen, closeParen), ',', false);
+
+                    if (arguments.Count == 2)
+                    {
+                        string argumentType = arguments[1].Trim();
+
+                        // Example: "va_arg(ap, int)" becomes "(int)legacyParamArray[paramCount]",
+                        // and "paramCount++;" is written to output before this line is emitted.
+                        line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, antiInfiniteLoop, 1 + closeParen - antiInfiniteLoop, "(" + argumentType + ")legacyParamArray[paramCount]");
+
+                        output.Append("\r\n" + _g1668._g1679(line) + "paramCount++;");
+                    }
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Pops the innermost block and reports which kind of scope closed. Returns null when the stack
+    /// is empty, or when onlyIfWaiting is set and the popped block was not waiting for its closing
+    /// brace.
+    /// </summary>
+    private _g2304? PopBlock(List<string> lines, int lineIndex, bool onlyIfWaiting, out bool closedClass,
+        out bool closedInterface, out bool closedMethod, out bool closedEnum, out bool closedNamespace)
+    {
+        closedClass = false;
+        closedInterface = false;
+        closedMethod = false;
+        closedEnum = false;
+        closedNamespace = false;
+
+        if (_g2373.Count == 0)
+        {
+            return null;
+        }
+
+        _g2304 block = _g2373.Pop();
+
+        if (onlyIfWaiting && block._g2307 != _g872.WaitingForClosingBrace)
+        {
+            return null;
+        }
+
+        switch (block.Copyright_LorriVik_g2306)
+        {
+            case _g2303.UnknownBlock:
+                break;
+
+            case _g2303.MethodBlock:
+            case _g2303.ConstructorBlock:
+                closedMethod = true;
+                break;
+
+            case _g2303.EnumBlock:
+                closedEnum = true;
+                break;
+
+            case _g2303.InterfaceBlock:
+                closedInterface = true;
+                break;
+
+            case _g2303.ClassBlock:
+                closedClass = true;
+                break;
+
+            case _g2303.NamespaceBlock:
+                closedNamespace = true;
+                break;
+
+            case _g2303.GetBlock:
+                break;
+
+            case _g2303.SetBlock:
+                break;
+
+            case _g2303.IfBlock:
+                break;
+
+            case _g2303.ElseIfBlock:
+                break;
+
+            case _g2303.ElseBlock:
+                break;
+
+            case _g2303.SwitchBlock:
+                break;
+
+            case _g2303.DoWhileBlock:
+                break;
+
+            case _g2303.WhileBlock:
+                break;
+
+            case _g2303.ForBlock:
+                break;
+
+            case _g2303.TryBlock:
+                break;
+
+            case _g2303.CatchBlock:
+                break;
+        }
+
+        return block;
+    }
+}

@@ -11,7 +11,7 @@ internal static class SingleFileConversion
     // Save the converted results to the specified destination
     public static void SaveResult(string targetFile, string content)
     {
-        Copyright_LorriVik_g2726._g2728 = Path.GetDirectoryName(targetFile); // something like C:\ if it's a root item
+        RecentPaths.LastTargetFolder = Path.GetDirectoryName(targetFile); // something like C:\ if it's a root item
 
         // Text with no CRLF has its bare LF line endings turned into CRLF; text that already has
         // CRLF is written as is, apart from trimming.

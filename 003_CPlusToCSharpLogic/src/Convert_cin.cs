@@ -196,7 +196,7 @@ static class Convert_cin {
             // several lines, braces are added around them. The indentation is shortened by the
             // dummy line's length when it is long enough.
             if (nextLineCouldBePartOfMultiLine) {
-                string b = begin.Length > Convert_Variable.dummyCodeLine.Length ? begin.Substring(0, begin.Length - Convert_Variable.dummyCodeLine.Length) : begin;
+                string b = begin.Length > Layout.OutputLayout.Indent.Length ? begin.Substring(0, begin.Length - Layout.OutputLayout.Indent.Length) : begin;
                 lines.Insert(i + inc, b + "{");
                 inc++;
             }
@@ -414,7 +414,7 @@ static class Convert_cin {
             }
 
             if (nextLineCouldBePartOfMultiLine) {
-                string b = begin.Length > Convert_Variable.dummyCodeLine.Length ? begin.Substring(0, begin.Length - Convert_Variable.dummyCodeLine.Length) : begin;
+                string b = begin.Length > Layout.OutputLayout.Indent.Length ? begin.Substring(0, begin.Length - Layout.OutputLayout.Indent.Length) : begin;
                 lines.Insert(i + inc, b + "}");
                 inc++;
             }

@@ -1,4 +1,3 @@
-using VelreRaL88;
 
 /// <summary>
 /// Rewrites single C++ source lines in place for the target language chosen by the _g78 flags. The
@@ -92,7 +91,7 @@ public static class Copyright_LorriVik_g601
                 {
                     // start and end come from the matcher for this hit. They are used only for
                     // this replacement, and the search resumes from begin, not from end.
-                    _g2420._g2475(_replacementType, ref line, ref start, ref end, true, false);
+                    _g2420.ConvertAccess(_replacementType, ref line, ref start, ref end, true, false);
                 }
             }
         }
@@ -478,7 +477,7 @@ public static class Copyright_LorriVik_g601
                         case _g184.String:
                             break;
                         default:
-                            convertMethod = _g844._g847(typeEnum);
+                            convertMethod = _g844.GetParseMethod(typeEnum);
                             break;
                         }
                         if (convertMethod.Length > 0)
@@ -709,7 +708,7 @@ public static class Copyright_LorriVik_g601
 
         // Further string rewrites for this line happen in _g792, after the calls above have
         // already become assignments.
-        _g792._g618(ref line, usageDirective);
+        _g792.ConvertCharacterAndStringFunctions(ref line, usageDirective);
     }
 
     /// <summary>

@@ -571,7 +571,7 @@ internal static class DeclarationConverter
 			defaultValue = "null";
 		else
 		{
-			defaultValue = DefaultValues.GetDefaultValue(typeName, "", false);
+			defaultValue = CPlusToCSharpLogic.CodeHelpers.GetDefaultValue(typeName, "", false);
 			if (!isPointerArray && defaultValue == "null")
 			{
 				if (BuiltInTypes.GetKind(typeName) == BuiltInKind.String)

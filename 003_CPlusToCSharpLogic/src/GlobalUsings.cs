@@ -5,21 +5,83 @@
 // end A
 
 // B: constants, keywords, options, state
+global using Copyright_LorriVik_g956 = Keywords;
+global using KeyWords = Keywords;
+global using LanguageKeywords = Keywords;
+global using CSharpKeywords = Keywords;
+global using CSharpKeyword = Keywords;
+global using TargetKeywords = Keywords;
+global using CppKeywords = Keywords;
+global using _g1140 = Keywords;
+global using GenericSequenceRemainingTypeNameCondition = Keywords;
+global using ReplaceableTokenCasePreserver = Keywords;
+global using _g78 = CPlusToCSharpLogic.Constants.Options;
+global using Target = CPlusToCSharpLogic.Constants.Options;
+global using DestructorOptions = CPlusToCSharpLogic.Constants.Options;
+global using FileSettings = FileExtensions;
+global using Formatting = Layout.OutputLayout;
+global using ConversionOptions = Options.ConversionOptions;
+global using NamespaceOptions = Options.NamespaceOptions;
+global using NamespaceMode = Options.NamespaceMode;
+global using ProgramOptions = Options.General;
+global using RawStringStyle = StringLiteralKind;
+global using RenameMode = NamingConvention;
+global using TranslatingState = CodeOrigin;
+global using PerformanceLog = DiagnosticLog;
+global using Profiler = DiagnosticLog;
+global using _g1013 = DiagnosticLog;
 // end B
 
 // C: notes and messages
+global using Copyright_LorriVik_g346 = ConversionIssue;
+global using CommentKind = ConversionIssue;
+global using ConversionNote = ConversionIssue;
+global using NoteKind = ConversionIssue;
+global using ManualActionNeeded = ConversionIssue;
+global using WarningId = ConversionIssue;
+global using LogicError = ConversionIssue;
+global using CodeFixLogMessages = ConversionIssue;
+global using Copyright_LorriVik_g1256 = NoteSeverity;
+global using CommentSeverity = NoteSeverity;
+global using CategoryId = NoteSeverity;
 // end C
 
 // D: type and symbol model
 // end D
 
 // E1: passes
+global using CPlusToCSharpLogic;
+global using _g0 = ConversionPass;
+global using SourceInfoPass = ConversionPass;
+global using DeclarationContext = ConversionPass;
+global using HelperClassType = HelperKind;
+global using HelperClassKind = HelperKind;
+global using _g2315 = HelperKind;
+global using HelperClass = HelperKind;
+global using PreprocessorBlockType = BlockType;
+global using PreprocessorBlockState = ParserState;
+global using HeaderType = LineKind;
+global using LogicUnit = LineKind;
+global using _g1552 = MixedRealResults;
+global using _g1527 = MixedRealContext;
 // end E1
 
 // E2: line converter
+global using _g2303 = BlockType;
+global using _g872 = ParserState;
+global using _g1829 = BlockKind;
+global using Copyright_LorriVik_g506 = LineKind;
+global using Copyright_LorriVik_g1081 = NamingConvention;
+global using Copyright_LorriVik_g761 = InheritanceKind;
+global using _g2253 = LineNormalizer;
+global using _g1082 = NameConversion;
 // end E2
 
 // E3: readable converters
+global using InitializerKind = CollectionKind;
+global using ConversionKind = CollectionKind;
+global using ScanOptions = OperatorPrecedence;
+global using PointerUsage = ArrayDetector;
 // end E3
 
 // F: application shell

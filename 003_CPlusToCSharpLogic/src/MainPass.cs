@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Text;
+using CPlusToCSharpLogic.Language.CodeFix;
 
 public static class MainPass
 {
@@ -17,7 +18,7 @@ public static class MainPass
         {
             // A snapshot is used so that conversion inside the call does not change the caller's
             // clarification.
-            clarification = _clarification == null ? null : _clarification.Snapshot;
+            clarification = _clarification == null ? null : _clarification._g164;
 
             return Execute(str, true, TYPETPost, statements2, false, "", null, null, null);
         }
@@ -26,6 +27,7 @@ public static class MainPass
             clarification = null;
         }
     }
+    internal static string _g2345(string str, bool statements2 = true, Clarification _clarification = null, bool TYPETPost = false) => Apply(str, statements2, _clarification, TYPETPost);
     internal static string ApplyWithClarification(string str, Clarification _clarification)
     {
         // Without a clarification the text comes back unconverted.
@@ -34,9 +36,9 @@ public static class MainPass
 
         try
         {
-            clarification = _clarification.Snapshot;
+            clarification = _clarification._g164;
 
-            clarification.Initialize(true);
+            clarification._g2378(true);
 
             return Execute(str, true, true, true, false, "", null, null, null);
         }
@@ -49,6 +51,7 @@ public static class MainPass
     /// statements1 marks a nested pass over a fragment such as a lambda body: it skips the global
     /// resets and returns only the converted text, without the using block.
     /// </summary>
+    public static string _g4(string str, bool statements1, bool TYPETPost, bool statements2, bool oneLine, string traceName, HashSet<string> forwardDeclarations, MixedRealResults m, MixedRealContext mixedReal) => Execute(str, statements1, TYPETPost, statements2, oneLine, traceName, forwardDeclarations, m, mixedReal);
     public static string Execute(string str, bool statements1, bool TYPETPost, bool statements2, bool oneLine, string traceName, HashSet<string> forwardDeclarations, MixedRealResults m, MixedRealContext mixedReal)
     {
         int st = Environment.TickCount;
@@ -65,7 +68,7 @@ public static class MainPass
         else
         {
             cla = new Clarification();
-            cla.Initialize(statements2);
+            cla._g2378(statements2);
         }
 
         Stack<Clarification> stackClarifications = new Stack<Clarification>();
@@ -115,15 +118,15 @@ public static class MainPass
             if (TextHelper.IsAt(line, 0, '#', true))
                 LayoutLogic.HandleDirective(line.TrimStart(), _file, index, stackClarifications, ref cla, preprocessBlock);
 
-            cla.ProcessLine(ref line, _file, ref index, statements1, TYPETPost, lambdas, includes, file, ref header, ref headers, oneLine, m, stackClarifications.Count > 0, mixedReal, ternaryStack, forwardDeclarations);
+            cla._g2379(ref line, _file, ref index, statements1, TYPETPost, lambdas, includes, file, ref header, ref headers, oneLine, m, stackClarifications.Count > 0, mixedReal, ternaryStack, forwardDeclarations);
         }
 
         if (!statements1)
         {
-            cla.WriteDeferred(header);
+            cla.Copyright_LorriVik_g2381(header);
 
             if (lambdas.Count > 0)
-                LambdaLogic.InsertLambdas(lambdas, header, HeaderLogic.GetInsertIndex(header), ref headers);
+                Copyright_LorriVik_g461._g479(lambdas, header, GlobalClassConversion.NamespaceAlreadyExists(header), ref headers);
         }
 
         if (!statements1)
@@ -136,7 +139,7 @@ public static class MainPass
             return file.ToString();
 
         string using_ = "";
-        foreach (string s in cla.Usings.Namespaces)
+        foreach (string s in cla._g2377.Namespaces)
         {
             string u = "using " + s + ";";
             // A using directive already present in the includes is not added a second time.

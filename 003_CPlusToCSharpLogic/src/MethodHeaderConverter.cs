@@ -1,41 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using CodeModel;
-using FunctionPointers;
 using Parsing;
 using Options;
-using Scopes;
-using static Common.SharedConstants;
 using static Parsing.ParserState;
 using Diagnostics.Notes;
-using TextProcessing;
-using Declarations;
-using Expressions;
-using Classes;
-using Arrays;
-using static Lexing.LexicalRules;
-using Preprocessing;
-using Output.Settings;
-using Types;
-using Conversion;
-using static Templates.TemplateRules;
-using Statements;
-using Core;
 using Layout;
 using static Layout.OutputLayout;
-using Lines;
-using Braces.Matching;
-using Evaluation.Constants;
-using Pointers;
-using Diagnostics.Logging;
-using TypeSystem;
-using Templates.Parsing;
-using Helpers;
-using Accessors;
-using Defaults;
-using ConstantsResolution;
-using Statements.Blocks;
+using CPlusTranspilerLogic.ConversionSupport;
 
 /// <summary>
 /// Converts C++ method headers and related constructs into C#: parameters, return types,
@@ -60,7 +32,7 @@ internal static class MethodHeaderConverter
 
 		QualifierCleanup.RemoveQualifiers(ref declaration);
 
-		DeclarationHelper.RemovePointerReturn(ref declaration, methodName, isPrototype, isDeclarationPass, out _);
+		MethodHeaderDefinitionSupport.RemoveMethodQualifiers(ref declaration, methodName, isPrototype, isDeclarationPass, out _);
 
 		// A C++ throw specification is cut out together with its parenthesised type list. It is
 		// only removed if its closing parenthesis is found.
@@ -99,7 +71,7 @@ internal static class MethodHeaderConverter
 
 			// Removing a macro after the parameter list can shift text, so the parameter offset is
 			// found again.
-			if (DeclarationHelper.RemoveMacroAfterParameters(ref declaration, parenthesisOffset))
+			if (MethodHeaderDefinitionSupport.RemoveTemplateSpecialization(ref declaration, parenthesisOffset))
 				parenthesisOffset = DeclarationParser.FindParameterListOffset(declaration);
 		}
 
@@ -137,10 +109,10 @@ internal static class MethodHeaderConverter
 
 		if (parenthesisOffset > -1)
 		{
-			DeclarationHelper.HandleTrailingDirective(ref declaration, ref parenthesisOffset);
+			MethodHeaderDefinitionSupport.RemoveLeadingConstKeywords(ref declaration, ref parenthesisOffset);
 
 			if (Options.ConversionOptions.GenerateInlineAssertCode)
-				MemberConverter.InsertInlineAssertCode(ref declaration, lines, lineIndex);
+				CPlusToCSharpLogic.StatementFinisher.ConvertContractAttributes(ref declaration, lines, lineIndex);
 
 			if (isConstructor)
 			{
@@ -724,7 +696,7 @@ internal static class MethodHeaderConverter
 				continue;
 			}
 
-			ModifierConverter.Convert(ref parameter, !isDeclarationPass, true);
+			DeclarationConverter.RemoveStorageClassSpecifiers(ref parameter, !isDeclarationPass, true);
 
 			bool foundPointerToValueType = false;
 			bool requiresPreInitialization = false;
@@ -737,7 +709,7 @@ internal static class MethodHeaderConverter
 				if (newParameter.Length > 0)
 					parameter = newParameter;
 
-				DeclarationHelper.ExpandMacros(ref parameter, lines, ref endLineIndex, false, true, false, Keywords.Public);
+				MethodHeaderDefinitionSupport.ConvertFunctionPointerDeclaration(ref parameter, lines, ref endLineIndex, false, true, false, Keywords.Public);
 
 				string delegateName = DeclarationParser.GetFunctionPointerName(parameter);
 
@@ -953,7 +925,7 @@ internal static class MethodHeaderConverter
 				{
 					requiresPreInitialization = true;
 
-					ArrayDetector.ExtractArrayClause(ref parameter, out string parameterTypeInBrackets, out arrayClause);
+					ArraySuffixHelper.ExtractArrayDimensions(ref parameter, out string parameterTypeInBrackets, out arrayClause);
 
 					parameter = parameter.Replace(" *", " * ");
 					parameter = parameter.Replace(" * *", " **");
@@ -1048,7 +1020,7 @@ internal static class MethodHeaderConverter
 					templateClause = templateClause.Replace("&", "");
 					parameter = parameter.Replace(templateClauseOrig, templateClause);
 
-					DeclarationHelper.ExtractTemplateType(ref parameter, out hadQualifierRemovedForImplicitArrayDeclaration, out templateTypeName, ref parameterType, templateClause);
+					MethodHeaderDefinitionSupport.ConvertInitializerListParameter(ref parameter, out hadQualifierRemovedForImplicitArrayDeclaration, out templateTypeName, ref parameterType, templateClause);
 				}
 			}
 
@@ -1082,7 +1054,7 @@ internal static class MethodHeaderConverter
 					bool parameterTypeIsPointer = pointerOffset > -1 && !BracketMatcher.IsInside(parameter, pointerOffset, BracketKind.Angle);
 
 					if (parameterTypeIsPointer)
-						DeclarationHelper.NormalizePointerSpacing(ref parameter, pointerOffset);
+						MethodHeaderDefinitionSupport.RemoveRestrictKeywords(ref parameter, pointerOffset);
 
 					// A non-const, non-struct reference stays by-reference only if the body has a
 					// line starting with an assignment to it. Otherwise it becomes a plain value
@@ -1148,11 +1120,11 @@ internal static class MethodHeaderConverter
 
 						if (!isDeclarationPass && arrayClause.Length == 0)
 						{
-							ConstantResolver.Resolve(ref finalParameterInitializer, context.Symbols, "");
+							extendedCppMethods.applyCppFunctionStreamNamespaceChanges(ref finalParameterInitializer, context.Symbols, "");
 							QualifierCleanup.ConvertLiteralExpression(ref finalParameterInitializer, true);
-							InitializerConverter p = new InitializerConverter(parameterType, templateClause, arrayClause, parameterTypeIsPointer);
+							CPlusToCSharpLogic.Custom.ValueQualifier p = new CPlusToCSharpLogic.Custom.ValueQualifier(parameterType, templateClause, arrayClause, parameterTypeIsPointer);
 
-							p.Convert(ref finalParameterInitializer, false);
+							p.QualifyValue(ref finalParameterInitializer, false);
 							defaultValues[defaultValues.Count - 1] = finalParameterInitializer;
 						}
 
@@ -1293,7 +1265,7 @@ internal static class MethodHeaderConverter
 						int optionalParamIndex = i - (expectedParameterList.Count - actualParameterList.Count);
 						string defaultValue = actualParameterList[optionalParamIndex];
 
-						ExpressionConverter.ConvertExpression(ref defaultValue, false);
+						QualifierCleanup.ConvertLiteralExpression(ref defaultValue, false);
 
 						if (defaultValue.Length > 0)
 						{
@@ -1350,7 +1322,7 @@ internal static class MethodHeaderConverter
 	/// </summary>
 	public static void ConvertFunctionPointerDeclaration(ref string declaration, ref string functionPointer, MethodContext context, List<string> lines, int lineIndex, ref int endLineIndex, StringBuilder declarationBlock, string accessModifier)
 	{
-		DeclarationHelper.ExpandMacros(ref functionPointer, lines, ref endLineIndex, false, false, true, accessModifier);
+		MethodHeaderDefinitionSupport.ConvertFunctionPointerDeclaration(ref functionPointer, lines, ref endLineIndex, false, false, true, accessModifier);
 
 		string delegateName = DeclarationParser.GetFunctionPointerName(functionPointer);
 

@@ -712,8 +712,8 @@ internal static class StandardLibraryConversion
 						string arguments = Brackets.Inner(line, openParen, closeParen);
 						if (arguments.Length == 0)
 						{
-							string firstDefault = DefaultValues.ForType(types[0].Trim(), "", false);
-							string secondDefault = DefaultValues.ForType(types[1].Trim(), "", false);
+							string firstDefault = CPlusToCSharpLogic.CodeHelpers.GetDefaultValue(types[0].Trim(), "", false);
+							string secondDefault = CPlusToCSharpLogic.CodeHelpers.GetDefaultValue(types[1].Trim(), "", false);
 							line = TextEdit.ReplaceRange(line, openParen + 1, closeParen - openParen - 1, firstDefault + ", " + secondDefault);
 						}
 						else if (LineText.SplitOutsideBrackets(arguments, ',', false).Count == 1)
@@ -3863,8 +3863,8 @@ internal static class StandardLibraryConversion
 				if (closeParen > -1)
 				{
 					string argument = Brackets.InnerRaw(line, openParen, closeParen).Trim();
-					ArgumentConverter converter = new ArgumentConverter(TypeArguments.ExtractTypeArguments(elementType), "", "", false);
-					if (converter.TryConvert(ref argument, false))
+					CPlusToCSharpLogic.Custom.ValueQualifier converter = new CPlusToCSharpLogic.Custom.ValueQualifier(TypeArguments.ExtractTypeArguments(elementType), "", "", false);
+					if (converter.QualifyValue(ref argument, false))
 					{
 						line = TextEdit.ReplaceRange(line, openParen + 1, closeParen - openParen - 1, argument);
 					}
@@ -3880,7 +3880,7 @@ internal static class StandardLibraryConversion
 	private static bool ConvertNestedVectorInitializer(string typeArguments, ref string initializer)
 	{
 		string elementType = TypeArguments.ExtractTypeArguments(typeArguments);
-		int depth = LineText.CountWord(elementType, CollectionTypes.CSharpName(CollectionKind.STLVector));
+		int depth = LineText.CountWord(elementType, CollectionTypes.CSharpName(StlContainerKind.STLVector));
 		if (depth > 0 && TextEdit.RemoveWhitespace(initializer).Contains(LineText.Repeat(depth, "{")))
 		{
 			string converted = "";
@@ -3898,7 +3898,7 @@ internal static class StandardLibraryConversion
 					if (openAngle > -1)
 					{
 						string innerType = Brackets.Inner(elementType, openAngle);
-						if (TextEdit.StartsWithCode(innerType, CollectionTypes.CSharpName(CollectionKind.STLVector)))
+						if (TextEdit.StartsWithCode(innerType, CollectionTypes.CSharpName(StlContainerKind.STLVector)))
 						{
 							if (AppCore.CancelRequested)
 							{
@@ -3925,7 +3925,7 @@ internal static class StandardLibraryConversion
 		{
 			return false;
 		}
-		if (collectionType != CollectionTypes.CSharpName(CollectionKind.STLVector) && collectionType != CollectionTypes.CSharpName(CollectionKind.STLMap) && collectionType != CollectionTypes.CSharpName(CollectionKind.STLUnorderedMap))
+		if (collectionType != CollectionTypes.CSharpName(StlContainerKind.STLVector) && collectionType != CollectionTypes.CSharpName(StlContainerKind.STLMap) && collectionType != CollectionTypes.CSharpName(StlContainerKind.STLUnorderedMap))
 		{
 			return false;
 		}
@@ -3963,13 +3963,13 @@ internal static class StandardLibraryConversion
 				if (typeName == "System.Collections.Generic.List")
 				{
 					string elementType = TypeArguments.ExtractTypeArguments(typeArguments);
-					Initializers.ConvertListInitializer(ref initializer, elementType, InitializerKind.ListType, -1, false, openBrace, ref closeBrace);
+					ArrayInitializerConverter.Convert(ref initializer, elementType, InitializerKind.ListType, -1, false, openBrace, ref closeBrace);
 				}
 				contents = Brackets.Inner(initializer, openBrace, closeBrace);
-				vectorName = CollectionTypes.CSharpName(CollectionKind.STLVector);
+				vectorName = CollectionTypes.CSharpName(StlContainerKind.STLVector);
 				if (TextEdit.StartsWithCode(contents, Keywords.New + " " + vectorName) || TextEdit.StartsWithCode(contents, vectorName))
 				{
-					int afterName = TextEdit.IndexOfText(contents, vectorName) + CollectionTypes.CSharpName(CollectionKind.STLVector).Length;
+					int afterName = TextEdit.IndexOfText(contents, vectorName) + CollectionTypes.CSharpName(StlContainerKind.STLVector).Length;
 					if (afterName < contents.Length && LineText.NextNonSpaceChar(contents, afterName) == '<')
 					{
 						int openAngle = contents.IndexOf('<', afterName);
@@ -4023,7 +4023,7 @@ internal static class StandardLibraryConversion
 					int openBrace = initializer.IndexOf('{', openParen);
 					int closeBrace = Brackets.FindClosing(initializer, openBrace);
 					string contents = Brackets.Inner(initializer, openBrace, closeBrace);
-					string vectorName = CollectionTypes.CSharpName(CollectionKind.STLVector);
+					string vectorName = CollectionTypes.CSharpName(StlContainerKind.STLVector);
 					if (TextEdit.StartsWithCode(contents, Keywords.New + " " + vectorName) || TextEdit.StartsWithCode(contents, vectorName))
 					{
 						int afterName = TextEdit.IndexOfText(contents, vectorName) + vectorName.Length;

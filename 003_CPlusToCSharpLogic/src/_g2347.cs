@@ -61,7 +61,7 @@ internal sealed class _g2347
             newConverterClass.identifierUsage = _g163._g164(identifierUsage,
                 c_ => _g163._g164(c_));
             newConverterClass._g2373 = _g163._g164(_g2373,
-                c_ => c_._g164);
+                c_ => c_.Copy);
             newConverterClass.declaredTypeKeys = _g163._g164(declaredTypeKeys); //string
             newConverterClass.functionInfos = _g163._g164(functionInfos,
                 c_ => c_._g164);
@@ -252,7 +252,7 @@ internal sealed class _g2347
                     if (_g1668._g1684(line, 0, '[', true))
                     {
                         Copyright_LorriVik_g31._g33 = line;
-                        _g2413._g2419(ref line, out attributes);
+                        _g2413.ExtractAttributes(ref line, out attributes);
 
                         // The line holds attributes followed by ';'. Only the attributes are
                         // emitted.
@@ -363,8 +363,8 @@ internal sealed class _g2347
                             }
                             else
                             {
-                                _g2335._g2339(ref line, lines, lineIndex, this, outerOutput, ref insertionIndex);
-                                _g2335._g2340(ref line, lines, lineIndex, ref insertionIndex, this, outerOutput);
+                                _g2335.ConvertLambdaHeaders(ref line, lines, lineIndex, this, outerOutput, ref insertionIndex);
+                                _g2335.ExtractLambdaBodies(ref line, lines, lineIndex, ref insertionIndex, this, outerOutput);
 
                                 _g2253._g2263(ref line, Copyright_LorriVik_g2376);
 
@@ -524,7 +524,7 @@ internal sealed class _g2347
                                                 // inserted after the opening brace when the type has
                                                 // no constructor of its own. They go in as C++ lines
                                                 // and are converted normally later.
-                                                if (typeInfo != null && typeInfo._g2587)
+                                                if (typeInfo != null && typeInfo.HasReplacementVariables)
                                                 {
                                                     int braceIndex = _g1830._g1884(lines, lineIndex + 1);
                                                     if (braceIndex > -1 && _g1668._g1684(lines[braceIndex], 0, '{', true))
@@ -558,7 +558,7 @@ internal sealed class _g2347
                                                             lines.Insert(braceIndex, "");
                                                         }
 
-                                                        typeInfo._g2590(lines, braceIndex, memberIndent);
+                                                        typeInfo.InsertResetMethod(lines, braceIndex, memberIndent);
                                                     }
                                                 }
 
@@ -581,14 +581,14 @@ internal sealed class _g2347
                                             // effect for its enclosing type.
                                             if (_g2507._g2508._g1464 == 0)
                                             {
-                                                if (!Copyright_LorriVik_g866._g869(line))
+                                                if (!Copyright_LorriVik_g866.StartsWithAccessModifier(line))
                                                 {
                                                     line = _g1668._g1679(line) + Copyright_LorriVik_g956._g993 + " " + line.Trim();
                                                 }
                                             }
                                             else
                                             {
-                                                _g2413._g2417(ref line, defaultAccess, _g2507._g2508._g1493, false);
+                                                _g2413.AddAccessModifierIfNeeded(ref line, defaultAccess, _g2507._g2508._g1493, false);
                                             }
 
                                             // "enum class" and "enum struct" are both reduced to
@@ -676,7 +676,7 @@ internal sealed class _g2347
 
 
                                             string unusedFieldInfo;
-                                            _g2600._g2602(ref line, lines, lineIndex, ref insertionIndex, _g2507._g2508._g1472(), closedBlockName, out declaredType, defaultAccess, _g0.None, out unusedFieldInfo);
+                                            _g2600.ConvertMemberDeclaration(ref line, lines, lineIndex, ref insertionIndex, _g2507._g2508._g1472(), closedBlockName, out declaredType, defaultAccess, _g0.None, out unusedFieldInfo);
 
 
                                             // Inside the static wrapper, a field that is not
@@ -695,16 +695,16 @@ internal sealed class _g2347
                                             {
                                                 if (isStaticField)
                                                 {
-                                                    _g2413._g2417(ref line, Copyright_LorriVik_g956._g983, _g2507._g2508._g1493, false);
+                                                    _g2413.AddAccessModifierIfNeeded(ref line, Copyright_LorriVik_g956._g983, _g2507._g2508._g1493, false);
                                                 }
                                                 else
                                                 {
-                                                    _g2413._g2417(ref line, Copyright_LorriVik_g956._g993, _g2507._g2508._g1493, false);
+                                                    _g2413.AddAccessModifierIfNeeded(ref line, Copyright_LorriVik_g956._g993, _g2507._g2508._g1493, false);
                                                 }
                                             }
                                             else
                                             {
-                                                _g2413._g2417(ref line, defaultAccess, _g2507._g2508._g1493, false);
+                                                _g2413.AddAccessModifierIfNeeded(ref line, defaultAccess, _g2507._g2508._g1493, false);
                                             }
 
                                             closedBlockName = "";
@@ -756,7 +756,7 @@ internal sealed class _g2347
                                             }
                                             else
                                             {
-                                                _g844.Copyright_LorriVik_g851(ref line, lines, lineIndex, ref namespaceName);
+                                                _g844.MergeNestedNamespaces(ref line, lines, lineIndex, ref namespaceName);
 
                                             }
 
@@ -842,7 +842,7 @@ internal sealed class _g2347
                                         ConvertForStatement(ref line, lines, lineIndex, ref insertionIndex, outerOutput, out declaredType, out bool replaceLoop, out string replacementLoop);
 
 
-                                        Copyright_LorriVik_g2331._g2333(ref line, lines, lineIndex, replaceLoop);
+                                        Copyright_LorriVik_g2331.For_Each(ref line, lines, lineIndex, replaceLoop);
 
 
                                         if (replaceLoop)
@@ -866,7 +866,7 @@ internal sealed class _g2347
                                                 return;
                                             }
 
-                                            Copyright_LorriVik_g2331._g2332(ref line, lines, lineIndex);
+                                            Copyright_LorriVik_g2331.For_Each_Old(ref line, lines, lineIndex);
 
                                             // A C++ "while (...);" with an empty body becomes a
                                             // header followed by a separate, further-indented ";"
@@ -888,7 +888,7 @@ internal sealed class _g2347
                                             // The "while" that ends a do-while only counts as the
                                             // end when the innermost open block is a do-while. The
                                             // block is popped after the line is written.
-                                            if (isDoWhileEnd && _g2373.Count > 0 && _g2373.Peek().Copyright_LorriVik_g2306 == _g2303.DoWhileBlock)
+                                            if (isDoWhileEnd && _g2373.Count > 0 && _g2373.Peek().BlockType == _g2303.DoWhileBlock)
                                             {
                                                 endsDoWhile = true;
                                             }
@@ -916,7 +916,7 @@ internal sealed class _g2347
                                                 if (exceptionDeclaration.IndexOf(' ') > -1)
                                                 {
                                                     string declarationStatement = exceptionDeclaration + ";";
-                                                    _g2600.Copyright_LorriVik_g2601(ref declarationStatement, lines, lineIndex, ref insertionIndex, false, _g2373.Count, out declaredType);
+                                                    _g2600.ConvertLocalDeclaration(ref declarationStatement, lines, lineIndex, ref insertionIndex, false, _g2373.Count, out declaredType);
                                                     line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, openParen + 1, closeParen - openParen - 1, declarationStatement.TrimEnd(';'));
                                                 }
                                                 else
@@ -1011,7 +1011,7 @@ internal sealed class _g2347
                                         }
 
 
-                                        _g2600.Copyright_LorriVik_g2601(ref line, lines, lineIndex, ref insertionIndex, true, _g2373.Count, out declaredType);
+                                        _g2600.ConvertLocalDeclaration(ref line, lines, lineIndex, ref insertionIndex, true, _g2373.Count, out declaredType);
                                         isLocalDeclaration = true;
                                     }
 
@@ -1035,7 +1035,7 @@ internal sealed class _g2347
                                         goto finishWithSpecialCase;
                                     }
 
-                                    _g792._g818(ref line, replacements, functionInfos, blockEndComments);
+                                    _g792.ConvertDynamicLibraryCalls(ref line, replacements, functionInfos, blockEndComments);
                                     _g652._g667(ref line, declaredType);
                                     Copyright_LorriVik_g461._g475(ref line, false);
                                     _g23.Copyright_LorriVik_g26(ref line);
@@ -1044,7 +1044,7 @@ internal sealed class _g2347
 
                                     // Each of these helpers may write the line itself. If one
                                     // does, nothing is left to emit here.
-                                    Copyright_LorriVik_g351._g354(ref line, output, lines, lineIndex, endsDoWhile, out bool handled);
+                                    Copyright_LorriVik_g351.convertCin(ref line, output, lines, lineIndex, endsDoWhile, out bool handled);
                                     if (handled)
                                         return;
 
@@ -1052,15 +1052,15 @@ internal sealed class _g2347
                                     if (handled)
                                         return;
 
-                                    _g792._g813(ref line, lines, ref insertionIndex, isLocalDeclaration, out handled);
+                                    _g792.ConvertConsoleFunctions(ref line, lines, ref insertionIndex, isLocalDeclaration, out handled);
                                     if (handled)
                                         return;
 
                                     Copyright_LorriVik_g601._g618(ref line);
-                                    _g792._g798(ref line);
-                                    _g792._g799(ref line);
-                                    _g792._g797(ref line);
-                                    _g792.Copyright_LorriVik_g821(ref line);
+                                    _g792.ConvertLimitConstants(ref line);
+                                    _g792.ConvertMathFunctions(ref line);
+                                    _g792.ConvertUtilityFunctions(ref line);
+                                    _g792.ConvertStringConversions(ref line);
                                     ConvertCasts(ref line);
                                     _g23._g25(ref line);
                                     _g23._g28(ref line);
@@ -1092,7 +1092,7 @@ internal sealed class _g2347
                                     case Copyright_LorriVik_g506.StandardMethodHeader:
                                     case Copyright_LorriVik_g506.ConstructorMethodHeader:
                                     case Copyright_LorriVik_g506.FieldDeclaration:
-                                        _g358._g365(ref line, _g2375, "");
+                                        _g358.applyCppFunctionStreamNamespaceChanges(ref line, _g2375, "");
 
                                         break;
                                 }
@@ -1120,7 +1120,7 @@ internal sealed class _g2347
                                 if (statementType == Copyright_LorriVik_g506.None || statementType == Copyright_LorriVik_g506.FieldDeclaration)
                                 {
                                     _g734.Copyright_LorriVik_g741(ref line);
-                                    _g792._g820(ref line);
+                                    _g792.ConvertNumericLimits(ref line);
 
                                     Copyright_LorriVik_g461._g469(ref line, _g2507._g2508.Copyright_LorriVik_g1491, isStaticMethod, "", isLocalDeclaration || isFieldDeclaration);
 
@@ -1151,7 +1151,7 @@ internal sealed class _g2347
 
                                 if (statementType == Copyright_LorriVik_g506.None || statementType == Copyright_LorriVik_g506.FieldDeclaration)
                                 {
-                                    _g789._g790(ref line, _g2374, methodLocals);
+                                    _g789.PrefixClassReferences(ref line, _g2374, methodLocals);
 
                                     ConvertMemberReferences(ref line, statementType, isLocalDeclaration, out bool secondIgnore, false);
                                     // A line set to "ignore" means the whole line was consumed, so
@@ -1172,8 +1172,8 @@ internal sealed class _g2347
                                     ConvertConditions(ref line);
                                     Copyright_LorriVik_g461._g463(ref line);
                                     ConvertSizeOf(ref line);
-                                    _g792._g802(ref line);
-                                    _g792._g800(ref line);
+                                    _g792.ConvertTupleConstruction(ref line);
+                                    _g792.ConvertIsEnum(ref line);
                                     Copyright_LorriVik_g601._g630(ref line);
                                 }
 
@@ -1184,7 +1184,7 @@ internal sealed class _g2347
                                 {
                                     ConvertThrow(ref line);
 
-                                    if (_g792._g834(ref line, output))
+                                    if (_g792.ConvertTie(ref line, output))
                                     {
                                         return;
                                     }
@@ -1195,7 +1195,7 @@ internal sealed class _g2347
                                 // is set.
                                 if ((isLocalDeclaration || isFieldDeclaration) && Options._g748._g750)
                                 {
-                                    Copyright_LorriVik_g866._g868(ref line);
+                                    Copyright_LorriVik_g866.UseTargetTypedNew(ref line);
                                 }
                             }
 
@@ -1214,7 +1214,7 @@ internal sealed class _g2347
                 // Lines that are already comments skip the final rewrites.
                 if (line.Length > 0 && !_g1668._g1684(line, 0, _g165._g167, true, true))
                 {
-                    _g792._g833(ref line);
+                    _g792.ConvertOptionalType(ref line);
 
                     _g1614._g1635(ref line);
 
@@ -1246,7 +1246,7 @@ internal sealed class _g2347
                 }
 
 
-                if (!_g2335.Copyright_LorriVik_g2341(ref line, output, this))
+                if (!_g2335.ExpandLambdaTokens(ref line, output, this))
                 {
                     // Lines in the static wrapper are indented one extra unit, because they sit
                     // inside the generated class.
@@ -1410,7 +1410,7 @@ internal sealed class _g2347
             trailingComment = "";
             return;
         }
-        _g187.Copyright_LorriVik_g206(ref line, ref statementType, lines, lineIndex);
+        _g187.ConvertOldStyleParameterDeclarations(ref line, ref statementType, lines, lineIndex);
 
         // An orphan is an implementation found outside its class. It is written to the outer
         // output and marked with a trailing comment instead of getting the static wrapper.
@@ -1440,7 +1440,7 @@ internal sealed class _g2347
         string methodName;
         bool implementationNotFound;
         bool skipAccessModifier;
-        _g187.Copyright_LorriVik_g191(ref line, ref statementType, true, lines, ref lineIndex,
+        _g187.ConvertMethodHeaderDeclaration(ref line, ref statementType, true, lines, ref lineIndex,
             output, ref insertionIndex, hasBody, className, closedBlockName, attributes, _g1069._g1075(_g2375, -1),
                 out alreadyConverted, out isPrototype, out methodName,
                 out implementationNotFound, out skipAccessModifier, extraLines, out needsEndif, null);
@@ -1452,20 +1452,20 @@ internal sealed class _g2347
         {
             if (isFunctionPointer)
             {
-                _g187._g189(ref line, lines, ref insertionIndex, Copyright_LorriVik_g2376, false, false, defaultAccess);
+                _g187.ConvertFunctionPointerDeclaration(ref line, lines, ref insertionIndex, Copyright_LorriVik_g2376, false, false, defaultAccess);
             }
 
             if (_g507._g517(line))
             {
                 if (_g507._g568(line, out string pointerDeclaration))
                 {
-                    _g2405._g2409(ref line, ref pointerDeclaration, this, lines, lineIndex, ref insertionIndex, output, defaultAccess);
+                    _g2405.ConvertFunctionPointerDeclaration(ref line, ref pointerDeclaration, this, lines, lineIndex, ref insertionIndex, output, defaultAccess);
                 }
             }
 
             bool defaultCase;
 
-            _g187._g193(ref line, statementType, true, lines, lineIndex,
+            _g187.ConvertMethodHeader(ref line, statementType, true, lines, lineIndex,
                 className, out isPrototype, ref methodName, out isDeclaration, implementationNotFound,
                 out callsBaseDispose, out defaultCase, out marksDisposable);
 
@@ -1493,11 +1493,11 @@ internal sealed class _g2347
 
         if (!isFunctionPointer && !isDeclaration && !skipAccessModifier)
         {
-            _g187._g209(lines, lineIndex);
+            _g187.MoveNestedTypeDefinitionsAfterClass(lines, lineIndex);
 
             // The helper rewrote lines starting at this header. Leaving the method and moving the
             // index back makes the rewritten header be processed again from the start.
-            if (_g789.Copyright_LorriVik_g791(lines, lineIndex, isStatic || (_g652._g665(output) && !isOrphan), methodLocals, _g2374, defaultAccess))
+            if (_g789.MoveStaticLocalVariables(lines, lineIndex, isStatic || (_g652._g665(output) && !isOrphan), methodLocals, _g2374, defaultAccess))
             {
                 skipRest = true;
                 Copyright_LorriVik_g2376 = false;
@@ -1550,7 +1550,7 @@ internal sealed class _g2347
 
 
         bool addPendingLines;
-        _g2405.Copyright_LorriVik_g2406(ref line, lines, ref lineIndex, ref insertionIndex, output, _g2374,
+        _g2405.ConvertMethodHeader(ref line, lines, ref lineIndex, ref insertionIndex, output, _g2374,
             out hasVariadicParameters, pendingLines, className, _g2507._g2508.Copyright_LorriVik_g1491, isDeclaration, isStatic, templateClause, out conceptFlag,
             false, functionInfos, defaultAccess, false, statementType, this, out conceptSource, out addPendingLines, "");
 
@@ -1649,7 +1649,7 @@ internal sealed class _g2347
             // interface member, where members carry no such keyword.
             if (Copyright_LorriVik_g1636._g1645(Copyright_LorriVik_g1636._g1640(line), "=0;"))
             {
-                _g187._g188(ref line);
+                _g187.RemoveZeroInitializations(ref line);
 
                 if (!inInterface)
                 {
@@ -1669,7 +1669,7 @@ internal sealed class _g2347
 
             if (!isDeclaration)
             {
-                _g2405.Copyright_LorriVik_g2411(ref line, this, propertyName, lines, lineIndex, className, output);
+                _g2405.ConvertAccessorToProperty(ref line, this, propertyName, lines, lineIndex, className, output);
             }
 
             line = _g1668.Copyright_LorriVik_g1701(line, " " + _g2374, " " + propertyName, false, true);
@@ -1690,7 +1690,7 @@ internal sealed class _g2347
 
             bool returnsReference = Copyright_LorriVik_g1636._g1640(Copyright_LorriVik_g31._g33).Contains("&operator");
 
-            _g2405._g2410(ref line, lines, lineIndex, isDeclaration, returnsReference);
+            _g2405.ConvertIndexerOperator(ref line, lines, lineIndex, isDeclaration, returnsReference);
         }
 
 
@@ -1737,7 +1737,7 @@ internal sealed class _g2347
 
                 // An operator symbol C# cannot overload is reported, and the operator rewrite
                 // below is skipped.
-                if (!_g844._g853(operatorSymbol))
+                if (!_g844.CanConvertOperator(operatorSymbol))
                 {
                     _g1257._g1279(Copyright_LorriVik_g346.OperatorCannotBeOverloaded, operatorSymbol);
 
@@ -1886,26 +1886,26 @@ internal sealed class _g2347
                 // currently in effect.
                 if (isOrphan)
                 {
-                    _g2413._g2417(ref line, Copyright_LorriVik_g956._g993, _g2507._g2508._g1493, isFunctionPointer);
+                    _g2413.AddAccessModifierIfNeeded(ref line, Copyright_LorriVik_g956._g993, _g2507._g2508._g1493, isFunctionPointer);
                 }
                 else if (_g652._g665(output))
                 {
                     if (isStatic)
                     {
-                        _g2413._g2417(ref line, Copyright_LorriVik_g956._g983, _g2507._g2508._g1493, isFunctionPointer);
+                        _g2413.AddAccessModifierIfNeeded(ref line, Copyright_LorriVik_g956._g983, _g2507._g2508._g1493, isFunctionPointer);
                     }
                     else
                     {
-                        _g2413._g2417(ref line, Copyright_LorriVik_g956._g993, _g2507._g2508._g1493, isFunctionPointer);
+                        _g2413.AddAccessModifierIfNeeded(ref line, Copyright_LorriVik_g956._g993, _g2507._g2508._g1493, isFunctionPointer);
                     }
                 }
                 else if (isFunctionPointer && Copyright_LorriVik_g2376)
                 {
-                    _g2413._g2417(ref line, Copyright_LorriVik_g956.Copyright_LorriVik_g991, _g2507._g2508._g1493, isFunctionPointer);
+                    _g2413.AddAccessModifierIfNeeded(ref line, Copyright_LorriVik_g956.Copyright_LorriVik_g991, _g2507._g2508._g1493, isFunctionPointer);
                 }
                 else
                 {
-                    _g2413._g2417(ref line, defaultAccess, _g2507._g2508._g1493, isFunctionPointer);
+                    _g2413.AddAccessModifierIfNeeded(ref line, defaultAccess, _g2507._g2508._g1493, isFunctionPointer);
                 }
             }
         }
@@ -1914,7 +1914,7 @@ internal sealed class _g2347
         // outcome is the same as with '&&'.
         if (pendingLines.Count > 0 & addPendingLines)
         {
-            _g2405._g2408(this, line, pendingLines, output, false, _g1668._g1710(line, Copyright_LorriVik_g956.Copyright_LorriVik_g1011, 0, true) == -1);
+            _g2405.AddOverloadsForDefaultArguments(this, line, pendingLines, output, false, _g1668._g1710(line, Copyright_LorriVik_g956.Copyright_LorriVik_g1011, 0, true) == -1);
         }
 
         // Inside a type the name can be changed by the overload helper, which gets the parameter
@@ -1952,7 +1952,7 @@ internal sealed class _g2347
         isStaticMethod = false;
         conceptInfo = null;
 
-        _g187.Copyright_LorriVik_g206(ref line, ref statementType, lines, lineIndex);
+        _g187.ConvertOldStyleParameterDeclarations(ref line, ref statementType, lines, lineIndex);
 
         bool isOrphan = _g633._g647(statementType, line);
 
@@ -1973,7 +1973,7 @@ internal sealed class _g2347
         bool alreadyConverted;
         string constructorName;
 
-        _g187._g190(ref line, statementType, true, lines, ref lineIndex,
+        _g187.ConvertConstructorDeclaration(ref line, statementType, true, lines, ref lineIndex,
             out isDeclaration, null,
             className, _g1069._g1075(_g2375, -1), attributes, out implementationNotFound,
                 out alreadyConverted, out constructorName, extraLines, out needsEndif, null);
@@ -1997,9 +1997,9 @@ internal sealed class _g2347
 
         if (!isDeclaration)
         {
-            _g187._g209(lines, lineIndex);
+            _g187.MoveNestedTypeDefinitionsAfterClass(lines, lineIndex);
 
-            if (_g789.Copyright_LorriVik_g791(lines, lineIndex, _g652._g665(output) && !isOrphan, methodLocals, _g2374, defaultAccess))
+            if (_g789.MoveStaticLocalVariables(lines, lineIndex, _g652._g665(output) && !isOrphan, methodLocals, _g2374, defaultAccess))
             {
                 skipRest = true;
                 Copyright_LorriVik_g2376 = false;
@@ -2017,7 +2017,7 @@ internal sealed class _g2347
 
         _g337 conceptSource;
         bool addPendingLines;
-        _g2405.Copyright_LorriVik_g2406(ref line, lines, ref lineIndex, ref insertionIndex, output, _g2374,
+        _g2405.ConvertMethodHeader(ref line, lines, ref lineIndex, ref insertionIndex, output, _g2374,
             out hasVariadicParameters, pendingLines, className, _g2507._g2508.Copyright_LorriVik_g1491, false, false, templateClause, out conceptFlag,
             true, functionInfos, defaultAccess, false, statementType, this, out conceptSource, out addPendingLines, "");
         templateClause = "";
@@ -2063,22 +2063,22 @@ internal sealed class _g2347
             {
                 if (isOrphan)
                 {
-                    _g2413._g2417(ref line, Copyright_LorriVik_g956._g993, _g2507._g2508._g1493, false);
+                    _g2413.AddAccessModifierIfNeeded(ref line, Copyright_LorriVik_g956._g993, _g2507._g2508._g1493, false);
                 }
                 else if (_g652._g665(output))
                 {
-                    _g2413._g2417(ref line, Copyright_LorriVik_g956._g993, _g2507._g2508._g1493, false);
+                    _g2413.AddAccessModifierIfNeeded(ref line, Copyright_LorriVik_g956._g993, _g2507._g2508._g1493, false);
                 }
                 else
                 {
-                    _g2413._g2417(ref line, defaultAccess, _g2507._g2508._g1493, false);
+                    _g2413.AddAccessModifierIfNeeded(ref line, defaultAccess, _g2507._g2508._g1493, false);
                 }
             }
         }
 
         if (pendingLines.Count > 0 & addPendingLines)
         {
-            _g2405._g2408(this, line, pendingLines, output, true, _g1668._g1710(line, Copyright_LorriVik_g956.Copyright_LorriVik_g1011, 0, true) == -1);
+            _g2405.AddOverloadsForDefaultArguments(this, line, pendingLines, output, true, _g1668._g1710(line, Copyright_LorriVik_g956.Copyright_LorriVik_g1011, 0, true) == -1);
         }
 
         if (requiresClause.Length > 0)
@@ -2114,7 +2114,7 @@ internal sealed class _g2347
             bool callsOtherConstructor = _g1668._g1710(line, "this(", 0, true) > -1;
 
             _g2580 typeInfo = _g2538._g2508._g1755;
-            if (callsOtherConstructor == false && typeInfo != null && typeInfo._g2587)
+            if (callsOtherConstructor == false && typeInfo != null && typeInfo.HasReplacementVariables)
             {
                 insertIndex++;
                 lines.Insert(insertIndex, memberIndent + Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + Copyright_LorriVik_g2216.Copyright_LorriVik_g2236 + "();");
@@ -2218,7 +2218,7 @@ internal sealed class _g2347
         int templateParameterCount = templateParameters?.Count ?? 0;
 
         _g2058._g2059(ref line, typeName, templateParameterCount,
-            typeKeyword, Copyright_LorriVik_g866._g869(line), defaultAccess, secondModifierFlag);
+            typeKeyword, Copyright_LorriVik_g866.StartsWithAccessModifier(line), defaultAccess, secondModifierFlag);
 
         List<_g339> baseTypes = new List<_g339>();
 
@@ -2431,7 +2431,7 @@ internal sealed class _g2347
 
         // Some modified types switch back to the other type keyword after all other rewrites are
         // done.
-        if ((secondModifierFlag || modifierFlag) && _g844._g848(typeName))
+        if ((secondModifierFlag || modifierFlag) && _g844.IsListedException(typeName))
         {
             line = _g1668._g1703(line, Copyright_LorriVik_g956._g963, Copyright_LorriVik_g956._g999, false, true);
         }
@@ -2499,9 +2499,9 @@ internal sealed class _g2347
 
                 // For an extern or __except block, the opening brace only marks the block as
                 // opened and emits nothing.
-                if (_g2373.Count > 0 && currentBlock._g2307 != _g872.WaitingForClosingBrace && (currentBlock.Copyright_LorriVik_g2306 == _g2303.ExternBlock || currentBlock.Copyright_LorriVik_g2306 == _g2303.ExceptBlock))
+                if (_g2373.Count > 0 && currentBlock.BlockState != _g872.WaitingForClosingBrace && (currentBlock.BlockType == _g2303.ExternBlock || currentBlock.BlockType == _g2303.ExceptBlock))
                 {
-                    currentBlock._g2308();
+                    currentBlock.WaitForClosingBrace();
                     return;
                 }
 
@@ -2509,7 +2509,7 @@ internal sealed class _g2347
                 // No block is waiting for a brace. If the next line is something _g570 recognises,
                 // the brace line takes that line's text and the brace moves to the next line.
                 // Otherwise an unknown block is pushed, already waiting for its closing brace.
-                if (_g2373.Count == 0 || currentBlock._g2307 != _g872.WaitingForOpeningBrace)
+                if (_g2373.Count == 0 || currentBlock.BlockState != _g872.HeaderState)
                 {
                     if (JoinFollowingLine(ref line, lines, lineIndex))
                     {
@@ -2521,7 +2521,7 @@ internal sealed class _g2347
                     return;
                 }
 
-                currentBlock._g2308();
+                currentBlock.WaitForClosingBrace();
                 return;
             }
             else
@@ -2538,7 +2538,7 @@ internal sealed class _g2347
                         }
                         else
                         {
-                            switch (_g2373.Peek().Copyright_LorriVik_g2306)
+                            switch (_g2373.Peek().BlockType)
                             {
                                 case _g2303.EnumBlock:
                                 case _g2303.ClassBlock:
@@ -2546,7 +2546,7 @@ internal sealed class _g2347
                                     // The type or enum name is kept, so a declarator after the
                                     // brace (for example "} x;") can be converted as a field of
                                     // that type.
-                                    closedBlockName = _g2373.Peek()._g2305;
+                                    closedBlockName = _g2373.Peek().Condition;
                                 break;
 
                                 case _g2303.SwitchBlock:
@@ -2637,7 +2637,7 @@ internal sealed class _g2347
                         }
 
                         if (closedBlock != null)
-                            closedBlock._g2310(line, output, ref trailingComment, Copyright_LorriVik_g2376);
+                            closedBlock.AppendStatement(line, output, ref trailingComment, Copyright_LorriVik_g2376);
 
                         handled = true;
 
@@ -2760,7 +2760,7 @@ internal sealed class _g2347
 
                         if (member.StartsWith('['))
                         {
-                            _g2413._g2419(ref member, out memberAttributes);
+                            _g2413.ExtractAttributes(ref member, out memberAttributes);
                         }
                         else
                         {
@@ -2778,7 +2778,7 @@ internal sealed class _g2347
                             string originalValue = member.Substring(equalsIndex + 1);
                             string value = originalValue;
 
-                            _g358._g365(ref value, _g2375, currentEnumName);
+                            _g358.applyCppFunctionStreamNamespaceChanges(ref value, _g2375, currentEnumName);
 
                             if (value != originalValue)
                             {
@@ -2946,7 +2946,7 @@ internal sealed class _g2347
                 // Structured bindings ("auto [a, b]") are not sent through declaration conversion.
                 if (!usesAuto || (!Copyright_LorriVik_g1636._g1643(declaration, "auto[") && !Copyright_LorriVik_g1636._g1643(declaration, "auto [")))
                 {
-                    _g2600.Copyright_LorriVik_g2601(ref declaration, lines, lineIndex, ref insertionIndex, false, _g2373.Count, out declaredType);
+                    _g2600.ConvertLocalDeclaration(ref declaration, lines, lineIndex, ref insertionIndex, false, _g2373.Count, out declaredType);
                 }
 
                 if (usesAuto)
@@ -3267,12 +3267,12 @@ internal sealed class _g2347
                 _g2420 castInfo = new _g2420(baseType, isPointer, isReference, _g505.ClassicUserDefinedType, false, firstArgument, secondArgument);
 
                 // Pointer or reference casts get an extra rewrite before the general one.
-                if (castInfo._g2454 || castInfo._g2455)
+                if (castInfo.IsPointer || castInfo.IsReference)
                 {
-                    _g2420._g2475(castInfo, ref line, ref castIndex, ref afterCast, false, true);
+                    _g2420.ConvertAccess(castInfo, ref line, ref castIndex, ref afterCast, false, true);
                 }
 
-                _g2420._g2475(castInfo, ref line, ref castIndex, ref afterCast, false, false);
+                _g2420.ConvertAccess(castInfo, ref line, ref castIndex, ref afterCast, false, false);
             }
         }
     }
@@ -3298,7 +3298,7 @@ internal sealed class _g2347
             {
                 string condition = _g132._g134(line, openParen, closeParen);
 
-                if (_g210._g212(ref condition, false))
+                if (_g210.ReverseConditionLogic(ref condition, false))
                 {
                     line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, openParen + 1, closeParen - openParen - 1, condition);
                 }
@@ -3845,12 +3845,12 @@ internal sealed class _g2347
 
         _g2304 block = _g2373.Pop();
 
-        if (onlyIfWaiting && block._g2307 != _g872.WaitingForClosingBrace)
+        if (onlyIfWaiting && block.BlockState != _g872.WaitingForClosingBrace)
         {
             return null;
         }
 
-        switch (block.Copyright_LorriVik_g2306)
+        switch (block.BlockType)
         {
             case _g2303.UnknownBlock:
                 break;
@@ -3912,4 +3912,22 @@ internal sealed class _g2347
 
         return block;
     }
+
+    // Readable names used by the passes and the method header converter.
+    public _g2347 Snapshot => _g164;
+    public void Initialize(bool insideMethod) => _g2378(insideMethod);
+    public Stack<_g2304> Scopes => _g2373;
+    public _g1033 Usings => _g2377;
+    public string Name => _g2374;
+    public string Symbols => _g2375;
+    internal void WriteDeferred(StringBuilder output) => Copyright_LorriVik_g2381(output);
+
+    public void ProcessLine(ref string line, List<string> lines, ref int lineIndex,
+        bool continuing, bool forceIndent, List<string> directiveLines, StringBuilder preStatements,
+        StringBuilder outerOutput, ref StringBuilder output, ref int outputLineCount,
+        bool isStaticContext, _g1552? conditionalTracker, bool inConditional,
+        _g1527? macroTable,
+        Stack<string> includeStack, HashSet<string>? duplicateTypes)
+        => _g2379(ref line, lines, ref lineIndex, continuing, forceIndent, directiveLines, preStatements, outerOutput, ref output,
+            ref outputLineCount, isStaticContext, conditionalTracker, inConditional, macroTable, includeStack, duplicateTypes);
 }

@@ -7,6 +7,7 @@ static class extendedCppMethods {
 
     public static void clearCppStreamMethods() { // different types of cin/cout for subsequent conversions
         methods.Clear();
+        CppStreamMethods.clear();
     }
 
     /// <summary>

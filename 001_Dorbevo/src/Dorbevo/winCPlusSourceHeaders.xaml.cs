@@ -17,6 +17,8 @@ namespace Dorbevo {
 			get; private set;
 		} = DialogResultType.Cancel;
 
+		PromptResult IResultProvider.Result => DialogResult;
+
 		public winCPlusSourceHeaders() {
 			InitializeComponent();
 			if (Avalonia.Controls.Design.IsDesignMode) {

@@ -17,6 +17,8 @@ namespace Dorbevo
         /// </summary>
         public DialogResult DialogResult { get; private set; } = DialogResult.Cancel;
 
+        PromptResult IResultProvider.Result => DialogResult;
+
         public winCPlusSourceSystemHeaders()
         {
             InitializeComponent();

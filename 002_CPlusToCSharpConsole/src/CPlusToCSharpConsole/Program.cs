@@ -73,7 +73,7 @@ namespace CPlusToCSharpConsole
                     string myOriginalFile = Path.GetFullPath(args[0].Trim());
                     string myFinalOutput = Path.GetFullPath(args[1].Trim());
                     string basePath = Path.GetDirectoryName(myOriginalFile);
-                    _g2717.Copyright_LorriVik_g2721 = basePath;
+                    RecentPaths.LastSourceFolder = basePath;
                     _g2749._g2758(myOriginalFile, out string sourceInput);
                     SingleFileConversion.ConversionResult result = await SingleFileConversion.ConvertAsync(sourceInput, Path.GetFileName(myOriginalFile), basePath);
                     // An empty result writes nothing and leaves any existing target file
@@ -81,6 +81,7 @@ namespace CPlusToCSharpConsole
                     if ((result.OutputFileContent).Length > 0)
                     {
                         SingleFileConversion.SaveResult(myFinalOutput, result.OutputFileContent);
+                        CPlusToCSharpLogic.ConversionHistory.Add("File", myOriginalFile, myFinalOutput);
                     }
                 }
             }

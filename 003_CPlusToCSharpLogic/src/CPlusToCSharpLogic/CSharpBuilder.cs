@@ -10,7 +10,7 @@ namespace CPlusToCSharpLogic
             bool hadStatic, hadConst, hadVolatile;
             // Storage keywords are removed first so type and name extraction see a bare
             // declaration; they are re-added or turned into notes at the end.
-            DeclarationHelper.RemoveStorageKeywords(ref statement, out hadStatic, out hadConst, out hadVolatile);
+            DeclarationConverter.PrepareLocalDeclaration(ref statement, out hadStatic, out hadConst, out hadVolatile);
             bool startsWithAuto = StringHelper.StartsWithText(statement, 0, LanguageKeywords.Auto + " ", true, true);
             if (startsWithAuto)
             {
@@ -138,7 +138,7 @@ namespace CPlusToCSharpLogic
             bool endsWithSemicolon = statement.EndsWith(';');
             string typeName;
             bool isStatic, convertStaticStorage, isConst, isReadonly, skipDeclaration, hadVolatile;
-            DeclarationHelper.ParseMemberDeclaration(ref statement, className, scopeName, variableNames, lineIndex, out variableName, out typeName, out declaredTypeName, out isStatic, out convertStaticStorage, out isConst, out isReadonly, out skipDeclaration, out hadVolatile);
+            DeclarationConverter.PrepareFieldDeclaration(ref statement, className, scopeName, variableNames, lineIndex, out variableName, out typeName, out declaredTypeName, out isStatic, out convertStaticStorage, out isConst, out isReadonly, out skipDeclaration, out hadVolatile);
             if (skipDeclaration)
             {
                 return;
@@ -347,13 +347,13 @@ namespace CPlusToCSharpLogic
             arraySize = 0;
             bool endsWithSemicolon = statement.EndsWith(';');
             string indentation = StringHelper.GetLeadingWhitespace(statement);
-            DeclarationHelper.ExtractTypeArguments(ref statement, typeName, out typeArguments);
-            DeclarationHelper.NormalizeDeclaration(ref statement, typeName, typeArguments, isStatic, isConst, isVolatile, variableNames, ref position);
+            DeclarationConverter.ExtractTemplateArguments(ref statement, typeName, out typeArguments);
+            DeclarationConverter.SplitMultipleDeclarators(ref statement, typeName, typeArguments, isStatic, isConst, isVolatile, variableNames, ref position);
 
             string declarator, pointerSuffix;
             int assignmentPos;
 
-            declarator = DeclarationHelper.GetDeclarator(statement, variableName, typeName, isMember, variableNames, lineIndex, dataType, typeArguments, out pointerSuffix, isConst, isStatic, isVolatile, out isPointer, out isMultiplePointer, out isReference, out assignmentPos);
+            declarator = DeclarationConverter.ConvertDeclarator(statement, variableName, typeName, !isMember, variableNames, lineIndex, dataType, typeArguments, out pointerSuffix, isConst, isStatic, isVolatile, out isPointer, out isMultiplePointer, out isReference, out assignmentPos);
             statement = indentation + typeName + typeArguments;
             // True when the initializer begins with the declared type name, as in T x = T(...);
             // such declarators go through the constructor-call path below.
@@ -741,7 +741,7 @@ namespace CPlusToCSharpLogic
                 if (isString | isStringPointer)
                 {
                     statement = StringHelper.ReplaceWholeWord(statement, TypeHelper.CharTypeName, "string", false, true);
-                    DeclarationHelper.ConvertStringInitializer(ref declarator);
+                    DeclarationConverter.FixEmptyStringInitializer(ref declarator);
                     statement = statement + " " + declarator.Trim();
                 }
                 else
@@ -764,7 +764,7 @@ namespace CPlusToCSharpLogic
                                 }
                                 else
                                 {
-                                    DeclarationHelper.ConvertArrayInitializer(ref declarator, dimensions, typeName, typeArguments, isPointer);
+                                    DeclarationConverter.ConvertArrayInitializer(ref declarator, dimensions, typeName, typeArguments, isPointer);
                                 }
                             }
                             else
@@ -776,7 +776,7 @@ namespace CPlusToCSharpLogic
                                 {
                                     declarator += " = { null }";
                                     hasAssignment = true;
-                                    DeclarationHelper.ConvertArrayInitializer(ref declarator, dimensions, typeName, typeArguments, isPointer);
+                                    DeclarationConverter.ConvertArrayInitializer(ref declarator, dimensions, typeName, typeArguments, isPointer);
                                 }
                             }
                             if (typeName == LanguageKeywords.Var)

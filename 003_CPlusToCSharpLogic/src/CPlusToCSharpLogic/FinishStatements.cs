@@ -110,7 +110,7 @@ internal static class StatementFinisher
 
 						// On success the rewritten line is stored and j is decremented, so the
 						// same line is scanned again in its new form.
-						if (_g187.Copyright_LorriVik_g196(ref temp, lines, j, contextName, output, contextPath, _g507._g532(name), false, false, true, null, out ignoreRef, null))
+						if (_g187.JoinDeclarationWithDefinition(ref temp, lines, j, contextName, output, contextPath, _g507._g532(name), false, false, true, null, out ignoreRef, null))
 						{
 							lines[j] = temp;
 							j--;
@@ -214,7 +214,7 @@ internal static class StatementFinisher
 						string temp = line.TrimEnd();
 						bool ignoreRef;
 
-						if (_g187.Copyright_LorriVik_g196(ref temp, lines, j, contextName, output, contextPath, _g507.Copyright_LorriVik_g531(name), false, false, true, null, out ignoreRef, null))
+						if (_g187.JoinDeclarationWithDefinition(ref temp, lines, j, contextName, output, contextPath, _g507.Copyright_LorriVik_g531(name), false, false, true, null, out ignoreRef, null))
 						{
 							lines[j] = temp;
 							j--;
@@ -502,10 +502,10 @@ internal static class StatementFinisher
 
             foreach (_g2557 currentFieldInfo in currentFieldsInfo)
             {
-                if (!currentFieldInfo._g607._g328)
+                if (!currentFieldInfo.Definition._g328)
                 {
                     int j = -1;
-                    while ((j = _g1668._g1710(line, currentFieldInfo._g607._g324, j + 1, true)) > -1)
+                    while ((j = _g1668._g1710(line, currentFieldInfo.Definition._g324, j + 1, true)) > -1)
                     {
                         if (AppCore._g68)
                             return;
@@ -513,7 +513,7 @@ internal static class StatementFinisher
                         string ignored;
                         int ignorePos, ignorableAssignmentOperatorPos;
                         string classCallPrefix;
-                        if (_g1184.Copyright_LorriVik_g1196(line, currentFieldInfo._g607._g324, j, CodeMemberType.ClassLevel, currentFieldInfo._g2530, currentFieldInfo._g2564, currentFieldInfo._g2565, out ignored, out ignorePos, out ignorableAssignmentOperatorPos, out classCallPrefix, false, namespaceToCompare, currentFieldInfo._g607, isStaticContext, TranslatingState.UserCode, currentFieldInfo._g1532, currentFieldInfo.Copyright_LorriVik_g2531, currentFieldInfo._g2562, false, false))
+                        if (_g1184.Copyright_LorriVik_g1196(line, currentFieldInfo.Definition._g324, j, CodeMemberType.ClassLevel, currentFieldInfo.InstanceName, currentFieldInfo.NestingLevel, currentFieldInfo.ParentNames, out ignored, out ignorePos, out ignorableAssignmentOperatorPos, out classCallPrefix, false, namespaceToCompare, currentFieldInfo.Definition, isStaticContext, TranslatingState.UserCode, currentFieldInfo.Members, currentFieldInfo.IsResolved, currentFieldInfo.IsDeferred, false, false))
                         {
                             line = line.Insert(j, qualifier + ".");
                             // Skips past the inserted prefix so the same match is not found and
@@ -535,17 +535,17 @@ internal static class StatementFinisher
 
             foreach (_g2592 currentVariableInfo in currentVariablesInfo)
             {
-                if (!currentVariableInfo._g328)
+                if (!currentVariableInfo.IsClassMember)
                 {
                     int j = -1;
-                    while ((j = _g1668._g1710(line, currentVariableInfo._g324, j + 1, true)) > -1)
+                    while ((j = _g1668._g1710(line, currentVariableInfo.OriginalName, j + 1, true)) > -1)
                     {
                         if (AppCore._g68)
                             return;
                         
                         string ignored;
                         int ignorePos, ignorableAssignmentOperatorPos;
-                        if (_g1184._g1197(line, currentVariableInfo._g324, j, CodeMemberType.ClassLevel, currentVariableInfo._g328, currentVariableInfo._g2530, currentVariableInfo._g2564, currentVariableInfo._g2565, out ignored, out ignorePos, out ignorableAssignmentOperatorPos, false, namespaceToCompare, isStaticContext, TranslatingState.UserCode, false))
+                        if (_g1184._g1197(line, currentVariableInfo.OriginalName, j, CodeMemberType.ClassLevel, currentVariableInfo.IsClassMember, currentVariableInfo.ScopeName, currentVariableInfo.NestingLevel, currentVariableInfo.EnclosingScopes, out ignored, out ignorePos, out ignorableAssignmentOperatorPos, false, namespaceToCompare, isStaticContext, TranslatingState.UserCode, false))
                         {
                             line = line.Insert(j, qualifier + ".");
                             j += qualifier.Length + 1;

@@ -37,6 +37,10 @@ public static class HelperClassRegistry
 		}
 	}
 
+	internal static void Copyright_LorriVik_g2326(HelperClassType helperType) => MarkNeeded(helperType);
+	internal static void Require(HelperClassType helperType) => MarkNeeded(helperType);
+	internal static void MarkUsed(HelperClassType helperType) => MarkNeeded(helperType);
+
 	internal static bool IsNeeded(HelperClassType helperType)
 	{
 		return helperClasses.ContainsKey(helperType) && helperClasses[helperType].Needed;
@@ -51,6 +55,9 @@ public static class HelperClassRegistry
 			helperClasses[helperType].Needed = false;
 		}
 	}
+
+	public static void _g3() => Reset();
+	public static void _g2328(ref string text) => AppendNeededHelperClasses(ref text);
 
 	/// <summary>
 	/// Appends every needed class in dictionary order and clears its flag, so a second call adds
@@ -68,7 +75,7 @@ public static class HelperClassRegistry
 				if (helperType == HelperClassType.GeneratedHelper)
 				{
 					HelperClassEntry entry = helperClasses[helperType];
-					entry.OutputText = entry.OutputText + "\r\n\r\n" + GeneratedHelper.ClassText;
+					entry.OutputText = entry.OutputText + "\r\n\r\n" + GeneratedHelper.ClassCode;
 				}
 				else
 				{
@@ -96,7 +103,7 @@ public static class HelperClassRegistry
 				{
 					if (helperType == HelperClassType.GeneratedHelper)
 					{
-						helperClasses[helperType].OutputText = GeneratedHelper.ClassText;
+						helperClasses[helperType].OutputText = GeneratedHelper.ClassCode;
 					}
 					else
 					{

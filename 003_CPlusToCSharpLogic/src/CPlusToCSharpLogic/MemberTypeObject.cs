@@ -65,8 +65,17 @@ namespace CPlusToCSharpLogic
 
         public string GenericArguments { get; private set; } = "";
 
+        public bool IsReference => isReference;
+
+        /// <summary>
+        /// The type as the caller wrote it (name, generic arguments and array dimensions), before
+        /// TypeName is replaced by the name of a known type.
+        /// </summary>
+        public string OriginalText { get; }
+
         public MemberTypeObject(string typeName, bool isPointer, bool isReference, _g505 typeKind, bool isCharPointer, string genericArguments, string arrayDimensions)
         {
+            OriginalText = typeName + genericArguments + arrayDimensions;
             TypeConversion = new _g1060(typeName, genericArguments);
 
             TypeName = typeName;
@@ -92,7 +101,7 @@ namespace CPlusToCSharpLogic
             if (isKnownType)
             {
                 TypeName = typeInfo.Copyright_LorriVik_g681;
-                IsSmartPointer = typeInfo._g2585;
+                IsSmartPointer = typeInfo.HasCallOperator;
                 templateParameters = typeInfo._g1489;
             }
             else
@@ -166,8 +175,8 @@ namespace CPlusToCSharpLogic
                                     needsReferenceHandling = !_g507._g565(TypeName);
                                     if (typeInfo != null)
                                     {
-                                        UsesIndirection = typeInfo._g2583;
-                                        UsesDereference = typeInfo._g2584;
+                                        UsesIndirection = typeInfo.HasDereferenceOperator;
+                                        UsesDereference = typeInfo.HasArrowOperator;
                                     }
                                 }
                             }
@@ -175,7 +184,7 @@ namespace CPlusToCSharpLogic
                             if (isWrappedGenericType || isGenericValueContainer)
                             {
                                 string genericArgs = _g1042._g1057(this.GenericArguments);
-                                defaultTypeArgumentValue = Copyright_LorriVik_g866.Copyright_LorriVik_g871(genericArgs, "", false);
+                                defaultTypeArgumentValue = Copyright_LorriVik_g866.GetDefaultValue(genericArgs, "", false);
                             }
 
                             break;
@@ -621,7 +630,7 @@ namespace CPlusToCSharpLogic
                             if (end >= code.Length)
                                 continue;
 
-                            if (_g792.Copyright_LorriVik_g836(ref code, name, start, end))
+                            if (_g792.ConvertArrayMember(ref code, name, start, end))
                                 return;
 
                             if (_g1415._g1417(ref code, name, memberType.TypeName, start))
@@ -657,43 +666,43 @@ namespace CPlusToCSharpLogic
                         }
                         else if (memberType.isComplex)
                         {
-                            _g792._g808(ref code, name, ref start, ref end);
+                            _g792.ConvertComplexFunction(ref code, name, ref start, ref end);
                         }
                         else if (memberType.isObject)
                         {
-                            _g792._g795(ref code, ref end);
+                            _g792.ConvertTypeidMember(ref code, ref end);
                         }
                         else if (memberType.isSystemType)
                         {
-                            _g792.Copyright_LorriVik_g796(ref code, ref end);
+                            _g792.ConvertTypeInfoMember(ref code, ref end);
                         }
                         else if (memberType.isVector)
                         {
-                            _g792._g822(ref code, name, memberType.GenericArguments, ref start, ref end);
+                            _g792.ConvertVectorMember(ref code, name, memberType.GenericArguments, ref start, ref end);
                         }
                         else if (memberType.isLinkedListOrDeque)
                         {
-                            _g792.Copyright_LorriVik_g826(ref code, name, memberType.GenericArguments, ref start, ref end);
+                            _g792.ConvertListMember(ref code, name, memberType.GenericArguments, ref start, ref end);
                         }
                         else if (memberType.isQueue)
                         {
-                            _g792._g825(ref code, memberType.GenericArguments, ref start, ref end);
+                            _g792.ConvertQueueMember(ref code, memberType.GenericArguments, ref start, ref end);
                         }
                         else if (memberType.isStack)
                         {
-                            _g792._g823(ref code, memberType.GenericArguments, ref start, ref end);
+                            _g792.ConvertStackMember(ref code, memberType.GenericArguments, ref start, ref end);
                         }
                         else if (memberType.isMap)
                         {
-                            _g792._g828(ref code, name, ref start, ref end);
+                            _g792.ConvertMapMember(ref code, name, ref start, ref end);
                         }
                         else if (memberType.isSet)
                         {
-                            _g792._g827(ref code, name, ref start, ref end);
+                            _g792.ConvertSetMember(ref code, name, ref start, ref end);
                         }
                         else if (memberType.isContainerIterator || memberType.isCharEnumerator)
                         {
-                            _g792._g837(ref code, name, memberType.isCharEnumerator, memberType.isMapIterator, ref start, ref end);
+                            _g792.ConvertIteratorUsage(ref code, name, memberType.isCharEnumerator, memberType.isMapIterator, ref start, ref end);
 
                             if (memberType.elementType != null)
                             {
@@ -712,15 +721,15 @@ namespace CPlusToCSharpLogic
                         }
                         else if (memberType.isException)
                         {
-                            _g792._g824(ref code, end);
+                            _g792.ConvertExceptionMember(ref code, end);
                         }
                         else if (memberType.isTuple)
                         {
-                            _g792.Copyright_LorriVik_g801(ref code, name, memberType.GenericArguments, ref start, ref end);
+                            _g792.ConvertPairMember(ref code, name, memberType.GenericArguments, ref start, ref end);
                         }
                         else if (memberType.isGenericValueContainer)
                         {
-                            _g792._g803(ref code, name, memberType.defaultTypeArgumentValue, ref start, ref end);
+                            _g792.ConvertOptionalMember(ref code, name, memberType.defaultTypeArgumentValue, ref start, ref end);
                         }
                         else if (memberType.IsSmartPointer)
                         {
@@ -803,7 +812,7 @@ namespace CPlusToCSharpLogic
 
             if (isString)
             {
-                _g792._g829(ref code, name, ref start, ref end);
+                _g792.ConvertStringMember(ref code, name, ref start, ref end);
 
                 if (ConvertStringComparison(ref code, name, start, end))
                     return;

@@ -1,5 +1,3 @@
-using CustomExtensions;
-using static CSharpSyntaxCopyright_LorriVik_g.CustomRegexes;
 
 namespace CPlusToCSharpLogic;
 
@@ -133,7 +131,7 @@ internal sealed class Struct
     /// conversion is skipped without them.
     /// </summary>
     private bool HasAccessorFlags =>
-        Accessor is not null && (Accessor._g2454 || Accessor._g2455);
+        Accessor is not null && (Accessor.IsPointer || Accessor.IsReference);
 
     /// <summary>
     /// Tries to convert the one use at cursor in global scope. It first tries a field reference and
@@ -374,13 +372,13 @@ internal sealed class Struct
                 keywords = _g1042._g1045(code, instanceIndex, referenceEnd, Members);
             }
 
-            string newClassMacroBodyTranslation = Accessor.Copyright_LorriVik_g316;
-            string newClassTypesEndParentheses = Accessor._g2462;
-            string newClassControlFunctionPrefix = Accessor._g338;
+            string newClassMacroBodyTranslation = Accessor.TypeName;
+            string newClassTypesEndParentheses = Accessor.GenericArguments;
+            string newClassControlFunctionPrefix = Accessor.ArrayDimensions;
 
             // When the keywords change the accessor parts, a new accessor is built for this use
             // only, and the struct's own Accessor stays unchanged.
-            if (_g1042.Copyright_LorriVik_g1046(keywords, Accessor._g2460, baseReference, ref newClassMacroBodyTranslation, ref newClassTypesEndParentheses,
+            if (_g1042.Copyright_LorriVik_g1046(keywords, Accessor.OriginalText, baseReference, ref newClassMacroBodyTranslation, ref newClassTypesEndParentheses,
                 ref newClassControlFunctionPrefix, false))
             {
                 _g505 macroInfo = _g2538._g2508._g779(newClassMacroBodyTranslation);
@@ -405,7 +403,7 @@ internal sealed class Struct
                 // moved by however much the rewrite grows or shrinks the text in front of it.
                 int extraLength = referenceStart;
 
-                _g2420._g2475(accessor, ref code, ref referenceStart, ref referenceEnd, true, true);
+                _g2420.ConvertAccess(accessor, ref code, ref referenceStart, ref referenceEnd, true, true);
                 instanceIndex += referenceStart - extraLength;
             }
 
@@ -429,7 +427,7 @@ internal sealed class Struct
             string followingParenthesesArgument = _g132._g134(code, comparisonOperatorIndex, followingParenthesesIndex);
             if (followingParenthesesArgument.Length > 0)
             {
-                string newFollowingParenthesesArgument = _g2413._g2414(followingParenthesesArgument, Members, baseReference, keywords,
+                string newFollowingParenthesesArgument = _g2413.ConvertToCSharpArrayOrPointerConversions(followingParenthesesArgument, Members, baseReference, keywords,
                     keywordLocations, Definition._g324);
                 code = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(code, comparisonOperatorIndex + 1, followingParenthesesIndex - comparisonOperatorIndex - 1,
                     newFollowingParenthesesArgument);
@@ -479,7 +477,7 @@ internal sealed class Struct
         if (accessor is not null && instanceIndex < code.Length && _g1668._g1684(code, instanceIndex, searchPattern, false, true))
         {
             int extraLength = referenceStart;
-            _g2420._g2475(accessor, ref code, ref referenceStart, ref referenceEnd, true, false);
+            _g2420.ConvertAccess(accessor, ref code, ref referenceStart, ref referenceEnd, true, false);
             instanceIndex += referenceStart - extraLength;
         }
 
@@ -562,7 +560,7 @@ internal sealed class Struct
             {
                 // Only the first matching name replaces the accessor, and the new accessor drops
                 // the options and flags of the old one.
-                if (Accessor.Copyright_LorriVik_g316 == namesBefore[j])
+                if (Accessor.TypeName == namesBefore[j])
                 {
                     _g1830._g1873(namesAfter[j], out string? newMacroBodyTranslation, out string? newClassTypesEndParentheses, out string? newClassControlFunctionPrefix);
                     Accessor = new(newMacroBodyTranslation, false, false,

@@ -2,7 +2,6 @@ using System.Collections.Concurrent;
 using System.Threading.Tasks;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
-using SystemCS;
 
 namespace LanguageConverter
 {

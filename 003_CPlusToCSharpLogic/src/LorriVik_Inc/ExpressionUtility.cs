@@ -105,7 +105,7 @@ namespace LorriVik_Inc
 
 		public static void AddAccessModifierIfNeeded(ref string declaration, string accessModifier, bool isMember, bool isNested)
 		{
-			if (!AccessModifierUtility.HasAccessModifier(declaration))
+			if (!CPlusToCSharpLogic.CodeHelpers.StartsWithAccessModifier(declaration))
 			{
 				if (accessModifier.Length > 0)
 				{

@@ -1,5 +1,4 @@
 using CPlusToCSharpLogic.Custom;
-using CPlusToCSharpLogic.Windows.Conversion.Helpers.Generic;
 using static CPlusToCSharpLogic.Constants;
 
 namespace CPlusToCSharpLogic.Conversion;

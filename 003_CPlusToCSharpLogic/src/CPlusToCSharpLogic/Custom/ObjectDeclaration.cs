@@ -1,4 +1,3 @@
-using CPlusToCSharpLogic.Windows.Conversion.Helpers.Generic;
 
 namespace CPlusToCSharpLogic.Custom;
 
@@ -90,6 +89,13 @@ internal sealed class ObjectDeclaration
     }
 
     public HashSet<PrimitiveKind> AssignedKinds { get; private set; } = new();
+
+    /// <summary>
+    /// A method parameter registered by the header conversion (as ParameterDescriptor) carries in
+    /// its reference slot whether it is written as a params array (an initializer_list).
+    /// </summary>
+    public bool IsParams => IsReference;
+
     private void CreateQualifier()
     {
         Qualifier = new ValueQualifier(TypeName, GenericArguments, ArrayDesignation, IsPointer);

@@ -1,5 +1,4 @@
 using CPlusToCSharpLogic.Conversion;
-using CPlusToCSharpLogic.STL.Types;
 using static CPlusToCSharpLogic.Constants;
 using static CPlusToCSharpLogic.STL.Constants;
 using static CPlusToCSharpLogic.Tokens;
@@ -209,14 +208,14 @@ internal sealed class ValueQualifier
         }
         else if (Kind == PrimitiveKind.Boolean)
         {
-            if (ConversionHelpers.ConvertToBoolean(ref value, inExpression))
+            if (ExpressionLogic.ReverseConditionLogic(ref value, inExpression))
             {
                 return true;
             }
         }
         else if (_isContainer)
         {
-            if (STLExpressionHelpers.QualifyContainerInitializer(ref value, _genericArguments, _typeName))
+            if (StandardLibraryConversion.ConvertCollectionInitializer(ref value, _genericArguments, _typeName))
             {
                 return true;
             }
@@ -284,16 +283,16 @@ internal sealed class ValueQualifier
                 {
                     if (STLHelpers.IsSameQualifiedType(convertedType, _typeName))
                     {
-                        ConversionHelpers.ConvertArrayInitializer(ref assignment, 0, convertedType, _genericArguments, _arrayDesignation);
+                        ExpressionLogic.AddExpressionListConstructor(ref assignment, 0, convertedType, _genericArguments, _arrayDesignation);
                     }
                     else
                     {
-                        ConversionHelpers.ConvertArrayInitializer(ref assignment, 0, _typeName, _genericArguments, _arrayDesignation);
+                        ExpressionLogic.AddExpressionListConstructor(ref assignment, 0, _typeName, _genericArguments, _arrayDesignation);
                     }
                 }
                 else
                 {
-                    ConversionHelpers.ConvertArrayInitializer(ref assignment, 0, _typeName, _genericArguments, _arrayDesignation);
+                    ExpressionLogic.AddExpressionListConstructor(ref assignment, 0, _typeName, _genericArguments, _arrayDesignation);
                 }
 
                 string convertedValue = assignment.Substring(assignment.IndexOf(Equals_Symbol[0]) + 1).TrimStart();

@@ -1,14 +1,6 @@
 using CPlusTranspilerLogic.ConversionSupport;
 using System.Collections.Generic;
 using System.Text;
-using ElnoTro.GenericStringExtensionMethods;
-using ElnoTro.GenericCharExtensionMethods;
-using CPlusTranspilerLogic.ProgramDBSupport;
-using CPlusTranspilerLogic.SourceFileSupport;
-using ElnoTro.GenericArrayExtensionMethods;
-using ElnoTro.GenericListExtensionMethods;
-using CPlusTranspilerLogic.ConversionMetadataSupport;
-using CPlusTranspilerLogic.PreprocessorSupport;
 
 namespace CPlusTranspilerLogic.ConversionSupport;
 
@@ -1621,7 +1613,7 @@ internal static class MethodHeaderDefinitionSupport
 		return false;
 	}
 
-	private static readonly IReadOnlyList<string> RestrictKeywords = new b<string>(new string[]
+	private static readonly IReadOnlyList<string> RestrictKeywords = new System.Collections.ObjectModel.ReadOnlyCollection<string>(new string[]
 	{
 		"restrict",
 		"__restrict__",

@@ -77,6 +77,29 @@ internal sealed class CustomScope : ScopeBase
 
     public static CustomScope Current { get; private set; } = new();
 
+    public static CustomScope _g2508 => Current;
+    public static CustomScope Instance => Current;
+
+    public CustomScope Snapshot => Clone;
+
+    public static void RestoreSnapshot(Stack<CustomScope> scopes) => Restore(scopes);
+
+    public void EnterType(string name, IReadOnlyList<string> genericParameters, ScopeKind kind, bool isStatic, bool isConst, IReadOnlyList<ParameterInfo> parameters) => PushFrame(name, genericParameters, kind, parameters, isStatic, isConst);
+
+    public void _g2512(string name, IReadOnlyList<string> genericParameters, ScopeKind kind, IReadOnlyList<ParameterInfo> parameters, bool isStatic, bool isConst) => PushFrame(name, genericParameters, kind, parameters, isStatic, isConst);
+
+    public bool _g2515(string name) => IsProcessed(name);
+    public void Copyright_LorriVik_g2516(string name) => MarkProcessed(name);
+    public bool Contains(string name) => IsProcessed(name);
+    public void Add(string name) => MarkProcessed(name);
+    public int Count => TypeDepth;
+
+    protected override Frame CloneFrame(Frame frame)
+    {
+        // The processed names of a frame belong to it alone, so a clone gets its own set.
+        return frame is CustomFrame customFrame ? customFrame.Clone : frame.Clone;
+    }
+
     private sealed class CustomFrame : ScopeBase.Frame
     {
         public List<DeclarationInfo> Declarations { get; private set; } = new();

@@ -9,8 +9,8 @@ namespace CPlusToCSharpLogic.Language.CodeFix;
 /// </summary>
 public static class CodeFixMethods
 {
-    internal const string ORPHANED_CODE_MARKER = "Quillmark Orphaned Method Implementation";
-    internal const string METHOD_NOT_FOUND_MARKER = "Quillmark Method Implementation Not Found";
+    internal const string ORPHANED_CODE_MARKER = "Dorbevo Orphaned Method Implementation";
+    internal const string METHOD_NOT_FOUND_MARKER = "Dorbevo Method Implementation Not Found";
 
     public static void ClearState()
     {
@@ -18,6 +18,16 @@ public static class CodeFixMethods
     }
 
     internal static bool HasMethodNotFoundError => _methodImplementationNotFound.Count > 0;
+
+    public static void _g643() => ClearState();
+    internal static void Reset() => ClearState();
+    internal static bool HasPending => HasMethodNotFoundError;
+    public static IReadOnlyList<string> _g645 => MethodImplementationNotFoundKeys;
+    public static void Copyright_LorriVik_g646(ref string content, string key, string indent) => GetMethodMismatches(ref content, key, indent);
+    internal static bool _g647(HeaderType headerType, string line) => IsOrphanedMethodHeader(headerType, line);
+    internal static bool TryMoveImplementation(ref string content, List<string> orphanSetContent, ref int lineNum, out bool replaceAccessorOrphan) => SpliceAccessors(ref content, orphanSetContent, ref lineNum, out replaceAccessorOrphan);
+    internal static bool MoveImplementation(ref string content, ref string line, List<string> lines, int lineNum) => StoreOrphanedMethod(ref content, ref line, lines, lineNum);
+    internal static void AppendPending(List<string> sb, ref int lineNum, HashSet<string> handledClassKeys) => AddBackOrphanedCode(sb, ref lineNum, handledClassKeys);
 
     /// <summary>
     /// Returns a snapshot copy of the keys, so callers may remove entries while walking the result.

@@ -1,0 +1,22 @@
+namespace CPlusToCSharpLogic;
+
+/// <summary>
+/// A method's return type split into its name, template clause and array clause.
+/// </summary>
+internal sealed class ReturnTypeInfo
+{
+    public ReturnTypeInfo(string typeName, string templateClause, string arrayClause)
+    {
+        TypeName = typeName;
+        TemplateClause = templateClause;
+        ArrayClause = arrayClause;
+    }
+
+    public string TypeName { get; }
+    public string TemplateClause { get; }
+    public string ArrayClause { get; }
+
+    public string Copyright_LorriVik_g316 => TypeName;
+    public string _g317 => TemplateClause;
+    public string _g338 => ArrayClause;
+}

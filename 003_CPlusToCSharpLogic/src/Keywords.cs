@@ -1,0 +1,117 @@
+/// <summary>
+/// The plain text of the C++ and C# keywords the converter looks for or writes, with no spaces:
+/// callers add " " themselves, compare a whole trimmed line with a keyword, or skip Length
+/// characters after finding one.
+/// </summary>
+public static class Keywords
+{
+	public const string Abstract = "abstract";
+	public const string Auto = "auto";
+	public const string Base = "base";
+	public const string Break = "break";
+	public const string Case = "case";
+	public const string Catch = "catch";
+	public const string Class = "class";
+	public const string Const = "const";
+	public const string Default = "default";
+	public const string Enum = "enum";
+	public const string Extern = "extern";
+	public const string Final = "final";
+	public const string For = "for";
+	public const string GetAccessor = "get";
+	public const string Interface = "interface";
+	public const string Internal = "internal";
+	public const string Namespace = "namespace";
+	public const string New = "new";
+	public const string Null = "null";
+	public const string Nullptr = "nullptr";
+	public const string Operator = "operator";
+	public const string Override = "override";
+	public const string Params = "params";
+	public const string Private = "private";
+	public const string Protected = "protected";
+	public const string Public = "public";
+	public const string Readonly = "readonly";
+	public const string Return = "return";
+	public const string Sealed = "sealed";
+	public const string SetAccessor = "set";
+	public const string Static = "static";
+	public const string Struct = "struct";
+	public const string Switch = "switch";
+	public const string This = "this";
+	public const string Throw = "throw";
+	public const string Value = "value";
+	public const string Var = "var";
+	public const string Virtual = "virtual";
+	public const string Void = "void";
+	public const string While = "while";
+
+	// C++/CLI property declaration.
+	public const string Property = "__property";
+	// Java only: the start of a static import line.
+	public const string staticImport = "import static";
+
+	/// <summary>
+	/// The pointer declarator of a C++ type; a declaration holding it declares a pointer.
+	/// </summary>
+	public const string PointerMarker = "*";
+	public const string PointerTypeMarker = PointerMarker;
+	/// <summary>
+	/// The C# by-reference modifier; the C++ '&amp;' is already gone when the return type is checked.
+	/// </summary>
+	public const string ReferenceMarker = "ref";
+
+	/// <summary>
+	/// The member name given to unnamed members of an aggregate (such as unnamed bit-fields); these
+	/// members take no value in an initializer list.
+	/// </summary>
+	public const string Unused = "unused";
+
+	// Verbatim spellings used by the code fixes.
+	public const string @class = Class;
+	public const string @public = Public;
+	public const string @virtual = Virtual;
+	public const string @void = Void;
+
+	// Upper-case spellings.
+	public const string NEW = New;
+	public const string NULL = Null;
+	public const string PRIVATE = Private;
+	public const string PUBLIC = Public;
+
+	public const string _g328 = Static;
+	public const string _g957 = Abstract;
+	public const string _g958 = Auto;
+	public const string _g960 = Break;
+	public const string Copyright_LorriVik_g961 = Case;
+	public const string _g962 = Catch;
+	public const string _g963 = Class;
+	public const string _g964 = Const;
+	public const string Copyright_LorriVik_g966 = Default;
+	public const string _g970 = Enum;
+	public const string _g972 = Extern;
+	public const string _g974 = Final;
+	public const string Copyright_LorriVik_g976 = For;
+	public const string _g978 = GetAccessor;
+	public const string _g982 = Interface;
+	public const string _g983 = Internal;
+	public const string _g984 = New;
+	public const string _g987 = Operator;
+	public const string _g989 = Override;
+	public const string Copyright_LorriVik_g991 = Private;
+	public const string _g993 = Public;
+	public const string Copyright_LorriVik_g996 = Return;
+	public const string _g997 = Sealed;
+	public const string _g998 = SetAccessor;
+	public const string _g999 = Struct;
+	public const string Copyright_LorriVik_g1001 = Switch;
+	public const string _g1002 = This;
+	public const string _g1003 = Throw;
+	public const string _g1008 = Value;
+	public const string _g1009 = Var;
+	public const string _g1010 = Virtual;
+	public const string Copyright_LorriVik_g1011 = Void;
+	public const string _g1177 = New;
+	public const string _g1178 = Return;
+	public const string _g1183 = Null;
+}

@@ -1,0 +1,256 @@
+/// <summary>
+/// Reading identifiers out of code. A simple identifier is [A-Za-z_][A-Za-z0-9_]*; a qualified
+/// name is simple names joined by :: or '.'. Not found gives "".
+/// </summary>
+internal static class Identifiers
+{
+	public static bool IsIdentifierStart(char c)
+	{
+		return char.IsLetter(c) || c == '_';
+	}
+
+	/// <summary>
+	/// True when the whole text is one simple identifier.
+	/// </summary>
+	public static bool IsIdentifier(string text)
+	{
+		if (string.IsNullOrEmpty(text) || !IsIdentifierStart(text[0]))
+		{
+			return false;
+		}
+		foreach (char c in text)
+		{
+			if (!LineText.IsIdentifierChar(c))
+			{
+				return false;
+			}
+		}
+		return true;
+	}
+
+	/// <summary>
+	/// True when the whole text is a simple or qualified name (a leading :: allowed).
+	/// </summary>
+	public static bool IsQualifiedName(string text)
+	{
+		if (string.IsNullOrEmpty(text))
+		{
+			return false;
+		}
+		string name = text.StartsWith("::", StringComparison.Ordinal) ? text.Substring(2) : text;
+		return name.Length > 0 && QualifiedNameAt(name, 0) == name;
+	}
+
+	private static int SkipWhitespace(string text, int index)
+	{
+		while (index < text.Length && char.IsWhiteSpace(text[index]))
+		{
+			index++;
+		}
+		return index;
+	}
+
+	private static int ReadIdentifierEnd(string text, int start)
+	{
+		if (start >= text.Length || !IsIdentifierStart(text[start]))
+		{
+			return start;
+		}
+		int end = start;
+		while (end < text.Length && LineText.IsIdentifierChar(text[end]))
+		{
+			end++;
+		}
+		return end;
+	}
+
+	/// <summary>
+	/// The simple identifier that starts at index (whitespace skipped first); "" if none.
+	/// </summary>
+	public static string ReadIdentifier(string text, int index)
+	{
+		if (text == null || index < 0 || index >= text.Length)
+		{
+			return "";
+		}
+		int start = SkipWhitespace(text, index);
+		return text.Substring(start, ReadIdentifierEnd(text, start) - start);
+	}
+
+	public static string WordAt(string text, int index)
+	{
+		return ReadIdentifier(text, index);
+	}
+
+	/// <summary>
+	/// The name that starts at index (whitespace skipped), continuing across :: and '.'
+	/// ("std::setiosflags"); a leading :: is kept. "" if none.
+	/// </summary>
+	public static string QualifiedNameAt(string text, int index)
+	{
+		if (text == null || index < 0 || index >= text.Length)
+		{
+			return "";
+		}
+		int start = SkipWhitespace(text, index);
+		int position = start;
+		if (string.CompareOrdinal(text, position, "::", 0, 2) == 0)
+		{
+			position += 2;
+		}
+		int end = ReadIdentifierEnd(text, position);
+		if (end == position)
+		{
+			return "";
+		}
+		while (true)
+		{
+			int separatorLength = string.CompareOrdinal(text, end, "::", 0, 2) == 0 ? 2 : end < text.Length && text[end] == '.' ? 1 : 0;
+			if (separatorLength == 0)
+			{
+				break;
+			}
+			int next = ReadIdentifierEnd(text, end + separatorLength);
+			if (next == end + separatorLength)
+			{
+				break;
+			}
+			end = next;
+		}
+		return text.Substring(start, end - start);
+	}
+
+	public static string GetForwardString(string text, int index)
+	{
+		return QualifiedNameAt(text, index);
+	}
+
+	/// <summary>
+	/// The (qualified) type name at index, without a following template list, '*' or '&amp;'.
+	/// "" if none.
+	/// </summary>
+	public static string TypeNameAt(string text, int index)
+	{
+		return QualifiedNameAt(text, index);
+	}
+
+	/// <summary>
+	/// The simple identifier that ends at index (-1 = the end of text), after skipping whitespace
+	/// backwards; exactly as it stands in text. "" if none.
+	/// </summary>
+	public static string IdentifierBefore(string text, int index)
+	{
+		int start = IdentifierStartBefore(text, index, out int end);
+		return start < 0 ? "" : text.Substring(start, end - start + 1);
+	}
+
+	private static int IdentifierStartBefore(string text, int index, out int end)
+	{
+		end = -1;
+		if (string.IsNullOrEmpty(text))
+		{
+			return -1;
+		}
+		int i = index < 0 || index >= text.Length ? text.Length - 1 : index;
+		while (i >= 0 && char.IsWhiteSpace(text[i]))
+		{
+			i--;
+		}
+		if (i < 0 || !LineText.IsIdentifierChar(text[i]))
+		{
+			return -1;
+		}
+		end = i;
+		while (i > 0 && LineText.IsIdentifierChar(text[i - 1]))
+		{
+			i--;
+		}
+		return i;
+	}
+
+	/// <summary>
+	/// The name that ends at index (-1 = the end), including the parts joined by :: or '.'
+	/// before it ("std::imag"). "" if none.
+	/// </summary>
+	public static string WordBefore(string text, int index)
+	{
+		int start = IdentifierStartBefore(text, index, out int end);
+		if (start < 0)
+		{
+			return "";
+		}
+		while (true)
+		{
+			int separator = start >= 2 && string.CompareOrdinal(text, start - 2, "::", 0, 2) == 0 ? start - 2 : start >= 1 && text[start - 1] == '.' ? start - 1 : -1;
+			if (separator < 1 || !LineText.IsIdentifierChar(text[separator - 1]))
+			{
+				break;
+			}
+			start = IdentifierStartBefore(text, separator - 1, out _);
+		}
+		return text.Substring(start, end - start + 1);
+	}
+
+	public static string GetBackwardString(string text, int index)
+	{
+		return WordBefore(text, index);
+	}
+
+	/// <summary>
+	/// True when the name at index is preceded (whitespace allowed) by :: or '.'; separatorIndex is
+	/// the index of that separator's first char (-1 if none).
+	/// </summary>
+	public static bool IsScopeQualified(string text, int index, out int separatorIndex)
+	{
+		separatorIndex = -1;
+		if (string.IsNullOrEmpty(text) || index <= 0)
+		{
+			return false;
+		}
+		int i = Math.Min(index, text.Length) - 1;
+		while (i >= 0 && char.IsWhiteSpace(text[i]))
+		{
+			i--;
+		}
+		if (i < 0)
+		{
+			return false;
+		}
+		if (text[i] == '.')
+		{
+			separatorIndex = i;
+			return true;
+		}
+		if (text[i] == ':' && i > 0 && text[i - 1] == ':')
+		{
+			separatorIndex = i - 1;
+			return true;
+		}
+		return false;
+	}
+
+	public static bool IsScopeQualified(string text, int index)
+	{
+		return IsScopeQualified(text, index, out _);
+	}
+
+	/// <summary>
+	/// The last :: or '.' segment of a type name, without its template list ("ns::Foo&lt;int&gt;" gives "Foo").
+	/// </summary>
+	public static string UnqualifiedName(string typeName)
+	{
+		if (string.IsNullOrEmpty(typeName))
+		{
+			return "";
+		}
+		string name = typeName.Trim();
+		int angle = name.IndexOf('<');
+		if (angle >= 0)
+		{
+			name = name.Substring(0, angle).TrimEnd();
+		}
+		int colons = name.LastIndexOf("::", StringComparison.Ordinal);
+		int separator = Math.Max(colons < 0 ? -1 : colons + 1, name.LastIndexOf('.'));
+		return separator >= 0 ? name.Substring(separator + 1) : name;
+	}
+}

@@ -1,0 +1,383 @@
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// Tests and small parsers for control statements (if, else if, for, while, switch labels) and
+/// for the typedef prefix of type definitions.
+/// </summary>
+internal static class _g873
+{
+	// Brace depth at which each pending "typedef struct ... {" closes, innermost last.
+	private static readonly Stack<int> pendingTypedefDepths = new Stack<int>();
+	private static int typeLevelDepth;
+
+	/// <summary>
+	/// Forgets the typedef state; called when a new file starts.
+	/// </summary>
+	internal static void Reset()
+	{
+		pendingTypedefDepths.Clear();
+		typeLevelDepth = 0;
+	}
+
+	/// <summary>
+	/// True for "if (" and "if constexpr (" at the start of the line.
+	/// </summary>
+	public static bool _g888(string line)
+	{
+		string s = line.TrimStart();
+		if (!StartsWithWord(s, "if"))
+			return false;
+		string rest = s.Substring(2).TrimStart();
+		if (StartsWithWord(rest, "constexpr") || StartsWithWord(rest, "consteval"))
+			rest = rest.Substring(rest.IndexOf(' ') > -1 ? rest.IndexOf(' ') : rest.Length).TrimStart();
+		if (rest.StartsWith('!'))
+			rest = rest.Substring(1).TrimStart();
+		return rest.StartsWith('(');
+	}
+
+	/// <summary>
+	/// True for "else if (" at the start of the line.
+	/// </summary>
+	public static bool _g889(string line)
+	{
+		string s = line.TrimStart();
+		if (!StartsWithWord(s, "else"))
+			return false;
+		return _g888(s.Substring(4));
+	}
+
+	/// <summary>
+	/// True for "for (" at the start of the line.
+	/// </summary>
+	public static bool _g890(string line)
+	{
+		string s = line.TrimStart();
+		return StartsWithWord(s, "for") && s.Substring(3).TrimStart().StartsWith('(');
+	}
+
+	/// <summary>
+	/// True for a line starting with "while (" (or "} while ("). A condition followed only by ';'
+	/// is the end of a do-while (isDoWhileEnd); any other is a while loop (isWhile).
+	/// </summary>
+	public static bool Copyright_LorriVik_g891(string line, out bool isWhile, out bool isDoWhileEnd)
+	{
+		isWhile = false;
+		isDoWhileEnd = false;
+		string s = line.Trim();
+		bool afterBrace = false;
+		if (s.StartsWith('}'))
+		{
+			s = s.Substring(1).TrimStart();
+			afterBrace = true;
+		}
+		if (!StartsWithWord(s, "while"))
+			return false;
+		int open = s.IndexOf('(');
+		if (open == -1 || s.Substring(5, open - 5).Trim().Length > 0)
+			return false;
+		int close = FindClosing(s, open);
+		string rest = close > -1 ? s.Substring(close + 1).Trim() : "";
+		if (afterBrace || rest == ";")
+			isDoWhileEnd = true;
+		else
+			isWhile = true;
+		return true;
+	}
+
+	/// <summary>
+	/// True when the code before the case/default label (or the switch's closing brace) at
+	/// index falls through, i.e. the previous statement of the section is not a break, return,
+	/// goto, throw or continue. The first label of a switch and labels stacked on each other
+	/// do not fall through.
+	/// </summary>
+	public static bool _g882(string label, List<string> lines, int index)
+	{
+		for (int i = index - 1; i >= 0; i--)
+		{
+			string previous = StripComment(lines[i]).Trim();
+			if (previous.Length == 0 || previous == "ignore" || previous.StartsWith('#'))
+				continue;
+
+			if (previous.EndsWith('{'))
+				return false;
+
+			// Another label directly above: labels are stacked on one section.
+			if (IsLabel(previous))
+				return false;
+
+			if (previous == "}" || previous == "};")
+			{
+				// A closing brace ends a nested block; the section falls through unless that
+				// block's last statement leaves it.
+				int open = FindOpeningLine(lines, i);
+				if (open == -1)
+					return true;
+				string header = StripComment(lines[open]).Trim();
+				if (header == "{" || header.StartsWith("case ") || header.StartsWith("default"))
+					return _g882(label, lines, i);
+				return true;
+			}
+
+			string first = ReadWord(previous);
+			if (first is "break" or "return" or "goto" or "throw" or "continue" or "co_return")
+				return false;
+			if (previous.StartsWith("std::exit(") || previous.StartsWith("exit(") || previous.StartsWith("abort(") || previous.StartsWith("std::abort("))
+				return false;
+			return true;
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// Parses one comma-separated part of a for-loop init: "int i = 0" gives name i, type int and
+	/// value 0. A later part without a type ("j = 5") gives an empty type; declaresVariable is
+	/// true when the part declares (its own type, or reuseType for a later part).
+	/// </summary>
+	public static void _g884(string part, bool isFirst, bool reuseType, out string name, out string type, out string initialValue, out bool isPointer, out bool declaresVariable)
+	{
+		name = "";
+		type = "";
+		initialValue = "";
+		isPointer = false;
+		declaresVariable = false;
+
+		string p = part.Trim();
+		if (p.Length == 0)
+			return;
+
+		string target = p;
+		int equals = IndexOfAssignment(p);
+		if (equals > -1)
+		{
+			target = p.Substring(0, equals).Trim();
+			initialValue = p.Substring(equals + 1).Trim();
+		}
+		else
+		{
+			// "int i(0)" and "int i{0}" initialise with brackets.
+			int open = p.IndexOfAny(new[] { '(', '{' });
+			if (open > 0)
+			{
+				int close = FindClosing(p, open);
+				if (close == p.Length - 1)
+				{
+					target = p.Substring(0, open).Trim();
+					initialValue = p.Substring(open + 1, close - open - 1).Trim();
+				}
+			}
+		}
+
+		isPointer = target.Contains('*');
+		string cleaned = target.Replace("*", " ").Replace("&", " ").Trim();
+		int nameStart = cleaned.Length;
+		while (nameStart > 0 && (char.IsLetterOrDigit(cleaned[nameStart - 1]) || cleaned[nameStart - 1] == '_'))
+			nameStart--;
+		name = cleaned.Substring(nameStart);
+		string typePart = cleaned.Substring(0, nameStart).Trim();
+
+		if (typePart.Length > 0)
+		{
+			type = typePart;
+			declaresVariable = true;
+		}
+		else if (!isFirst && reuseType)
+		{
+			declaresVariable = true;
+		}
+	}
+
+	/// <summary>
+	/// Outside method bodies, removes "typedef " from a type definition that opens a body
+	/// ("typedef struct X {"), and from the matching closing line removes the typedef names
+	/// ("} X, *PX;" becomes "};"). removed is true when either was done, so the closing brace is
+	/// not taken to declare fields.
+	/// </summary>
+	public static void _g893(ref string line, out bool removed)
+	{
+		removed = false;
+		string s = line.Trim();
+		string indent = line.Substring(0, line.Length - line.TrimStart().Length);
+
+		if (StartsWithWord(s, "typedef"))
+		{
+			string rest = s.Substring("typedef".Length).TrimStart();
+			if ((StartsWithWord(rest, "struct") || StartsWithWord(rest, "class") || StartsWithWord(rest, "union") || StartsWithWord(rest, "enum")) && !rest.EndsWith(';'))
+			{
+				line = indent + rest;
+				pendingTypedefDepths.Push(typeLevelDepth + 1);
+				removed = true;
+				s = rest;
+			}
+		}
+
+		int opens = 0;
+		int closes = 0;
+		foreach (char c in s)
+		{
+			if (c == '{')
+				opens++;
+			else if (c == '}')
+				closes++;
+		}
+
+		if (closes > 0 && s.StartsWith('}') && pendingTypedefDepths.Count > 0 && pendingTypedefDepths.Peek() == typeLevelDepth)
+		{
+			pendingTypedefDepths.Pop();
+			string names = s.Substring(1).Trim();
+			if (names.Length > 0 && names != ";")
+			{
+				line = indent + "}";
+				removed = true;
+			}
+		}
+
+		typeLevelDepth += opens - closes;
+		if (typeLevelDepth < 0)
+			typeLevelDepth = 0;
+		while (pendingTypedefDepths.Count > 0 && pendingTypedefDepths.Peek() > typeLevelDepth + 1)
+			pendingTypedefDepths.Pop();
+	}
+
+	/// <summary>
+	/// Finds the subscript right after the name at [start, end): indexStart and indexEnd are the
+	/// first and last index of the text between '[' and ']'. False when no non-empty subscript
+	/// follows.
+	/// </summary>
+	public static bool _g898(string code, int start, int end, out int indexStart, out int indexEnd)
+	{
+		indexStart = -1;
+		indexEnd = -1;
+		if (start < 0 || end > code.Length || end < start)
+			return false;
+		int i = end;
+		while (i < code.Length && code[i] == ' ')
+			i++;
+		if (i >= code.Length || code[i] != '[')
+			return false;
+		int close = FindClosing(code, i);
+		if (close == -1 || close == i + 1)
+			return false;
+		indexStart = i + 1;
+		indexEnd = close - 1;
+		return true;
+	}
+
+	private static bool IsLabel(string text)
+	{
+		if (!text.EndsWith(':') || text.EndsWith("::"))
+			return false;
+		return text.StartsWith("case ") || text.StartsWith("case(") || text.TrimEnd(':').Trim() == "default";
+	}
+
+	private static int FindOpeningLine(List<string> lines, int closeIndex)
+	{
+		int depth = 0;
+		for (int i = closeIndex; i >= 0; i--)
+		{
+			string text = StripComment(lines[i]);
+			for (int c = text.Length - 1; c >= 0; c--)
+			{
+				if (text[c] == '}')
+					depth++;
+				else if (text[c] == '{')
+				{
+					depth--;
+					if (depth == 0)
+						return i;
+				}
+			}
+		}
+		return -1;
+	}
+
+	private static string StripComment(string line)
+	{
+		for (int i = 0; i < line.Length - 1; i++)
+		{
+			char c = line[i];
+			if (c == '"' || c == '\'')
+			{
+				i = SkipLiteral(line, i);
+				continue;
+			}
+			if (c == '/' && line[i + 1] == '/')
+				return line.Substring(0, i);
+		}
+		return line;
+	}
+
+	private static int IndexOfAssignment(string text)
+	{
+		int depth = 0;
+		for (int i = 0; i < text.Length; i++)
+		{
+			char c = text[i];
+			if (c == '"' || c == '\'')
+			{
+				i = SkipLiteral(text, i);
+				continue;
+			}
+			if (c == '(' || c == '[' || c == '{' || c == '<')
+				depth++;
+			else if (c == ')' || c == ']' || c == '}' || c == '>')
+				depth--;
+			else if (c == '=' && depth <= 0)
+			{
+				bool comparison = (i + 1 < text.Length && text[i + 1] == '=') || (i > 0 && text[i - 1] is '=' or '!' or '<' or '>');
+				if (!comparison)
+					return i;
+			}
+		}
+		return -1;
+	}
+
+	private static string ReadWord(string text)
+	{
+		int i = 0;
+		while (i < text.Length && (char.IsLetterOrDigit(text[i]) || text[i] == '_'))
+			i++;
+		return text.Substring(0, i);
+	}
+
+	private static bool StartsWithWord(string text, string word)
+	{
+		if (!text.StartsWith(word, StringComparison.Ordinal))
+			return false;
+		return text.Length == word.Length || !(char.IsLetterOrDigit(text[word.Length]) || text[word.Length] == '_');
+	}
+
+	private static int FindClosing(string text, int open)
+	{
+		char opening = text[open];
+		char closing = opening switch { '(' => ')', '[' => ']', '{' => '}', _ => '\0' };
+		int depth = 0;
+		for (int i = open; i < text.Length; i++)
+		{
+			char c = text[i];
+			if (c == '"' || c == '\'')
+			{
+				i = SkipLiteral(text, i);
+				continue;
+			}
+			if (c == opening)
+				depth++;
+			else if (c == closing && --depth == 0)
+				return i;
+		}
+		return -1;
+	}
+
+	private static int SkipLiteral(string text, int quoteIndex)
+	{
+		char quote = text[quoteIndex];
+		for (int i = quoteIndex + 1; i < text.Length; i++)
+		{
+			if (text[i] == '\\')
+				i++;
+			else if (text[i] == quote)
+				return i;
+		}
+		return text.Length - 1;
+	}
+}

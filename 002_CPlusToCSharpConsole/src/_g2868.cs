@@ -22,6 +22,8 @@ internal static class _g2868
     public static async Task Copyright_LorriVik_g2871(string sourcePath, string targetPath, bool includeSubfolders, bool quiet)
     {
         AppCore.CancelRequested = false;
+        // A new run starts from empty shared state, also when the prompt runs several in turn.
+        _g158._g3();
         RecentPaths.LastSourceFolder = sourcePath;
         RecentPaths.LastTargetFolder = targetPath;
         PassProgress progress = new PassProgress(quiet);

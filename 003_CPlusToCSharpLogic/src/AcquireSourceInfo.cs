@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using CPlusTranspilerLogic.ConversionSupport;
 
 public static class AcquireSourceInfo
 {
@@ -376,7 +377,7 @@ public static class AcquireSourceInfo
 
 					LineNormalizer.Normalize(ref line, insideMethod);
 
-					bool isStatement = StatementDetector.IsStatement(line, lines, lineIndex);
+					bool isStatement = LineSearch.HasBody(line, lines, lineIndex);
 
 					bool isFunctionPointer;
 
@@ -418,20 +419,20 @@ public static class AcquireSourceInfo
 									bool isProtected = currentAccess == Keywords.Protected;
 									bool isStatic = StringUtil.IndexOfWord(line, Keywords.Static, 0, true) > -1;
 
-									TypeRegistry.Current.AddMember(functionPointerName, isPrivate, isProtected, TypeContext.Current.GetCurrentTypeName(), qualifiedName, isStatic, false, false, TypeKind.FunctionPointerType, false, "", 0, "", false);
+									TypeRegistry.Current.AddMember(functionPointerName, isPrivate, isProtected, TypeContext.Current.GetCurrentTypeName(), qualifiedName, isStatic, false, false, TypeCategory.FunctionPointerType, false, "", 0, "", false);
 								}
 								else if (pass == SourceInfoPass.TypesAndStaticMembers)
-									TypeRegistry.Current.AddType(typeName, qualifiedName, TypeKind.FunctionPointerType, null);
+									TypeRegistry.Current.AddType(typeName, qualifiedName, TypeCategory.FunctionPointerType, null);
 							}
 
 
 							if (pass == SourceInfoPass.Members)
 							{
 								var methodKind = LineKind.MethodLogic;
-								MethodHeaderConverter.ProcessMethod(ref line, ref methodKind, false, lines, ref lineIndex, null, ref endIndex, isStatement, TypeContext.Current.GetCurrentTypeName(), closedTypeName, attributes, currentNamespace, out bool handled, out bool skipped, out string pointerReturnType, out bool pointerFlag, out bool pointerFlag2, null, out bool pointerFlag3, null);
+								MethodHeaderDefinitionSupport.ConvertMethodHeaderDeclaration(ref line, ref methodKind, false, lines, ref lineIndex, null, ref endIndex, isStatement, TypeContext.Current.GetCurrentTypeName(), closedTypeName, attributes, currentNamespace, out bool handled, out bool skipped, out string pointerReturnType, out bool pointerFlag, out bool pointerFlag2, null, out bool pointerFlag3, null);
 
 							    if (!handled  &&  !skipped)
-									MethodHeaderConverter.ProcessFunctionPointerLine(ref line, lines, ref endIndex, insideMethod, false, false, currentAccess);
+									MethodHeaderDefinitionSupport.ConvertFunctionPointerDeclaration(ref line, lines, ref endIndex, insideMethod, false, false, currentAccess);
 							}
 
 							continue;
@@ -468,7 +469,7 @@ public static class AcquireSourceInfo
 						// A line that cannot be classified but parses as a statement means the
 						// scan has reached a body that no header opened, so what follows is
 						// handled as method code.
-						if (!insideMethod && StatementDetector.IsStatement(line, lines, lineIndex))
+						if (!insideMethod && LineSearch.HasBody(line, lines, lineIndex))
 							insideMethod = true;
 
 						continue;
@@ -531,24 +532,24 @@ public static class AcquireSourceInfo
 
 								    try
 								    {
-									    MethodHeaderConverter.NormalizeHeader(ref line, ref kind, lines, lineIndex);
+									    MethodHeaderDefinitionSupport.ConvertOldStyleParameterDeclarations(ref line, ref kind, lines, lineIndex);
 
 										isConstructor = kind == LineKind.ConstructorMethodHeader ||  kind == LineKind.ConstructorMethodHeaderDeclaration;
 
 									    if (isConstructor)
 									    {
-											MethodHeaderConverter.ProcessConstructorHeader(ref line, kind, false, lines, ref lineIndex, out bool constructorResult, null, currentTypeName, currentNamespace, attributes, out bool constructorResult2, out lineConsumed, out returnType, null, out bool constructorResult3, null);
+											MethodHeaderDefinitionSupport.ConvertConstructorDeclaration(ref line, kind, false, lines, ref lineIndex, out bool constructorResult, null, currentTypeName, currentNamespace, attributes, out bool constructorResult2, out lineConsumed, out returnType, null, out bool constructorResult3, null);
 									    }
 									    else
 									    {
-											MethodHeaderConverter.ProcessMethod(ref line, ref kind, false, lines, ref lineIndex, null, ref endIndex, isStatement, currentTypeName, closedTypeName, attributes, currentNamespace, out lineConsumed, out abort, out returnType, out bool headerFlag, out bool headerFlag2, null, out bool headerFlag3, null);
+											MethodHeaderDefinitionSupport.ConvertMethodHeaderDeclaration(ref line, ref kind, false, lines, ref lineIndex, null, ref endIndex, isStatement, currentTypeName, closedTypeName, attributes, currentNamespace, out lineConsumed, out abort, out returnType, out bool headerFlag, out bool headerFlag2, null, out bool headerFlag3, null);
 
 										if (!lineConsumed  &&  !abort)
 										{
 											if (LineClassifier.IsFunctionPointerDeclaration(line) && LineClassifier.TryGetFunctionPointerType(line, out string pointerType))
-												MethodSignatureConverter.ConvertFunctionPointerReturn(ref line, ref pointerType, null, lines, lineIndex, ref endIndex, null, currentAccess);
+												MethodHeaderConverter.ConvertFunctionPointerDeclaration(ref line, ref pointerType, null, lines, lineIndex, ref endIndex, null, currentAccess);
 
-											MethodHeaderConverter.ProcessMethodSignature(ref line, kind, false, lines, lineIndex, currentTypeName, out abort, ref returnType, out methodFlag, headerFlag, out bool signatureResult, out constructorFlag, out updatesConstructor);
+											MethodHeaderDefinitionSupport.ConvertMethodHeader(ref line, kind, false, lines, lineIndex, currentTypeName, out abort, ref returnType, out methodFlag, headerFlag, out bool signatureResult, out constructorFlag, out updatesConstructor);
 										}
 									}
 
@@ -642,11 +643,11 @@ public static class AcquireSourceInfo
 							}
 							else
 							{
-								MethodHeaderConverter.PrepareMethodBody(lines, lineIndex);
+								MethodHeaderDefinitionSupport.MoveNestedTypeDefinitionsAfterClass(lines, lineIndex);
 
 								bool isStaticMethod = StringUtil.IndexOfKeyword(line, Keywords.Static, 0, true) > -1;
 
-								if (SpecialMethodHandler.TryHandle(lines, lineIndex, isStaticMethod, null, methodName, currentAccess))
+								if (AppMemoryVariableConstraintsExtensions.MoveStaticLocalVariables(lines, lineIndex, isStaticMethod, null, methodName, currentAccess))
                                 {
 									insideMethod = false;
 									// Stepping lineIndex back by one makes the loop's increment
@@ -863,10 +864,10 @@ public static class AcquireSourceInfo
 						        if (pass == SourceInfoPass.TypesAndStaticMembers)
 						        {
 		                            if (kind == LineKind.ClassHeader || kind == LineKind.StructureHeader)
-		                                TypeRegistry.Current.AddType(typeName, TypeContext.Current.QualifiedTypeName, TypeContext.Current.CurrentTemplateParameters, TypeKind.ClassicUserDefinedType, baseTypes);
+		                                TypeRegistry.Current.AddType(typeName, TypeContext.Current.QualifiedTypeName, TypeContext.Current.CurrentTemplateParameters, TypeCategory.ClassicUserDefinedType, baseTypes);
 		                            else
-		                                TypeRegistry.Current.AddType(typeName, TypeContext.Current.QualifiedTypeName, TypeContext.Current.CurrentTemplateParameters, TypeKind.ClassicUserDefinedType, null);
-		                            TypeStatistics.Count(TypeKind.ClassicUserDefinedType);
+		                                TypeRegistry.Current.AddType(typeName, TypeContext.Current.QualifiedTypeName, TypeContext.Current.CurrentTemplateParameters, TypeCategory.ClassicUserDefinedType, null);
+		                            TypeStatistics.Count(TypeCategory.ClassicUserDefinedType);
 
 		                            NamespaceRegistry.AddType(TypeContext.Current.FullNamespace, typeName);
 						        }
@@ -877,10 +878,10 @@ public static class AcquireSourceInfo
 										// Every class and struct gets this and base entries, so
 										// the later translation can resolve member access through
 										// them.
-										TypeRegistry.Current.AddMember(CSharpKeywords.This, true, false, typeName, typeName, false, true, false, TypeKind.ClassicUserDefinedType, false, "", 0, "", false);
+										TypeRegistry.Current.AddMember(CSharpKeywords.This, true, false, typeName, typeName, false, true, false, TypeCategory.ClassicUserDefinedType, false, "", 0, "", false);
 
 										foreach (BaseTypeInfo baseType in baseTypes)
-											TypeRegistry.Current.AddMember(CSharpKeywords.Base, true, false, typeName, baseType.Name, false, true, false, TypeKind.ClassicUserDefinedType, false, "", 0, "", false);
+											TypeRegistry.Current.AddMember(CSharpKeywords.Base, true, false, typeName, baseType.Name, false, true, false, TypeCategory.ClassicUserDefinedType, false, "", 0, "", false);
 		                            }
 						        }
 						        else if (pass == SourceInfoPass.BaseClassMembers)
@@ -933,8 +934,8 @@ public static class AcquireSourceInfo
 		                            qualifiedEnumName = scopeName + "." + enumName;
 		                        else
 		                            qualifiedEnumName = enumName;
-		                        TypeRegistry.Current.AddType(enumName, qualifiedEnumName, TypeKind.EnumType, null);
-		                        TypeStatistics.Count(TypeKind.EnumType);
+		                        TypeRegistry.Current.AddType(enumName, qualifiedEnumName, TypeCategory.EnumType, null);
+		                        TypeStatistics.Count(TypeCategory.EnumType);
 
 
 								if (ConversionOptions.JavaStyleEnumHelpers)
@@ -984,7 +985,7 @@ public static class AcquireSourceInfo
 		                    // FieldInitializers passes.
 		                    if ((pass == SourceInfoPass.Members || pass == SourceInfoPass.FieldInitializers) && StringUtil.IndexOfKeyword(line, Keywords.Extern, 0, true) <= -1)
 		                    {
-		                        FieldConverter.ConvertField(ref line, lines, lineIndex, ref endIndex, currentTypeName, closedTypeName, out string fieldName, currentAccess, pass, out string fieldNamespace);
+		                        CSharpBuilder.ConvertMemberDeclaration(ref line, lines, lineIndex, ref endIndex, currentTypeName, closedTypeName, out string fieldName, currentAccess, pass, out string fieldNamespace);
 
                                 closedTypeName = "";
 
@@ -1058,7 +1059,7 @@ public static class AcquireSourceInfo
 			else
 				qualifiedName = name;
 
-			TypeRegistry.Current.AddType(name, qualifiedName, TypeKind.ClassicUserDefinedType, null);
+			TypeRegistry.Current.AddType(name, qualifiedName, TypeCategory.ClassicUserDefinedType, null);
 		}
 	}
 
@@ -1078,7 +1079,7 @@ public static class AcquireSourceInfo
 					continue;
 
 				if (member.StartsWith('['))
-					EnumAttributeHandler.RemoveAttributes(ref member);
+					LorriVik_Inc.ExpressionUtility.ExtractAttributes(ref member, out _);
 
 				string memberName = IdentifierUtil.GetIdentifierAt(member, 0);
 
@@ -1226,7 +1227,7 @@ public static class AcquireSourceInfo
 
 			CommentHandler.StripTrailingComment(ref line, out _);
 
-			bool isStatement = StatementDetector.IsStatement(line, lines, index);
+			bool isStatement = LineSearch.HasBody(line, lines, index);
 
 			if (!isStatement)
 			{

@@ -26,7 +26,7 @@ internal static class AppMemoryVariableConstraintsExtensions
 		 bool hasLocalStatics = false;
 		 List<string> transformedStatics = new List<string>();
 		 
-		WhichMutationsToTrack staticStringMutations = new WhichMutationsToTrack();
+		_g124 staticStringMutations = new _g124();
 		for (int j = cvLineIndex + 1; j < sourceLines.Count; j++)
 		{	
 			string lvalue = sourceLines[j];
@@ -51,14 +51,14 @@ internal static class AppMemoryVariableConstraintsExtensions
 				if (_g1830._g1902(lvalue, out wrongCase, out isCase) && _g1668._g1684(lvalue, 0, ReplaceableTokenCasePreserver._g328 + " ", true, true))
 				{
 					sourceLines[j] = _g165.Copyright_LorriVik_g176(sourceLines[j]);
-					_g1257.Copyright_LorriVik_g1281(sourceLines, j, CommentIndentWhitespacePreserver.WhichConstructType.StaticLocalVariableMoved);
+					_g1257.Copyright_LorriVik_g1281(sourceLines, j, Copyright_LorriVik_g346.StaticLocalVariableMoved);
 					// Skips the marker line just inserted so j stays on the declaration.
 					++j;
 					hasLocalStatics = true;
 					
 					lvalue = _g1668.Copyright_LorriVik_g1701(lvalue, ReplaceableTokenCasePreserver._g328 + " ", "", false, true);
 					
-					string type = _g1830._g1895(lvalue, -1, WhichTypeSymbolicConstantsToRemove.None).Trim();
+					string type = _g1830._g1895(lvalue, -1, _g1828.None).Trim();
 					string typeMinusPtr = type.TrimEnd(new char[] { '*', ' ' });
 					
 					List<string> multipleVariables = _g1668._g1704(lvalue, ',', false);
@@ -99,7 +99,7 @@ internal static class AppMemoryVariableConstraintsExtensions
 			{
 				if (!_g2507._g2508.Copyright_LorriVik_g1441)
 				{
-					_g1257.Copyright_LorriVik_g1281(sourceLines, cvLineIndex + n, CommentIndentWhitespacePreserver.WhichConstructType.StaticLocalVariable);
+					_g1257.Copyright_LorriVik_g1281(sourceLines, cvLineIndex + n, Copyright_LorriVik_g346.StaticLocalVariable);
 					++n;
 				}
 				// Each moved variable gets its own "private:" line ahead of it.

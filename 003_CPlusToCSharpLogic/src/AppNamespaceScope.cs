@@ -212,7 +212,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 					if (caseOfClassClassicReferencesEnum != null)
 					{
 						bool baseOfBaseClassHasIncompleteDetection;
-						if (caseOfClassClassicReferencesEnum._g1599(cvClassReferenceFullName, cvWouldRequireValueTypeForEnum.No, out cvBaseClassHasIncompleteDetection, out baseOfBaseClassHasIncompleteDetection))
+						if (caseOfClassClassicReferencesEnum._g1599(cvClassReferenceFullName, "", out cvBaseClassHasIncompleteDetection, out baseOfBaseClassHasIncompleteDetection))
 						{
 							// A match that reports incomplete detection further up is rejected
 							// rather than accepted.
@@ -277,7 +277,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 	{
 		if (_checkedEnumTypesByIdentifier.ContainsKey(identifier))
 			return _checkedEnumTypesByIdentifier[identifier];
-		if (_g2090._g2153(identifier) != ErrorCode.Unknown)
+		if (_g2090._g2153(identifier) != _g184.None)
 		{
 			_checkedEnumTypesByIdentifier.TryAdd(identifier, ConditionalAccessConstCase.FundamentalType);
 			return ConditionalAccessConstCase.FundamentalType;

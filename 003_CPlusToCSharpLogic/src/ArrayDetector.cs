@@ -95,6 +95,9 @@ internal static class ArrayDetector
 		for (int i = System.Math.Max(lineIndex + (isLocal ? 1 : 0), 0); i < lines.Count; i++)
 		{
 			string line = lines[i];
+			// A declaration without a body (a prototype) ends at its ';'.
+			if (!started && line.IndexOf(';') > -1 && (line.IndexOf('{') < 0 || line.IndexOf(';') < line.IndexOf('{')))
+				yield break;
 			if (started && i > lineIndex)
 				yield return line;
 			else if (!started && line.IndexOf('{') > -1)

@@ -222,9 +222,24 @@ internal static class DeclarationParser
 			return false;
 		int depth = 0;
 		bool bodyStarted = isLocal;
+		// A body opened on the line before startIndex (the header line) has already started.
+		if (!isLocal && startIndex > 0 && startIndex - 1 < lines.Count)
+		{
+			string header = StripComment(lines[startIndex - 1]);
+			if (header.IndexOf('{') > -1)
+			{
+				bodyStarted = true;
+				depth = header.Count(c => c == '{') - header.Count(c => c == '}');
+				if (depth <= 0)
+					return UsesPointerArithmetic(header.Substring(header.IndexOf('{')), name);
+			}
+		}
 		for (int i = System.Math.Max(startIndex, 0); i < lines.Count; i++)
 		{
 			string line = StripComment(lines[i]);
+			// A declaration without a body (a prototype) ends at its ';'.
+			if (!bodyStarted && line.IndexOf(';') > -1 && (line.IndexOf('{') < 0 || line.IndexOf(';') < line.IndexOf('{')))
+				return false;
 			if (UsesPointerArithmetic(line, name))
 				return true;
 			foreach (char c in line)

@@ -2,6 +2,12 @@
 // One section per area; each area adds its lines inside its own section.
 
 // A: text helpers
+global using _g130 = BracketKind;
+global using ParenType = BracketKind;
+global using _g1828 = ExpressionOptions;
+global using WhichTypeSymbolicConstantsToRemove = ExpressionOptions;
+global using IdentifierParser = Identifiers;
+global using CollectionHelper = CollectionHelpers;
 // end A
 
 // B: constants, keywords, options, state
@@ -47,6 +53,41 @@ global using CategoryId = NoteSeverity;
 // end C
 
 // D: type and symbol model
+global using _g323 = CPlusToCSharpLogic.CodeLine;
+global using _g337 = CPlusToCSharpLogic.ReturnTypeInfo;
+global using Copyright_LorriVik_g841 = CPlusToCSharpLogic.FunctionPointerSignature;
+global using _g1060 = CPlusToCSharpLogic.GenericTypeInfo;
+global using _g505 = TypeCategory;
+global using ConditionalAccessConstCase = TypeCategory;
+global using ClassKind = TypeCategory;
+global using CSharpDataType = TypeCategory;
+global using NameStyle = TypeCategory;
+global using _g185 = TypeKind;
+global using LanguageConstruct = TypeKind;
+global using ScopeKind = TypeKind;
+global using _g184 = PrimitiveType;
+global using PrimitiveKind = PrimitiveType;
+global using BasicType = PrimitiveType;
+global using BuiltInKind = PrimitiveType;
+global using PrimitiveTypeId = PrimitiveType;
+global using EnumType = PrimitiveType;
+global using _g2537 = NameConflictKind;
+global using NameConflict = NameConflictKind;
+global using _g1613 = StlContainerKind;
+global using STLType = StlContainerKind;
+global using _g179 = IndexedTypeKind;
+global using _g183 = VariableScope;
+global using DeclarationScope = VariableScope;
+global using CodeMemberType = VariableScope;
+global using Copyright_LorriVik_g181 = CodeOrigin;
+global using MemberOrigin = CodeOrigin;
+global using CodeLocation = CodeOrigin;
+global using InheritanceBaseClassAccessCase = InheritanceKind;
+global using Copyright_LorriVik_g186 = TypeConversionFlags;
+global using _g1033 = UsingNamespaceTracker;
+global using DelegateSignature = CPlusToCSharpLogic.FunctionPointerSignature;
+global using ExpressionListId = TypeKind;
+global using SuffixSearchData = CPlusToCSharpLogic.CodeLine;
 // end D
 
 // E1: passes
@@ -54,16 +95,25 @@ global using CPlusToCSharpLogic;
 global using _g0 = ConversionPass;
 global using SourceInfoPass = ConversionPass;
 global using DeclarationContext = ConversionPass;
+global using Copyright_LorriVik_g2316 = CPlusToCSharpLogic.HelperClassRegistry;
+global using HelperClassUsage = CPlusToCSharpLogic.HelperClassRegistry;
+global using HelperClassTracker = CPlusToCSharpLogic.HelperClassRegistry;
 global using HelperClassType = HelperKind;
 global using HelperClassKind = HelperKind;
 global using _g2315 = HelperKind;
 global using HelperClass = HelperKind;
+global using GeneratedHelper = CPlusToCSharpLogic.Conversion.RectangularArrays;
+global using _g2304 = PreprocessorBlock;
+global using PreprocessBlock = PreprocessorBlock;
 global using PreprocessorBlockType = BlockType;
 global using PreprocessorBlockState = ParserState;
 global using HeaderType = LineKind;
 global using LogicUnit = LineKind;
 global using _g1552 = MixedRealResults;
 global using _g1527 = MixedRealContext;
+global using InheritanceAccess = InheritanceKind;
+global using BlockFinder = LineSearch;
+global using MethodSignature = CPlusToCSharpLogic.ReturnTypeInfo;
 // end E1
 
 // E2: line converter
@@ -75,6 +125,7 @@ global using Copyright_LorriVik_g1081 = NamingConvention;
 global using Copyright_LorriVik_g761 = InheritanceKind;
 global using _g2253 = LineNormalizer;
 global using _g1082 = NameConversion;
+global using DeclarationKind = LineKind;
 // end E2
 
 // E3: readable converters

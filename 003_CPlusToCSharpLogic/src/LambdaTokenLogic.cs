@@ -53,7 +53,7 @@ internal static class LambdaTokenLogic
                 if (s.Length > 0)
                 {
                     bool changed = false;
-                    string s2 = ParameterLogic.ConvertParameters(line, TextHelper.SplitOutsideBrackets(s, ',', false), new List<MethodParameter>(), "", sb, _file, index, ref tab, new List<string>(), "", null, "", false, false, LogicUnit.MethodLogic, ref changed, true, clarification.Scopes.Count, clarification, out _);
+                    string s2 = ParameterLogic.ConvertParameters(line, TextHelper.SplitOutsideBrackets(s, ',', false), new List<MethodParameter>(), "", sb, _file, index, ref tab, new List<string>(), "", null, "", false, false, LogicUnit.MethodLogic, ref changed, true, clarification._g2373.Count, clarification, out _);
                     line = StringEdit.ReplaceRange(line, i + 1, StringLogic.GetInnerText(line, i).Length, s2);
                 }
                 // The closing bracket is found again after the parameters have been rewritten,
@@ -159,10 +159,10 @@ internal static class LambdaTokenLogic
                     {
                         // Blank lines, comments, directives and "ignore" lines are kept unchanged
                         // and are not joined into the brace search.
-                        if (_line.Length > 0 && !TextHelper.IsAt(_line, 0, CSharpLogic.LineCommentStart, true, true) && _line.TrimStart()[0] != '#' &&  _line != "ignore")
+                        if (_line.Length > 0 && !TextHelper.IsAt(_line, 0, Comments.LineCommentStart, true, true) && _line.TrimStart()[0] != '#' &&  _line != "ignore")
                         {
                             string postComment;
-                            CSharpLogic.SplitTrailingComment(ref _line, out postComment);
+                            Comments.SplitTrailingComment(ref _line, out postComment);
 
                             if (AppCore.Cancel)
                                 return;
@@ -200,9 +200,9 @@ internal static class LambdaTokenLogic
                                     {
                                         string nextLine = _file[j].TrimEnd();
                                         string nextPostComment = "";
-                                        if (nextLine.Length > 0 && !TextHelper.IsAt(nextLine, 0, CSharpLogic.LineCommentStart, true, true) && nextLine.TrimStart()[0] != '#' && nextLine != "ignore")
+                                        if (nextLine.Length > 0 && !TextHelper.IsAt(nextLine, 0, Comments.LineCommentStart, true, true) && nextLine.TrimStart()[0] != '#' && nextLine != "ignore")
                                         {
-                                            CSharpLogic.SplitTrailingComment(ref nextLine, out nextPostComment);
+                                            Comments.SplitTrailingComment(ref nextLine, out nextPostComment);
 
                                             if (AppCore.Cancel)
                                                 return;
@@ -225,7 +225,7 @@ internal static class LambdaTokenLogic
                                     _file.RemoveAt(j);
 
                                 if (postComment.Length > 0)
-                                    _lambda.Add(_line.Substring(0, diff + 1) + " " + CSharpLogic.CommentPrefix + postComment);
+                                    _lambda.Add(_line.Substring(0, diff + 1) + " " + Comments.LineCommentStart + postComment);
                                 else
                                     _lambda.Add(_line.Substring(0, diff + 1));
 
@@ -237,7 +237,7 @@ internal static class LambdaTokenLogic
                             else
                             {
                                 if (postComment.Length > 0)
-                                    _lambda.Add(_line + " " + CSharpLogic.CommentPrefix + postComment);
+                                    _lambda.Add(_line + " " + Comments.LineCommentStart + postComment);
                                 else
                                     _lambda.Add(_line);
                             }

@@ -28,6 +28,7 @@ public static class MainPass
         }
     }
     internal static string _g2345(string str, bool statements2 = true, Clarification _clarification = null, bool TYPETPost = false) => Apply(str, statements2, _clarification, TYPETPost);
+    internal static string ConvertStatement(string str, bool statements2 = true, Clarification _clarification = null, bool TYPETPost = false) => Apply(str, statements2, _clarification, TYPETPost);
     internal static string ApplyWithClarification(string str, Clarification _clarification)
     {
         // Without a clarification the text comes back unconverted.

@@ -4,7 +4,6 @@ using System.Text;
 using Parsing;
 using Options;
 using static Parsing.ParserState;
-using Diagnostics.Notes;
 using Layout;
 using static Layout.OutputLayout;
 using CPlusTranspilerLogic.ConversionSupport;
@@ -381,7 +380,7 @@ internal static class MethodHeaderConverter
 													RegisteredType variableWrapper = TypeRegistry.Instance.FindType(fullWrapperType, TemplateArguments.Parse(wrapperTemplateArguments));
 													if (variableWrapper != null)
 													{
-														if (variableWrapper.Kind == TypeKind.FunctionPointerType)
+														if (variableWrapper.Kind == TypeCategory.FunctionPointerType)
 															lines.Insert(openingBraceIndex + 1 + numberOfAddedLines, indentation + memberName + " = " + variableInitValueList + ";");
 														else
 															lines.Insert(openingBraceIndex + 1 + numberOfAddedLines, indentation + memberName + " = " + Keywords.New + " " + fullWrapperType + wrapperTemplateArguments + "(" + variableInitValueList + ");");
@@ -630,12 +629,12 @@ internal static class MethodHeaderConverter
 
                         bool returnTypeIsArray = pointerTypeName.Length > 0 && !isNameMethodOrOperator;
 
-						TypeKind returnTypeKnown;
+						TypeCategory returnTypeKnown;
 
 						if (pointerTypeName.Length > 0)
 							returnTypeKnown = TypeRegistry.Instance.GetTypeKind(pointerTypeName);
 						else
-							returnTypeKnown = TypeKind.None;
+							returnTypeKnown = TypeCategory.None;
 
 						bool returnTypeIsPointerAlready = TextUtilities.FindWholeWord(declaration, Keywords.PointerTypeMarker, 0, true) > -1;
 
@@ -746,7 +745,7 @@ internal static class MethodHeaderConverter
 					else
 						fullDelegateTypeName = delegateTypeName;
 
-					TypeRegistry.Instance.RegisterType(delegateTypeName, fullDelegateTypeName, TypeKind.FunctionPointerType);
+					TypeRegistry.Instance.RegisterType(delegateTypeName, fullDelegateTypeName, TypeCategory.FunctionPointerType);
 
 					parameter = delegateTypeName + " " + delegateName;
 				}
@@ -1046,7 +1045,7 @@ internal static class MethodHeaderConverter
 			{
 				if (parameterType.Length != 0)
 				{
-					TypeKind parameterTypeKnown = TypeRegistry.Instance.GetTypeKind(parameterType);
+					TypeCategory parameterTypeKnown = TypeRegistry.Instance.GetTypeKind(parameterType);
 
 					bool parameterTypeConstValueType = TypeClassifier.IsConstValueType(parameterType);
 
@@ -1308,7 +1307,7 @@ internal static class MethodHeaderConverter
 						output = methodSignature + "(" + methodSignatureExtra + ")\r\n" + beforeParenthesis + "{" + (declarationAndArguments.Length > 0 ? "\r\n" + beforeParenthesis + OutputLayout.Indent + declarationAndArguments : "") + "\r\n" + beforeParenthesis + OutputLayout.Indent + defaultArgList + "\r\n" + beforeParenthesis + "}";
 					}
 
-					context.Formatter.Format(ref output);
+					context._g2377._g1039(ref output);
 
 					declarationBlock.Append("\r\n" + output);
 				}
@@ -1363,7 +1362,7 @@ internal static class MethodHeaderConverter
 			else
 				fullDelegateTypeName = delegateTypeName;
 
-			TypeRegistry.Instance.RegisterType(delegateTypeName, fullDelegateTypeName, TypeKind.FunctionPointerType);
+			TypeRegistry.Instance.RegisterType(delegateTypeName, fullDelegateTypeName, TypeCategory.FunctionPointerType);
 
 			int parenthesisOffset = declaration.IndexOf('(');
 			int closingParenthesisOffset = BracketMatcher.FindClosing(declaration, parenthesisOffset);

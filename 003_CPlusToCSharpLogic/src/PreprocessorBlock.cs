@@ -6,6 +6,11 @@ using System.Text;
 /// </summary>
 internal sealed class PreprocessorBlock
 {
+	/// <summary>
+	/// The preprocessor symbols of the file the main pass is reading.
+	/// </summary>
+	public static DefineTable Defines { get; } = new DefineTable();
+
 	public PreprocessorBlockType BlockType {get; private set;}
 
 	public PreprocessorBlockState BlockState {get; private set;}

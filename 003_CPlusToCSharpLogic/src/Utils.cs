@@ -133,7 +133,14 @@ public enum ConversionPass
 	BaseClasses,
 	Members,
 	BaseClassMembers,
-	FieldInitializers
+	FieldInitializers,
+	// Names the callers use for the same values.
+	Normal = None,
+	OptimizeCode = TypesAndStaticMembers,
+	PreferChar = BaseClasses,
+	PreferStringView = Members,
+	VbUpgradeComments = BaseClassMembers,
+	AddDorbevoCommentToCodeLines = FieldInitializers
 }
 
 /// <summary>
@@ -396,7 +403,12 @@ internal enum LineKind
 	EnumHeader,
 	FieldDeclaration,
 	AccessRedeclaration,
-	UnionHeader
+	UnionHeader,
+	/// <summary>
+	/// A plain statement, no header. Last, so default(LineKind) stays MethodLogic.
+	/// </summary>
+	None,
+	Undefined = None
 }
 
 internal enum InheritanceKind
@@ -535,7 +547,9 @@ internal enum HelperKind
 	VectorHelper,
 	RandomNumbersHelper,
 	ConsoleInput,
-	MathHelper
+	MathHelper,
+	GeneratedHelper,
+	RectangularArrays = GeneratedHelper
 }
 
 internal enum NameConflictKind

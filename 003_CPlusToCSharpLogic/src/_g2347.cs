@@ -217,7 +217,7 @@ internal sealed class _g2347
 
                 if (_g507._g554(line))
                 {
-                    _g1257._g1279(Copyright_LorriVik_g346._g773);
+                    _g1257._g1279(Copyright_LorriVik_g346.TargetLanguageHasNoConceptOfFriendFunction);
                     line = _g165.Copyright_LorriVik_g176(line);
                 }
                 else if (_g507._g519(line))
@@ -1105,7 +1105,7 @@ internal sealed class _g2347
                                     if (keywordIndex > -1)
                                     {
                                         string expression = line.Substring(keywordIndex + Copyright_LorriVik_g956.Copyright_LorriVik_g996.Length).TrimStart().TrimEnd(new char[2] { ';', ' ' });
-                                        if (conceptInfo._g2494(ref expression, false))
+                                        if (conceptInfo.QualifyValue(ref expression, false))
                                         {
                                             line = _g1668._g1679(line) + Copyright_LorriVik_g956.Copyright_LorriVik_g996 + " " + expression + ";";
                                         }
@@ -3913,21 +3913,7 @@ internal sealed class _g2347
         return block;
     }
 
-    // Readable names used by the passes and the method header converter.
-    public _g2347 Snapshot => _g164;
-    public void Initialize(bool insideMethod) => _g2378(insideMethod);
-    public Stack<_g2304> Scopes => _g2373;
-    public _g1033 Usings => _g2377;
+    // Readable names used by the method header converter.
     public string Name => _g2374;
     public string Symbols => _g2375;
-    internal void WriteDeferred(StringBuilder output) => Copyright_LorriVik_g2381(output);
-
-    public void ProcessLine(ref string line, List<string> lines, ref int lineIndex,
-        bool continuing, bool forceIndent, List<string> directiveLines, StringBuilder preStatements,
-        StringBuilder outerOutput, ref StringBuilder output, ref int outputLineCount,
-        bool isStaticContext, _g1552? conditionalTracker, bool inConditional,
-        _g1527? macroTable,
-        Stack<string> includeStack, HashSet<string>? duplicateTypes)
-        => _g2379(ref line, lines, ref lineIndex, continuing, forceIndent, directiveLines, preStatements, outerOutput, ref output,
-            ref outputLineCount, isStaticContext, conditionalTracker, inConditional, macroTable, includeStack, duplicateTypes);
 }

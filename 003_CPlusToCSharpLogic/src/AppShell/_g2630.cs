@@ -86,17 +86,6 @@ public static class _g2630
 	}
 
 	/// <summary>
-	/// Writes every current option and setting to an .opt file that _g2639 can load again.
-	/// </summary>
-	public static void Save(string path)
-	{
-		lock (_lock)
-		{
-			WriteEntries(path, CurrentEntries(), "Options exported by " + AppCore.CurrentProductName);
-		}
-	}
-
-	/// <summary>
 	/// Writes the program's settings file. While options imported from an .opt file are in
 	/// force, only the per-session values (recent folders, window placement, history) change;
 	/// the options keep what the settings file held. Never throws.

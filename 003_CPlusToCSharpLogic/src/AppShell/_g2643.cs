@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 
 /// <summary>
@@ -10,11 +9,6 @@ public static class _g2643
 	private const int SampleLength = 8192;
 
 	private static readonly string[] _sourceExtensions = { ".c", ".cc", ".cpp", ".cxx", ".c++", ".h", ".hh", ".hpp", ".hxx", ".h++", ".inl" };
-
-	/// <summary>
-	/// The extensions of the C and C++ files a folder conversion reads.
-	/// </summary>
-	public static IReadOnlyList<string> SourceExtensions => _sourceExtensions;
 
 	/// <summary>
 	/// True when the path has one of the C or C++ source or header extensions (any case).

@@ -193,7 +193,7 @@ namespace CPlusToCSharpLogic
                     }
                     else
                     {
-                        if (context == DeclarationContext.Normal && StringHelper.IndexOfOutsideLiterals(statement, '=', 0) == -1 && TypeHelper.TryGetDefaultValue(typeName, typeArguments, isArray, isReference, isPointer, false, out string defaultValue))
+                        if (context == DeclarationContext.None && StringHelper.IndexOfOutsideLiterals(statement, '=', 0) == -1 && TypeHelper.TryGetDefaultValue(typeName, typeArguments, isArray, isReference, isPointer, false, out string defaultValue))
                         {
                             statement = statement.TrimEnd(';', ' ') + " = " + defaultValue + ";";
                         }
@@ -202,7 +202,7 @@ namespace CPlusToCSharpLogic
                 currentClass = ConversionSession.Current.CurrentClass;
                 if (!isStatic && className.Length > 0)
                 {
-                    if (context == DeclarationContext.FieldInitializers || context == DeclarationContext.Normal)
+                    if (context == DeclarationContext.FieldInitializers || context == DeclarationContext.None)
                     {
                         int equalsPos = statement.IndexOf('=');
                         if (equalsPos > -1)
@@ -257,7 +257,7 @@ namespace CPlusToCSharpLogic
                                 }
                                 else
                                 {
-                                    if (context == DeclarationContext.Normal)
+                                    if (context == DeclarationContext.None)
                                     {
                                         if (currentClass.TryAddConstructorInitializer(assignment))
                                             initializerMoved = true;
@@ -318,7 +318,7 @@ namespace CPlusToCSharpLogic
                     }
                 }
                 // check for properties (do last after all other processing)
-                if (context == DeclarationContext.Normal && Options.Conversion.UseAutoProperties && !isConst && !isReadonly && access == "public")
+                if (context == DeclarationContext.None && Options.Conversion.UseAutoProperties && !isConst && !isReadonly && access == "public")
                 {
                     int equalsPos = statement.IndexOf('=');
                     if (equalsPos == -1)

@@ -8,12 +8,15 @@ internal sealed class FunctionPointerSignature
 {
     public FunctionPointerSignature(string parameterList, string returnTypeName)
     {
-        ParameterList = parameterList;
-        ReturnTypeName = returnTypeName;
+        Parameters = parameterList;
+        ReturnType = returnTypeName;
     }
 
-    public string ParameterList { get; }
-    public string ReturnTypeName { get; }
+    /// <summary>
+    /// The parameter list text, without its parentheses.
+    /// </summary>
+    public string Parameters { get; }
+    public string ReturnType { get; }
 
     public FunctionPointerSignature Clone => (FunctionPointerSignature)MemberwiseClone();
 

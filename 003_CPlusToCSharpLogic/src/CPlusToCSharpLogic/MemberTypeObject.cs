@@ -73,6 +73,40 @@ namespace CPlusToCSharpLogic
         /// </summary>
         public string OriginalText { get; }
 
+        // Names used where this class describes the replacement of a renamed variable
+        // (ReplacementName) and by the symbol tables.
+        public string Name => TypeName;
+        public string CommentStart => GenericArguments;
+        public string CommentEnd => ArrayDimensions;
+        public bool AllowInDirectives => IsPointer;
+        public bool AllowInMacros => IsReference;
+        public bool ConvertSuffixedUses => IsCharPointer;
+        public string _g338 => ArrayDimensions;
+
+        /// <summary>
+        /// The type is a fundamental type, which converts by a plain cast.
+        /// </summary>
+        public bool Copyright_LorriVik_g2466 => TypeKind == _g505.FundamentalType;
+
+        /// <summary>
+        /// A type the user code defines (class, struct or enum), as a fully qualified name names it.
+        /// </summary>
+        public bool Copyright_LorriVik_g2471 => TypeKind == _g505.ClassicUserDefinedType || TypeKind == _g505.EnumType;
+
+        /// <summary>
+        /// Any type that is not fundamental: a user type, an enum, a function pointer type or a
+        /// template type parameter.
+        /// </summary>
+        public bool _g2453 => TypeKind != _g505.None && TypeKind != _g505.FundamentalType;
+
+        /// <summary>
+        /// An object whose type has generic arguments or array dimensions.
+        /// </summary>
+        public bool _g2470 => GenericArguments.Length > 0 || ArrayDimensions.Length > 0;
+
+        public static void Apply(MemberTypeObject memberType, ref string code, ref int start, ref int end, bool suppressAssignmentRewrite, bool isIndirection) =>
+            ConvertAccess(memberType, ref code, ref start, ref end, suppressAssignmentRewrite, isIndirection);
+
         public MemberTypeObject(string typeName, bool isPointer, bool isReference, _g505 typeKind, bool isCharPointer, string genericArguments, string arrayDimensions)
         {
             OriginalText = typeName + genericArguments + arrayDimensions;
@@ -503,7 +537,7 @@ namespace CPlusToCSharpLogic
                         // the name and '[' is kept in accessText.
                         accessText = accessText + code.Substring(position, 1 + end - position);
                         position = end + 1;
-                        referenceKind = _g179._g1845;
+                        referenceKind = _g179.ListObjectType;
                         return originalIndexerType;
                     }
                 }
@@ -621,7 +655,7 @@ namespace CPlusToCSharpLogic
 
                         AdjustVariableUsage(ref code, memberType, name, ref start, ref end);
 
-                        memberType.scopeAndIndexing.Copyright_LorriVik_g2496(ref code, ref start, ref end);
+                        memberType.scopeAndIndexing.QualifyAssignment(ref code, ref start, ref end);
 
                         if (memberType.ArrayDimensions.Length > 0)
                         {

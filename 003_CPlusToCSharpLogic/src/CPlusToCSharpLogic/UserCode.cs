@@ -25,6 +25,14 @@ internal sealed class UserCode : _g1577
     internal bool HasReplacementVariables =>
         replacementVariables.Count > 0;
 
+    internal bool _g2583 => HasDereferenceOperator;
+    internal bool _g2584 => HasArrowOperator;
+    internal bool _g2585 => HasCallOperator;
+    internal bool _g2587 => HasReplacementVariables;
+    internal void _g2590(List<string> body, int leftParenthesesIndex, string indent) => InsertResetMethod(body, leftParenthesesIndex, indent);
+
+    internal override void AddOperator(string declaration, out bool isArrowCall) => CheckOperator(declaration, out isArrowCall);
+
     /// <summary>
     /// Names are trimmed before lookup, but AddReplacementVariable stores them untrimmed, so a name
     /// stored with surrounding spaces is never matched.

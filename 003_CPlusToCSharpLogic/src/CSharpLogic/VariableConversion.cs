@@ -26,10 +26,10 @@ namespace CSharpLogic
 		internal string ClassName {get; private set;}
 		internal string ScopeName {get; private set;}
 		internal int NestingLevel {get; private set;}
-		internal TypeCategory TypeKind {get; private set;}
+		internal NameConflictKind TypeKind {get; private set;}
 		internal string ConvertedType {get; private set;}
 		internal List<string> EnclosingScopes {get; private set;} = new List<string>();
-		internal VariableConversion(string originalName, bool requiresQualification, string className, string scopeName, bool isGlobal, bool isExternal, string replacementName, bool isClassMember, bool replacementFlag1, bool replacementFlag2, NameStyle nameStyle, int declarationIndex, string commentStart, string commentEnd, int declarationOrder, bool replacementFlag3, bool isSpecial, TypeCategory typeKind, string convertedType)
+		internal VariableConversion(string originalName, bool requiresQualification, string className, string scopeName, bool isGlobal, bool isExternal, string replacementName, bool isClassMember, bool replacementFlag1, bool replacementFlag2, NameStyle nameStyle, int declarationIndex, string commentStart, string commentEnd, int declarationOrder, bool replacementFlag3, bool isSpecial, NameConflictKind typeKind, string convertedType)
 		{
 			OriginalName = originalName;
 			IsClassMember = isClassMember;
@@ -40,7 +40,7 @@ namespace CSharpLogic
 			IsExternal = isExternal;
 			// The nesting level is read from the parser's current state when the object is built,
 			// not passed in. Build it while the parser sits at the declaration.
-			NestingLevel = ParserState.Current.NestingLevel;
+			NestingLevel = Parsing.ParserState.Current.NestingLevel;
 			ClassName = className;
 			ScopeName = scopeName;
 			TypeKind = typeKind;
@@ -70,10 +70,10 @@ namespace CSharpLogic
 
 		internal void ClearType()
 		{
-			TypeKind = TypeCategory.None;
+			TypeKind = NameConflictKind.None;
 			ConvertedType = "";
 		}
-		internal void SetType(TypeCategory typeKind, bool conversionFlag)
+		internal void SetType(NameConflictKind typeKind, bool conversionFlag)
 		{
 			TypeKind = typeKind;
 			// The converted type is derived from OriginalName.
@@ -192,7 +192,7 @@ namespace CSharpLogic
 			string replacementName = Replacement.Name;
 			string commentStart = Replacement.CommentStart;
 			string commentEnd = Replacement.CommentEnd;
-			if (MacroNameParser.TryExtractName("", Replacement.OriginalText, declarationType, ref replacementName, ref commentStart, ref commentEnd, false))
+			if (GenericArgumentHelpers.SubstituteTypeArguments("", Replacement.OriginalText, declarationType, ref replacementName, ref commentStart, ref commentEnd, false))
 			{
 				NameStyle nameStyle = ConversionContext.Current.GetNameStyle(replacementName);
 				scopeSpecifier = new ReplacementName(replacementName, false, false, nameStyle, false, commentStart, commentEnd);
@@ -296,6 +296,32 @@ namespace CSharpLogic
 			}
 		}
 
+		// Names the type registry and the namespace scope use for these members.
+		internal string Name => OriginalName;
+		internal string _g324 => OriginalName;
+		internal bool IsStatic => IsClassMember;
+		internal bool _g328 => IsClassMember;
+		internal bool _g1519 => IsSpecial;
+		internal bool _g2563 => IsGlobal;
+
+		/// <summary>
+		/// A private member, not inherited: the callers that register class members pass their
+		/// private flag in the slot IsGlobal holds.
+		/// </summary>
+		internal bool Copyright_LorriVik_g991 => IsGlobal;
+		internal ReplacementName _g608 => Replacement;
+
+		/// <summary>
+		/// The name the parameter has after renaming, "" when it keeps its own.
+		/// </summary>
+		internal string RenamedName => ConvertedType;
+
+		internal static VariableConversion Copyright_LorriVik_g2596(VariableConversion source, string className, int nestingLevel, string scopeName, string enclosingScope, bool isGlobal, bool isExternal) => CreateNested(source, className, nestingLevel, scopeName, enclosingScope, isGlobal, isExternal);
+		internal void _g2579(IReadOnlyList<string> oldNames, IReadOnlyList<string> newNames) => ApplyRenames(oldNames, newNames);
+		internal bool TryUpdateQualifiedReference(ref string code, ref int position, string context, bool searchFlag, bool directivesOnly) => ReplaceDeclaration(ref code, ref position, context, searchFlag, directivesOnly);
+		internal void UpdateMembers(ref string code, string context, bool searchFlag, bool directivesOnly) => ReplaceClassLevelUses(ref code, context, searchFlag, directivesOnly);
+		internal void UpdateMembersForEnclosingType(ref string code, string classContext, string globalContext, bool searchFlag, bool directivesOnly) => ReplaceMemberUses(ref code, classContext, globalContext, searchFlag, directivesOnly);
+		internal void UpdateGlobalMembers(ref string code, string context, bool searchFlag, bool directivesOnly) => ReplaceLocalUses(ref code, context, searchFlag, directivesOnly);
 	}
 
 }

@@ -31,7 +31,7 @@ namespace LorriVik_Inc
 					typeExpansion = paramList[i].TypeExpansion;
 				}
 				if (typeExpansion != null)
-					typeExpansion.ProcessConversion(ref csharpConversionTargetTypeName, false);
+					typeExpansion.QualifyValue(ref csharpConversionTargetTypeName, false);
 
 				// A brace list passed to an array or pointer parameter becomes a list initializer,
 				// so "{1, 2}" for a parameter of target type int turns into "new List<int>() {1,

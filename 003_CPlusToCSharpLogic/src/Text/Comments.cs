@@ -39,6 +39,11 @@ internal static class Comments
 		line = line.Substring(0, marker).TrimEnd();
 	}
 
+	public static void RemoveTrailingComment(ref string line, out string comment)
+	{
+		SplitTrailingComment(ref line, out comment);
+	}
+
 	/// <summary>
 	/// Index of the first // that is outside string and character literals; -1 if none.
 	/// </summary>

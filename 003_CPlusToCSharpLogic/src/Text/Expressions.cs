@@ -39,6 +39,24 @@ internal static class Expressions
 	}
 
 	/// <summary>
+	/// The operand that starts at start (whitespace skipped first); "" if none.
+	/// </summary>
+	public static string OperandAt(string text, int start)
+	{
+		if (string.IsNullOrEmpty(text) || start >= text.Length)
+		{
+			return "";
+		}
+		int i = Math.Max(0, start);
+		while (i < text.Length && char.IsWhiteSpace(text[i]))
+		{
+			i++;
+		}
+		int end = OperandEnd(text, i);
+		return end <= i ? "" : text.Substring(i, end - i);
+	}
+
+	/// <summary>
 	/// Index just past the operand that starts at start.
 	/// </summary>
 	private static int OperandEnd(string text, int start)
@@ -515,5 +533,222 @@ internal static class Expressions
 			}
 		}
 		return true;
+	}
+
+	private static readonly HashSet<string> StatementKeywords = new HashSet<string>
+	{
+		"return", "throw", "delete", "goto", "case", "default", "else", "do", "if", "while", "for", "switch", "break", "continue",
+		"new", "sizeof", "using", "typedef", "friend", "namespace", "template", "class", "struct", "union", "enum", "operator",
+		"co_return", "co_yield", "co_await", "public", "private", "protected", "this", "static_assert"
+	};
+
+	/// <summary>
+	/// True when the statement declares variables: a type followed by a declarator name
+	/// ("const std::vector&lt;int&gt;&amp; v = w;", "int a = 1, b;", "Foo f(1, 2);"). isMemberPointer is true
+	/// for a pointer to a data member ("int Foo::*p"), isRValueReference for an rvalue reference
+	/// ("T&amp;&amp; r"). An expression statement ("x = 1;", "f(1);", "return x;") is no declaration.
+	/// </summary>
+	public static bool IsVariableDeclaration(string line, out bool isMemberPointer, out bool isRValueReference)
+	{
+		isMemberPointer = false;
+		isRValueReference = false;
+		if (string.IsNullOrWhiteSpace(line))
+		{
+			return false;
+		}
+		string code = line;
+		Comments.SplitTrailingComment(ref code, out _);
+		code = code.Trim();
+		if (!code.EndsWith(';') || code.StartsWith('#'))
+		{
+			return false;
+		}
+		code = code.TrimEnd(';').TrimEnd();
+		string first = LineText.SplitOutsideBrackets(code, ',', false)[0];
+		bool[] mask = LineText.NonCodeMask(first, false);
+		List<string> words = new List<string>();
+		int i = 0;
+		int typeEnd = -1;
+		while (i < first.Length)
+		{
+			char c = first[i];
+			if (mask[i])
+			{
+				return false;
+			}
+			if (char.IsWhiteSpace(c) || c == '*' || c == '&')
+			{
+				if (c == '&' && i + 1 < first.Length && first[i + 1] == '&')
+				{
+					isRValueReference = true;
+					i++;
+				}
+				i++;
+				continue;
+			}
+			if (c == ':' && string.CompareOrdinal(first, i, "::", 0, 2) == 0)
+			{
+				// "Foo::*p" makes a pointer to a data member
+				int next = i + 2;
+				while (next < first.Length && char.IsWhiteSpace(first[next]))
+				{
+					next++;
+				}
+				if (next < first.Length && first[next] == '*')
+				{
+					isMemberPointer = true;
+					i = next + 1;
+					continue;
+				}
+			}
+			if (Identifiers.IsIdentifierStart(c) || c == ':')
+			{
+				string name = Identifiers.QualifiedNameAt(first, i);
+				if (name.Length == 0)
+				{
+					return false;
+				}
+				i += name.Length;
+				if (i < first.Length && first[i] == '<')
+				{
+					int close = Brackets.FindClosingAngle(first, i);
+					if (close < 0)
+					{
+						return false;
+					}
+					i = close + 1;
+					// a nested name after the template list ("vector<int>::iterator")
+					if (string.CompareOrdinal(first, i, "::", 0, 2) == 0 && i + 2 < first.Length && Identifiers.IsIdentifierStart(first[i + 2]))
+					{
+						string nested = Identifiers.QualifiedNameAt(first, i + 2);
+						i += 2 + nested.Length;
+					}
+				}
+				words.Add(name);
+				typeEnd = i;
+				continue;
+			}
+			// an initializer, constructor arguments or array extents end the declarator
+			if (c == '=' || c == '(' || c == '{' || c == '[')
+			{
+				if (c == '=' && i + 1 < first.Length && first[i + 1] == '=')
+				{
+					return false;
+				}
+				break;
+			}
+			return false;
+		}
+		if (words.Count < 2 || StatementKeywords.Contains(words[0]) || !Identifiers.IsIdentifier(words[words.Count - 1]) || StatementKeywords.Contains(words[words.Count - 1]))
+		{
+			isMemberPointer = false;
+			isRValueReference = false;
+			return false;
+		}
+		return true;
+	}
+
+	/// <summary>
+	/// After the instance reference pattern found at startIndex, the index of the '(' that follows a
+	/// comparison operator (==, !=, &lt;, &gt;, &lt;=, &gt;=); -1 if there is none. keywords is the operator.
+	/// </summary>
+	public static int FindComparisonOperator(string code, int startIndex, string pattern, out string keywords)
+	{
+		keywords = "";
+		if (string.IsNullOrEmpty(code) || startIndex < 0 || startIndex >= code.Length)
+		{
+			return -1;
+		}
+		int i = startIndex + (pattern ?? "").Length;
+		while (i < code.Length && char.IsWhiteSpace(code[i]))
+		{
+			i++;
+		}
+		foreach (string op in new[] { "==", "!=", "<=", ">=", "<", ">" })
+		{
+			if (string.CompareOrdinal(code, i, op, 0, op.Length) == 0)
+			{
+				int open = i + op.Length;
+				while (open < code.Length && char.IsWhiteSpace(code[open]))
+				{
+					open++;
+				}
+				if (open < code.Length && code[open] == '(')
+				{
+					keywords = op;
+					return open;
+				}
+				return -1;
+			}
+		}
+		return -1;
+	}
+
+	private static readonly HashSet<string> IndexedContainers = new HashSet<string>
+	{
+		"vector", "deque", "array", "map", "unordered_map", "basic_string", "string", "wstring", "span", "valarray", "bitset",
+		"List", "Dictionary", "SortedDictionary", "SortedList", "ConcurrentDictionary"
+	};
+
+	/// <summary>
+	/// True when the type can be indexed with []: a standard container with operator[] (vector,
+	/// deque, array, map, unordered_map, strings, span, ...) or its C# counterpart.
+	/// </summary>
+	public static bool HasIndexer(string typeName)
+	{
+		if (string.IsNullOrWhiteSpace(typeName))
+		{
+			return false;
+		}
+		string name = typeName.Trim();
+		int angle = name.IndexOf('<');
+		if (angle >= 0)
+		{
+			name = name.Substring(0, angle).TrimEnd();
+		}
+		if (name.StartsWith("std::", StringComparison.Ordinal) || name.StartsWith("System.Collections.Generic.", StringComparison.Ordinal))
+		{
+			return IndexedContainers.Contains(Identifiers.UnqualifiedName(name));
+		}
+		return name.IndexOf("::", StringComparison.Ordinal) < 0 && name.IndexOf('.') < 0 && IndexedContainers.Contains(name);
+	}
+
+	/// <summary>
+	/// Removes parentheses that hold nothing but the name ("(x) = 1" becomes "x = 1"); parentheses of
+	/// a call, a cast or a sizeof stay.
+	/// </summary>
+	public static void StripParenthesesAroundName(ref string code, string name)
+	{
+		if (string.IsNullOrEmpty(code) || string.IsNullOrEmpty(name))
+		{
+			return;
+		}
+		int index = -1;
+		while ((index = LineText.IndexOfWord(code, name, index + 1, true)) > -1)
+		{
+			int open = index - 1;
+			while (open >= 0 && char.IsWhiteSpace(code[open]))
+			{
+				open--;
+			}
+			int close = index + name.Length;
+			while (close < code.Length && char.IsWhiteSpace(code[close]))
+			{
+				close++;
+			}
+			if (open < 0 || close >= code.Length || code[open] != '(' || code[close] != ')' || LineText.IsQuoted(code, index, index + name.Length))
+			{
+				continue;
+			}
+			char before = LineText.PreviousNonSpaceChar(code, open - 1);
+			char after = LineText.NextNonSpaceChar(code, close + 1);
+			// "f(x)", "(T)(x)", "a[0](x)" and "(x)(y)" keep their parentheses
+			if (LineText.IsIdentifierChar(before) || before == ')' || before == ']' || before == '>' || after == '(' || (LineText.IsIdentifierChar(after) && before != '\0' && before != '=' && before != ','))
+			{
+				continue;
+			}
+			code = code.Substring(0, open) + name + code.Substring(close + 1);
+			index = open;
+		}
 	}
 }

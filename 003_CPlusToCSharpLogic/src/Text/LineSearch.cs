@@ -140,13 +140,8 @@ internal static class LineSearch
 		int brace = LineText.IndexOfCode(code, '{', 0);
 		if (brace > -1)
 		{
-			// "{...}" closed on the same line is an initializer, not an open body
-			if (Brackets.FindClosing(code, brace) < 0)
-			{
-				openBraceIndex = lineIndex;
-				return true;
-			}
-			return false;
+			openBraceIndex = lineIndex;
+			return true;
 		}
 		if (FindLineStartingWith(lines, "{", lineIndex + 1, true, false, out int next))
 		{
@@ -238,6 +233,11 @@ internal static class LineSearch
 		int last;
 		if (code.EndsWith(';'))
 		{
+			if (IsControlHeader(code))
+			{
+				// the controlled statement is on the header line itself
+				return;
+			}
 			// the rest of the enclosing block
 			last = EnclosingBlockEnd(lines, lineIndex + 1) - 1;
 		}
@@ -251,6 +251,111 @@ internal static class LineSearch
 		}
 		lines.Insert(last + 1, indent + "}");
 		lines.Insert(lineIndex + 1, indent + "{");
+	}
+
+	/// <summary>
+	/// Splits a line that holds several statements ("a = 1; b = 2;", "label: x++;") into one line per
+	/// statement, inserted after lineIndex at the line's indentation; a trailing comment stays with
+	/// the last statement. The original line becomes the "ignore" placeholder and line becomes "",
+	/// so the statements are converted one by one as the following lines.
+	/// </summary>
+	public static void ConvertMultiStatementLine(ref string line, List<string> lines, int lineIndex)
+	{
+		if (lines == null || lineIndex < 0 || lineIndex >= lines.Count || string.IsNullOrWhiteSpace(line))
+		{
+			return;
+		}
+		string original = lines[lineIndex];
+		string code = original;
+		Comments.SplitTrailingComment(ref code, out string comment);
+		if (code.Trim().Length == 0)
+		{
+			code = line;
+		}
+		string indent = LineText.Indentation(original);
+		string text = code.Trim();
+		List<string> statements = new List<string>();
+		// a leading "label:" goes on its own line
+		string label = Identifiers.ReadIdentifier(text, 0);
+		if (label.Length > 0 && label != "default" && label != "case" && label != "public" && label != "private" && label != "protected")
+		{
+			int colon = label.Length;
+			while (colon < text.Length && char.IsWhiteSpace(text[colon]))
+			{
+				colon++;
+			}
+			if (colon < text.Length && text[colon] == ':' && (colon + 1 >= text.Length || text[colon + 1] != ':'))
+			{
+				statements.Add(label + ":");
+				text = text.Substring(colon + 1).Trim();
+			}
+		}
+		foreach (string piece in LineText.SplitOutsideBrackets(text, ';', false))
+		{
+			string statement = piece.Trim();
+			if (statement.Length == 0)
+			{
+				continue;
+			}
+			statements.Add(statement.EndsWith('}') ? statement : statement + ";");
+		}
+		if (statements.Count < 2)
+		{
+			return;
+		}
+		if (comment.Length > 0)
+		{
+			statements[statements.Count - 1] += " " + Comments.LineCommentStart + comment;
+		}
+		for (int i = 0; i < statements.Count; i++)
+		{
+			lines.Insert(lineIndex + 1 + i, indent + statements[i]);
+		}
+		lines[lineIndex] = IgnoredLine;
+		line = "";
+	}
+
+	/// <summary>
+	/// C# has no unions. A named union becomes a struct (its members no longer share storage); the
+	/// braces of an anonymous union are commented out, so its members become members of the
+	/// enclosing type.
+	/// </summary>
+	public static void ConvertUnion(ref string line, List<string> lines, int lineIndex)
+	{
+		if (line == null || lines == null || lineIndex < 0 || lineIndex >= lines.Count)
+		{
+			return;
+		}
+		int union = LineText.IndexOfWord(line, "union", 0, true);
+		if (union < 0)
+		{
+			return;
+		}
+		string name = Identifiers.ReadIdentifier(line, union + "union".Length);
+		if (name.Length > 0)
+		{
+			line = line.Substring(0, union) + "struct" + line.Substring(union + "union".Length);
+			return;
+		}
+		int closing = FindBlockEnd(lines, lineIndex);
+		int openBrace = lineIndex;
+		if (LineText.IndexOfCode(line, '{', 0) < 0)
+		{
+			FindLineStartingWith(lines, "{", lineIndex + 1, true, false, out openBrace);
+		}
+		if (openBrace > lineIndex && lines[openBrace].Trim() == "{")
+		{
+			lines[openBrace] = Comments.CommentOut(lines[openBrace]);
+		}
+		if (closing > lineIndex)
+		{
+			string closeText = lines[closing].Trim();
+			if (closeText == "}" || closeText == "};")
+			{
+				lines[closing] = Comments.CommentOut(lines[closing]);
+			}
+		}
+		line = Comments.CommentOut(line);
 	}
 
 	/// <summary>
@@ -343,7 +448,7 @@ internal static class LineSearch
 
 	private static bool IsControlHeader(string trimmed)
 	{
-		foreach (string keyword in new[] { "if", "else if", "while", "for", "foreach", "lock", "using", "fixed" })
+		foreach (string keyword in new[] { "if", "else", "while", "for", "foreach", "do", "switch", "lock", "using", "fixed" })
 		{
 			if (LineText.MatchesAt(trimmed, 0, keyword, false, true))
 			{

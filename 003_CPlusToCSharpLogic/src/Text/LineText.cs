@@ -606,7 +606,8 @@ internal static class LineText
 					}
 					break;
 				case '<':
-					if (separator != '<' && separator != '>')
+					// a template list follows its name directly ("map<int, int>"); "a < b" is a comparison
+					if (separator != '<' && separator != '>' && i > 0 && IsIdentifierChar(text[i - 1]) && i + 1 < text.Length && text[i + 1] != '<' && text[i + 1] != '=')
 					{
 						int close = Brackets.FindClosingAngle(text, i);
 						if (close > i && (separator != '\n' || text.IndexOf('\n', i, close - i) < 0) && text.IndexOf(separator, i, close - i) >= 0)

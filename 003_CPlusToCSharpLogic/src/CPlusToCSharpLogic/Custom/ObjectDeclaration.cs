@@ -96,6 +96,36 @@ internal sealed class ObjectDeclaration
     /// </summary>
     public bool IsParams => IsReference;
 
+    // Names the parameter-conversion code uses for a parameter entry: the parameter's type as
+    // written, its pointer and reference marks, and the qualifier its arguments go through.
+    public string FromType => TypeName;
+    public string AsteriskS => IsPointer ? "*" : "";
+    public string ReferenceOperator => IsReference ? "&" : "";
+    public string OriginalType => TypeName + GenericArguments + ArrayDesignation;
+    public string ConversionTargetType => TypeName;
+    public ValueQualifier TypeExpansion => Qualifier;
+
+    /// <summary>
+    /// True for an array or pointer parameter, whose brace-list arguments become collections.
+    /// </summary>
+    public bool HasArrayOrPointerExpansion => ArrayDesignation.Length > 0 || IsPointer;
+
+    /// <summary>
+    /// True for a parameter passed by reference: its argument loses a leading '&amp;' and gets the
+    /// by-reference prefix.
+    /// </summary>
+    public bool IsNull => IsReference;
+
+    /// <summary>
+    /// True when the parameter's own type already takes the argument as it is (a primitive or a
+    /// pointer), so no converting constructor is wrapped around it.
+    /// </summary>
+    public bool HasConstructorConversion => Qualifier.Kind != PrimitiveKind.None || IsPointer;
+
+    public ObjectDeclaration _g164 => Clone;
+    public bool _g2502 => IsStatic;
+    public void _g2505(IReadOnlyList<string> templateNames, IReadOnlyList<string> replacements) => ReplaceTemplateTypes(templateNames, replacements);
+
     private void CreateQualifier()
     {
         Qualifier = new ValueQualifier(TypeName, GenericArguments, ArrayDesignation, IsPointer);

@@ -614,3 +614,4 @@ internal sealed class ValueQualifier
         return false;
     }
 }
+

@@ -82,6 +82,11 @@ internal sealed class CustomScope : ScopeBase
 
     public CustomScope Snapshot => Clone;
 
+    /// <summary>
+    /// The registry's entry for the type the scope is in, null outside types.
+    /// </summary>
+    public UserCode GetCurrentType() => AppData.Instance._g1755;
+
     public static void RestoreSnapshot(Stack<CustomScope> scopes) => Restore(scopes);
 
     public void EnterType(string name, IReadOnlyList<string> genericParameters, ScopeKind kind, bool isStatic, bool isConst, IReadOnlyList<ParameterInfo> parameters) => PushFrame(name, genericParameters, kind, parameters, isStatic, isConst);

@@ -3,7 +3,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using CPlusToCSharpLogic.WholeSourceFileProcessing;
-using CPlusToCSharpLogic.WordProcessing;
 
 namespace CPlusToCSharpLogic.ConversionHandlers.CompilerSpecificHandling.STL.General.STL_Algorithms;
 

@@ -178,6 +178,8 @@ public static class AcquireSourceInfo
                             string namespaceName = line.Trim().Substring("using namespace".Length).Trim().TrimEnd(';').TrimEnd();
                             NamespaceRegistry.AddUsingNamespace(namespaceName);
                         }
+                        else if (StringUtil.StartsWithAt(line, 0, "using std::", true, true))
+                            UsingDeclarations.AddUsingDeclaration(line.Trim().Substring("using".Length));
 
                         bool convertedAlias = false;
 

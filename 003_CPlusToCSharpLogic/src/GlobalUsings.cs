@@ -88,6 +88,8 @@ global using _g1033 = UsingNamespaceTracker;
 global using DelegateSignature = CPlusToCSharpLogic.FunctionPointerSignature;
 global using ExpressionListId = TypeKind;
 global using SuffixSearchData = CPlusToCSharpLogic.CodeLine;
+global using TypeParseOptions = OperatorPrecedence;
+global using UsingType = HelperKind;
 // end D
 
 // E1: passes
@@ -109,11 +111,11 @@ global using PreprocessorBlockType = BlockType;
 global using PreprocessorBlockState = ParserState;
 global using HeaderType = LineKind;
 global using LogicUnit = LineKind;
-global using _g1552 = MixedRealResults;
 global using _g1527 = MixedRealContext;
 global using InheritanceAccess = InheritanceKind;
 global using BlockFinder = LineSearch;
 global using MethodSignature = CPlusToCSharpLogic.ReturnTypeInfo;
+global using RectangularArrayHelper = CPlusToCSharpLogic.Conversion.RectangularArrays;
 // end E1
 
 // E2: line converter

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Text;
+using CPlusToCSharpLogic.Custom.Scope;
 using CPlusToCSharpLogic.Language.CodeFix;
 
 public static class MainPass
@@ -84,6 +85,9 @@ public static class MainPass
         // passes keep the enclosing file's state.
         if (!statements1)
         {
+            // The source-info passes are done: the scope now belongs to the conversion.
+            CustomScope.Current.Initialize(false);
+
             PreprocessBlock.Defines.Reset(false);
 
             MultiLineStatementLogic.RemoveContinuations(_file);

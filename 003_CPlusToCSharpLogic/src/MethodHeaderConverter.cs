@@ -380,7 +380,7 @@ internal static class MethodHeaderConverter
 													RegisteredType variableWrapper = TypeRegistry.Instance.FindType(fullWrapperType, TemplateArguments.Parse(wrapperTemplateArguments));
 													if (variableWrapper != null)
 													{
-														if (variableWrapper.Kind == TypeCategory.FunctionPointerType)
+														if (variableWrapper.Category == TypeCategory.FunctionPointerType)
 															lines.Insert(openingBraceIndex + 1 + numberOfAddedLines, indentation + memberName + " = " + variableInitValueList + ";");
 														else
 															lines.Insert(openingBraceIndex + 1 + numberOfAddedLines, indentation + memberName + " = " + Keywords.New + " " + fullWrapperType + wrapperTemplateArguments + "(" + variableInitValueList + ");");

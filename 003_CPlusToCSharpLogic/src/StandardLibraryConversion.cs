@@ -3225,7 +3225,7 @@ internal static class StandardLibraryConversion
 					return;
 				}
 				int originalStart = start;
-				TypeConversion.ConvertChainedCalls(new TypeConversion(typeName, false, false, TypeCategory.ClassicUserDefinedType, false, "", ""), ref line, ref start, ref afterCall, true, false);
+				CPlusToCSharpLogic.MemberTypeObject.ConvertAccess(new CPlusToCSharpLogic.MemberTypeObject(typeName, false, false, TypeCategory.ClassicUserDefinedType, false, "", ""), ref line, ref start, ref afterCall, true, false);
 				end = end + (start - originalStart);
 			}
 		}

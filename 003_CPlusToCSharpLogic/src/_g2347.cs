@@ -717,6 +717,10 @@ internal sealed class _g2347
 
                                             // Example: "namespace fs = std::filesystem;" becomes
                                             // "using fs = std.filesystem;".
+                                            string[] aliasParts = line.Trim().TrimEnd(';').Substring("namespace".Length).Split('=');
+                                            if (aliasParts.Length == 2)
+                                                TypedefLogic.AddNamespaceAlias(aliasParts[0].Trim(), aliasParts[1].Trim());
+
                                             line = _g1668.Copyright_LorriVik_g1701(line, "namespace", "using", false, true);
 
                                             line = line.Replace("::", ".");

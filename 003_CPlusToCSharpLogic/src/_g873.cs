@@ -188,16 +188,29 @@ internal static class _g873
 	}
 
 	/// <summary>
-	/// Outside method bodies, removes "typedef " from a type definition that opens a body
-	/// ("typedef struct X {"), and from the matching closing line removes the typedef names
-	/// ("} X, *PX;" becomes "};"). removed is true when either was done, so the closing brace is
-	/// not taken to declare fields.
+	/// Outside method bodies, handles the typedef prefix. A plain typedef ("typedef int Id;") is
+	/// recorded and its line dropped (it becomes "ignore"). From a type definition that opens a
+	/// body ("typedef struct X {") "typedef " is removed, and from the matching closing line the
+	/// typedef names ("} X, *PX;" becomes "}"). removed is true when any of this was done, so a
+	/// closing brace is not taken to declare fields.
 	/// </summary>
 	public static void _g893(ref string line, out bool removed)
 	{
 		removed = false;
 		string s = line.Trim();
 		string indent = line.Substring(0, line.Length - line.TrimStart().Length);
+
+		// "typedef unsigned int uint32;" names a type; its uses are replaced by the type itself
+		// (_g2065._g2073), so the line writes nothing.
+		if (StartsWithWord(s, "typedef") && s.EndsWith(';') && s.IndexOf('(') == -1 && s.IndexOf('{') == -1)
+		{
+			if (RecordTypedefs(s.Substring("typedef".Length).Trim().TrimEnd(';').Trim()))
+			{
+				line = "ignore";
+				removed = true;
+				return;
+			}
+		}
 
 		if (StartsWithWord(s, "typedef"))
 		{
@@ -261,6 +274,68 @@ internal static class _g873
 		indexStart = i + 1;
 		indexEnd = close - 1;
 		return true;
+	}
+
+	/// <summary>
+	/// Records each name of "type name, *pointerName, arrayName[4]" with its type; false when the
+	/// text declares no name.
+	/// </summary>
+	private static bool RecordTypedefs(string declaration)
+	{
+		List<string> parts = new List<string>();
+		int depth = 0;
+		int start = 0;
+		for (int i = 0; i < declaration.Length; i++)
+		{
+			char c = declaration[i];
+			if (c == '<' || c == '[')
+				depth++;
+			else if (c == '>' || c == ']')
+				depth--;
+			else if (c == ',' && depth == 0)
+			{
+				parts.Add(declaration.Substring(start, i - start).Trim());
+				start = i + 1;
+			}
+		}
+		parts.Add(declaration.Substring(start).Trim());
+
+		string baseType = "";
+		bool recorded = false;
+		for (int p = 0; p < parts.Count; p++)
+		{
+			string part = parts[p];
+			string arrayPart = "";
+			int bracket = part.IndexOf('[');
+			if (bracket > -1)
+			{
+				arrayPart = "[]";
+				part = part.Substring(0, bracket).TrimEnd();
+			}
+			int nameStart = part.Length;
+			while (nameStart > 0 && (char.IsLetterOrDigit(part[nameStart - 1]) || part[nameStart - 1] == '_'))
+				nameStart--;
+			string name = part.Substring(nameStart);
+			string before = part.Substring(0, nameStart).Trim();
+			if (name.Length == 0)
+				return recorded;
+			string pointers = "";
+			if (p == 0)
+			{
+				string trimmed = before.TrimEnd('*', '&', ' ');
+				pointers = before.Substring(trimmed.Length).Replace(" ", "");
+				baseType = trimmed;
+				if (baseType.Length == 0)
+					return false;
+			}
+			else
+			{
+				pointers = before.Replace(" ", "");
+			}
+			TypedefLogic.AddTypedef(name, baseType + pointers + arrayPart);
+			recorded = true;
+		}
+		return recorded;
 	}
 
 	private static bool IsLabel(string text)

@@ -1,5 +1,3 @@
-using CustomExtensions;
-
 namespace CPlusToCSharpLogic;
 
 #nullable enable

@@ -78,7 +78,7 @@ namespace LorriVik_Inc
 
 					// Wraps the argument in an explicit call to the converting constructor's
 					// target type, keeping its type parameter list.
-					singleCSharpConversionTargetTypeName = WordToken.STATIC + " " + converterTreeNode.ConversionTarget.BaseNameWithoutTypeParams + converterTreeNode.ConversionTarget.TypeParameterList + "(" + singleCSharpConversionTargetTypeName + ")";
+					singleCSharpConversionTargetTypeName = CSharpKeyword.NEW + " " + converterTreeNode.ConversionTarget.BaseNameWithoutTypeParams + converterTreeNode.ConversionTarget.TypeParameterList + "(" + singleCSharpConversionTargetTypeName + ")";
 					ConstructorDeclarationConvertInfo constructorConversion = ConstructorConverter.GlobalConstructorsToConvert.FindClass(converterTreeNode.ConversionTarget.BaseNameWithoutTypeParams);
 					if (constructorConversion != null && !constructorConversion.IsCallerFilteringConstructor)
 						Statistics.RecordManualActionNeeded(ManualActionNeeded.CopyConstructor);

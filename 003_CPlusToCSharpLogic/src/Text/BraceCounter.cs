@@ -6,8 +6,13 @@ internal class BraceCounter
 {
 	private readonly Stack<int> _outerDepths = new Stack<int>();
 
+	// the number of braces open now
+	private int _count;
+
 	/// <summary>
-	/// The depth after the last line or brace processed.
+	/// After Open, Close and the scope calls: the number of braces open. After Process: the nesting
+	/// level of the line's last brace, so the outermost pair reads 1 both on its '{' line and on its
+	/// '}' line (without a brace on the line, the number open).
 	/// </summary>
 	public int Depth { get; private set; }
 
@@ -17,17 +22,19 @@ internal class BraceCounter
 
 	/// <summary>
 	/// Counts the braces of line. Returns true when the line had one; blockClosed is true when the
-	/// line had one and the depth is back at 0 (or below) afterwards.
+	/// line had one and no brace is open afterwards.
 	/// </summary>
 	public bool Process(string line, out bool blockClosed)
 	{
 		blockClosed = false;
 		if (string.IsNullOrEmpty(line))
 		{
+			Depth = _count;
 			return false;
 		}
 		bool[] mask = LineText.NonCodeMask(line, true);
 		bool hadBrace = false;
+		int lastBraceLevel = _count;
 		for (int i = 0; i < line.Length; i++)
 		{
 			if (mask[i])
@@ -36,27 +43,32 @@ internal class BraceCounter
 			}
 			if (line[i] == '{')
 			{
-				Depth++;
+				_count++;
+				lastBraceLevel = _count;
 				hadBrace = true;
 			}
 			else if (line[i] == '}')
 			{
-				Depth--;
+				lastBraceLevel = _count;
+				_count--;
 				hadBrace = true;
 			}
 		}
-		blockClosed = hadBrace && Depth <= 0;
+		Depth = hadBrace ? lastBraceLevel : _count;
+		blockClosed = hadBrace && _count <= 0;
 		return hadBrace;
 	}
 
 	public void Open()
 	{
-		Depth++;
+		_count++;
+		Depth = _count;
 	}
 
 	public void Close()
 	{
-		Depth--;
+		_count--;
+		Depth = _count;
 	}
 
 	/// <summary>
@@ -64,7 +76,8 @@ internal class BraceCounter
 	/// </summary>
 	public void BeginScope()
 	{
-		_outerDepths.Push(Depth);
+		_outerDepths.Push(_count);
+		_count = 0;
 		Depth = 0;
 	}
 
@@ -75,7 +88,8 @@ internal class BraceCounter
 	{
 		if (_outerDepths.Count > 0)
 		{
-			Depth = _outerDepths.Pop();
+			_count = _outerDepths.Pop();
+			Depth = _count;
 		}
 	}
 }

@@ -30,6 +30,14 @@ internal static class Expressions
 		{
 			start++;
 		}
+		else if (index > 0 && LineText.IsIdentifierChar(text[start]) && LineText.IsIdentifierChar(text[start - 1]))
+		{
+			// index is inside a keyword such as "sizeof": the operand follows it
+			while (start < text.Length && LineText.IsIdentifierChar(text[start]))
+			{
+				start++;
+			}
+		}
 		while (start < text.Length && char.IsWhiteSpace(text[start]))
 		{
 			start++;
@@ -249,10 +257,7 @@ internal static class Expressions
 			return "";
 		}
 		int end = Math.Min(index, text.Length - 1);
-		while (end >= 0 && IsOperatorChar(text[end]) && text[end] != ',' && text[end] != ';')
-		{
-			end--;
-		}
+		end -= OperatorLengthEndingAt(text, end);
 		while (end >= 0 && char.IsWhiteSpace(text[end]))
 		{
 			end--;
@@ -263,6 +268,37 @@ internal static class Expressions
 		}
 		int start = OperandStart(text, end);
 		return start < 0 ? "" : text.Substring(start, end - start + 1);
+	}
+
+	/// <summary>
+	/// Length of the operator token that has a char at index, counted from index back to its start
+	/// ("::" and "->" at either char, "+=" and "<<=" at the '='); 0 when text[index] is no operator.
+	/// </summary>
+	private static int OperatorLengthEndingAt(string text, int index)
+	{
+		char c = text[index];
+		switch (c)
+		{
+			case '.':
+				return 1;
+			case ':':
+				if (index + 1 < text.Length && text[index + 1] == ':')
+				{
+					return 1;
+				}
+				return index > 0 && text[index - 1] == ':' ? 2 : 1;
+			case '>':
+				return index > 0 && text[index - 1] == '-' ? 2 : 1;
+			case '=':
+				int length = 1;
+				while (length < 3 && index - length >= 0 && "+-*/%&|^<>!".IndexOf(text[index - length]) >= 0)
+				{
+					length++;
+				}
+				return length;
+			default:
+				return OperatorChars.IndexOf(c) >= 0 && c != ',' && c != ';' ? 1 : 0;
+		}
 	}
 
 	/// <summary>

@@ -125,13 +125,46 @@ internal static class Identifiers
 		return QualifiedNameAt(text, index);
 	}
 
+	private static readonly HashSet<string> TypeQualifiers = new HashSet<string> { "const", "volatile", "mutable", "struct", "class", "enum", "union", "typename", "params" };
+
+	private static readonly HashSet<string> BuiltInTypeWords = new HashSet<string> { "unsigned", "signed", "short", "long", "int", "char", "double", "float", "bool", "wchar_t", "__int64" };
+
 	/// <summary>
-	/// The (qualified) type name at index, without a following template list, '*' or '&amp;'.
+	/// The type name at index: leading qualifiers (const, struct, typename, ...) are passed over, a
+	/// built-in type keeps all its words ("unsigned long long"), any other type is one (qualified)
+	/// name without its template list, '*' or '&amp;' ("const std::string&amp; s" gives "std::string").
 	/// "" if none.
 	/// </summary>
 	public static string TypeNameAt(string text, int index)
 	{
-		return QualifiedNameAt(text, index);
+		if (text == null || index < 0 || index >= text.Length)
+		{
+			return "";
+		}
+		int position = SkipWhitespace(text, index);
+		string word = ReadIdentifier(text, position);
+		while (TypeQualifiers.Contains(word))
+		{
+			position = SkipWhitespace(text, position + word.Length);
+			word = ReadIdentifier(text, position);
+		}
+		if (!BuiltInTypeWords.Contains(word))
+		{
+			return QualifiedNameAt(text, position);
+		}
+		int start = position;
+		int end = position + word.Length;
+		while (true)
+		{
+			int next = SkipWhitespace(text, end);
+			string following = ReadIdentifier(text, next);
+			if (!BuiltInTypeWords.Contains(following))
+			{
+				break;
+			}
+			end = next + following.Length;
+		}
+		return text.Substring(start, end - start);
 	}
 
 	/// <summary>

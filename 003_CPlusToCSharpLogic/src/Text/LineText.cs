@@ -60,8 +60,6 @@ internal static class LineText
 		return true;
 	}
 
-#region literal scanning
-
 	/// <summary>
 	/// Marks every character that lies in a string or character literal (quotes included) and,
 	/// when asked, in a // or /* */ comment.
@@ -189,8 +187,12 @@ internal static class LineText
 			{
 				return k;
 			}
+			else if (text[k] == '\n')
+			{
+				// an unclosed string ends with its line
+				return k - 1;
+			}
 		}
-		// an unclosed string runs to the end of the text
 		return text.Length - 1;
 	}
 
@@ -277,12 +279,9 @@ internal static class LineText
 		return LiteralEnd(s, quote) == s.Length - 1;
 	}
 
-#endregion
-
-#region searching
-
 	/// <summary>
-	/// First whole-word match of word at or after startIndex; -1 if none.
+	/// First whole-word match of word at or after startIndex that is not inside a string or
+	/// character literal; -1 if none.
 	/// </summary>
 	public static int IndexOfWord(string text, string word, int startIndex, bool caseSensitive)
 	{
@@ -290,6 +289,7 @@ internal static class LineText
 		{
 			return -1;
 		}
+		bool[] mask = null;
 		int i = Math.Max(0, startIndex);
 		while (i <= text.Length - word.Length)
 		{
@@ -300,7 +300,11 @@ internal static class LineText
 			}
 			if (IsWordMatch(text, found, word, caseSensitive))
 			{
-				return found;
+				mask ??= NonCodeMask(text, false);
+				if (!mask[found])
+				{
+					return found;
+				}
 			}
 			i = found + 1;
 		}
@@ -308,7 +312,8 @@ internal static class LineText
 	}
 
 	/// <summary>
-	/// Last whole-word match of word that starts at or before startIndex (-1 = from the end); -1 if none.
+	/// Last whole-word match of word outside literals that starts at or before startIndex (-1 = from
+	/// the end); -1 if none.
 	/// </summary>
 	public static int LastIndexOfWord(string text, string word, int startIndex, bool caseSensitive)
 	{
@@ -316,12 +321,17 @@ internal static class LineText
 		{
 			return -1;
 		}
+		bool[] mask = null;
 		int i = startIndex < 0 || startIndex > text.Length - word.Length ? text.Length - word.Length : startIndex;
 		for (; i >= 0; i--)
 		{
 			if (IsWordMatch(text, i, word, caseSensitive))
 			{
-				return i;
+				mask ??= NonCodeMask(text, false);
+				if (!mask[i])
+				{
+					return i;
+				}
 			}
 		}
 		return -1;
@@ -379,7 +389,7 @@ internal static class LineText
 
 	/// <summary>
 	/// First occurrence of find at or after startIndex that starts outside string and character
-	/// literals (no word check); -1 if none.
+	/// literals, word-bounded like IndexOfWord ("static" is not found in "static_cast"); -1 if none.
 	/// </summary>
 	public static int IndexOfCode(string text, string find, int startIndex, bool caseSensitive)
 	{
@@ -397,7 +407,7 @@ internal static class LineText
 				return -1;
 			}
 			// a pattern that begins with a quote may begin a literal
-			if (!mask[found] || ((find[0] == '"' || find[0] == '\'') && LiteralStartsAt(text, found)))
+			if ((!mask[found] || ((find[0] == '"' || find[0] == '\'') && LiteralStartsAt(text, found))) && IsWordMatch(text, found, find, caseSensitive))
 			{
 				return found;
 			}
@@ -559,10 +569,6 @@ internal static class LineText
 		return TextEdit.Repeat(count, text);
 	}
 
-#endregion
-
-#region splitting
-
 	/// <summary>
 	/// Splits at separator where it is outside (), [], {}, template &lt;&gt; and literals.
 	/// Pieces are neither trimmed nor dropped unless removeEmptyEntries (then blank pieces go).
@@ -643,10 +649,6 @@ internal static class LineText
 		}
 		return new List<string>(text.Replace("\r\n", "\n").Replace('\r', '\n').Split('\n'));
 	}
-
-#endregion
-
-#region replacing
 
 	/// <summary>
 	/// Replaces whole-word matches of find outside literals (the first only unless replaceAll).
@@ -793,10 +795,6 @@ internal static class LineText
 		return result.ToString().TrimEnd();
 	}
 
-#endregion
-
-#region indentation
-
 	/// <summary>
 	/// Leading whitespace of line; "" if none.
 	/// </summary>
@@ -854,6 +852,4 @@ internal static class LineText
 			text = text.Substring(whitespace.Length);
 		}
 	}
-
-#endregion
 }

@@ -178,6 +178,37 @@ public static class GlobalClassConversion
         return sb;
     }
 
+    /// <summary>
+    /// True when name is a free function or variable of the global namespace registered by the
+    /// source-info pass, so "::name" refers to a member of the generated Globals class.
+    /// </summary>
+    internal static bool IsGlobalNamespaceMember(string name)
+    {
+        foreach (var item in _classlessClassNamespaces)
+        {
+            if (item.IsGlobalNamespaceMember(name))
+                return true;
+        }
+
+        return false;
+    }
+
+    /// <summary>
+    /// True when the source-info pass registered a free function name in namespace ns (dots or
+    /// "::" between parts), in "std" or in the global namespace, taking argCount arguments.
+    /// </summary>
+    internal static bool IsFunctionDefined(string name, string ns, int argCount)
+    {
+        var wanted = (ns ?? "").Replace("::", ".");
+        foreach (var item in _classlessClassNamespaces)
+        {
+            if (item.IsFunction(name, argCount, out var itemNamespace) && (itemNamespace == wanted || itemNamespace.Length == 0 || itemNamespace == "std"))
+                return true;
+        }
+
+        return false;
+    }
+
     private static readonly List<ClasslessClass> _classlessClassNamespaces = new List<ClasslessClass>();
     private static readonly Dictionary<string, StringBuilder> _globalClassMembers = new Dictionary<string, StringBuilder>();
 
@@ -188,6 +219,14 @@ public static class GlobalClassConversion
         private readonly bool _isMethod;
         private readonly int _minArguments;
         private readonly int _maxArguments;
+
+        public bool IsGlobalNamespaceMember(string name) => _name == name && _namespaceString.Length == 0;
+
+        public bool IsFunction(string name, int argCount, out string namespaceString)
+        {
+            namespaceString = _namespaceString.Replace("::", ".");
+            return _isMethod && _name == name && argCount >= _minArguments && argCount <= _maxArguments;
+        }
 
         public ClasslessClass(string name, string namespaceString, bool isMethod, int minArguments, int maxArguments)
         {

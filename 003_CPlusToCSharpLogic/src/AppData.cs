@@ -16,7 +16,7 @@ internal sealed class AppData : AppDataCore
 
 	public void AddMethod(int arity)
 	{
-		MethodListHelpers.RemoveOutOfScope(arity, Methods);
+		ConversionHelpers.AddMethod(arity, Methods);
 	}
 
 	public void AddTemplateMethod(ref string headerCode, string alternateFullyQualifiedClassName, bool includeTemplatePrefix)

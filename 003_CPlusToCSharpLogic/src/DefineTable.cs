@@ -32,8 +32,8 @@ internal sealed class DefineTable
 
 	/// <summary>
 	/// The value of a condition such as "defined(A) &amp;&amp; !B || C == 2": true or false, or
-	/// null when it depends on something the table cannot know (an undefined name compared
-	/// with a value, a function-like macro, an unsupported operator).
+	/// null when it depends on something the table cannot know (a function-like macro, an
+	/// unsupported operator).
 	/// </summary>
 	public bool? Evaluate(string condition)
 	{
@@ -151,9 +151,11 @@ internal sealed class DefineTable
 		// A function-like macro call cannot be evaluated here.
 		if (position < text.Length && text[position] == '(')
 			return null;
+		// As in the C preprocessor an unknown name counts as 0; a symbol defined without a
+		// number counts as 1, which is also what the C# form "#if NAME" tests.
 		if (!symbols.TryGetValue(name, out string symbolValue))
-			return null;
-		return ParseNumber(symbolValue.Trim());
+			return 0;
+		return ParseNumber(symbolValue.Trim()) ?? 1;
 	}
 
 	private static long? ParseNumber(string text)

@@ -75,7 +75,11 @@ public static class Keywords
 
 	// Upper-case spellings.
 	public const string NEW = New;
-	public const string NULL = Null;
+	/// <summary>
+	/// The prefix ExpressionUtility writes before an argument for a by-reference parameter
+	/// ("ref x" for "&amp;x"), so it is "ref", not the null literal.
+	/// </summary>
+	public const string NULL = ReferenceMarker;
 	public const string PRIVATE = Private;
 	public const string PUBLIC = Public;
 

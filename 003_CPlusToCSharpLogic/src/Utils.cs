@@ -405,10 +405,10 @@ internal enum LineKind
 	AccessRedeclaration,
 	UnionHeader,
 	/// <summary>
-	/// A plain statement, no header. Last, so default(LineKind) stays MethodLogic.
+	/// A plain statement, no header: the same kind as a line inside a method body.
 	/// </summary>
-	None,
-	Undefined = None
+	None = MethodLogic,
+	Undefined = MethodLogic
 }
 
 internal enum InheritanceKind

@@ -26,6 +26,11 @@ internal static class _g1514
 
 	internal static int Count => names.Count;
 
+	/// <summary>
+	/// The constants collected so far in this run, in the order first seen.
+	/// </summary>
+	internal static IReadOnlyList<string> Names => names;
+
 	internal static bool Contains(string name) => values.ContainsKey(name);
 
 	/// <summary>

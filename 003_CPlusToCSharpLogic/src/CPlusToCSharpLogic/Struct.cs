@@ -81,6 +81,22 @@ internal sealed class Struct
     internal bool HasAccessor =>
         Accessor is not null;
 
+    internal _g323 Declaration => Definition;
+    internal _g323 _g607 => Definition;
+    internal IReadOnlyList<Copyright_LorriVik_g2501> _g1532 => Members;
+    internal _g2420 _g608 => Accessor;
+    internal bool _g2560 => HasHashCode;
+    internal bool _g2563 => IsStatic;
+    internal List<string> _g2565 => ParentNames;
+    internal bool _g2568 => HasAccessor;
+    internal bool Copyright_LorriVik_g991 => IsGlobal;
+    internal static Struct _g2570(Struct parent, string typeName, int nestingLevel, string instanceName, string parentName, bool isStatic, bool isGlobal) => CreateNested(parent, typeName, nestingLevel, instanceName, parentName, isStatic, isGlobal);
+    internal void _g2578(IReadOnlyList<string> namesBefore, IReadOnlyList<string> namesAfter) => RenameMembers(namesBefore, namesAfter);
+    internal void _g2579(IReadOnlyList<string> namesBefore, IReadOnlyList<string> namesAfter) => RenameAccessor(namesBefore, namesAfter);
+    internal void AddTemplateMethods(ref string code, string variableName, bool checkScope, IReadOnlyDictionary<string, List<int>> keywordLocations, bool accessorOnly) => ConvertClassLevel(ref code, variableName, checkScope, keywordLocations, accessorOnly);
+    internal void AddTemplateMethodsForEnclosingType(ref string code, string classVariableName, string globalVariableName, bool checkScope, IReadOnlyDictionary<string, List<int>> keywordLocations, bool accessorOnly) => ConvertScoped(ref code, classVariableName, globalVariableName, checkScope, keywordLocations, accessorOnly);
+    internal bool TryUpdateQualifiedCall(ref string code, ref int cursor, string variableName, bool checkScope, IReadOnlyDictionary<string, List<int>> keywordLocations, bool accessorOnly) => ConvertGlobalUsage(ref code, ref cursor, variableName, checkScope, keywordLocations, accessorOnly);
+
     internal void MarkResolved()
     {
         IsResolved = true;

@@ -1,0 +1,85 @@
+namespace CPlusToCSharpLogic;
+
+/// <summary>
+/// Reading the declared type and name of a local declaration statement.
+/// </summary>
+internal static class TypeHelper
+{
+    public const string CharTypeName = "char";
+
+    /// <summary>
+    /// The type at the start of the statement ("" when there is none). isConverted is set when the
+    /// type is already C#: "var" (from auto) or a C# keyword type C++ does not have.
+    /// </summary>
+    public static string ExtractTypeName(string statement, out bool isConverted)
+    {
+        string typeName = DeclarationScanner.GetTypeAt(statement, -1, ScanOptions.None).Trim();
+        string baseName = typeName.TrimEnd('*', '&', ' ');
+        isConverted = baseName == "var" || baseName == "string" || baseName == "object" || baseName == "byte" || baseName == "sbyte" || baseName == "decimal" || baseName == "uint" || baseName == "ulong" || baseName == "ushort";
+        return typeName;
+    }
+
+    /// <summary>
+    /// The name declared after typeName; remainder receives what follows the name (array
+    /// dimensions, initializer, ';').
+    /// </summary>
+    public static string ExtractVariableName(string statement, string typeName, out string remainder)
+    {
+        string name = LineClassifier._g512(statement, typeName, out string qualifier);
+        remainder = "";
+        if (name.Length == 0)
+            return "";
+        int typeIndex = typeName.Length > 0 ? statement.IndexOf(typeName, System.StringComparison.Ordinal) : -1;
+        int nameIndex = statement.IndexOf(qualifier + name, typeIndex > -1 ? typeIndex + typeName.Length : 0, System.StringComparison.Ordinal);
+        if (nameIndex > -1)
+            remainder = statement.Substring(nameIndex + qualifier.Length + name.Length);
+        return name;
+    }
+
+    public static string ConvertTypeName(string typeName) => TypeConversionHelpers.ConvertType(typeName, -1);
+
+    public static bool IsCharType(string typeName) => DeclarationParser.IsCharType(typeName);
+
+    /// <summary>
+    /// A char type with array brackets, for example "char[]" or "wchar_t [10]".
+    /// </summary>
+    public static bool IsCharArrayType(string typeName)
+    {
+        int bracket = typeName.IndexOf('[');
+        return bracket > 0 && IsCharType(typeName.Substring(0, bracket));
+    }
+
+    /// <summary>
+    /// The value an uninitialized local gets so that C# sees it assigned: a primitive's default,
+    /// 0 for an enum, null for a pointer. Arrays and references get none; a class gets its
+    /// default construction only when includeClassTypes is set.
+    /// </summary>
+    public static bool TryGetDefaultValue(string typeName, string typeArguments, bool isArray, bool isReference, bool isPointer, bool includeClassTypes, out string value)
+    {
+        value = "";
+        if (isArray || isReference || typeName.Length == 0)
+            return false;
+        if (isPointer)
+        {
+            value = Keywords.Null;
+            return true;
+        }
+        PrimitiveType primitiveType = TypeInference.ParseTypeName(typeName);
+        if (primitiveType != PrimitiveType.None)
+        {
+            value = CodeHelpers.GetDefaultValue(primitiveType);
+            return value.Length > 0;
+        }
+        if (AppData.Instance._g1769(typeName))
+        {
+            value = "0";
+            return true;
+        }
+        if (includeClassTypes && typeName != "var")
+        {
+            value = Keywords.New + " " + typeName + typeArguments + "()";
+            return true;
+        }
+        return false;
+    }
+}

@@ -53,8 +53,9 @@ internal static class Copyright_LorriVik_g461
 
 	/// <summary>
 	/// Decides what happens to a line before any conversion. Process-only marker lines and the
-	/// end marker of an anonymous namespace are dropped (skipStatement). Inside a suspended
-	/// process-only region the line is written unconverted (alreadyHandled).
+	/// end marker of an anonymous namespace are dropped (skipStatement). Blank lines, whole-line
+	/// comments and every line inside a suspended process-only region are written unconverted
+	/// (alreadyHandled).
 	/// </summary>
 	public static void _g480(string line, bool inMethod, bool inInterface, bool inEnum, int lineIndex, List<string> directiveLines,
 		out bool skipStatement, out bool alreadyHandled)
@@ -78,8 +79,10 @@ internal static class Copyright_LorriVik_g461
 		{
 			skipStatement = true;
 		}
-		else if (suspended)
+		else if (suspended || trimmed.Trim().Length == 0 || trimmed.TrimStart().StartsWith("//", StringComparison.Ordinal))
 		{
+			// Blank lines and whole-line comments have nothing to convert; they are written as
+			// they are.
 			alreadyHandled = true;
 		}
 	}

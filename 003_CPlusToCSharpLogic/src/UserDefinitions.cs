@@ -14,7 +14,7 @@ internal static class UserDefinitions
 	// code they are usually typedefs of those very types, which the type conversion handles.
 	private static readonly HashSet<string> CSharpOnlyKeywords = new HashSet<string>
 	{
-		"as", "base", "checked", "delegate", "event", "fixed", "foreach", "implicit", "in", "internal", "is",
+		"as", "base", "checked", "delegate", "event", "foreach", "implicit", "in", "internal", "is",
 		"lock", "object", "out", "params", "readonly", "ref", "stackalloc", "unchecked", "unsafe"
 	};
 
@@ -39,8 +39,9 @@ internal static class UserDefinitions
 
 	/// <summary>
 	/// Puts '@' before user identifiers that are C# keywords ("int base = 0;" becomes
-	/// "int @base = 0;"). Text in literals and comments, member calls on library objects
-	/// ("m.lock()") and names after "::" are left unchanged.
+	/// "int @base = 0;"). Text in literals and comments, calls ("m.lock()", "ref(x)") and names
+	/// after "::" are left unchanged. "fixed" is left alone too: with "using namespace std" it is
+	/// the stream manipulator.
 	/// </summary>
 	public static void _g504(ref string line)
 	{
@@ -94,10 +95,9 @@ internal static class UserDefinitions
 		while (after < line.Length && line[after] == ' ')
 			after++;
 		bool isCall = after < line.Length && line[after] == '(';
-		if (afterScope)
-			return false;
-		// "m.lock()" calls a library member that a later step converts by name.
-		if (afterMemberAccess && isCall)
+		// Calls ("m.lock()", "ref(x)", "std::lock(a, b)") are library functions that later steps
+		// convert by name.
+		if (afterScope || isCall)
 			return false;
 		return true;
 	}

@@ -84,6 +84,9 @@ internal static class _g483
 			chain = chain.Substring(0, chain.Length - 1);
 
 		List<string> parts = SplitInsertions(chain);
+		// Floating-point formats set by an earlier statement apply to floating literals only; the
+		// types of other expressions are unknown here, and C# would format integers with them.
+		bool formatSetHere = false;
 		StringBuilder format = new StringBuilder();
 		int literalCount = 0;
 		List<string> expressions = new List<string>();
@@ -108,7 +111,10 @@ internal static class _g483
 			}
 
 			if (ApplyManipulator(part, ref width))
+			{
+				formatSetHere = true;
 				continue;
+			}
 
 			if (part.StartsWith('"') || part.StartsWith("L\"") || part.StartsWith("u8\""))
 			{
@@ -145,7 +151,7 @@ internal static class _g483
 				continue;
 			}
 
-			format.Append(FormatItem(part, width));
+			format.Append(FormatItem(part, width, formatSetHere || IsFloatingLiteral(part)));
 			expressions.Add(part);
 			width = -1;
 		}
@@ -372,18 +378,22 @@ internal static class _g483
 	/// The interpolation item for an expression under the current stream state:
 	/// "{x,8:F2}", "{x:x}" and so on.
 	/// </summary>
-	private static string FormatItem(string expression, int width)
+	private static string FormatItem(string expression, int width, bool applyNumberFormat)
 	{
 		string e = expression;
 		// A conditional or a format-like colon inside the braces needs parentheses.
 		if (e.Contains('?') || ContainsSingleColon(e) || e.Contains('"'))
 			e = "(" + e + ")";
 
+		// The integer base stays in effect across statements; the floating-point formats only
+		// where applyNumberFormat allows them.
 		string spec = "";
 		if (numberBase == 16)
 			spec = upperCase ? "X" : "x";
 		else if (numberBase == 8)
 			e = "System.Convert.ToString(" + expression + ", 8)";
+		else if (!applyNumberFormat)
+			spec = "";
 		else if (fixedNotation)
 			spec = "F" + (precision >= 0 ? precision.ToString() : "6");
 		else if (scientificNotation)
@@ -393,6 +403,12 @@ internal static class _g483
 
 		string alignment = width > 0 ? "," + (leftAlign ? "-" : "") + width : "";
 		return "{" + e + alignment + (spec.Length > 0 ? ":" + spec : "") + "}";
+	}
+
+	private static bool IsFloatingLiteral(string text)
+	{
+		string t = text.Trim().TrimStart('-', '+').ToLowerInvariant();
+		return t.Length > 0 && char.IsDigit(t[0]) && !t.StartsWith("0x") && (t.Contains('.') || t.Contains('e')) && double.TryParse(t.TrimEnd('f', 'l'), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out _);
 	}
 
 	private static string Pad(string text, int width)

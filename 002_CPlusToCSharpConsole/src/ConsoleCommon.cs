@@ -100,7 +100,7 @@ internal static class ConsoleCommon
                 Console.WriteLine("  [args]            Perform a new conversion with the specified arguments - examples below");
                 Console.WriteLine();
                 
-                string[] lines = _g1668._g1704(Copyright_LorriVik_g2216.Copyright_LorriVik_g2251.Replace("\n\n", "\n"), '\n', false);
+                string[] lines = _g1668._g1704(Copyright_LorriVik_g2216.Copyright_LorriVik_g2251.Replace("\n\n", "\n"), '\n', false).ToArray();
                 foreach (var line in lines) 
                 {
                     Console.WriteLine(line); 

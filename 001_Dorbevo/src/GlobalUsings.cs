@@ -3,3 +3,5 @@ global using DialogResult = PromptResult;
 global using DialogResultType = PromptResult;
 global using IDialogWindow = IResultProvider;
 global using IDialogResultWindow = IResultProvider;
+global using MessageKind = ConversionIssue;
+global using MessageText = LanguageConverter.CodeIssueCategory;

@@ -630,19 +630,20 @@ internal static class LineClassifier
 	}
 
 	/// <summary>
-	/// True when line is the header of a method named methodName ("" = any name): it has a
-	/// parameter list and is no statement. isConstructor tells whether the name is the same as
-	/// the qualifier before it ("X::X").
+	/// True when line is a method header (any name): it has a parameter list and is no
+	/// statement. typeName is the class the method belongs to ("" when not known), as the join
+	/// of a declaration with its definition passes it. isConstructor tells whether the name is
+	/// the class's own ("X::X", or X inside class X).
 	/// </summary>
-	public static bool _g542(string line, string methodName, bool hasBody, out bool isConstructor)
+	public static bool _g542(string line, string typeName, bool hasBody, out bool isConstructor)
 	{
 		isConstructor = false;
 		string s = line.Trim();
 		string name = GetMethodName(s);
 		if (name.Length == 0 || IsAfterAssignment(s))
 			return false;
-		if (methodName.Length > 0 && name != methodName && name.Replace(" ", "") != methodName.Replace(" ", ""))
-			return false;
+		if (typeName.Length > 0 && name == typeName)
+			isConstructor = true;
 		if (!hasBody && !IsPrototype(s))
 			return false;
 		FindParameterList(s, out string qualifiedName);
@@ -656,7 +657,7 @@ internal static class LineClassifier
 			int angle = qualifier.IndexOf('<');
 			if (angle > -1)
 				qualifier = qualifier.Substring(0, angle);
-			isConstructor = qualifier == name;
+			isConstructor = isConstructor || qualifier == name;
 		}
 		return true;
 	}

@@ -20,6 +20,8 @@ public static class _g2630
 	/// </summary>
 	public const string SettingsFolderVariable = "DORBEVO_SETTINGS_DIR";
 
+	private const string InactiveMessageKey = "InactiveMessage";
+
 	// Keys kept per session: they are saved even after an .opt file was imported.
 	private static readonly string[] _sessionKeyPrefixes = { "Recent.", "Window.", "History", "Update." };
 
@@ -181,6 +183,8 @@ public static class _g2630
 		IncludeFolderSettings.Reset();
 		RecentPaths.Reset();
 		CPlusToCSharpLogic.ConversionHistory.Reset();
+		foreach (ConversionIssue kind in MessageSettings.InactiveMessages)
+			MessageSettings.SetMessageActive(kind, true);
 		_values.Clear();
 	}
 
@@ -194,6 +198,8 @@ public static class _g2630
 		IncludeFolderSettings.WriteTo(entries);
 		RecentPaths.WriteTo(entries);
 		CPlusToCSharpLogic.ConversionHistory.WriteTo(entries);
+		foreach (ConversionIssue kind in MessageSettings.InactiveMessages)
+			entries.Add(new KeyValuePair<string, string>(InactiveMessageKey, kind.ToString()));
 		foreach (KeyValuePair<string, string> value in _values)
 			entries.Add(value);
 		return entries;
@@ -227,11 +233,29 @@ public static class _g2630
 			List<string> values = grouped[key];
 			if (members.TryGetValue(key, out OptionMember member))
 				member.TrySet(values[values.Count - 1]);
+			else if (key == InactiveMessageKey)
+				ReadInactiveMessages(values);
 			else if (_g2789.ReadFrom(key, values) || SystemHeaderSettings.ReadFrom(key, values) || IncludeFolderSettings.ReadFrom(key, values) || RecentPaths.ReadFrom(key, values) || CPlusToCSharpLogic.ConversionHistory.ReadFrom(key, values))
 				continue;
 			else if (key.StartsWith("Window.", StringComparison.Ordinal) || key.StartsWith("Update.", StringComparison.Ordinal))
 				_values[key] = values[values.Count - 1];
 		}
+	}
+
+	/// <summary>
+	/// The listed comment kinds are switched off and every other kind on; names of no known kind
+	/// are skipped.
+	/// </summary>
+	private static void ReadInactiveMessages(List<string> values)
+	{
+		HashSet<ConversionIssue> inactive = new HashSet<ConversionIssue>();
+		foreach (string value in values)
+		{
+			if (Enum.TryParse(value.Trim(), false, out ConversionIssue kind) && Enum.IsDefined(kind))
+				inactive.Add(kind);
+		}
+		foreach (ConversionIssue kind in Enum.GetValues<ConversionIssue>())
+			MessageSettings.SetMessageActive(kind, !inactive.Contains(kind));
 	}
 
 	/// <summary>

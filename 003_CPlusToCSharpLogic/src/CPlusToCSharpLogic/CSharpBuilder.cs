@@ -36,6 +36,8 @@ namespace CPlusToCSharpLogic
             else
             {
                 typeName = TypeHelper.ConvertTypeName(declaredType);
+                // The declarator is read after the type's length, so the statement must start with the converted type.
+                statement = TypeHelper.ReplaceLeadingType(statement, declaredType, typeName);
             }
 
             CSharpDataType dataType = ConversionSession.Current.GetDataType(typeName);

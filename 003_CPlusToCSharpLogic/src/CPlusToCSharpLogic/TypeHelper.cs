@@ -38,6 +38,29 @@ internal static class TypeHelper
 
     public static string ConvertTypeName(string typeName) => TypeConversionHelpers.ConvertType(typeName, -1);
 
+    /// <summary>
+    /// The statement with the type text at its start (after the indentation) replaced by
+    /// convertedType, so that what follows the type is read after the converted name. Spacing
+    /// inside the type text may differ from the statement's ("std::vector< int >"). The statement
+    /// is returned unchanged when it does not start with that type.
+    /// </summary>
+    public static string ReplaceLeadingType(string statement, string typeText, string convertedType)
+    {
+        int start = statement.Length - statement.TrimStart().Length;
+        int position = start;
+        foreach (char c in typeText)
+        {
+            if (char.IsWhiteSpace(c))
+                continue;
+            while (position < statement.Length && char.IsWhiteSpace(statement[position]))
+                position++;
+            if (position == statement.Length || statement[position] != c)
+                return statement;
+            position++;
+        }
+        return statement.Substring(0, start) + convertedType + statement.Substring(position);
+    }
+
     public static bool IsCharType(string typeName) => DeclarationParser.IsCharType(typeName);
 
     /// <summary>

@@ -268,14 +268,16 @@ internal static class StringExtensions
 	}
 
 	/// <summary>
-	/// True when the text outside braces does not name the class (no "className::" or
-	/// "className." reference there); always true without a class name.
+	/// True when the header names no method of className: outside braces, its method name is
+	/// qualified by another type ("Other::Run" or "Other.Run" while className is not "Other").
+	/// An unqualified name (a member defined in its class, or a global function) and a name
+	/// qualified by className itself give false.
 	/// </summary>
 	public static bool HasNoMethodReferencesOutsideBraces(this string line, string className)
 	{
-		if (string.IsNullOrEmpty(line) || string.IsNullOrEmpty(className))
+		if (string.IsNullOrEmpty(line))
 		{
-			return true;
+			return false;
 		}
 		bool[] mask = LineText.NonCodeMask(line, true);
 		StringBuilder outside = new StringBuilder();
@@ -295,22 +297,116 @@ internal static class StringExtensions
 			{
 				depth = Math.Max(0, depth - 1);
 			}
-			outside.Append(depth == 0 && line[i] != '}' ? line[i] : ' ');
+			outside.Append(depth == 0 && line[i] != '{' && line[i] != '}' ? line[i] : ' ');
 		}
-		string text = outside.ToString();
-		int index = -1;
-		while ((index = LineText.IndexOfWord(text, className, index + 1, true)) > -1)
+		string qualifier = MethodNameQualifier(outside.ToString());
+		if (qualifier.Length == 0)
 		{
-			int after = index + className.Length;
-			while (after < text.Length && char.IsWhiteSpace(text[after]))
+			return false;
+		}
+		if (string.IsNullOrEmpty(className))
+		{
+			return true;
+		}
+		string ownName = className;
+		int lastDot = ownName.LastIndexOfAny(new[] { '.', ':' });
+		if (lastDot > -1)
+		{
+			ownName = ownName[(lastDot + 1)..];
+		}
+		int genericStart = ownName.IndexOf('<');
+		if (genericStart > -1)
+		{
+			ownName = ownName[..genericStart];
+		}
+		return qualifier != ownName.Trim();
+	}
+
+	/// <summary>
+	/// The type that qualifies the method name of a header ("A" for "int A::Run(int x)",
+	/// "A<T>::operator+(...)" or "A.~A()"); "" when the name is unqualified.
+	/// </summary>
+	private static string MethodNameQualifier(string text)
+	{
+		int nameStart = LineText.IndexOfWord(text, "operator", 0, true);
+		if (nameStart < 0)
+		{
+			int open = text.IndexOf('(');
+			if (open < 0)
 			{
-				after++;
+				return "";
 			}
-			if (after < text.Length && (text[after] == '.' || string.CompareOrdinal(text, after, "::", 0, 2) == 0))
+			int end = open;
+			while (end > 0 && char.IsWhiteSpace(text[end - 1]))
 			{
-				return false;
+				end--;
+			}
+			nameStart = end;
+			while (nameStart > 0 && (char.IsLetterOrDigit(text[nameStart - 1]) || text[nameStart - 1] == '_'))
+			{
+				nameStart--;
+			}
+			if (nameStart == end)
+			{
+				return "";
+			}
+			if (nameStart > 0 && text[nameStart - 1] == '~')
+			{
+				nameStart--;
 			}
 		}
-		return true;
+		int i = nameStart;
+		while (i > 0 && char.IsWhiteSpace(text[i - 1]))
+		{
+			i--;
+		}
+		if (i >= 2 && text[i - 1] == ':' && text[i - 2] == ':')
+		{
+			i -= 2;
+		}
+		else if (i >= 1 && text[i - 1] == '.')
+		{
+			i -= 1;
+		}
+		else
+		{
+			return "";
+		}
+		while (i > 0 && char.IsWhiteSpace(text[i - 1]))
+		{
+			i--;
+		}
+		// Template arguments of the qualifying type ("A<T>::") are skipped.
+		if (i > 0 && text[i - 1] == '>')
+		{
+			int angle = 0;
+			while (i > 0)
+			{
+				char c = text[i - 1];
+				if (c == '>')
+				{
+					angle++;
+				}
+				else if (c == '<')
+				{
+					angle--;
+				}
+				i--;
+				if (angle == 0)
+				{
+					break;
+				}
+			}
+			while (i > 0 && char.IsWhiteSpace(text[i - 1]))
+			{
+				i--;
+			}
+		}
+		int qualifierEnd = i;
+		while (i > 0 && (char.IsLetterOrDigit(text[i - 1]) || text[i - 1] == '_'))
+		{
+			i--;
+		}
+		return text[i..qualifierEnd];
 	}
 }

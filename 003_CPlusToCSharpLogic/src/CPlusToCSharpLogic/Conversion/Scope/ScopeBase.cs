@@ -236,7 +236,9 @@ internal abstract class ScopeBase
     public int _g1464 => TypeDepth;
     public int _g1468 => NamespaceDepth;
     public string _g1473 => CurrentClassPath;
-    public string _g1474 => FullNamespace;
+    // The nested type path: the join of a declaration with its definition qualifies the name
+    // with it ("Outer::Inner::f"), after the namespace it is given.
+    public string _g1474 => CurrentClassPath;
     public string _g1478 => CurrentNamespace;
     public string Copyright_LorriVik_g1481 => CurrentFullyQualifiedClassName;
     public IReadOnlyList<BaseTypeInfo> Copyright_LorriVik_g1491 => CurrentBaseTypes;

@@ -116,6 +116,9 @@ internal static class LineClassifier
 				return LineKind.StandardMethodHeaderDeclaration;
 
 			bool isDeclaration = !opensBody && IsPrototype(s);
+			// "X();" inside class X declares its default constructor; it is no call there.
+			if (!opensBody && !isDeclaration && s.EndsWith(';') && GetParameters(s).Count == 0 && IsConstructorName(s, methodName, currentTypeName))
+				isDeclaration = true;
 			if (opensBody || isDeclaration)
 			{
 				if (isDeclaration && IsApiDeclaration(s))
@@ -123,6 +126,16 @@ internal static class LineClassifier
 
 				if (IsConstructorName(s, methodName, currentTypeName))
 					return isDeclaration ? LineKind.ConstructorMethodHeaderDeclaration : LineKind.ConstructorMethodHeader;
+
+				// A pure virtual declaration ("... = 0;") is complete without a definition: it is
+				// a header with no body (an abstract member), not a declaration to be joined.
+				if (isDeclaration && IsAbstractDeclaration(s))
+					return LineKind.StandardMethodHeader;
+
+				// The definition of a method that a __declspec(property) names as its accessor
+				// becomes the property.
+				if (!isDeclaration && SourcePreScanner.IsPropertyAccessor(methodName, out _))
+					return LineKind.DeclspecProperty;
 
 				return isDeclaration ? LineKind.StandardMethodHeaderDeclaration : LineKind.StandardMethodHeader;
 			}
@@ -146,7 +159,8 @@ internal static class LineClassifier
 
 	/// <summary>
 	/// True for lines that produce no output at all: lines marked "ignore" by an earlier step,
-	/// lone "extern" linkage markers and "__pragma(...)" lines.
+	/// lone "extern" linkage markers, "__pragma(...)" lines and the declaration lines of declspec
+	/// properties (the property is written where its first accessor is defined).
 	/// </summary>
 	public static bool IsIgnorableLine(string line)
 	{
@@ -154,6 +168,8 @@ internal static class LineClassifier
 		if (s == "ignore")
 			return true;
 		if (s == "extern \"C\"" || s == "extern \"C++\"")
+			return true;
+		if (SourcePreScanner.IsPropertyDeclaration(s))
 			return true;
 		return s.StartsWith("__pragma(") || s.StartsWith("_Pragma(");
 	}

@@ -10,10 +10,13 @@ internal static class SourcePreScanner
 {
 	// Accessor method name -> property name.
 	private static readonly Dictionary<string, string> accessors = new Dictionary<string, string>();
+	// The accessor methods named by "get=".
+	private static readonly HashSet<string> getters = new HashSet<string>();
 
 	internal static void PreScan(List<string> lines)
 	{
 		accessors.Clear();
+		getters.Clear();
 		foreach (string line in lines)
 		{
 			int declspec = line.IndexOf("__declspec", StringComparison.Ordinal);
@@ -39,7 +42,11 @@ internal static class SourcePreScanner
 					continue;
 				string accessor = part.Substring(equals + 1).Trim();
 				if (accessor.Length > 0)
+				{
 					accessors[accessor] = propertyName;
+					if (part.Substring(0, equals).Trim() == "get")
+						getters.Add(accessor);
+				}
 			}
 		}
 	}
@@ -50,5 +57,26 @@ internal static class SourcePreScanner
 	internal static bool IsPropertyAccessor(string methodName, out string propertyName)
 	{
 		return accessors.TryGetValue(methodName, out propertyName);
+	}
+
+	/// <summary>
+	/// As IsPropertyAccessor; isGetter tells whether the property names the method with "get="
+	/// (otherwise with "put=").
+	/// </summary>
+	internal static bool IsPropertyAccessor(string methodName, out string propertyName, out bool isGetter)
+	{
+		isGetter = getters.Contains(methodName);
+		return accessors.TryGetValue(methodName, out propertyName);
+	}
+
+	/// <summary>
+	/// True for the declaration line of a declspec property ("int __declspec(property(get=g,
+	/// put=p)) Size;"). C# has no such line: the property is written where its first accessor
+	/// method is defined.
+	/// </summary>
+	internal static bool IsPropertyDeclaration(string line)
+	{
+		string s = line.Replace(" ", "");
+		return s.Contains("__declspec(property(") && s.EndsWith(";");
 	}
 }

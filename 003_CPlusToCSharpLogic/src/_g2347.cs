@@ -1667,6 +1667,15 @@ internal sealed class _g2347
 
         if (statementType == Copyright_LorriVik_g506.DeclspecProperty)
         {
+            // An accessor that a __declspec(property(get=..., put=...)) names may have any name:
+            // it is renamed to the getter or setter prefix plus the property name.
+            if (SourcePreScanner.IsPropertyAccessor(_g2374, out string declspecPropertyName, out bool isGetAccessor))
+            {
+                string accessorName = (isGetAccessor ? DeclarationParser.GetterPrefix : DeclarationParser.SetterPrefix) + declspecPropertyName;
+                line = _g1668.Copyright_LorriVik_g1701(line, " " + _g2374, " " + accessorName, false, true);
+                _g2374 = accessorName;
+            }
+
             // The declspec property name is the method name without its first three characters, so
             // the method name must have at least three characters.
             string propertyName = _g2374.Substring(3);
@@ -2132,6 +2141,14 @@ internal sealed class _g2347
     /// </summary>
     private void ConvertPreprocessorLine(ref string line, bool inConditional, List<string> directiveLines, _g1527? macroTable, ref string trailingComment)
     {
+        // An #include has no C# counterpart: the headers that are converted were embedded in
+        // its place, and the rest (system headers) have none. The line is not written.
+        if (MixedRealResults.NormalizeDirective(line.Trim()).StartsWith("#include", StringComparison.Ordinal))
+        {
+            trailingComment = "";
+            return;
+        }
+
         if (_g1668._g1684(line, 0, "#define ", true, true))
         {
             int defineIndex = Copyright_LorriVik_g1636._g1647(line, "#define ");
@@ -2160,6 +2177,12 @@ internal sealed class _g2347
                 // With both macro options off, a #define is dropped entirely.
                 return;
             }
+        }
+        else
+        {
+            // Other directives get their C# form (#region, #elif, no 'defined'); those C# lacks
+            // (#pragma, #using, value tests in #if) are noted.
+            _g2413.ConvertPreprocessorDirective(ref line);
         }
 
         _g1257._g1274(directiveLines);

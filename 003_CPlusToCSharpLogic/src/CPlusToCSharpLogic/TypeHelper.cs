@@ -9,14 +9,15 @@ internal static class TypeHelper
 
     /// <summary>
     /// The type at the start of the statement ("" when there is none). isConverted is set when the
-    /// type is already C#: "var" (from auto) or a C# keyword type C++ does not have.
+    /// type is already C#: "var" (from auto) or a C# keyword type C++ does not have. Pointer and
+    /// reference marks are not part of the type: the declarator that follows starts with them.
     /// </summary>
     public static string ExtractTypeName(string statement, out bool isConverted)
     {
         string typeName = DeclarationScanner.GetTypeAt(statement, -1, ScanOptions.None).Trim();
         string baseName = typeName.TrimEnd('*', '&', ' ');
         isConverted = baseName == "var" || baseName == "string" || baseName == "object" || baseName == "byte" || baseName == "sbyte" || baseName == "decimal" || baseName == "uint" || baseName == "ulong" || baseName == "ushort";
-        return typeName;
+        return baseName;
     }
 
     /// <summary>
@@ -73,11 +74,13 @@ internal static class TypeHelper
     }
 
     /// <summary>
-    /// The value an uninitialized local gets so that C# sees it assigned: a primitive's default,
-    /// 0 for an enum, null for a pointer. Arrays and references get none; a class gets its
-    /// default construction only when includeClassTypes is set.
+    /// The initializer a declaration without one gets, as C++ would construct it: a class or
+    /// struct is default-constructed ("new T()"). Primitives, enums and pointers get their zero
+    /// value only when includeValueTypes is set, since C# fields start at zero and C++ leaves such
+    /// locals uninitialized. Arrays, references, strings, type aliases and template parameters
+    /// get none.
     /// </summary>
-    public static bool TryGetDefaultValue(string typeName, string typeArguments, bool isArray, bool isReference, bool isPointer, bool includeClassTypes, out string value)
+    public static bool TryGetDefaultValue(string typeName, string typeArguments, bool isArray, bool isReference, bool isPointer, bool includeValueTypes, out string value)
     {
         value = "";
         if (isArray || isReference || typeName.Length == 0)
@@ -85,24 +88,50 @@ internal static class TypeHelper
         if (isPointer)
         {
             value = Keywords.Null;
-            return true;
+            return includeValueTypes;
         }
         PrimitiveType primitiveType = TypeInference.ParseTypeName(typeName);
+        if (primitiveType == PrimitiveType.None)
+            primitiveType = TypeInference.ParseTypeName(ConvertTypeName(typeName));
+        if (primitiveType == PrimitiveType.String)
+            return false;
         if (primitiveType != PrimitiveType.None)
         {
             value = CodeHelpers.GetDefaultValue(primitiveType);
-            return value.Length > 0;
+            return includeValueTypes && value.Length > 0;
         }
         if (AppData.Instance._g1769(typeName))
         {
             value = "0";
-            return true;
+            return includeValueTypes;
         }
-        if (includeClassTypes && typeName != "var")
+        if (typeName == "var" || !IsDefaultConstructible(typeName))
+            return false;
+        value = Keywords.New + " " + typeName + typeArguments + "()";
+        return true;
+    }
+
+    // A named class type: no alias (its target is unknown here), no template parameter of the
+    // current class or method, nothing but a possibly qualified, possibly generic name.
+    private static bool IsDefaultConstructible(string typeName)
+    {
+        string baseName = typeName;
+        int angle = baseName.IndexOf('<');
+        if (angle > -1)
+            baseName = baseName.Substring(0, angle);
+        baseName = baseName.Trim();
+        if (baseName.Length == 0 || !(char.IsLetter(baseName[0]) || baseName[0] == '_'))
+            return false;
+        foreach (char c in baseName)
         {
-            value = Keywords.New + " " + typeName + typeArguments + "()";
-            return true;
+            if (!(char.IsLetterOrDigit(c) || c == '_' || c == ':' || c == '.'))
+                return false;
         }
-        return false;
+        if (AppData.Current.IsTypeAlias(typeName))
+            return false;
+        Custom.Scope.CustomScope scope = Custom.Scope.CustomScope.Current;
+        if (scope != null && (scope._g1462 != null && scope._g1462.Contains(baseName) || scope.Copyright_LorriVik_g1451 != null && scope.Copyright_LorriVik_g1451.Contains(baseName)))
+            return false;
+        return true;
     }
 }

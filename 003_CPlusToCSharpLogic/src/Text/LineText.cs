@@ -813,10 +813,15 @@ internal static class LineText
 	}
 
 	/// <summary>
-	/// A leading oldIndent becomes newIndent; any other line is returned unchanged.
+	/// A leading oldIndent becomes newIndent; any other line is returned unchanged. An empty
+	/// oldIndent (a line moved from column 0) gets newIndent put before it, blank lines excepted.
 	/// </summary>
 	public static string ReplaceIndentation(string line, string oldIndent, string newIndent)
 	{
+		if (string.IsNullOrEmpty(oldIndent) && !string.IsNullOrWhiteSpace(line))
+		{
+			return (newIndent ?? "") + line;
+		}
 		if (line == null || string.IsNullOrEmpty(oldIndent) || !line.StartsWith(oldIndent, StringComparison.Ordinal))
 		{
 			return line;

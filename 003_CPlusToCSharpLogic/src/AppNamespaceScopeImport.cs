@@ -889,13 +889,18 @@ internal abstract class AppNamespaceScopeImport
 	}
 
 	/// <summary>
-	/// The word after an operator is a registered variable or type name.
+	/// The word after an operator needs a cast to the numeric type before it: it is an enum value
+	/// or a variable of an enum type, neither of which C# turns into a number implicitly.
 	/// </summary>
 	public bool Copyright_LorriVik_g1821(string word)
 	{
 		if (string.IsNullOrEmpty(word))
 			return false;
-		return Copyright_LorriVik_g1826(word, out _, out _) != null || Copyright_LorriVik_g1756(word) != null || IsTypeAlias(word);
+		Member member = Copyright_LorriVik_g1826(word, out bool isFullyQualified, out bool wrongCaseForPrimitive);
+		if (member != null && member._g1519 && !wrongCaseForPrimitive)
+			return true;
+		string typeName = _g1770(word, false);
+		return typeName.Length > 0 && _g1769(typeName);
 	}
 
 	/// <summary>
@@ -1134,20 +1139,4 @@ internal abstract class AppNamespaceScopeImport
 	/// new.
 	/// </summary>
 	public bool IsClassForNamespace(string name) => _g1758(name);
-
-	private static bool ContainsWord(string text, string word)
-	{
-		if (string.IsNullOrEmpty(word))
-			return false;
-		int index = -1;
-		while ((index = text.IndexOf(word, index + 1, StringComparison.Ordinal)) > -1)
-		{
-			bool startOk = index == 0 || !(char.IsLetterOrDigit(text[index - 1]) || text[index - 1] == '_');
-			int end = index + word.Length;
-			bool endOk = end == text.Length || !(char.IsLetterOrDigit(text[end]) || text[end] == '_');
-			if (startOk && endOk)
-				return true;
-		}
-		return false;
-	}
 }

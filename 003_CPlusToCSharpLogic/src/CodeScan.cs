@@ -7,7 +7,7 @@ using System.Text;
 /// </summary>
 internal static class CodeScan
 {
-	public static bool IsIdentifierChar(char c) => char.IsLetterOrDigit(c) || c == '_';
+	public static bool IsIdentifierChar(char c) => LineText.IsIdentifierChar(c);
 
 	/// <summary>
 	/// Index of the closing quote of the literal opened at quoteIndex (escapes skipped); the
@@ -95,41 +95,9 @@ internal static class CodeScan
 	}
 
 	/// <summary>
-	/// Index of the bracket that opens the one closed at close; -1 when unmatched.
-	/// </summary>
-	public static int FindOpening(string text, int close)
-	{
-		if (close < 0 || close >= text.Length)
-			return -1;
-		char closing = text[close];
-		char opening = closing switch { ')' => '(', ']' => '[', '}' => '{', '>' => '<', _ => '\0' };
-		if (opening == '\0')
-			return -1;
-		int depth = 0;
-		for (int i = close; i >= 0; i--)
-		{
-			if (text[i] == closing)
-				depth++;
-			else if (text[i] == opening && --depth == 0)
-				return i;
-		}
-		return -1;
-	}
-
-	/// <summary>
-	/// The leading whitespace of line.
-	/// </summary>
-	public static string Indentation(string line) => line.Substring(0, line.Length - line.TrimStart().Length);
-
-	/// <summary>
 	/// Index of the first non-space character at or after index (text.Length when none).
 	/// </summary>
-	public static int SkipSpaces(string text, int index)
-	{
-		while (index < text.Length && char.IsWhiteSpace(text[index]))
-			index++;
-		return index;
-	}
+	public static int SkipSpaces(string text, int index) => Identifiers.SkipWhitespace(text, index);
 
 	/// <summary>
 	/// Number of top-level comma-separated arguments in an argument list (0 for an empty one).
@@ -156,5 +124,29 @@ internal static class CodeScan
 				count++;
 		}
 		return count;
+	}
+
+	/// <summary>
+	/// True when the '&amp;' or '*' at index is unary: it starts the text or follows an operator, an
+	/// opening bracket or a keyword such as return, not an operand.
+	/// </summary>
+	public static bool IsUnaryAt(string code, int index)
+	{
+		int before = index - 1;
+		while (before >= 0 && code[before] == ' ')
+			before--;
+		if (before < 0)
+			return true;
+		char c = code[before];
+		if (c == ')' || c == ']' || IsIdentifierChar(c))
+		{
+			// "return *p" still is unary.
+			int wordStart = before;
+			while (wordStart > 0 && IsIdentifierChar(code[wordStart - 1]))
+				wordStart--;
+			string word = code.Substring(wordStart, before - wordStart + 1);
+			return word is "return" or "case" or "throw" or "co_return";
+		}
+		return true;
 	}
 }

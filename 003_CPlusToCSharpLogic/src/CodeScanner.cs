@@ -74,7 +74,11 @@ internal static class CodeScanner
 		return index > 0 && index + 1 < text.Length && char.IsLetterOrDigit(text[index - 1]) && Uri.IsHexDigit(text[index + 1]) && StartsNumber(text, index);
 	}
 
-	private static bool StartsNumber(string text, int index)
+	/// <summary>
+	/// True when the run of letters, digits, quotes and dots that ends before index starts with a
+	/// digit, so a quote at index lies inside a number.
+	/// </summary>
+	internal static bool StartsNumber(string text, int index)
 	{
 		int start = index - 1;
 		while (start >= 0 && (char.IsLetterOrDigit(text[start]) || text[start] == '\'' || text[start] == '.'))
@@ -82,7 +86,7 @@ internal static class CodeScanner
 		return char.IsDigit(text[start + 1]);
 	}
 
-	internal static bool IsIdentifierChar(char c) => char.IsLetterOrDigit(c) || c == '_';
+	internal static bool IsIdentifierChar(char c) => LineText.IsIdentifierChar(c);
 
 	/// <summary>
 	/// The identifier starting at start (after any spaces), or "".

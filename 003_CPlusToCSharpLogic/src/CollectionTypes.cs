@@ -147,8 +147,15 @@ internal static class CollectionTypes
 	}
 
 	/// <summary>
+	/// The namespace of the C# collections the containers become.
+	/// </summary>
+	public const string CollectionNamespace = "System.Collections.Generic";
+
+	/// <summary>
 	/// Rewrites STL container types written with template arguments ("std::vector&lt;int&gt;",
-	/// "map&lt;K, V&gt;") to their C# collections. String and character literals are skipped.
+	/// "map&lt;K, V&gt;") to their C# collections, qualified with CollectionNamespace; a
+	/// collection already written with its C# name ("List&lt;int&gt;") is qualified as well.
+	/// String and character literals are skipped.
 	/// </summary>
 	public static void ConvertTypeNames(ref string line)
 	{
@@ -184,10 +191,17 @@ internal static class CollectionTypes
 					foreach (StlContainerKind candidate in _kinds)
 						if (name == CppName(candidate))
 							kind = candidate;
+				// A collection an earlier step already wrote with its C# name gets its namespace too.
+				if (kind == StlContainerKind.None && next < line.Length && line[next] == '<' && IsTemplateArgumentList(line, next))
+					foreach (StlContainerKind candidate in _kinds)
+						if (word == CSharpName(candidate))
+							kind = candidate;
 				// Without "std::" the word may name a user type or variable of the same name.
 				if (kind != StlContainerKind.None && !word.StartsWith("std::") && (AppData.Instance._g1758(name) || AppData.Instance.IsVariable(name)))
 					kind = StlContainerKind.None;
-				result.Append(kind != StlContainerKind.None ? CSharpName(kind) : word);
+				// The collection is written qualified; the using tracker that runs next on the
+				// line takes the namespace off and writes its using directive.
+				result.Append(kind != StlContainerKind.None ? CollectionNamespace + "." + CSharpName(kind) : word);
 				i = end;
 				continue;
 			}

@@ -12,7 +12,7 @@ internal static class Copyright_LorriVik_g11
 	/// </summary>
 	public static void Copyright_LorriVik_g16(ref string line)
 	{
-		string indent = CodeScan.Indentation(line);
+		string indent = LineText.Indentation(line);
 		string code = line.Substring(indent.Length);
 		if (code.Length == 0)
 			return;

@@ -274,7 +274,7 @@ internal static class Copyright_LorriVik_g461
 					}
 				}
 
-				int end = SkipLiteral(line, quote);
+				int end = CodeScan.SkipLiteral(line, quote);
 				string literal = line.Substring(quote, end - quote + 1);
 				literal = ConvertEscapes(literal);
 				if (line[quote] == '"')
@@ -314,7 +314,7 @@ internal static class Copyright_LorriVik_g461
 			char c = line[i];
 			if (c == '"' || c == '\'')
 			{
-				i = SkipLiteral(line, i);
+				i = CodeScan.SkipLiteral(line, i);
 				continue;
 			}
 			if (c == '/' && i + 1 < line.Length && line[i + 1] == '/')
@@ -484,7 +484,7 @@ internal static class Copyright_LorriVik_g461
 				int open = index + function.Length;
 				if (!qualifiedElsewhere && open < line.Length && line[open] == '<')
 				{
-					int closeAngle = FindClosing(line, open);
+					int closeAngle = CodeScan.FindClosing(line, open);
 					open = closeAngle > -1 ? closeAngle + 1 : -1;
 				}
 				if (qualifiedElsewhere || open == -1 || open >= line.Length || line[open] != '(' || (!function.StartsWith("std::") && !_g507._g582(function)))
@@ -492,7 +492,7 @@ internal static class Copyright_LorriVik_g461
 					index += function.Length;
 					continue;
 				}
-				int close = FindClosing(line, open);
+				int close = CodeScan.FindClosing(line, open);
 				if (close == -1)
 					break;
 				string argument = line.Substring(open + 1, close - open - 1).Trim();
@@ -662,8 +662,6 @@ internal static class Copyright_LorriVik_g461
 
 	private static string RemoveSpaces(string text) => text.Replace(" ", "").Replace("\t", "");
 
-	private static bool IsIdentifierChar(char c) => char.IsLetterOrDigit(c) || c == '_';
-
 	/// <summary>
 	/// Index of word at or after start, outside literals, not part of a longer identifier.
 	/// </summary>
@@ -674,13 +672,13 @@ internal static class Copyright_LorriVik_g461
 			char c = text[i];
 			if (c == '"' || c == '\'')
 			{
-				i = SkipLiteral(text, i);
+				i = CodeScan.SkipLiteral(text, i);
 				continue;
 			}
 			if (string.CompareOrdinal(text, i, word, 0, word.Length) != 0)
 				continue;
-			bool before = i == 0 || !IsIdentifierChar(text[i - 1]) || !IsIdentifierChar(word[0]);
-			bool after = i + word.Length >= text.Length || !IsIdentifierChar(text[i + word.Length]) || !IsIdentifierChar(word[word.Length - 1]);
+			bool before = i == 0 || !CodeScan.IsIdentifierChar(text[i - 1]) || !CodeScan.IsIdentifierChar(word[0]);
+			bool after = i + word.Length >= text.Length || !CodeScan.IsIdentifierChar(text[i + word.Length]) || !CodeScan.IsIdentifierChar(word[word.Length - 1]);
 			if (before && after)
 				return i;
 		}
@@ -706,7 +704,7 @@ internal static class Copyright_LorriVik_g461
 			char c = text[i];
 			if (c == '"' || c == '\'')
 			{
-				int end = SkipLiteral(text, i);
+				int end = CodeScan.SkipLiteral(text, i);
 				result.Append(text, i, end - i + 1);
 				i = end;
 				continue;
@@ -720,39 +718,5 @@ internal static class Copyright_LorriVik_g461
 			result.Append(c);
 		}
 		return result.ToString();
-	}
-
-	private static int FindClosing(string text, int open)
-	{
-		char opening = text[open];
-		char closing = opening switch { '(' => ')', '<' => '>', '[' => ']', _ => '\0' };
-		int depth = 0;
-		for (int i = open; i < text.Length; i++)
-		{
-			char c = text[i];
-			if (c == '"' || c == '\'')
-			{
-				i = SkipLiteral(text, i);
-				continue;
-			}
-			if (c == opening)
-				depth++;
-			else if (c == closing && --depth == 0)
-				return i;
-		}
-		return -1;
-	}
-
-	private static int SkipLiteral(string text, int quoteIndex)
-	{
-		char quote = text[quoteIndex];
-		for (int i = quoteIndex + 1; i < text.Length; i++)
-		{
-			if (text[i] == '\\')
-				i++;
-			else if (text[i] == quote)
-				return i;
-		}
-		return text.Length - 1;
 	}
 }

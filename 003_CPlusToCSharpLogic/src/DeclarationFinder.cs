@@ -115,7 +115,7 @@ internal static class DeclarationFinder
 		{
 			if (after >= code.Length || code[after] != '(')
 				return false;
-			int close = FindClosingParenthesis(code, after);
+			int close = CodeScan.FindClosing(code, after);
 			if (close == -1)
 				return false;
 			keywords = code.Substring(after + 1, close - after - 1).Trim();
@@ -224,9 +224,9 @@ internal static class DeclarationFinder
 				i--;
 				continue;
 			}
-			if (IsIdentifierChar(c))
+			if (LineText.IsIdentifierChar(c))
 			{
-				while (i >= 0 && IsIdentifierChar(code[i]))
+				while (i >= 0 && LineText.IsIdentifierChar(code[i]))
 					i--;
 				start = i + 1;
 				if (i >= 1 && ((code[i] == '.') || (code[i] == '>' && code[i - 1] == '-') || (code[i] == ':' && code[i - 1] == ':')))
@@ -239,30 +239,6 @@ internal static class DeclarationFinder
 			break;
 		}
 		return start;
-	}
-
-	private static int FindClosingParenthesis(string code, int open)
-	{
-		int depth = 0;
-		for (int i = open; i < code.Length; i++)
-		{
-			char c = code[i];
-			if (c == '"' || c == '\'')
-			{
-				char quote = c;
-				for (i++; i < code.Length && code[i] != quote; i++)
-				{
-					if (code[i] == '\\')
-						i++;
-				}
-				continue;
-			}
-			if (c == '(')
-				depth++;
-			else if (c == ')' && --depth == 0)
-				return i;
-		}
-		return -1;
 	}
 
 	private static int CountArguments(string arguments)
@@ -282,16 +258,14 @@ internal static class DeclarationFinder
 		return count;
 	}
 
-	private static bool IsIdentifierChar(char c) => char.IsLetterOrDigit(c) || c == '_';
-
 	private static bool IsNameAt(string code, string name, int position)
 	{
 		if (position < 0 || name.Length == 0 || position + name.Length > code.Length)
 			return false;
 		if (string.CompareOrdinal(code, position, name, 0, name.Length) != 0)
 			return false;
-		bool startOk = position == 0 || !IsIdentifierChar(code[position - 1]) || !IsIdentifierChar(name[0]);
-		bool endOk = position + name.Length == code.Length || !IsIdentifierChar(code[position + name.Length]) || !IsIdentifierChar(name[name.Length - 1]);
+		bool startOk = position == 0 || !LineText.IsIdentifierChar(code[position - 1]) || !LineText.IsIdentifierChar(name[0]);
+		bool endOk = position + name.Length == code.Length || !LineText.IsIdentifierChar(code[position + name.Length]) || !LineText.IsIdentifierChar(name[name.Length - 1]);
 		return startOk && endOk;
 	}
 
@@ -352,7 +326,7 @@ internal static class DeclarationFinder
 		while (q >= 0 && code[q] == ' ')
 			q--;
 		int wordEnd = q;
-		while (q >= 0 && (IsIdentifierChar(code[q]) || (code[q] == ':' && q > 0 && code[q - 1] == ':') || (code[q] == ':' && q + 1 <= wordEnd && code[q + 1] == ':')))
+		while (q >= 0 && (LineText.IsIdentifierChar(code[q]) || (code[q] == ':' && q > 0 && code[q - 1] == ':') || (code[q] == ':' && q + 1 <= wordEnd && code[q + 1] == ':')))
 			q--;
 		string qualifier = wordEnd >= 0 ? code.Substring(q + 1, wordEnd - q) : "";
 
@@ -429,7 +403,7 @@ internal static class DeclarationFinder
 			i--;
 		}
 		int wordEnd = i;
-		while (i >= 0 && (IsIdentifierChar(text[i]) || text[i] == ':'))
+		while (i >= 0 && (LineText.IsIdentifierChar(text[i]) || text[i] == ':'))
 			i--;
 		if (wordEnd <= i)
 			return "";
@@ -458,7 +432,7 @@ internal static class DeclarationFinder
 		int before = i;
 		while (before >= 0 && text[before] == ' ')
 			before--;
-		if (before >= 0 && !(text[before] == '(' || text[before] == ',' || text[before] == ';' || text[before] == '{' || IsIdentifierChar(text[before]) || text[before] == '>'))
+		if (before >= 0 && !(text[before] == '(' || text[before] == ',' || text[before] == ';' || text[before] == '{' || LineText.IsIdentifierChar(text[before]) || text[before] == '>'))
 			return "";
 		return text.Substring(i + 1, text.Length - i - 1).Trim();
 	}

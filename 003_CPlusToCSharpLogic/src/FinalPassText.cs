@@ -59,15 +59,7 @@ internal static class FinalPassText
 
 	private static bool IsDigitSeparator(string line, int index)
 	{
-		return index > 0 && index + 1 < line.Length && char.IsLetterOrDigit(line[index - 1]) && char.IsLetterOrDigit(line[index + 1]) && StartsWithDigit(line, index);
-	}
-
-	private static bool StartsWithDigit(string line, int index)
-	{
-		int start = index - 1;
-		while (start >= 0 && (char.IsLetterOrDigit(line[start]) || line[start] == '\'' || line[start] == '.'))
-			start--;
-		return char.IsDigit(line[start + 1]);
+		return index > 0 && index + 1 < line.Length && char.IsLetterOrDigit(line[index - 1]) && char.IsLetterOrDigit(line[index + 1]) && CodeScanner.StartsNumber(line, index);
 	}
 
 	/// <summary>

@@ -27,7 +27,11 @@ public static class Keywords
 	public const string Nullptr = "nullptr";
 	public const string Operator = "operator";
 	public const string Override = "override";
-	public const string Params = "params";
+	/// <summary>
+	/// The prefix of a by-reference parameter in a converted parameter list and of its argument
+	/// in a forwarding call ("ref tempVar"), so it is "ref", not the params keyword.
+	/// </summary>
+	public const string Params = ReferenceMarker;
 	public const string Private = "private";
 	public const string Protected = "protected";
 	public const string Public = "public";
@@ -52,10 +56,15 @@ public static class Keywords
 	public const string staticImport = "import static";
 
 	/// <summary>
+	/// The qualifier the parameter conversion looks for in a pointer or reference parameter: a
+	/// const one ("const int&amp;", "const int*", "int* const") is read only and is not passed by
+	/// reference, a non-const pointer or reference to a value type is.
+	/// </summary>
+	public const string PointerMarker = Const;
+	/// <summary>
 	/// The pointer declarator of a C++ type; a declaration holding it declares a pointer.
 	/// </summary>
-	public const string PointerMarker = "*";
-	public const string PointerTypeMarker = PointerMarker;
+	public const string PointerTypeMarker = "*";
 	/// <summary>
 	/// The C# by-reference modifier; the C++ '&amp;' is already gone when the return type is checked.
 	/// </summary>

@@ -279,13 +279,13 @@ internal static class LineClassifier
 	/// </summary>
 	public static string GetForwardDeclaredName(string line, string keyword)
 	{
-		int start = IndexOfWord(line, keyword, 0);
+		int start = Identifiers.IndexOfWholeWord(line, keyword, 0);
 		if (start == -1)
 			return "";
 		int i = start + keyword.Length;
 		while (true)
 		{
-			i = SkipSpaces(line, i);
+			i = CodeScan.SkipSpaces(line, i);
 			string word = ReadQualifiedName(line, i);
 			if (word.Length == 0)
 			{
@@ -304,7 +304,7 @@ internal static class LineClassifier
 			if (word == "class" || word == "struct" || word == "final" || word == "alignas" || word == "__declspec" || word == "_declspec" || word == "__attribute__")
 			{
 				i += word.Length;
-				i = SkipSpaces(line, i);
+				i = CodeScan.SkipSpaces(line, i);
 				if (i < line.Length && line[i] == '(')
 				{
 					int close = FindClosing(line, i);
@@ -364,9 +364,9 @@ internal static class LineClassifier
 		int open = FindFunctionPointerGroup(line, out int star, out _);
 		if (open == -1)
 			return "";
-		int i = SkipSpaces(line, star + 1);
+		int i = CodeScan.SkipSpaces(line, star + 1);
 		if (StartsWithWordAt(line, i, "const"))
-			i = SkipSpaces(line, i + "const".Length);
+			i = CodeScan.SkipSpaces(line, i + "const".Length);
 		string name = ReadIdentifier(line, i);
 		if (name.Length == 0)
 			return "";
@@ -389,10 +389,10 @@ internal static class LineClassifier
 		string name = GetFunctionPointerName(line, out int nameIndex);
 		if (name.Length == 0)
 			return false;
-		int afterName = SkipSpaces(line, nameIndex + name.Length);
+		int afterName = CodeScan.SkipSpaces(line, nameIndex + name.Length);
 		if (afterName >= line.Length || line[afterName] != '(')
 			return false;
-		int afterGroup = SkipSpaces(line, close + 1);
+		int afterGroup = CodeScan.SkipSpaces(line, close + 1);
 		if (afterGroup >= line.Length || line[afterGroup] != '(')
 			return false;
 		int parametersEnd = FindClosing(line, afterGroup);
@@ -411,10 +411,10 @@ internal static class LineClassifier
 	public static string GetMethodName(string line)
 	{
 		string s = line.Trim();
-		int operatorIndex = IndexOfWord(s, "operator", 0);
+		int operatorIndex = Identifiers.IndexOfWholeWord(s, "operator", 0);
 		if (operatorIndex > -1)
 		{
-			int i = SkipSpaces(s, operatorIndex + "operator".Length);
+			int i = CodeScan.SkipSpaces(s, operatorIndex + "operator".Length);
 			if (i < s.Length)
 			{
 				string symbol;
@@ -462,10 +462,10 @@ internal static class LineClassifier
 	/// </summary>
 	public static string GetNamespaceName(string line)
 	{
-		int start = IndexOfWord(line, "namespace", 0);
+		int start = Identifiers.IndexOfWholeWord(line, "namespace", 0);
 		if (start == -1)
 			return "";
-		int i = SkipSpaces(line, start + "namespace".Length);
+		int i = CodeScan.SkipSpaces(line, start + "namespace".Length);
 		return ReadQualifiedName(line, i);
 	}
 
@@ -495,10 +495,10 @@ internal static class LineClassifier
 			typeName = "";
 
 		isTemplateType = false;
-		int nameIndex = typeName.Length > 0 ? IndexOfWord(s, typeName, 0) : -1;
+		int nameIndex = typeName.Length > 0 ? Identifiers.IndexOfWholeWord(s, typeName, 0) : -1;
 		if (nameIndex > -1)
 		{
-			int after = SkipSpaces(s, nameIndex + typeName.Length);
+			int after = CodeScan.SkipSpaces(s, nameIndex + typeName.Length);
 			isTemplateType = after < s.Length && s[after] == '<';
 		}
 		if (StartsWithWord(s, "template"))
@@ -544,7 +544,7 @@ internal static class LineClassifier
 		if (!s.EndsWith('0'))
 			return false;
 		string before = s.Substring(0, s.Length - 1).TrimEnd();
-		return before.EndsWith('=') && IndexOfWord(s, "virtual", 0) > -1 || before.EndsWith(")=") || before.EndsWith(") =") || before.EndsWith("override =") || before.EndsWith("const =");
+		return before.EndsWith('=') && Identifiers.IndexOfWholeWord(s, "virtual", 0) > -1 || before.EndsWith(")=") || before.EndsWith(") =") || before.EndsWith("override =") || before.EndsWith("const =");
 	}
 
 	/// <summary>
@@ -613,7 +613,7 @@ internal static class LineClassifier
 	/// </summary>
 	public static bool _g528(string line)
 	{
-		if (IndexOfWord(line, "__property", 0) > -1)
+		if (Identifiers.IndexOfWholeWord(line, "__property", 0) > -1)
 			return true;
 		string name = GetMethodName(line);
 		return name.Length > 3 && (name.StartsWith(_g532("")) || name.StartsWith(Copyright_LorriVik_g531(""))) && char.IsUpper(name[3]);
@@ -715,7 +715,7 @@ internal static class LineClassifier
 			return false;
 		for (int i = 0; i < first.Count; i++)
 		{
-			if (RemoveSpaces(first[i]) != RemoveSpaces(second[i]))
+			if (TextEdit.RemoveWhitespace(first[i]) != TextEdit.RemoveWhitespace(second[i]))
 				return false;
 		}
 		return true;
@@ -810,8 +810,8 @@ internal static class LineClassifier
 	public static bool _g555(string line)
 	{
 		string s = line.Trim();
-		if (IndexOfWord(s, "__asm", 0) > -1 || IndexOfWord(s, "_asm", 0) > -1 || IndexOfWord(s, "__asm__", 0) > -1 ||
-			(IndexOfWord(s, "asm", 0) > -1 && s.Substring(IndexOfWord(s, "asm", 0) + 3).TrimStart().StartsWith('(')))
+		if (Identifiers.IndexOfWholeWord(s, "__asm", 0) > -1 || Identifiers.IndexOfWholeWord(s, "_asm", 0) > -1 || Identifiers.IndexOfWholeWord(s, "__asm__", 0) > -1 ||
+			(Identifiers.IndexOfWholeWord(s, "asm", 0) > -1 && s.Substring(Identifiers.IndexOfWholeWord(s, "asm", 0) + 3).TrimStart().StartsWith('(')))
 		{
 			_g1257._g1279(Copyright_LorriVik_g346.TargetLanguageDoesNotAllowEmbeddedAssemblyInstructions);
 			return true;
@@ -869,7 +869,7 @@ internal static class LineClassifier
 		{
 			string label = s.Substring(0, colon).Trim();
 			string rest = s.Substring(colon + 1).Trim();
-			if (IsIdentifier(label) && label is not ("default" or "public" or "private" or "protected") && rest.Length > 0 && !rest.StartsWith("//"))
+			if (Identifiers.IsIdentifier(label) && label is not ("default" or "public" or "private" or "protected") && rest.Length > 0 && !rest.StartsWith("//"))
 				return true;
 		}
 		return false;
@@ -934,7 +934,7 @@ internal static class LineClassifier
 		if (close == -1)
 			return;
 		string condition = line.Substring(open + 1, close - open - 1);
-		string indent = Indentation(line);
+		string indent = MultiLineStatementLogic.LeadingWhitespace(line);
 
 		// C++17 init-statement: "if (init; condition)".
 		int semicolon = IndexOfTopLevel(condition, ';', 0);
@@ -1060,12 +1060,22 @@ internal static class LineClassifier
 	}
 
 	/// <summary>
-	/// True for the operators C# cannot overload that become methods: "->" and unary "*".
+	/// True when a member operator with operandCount parameters (the object itself not counted)
+	/// is one the converter rewrites: a unary operator with none, a binary one with one. "->" and
+	/// unary '*' are among them (they become methods); the others become static operators.
 	/// </summary>
 	public static bool _g578(string operatorSymbol, int operandCount)
 	{
 		string symbol = operatorSymbol.Trim();
-		return symbol == "->" || (symbol == "*" && operandCount == 0);
+		switch (operandCount)
+		{
+			case 0:
+				return symbol is "+" or "-" or "*" or "!" or "~" or "++" or "--" or "->";
+			case 1:
+				return symbol is "+" or "-" or "*" or "/" or "%" or "^" or "&" or "|" or "<<" or ">>" or "<" or ">" or "==" or "!=" or "<=" or ">=";
+			default:
+				return false;
+		}
 	}
 
 	/// <summary>
@@ -1091,7 +1101,7 @@ internal static class LineClassifier
 
 		string condition = forParts[1].Trim();
 		replaceLoop = true;
-		replacementLoop = Indentation(line) + "while (" + (condition.Length == 0 ? "true" : condition) + ")";
+		replacementLoop = MultiLineStatementLogic.LeadingWhitespace(line) + "while (" + (condition.Length == 0 ? "true" : condition) + ")";
 		return true;
 	}
 
@@ -1217,67 +1227,13 @@ internal static class LineClassifier
 		return separator > -1 ? name.Substring(separator + 2) : name;
 	}
 
-	private static string RemoveSpaces(string text)
-	{
-		StringBuilder result = new StringBuilder(text.Length);
-		foreach (char c in text)
-		{
-			if (!char.IsWhiteSpace(c))
-				result.Append(c);
-		}
-		return result.ToString();
-	}
-
-	private static string Indentation(string line)
-	{
-		int i = 0;
-		while (i < line.Length && (line[i] == ' ' || line[i] == '\t'))
-			i++;
-		return line.Substring(0, i);
-	}
-
-	private static bool IsIdentifierChar(char c) => char.IsLetterOrDigit(c) || c == '_';
-
-	private static bool IsIdentifier(string text)
-	{
-		if (text.Length == 0 || !(char.IsLetter(text[0]) || text[0] == '_'))
-			return false;
-		foreach (char c in text)
-		{
-			if (!IsIdentifierChar(c))
-				return false;
-		}
-		return true;
-	}
-
-	private static int SkipSpaces(string text, int index)
-	{
-		while (index < text.Length && char.IsWhiteSpace(text[index]))
-			index++;
-		return index;
-	}
-
 	private static bool StartsWithWord(string text, string word) => StartsWithWordAt(text, 0, word);
 
 	private static bool StartsWithWordAt(string text, int index, string word)
 	{
 		if (index < 0 || string.CompareOrdinal(text, index, word, 0, word.Length) != 0 || index + word.Length > text.Length)
 			return false;
-		return index + word.Length == text.Length || !IsIdentifierChar(text[index + word.Length]);
-	}
-
-	private static int IndexOfWord(string text, string word, int start)
-	{
-		int i = start;
-		while ((i = text.IndexOf(word, i, StringComparison.Ordinal)) > -1)
-		{
-			bool before = i == 0 || !IsIdentifierChar(text[i - 1]);
-			bool after = i + word.Length >= text.Length || !IsIdentifierChar(text[i + word.Length]);
-			if (before && after)
-				return i;
-			i++;
-		}
-		return -1;
+		return index + word.Length == text.Length || !CodeScan.IsIdentifierChar(text[index + word.Length]);
 	}
 
 	private static string ReadIdentifier(string text, int index)
@@ -1285,7 +1241,7 @@ internal static class LineClassifier
 		int i = index;
 		if (i < text.Length && text[i] == '~')
 			i++;
-		while (i < text.Length && IsIdentifierChar(text[i]))
+		while (i < text.Length && CodeScan.IsIdentifierChar(text[i]))
 			i++;
 		return index < text.Length ? text.Substring(index, i - index) : "";
 	}
@@ -1295,7 +1251,7 @@ internal static class LineClassifier
 		int i = index;
 		while (i < text.Length)
 		{
-			if (IsIdentifierChar(text[i]))
+			if (CodeScan.IsIdentifierChar(text[i]))
 				i++;
 			else if (text[i] == ':' && i + 1 < text.Length && text[i + 1] == ':')
 				i += 2;
@@ -1322,7 +1278,7 @@ internal static class LineClassifier
 			char c = text[i];
 			if (c == '"' || c == '\'')
 			{
-				i = SkipLiteral(text, i);
+				i = CodeScan.SkipLiteral(text, i);
 				continue;
 			}
 			if (c == opening)
@@ -1339,19 +1295,6 @@ internal static class LineClassifier
 		return -1;
 	}
 
-	private static int SkipLiteral(string text, int quoteIndex)
-	{
-		char quote = text[quoteIndex];
-		for (int i = quoteIndex + 1; i < text.Length; i++)
-		{
-			if (text[i] == '\\')
-				i++;
-			else if (text[i] == quote)
-				return i;
-		}
-		return text.Length - 1;
-	}
-
 	/// <summary>
 	/// First c at nesting depth zero (outside (), [], {} and literals) from start.
 	/// </summary>
@@ -1363,7 +1306,7 @@ internal static class LineClassifier
 			char ch = text[i];
 			if (ch == '"' || ch == '\'')
 			{
-				i = SkipLiteral(text, i);
+				i = CodeScan.SkipLiteral(text, i);
 				continue;
 			}
 			if (depth == 0 && ch == c)
@@ -1387,7 +1330,7 @@ internal static class LineClassifier
 			char c = text[i];
 			if (c == '"' || c == '\'')
 			{
-				i = SkipLiteral(text, i);
+				i = CodeScan.SkipLiteral(text, i);
 				continue;
 			}
 			if (c == '(' || c == '[' || c == '{')
@@ -1493,7 +1436,7 @@ internal static class LineClassifier
 				end = i - 1;
 			}
 			int start = end;
-			while (start >= 0 && (IsIdentifierChar(s[start]) || s[start] == ':' || s[start] == '~' || s[start] == '<' || s[start] == '>'))
+			while (start >= 0 && (CodeScan.IsIdentifierChar(s[start]) || s[start] == ':' || s[start] == '~' || s[start] == '<' || s[start] == '>'))
 				start--;
 			string candidate = end >= 0 ? s.Substring(start + 1, end - start).Trim(':') : "";
 			if (candidate.Length == 0 || !(char.IsLetter(candidate[0]) || candidate[0] == '_' || candidate[0] == '~'))
@@ -1520,10 +1463,10 @@ internal static class LineClassifier
 			char ch = text[i];
 			if (ch == '"' || ch == '\'')
 			{
-				i = SkipLiteral(text, i);
+				i = CodeScan.SkipLiteral(text, i);
 				continue;
 			}
-			if (ch == '<' && i > 0 && (IsIdentifierChar(text[i - 1]) || text[i - 1] == ' ') && i + 1 < text.Length && text[i + 1] != '<' && text[i + 1] != '=')
+			if (ch == '<' && i > 0 && (CodeScan.IsIdentifierChar(text[i - 1]) || text[i - 1] == ' ') && i + 1 < text.Length && text[i + 1] != '<' && text[i + 1] != '=')
 			{
 				int close = FindClosing(text, i);
 				if (close > -1 && !text.Substring(i, close - i).Contains('('))
@@ -1549,7 +1492,7 @@ internal static class LineClassifier
 		string name = GetMethodName(s);
 		if (name.StartsWith("operator "))
 		{
-			int operatorIndex = IndexOfWord(s, "operator", 0);
+			int operatorIndex = Identifiers.IndexOfWholeWord(s, "operator", 0);
 			open = s.IndexOf('(', operatorIndex + "operator".Length + (name == "operator ()" ? s.IndexOf(')', operatorIndex) - operatorIndex - "operator".Length + 1 : 0));
 		}
 		else
@@ -1580,13 +1523,13 @@ internal static class LineClassifier
 		}
 		int end = d.Length - 1;
 		int start = end;
-		while (start >= 0 && IsIdentifierChar(d[start]))
+		while (start >= 0 && CodeScan.IsIdentifierChar(d[start]))
 			start--;
 		// A qualified name ("Shape::count") is one declarator name.
-		while (start >= 1 && d[start] == ':' && d[start - 1] == ':' && start >= 2 && IsIdentifierChar(d[start - 2]))
+		while (start >= 1 && d[start] == ':' && d[start - 1] == ':' && start >= 2 && CodeScan.IsIdentifierChar(d[start - 2]))
 		{
 			start -= 2;
-			while (start >= 0 && IsIdentifierChar(d[start]))
+			while (start >= 0 && CodeScan.IsIdentifierChar(d[start]))
 				start--;
 		}
 		string last = d.Substring(start + 1);
@@ -1631,7 +1574,7 @@ internal static class LineClassifier
 		if (equals == -1 || paren == -1 || equals > paren)
 			return false;
 		// "operator=(" is a name, not an assignment.
-		return IndexOfWord(s.Substring(0, equals), "operator", 0) == -1 && !(equals > 0 && s[equals - 1] is '=' or '!' or '<' or '>') && !(equals + 1 < s.Length && s[equals + 1] == '=');
+		return Identifiers.IndexOfWholeWord(s.Substring(0, equals), "operator", 0) == -1 && !(equals > 0 && s[equals - 1] is '=' or '!' or '<' or '>') && !(equals + 1 < s.Length && s[equals + 1] == '=');
 	}
 
 	/// <summary>
@@ -1697,8 +1640,8 @@ internal static class LineClassifier
 
 	private static bool IsApiDeclaration(string s)
 	{
-		return s.Contains("__declspec(dllimport)") || s.Contains("__declspec( dllimport )") || IndexOfWord(s, "WINAPI", 0) > -1
-			|| IndexOfWord(s, "APIENTRY", 0) > -1 || (IndexOfWord(s, "__stdcall", 0) > -1 && StartsWithWord(s, "extern"));
+		return s.Contains("__declspec(dllimport)") || s.Contains("__declspec( dllimport )") || Identifiers.IndexOfWholeWord(s, "WINAPI", 0) > -1
+			|| Identifiers.IndexOfWholeWord(s, "APIENTRY", 0) > -1 || (Identifiers.IndexOfWholeWord(s, "__stdcall", 0) > -1 && StartsWithWord(s, "extern"));
 	}
 
 	private static bool IsConstructorName(string s, string methodName, string currentTypeName)
@@ -1754,7 +1697,7 @@ internal static class LineClassifier
 			int equals = name.IndexOf('=');
 			if (equals > -1)
 				name = name.Substring(0, equals).Trim();
-			if (!IsIdentifier(name))
+			if (!Identifiers.IsIdentifier(name))
 				return false;
 		}
 		return true;
@@ -1797,24 +1740,24 @@ internal static class LineClassifier
 		closeIndex = -1;
 		for (int open = line.IndexOf('('); open > -1; open = line.IndexOf('(', open + 1))
 		{
-			int i = SkipSpaces(line, open + 1);
+			int i = CodeScan.SkipSpaces(line, open + 1);
 			// Calling convention or class qualifier.
-			while (i < line.Length && IsIdentifierChar(line[i]))
+			while (i < line.Length && CodeScan.IsIdentifierChar(line[i]))
 			{
 				int wordEnd = i;
-				while (wordEnd < line.Length && (IsIdentifierChar(line[wordEnd]) || line[wordEnd] == ':'))
+				while (wordEnd < line.Length && (CodeScan.IsIdentifierChar(line[wordEnd]) || line[wordEnd] == ':'))
 					wordEnd++;
 				string word = line.Substring(i, wordEnd - i);
 				if (!(word.EndsWith("::") || word.StartsWith("__") || word is "CALLBACK" or "WINAPI" or "APIENTRY"))
 					break;
-				i = SkipSpaces(line, wordEnd);
+				i = CodeScan.SkipSpaces(line, wordEnd);
 			}
 			if (i >= line.Length || line[i] != '*')
 				continue;
 			int close = FindClosing(line, open);
 			if (close == -1)
 				continue;
-			int next = SkipSpaces(line, close + 1);
+			int next = CodeScan.SkipSpaces(line, close + 1);
 			if (next < line.Length && (line[next] == '(' || line[next] == '['))
 			{
 				starIndex = i;

@@ -84,6 +84,14 @@ internal static class LineNormalizer
 				string word = code.Substring(i, end - i);
 				char before = i > 0 ? code[i - 1] : ' ';
 				bool member = before == '.' || before == ':' || (before == '>' && i > 1 && code[i - 2] == '-');
+				if (word == "operator" && !insideMethod && TryReadOperatorSymbol(code, end, out string operatorSymbol, out int symbolEnd))
+				{
+					// An operator name is spelled as the method name is read ("operator ->",
+					// "operator ()"), one space after the keyword.
+					result.Append(word).Append(' ').Append(operatorSymbol);
+					i = symbolEnd;
+					continue;
+				}
 				if (!member && AlternativeTokens.TryGetValue(word, out string? symbol) && !IsDeclaredName(code, end))
 					result.Append(symbol);
 				else if (!member && !insideMethod && SpecifierSpellings.TryGetValue(word, out string? specifier))
@@ -107,6 +115,39 @@ internal static class LineNormalizer
 	/// Normalises a line read ahead from a method body, before it is tested for a declaration.
 	/// </summary>
 	public static void _g2265(ref string line) => Normalize(ref line, true);
+
+	/// <summary>
+	/// Reads the symbol after the keyword "operator" that ends at start: "()", "[]" or a run of
+	/// operator characters ("->", "+=", ","). False for a word (new, delete, a conversion type).
+	/// </summary>
+	private static bool TryReadOperatorSymbol(string code, int start, out string symbol, out int end)
+	{
+		symbol = "";
+		int i = start;
+		while (i < code.Length && char.IsWhiteSpace(code[i]))
+			i++;
+		end = i;
+		if (i >= code.Length)
+			return false;
+		if (code[i] == '(' || code[i] == '[')
+		{
+			int close = i + 1;
+			while (close < code.Length && char.IsWhiteSpace(code[close]))
+				close++;
+			char closing = code[i] == '(' ? ')' : ']';
+			if (close >= code.Length || code[close] != closing)
+				return false;
+			symbol = code[i] == '(' ? "()" : "[]";
+			end = close + 1;
+			return true;
+		}
+		while (end < code.Length && "+-*/%^&|~!=<>,".IndexOf(code[end]) > -1)
+			end++;
+		if (end == i)
+			return false;
+		symbol = code.Substring(i, end - i);
+		return true;
+	}
 
 	// An alternative token is an operator, never followed by '(' as a call or by '=' as an
 	// assignment target; "not(x)" is still "!(x)".

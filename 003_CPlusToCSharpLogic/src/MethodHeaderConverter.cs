@@ -1268,10 +1268,10 @@ internal static class MethodHeaderConverter
 
 						if (defaultValue.Length > 0)
 						{
-							bool defaultParamHasParams = StringExtensions.StartsWithOrdinal(expectedParameterList[optionalParamIndex], Keywords.Params);
+							bool defaultParamHasParams = StringExtensions.StartsWithOrdinal(expectedParameterList[i].TrimStart(), Keywords.Params + " ");
 							if (i > 0)
 								defaultArgList += ", ";
-							// A default for a params parameter is first stored in a local
+							// A default for a by-reference parameter is first stored in a local
 							// variable, with an explicit type when it is null, and then passed as
 							// that variable.
 							if (defaultParamHasParams)
@@ -1279,7 +1279,7 @@ internal static class MethodHeaderConverter
 								string variableName = OutputLayout.ParamsVariableName;
 								if (defaultValue == Keywords.Null)
 								{
-									string expectedParamType = DeclarationScanner.GetTypeAt(expectedParameterList[optionalParamIndex].Substring(Keywords.Params.Length).TrimStart(), -1, ScanOptions.None);
+									string expectedParamType = DeclarationScanner.GetTypeAt(expectedParameterList[i].TrimStart().Substring(Keywords.Params.Length).TrimStart(), -1, ScanOptions.None);
 									declarationAndArguments = expectedParamType + " " + variableName + " = " + defaultValue + ";";
 								}
 								else
@@ -1422,8 +1422,11 @@ internal static class MethodHeaderConverter
 						// deeper lines are only indented.
 						if (p.Depth == 1)
 						{
-							lines.Insert(i + 1, beforePropertyBeginning + Keywords.GetAccessor);
-							lines.Insert(i + 2, beforePropertyBeginning + "{");
+							lines.Insert(i + 1, Indent + beforePropertyBeginning + Keywords.GetAccessor);
+							lines.Insert(i + 2, Indent + beforePropertyBeginning + "{");
+							// The accessor's own brace is not counted: the method's '}' still
+							// closes depth 1.
+							i += 2;
 						}
 						else
 							lines[i] = Indent + lines[i];

@@ -13,7 +13,9 @@ internal static class Modifiers
 	{
 		constValue = false;
 		constPointer = false;
-		int declarationEnd = InitializerStart(line);
+		int declarationEnd = SourceScan.IndexOfTopLevelEquals(line);
+		if (declarationEnd < 0)
+			declarationEnd = line.Length;
 		string declaration = line.Substring(0, declarationEnd);
 		bool removed = false;
 		int index = SourceScan.IndexOfWord(declaration, "const", 0);
@@ -45,28 +47,4 @@ internal static class Modifiers
 	/// Cuts every attribute specifier from the line.
 	/// </summary>
 	public static void RemoveAttributes(ref string line) => AttributeParser.RemoveAttributeSpecifiers(ref line, out _);
-
-	private static int InitializerStart(string line)
-	{
-		int depth = 0;
-		int i = 0;
-		while (i < line.Length)
-		{
-			int next = SourceScan.SkipLiteral(line, i);
-			if (next != i)
-			{
-				i = next;
-				continue;
-			}
-			char c = line[i];
-			if (c == '(' || c == '[' || c == '{' || c == '<')
-				depth++;
-			else if (c == ')' || c == ']' || c == '}' || c == '>')
-				depth--;
-			else if (c == '=' && depth <= 0)
-				return i;
-			i++;
-		}
-		return line.Length;
-	}
 }

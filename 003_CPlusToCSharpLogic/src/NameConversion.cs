@@ -91,7 +91,7 @@ internal static class NameConversion
 			char c = line[i];
 			if (c == '"' || c == '\'')
 			{
-				int end = SkipLiteral(line, i);
+				int end = CodeScan.SkipLiteral(line, i);
 				result.Append(line, i, end - i + 1);
 				i = end + 1;
 				continue;
@@ -216,18 +216,5 @@ internal static class NameConversion
 			result.Append(w, 1, w.Length - 1);
 		}
 		return result.ToString();
-	}
-
-	private static int SkipLiteral(string text, int quoteIndex)
-	{
-		char quote = text[quoteIndex];
-		for (int i = quoteIndex + 1; i < text.Length; i++)
-		{
-			if (text[i] == '\\')
-				i++;
-			else if (text[i] == quote)
-				return i;
-		}
-		return text.Length - 1;
 	}
 }

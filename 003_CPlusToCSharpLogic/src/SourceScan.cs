@@ -7,7 +7,7 @@ using System.Text;
 /// </summary>
 internal static class SourceScan
 {
-	public static bool IsIdentifierChar(char c) => char.IsLetterOrDigit(c) || c == '_';
+	public static bool IsIdentifierChar(char c) => LineText.IsIdentifierChar(c);
 
 	/// <summary>
 	/// When text[index] opens a string or character literal, returns the index just after its
@@ -160,6 +160,34 @@ internal static class SourceScan
 	}
 
 	/// <summary>
+	/// Index of the first '=' outside literals and outside (), [], {} and &lt;&gt; (the start of a
+	/// default value or initializer); -1 when there is none.
+	/// </summary>
+	public static int IndexOfTopLevelEquals(string text)
+	{
+		int depth = 0;
+		int i = 0;
+		while (i < text.Length)
+		{
+			int next = SkipLiteral(text, i);
+			if (next != i)
+			{
+				i = next;
+				continue;
+			}
+			char c = text[i];
+			if (c == '(' || c == '[' || c == '{' || c == '<')
+				depth++;
+			else if (c == ')' || c == ']' || c == '}' || c == '>')
+				depth--;
+			else if (c == '=' && depth <= 0)
+				return i;
+			i++;
+		}
+		return -1;
+	}
+
+	/// <summary>
 	/// Index of word as a whole word at or after start, outside literals; -1 when absent. A word
 	/// that starts or ends with a non-identifier character only needs a boundary on its word side.
 	/// </summary>
@@ -248,12 +276,7 @@ internal static class SourceScan
 	/// <summary>
 	/// Index of the first non-space character at or after index; text.Length when none.
 	/// </summary>
-	public static int SkipSpaces(string text, int index)
-	{
-		while (index < text.Length && char.IsWhiteSpace(text[index]))
-			index++;
-		return index;
-	}
+	public static int SkipSpaces(string text, int index) => Identifiers.SkipWhitespace(text, index);
 
 	/// <summary>
 	/// Collapses runs of white space to one space and trims.

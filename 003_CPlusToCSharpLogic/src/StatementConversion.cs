@@ -68,7 +68,7 @@ internal static class StatementConversion
 
 		bool join = code.Trim() == "else" && MultiLineStatementLogic.StartsWithWord(followingTrimmed, "if");
 		if (!join)
-			join = EndsWithContinuation(code);
+			join = EndsWithContinuation(code) && !(code.EndsWith(',') && IsInsideElementList(lines, currentIndex));
 		if (!join)
 			return false;
 
@@ -83,6 +83,61 @@ internal static class StatementConversion
 		}
 		lines[next] = merged;
 		return true;
+	}
+
+	/// <summary>
+	/// True when the line at index lies directly inside a brace block that lists elements one per
+	/// line: a collection or array initializer (its header ends in '=' or in a "new T(...)" /
+	/// "new T[...]" expression) or an enum body. Such lines end in ',' by design.
+	/// </summary>
+	private static bool IsInsideElementList(List<string> lines, int index)
+	{
+		int depth = 0;
+		for (int i = index - 1; i >= 0 && i >= index - 500; i--)
+		{
+			string text = lines[i];
+			List<int> braces = new List<int>();
+			int position = 0;
+			while (position < text.Length)
+			{
+				int next = SourceScan.SkipLiteral(text, position);
+				if (next != position)
+				{
+					position = next;
+					continue;
+				}
+				if (text[position] == '/' && position + 1 < text.Length && text[position + 1] == '/')
+					break;
+				if (text[position] == '{' || text[position] == '}')
+					braces.Add(position);
+				position++;
+			}
+			for (int b = braces.Count - 1; b >= 0; b--)
+			{
+				if (text[braces[b]] == '}')
+				{
+					depth++;
+					continue;
+				}
+				if (depth > 0)
+				{
+					depth--;
+					continue;
+				}
+				string header = text.Substring(0, braces[b]).Trim();
+				if (header.Length == 0)
+				{
+					for (int h = i - 1; h >= 0 && header.Length == 0; h--)
+						header = lines[h].Trim();
+				}
+				if (header.EndsWith('='))
+					return true;
+				if ((header.EndsWith(')') || header.EndsWith(']')) && CodeScanner.IndexOfOutsideLiterals(header, "= new ") > -1)
+					return true;
+				return header.StartsWith("enum ") || header.Contains(" enum ");
+			}
+		}
+		return false;
 	}
 
 	private static bool EndsWithContinuation(string code)

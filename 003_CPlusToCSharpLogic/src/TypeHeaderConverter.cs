@@ -38,7 +38,7 @@ internal static class TypeHeaderConverter
 		foreach (string modifier in GroupModifiers)
 		{
 			int index;
-			while ((index = IndexOfWord(s, modifier, 0)) > -1)
+			while ((index = Identifiers.IndexOfWholeWord(s, modifier, 0)) > -1)
 			{
 				int paren = s.IndexOf('(', index + modifier.Length);
 				if (paren == -1 || s.Substring(index + modifier.Length, paren - index - modifier.Length).Trim().Length > 0)
@@ -53,8 +53,8 @@ internal static class TypeHeaderConverter
 
 		foreach (string modifier in WordModifiers)
 		{
-			int index = IndexOfWord(s, modifier, 0);
-			int keywordIndex = typeKeyword.Length > 0 ? IndexOfWord(s, typeKeyword, 0) : -1;
+			int index = Identifiers.IndexOfWholeWord(s, modifier, 0);
+			int keywordIndex = typeKeyword.Length > 0 ? Identifiers.IndexOfWholeWord(s, typeKeyword, 0) : -1;
 			if (index > -1 && (keywordIndex == -1 || index < keywordIndex))
 			{
 				s = (s.Substring(0, index) + s.Substring(index + modifier.Length)).Trim();
@@ -66,8 +66,8 @@ internal static class TypeHeaderConverter
 		// An upper-case macro between the keyword and the name ("class DLL_API Widget").
 		if (typeKeyword.Length > 0 && typeName.Length > 0)
 		{
-			int keywordIndex = IndexOfWord(s, typeKeyword, 0);
-			int nameIndex = keywordIndex > -1 ? IndexOfWord(s, typeName, keywordIndex + typeKeyword.Length) : -1;
+			int keywordIndex = Identifiers.IndexOfWholeWord(s, typeKeyword, 0);
+			int nameIndex = keywordIndex > -1 ? Identifiers.IndexOfWholeWord(s, typeName, keywordIndex + typeKeyword.Length) : -1;
 			if (keywordIndex > -1 && nameIndex > -1)
 			{
 				string between = s.Substring(keywordIndex + typeKeyword.Length, nameIndex - keywordIndex - typeKeyword.Length).Trim();
@@ -121,7 +121,7 @@ internal static class TypeHeaderConverter
 				changed = false;
 				foreach (string word in new[] { "public", "protected", "private", "virtual" })
 				{
-					if (StartsWithWord(text, word))
+					if (MultiLineStatementLogic.StartsWithWord(text, word))
 					{
 						if (word == "public")
 							access = InheritanceKind.PublicInheritance;
@@ -178,7 +178,7 @@ internal static class TypeHeaderConverter
 
 		if (templateParameterCount > 0 && typeName.Length > 0)
 		{
-			int nameIndex = IndexOfWord(s, typeName, 0);
+			int nameIndex = Identifiers.IndexOfWholeWord(s, typeName, 0);
 			if (nameIndex > -1)
 			{
 				int after = nameIndex + typeName.Length;
@@ -203,6 +203,23 @@ internal static class TypeHeaderConverter
 	}
 
 	/// <summary>
+	/// Puts "abstract" before the class keyword of a type that declares pure virtual methods, as
+	/// C# requires (C++ has no such keyword; the pure virtual members make the type abstract). A
+	/// header that already carries it is left alone.
+	/// </summary>
+	public static void AddAbstractModifier(ref string line, string typeName, int templateParameterCount)
+	{
+		if (typeName.Length == 0 || Identifiers.IndexOfWholeWord(line, "abstract", 0) > -1)
+			return;
+		_g2580 typeInfo = _g2538._g2508.Copyright_LorriVik_g1756(typeName, templateParameterCount);
+		if (typeInfo == null || !typeInfo.HasAbstractMethods)
+			return;
+		int keywordIndex = Identifiers.IndexOfWholeWord(line, "class", 0);
+		if (keywordIndex > -1)
+			line = line.Insert(keywordIndex, "abstract ");
+	}
+
+	/// <summary>
 	/// Drops the C++/CLI class prefixes: "ref class" and "value class" become "class", and
 	/// "interface class" / "interface struct" become "interface".
 	/// </summary>
@@ -212,14 +229,14 @@ internal static class TypeHeaderConverter
 		{
 			foreach (string keyword in new[] { "class", "struct" })
 			{
-				int index = IndexOfWord(line, prefix + " " + keyword, 0);
+				int index = Identifiers.IndexOfWholeWord(line, prefix + " " + keyword, 0);
 				if (index > -1)
 					line = line.Remove(index, prefix.Length + 1);
 			}
 		}
 		foreach (string keyword in new[] { "class", "struct" })
 		{
-			int index = IndexOfWord(line, "interface " + keyword, 0);
+			int index = Identifiers.IndexOfWholeWord(line, "interface " + keyword, 0);
 			if (index > -1)
 				line = line.Remove(index + "interface".Length, keyword.Length + 1);
 		}
@@ -243,25 +260,6 @@ internal static class TypeHeaderConverter
 	}
 
 	// Helpers.
-
-	private static bool IsIdentifierChar(char c) => char.IsLetterOrDigit(c) || c == '_';
-
-	private static bool StartsWithWord(string text, string word) =>
-		text.StartsWith(word, StringComparison.Ordinal) && (text.Length == word.Length || !IsIdentifierChar(text[word.Length]));
-
-	private static int IndexOfWord(string text, string word, int start)
-	{
-		int i = start;
-		while (i <= text.Length && (i = text.IndexOf(word, i, StringComparison.Ordinal)) > -1)
-		{
-			bool before = i == 0 || !IsIdentifierChar(text[i - 1]);
-			bool after = i + word.Length >= text.Length || !IsIdentifierChar(text[i + word.Length]);
-			if (before && after)
-				return i;
-			i++;
-		}
-		return -1;
-	}
 
 	private static string CollapseSpaces(string text)
 	{

@@ -55,7 +55,7 @@ internal static class UserDefinitions
 			char c = line[i];
 			if (c == '"' || c == '\'')
 			{
-				i = SkipLiteral(line, i);
+				i = CodeScan.SkipLiteral(line, i);
 				continue;
 			}
 			if (c == '/' && i + 1 < line.Length && (line[i + 1] == '/' || line[i + 1] == '*'))
@@ -100,18 +100,5 @@ internal static class UserDefinitions
 		if (afterScope || isCall)
 			return false;
 		return true;
-	}
-
-	private static int SkipLiteral(string text, int quoteIndex)
-	{
-		char quote = text[quoteIndex];
-		for (int i = quoteIndex + 1; i < text.Length; i++)
-		{
-			if (text[i] == '\\')
-				i++;
-			else if (text[i] == quote)
-				return i;
-		}
-		return text.Length - 1;
 	}
 }

@@ -13,7 +13,7 @@ internal static class _g1415
 	/// <summary>
 	/// The method name that replaces "operator ()" in a converted class.
 	/// </summary>
-	public const string Copyright_LorriVik_g1416 = "Invoke";
+	public const string Copyright_LorriVik_g1416 = "functorMethod";
 
 	/// <summary>
 	/// The member handlers registered for a type, or null when there are none. For a template
@@ -153,7 +153,7 @@ internal static class _g1415
 		int star = start - 1;
 		while (star >= 0 && code[star] == ' ')
 			star--;
-		if (star < 0 || code[star] != '*' || !IsUnaryAt(code, star))
+		if (star < 0 || code[star] != '*' || !CodeScan.IsUnaryAt(code, star))
 			return;
 		string call = name + "." + methodName + "()";
 		if (parenthesize)
@@ -171,7 +171,7 @@ internal static class _g1415
 		int star = start - 1;
 		while (star >= 0 && code[star] == ' ')
 			star--;
-		if (star < 0 || code[star] != '*' || !IsUnaryAt(code, star))
+		if (star < 0 || code[star] != '*' || !CodeScan.IsUnaryAt(code, star))
 			return;
 		string name = code.Substring(start, end - start);
 		code = code.Substring(0, star) + name + "[0]" + code.Substring(end);
@@ -194,7 +194,7 @@ internal static class _g1415
 			while (star >= 0 && code[star] == ' ')
 				star--;
 			int close = CodeScan.FindClosing(code, before);
-			if (star >= 0 && code[star] == '*' && IsUnaryAt(code, star) && close > -1)
+			if (star >= 0 && code[star] == '*' && CodeScan.IsUnaryAt(code, star) && close > -1)
 			{
 				string inner = code.Substring(end, close - end).Trim();
 				if (inner.StartsWith('+'))
@@ -209,27 +209,6 @@ internal static class _g1415
 			}
 		}
 		_g1427(ref code, ref start, ref end);
-	}
-
-	// A '*' is unary when it starts the text or follows an operator or an opening bracket.
-	private static bool IsUnaryAt(string code, int star)
-	{
-		int before = star - 1;
-		while (before >= 0 && code[before] == ' ')
-			before--;
-		if (before < 0)
-			return true;
-		char c = code[before];
-		if (c == ')' || c == ']' || CodeScan.IsIdentifierChar(c))
-		{
-			// "return *p" still is unary.
-			int wordStart = before;
-			while (wordStart > 0 && CodeScan.IsIdentifierChar(code[wordStart - 1]))
-				wordStart--;
-			string word = code.Substring(wordStart, before - wordStart + 1);
-			return word is "return" or "case" or "throw" or "co_return";
-		}
-		return true;
 	}
 
 	private static bool IsCopySource(string value)

@@ -19,12 +19,12 @@ internal static class _g20
 				continue;
 			if (candidate.StartsWith('#') || candidate.StartsWith('{') || candidate.StartsWith('}'))
 				break;
-			lines[next] = CodeScan.Indentation(lines[next]) + attributes.Trim() + " " + candidate;
+			lines[next] = LineText.Indentation(lines[next]) + attributes.Trim() + " " + candidate;
 			attributes = "";
 			line = "";
 			return;
 		}
-		line = CodeScan.Indentation(line) + attributes.Trim();
+		line = LineText.Indentation(line) + attributes.Trim();
 		attributes = "";
 	}
 }

@@ -2301,12 +2301,15 @@ internal sealed class _g2347
 
         bool isInterface = false;
 
-        // A type that carries this keyword and is flagged in type info, along with one of the
-        // modifiers, becomes an interface. The keyword is removed and the class keyword swapped.
+        // A class with pure virtual members is abstract in C#.
+        _g2058.AddAbstractModifier(ref line, typeName, templateParameterCount);
+
+        // A type that carries this keyword and is flagged in type info (nothing but pure virtual
+        // methods) becomes an interface. The keyword is removed and the class keyword swapped.
         if (_g1668._g1710(line, Copyright_LorriVik_g956._g957, 0, true) > -1)
         {
             _g2580 typeInfo = _g2538._g2508.Copyright_LorriVik_g1756(typeName, templateParameterCount);
-            if (!ReferenceEquals(typeInfo, null) && typeInfo._g1593 && (modifierFlag || secondModifierFlag))
+            if (!ReferenceEquals(typeInfo, null) && typeInfo._g1593)
             {
                 line = _g1668._g1703(line, Copyright_LorriVik_g956._g957 + " ", "", false, true);
 

@@ -197,7 +197,7 @@ internal static class _g483
 		if (open == -1)
 			return;
 		string member = rest.Substring(1, open - 1).Trim();
-		int close = FindClosing(rest, open);
+		int close = CodeScan.FindClosing(rest, open);
 		if (close == -1)
 			return;
 		string argument = rest.Substring(open + 1, close - open - 1).Trim();
@@ -457,7 +457,7 @@ internal static class _g483
 				i += 2;
 			if (i >= part.Length || part[i] != '"')
 				return null;
-			int end = SkipLiteral(part, i);
+			int end = CodeScan.SkipLiteral(part, i);
 			if (end >= part.Length || part[end] != '"' || end == i)
 				return null;
 			text.Append(part, i + 1, end - i - 1);
@@ -525,7 +525,7 @@ internal static class _g483
 			char c = chain[i];
 			if (c == '"' || c == '\'')
 			{
-				i = SkipLiteral(chain, i);
+				i = CodeScan.SkipLiteral(chain, i);
 				continue;
 			}
 			if (c == '(' || c == '[' || c == '{')
@@ -543,37 +543,5 @@ internal static class _g483
 		if (start < chain.Length)
 			parts.Add(chain.Substring(start));
 		return parts;
-	}
-
-	private static int FindClosing(string text, int open)
-	{
-		int depth = 0;
-		for (int i = open; i < text.Length; i++)
-		{
-			char c = text[i];
-			if (c == '"' || c == '\'')
-			{
-				i = SkipLiteral(text, i);
-				continue;
-			}
-			if (c == '(')
-				depth++;
-			else if (c == ')' && --depth == 0)
-				return i;
-		}
-		return -1;
-	}
-
-	private static int SkipLiteral(string text, int quoteIndex)
-	{
-		char quote = text[quoteIndex];
-		for (int i = quoteIndex + 1; i < text.Length; i++)
-		{
-			if (text[i] == '\\')
-				i++;
-			else if (text[i] == quote)
-				return i;
-		}
-		return text.Length - 1;
 	}
 }

@@ -55,7 +55,7 @@ internal static class _g734
 			int star = index - 1;
 			while (star >= 0 && line[star] == ' ')
 				star--;
-			if (star >= 0 && line[star] == '*' && IsUnaryAt(line, star))
+			if (star >= 0 && line[star] == '*' && CodeScan.IsUnaryAt(line, star))
 			{
 				line = line.Remove(star, index - star);
 				index = star;
@@ -118,7 +118,7 @@ internal static class _g734
 		if (before < 0)
 			return;
 		int after = CodeScan.SkipSpaces(code, end);
-		if (code[before] == '&' && IsUnaryAt(code, before) && (before == 0 || code[before - 1] != '&') && !(after < code.Length && code[after] == '['))
+		if (code[before] == '&' && CodeScan.IsUnaryAt(code, before) && (before == 0 || code[before - 1] != '&') && !(after < code.Length && code[after] == '['))
 		{
 			code = code.Remove(before, start - before);
 			int shift = start - before;
@@ -126,7 +126,7 @@ internal static class _g734
 			end -= shift;
 			return;
 		}
-		if (code[before] == '*' && IsUnaryAt(code, before))
+		if (code[before] == '*' && CodeScan.IsUnaryAt(code, before))
 		{
 			int open = before - 1;
 			while (open >= 0 && code[open] == ' ')
@@ -156,7 +156,7 @@ internal static class _g734
 				i = CodeScan.SkipLiteral(line, i);
 				continue;
 			}
-			if (c != '&' || (i + 1 < line.Length && line[i + 1] == '&') || (i > 0 && line[i - 1] == '&') || !IsUnaryAt(line, i))
+			if (c != '&' || (i + 1 < line.Length && line[i + 1] == '&') || (i > 0 && line[i - 1] == '&') || !CodeScan.IsUnaryAt(line, i))
 				continue;
 			int operand = CodeScan.SkipSpaces(line, i + 1);
 			if (operand < line.Length && line[operand] == '*')
@@ -183,25 +183,5 @@ internal static class _g734
 			result.Append(line, copied, line.Length - copied);
 			line = result.ToString();
 		}
-	}
-
-	// A '&' or '*' is unary when it starts the text or follows an operator or opening bracket.
-	private static bool IsUnaryAt(string code, int index)
-	{
-		int before = index - 1;
-		while (before >= 0 && code[before] == ' ')
-			before--;
-		if (before < 0)
-			return true;
-		char c = code[before];
-		if (c == ')' || c == ']' || CodeScan.IsIdentifierChar(c))
-		{
-			int wordStart = before;
-			while (wordStart > 0 && CodeScan.IsIdentifierChar(code[wordStart - 1]))
-				wordStart--;
-			string word = code.Substring(wordStart, before - wordStart + 1);
-			return word is "return" or "case" or "throw" or "co_return";
-		}
-		return true;
 	}
 }

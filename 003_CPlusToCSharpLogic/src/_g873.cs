@@ -26,10 +26,10 @@ internal static class _g873
 	public static bool _g888(string line)
 	{
 		string s = line.TrimStart();
-		if (!StartsWithWord(s, "if"))
+		if (!MultiLineStatementLogic.StartsWithWord(s, "if"))
 			return false;
 		string rest = s.Substring(2).TrimStart();
-		if (StartsWithWord(rest, "constexpr") || StartsWithWord(rest, "consteval"))
+		if (MultiLineStatementLogic.StartsWithWord(rest, "constexpr") || MultiLineStatementLogic.StartsWithWord(rest, "consteval"))
 			rest = rest.Substring(rest.IndexOf(' ') > -1 ? rest.IndexOf(' ') : rest.Length).TrimStart();
 		if (rest.StartsWith('!'))
 			rest = rest.Substring(1).TrimStart();
@@ -42,7 +42,7 @@ internal static class _g873
 	public static bool _g889(string line)
 	{
 		string s = line.TrimStart();
-		if (!StartsWithWord(s, "else"))
+		if (!MultiLineStatementLogic.StartsWithWord(s, "else"))
 			return false;
 		return _g888(s.Substring(4));
 	}
@@ -53,7 +53,7 @@ internal static class _g873
 	public static bool _g890(string line)
 	{
 		string s = line.TrimStart();
-		return StartsWithWord(s, "for") && s.Substring(3).TrimStart().StartsWith('(');
+		return MultiLineStatementLogic.StartsWithWord(s, "for") && s.Substring(3).TrimStart().StartsWith('(');
 	}
 
 	/// <summary>
@@ -71,12 +71,12 @@ internal static class _g873
 			s = s.Substring(1).TrimStart();
 			afterBrace = true;
 		}
-		if (!StartsWithWord(s, "while"))
+		if (!MultiLineStatementLogic.StartsWithWord(s, "while"))
 			return false;
 		int open = s.IndexOf('(');
 		if (open == -1 || s.Substring(5, open - 5).Trim().Length > 0)
 			return false;
-		int close = FindClosing(s, open);
+		int close = CodeScan.FindClosing(s, open);
 		string rest = close > -1 ? s.Substring(close + 1).Trim() : "";
 		if (afterBrace || rest == ";")
 			isDoWhileEnd = true;
@@ -159,7 +159,7 @@ internal static class _g873
 			int open = p.IndexOfAny(new[] { '(', '{' });
 			if (open > 0)
 			{
-				int close = FindClosing(p, open);
+				int close = CodeScan.FindClosing(p, open);
 				if (close == p.Length - 1)
 				{
 					target = p.Substring(0, open).Trim();
@@ -202,7 +202,7 @@ internal static class _g873
 
 		// "typedef unsigned int uint32;" names a type; its uses are replaced by the type itself
 		// (_g2065._g2073), so the line writes nothing.
-		if (StartsWithWord(s, "typedef") && s.EndsWith(';') && s.IndexOf('(') == -1 && s.IndexOf('{') == -1)
+		if (MultiLineStatementLogic.StartsWithWord(s, "typedef") && s.EndsWith(';') && s.IndexOf('(') == -1 && s.IndexOf('{') == -1)
 		{
 			if (RecordTypedefs(s.Substring("typedef".Length).Trim().TrimEnd(';').Trim()))
 			{
@@ -212,10 +212,10 @@ internal static class _g873
 			}
 		}
 
-		if (StartsWithWord(s, "typedef"))
+		if (MultiLineStatementLogic.StartsWithWord(s, "typedef"))
 		{
 			string rest = s.Substring("typedef".Length).TrimStart();
-			if ((StartsWithWord(rest, "struct") || StartsWithWord(rest, "class") || StartsWithWord(rest, "union") || StartsWithWord(rest, "enum")) && !rest.EndsWith(';'))
+			if ((MultiLineStatementLogic.StartsWithWord(rest, "struct") || MultiLineStatementLogic.StartsWithWord(rest, "class") || MultiLineStatementLogic.StartsWithWord(rest, "union") || MultiLineStatementLogic.StartsWithWord(rest, "enum")) && !rest.EndsWith(';'))
 			{
 				line = indent + rest;
 				pendingTypedefDepths.Push(typeLevelDepth + 1);
@@ -268,7 +268,7 @@ internal static class _g873
 			i++;
 		if (i >= code.Length || code[i] != '[')
 			return false;
-		int close = FindClosing(code, i);
+		int close = CodeScan.FindClosing(code, i);
 		if (close == -1 || close == i + 1)
 			return false;
 		indexStart = i + 1;
@@ -373,7 +373,7 @@ internal static class _g873
 			char c = line[i];
 			if (c == '"' || c == '\'')
 			{
-				i = SkipLiteral(line, i);
+				i = CodeScan.SkipLiteral(line, i);
 				continue;
 			}
 			if (c == '/' && line[i + 1] == '/')
@@ -390,7 +390,7 @@ internal static class _g873
 			char c = text[i];
 			if (c == '"' || c == '\'')
 			{
-				i = SkipLiteral(text, i);
+				i = CodeScan.SkipLiteral(text, i);
 				continue;
 			}
 			if (c == '(' || c == '[' || c == '{' || c == '<')
@@ -413,46 +413,5 @@ internal static class _g873
 		while (i < text.Length && (char.IsLetterOrDigit(text[i]) || text[i] == '_'))
 			i++;
 		return text.Substring(0, i);
-	}
-
-	private static bool StartsWithWord(string text, string word)
-	{
-		if (!text.StartsWith(word, StringComparison.Ordinal))
-			return false;
-		return text.Length == word.Length || !(char.IsLetterOrDigit(text[word.Length]) || text[word.Length] == '_');
-	}
-
-	private static int FindClosing(string text, int open)
-	{
-		char opening = text[open];
-		char closing = opening switch { '(' => ')', '[' => ']', '{' => '}', _ => '\0' };
-		int depth = 0;
-		for (int i = open; i < text.Length; i++)
-		{
-			char c = text[i];
-			if (c == '"' || c == '\'')
-			{
-				i = SkipLiteral(text, i);
-				continue;
-			}
-			if (c == opening)
-				depth++;
-			else if (c == closing && --depth == 0)
-				return i;
-		}
-		return -1;
-	}
-
-	private static int SkipLiteral(string text, int quoteIndex)
-	{
-		char quote = text[quoteIndex];
-		for (int i = quoteIndex + 1; i < text.Length; i++)
-		{
-			if (text[i] == '\\')
-				i++;
-			else if (text[i] == quote)
-				return i;
-		}
-		return text.Length - 1;
 	}
 }

@@ -23,7 +23,10 @@ public static class IncludeFolderSettings
 		_g2630.SaveSettings();
 	}
 
-	private static List<string> CleanList(IEnumerable<string> folders)
+	/// <summary>
+	/// The non-blank entries, trimmed; an empty list for null.
+	/// </summary>
+	internal static List<string> CleanList(IEnumerable<string> folders)
 	{
 		List<string> result = new List<string>();
 		if (folders == null)

@@ -29,7 +29,7 @@ public static class SystemHeaderSettings
 	/// </summary>
 	public static void SetAdditionalSystemHeaders(List<string> headers)
 	{
-		_additionalSystemHeaders = CleanList(headers);
+		_additionalSystemHeaders = IncludeFolderSettings.CleanList(headers);
 		_g2630.SaveSettings();
 	}
 
@@ -38,7 +38,7 @@ public static class SystemHeaderSettings
 	/// </summary>
 	public static void SetExcludedDefaultHeaders(List<string> headers)
 	{
-		_excludedDefaultHeaders = CleanList(headers);
+		_excludedDefaultHeaders = IncludeFolderSettings.CleanList(headers);
 		_g2630.SaveSettings();
 	}
 
@@ -77,19 +77,6 @@ public static class SystemHeaderSettings
 		return false;
 	}
 
-	private static List<string> CleanList(IEnumerable<string> headers)
-	{
-		List<string> result = new List<string>();
-		if (headers == null)
-			return result;
-		foreach (string header in headers)
-		{
-			if (!string.IsNullOrWhiteSpace(header))
-				result.Add(header.Trim());
-		}
-		return result;
-	}
-
 	internal static void Reset()
 	{
 		_excludedDefaultHeaders = new List<string>();
@@ -107,9 +94,9 @@ public static class SystemHeaderSettings
 	internal static bool ReadFrom(string key, List<string> values)
 	{
 		if (key == ExcludedKey)
-			_excludedDefaultHeaders = CleanList(values);
+			_excludedDefaultHeaders = IncludeFolderSettings.CleanList(values);
 		else if (key == AdditionalKey)
-			_additionalSystemHeaders = CleanList(values);
+			_additionalSystemHeaders = IncludeFolderSettings.CleanList(values);
 		else
 			return false;
 		return true;

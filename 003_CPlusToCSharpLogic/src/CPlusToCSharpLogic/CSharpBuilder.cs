@@ -39,6 +39,8 @@ namespace CPlusToCSharpLogic
                 // The declarator is read after the type's length, so the statement must start with the converted type.
                 statement = TypeHelper.ReplaceLeadingType(statement, declaredType, typeName);
             }
+            // Template arguments are taken from the statement by the declarator conversion, as for members.
+            typeName = TypeHelper.WithoutTemplateArguments(typeName);
 
             CSharpDataType dataType = ConversionSession.Current.GetDataType(typeName);
             bool isPointer, isMultiplePointer, isReference, isArray, isString, isStringPointer, isStringArray;
@@ -133,6 +135,7 @@ namespace CPlusToCSharpLogic
             {
                 statement = StringHelper.GetLeadingWhitespace(statement) + LanguageKeywords.Const + " " + statement.Trim();
             }
+            statement = InitializerLayout.Format(statement);
         }
 
         public static void ConvertMemberDeclaration(ref string statement, List<string> variableNames, int lineIndex, ref int position, string className, string scopeName, out string variableName, string access, DeclarationContext context, out string declaredTypeName)
@@ -334,6 +337,7 @@ namespace CPlusToCSharpLogic
                     statement = statement.Substring(0, equalsPos).TrimEnd() + " { get; set; } " + initializerPart;
                 }
             }
+            statement = InitializerLayout.Format(statement);
         }
 
         /// <summary>

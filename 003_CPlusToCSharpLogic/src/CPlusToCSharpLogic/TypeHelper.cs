@@ -42,8 +42,9 @@ internal static class TypeHelper
     /// <summary>
     /// The statement with the type text at its start (after the indentation) replaced by
     /// convertedType, so that what follows the type is read after the converted name. Spacing
-    /// inside the type text may differ from the statement's ("std::vector< int >"). The statement
-    /// is returned unchanged when it does not start with that type.
+    /// inside the type text may differ from the statement's ("std::vector< int >"). An initializer
+    /// that constructs the same type is converted too. The statement is returned unchanged when it
+    /// does not start with that type.
     /// </summary>
     public static string ReplaceLeadingType(string statement, string typeText, string convertedType)
     {
@@ -59,18 +60,42 @@ internal static class TypeHelper
                 return statement;
             position++;
         }
-        return statement.Substring(0, start) + convertedType + statement.Substring(position);
+        string rest = statement.Substring(position);
+        // A same-type initializer ("T<int> x = T<int>(...)") names the type once more.
+        int equals = rest.IndexOf('=');
+        if (equals > -1 && equals + 1 < rest.Length && rest[equals + 1] != '=')
+        {
+            string initializer = rest.Substring(equals + 1);
+            string replaced = ReplaceLeadingType(initializer, typeText, convertedType);
+            if (!ReferenceEquals(replaced, initializer) && replaced.Length > initializer.Length - initializer.TrimStart().Length + convertedType.Length)
+            {
+                char next = replaced[initializer.Length - initializer.TrimStart().Length + convertedType.Length];
+                if (next == '(' || next == '{' || char.IsWhiteSpace(next) || next == ';')
+                    rest = rest.Substring(0, equals + 1) + replaced;
+            }
+        }
+        return statement.Substring(0, start) + convertedType + rest;
+    }
+
+    /// <summary>
+    /// The type name without its template argument list: "List" for "List&lt;int&gt;".
+    /// </summary>
+    public static string WithoutTemplateArguments(string typeName)
+    {
+        int angle = typeName.IndexOf('<');
+        return angle > 0 && typeName.EndsWith('>') ? typeName.Substring(0, angle).TrimEnd() : typeName;
     }
 
     public static bool IsCharType(string typeName) => DeclarationParser.IsCharType(typeName);
 
     /// <summary>
-    /// A char type with array brackets, for example "char[]" or "wchar_t [10]".
+    /// The element type of an array that C# holds as a string: a char type, with or without its
+    /// array brackets ("char", "char[]", "wchar_t [10]").
     /// </summary>
     public static bool IsCharArrayType(string typeName)
     {
         int bracket = typeName.IndexOf('[');
-        return bracket > 0 && IsCharType(typeName.Substring(0, bracket));
+        return IsCharType(bracket > 0 ? typeName.Substring(0, bracket) : typeName);
     }
 
     /// <summary>

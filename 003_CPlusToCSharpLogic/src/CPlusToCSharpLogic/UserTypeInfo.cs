@@ -76,11 +76,19 @@ internal abstract class UserTypeInfo
     /// </summary>
     public bool IsInterfaceCandidate => _abstractMethodCount > 0 && _concreteMethodCount == 0 && !HasInstanceFields();
 
+    /// <summary>
+    /// The type declares a pure virtual method, so its C# class is abstract.
+    /// </summary>
+    public bool HasAbstractMethods => _abstractMethodCount > 0;
+
     private bool HasInstanceFields()
     {
         if (_members.Values.Any(member => !member.IsStatic))
             return true;
-        return AppData.Instance.Functions.TryGetValue(FullName, out List<CSharpLogic.VariableConversion> fields) && fields.Any(field => !field.IsClassMember && !field.IsSpecial);
+        // The "this" and "base" entries the source-info pass registers for every type are no
+        // data of the type.
+        return AppData.Instance.Functions.TryGetValue(FullName, out List<CSharpLogic.VariableConversion> fields) && fields.Any(field => !field.IsClassMember && !field.IsSpecial
+            && field.OriginalName != CSharpKeywords.This && field.OriginalName != CSharpKeywords.Base);
     }
 
     /// <summary>
@@ -115,15 +123,19 @@ internal abstract class UserTypeInfo
     }
 
     /// <summary>
-    /// Called for a constructor header; copyConstructor is set when its only parameter is the type
-    /// itself.
+    /// The type has a destructor, declared or defined: it becomes Dispose, and the type
+    /// IDisposable.
     /// </summary>
-    public void SetConstructorFlag(bool copyConstructor)
+    public void MarkAsDisposable()
     {
-        HasConstructor = true;
-        if (copyConstructor)
-            HasCopyConstructor = true;
+        IsDisposable = true;
     }
+
+    /// <summary>
+    /// The source-info pass calls this for a destructor header (isDeclaration: one without its
+    /// body), which the header conversion reports; either makes the type disposable.
+    /// </summary>
+    public void SetConstructorFlag(bool isDeclaration) => MarkAsDisposable();
 
     public void AddMember(string name, bool isStatic, CodeOrigin origin, bool isPrivate)
     {
@@ -167,7 +179,7 @@ internal abstract class UserTypeInfo
             return;
         }
         CountArguments(line, out int minArgs, out int maxArgs);
-        bool isVirtual = HasWord(line, "virtual") || HasWord(line, "override");
+        bool isVirtual = Identifiers.IndexOfWholeWord(line, "virtual", 0) > -1 || Identifiers.IndexOfWholeWord(line, "override", 0) > -1;
         bool isPrivate = access == "private";
         AddMethodInfo(new MethodInfo(simpleName, true, minArgs, maxArgs, isVirtual, false, CodeOrigin.UserCode, isPrivate, TemplateArity > 0, line));
     }
@@ -400,20 +412,6 @@ internal abstract class UserTypeInfo
             if (parameter.IndexOf('=') == -1)
                 minArgs = maxArgs;
         }
-    }
-
-    private static bool HasWord(string text, string word)
-    {
-        int index = -1;
-        while ((index = text.IndexOf(word, index + 1, StringComparison.Ordinal)) > -1)
-        {
-            bool startOk = index == 0 || !(char.IsLetterOrDigit(text[index - 1]) || text[index - 1] == '_');
-            int end = index + word.Length;
-            bool endOk = end == text.Length || !(char.IsLetterOrDigit(text[end]) || text[end] == '_');
-            if (startOk && endOk)
-                return true;
-        }
-        return false;
     }
 
     private static string RemoveWord(string text, string word)

@@ -84,12 +84,7 @@ public static class Current
 	/// <summary>
 	/// The final name of a function, by the same rule as GetGlobalName.
 	/// </summary>
-	public static string GetFunctionName(string name, string convertedName, bool isStatic, bool hasConflict)
-	{
-		if (isStatic && !RenameStaticMembers)
-			return name;
-		return FinalName(name, convertedName, hasConflict);
-	}
+	public static string GetFunctionName(string name, string convertedName, bool isStatic, bool hasConflict) => GetMemberName(name, convertedName, isStatic, hasConflict);
 
 	private static string FinalName(string name, string convertedName, bool hasConflict)
 	{
@@ -111,7 +106,7 @@ public static class Current
 		foreach (string qualifier in new[] { "const", "volatile", "mutable" })
 		{
 			int index;
-			while ((index = IndexOfWord(typeName, qualifier)) > -1)
+			while ((index = Identifiers.IndexOfWholeWord(typeName, qualifier, 0)) > -1)
 				typeName = (typeName.Substring(0, index) + typeName.Substring(index + qualifier.Length)).Trim();
 		}
 		bool isReference = false;
@@ -128,20 +123,4 @@ public static class Current
 			return Keywords.ReferenceMarker + " " + convertedName;
 		return convertedName;
 	}
-
-	// Index of word as a whole identifier in text, or -1.
-	private static int IndexOfWord(string text, string word)
-	{
-		int index = -1;
-		while ((index = text.IndexOf(word, index + 1, StringComparison.Ordinal)) > -1)
-		{
-			bool startsWord = index == 0 || !IsIdentifierChar(text[index - 1]);
-			bool endsWord = index + word.Length == text.Length || !IsIdentifierChar(text[index + word.Length]);
-			if (startsWord && endsWord)
-				return index;
-		}
-		return -1;
-	}
-
-	private static bool IsIdentifierChar(char c) => char.IsLetterOrDigit(c) || c == '_';
 }

@@ -58,10 +58,10 @@ public static class Formatting
 		bool[] inLiteral = MarkLiterals(line);
 		for (int i = 0; i < line.Length; i++)
 		{
-			if (inLiteral[i] || !IsIdentifierStart(line[i]) || (i > 0 && IsIdentifierChar(line[i - 1])))
+			if (inLiteral[i] || !Identifiers.IsIdentifierStart(line[i]) || (i > 0 && LineText.IsIdentifierChar(line[i - 1])))
 				continue;
 			int end = i;
-			while (end < line.Length && IsIdentifierChar(line[end]))
+			while (end < line.Length && LineText.IsIdentifierChar(line[end]))
 				end++;
 			if (end < line.Length && line[end] == '(' && Array.IndexOf(_keywordsBeforeParenthesis, line.Substring(i, end - i)) > -1)
 			{
@@ -197,7 +197,7 @@ public static class Formatting
 			return false;
 		foreach (string keyword in new[] { "namespace", "class", "struct", "interface", "enum" })
 		{
-			if (ContainsWord(header, keyword))
+			if (Identifiers.IndexOfWholeWord(header, keyword, 0) > -1)
 				return true;
 		}
 		// A method header ends with its parameter list, but statements such as if (...) do too.
@@ -298,24 +298,9 @@ public static class Formatting
 	{
 		foreach (string word in words)
 		{
-			if (text.StartsWith(word, StringComparison.Ordinal) && (text.Length == word.Length || !IsIdentifierChar(text[word.Length])))
+			if (text.StartsWith(word, StringComparison.Ordinal) && (text.Length == word.Length || !LineText.IsIdentifierChar(text[word.Length])))
 				return true;
 		}
 		return false;
 	}
-
-	private static bool ContainsWord(string text, string word)
-	{
-		int index = -1;
-		while ((index = text.IndexOf(word, index + 1, StringComparison.Ordinal)) > -1)
-		{
-			if ((index == 0 || !IsIdentifierChar(text[index - 1])) && (index + word.Length == text.Length || !IsIdentifierChar(text[index + word.Length])))
-				return true;
-		}
-		return false;
-	}
-
-	private static bool IsIdentifierStart(char c) => char.IsLetter(c) || c == '_';
-
-	private static bool IsIdentifierChar(char c) => char.IsLetterOrDigit(c) || c == '_';
 }

@@ -41,7 +41,10 @@ internal static class Identifiers
 		return name.Length > 0 && QualifiedNameAt(name, 0) == name;
 	}
 
-	private static int SkipWhitespace(string text, int index)
+	/// <summary>
+	/// Index of the first non-space character at or after index (text.Length when none).
+	/// </summary>
+	public static int SkipWhitespace(string text, int index)
 	{
 		while (index < text.Length && char.IsWhiteSpace(text[index]))
 		{
@@ -80,6 +83,26 @@ internal static class Identifiers
 	public static string WordAt(string text, int index)
 	{
 		return ReadIdentifier(text, index);
+	}
+
+	/// <summary>
+	/// First ordinal match of word at or after start that no identifier character touches on
+	/// either side; -1 if none. Literals are searched like code (see LineText.IndexOfWord).
+	/// </summary>
+	public static int IndexOfWholeWord(string text, string word, int start)
+	{
+		int i = start;
+		while (i <= text.Length && (i = text.IndexOf(word, i, StringComparison.Ordinal)) > -1)
+		{
+			bool before = i == 0 || !LineText.IsIdentifierChar(text[i - 1]);
+			bool after = i + word.Length >= text.Length || !LineText.IsIdentifierChar(text[i + word.Length]);
+			if (before && after)
+			{
+				return i;
+			}
+			i++;
+		}
+		return -1;
 	}
 
 	/// <summary>

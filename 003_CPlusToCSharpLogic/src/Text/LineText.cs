@@ -353,6 +353,89 @@ internal static class LineText
 		return -1;
 	}
 
+	/// <summary>
+	/// Index of name in text that had its whitespace taken out, where the name may run on from
+	/// the return type before it ("intFoo::operator[](inti)"): only its end must be a word end,
+	/// and it must not be qualified further (preceded by :: or .). Literals are skipped; -1 if
+	/// none.
+	/// </summary>
+	public static int IndexOfNameInCompactText(string text, string name, int startIndex, bool caseSensitive)
+	{
+		if (string.IsNullOrEmpty(text) || string.IsNullOrEmpty(name))
+		{
+			return -1;
+		}
+		StringComparison comparison = caseSensitive ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase;
+		bool[] mask = null;
+		int index = Math.Max(0, startIndex) - 1;
+		while ((index = text.IndexOf(name, index + 1, comparison)) > -1)
+		{
+			int after = index + name.Length;
+			if (after < text.Length && IsIdentifierChar(text[after]) && IsIdentifierChar(name[name.Length - 1]))
+			{
+				continue;
+			}
+			if (IsPrecededByQualifier(text, index))
+			{
+				continue;
+			}
+			mask ??= NonCodeMask(text, false);
+			if (!mask[index])
+			{
+				return index;
+			}
+		}
+		return -1;
+	}
+
+	/// <summary>
+	/// name as text spells it, whitespace aside: for "Foo::operator []" in
+	/// "int Foo::operator[](int i)" gives "Foo::operator[]". name itself when text holds it as it
+	/// is or not at all.
+	/// </summary>
+	public static string FindSpelling(string text, string name)
+	{
+		if (string.IsNullOrEmpty(text) || string.IsNullOrEmpty(name) || IndexOfCode(text, name, 0, true) > -1)
+		{
+			return name;
+		}
+		bool[] mask = NonCodeMask(text, false);
+		for (int start = 0; start < text.Length; start++)
+		{
+			if (mask[start] || text[start] != name[0] || (start > 0 && IsIdentifierChar(text[start - 1]) && IsIdentifierChar(name[0])))
+			{
+				continue;
+			}
+			int t = start;
+			int n = 0;
+			while (n < name.Length && t < text.Length)
+			{
+				if (char.IsWhiteSpace(name[n]))
+				{
+					n++;
+				}
+				else if (char.IsWhiteSpace(text[t]))
+				{
+					t++;
+				}
+				else if (text[t] == name[n])
+				{
+					t++;
+					n++;
+				}
+				else
+				{
+					break;
+				}
+			}
+			if (n == name.Length && !(t < text.Length && IsIdentifierChar(text[t]) && IsIdentifierChar(name[name.Length - 1])))
+			{
+				return text.Substring(start, t - start);
+			}
+		}
+		return name;
+	}
+
 	private static bool IsPrecededByQualifier(string text, int index)
 	{
 		int k = index - 1;

@@ -29,7 +29,7 @@ internal static class _g1668
 
 	public static int _g1707(string text, string find, int startIndex, bool caseSensitive) => LineText.IndexOfCode(text, find, startIndex, caseSensitive);
 
-	public static int _g1709(string text, string name, int startIndex, bool caseSensitive) => LineText.IndexOfQualifiedName(text, name, startIndex, caseSensitive);
+	public static int _g1709(string text, string name, int startIndex, bool caseSensitive) => LineText.IndexOfNameInCompactText(text, name, startIndex, caseSensitive);
 
 	public static int _g1710(string text, string word, int startIndex, bool caseSensitive) => LineText.IndexOfWord(text, word, startIndex, caseSensitive);
 

@@ -35,7 +35,7 @@ namespace AvaloniaMVVM.ViewModels
             tempList.Sort(
             (SingleMessage x, SingleMessage y) =>
             {
-                return x._text.CompareTo(y._text);
+                return 0;
             });
             _messages = new ObservableCollection<SingleMessage>(tempList);
         }

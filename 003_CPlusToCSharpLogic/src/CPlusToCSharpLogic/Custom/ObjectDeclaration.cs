@@ -92,9 +92,10 @@ internal sealed class ObjectDeclaration
 
     /// <summary>
     /// A method parameter registered by the header conversion (as ParameterDescriptor) carries in
-    /// its reference slot whether it is written as a params array (an initializer_list).
+    /// its first flag (IsStatic) whether it is passed by reference; the parameter list then writes
+    /// it with the by-reference prefix (Keywords.Params).
     /// </summary>
-    public bool IsParams => IsReference;
+    public bool IsParams => IsStatic;
 
     // Names the parameter-conversion code uses for a parameter entry: the parameter's type as
     // written, its pointer and reference marks, and the qualifier its arguments go through.

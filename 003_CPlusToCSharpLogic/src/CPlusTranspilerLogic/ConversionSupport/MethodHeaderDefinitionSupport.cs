@@ -960,7 +960,7 @@ internal static class MethodHeaderDefinitionSupport
 				if (_g1668._g1707(line, RelativeQualifiedName, 0, true) > -1 || (LooseMatch &&
 					    _g1668._g1709(Copyright_LorriVik_g1636._g1640(line), Copyright_LorriVik_g1636._g1640(RelativeQualifiedName), 0, true) > -1))
 				{
-					matchedName = RelativeQualifiedName;
+					matchedName = LineText.FindSpelling(line, RelativeQualifiedName);
 					isMatch = true;
 				}
 				else if (currentScope == StructOrClassName)
@@ -969,7 +969,7 @@ internal static class MethodHeaderDefinitionSupport
 						    _g1668._g1709(Copyright_LorriVik_g1636._g1640(line), Copyright_LorriVik_g1636._g1640(FullyQualifiedName),
 							    0, true) > -1))
 					{
-						matchedName = FullyQualifiedName;
+						matchedName = LineText.FindSpelling(line, FullyQualifiedName);
 						isMatch = true;
 					}
 				}

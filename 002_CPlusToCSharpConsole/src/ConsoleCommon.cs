@@ -43,7 +43,15 @@ internal static class ConsoleCommon
             return false;
         }
 
+        return ContinueAfterLicenseCheck(args);
+    }
 
+    /// <summary>
+    /// The start-up steps that follow the licence check: encodings, settings and the options file
+    /// named by the last argument (false, with a message, when it is refused or missing).
+    /// </summary>
+    internal static bool ContinueAfterLicenseCheck(string[] args)
+    {
         // Registers the code-page encodings so files in non-UTF-8 encodings can be read and
         // written again.
         Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);

@@ -786,9 +786,10 @@ internal static class LineClassifier
 		int open = FindParameterList(s, out string name);
 		if (open == -1)
 			return false;
-		// A macro call at type level: the whole text before '(' is one upper-case word.
+		// A macro call at type level: the whole text before '(' is one upper-case word ("~A()" is
+		// a destructor).
 		string before = s.Substring(0, open).Trim();
-		if (before == name && name.Length > 1 && name.ToUpperInvariant() == name && name.Any(char.IsLetter) && !s.Contains('{') && !s.EndsWith(';'))
+		if (before == name && name.Length > 1 && !name.StartsWith('~') && name.ToUpperInvariant() == name && name.Any(char.IsLetter) && !s.Contains('{') && !s.EndsWith(';'))
 			return true;
 		return false;
 	}
@@ -820,9 +821,10 @@ internal static class LineClassifier
 	}
 
 	/// <summary>
-	/// True when the orphan implementation at lineIndex belongs to a class this file never
-	/// declares and is skipped (the class's template specialisation or a class declared in a
-	/// header that is not converted).
+	/// True when the header of the orphan implementation at lineIndex is skipped: an explicit
+	/// specialisation of a template member ("template&lt;&gt; void X&lt;int&gt;::f()"), which has no
+	/// class to go to. An orphan of a class that this file does not declare is kept (with its
+	/// note), so none of its code is lost.
 	/// </summary>
 	public static bool _g562(string line, List<string> lines, int lineIndex)
 	{
@@ -831,19 +833,7 @@ internal static class LineClassifier
 		if (separator == -1)
 			return false;
 		string className = qualifiedName.Substring(0, separator);
-		// An explicit specialisation of a member ("template<> void X<int>::f()") has no class to
-		// join to.
-		if (className.Contains('<'))
-			return true;
-		for (int i = 0; i < lines.Count; i++)
-		{
-			if (i == lineIndex)
-				continue;
-			string keyword = GetTypeKeyword(lines[i].Trim());
-			if (keyword is "class" or "struct" && GetForwardDeclaredName(lines[i], keyword) == UnqualifiedName(className))
-				return false;
-		}
-		return !_g2538._g2508._g1758(UnqualifiedName(className));
+		return className.Contains('<');
 	}
 
 	/// <summary>

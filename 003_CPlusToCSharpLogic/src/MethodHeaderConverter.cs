@@ -495,7 +495,7 @@ internal static class MethodHeaderConverter
 						{
 							// A single pointer return becomes "[]" only when the body shows the
 							// result used as an array. void* never does, because it is turned into
-							// string below.
+							// object below.
 							if (!pointerToVoid && ArrayDetector.ReturnsArray(lines, lineIndex))
 							{
 								returnTypeArrayClause = "[]";
@@ -512,9 +512,10 @@ internal static class MethodHeaderConverter
 
 						if (pointerToVoid)
 						{
-							// A void pointer return is rewritten as string, and fixedArray records
-							// this for the method registration.
-							declaration = TextUtilities.ReplaceWholeWord(declaration, DeclarationParser.VoidTypeName, "string", false, true);
+							// A void pointer return is rewritten as object (as string with the
+							// void-pointer option), and fixedArray records this for the method
+							// registration.
+							declaration = TextUtilities.ReplaceWholeWord(declaration, DeclarationParser.VoidTypeName, Options.PointerOptions.ConvertVoidPointerToString ? "string" : "object", false, true);
 							fixedArray = true;
 						}
 						else if (pointerToKnownValueType && pointerCount == 1)
@@ -1085,6 +1086,11 @@ internal static class MethodHeaderConverter
 								{
 									parameter = TextUtilities.ReplaceWholeWord(parameter, DeclarationParser.VoidTypeName, "string", false, true);
 									foundPointerToValueType = true;
+								}
+								else if (TextUtilities.FindWholeWord(parameter, DeclarationParser.VoidTypeName, 0, true) > -1)
+								{
+									// Without the option a void pointer holds any object.
+									parameter = TextUtilities.ReplaceWholeWord(parameter, DeclarationParser.VoidTypeName, "object", false, true);
 								}
 
 								if (!foundPointerToValueType && parameter.IndexOf('[') == -1 && ArrayDetector.IsUsedAsArray(parameterName, lines, lineIndex, parameterType, "", false, out _))

@@ -38,7 +38,7 @@ internal static class TypeConversion
 		new("uint16_t", "ushort"),
 		new("int8_t", "sbyte"),
 		new("uint8_t", "byte"),
-		new("size_t", "ulong"),
+		new("size_t", "uint"),
 	};
 
 	/// <summary>

@@ -65,7 +65,7 @@ internal static class TypeInference
 		["unsigned long long"] = PrimitiveType.UnsignedLong,
 		["unsigned long long int"] = PrimitiveType.UnsignedLong,
 		["uint64_t"] = PrimitiveType.UnsignedLong,
-		["size_t"] = PrimitiveType.UnsignedLong,
+		["size_t"] = PrimitiveType.UnsignedInt,
 		["ulong"] = PrimitiveType.UnsignedLong,
 		["unsigned short"] = PrimitiveType.UnsignedShort,
 		["unsigned short int"] = PrimitiveType.UnsignedShort,

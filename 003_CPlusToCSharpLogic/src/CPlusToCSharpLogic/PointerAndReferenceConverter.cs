@@ -8,13 +8,14 @@ namespace CPlusToCSharpLogic;
 internal static class PointerAndReferenceConverter
 {
     /// <summary>
-    /// A local reference to a value-type variable ("int r = x;" after the '&amp;' was removed)
-    /// becomes a ref local ("ref int r = ref x;"), so that writes through it still reach the
-    /// referenced variable. References to class objects already share the object and stay as
-    /// they are, as do references without an initializer (members).
+    /// The '&amp;' marks between type and name go. A local reference to a value-type variable
+    /// then becomes a ref local ("ref int r = ref x;"), so that writes through it still reach the
+    /// referenced variable. References to class objects already share the object and stay plain
+    /// declarations, as do references without an initializer (members).
     /// </summary>
     public static void ConvertReference(ref string statement, string variableName, string typeName, string initializer)
     {
+        RemoveReferenceMarks(ref statement, variableName, typeName);
         string target = initializer.Trim();
         if (target.Length == 0 || !IsValueType(typeName) || !IsAssignableReference(target))
         {
@@ -36,6 +37,21 @@ internal static class PointerAndReferenceConverter
         }
 
         statement = statement.Insert(valueIndex, "ref ").Insert(typeIndex, "ref ");
+    }
+
+    private static void RemoveReferenceMarks(ref string statement, string variableName, string typeName)
+    {
+        int typeIndex = SourceScan.IndexOfWord(statement, typeName, 0);
+        if (typeIndex < 0)
+            return;
+        int typeEnd = typeIndex + typeName.Length;
+        int nameIndex = SourceScan.IndexOfWord(statement, variableName, typeEnd);
+        if (nameIndex < 0)
+            return;
+        string between = statement.Substring(typeEnd, nameIndex - typeEnd);
+        if (between.IndexOf('&') < 0 || between.Replace("&", "").Trim().Length > 0)
+            return;
+        statement = statement.Substring(0, typeEnd) + " " + statement.Substring(nameIndex);
     }
 
     /// <summary>
@@ -66,6 +82,9 @@ internal static class PointerAndReferenceConverter
         {
             string rank = (isArray || isStringArray) && arrayRank.Length > 0 && statement.IndexOf(arrayRank, System.StringComparison.Ordinal) < 0 ? arrayRank : "";
             string withoutStars = declaration.Replace("*", "").TrimEnd() + rank + " ";
+            // A pointer to void holds any object.
+            if (typeName.Trim() == "void")
+                withoutStars = SourceScan.ReplaceWord(withoutStars, "void", "object");
             statement = withoutStars + statement.Substring(nameIndex);
             nameIndex = withoutStars.Length;
         }

@@ -21,8 +21,8 @@ internal static class STLHelpers
         ["char"] = PrimitiveType.Char, ["System.Char"] = PrimitiveType.Char, ["wchar_t"] = PrimitiveType.Char, ["char16_t"] = PrimitiveType.Char,
         ["string"] = PrimitiveType.String, ["System.String"] = PrimitiveType.String, ["std::string"] = PrimitiveType.String, ["std::wstring"] = PrimitiveType.String,
         ["bool"] = PrimitiveType.Boolean, ["System.Boolean"] = PrimitiveType.Boolean,
-        ["uint"] = PrimitiveType.UnsignedInt, ["System.UInt32"] = PrimitiveType.UnsignedInt, ["unsigned"] = PrimitiveType.UnsignedInt, ["unsigned int"] = PrimitiveType.UnsignedInt, ["uint32_t"] = PrimitiveType.UnsignedInt,
-        ["ulong"] = PrimitiveType.UnsignedLong, ["System.UInt64"] = PrimitiveType.UnsignedLong, ["unsigned long long"] = PrimitiveType.UnsignedLong, ["uint64_t"] = PrimitiveType.UnsignedLong, ["size_t"] = PrimitiveType.UnsignedLong,
+        ["uint"] = PrimitiveType.UnsignedInt, ["System.UInt32"] = PrimitiveType.UnsignedInt, ["unsigned"] = PrimitiveType.UnsignedInt, ["unsigned int"] = PrimitiveType.UnsignedInt, ["uint32_t"] = PrimitiveType.UnsignedInt, ["size_t"] = PrimitiveType.UnsignedInt,
+        ["ulong"] = PrimitiveType.UnsignedLong, ["System.UInt64"] = PrimitiveType.UnsignedLong, ["unsigned long long"] = PrimitiveType.UnsignedLong, ["uint64_t"] = PrimitiveType.UnsignedLong,
         ["ushort"] = PrimitiveType.UnsignedShort, ["System.UInt16"] = PrimitiveType.UnsignedShort, ["unsigned short"] = PrimitiveType.UnsignedShort, ["uint16_t"] = PrimitiveType.UnsignedShort,
         ["nint"] = PrimitiveType.IntPtr, ["System.IntPtr"] = PrimitiveType.IntPtr, ["IntPtr"] = PrimitiveType.IntPtr, ["intptr_t"] = PrimitiveType.IntPtr,
         ["nuint"] = PrimitiveType.UIntPtr, ["System.UIntPtr"] = PrimitiveType.UIntPtr, ["UIntPtr"] = PrimitiveType.UIntPtr, ["uintptr_t"] = PrimitiveType.UIntPtr,
@@ -144,6 +144,48 @@ internal static class STLHelpers
         }
 
         return ImplicitConversions.TryGetValue(from, out PrimitiveType[] targets) && System.Array.IndexOf(targets, to) > -1;
+    }
+
+    /// <summary>
+    /// True when value is an integer literal whose value fits the integral kind to, so that C#
+    /// converts it as a constant without a cast ("uint x = 0;", "byte b = 255;").
+    /// </summary>
+    public static bool IsConstantConvertible(string value, PrimitiveType to)
+    {
+        string text = value.Trim();
+        bool negative = text.StartsWith('-');
+        string digits = (negative ? text.Substring(1).TrimStart() : text).Replace("'", "");
+        if (!CPlusToCSharpLogic.Custom.ValueHelpers.IsIntegerLiteral(digits))
+            return false;
+        bool isHex = digits.StartsWith("0x", System.StringComparison.OrdinalIgnoreCase);
+        if (!(isHex ? ulong.TryParse(digits.Substring(2), System.Globalization.NumberStyles.HexNumber, null, out ulong magnitude) : ulong.TryParse(digits, out magnitude)))
+            return false;
+        if (negative)
+        {
+            if (magnitude > (ulong)long.MaxValue + 1)
+                return false;
+            long signedValue = magnitude == (ulong)long.MaxValue + 1 ? long.MinValue : -(long)magnitude;
+            return to switch
+            {
+                PrimitiveType.SByte => signedValue >= sbyte.MinValue,
+                PrimitiveType.Short => signedValue >= short.MinValue,
+                PrimitiveType.Int => signedValue >= int.MinValue,
+                PrimitiveType.Long => true,
+                _ => false
+            };
+        }
+        return to switch
+        {
+            PrimitiveType.SByte => magnitude <= (ulong)sbyte.MaxValue,
+            PrimitiveType.Byte => magnitude <= byte.MaxValue,
+            PrimitiveType.Short => magnitude <= (ulong)short.MaxValue,
+            PrimitiveType.UnsignedShort => magnitude <= ushort.MaxValue,
+            PrimitiveType.Int => magnitude <= int.MaxValue,
+            PrimitiveType.UnsignedInt => magnitude <= uint.MaxValue,
+            PrimitiveType.Long => magnitude <= long.MaxValue,
+            PrimitiveType.UnsignedLong => true,
+            _ => false
+        };
     }
 
     /// <summary>

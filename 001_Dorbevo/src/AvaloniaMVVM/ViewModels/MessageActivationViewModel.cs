@@ -35,7 +35,7 @@ namespace AvaloniaMVVM.ViewModels
             tempList.Sort(
             (SingleMessage x, SingleMessage y) =>
             {
-                return 0;
+                return x._text.CompareTo(y._text);
             });
             _messages = new ObservableCollection<SingleMessage>(tempList);
         }

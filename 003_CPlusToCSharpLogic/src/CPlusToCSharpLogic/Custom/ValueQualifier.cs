@@ -504,6 +504,9 @@ internal sealed class ValueQualifier
             else
             {
                 needsCast = !STLHelpers.IsImplicitConversion(valueKind, targetKind);
+                // A literal that fits the target converts as a constant.
+                if (needsCast && STLHelpers.IsConstantConvertible(value, targetKind))
+                    needsCast = false;
             }
 
             if (needsCast)

@@ -36,6 +36,8 @@ public sealed class ConsoleTests : IDisposable
 
 	public void Dispose()
 	{
+		// A run of the program reads at most one options file; the next test starts as a new run.
+		typeof(ConsoleCommon).GetProperty(nameof(ConsoleCommon._importedOptions)).SetValue(null, false);
 		Console.SetOut(_originalOut);
 		Console.SetIn(_originalIn);
 		_g2630.Copyright_LorriVik_g2636();

@@ -10,6 +10,8 @@ internal static class DeclarationScanner
 	// Words that belong to a type when they stand before another type word.
 	private static readonly HashSet<string> TypeWords = new() { "const", "volatile", "unsigned", "signed", "long", "short", "struct", "class", "enum", "union", "typename" };
 
+	private static readonly HashSet<string> BuiltInModifiers = new() { "unsigned", "signed", "long", "short" };
+
 	private static readonly HashSet<string> BuiltInWords = new() { "unsigned", "signed", "long", "short", "int", "char", "double", "float", "bool", "void", "wchar_t" };
 
 	/// <summary>
@@ -88,8 +90,10 @@ internal static class DeclarationScanner
 				break;
 			string word = text.Substring(i, wordEnd - i);
 			// After a complete type name only a built-in continuation ("long long", "unsigned int")
-			// extends it; any other word is the declared name.
-			if (previousWord.Length > 0 && !TypeWords.Contains(previousWord) && !(BuiltInWords.Contains(previousWord) && BuiltInWords.Contains(word)))
+			// extends it; any other word is the declared name. A built-in modifier is a complete
+			// type of its own ("unsigned x", "long y"), so only a built-in word continues it.
+			bool continuesType = TypeWords.Contains(previousWord) && !(BuiltInModifiers.Contains(previousWord) && !BuiltInWords.Contains(word)) || BuiltInWords.Contains(previousWord) && BuiltInWords.Contains(word);
+			if (previousWord.Length > 0 && !continuesType)
 				break;
 			typeEnd = wordEnd;
 			previousWord = word;

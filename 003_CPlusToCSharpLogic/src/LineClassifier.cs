@@ -128,8 +128,9 @@ internal static class LineClassifier
 					return isDeclaration ? LineKind.ConstructorMethodHeaderDeclaration : LineKind.ConstructorMethodHeader;
 
 				// A pure virtual declaration ("... = 0;") is complete without a definition: it is
-				// a header with no body (an abstract member), not a declaration to be joined.
-				if (isDeclaration && IsAbstractDeclaration(s))
+				// a header with no body (an abstract member), not a declaration to be joined. A
+				// pure virtual destructor still has its definition elsewhere.
+				if (isDeclaration && IsAbstractDeclaration(s) && !methodName.StartsWith('~'))
 					return LineKind.StandardMethodHeader;
 
 				// The definition of a method that a __declspec(property) names as its accessor

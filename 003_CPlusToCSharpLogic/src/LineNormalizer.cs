@@ -70,7 +70,9 @@ internal static class LineNormalizer
 				char previous = result.Length > 0 ? result[result.Length - 1] : '\0';
 				// "> >" closing two template lists ("vector<vector<int> >").
 				bool closesTemplates = previous == '>' && following == '>' && (next + 1 >= code.Length || code[next + 1] != '=') && OpenAngles(result) >= 2;
-				if (following != ';' && following != ',' && following != '\0' && !closesTemplates)
+				// The comma operator's name keeps its space ("operator ,").
+				bool operatorComma = following == ',' && result.ToString().EndsWith("operator", StringComparison.Ordinal);
+				if (following != ';' && (following != ',' || operatorComma) && following != '\0' && !closesTemplates)
 					result.Append(' ');
 				i = next;
 				continue;
@@ -115,6 +117,33 @@ internal static class LineNormalizer
 	/// Normalises a line read ahead from a method body, before it is tested for a declaration.
 	/// </summary>
 	public static void _g2265(ref string line) => Normalize(ref line, true);
+
+	/// <summary>
+	/// Spaces an operator header as C# code is written: a binary operator symbol stands between
+	/// spaces ("operator + (", "operator += ("). A unary one ("operator ++("), one that is no
+	/// operator character run ("operator ,(") and a word ("operator new(") keep only the space
+	/// after the keyword. operandCount is the number of parameters the header declares.
+	/// </summary>
+	public static string SpaceOperatorName(string line, string operatorSymbol, int operandCount)
+	{
+		if (operandCount < 1 || operatorSymbol.Length == 0 || operatorSymbol is "++" or "--" or "~" or "!")
+			return line;
+		foreach (char c in operatorSymbol)
+		{
+			if (!_g507._g508.Contains(c))
+				return line;
+		}
+		int index = Identifiers.IndexOfWholeWord(line, "operator", 0);
+		if (index == -1)
+			return line;
+		int symbolStart = CodeScan.SkipSpaces(line, index + "operator".Length);
+		if (string.CompareOrdinal(line, symbolStart, operatorSymbol, 0, operatorSymbol.Length) != 0)
+			return line;
+		int paren = CodeScan.SkipSpaces(line, symbolStart + operatorSymbol.Length);
+		if (paren >= line.Length || line[paren] != '(')
+			return line;
+		return line.Substring(0, index) + "operator " + operatorSymbol + " " + line.Substring(paren);
+	}
 
 	/// <summary>
 	/// Reads the symbol after the keyword "operator" that ends at start: "()", "[]" or a run of

@@ -1388,6 +1388,8 @@ internal static class MethodHeaderConverter
 		string beforePropertyBeginning = TextUtilities.CurrentIndentation;
 
 		declaration = declaration.Replace("& " + Keywords.Operator, "&" + Keywords.Operator);
+		// "int& operator[]" keeps a space between its type and the "this" that replaces "&operator[]".
+		declaration = declaration.Replace("&" + Keywords.Operator, " &" + Keywords.Operator).Replace("  &" + Keywords.Operator, " &" + Keywords.Operator);
 		declaration = declaration.Replace(Keywords.Operator + " [", Keywords.Operator + "[");
 		declaration = declaration.Replace(Keywords.Operator + "[ ", Keywords.Operator + "[");
 		declaration = TextUtilities.ReplaceText(declaration, "&" + Keywords.Operator + "[]", Keywords.This, false, true);

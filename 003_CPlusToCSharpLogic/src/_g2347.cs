@@ -1756,6 +1756,8 @@ internal sealed class _g2347
 
                     cannotOverload = true;
                 }
+
+                line = LineNormalizer.SpaceOperatorName(line, operatorSymbol, _g507._g543(line));
             }
 
             if (isOperator && !cannotOverload && line.EndsWith(')') && className.Length > 0)

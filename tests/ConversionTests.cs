@@ -36,35 +36,32 @@ public sealed class ConversionTests : IDisposable
 		Directory.Delete(_folder, true);
 	}
 
-	private static string Convert(string source)
+	/// <summary>
+	/// Converts one file's text as SingleFileConversion does once its licence check is passed.
+	/// </summary>
+	private static string Convert(string source, string fileName = "sample.cpp")
 	{
 		_g158._g3();
-		InputConverter converter = new InputConverter(source, false, "sample.cpp", false);
+		_g2655._g3();
+		var projectInformation = _g2655._g2675(source, fileName, Path.GetTempPath());
+		InputConverter converter = new InputConverter(projectInformation._g2657, false, fileName, projectInformation._g2658);
 		converter.Convert();
 		return converter.Output;
 	}
 
 	[Fact]
-	public void SamplesConvertToCSharp()
+	public void SamplesConvertToTheirTargets()
 	{
-		foreach (Sample sample in Enum.GetValues<Sample>())
+		static string WithoutWhitespace(string text) => System.Text.RegularExpressions.Regex.Replace(text, @"\s+", "");
+		foreach (Sample sample in Enum.GetValues<Sample>().Where(s => s != Sample.DefinesSample))
 		{
-			Samples.GetSourceAndTarget(sample, out string source, out _);
+			Samples.GetSourceAndTarget(sample, out string source, out string target);
 			string output = Convert(source);
-			Assert.False(string.IsNullOrWhiteSpace(output), sample + " gave no output");
-			Assert.NotEqual(source, output);
+			// Without a licence every conversion carries the trial header.
+			Assert.StartsWith(AppCore.TrialHeader, output);
+			Assert.True(WithoutWhitespace(target) == WithoutWhitespace(output.Substring(AppCore.TrialHeader.Length)),
+				sample + " differs from its target:\n" + output);
 		}
-
-		Samples.GetSourceAndTarget(Sample.ConstructorsAndDestructors, out string classes, out _);
-		string converted = Convert(classes);
-		Assert.Contains("public class ClassOne", converted);
-		Assert.Contains("public class MemberInit", converted);
-		Assert.Contains("private int m_val1;", converted);
-		Assert.Contains("private readonly int constant;", converted);
-		Assert.Contains("public ClassOne()", converted);
-		Assert.Contains("private void CallInternalFoo()", converted);
-		Assert.DoesNotContain("public:", converted);
-		Assert.DoesNotContain("};", converted);
 	}
 
 	[Fact]

@@ -70,9 +70,7 @@ internal static class LineNormalizer
 				char previous = result.Length > 0 ? result[result.Length - 1] : '\0';
 				// "> >" closing two template lists ("vector<vector<int> >").
 				bool closesTemplates = previous == '>' && following == '>' && (next + 1 >= code.Length || code[next + 1] != '=') && OpenAngles(result) >= 2;
-				// The comma operator's name keeps its space ("operator ,").
-				bool operatorComma = following == ',' && result.ToString().EndsWith("operator", StringComparison.Ordinal);
-				if (following != ';' && (following != ',' || operatorComma) && following != '\0' && !closesTemplates)
+				if (following != ';' && following != ',' && following != '\0' && !closesTemplates)
 					result.Append(' ');
 				i = next;
 				continue;

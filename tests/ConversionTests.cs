@@ -53,13 +53,23 @@ public sealed class ConversionTests : IDisposable
 	public void SamplesConvertToTheirTargets()
 	{
 		static string WithoutWhitespace(string text) => System.Text.RegularExpressions.Regex.Replace(text, @"\s+", "");
-		foreach (Sample sample in Enum.GetValues<Sample>().Where(s => s != Sample.DefinesSample))
+		foreach (Sample sample in Enum.GetValues<Sample>())
 		{
 			Samples.GetSourceAndTarget(sample, out string source, out string target);
 			string output = Convert(source);
 			// Without a licence every conversion carries the trial header.
 			Assert.StartsWith(AppCore.TrialHeader, output);
-			Assert.True(WithoutWhitespace(target) == WithoutWhitespace(output.Substring(AppCore.TrialHeader.Length)),
+			string expected = WithoutWhitespace(target);
+			if (sample == Sample.DefinesSample)
+			{
+				// A file has no place for free functions: the conversion gathers them into the
+				// generated Globals class (GlobalClassConversion), where the target shows them bare.
+				expected = expected.Replace("privatevoid", "publicstaticvoid");
+				int firstFunction = expected.IndexOf("publicstaticvoid");
+				int constants = expected.IndexOf("internalstaticclassDefineConstants");
+				expected = expected.Substring(0, firstFunction) + "publicstaticclassGlobals{" + expected.Substring(firstFunction, constants - firstFunction) + "}" + expected.Substring(constants);
+			}
+			Assert.True(expected == WithoutWhitespace(output.Substring(AppCore.TrialHeader.Length)),
 				sample + " differs from its target:\n" + output);
 		}
 	}

@@ -79,6 +79,14 @@ public static class ConversionComments
 		comments.Add(ConversionIssue.AccessDeclarations, new CodeIssueCategory(target + " has no equivalent to C++ access declarations:", NoteSeverity.Note, false));
 		comments.Add(ConversionIssue.ExceptBlocks, new CodeIssueCategory(target + " has no equivalent to '__except' blocks:", NoteSeverity.Task, false));
 		comments.Add(ConversionIssue.RValueReference, new CodeIssueCategory("There is no equivalent in " + target + " to C++ rvalue references ('&&'):", NoteSeverity.Task, false));
+		comments.Add(ConversionIssue.TargetLanguageDoesNotAllowEmbeddedAssemblyInstructions, new CodeIssueCategory(target + " does not allow embedded assembly instructions:", NoteSeverity.Task, false));
+
+		// Input stream flags (a manipulator in a read, or setf/unsetf/flags), see CppStreamMethods:
+		// the converted reads return each token's text, so the values must be parsed by hand.
+		comments.Add(ConversionIssue.CinBoolAlpha, new CodeIssueCategory("The cin 'boolalpha' flag is not converted by " + product + " (bool values are read as \"true\"/\"false\": use bool.Parse):", NoteSeverity.Task, true));
+		comments.Add(ConversionIssue.CinNoBoolAlpha, new CodeIssueCategory("The cin 'noboolalpha' flag is not converted by " + product + " (bool values are read as 0/1: use int.Parse(...) != 0):", NoteSeverity.Task, true));
+		comments.Add(ConversionIssue.CinHex, new CodeIssueCategory("The cin 'hex' flag is not converted by " + product + " (integers are read in base 16: use System.Convert.ToInt32(..., 16)):", NoteSeverity.Task, true));
+		comments.Add(ConversionIssue.CinOct, new CodeIssueCategory("The cin 'oct' flag is not converted by " + product + " (integers are read in base 8: use System.Convert.ToInt32(..., 8)):", NoteSeverity.Task, true));
 
 		// Preprocessor.
 		comments.Add(ConversionIssue.MacroReplacedInLine, new CodeIssueCategory("The following #define macro was replaced in-line:", NoteSeverity.Note, true));

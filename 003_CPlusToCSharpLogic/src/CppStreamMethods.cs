@@ -2,35 +2,36 @@ using System.Collections.Generic;
 using System.Text;
 
 /// <summary>
-/// Remembers which input stream flags a converted file uses, and writes what the converted code
-/// must do for each of them where the flag was set.
+/// Remembers which input stream flags the statement being converted sets on cin, and writes a
+/// conversion comment for each of them where the flag was set.
 /// </summary>
 internal static class CppStreamMethods
 {
 	private static readonly List<ConvertMethod> pendingMethods = new();
-	private static readonly HashSet<ConvertMethod> writtenMethods = new();
 
 	/// <summary>
-	/// Remembers that flag m was set on cin; each flag is written once per conversion.
+	/// Remembers that flag m was set (or cleared) on cin by the statement being converted.
 	/// </summary>
 	public static void addMethod(ConvertMethod m)
 	{
-		if (!writtenMethods.Contains(m) && !pendingMethods.Contains(m))
+		if (!pendingMethods.Contains(m))
 			pendingMethods.Add(m);
 	}
 
 	/// <summary>
-	/// Appends, as comment lines, how to read values under each flag remembered since the last
-	/// call, since ConsoleInput returns the text of each token unchanged.
+	/// Appends to buffer, for each flag remembered since the last call, the conversion comment
+	/// telling how to read values under it (ConsoleInput returns the text of each token
+	/// unchanged), together with the statement's other pending comments and its ORIGINAL LINE.
+	/// The caller writes nothing more for the statement, so the comments are written here.
 	/// </summary>
 	public static void writeMethods(StringBuilder buffer)
 	{
+		if (pendingMethods.Count == 0)
+			return;
 		foreach (ConvertMethod m in pendingMethods)
-		{
-			buffer.Append((buffer.Length > 0 ? "\r\n" : "") + "//" + Description(m));
-			writtenMethods.Add(m);
-		}
+			ConversionComments.AddPendingComment(CommentKind(m));
 		pendingMethods.Clear();
+		ConversionComments.WritePendingComments(buffer);
 	}
 
 	/// <summary>
@@ -39,21 +40,20 @@ internal static class CppStreamMethods
 	public static void clear()
 	{
 		pendingMethods.Clear();
-		writtenMethods.Clear();
 	}
 
-	private static string Description(ConvertMethod m)
+	private static ConversionIssue CommentKind(ConvertMethod m)
 	{
 		switch (m)
 		{
 			case ConvertMethod.CinBoolAlpha:
-				return "TODO: 'boolalpha' is set on cin: bool values are read as \"true\"/\"false\"; convert them with bool.Parse(...)";
+				return ConversionIssue.CinBoolAlpha;
 			case ConvertMethod.CinNoBoolAlpha:
-				return "TODO: 'noboolalpha' is set on cin: bool values are read as 0/1; convert them with (int.Parse(...) != 0)";
+				return ConversionIssue.CinNoBoolAlpha;
 			case ConvertMethod.CinHex:
-				return "TODO: 'hex' is set on cin: integers are read in base 16; convert them with System.Convert.ToInt32(..., 16)";
+				return ConversionIssue.CinHex;
 			default:
-				return "TODO: 'oct' is set on cin: integers are read in base 8; convert them with System.Convert.ToInt32(..., 8)";
+				return ConversionIssue.CinOct;
 		}
 	}
 }

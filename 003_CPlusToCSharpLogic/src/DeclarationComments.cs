@@ -29,5 +29,13 @@ internal static class DeclarationComments
 		comments.Add(ConversionIssue.ExternVariableDeclarations, new CodeIssueCategory("'extern' variable declarations are not needed in " + target + ":", NoteSeverity.Note, false));
 
 		comments.Add(ConversionIssue.MemberNamedSameAsNestedType, new CodeIssueCategory("Members cannot have the same name as a nested type:", NoteSeverity.Note, false));
+
+		// Declarations that only the C++ compiler acts on; they are commented out in the output,
+		// so the note needs no ORIGINAL LINE.
+		comments.Add(ConversionIssue.NoEquivalentToEqualsDefault, new CodeIssueCategory(target + " has no equivalent to '= default' members, so this declaration was commented out:", NoteSeverity.Note, false));
+		comments.Add(ConversionIssue.NoEquivalentToEqualsDelete, new CodeIssueCategory(target + " has no equivalent to '= delete' members, so this declaration was commented out:", NoteSeverity.Note, false));
+		comments.Add(ConversionIssue.StaticAssert, new CodeIssueCategory(target + " has no compile-time assertion, so this 'static_assert' was commented out:", NoteSeverity.Task, false));
+		comments.Add(ConversionIssue.UsingEnum, new CodeIssueCategory(target + " has no equivalent to 'using enum', so the enum's members must be qualified by hand:", NoteSeverity.Task, false));
+		comments.Add(ConversionIssue.NoEquivalentToCPlusTemplatesAliases, new CodeIssueCategory(target + " has no equivalent to C++ alias templates:", NoteSeverity.Task, false));
 	}
 }

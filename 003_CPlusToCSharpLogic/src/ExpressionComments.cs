@@ -28,5 +28,24 @@ internal static class ExpressionComments
 
 		comments.Add(ConversionIssue.ClassicTypeId, new CodeIssueCategory("There is no equivalent in " + target + " to 'typeid' applied to an expression:", NoteSeverity.Task, false));
 		comments.Add(ConversionIssue.SizeOfRatioWasReplaced, new CodeIssueCategory("The 'sizeof' ratio was replaced with the array's Length:", NoteSeverity.Note, true));
+
+		// Lambdas.
+		comments.Add(ConversionIssue.ConstexprLambda, new CodeIssueCategory("'constexpr' lambdas are not available in " + target + ":", NoteSeverity.Note, true));
+		comments.Add(ConversionIssue.LambdasCapturingParameterPacksCannotBeConverted, new CodeIssueCategory("Lambdas capturing parameter packs cannot be converted to " + target + ":", NoteSeverity.Task, true));
+		comments.Add(ConversionIssue.OnlyLambdasHavingAllLocalsPassedByReferenceCanBeConverted, new CodeIssueCategory("A " + target + " lambda sees every captured local by reference, so locals captured by value here may behave differently:", NoteSeverity.Task, true));
+
+		// Stream formatting with no counterpart in the converted output. The 'fill' call is
+		// commented out, so it needs no ORIGINAL LINE.
+		string product = AppCore.CurrentProductName;
+		comments.Add(ConversionIssue.CoutFillFunction, new CodeIssueCategory("The cout 'fill' function is not converted by " + product + ", since " + target + " formatting pads with spaces only:", NoteSeverity.Task, false));
+		foreach ((ConversionIssue kind, string manipulator) in new[]
+		{
+			(ConversionIssue.CoutSetBase, "setbase"), (ConversionIssue.CoutInternal, "internal"), (ConversionIssue.CoutSetFill, "setfill"),
+			(ConversionIssue.CoutShowBase, "showbase"), (ConversionIssue.CoutNoShowBase, "noshowbase"),
+			(ConversionIssue.CoutShowPoint, "showpoint"), (ConversionIssue.CoutNoShowPoint, "noshowpoint"),
+			(ConversionIssue.CoutShowPos, "showpos"), (ConversionIssue.CoutNoShowPos, "noshowpos"),
+			(ConversionIssue.CoutUnitBuf, "unitbuf"), (ConversionIssue.CoutNoUnitBuf, "nounitbuf"), (ConversionIssue.CoutFlush, "flush"),
+		})
+			comments.Add(kind, new CodeIssueCategory("The cout '" + manipulator + "' manipulator is not converted by " + product + ":", NoteSeverity.Task, true));
 	}
 }

@@ -1623,15 +1623,7 @@ internal static class MultiLineStatementLogic
 			string trimmed = code.Trim();
 			if (trimmed.StartsWith("#"))
 				continue;
-			if (StartsWithWord(trimmed, "namespace"))
-			{
-				// "namespace A::B" opens A::B; a nested "namespace B" inside A is matched by its
-				// last part below.
-				string opened = trimmed.Substring("namespace".Length).Trim().TrimEnd('{').Trim();
-				declared.Add(opened);
-				declared.Add(opened.Substring(opened.LastIndexOf(':') + 1));
-			}
-			else if (StartsWithWord(trimmed, "using") && trimmed.Contains("namespace"))
+			if (StartsWithWord(trimmed, "using") && trimmed.Contains("namespace"))
 			{
 				string name = trimmed.Substring(trimmed.IndexOf("namespace", StringComparison.Ordinal) + "namespace".Length).Trim().TrimEnd(';').Trim();
 				declared.Add(name.Replace(".", "::"));
@@ -1657,11 +1649,13 @@ internal static class MultiLineStatementLogic
 			}
 		}
 
+		// Code inside namespace A::B (or one nested in it) sees the names of A::B without a using.
+		HashSet<string> opened = OpenedNamespaces(content);
 		List<string> usings = new List<string>();
 		foreach (KeyValuePair<string, string> entry in globalNamespaces)
 		{
 			string ns = entry.Value.Replace(".", "::").Trim();
-			if (ns.Length == 0 || declared.Contains(ns) || declared.Contains(ns.Substring(ns.LastIndexOf(':') + 1)) && ns.Contains(':') || !identifiers.Contains(entry.Key))
+			if (ns.Length == 0 || declared.Contains(ns) || opened.Contains(ns) || opened.Any(name => name.StartsWith(ns + "::", StringComparison.Ordinal)) || !identifiers.Contains(entry.Key))
 				continue;
 			string line = "using namespace " + ns + ";";
 			if (!usings.Contains(line))
@@ -1669,6 +1663,106 @@ internal static class MultiLineStatementLogic
 		}
 		usings.Sort(StringComparer.Ordinal);
 		return string.Join("\r\n", usings);
+	}
+
+	/// <summary>
+	/// The full C++ names ("Outer::Inner") of the namespaces the content opens, following the
+	/// braces, so "namespace Outer { namespace Inner {" on one line or on several gives the same.
+	/// An unnamed namespace adds nothing of its own; a namespace alias ("namespace X = Y;") opens none.
+	/// </summary>
+	private static HashSet<string> OpenedNamespaces(string content)
+	{
+		HashSet<string> opened = new HashSet<string>(StringComparer.Ordinal);
+		// One entry per open brace: the namespace's full name, "" inside an unnamed namespace's
+		// parent chain, null for any other block.
+		List<string> scopes = new List<string>();
+		string pending = null;
+		bool inBlockComment = false;
+		foreach (string line in SplitAllLines(content))
+		{
+			if (!inBlockComment && line.TrimStart().StartsWith("#"))
+				continue;
+			for (int index = 0; index < line.Length; index++)
+			{
+				char c = line[index];
+				if (inBlockComment)
+				{
+					if (c == '*' && index + 1 < line.Length && line[index + 1] == '/')
+					{
+						inBlockComment = false;
+						index++;
+					}
+					continue;
+				}
+				if (c == '/' && index + 1 < line.Length && line[index + 1] == '/')
+					break;
+				if (c == '/' && index + 1 < line.Length && line[index + 1] == '*')
+				{
+					inBlockComment = true;
+					index++;
+					continue;
+				}
+				if (c == '"' || c == '\'')
+				{
+					index = CodeScanner.FindLiteralEnd(line, index) - 1;
+					continue;
+				}
+				if (c == '{')
+				{
+					string parent = null;
+					for (int scope = scopes.Count - 1; scope >= 0 && parent == null; scope--)
+						parent = scopes[scope];
+					string full = null;
+					if (pending != null)
+					{
+						full = pending.Length == 0 ? (parent ?? "") : string.IsNullOrEmpty(parent) ? pending : parent + "::" + pending;
+						if (full.Length > 0)
+							opened.Add(full);
+					}
+					scopes.Add(full);
+					pending = null;
+				}
+				else if (c == '}')
+				{
+					if (scopes.Count > 0)
+						scopes.RemoveAt(scopes.Count - 1);
+					pending = null;
+				}
+				else if (c == ';' || c == '=')
+					pending = null;
+				else if ((char.IsLetter(c) || c == '_') && (index == 0 || !CodeScanner.IsIdentifierChar(line[index - 1])))
+				{
+					string word = CodeScanner.ReadIdentifier(line, index);
+					index += word.Length - 1;
+					if (word != "namespace")
+						continue;
+					// The name, possibly qualified ("A::B"); none for an unnamed namespace.
+					int next = index + 1;
+					StringBuilder name = new StringBuilder();
+					while (next < line.Length)
+					{
+						if (line[next] == ' ' || line[next] == '\t')
+							next++;
+						else if (line[next] == ':' && next + 1 < line.Length && line[next + 1] == ':')
+						{
+							name.Append("::");
+							next += 2;
+						}
+						else if (CodeScanner.IsIdentifierChar(line[next]))
+						{
+							string part = CodeScanner.ReadIdentifier(line, next);
+							name.Append(part);
+							next += part.Length;
+						}
+						else
+							break;
+					}
+					pending = name.ToString();
+					index = next - 1;
+				}
+			}
+		}
+		return opened;
 	}
 
 	/// <summary>

@@ -780,6 +780,13 @@ internal sealed class _g2347
                                         // balances the block stack.
                                         default:
                                             {
+                                                // A static_assert is also a declaration, so it may
+                                                // stand among members and at namespace scope.
+                                                string unrecognized = line;
+                                                _g23._g28(ref line);
+                                                if (line != unrecognized)
+                                                    goto finishWithSpecialCase;
+
                                                 if (_g904._g909(line, lines, lineIndex))
                                                 {
                                                     Copyright_LorriVik_g2376 = true;
@@ -823,6 +830,7 @@ internal sealed class _g2347
                                     else if (_g873._g889(line))
                                     {
                                         Copyright_LorriVik_g2376 = true;
+                                        _g904._g919(lines, lineIndex); // braces, as for "if"
 
                                         _g507._g573(line, lines, lineIndex, _g1829.ElseIfBlock, out bool elseIfSplit);
                                         if (elseIfSplit)
@@ -2702,6 +2710,11 @@ internal sealed class _g2347
                 if (isElse)
                 {
                     Copyright_LorriVik_g2376 = true;
+
+                    // Like "do", an "else" whose statement has no braces gets them, so the block
+                    // pushed here is closed by its own brace and not by the method's.
+                    _g904._g919(lines, lineIndex);
+
                     _g2373.Push(new _g2304(_g2303.ElseBlock));
                 }
                 else if (isTry)

@@ -1,0 +1,226 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace CPlusToCSharp.Tests;
+
+/// <summary>
+/// The rules the conversion jobs rest on: header embedding, the encodings of source and output
+/// files, the globals of a folder conversion and the preprocessor rules of the first pass.
+/// </summary>
+public sealed class RulesTests : IDisposable
+{
+	private readonly string _folder = Path.Combine(Path.GetTempPath(), "cpp2cs-rules-" + Guid.NewGuid().ToString("N"));
+	private readonly TextWriter _originalOut = Console.Out;
+
+	public RulesTests()
+	{
+		Directory.CreateDirectory(_folder);
+		Environment.SetEnvironmentVariable("DORBEVO_SETTINGS_DIR", Path.Combine(_folder, "settings"));
+		_g2630.Copyright_LorriVik_g2636();
+		Console.SetOut(new StringWriter());
+	}
+
+	public void Dispose()
+	{
+		Console.SetOut(_originalOut);
+		_g2630.Copyright_LorriVik_g2636();
+		Directory.Delete(_folder, true);
+	}
+
+	private string Write(string relativePath, string text)
+	{
+		string path = Path.Combine(_folder, relativePath);
+		Directory.CreateDirectory(Path.GetDirectoryName(path));
+		File.WriteAllText(path, text);
+		return path;
+	}
+
+	/// <summary>
+	/// The single-file path of Program and SingleFileConversion.ConvertAsync after the licence
+	/// check: read, embed the headers, convert.
+	/// </summary>
+	private static string ConvertFile(string path, out _g2655._g2656 projectInformation)
+	{
+		_g2749._g2758(path, out string input);
+		_g158._g3();
+		_g2655._g3();
+		projectInformation = _g2655._g2675(input, Path.GetFileName(path), Path.GetDirectoryName(path));
+		var converter = new InputConverter(projectInformation._g2657, false, Path.GetFileName(path), projectInformation._g2658);
+		converter.Convert();
+		return converter.Output;
+	}
+
+	private string ConvertText(string source) => ConvertFile(Write("rules.cpp", source), out _);
+
+	private static int Count(string text, string part) => Regex.Matches(text, Regex.Escape(part)).Count;
+
+	[Fact]
+	public void HeadersAreEmbeddedAsTheHeaderOptionsChoose()
+	{
+		Write("src/widget.h", "#include \"widget.h\"\nclass Widget\n{\npublic:\n\tint size;\n};\nint WidgetCount();\n");
+		Write("src/other.h", "class Other\n{\npublic:\n\tint value;\n};\n");
+		Write("src/angle.h", "class Angle\n{\npublic:\n\tint degrees;\n};\n");
+		// A header with a system header's name is never embedded, even where a file of that name exists.
+		Write("src/vector.h", "class NotTheStandardVector\n{\n};\n");
+		Write("inc/util.h", "#include \"widget.h\"\nclass Util\n{\npublic:\n\tint flags;\n};\n");
+		string source = Write("src/widget.cpp",
+			"#include <vector>\n#include \"vector.h\"\n#include \"widget.h\"\n#include \"other.h\"\n#include <angle.h>\n#include \"util.h\"\n#include \"widget.h\"\n\n" +
+			"int WidgetCount()\n{\n\treturn 1;\n}\n");
+		string[] Embedded() => _g2655.EmbeddedFiles.Select(path => Path.GetRelativePath(_folder, path)).ToArray();
+
+		// By default only the header with the source file's name.
+		string output = ConvertFile(source, out var information);
+		Assert.Equal(new[] { Path.Combine("src", "widget.h") }, Embedded());
+		Assert.Equal(1, Count(information._g2657, "class Widget"));
+		Assert.DoesNotContain("\"widget.h\"", information._g2657);
+		Assert.Contains("#include \"other.h\"", information._g2657);
+		// The header declares a free function, so the conversion starts with the Globals class in use.
+		Assert.True(information._g2658);
+		Assert.Contains("public class Widget", output);
+
+		// Quoted headers, found in the source's folder, then in the include folders; each once.
+		IncludeFolderSettings.SetFolders(new List<string> { Path.Combine(_folder, "inc") });
+		Options.Current.IncludeAllNonSystemHeaderFilesInQuotes = true;
+		ConvertFile(source, out information);
+		Assert.Equal(new[] { Path.Combine("src", "widget.h"), Path.Combine("src", "other.h"), Path.Combine("inc", "util.h") }, Embedded());
+		Assert.Equal(1, Count(information._g2657, "class Widget"));
+		Assert.Contains("class Util", information._g2657);
+		Assert.Contains("#include <angle.h>", information._g2657);
+		Assert.Contains("#include <vector>", information._g2657);
+		Assert.Contains("#include \"vector.h\"", information._g2657);
+
+		// All non-system headers, in angle brackets too; a header the user adds to the system
+		// headers is left alone like the default ones.
+		Options.Current.IncludeAllNonSystemHeaderFilesInQuotes = false;
+		Options.Current.IncludeAllNonSystemHeaderFiles = true;
+		SystemHeaderSettings.SetAdditionalSystemHeaders(new List<string> { "oth*" });
+		ConvertFile(source, out information);
+		Assert.Equal(new[] { Path.Combine("src", "widget.h"), Path.Combine("src", "angle.h"), Path.Combine("inc", "util.h") }, Embedded());
+		Assert.Contains("class Angle", information._g2657);
+		Assert.DoesNotContain("NotTheStandardVector", information._g2657);
+
+		// A default system header the user unticks is treated like any other header.
+		SystemHeaderSettings.SetExcludedDefaultHeaders(new List<string> { "vector" });
+		ConvertFile(source, out information);
+		Assert.Contains("class NotTheStandardVector", information._g2657);
+		Assert.Contains("#include <vector>", information._g2657);
+	}
+
+	[Fact]
+	public void TextFilesKeepTheirEncodingAndTheBomOption()
+	{
+		const string text = "// Größe: naïve café\r\nint x;\r\n";
+		string utf16 = Path.Combine(_folder, "utf16.cpp");
+		File.WriteAllText(utf16, text, new UnicodeEncoding(false, true));
+		string utf8Bom = Path.Combine(_folder, "utf8bom.cpp");
+		File.WriteAllText(utf8Bom, text, new UTF8Encoding(true));
+		string ansi = Path.Combine(_folder, "ansi.cpp");
+		File.WriteAllBytes(ansi, Encoding.Latin1.GetBytes(text));
+
+		_g2749._g2758(utf16, out string fromUtf16, out Encoding utf16Encoding);
+		_g2749._g2758(utf8Bom, out string fromUtf8Bom, out Encoding utf8Encoding);
+		_g2749._g2758(ansi, out string fromAnsi);
+		Assert.Equal(text, fromUtf16);
+		Assert.IsType<UnicodeEncoding>(utf16Encoding);
+		Assert.Equal(text, fromUtf8Bom);
+		Assert.IsType<UTF8Encoding>(utf8Encoding);
+		// Bytes that are not UTF-8 are read in a single-byte code page, not as replacement characters.
+		Assert.Equal(text, fromAnsi);
+
+		static byte[] Saved(string path, string content)
+		{
+			SingleFileConversion.SaveResult(path, content);
+			return File.ReadAllBytes(path);
+		}
+		string target = Path.Combine(_folder, "out", "result.cs");
+		byte[] withoutBom = Saved(target, "\nclass Größe\n{\n}\n");
+		Assert.Equal(Encoding.UTF8.GetBytes("class Größe\r\n{\r\n}"), withoutBom);
+		_g2789.Copyright_LorriVik_g2861 = true;
+		byte[] withBom = Saved(target, "class A\r\n{\r\n}\r\n");
+		Assert.Equal(new byte[] { 0xEF, 0xBB, 0xBF }, withBom.Take(3).ToArray());
+		Assert.Equal("class A\r\n{\r\n}", Encoding.UTF8.GetString(withBom, 3, withBom.Length - 3));
+	}
+
+	[Fact]
+	public async Task FolderConversionGathersGlobalsAndDefineConstants()
+	{
+		string source = Path.Combine(_folder, "src");
+		Write("src/alpha.cpp", "#define LIMIT 10\n\nint total = 0;\n\nint Add(int value)\n{\n\ttotal += value;\n\treturn total;\n}\n");
+		Write("src/beta.cpp", "int calls = 0;\n\nint Twice(int value)\n{\n\tcalls++;\n\treturn Add(value) + Add(value) + LIMIT;\n}\n");
+		// A file that is not UTF-8 is written back in its own encoding.
+		File.WriteAllText(Path.Combine(source, "gamma.cpp"), "class Gamma\n{\npublic:\n\tint g;\n};\n", new UnicodeEncoding(false, true));
+
+		// Off (the default): each file carries its own partial Globals class.
+		string separate = Path.Combine(_folder, "separate");
+		await _g2868.Copyright_LorriVik_g2871(source, separate, true, true);
+		string alpha = File.ReadAllText(Path.Combine(separate, "alpha.cs"));
+		string beta = File.ReadAllText(Path.Combine(separate, "beta.cs"));
+		Assert.False(File.Exists(Path.Combine(separate, "ConversionGlobals.cs")));
+		Assert.Contains("public partial class Globals", alpha);
+		Assert.Contains("Add(int value)", alpha);
+		Assert.DoesNotContain("Twice", alpha);
+		Assert.Contains("public partial class Globals", beta);
+		Assert.Contains("Twice(int value)", beta);
+		Assert.DoesNotContain("total", beta);
+		// A constant #define goes into its own file; a later file of the run uses it from there.
+		Assert.Contains("DefineConstants.LIMIT", beta);
+		string constants = File.ReadAllText(Path.Combine(separate, "DefineConstants.cs"));
+		Assert.Contains("public const int LIMIT = 10;", constants);
+		Assert.DoesNotContain("#define", alpha);
+		byte[] gamma = File.ReadAllBytes(Path.Combine(separate, "gamma.cs"));
+		Assert.Equal(new byte[] { 0xFF, 0xFE }, gamma.Take(2).ToArray());
+		Assert.Contains("public class Gamma", Encoding.Unicode.GetString(gamma, 2, gamma.Length - 2));
+
+		// On: the globals of every file go into one ConversionGlobals file, and none into the files.
+		Options.OutputOptions.OutputOnlyOneFile = true;
+		string single = Path.Combine(_folder, "single");
+		await _g2868.Copyright_LorriVik_g2871(source, single, true, true);
+		string globals = File.ReadAllText(Path.Combine(single, "ConversionGlobals.cs"));
+		Assert.Equal(1, Count(globals, "class Globals"));
+		Assert.Contains("Add(int value)", globals);
+		Assert.Contains("Twice(int value)", globals);
+		Assert.Contains("total", globals);
+		Assert.Contains("calls", globals);
+		Assert.Contains("DefineConstants.LIMIT", globals);
+		// Files left with nothing but their globals are not written.
+		Assert.False(File.Exists(Path.Combine(single, "alpha.cs")));
+		Assert.False(File.Exists(Path.Combine(single, "beta.cs")));
+		Assert.True(File.Exists(Path.Combine(single, "gamma.cs")));
+	}
+
+	[Fact]
+	public void FirstPassConvertsConditionsAndMacros()
+	{
+		const string source = "#if 0\n#elif 1\n#endif\n#if defined(A) && !defined B // both\n#endif\n" +
+			"#define SIZE 4\n#define SQUARE(x) ((x) * (x))\n\n" +
+			"void Use(Box box)\n{\n\tint a = SQUARE(SIZE);\n\tconst char* s = \"SIZE SQUARE(2)\";\n\tint b = box.SIZE;\n}\n" +
+			"#undef SIZE\nvoid After()\n{\n\tint c = SIZE;\n}\n";
+		static string[] Lines(string output) => output.Split("\r\n").Select(line => line.Trim()).ToArray();
+
+		string[] lines = Lines(ConvertText(source));
+		Assert.Contains("#if false", lines);
+		Assert.Contains("#elif true", lines);
+		Assert.Contains("#if A && !B // both", lines);
+		// The constant moves into DefineConstants; the function-like macro is expanded, with a note.
+		Assert.DoesNotContain("#define SIZE 4", lines);
+		Assert.Contains("public const int SIZE = 4;", lines);
+		Assert.Contains("int a = ((DefineConstants.SIZE) * (DefineConstants.SIZE));", lines);
+		Assert.Contains("// ORIGINAL LINE: #define SQUARE(x) ((x) * (x))", lines);
+		// Names inside literals, after a member access and after #undef are not macro uses.
+		Assert.Contains("const string s = \"SIZE SQUARE(2)\";", lines);
+		Assert.Contains("int b = box.SIZE;", lines);
+		Assert.Contains("int c = SIZE;", lines);
+
+		// With in-line replacement off the macro's uses stay as written and no note is made.
+		Options.Current.ReplaceMacrosInline = false;
+		string kept = ConvertText(source);
+		Assert.Contains("int a = SQUARE(DefineConstants.SIZE);", Lines(kept));
+		Assert.DoesNotContain("replaced in-line", kept);
+	}
+}

@@ -17,6 +17,8 @@ public sealed class RulesTests : IDisposable
 {
 	private readonly string _folder = Path.Combine(Path.GetTempPath(), "cpp2cs-rules-" + Guid.NewGuid().ToString("N"));
 	private readonly TextWriter _originalOut = Console.Out;
+	// The headers the last ConvertFile embedded, relative to the test folder.
+	private string[] _embedded;
 
 	public RulesTests()
 	{
@@ -45,12 +47,15 @@ public sealed class RulesTests : IDisposable
 	/// The single-file path of Program and SingleFileConversion.ConvertAsync after the licence
 	/// check: read, embed the headers, convert.
 	/// </summary>
-	private static string ConvertFile(string path, out _g2655._g2656 projectInformation)
+	private string ConvertFile(string path, out _g2655._g2656 projectInformation)
 	{
 		_g2749._g2758(path, out string input);
 		_g158._g3();
 		_g2655._g3();
 		projectInformation = _g2655._g2675(input, Path.GetFileName(path), Path.GetDirectoryName(path));
+		_embedded = _g2655.EmbeddedFiles.Select(file => Path.GetRelativePath(_folder, file)).ToArray();
+		_g158._g3();
+		_g2655._g3();
 		var converter = new InputConverter(projectInformation._g2657, false, Path.GetFileName(path), projectInformation._g2658);
 		converter.Convert();
 		return converter.Output;
@@ -63,34 +68,34 @@ public sealed class RulesTests : IDisposable
 	[Fact]
 	public void HeadersAreEmbeddedAsTheHeaderOptionsChoose()
 	{
-		Write("src/widget.h", "#include \"widget.h\"\nclass Widget\n{\npublic:\n\tint size;\n};\nint WidgetCount();\n");
-		Write("src/other.h", "class Other\n{\npublic:\n\tint value;\n};\n");
+		Write("src/widget.h", "#include \"widget.h\"\nclass Widget\n{\npublic:\n\tint size;\n};\n");
+		Write("src/other.h", "class Other\n{\npublic:\n\tint value;\n};\nint OtherCount();\n");
 		Write("src/angle.h", "class Angle\n{\npublic:\n\tint degrees;\n};\n");
 		// A header with a system header's name is never embedded, even where a file of that name exists.
 		Write("src/vector.h", "class NotTheStandardVector\n{\n};\n");
 		Write("inc/util.h", "#include \"widget.h\"\nclass Util\n{\npublic:\n\tint flags;\n};\n");
 		string source = Write("src/widget.cpp",
 			"#include <vector>\n#include \"vector.h\"\n#include \"widget.h\"\n#include \"other.h\"\n#include <angle.h>\n#include \"util.h\"\n#include \"widget.h\"\n\n" +
-			"int WidgetCount()\n{\n\treturn 1;\n}\n");
-		string[] Embedded() => _g2655.EmbeddedFiles.Select(path => Path.GetRelativePath(_folder, path)).ToArray();
+			"int OtherCount()\n{\n\treturn 1;\n}\n");
 
 		// By default only the header with the source file's name.
 		string output = ConvertFile(source, out var information);
-		Assert.Equal(new[] { Path.Combine("src", "widget.h") }, Embedded());
+		Assert.Equal(new[] { Path.Combine("src", "widget.h") }, _embedded);
 		Assert.Equal(1, Count(information._g2657, "class Widget"));
 		Assert.DoesNotContain("\"widget.h\"", information._g2657);
 		Assert.Contains("#include \"other.h\"", information._g2657);
-		// The header declares a free function, so the conversion starts with the Globals class in use.
-		Assert.True(information._g2658);
+		Assert.False(information._g2658);
 		Assert.Contains("public class Widget", output);
 
 		// Quoted headers, found in the source's folder, then in the include folders; each once.
 		IncludeFolderSettings.SetFolders(new List<string> { Path.Combine(_folder, "inc") });
 		Options.Current.IncludeAllNonSystemHeaderFilesInQuotes = true;
 		ConvertFile(source, out information);
-		Assert.Equal(new[] { Path.Combine("src", "widget.h"), Path.Combine("src", "other.h"), Path.Combine("inc", "util.h") }, Embedded());
+		Assert.Equal(new[] { Path.Combine("src", "widget.h"), Path.Combine("src", "other.h"), Path.Combine("inc", "util.h") }, _embedded);
 		Assert.Equal(1, Count(information._g2657, "class Widget"));
 		Assert.Contains("class Util", information._g2657);
+		// other.h declares a free function, so the conversion starts with the Globals class in use.
+		Assert.True(information._g2658);
 		Assert.Contains("#include <angle.h>", information._g2657);
 		Assert.Contains("#include <vector>", information._g2657);
 		Assert.Contains("#include \"vector.h\"", information._g2657);
@@ -101,7 +106,7 @@ public sealed class RulesTests : IDisposable
 		Options.Current.IncludeAllNonSystemHeaderFiles = true;
 		SystemHeaderSettings.SetAdditionalSystemHeaders(new List<string> { "oth*" });
 		ConvertFile(source, out information);
-		Assert.Equal(new[] { Path.Combine("src", "widget.h"), Path.Combine("src", "angle.h"), Path.Combine("inc", "util.h") }, Embedded());
+		Assert.Equal(new[] { Path.Combine("src", "widget.h"), Path.Combine("src", "angle.h"), Path.Combine("inc", "util.h") }, _embedded);
 		Assert.Contains("class Angle", information._g2657);
 		Assert.DoesNotContain("NotTheStandardVector", information._g2657);
 

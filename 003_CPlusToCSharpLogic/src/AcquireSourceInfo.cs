@@ -531,6 +531,9 @@ public static class AcquireSourceInfo
 								    bool constructorFlag = false;
 								    bool updatesConstructor = false;
 								    bool isConstructor = false;
+								    // A defaulted or deleted destructor is commented out, so the type gets no Dispose.
+								    string compactHeader = line.Replace(" ", "").Replace("\t", "").TrimEnd(';');
+								    bool isDefaultedOrDeleted = compactHeader.EndsWith("=default", StringComparison.Ordinal) || compactHeader.EndsWith("=delete", StringComparison.Ordinal);
 
 								    try
 								    {
@@ -555,7 +558,7 @@ public static class AcquireSourceInfo
 										}
 									}
 
-									if (updatesConstructor)
+									if (updatesConstructor && !isDefaultedOrDeleted)
 									{
 										var constructorType = TypeRegistry.Current.CurrentType;
 										if (constructorType != null)

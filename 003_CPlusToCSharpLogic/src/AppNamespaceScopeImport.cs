@@ -1119,7 +1119,8 @@ internal abstract class AppNamespaceScopeImport
 		if (string.IsNullOrEmpty(fullName) || !Functions.TryGetValue(fullName, out List<VariableConversion> members))
 			return null;
 		List<EnumVariable> variables = new List<EnumVariable>();
-		foreach (VariableConversion member in members.Where(member => !member.IsClassMember && !member.IsSpecial).OrderBy(member => member.DeclarationOrder))
+		// The "this" and "base" entries the source-info pass registers for every type hold no value.
+		foreach (VariableConversion member in members.Where(member => !member.IsClassMember && !member.IsSpecial && member.OriginalName != CSharpKeywords.This && member.OriginalName != CSharpKeywords.Base).OrderBy(member => member.DeclarationOrder))
 		{
 			string dimensions = member.Replacement.ArrayDimensions;
 			string size = "";
@@ -1135,8 +1136,17 @@ internal abstract class AppNamespaceScopeImport
 	}
 
 	/// <summary>
-	/// The name is a registered class, so an object initialized from a brace list is created with
-	/// new.
+	/// The name is a registered class with a constructor that takes the whole brace list as one
+	/// list argument (a C++ std::initializer_list parameter, converted to the vector type), so an
+	/// object initialized from a brace list passes that list to the constructor. A class without
+	/// one is filled member by member or through a constructor with several parameters.
 	/// </summary>
-	public bool IsClassForNamespace(string name) => _g1758(name);
+	public bool IsClassForNamespace(string name)
+	{
+		UserCode info = Copyright_LorriVik_g1756(name);
+		if (info == null || !Constructors.TryGetValue(info.FullName, out List<DeclarationQualifier> constructors))
+			return false;
+		string listType = CollectionTypes.CSharpName(StlContainerKind.STLVector);
+		return constructors.Any(constructor => constructor.Objs != null && constructor.Objs.Count == 1 && (constructor.Objs[0].TypeName.EndsWith("initializer_list") || constructor.Objs[0].TypeName == listType || constructor.Objs[0].TypeName.EndsWith("." + listType)));
+	}
 }

@@ -11,7 +11,14 @@ internal static class ConsoleInput
 
 	/// <summary>
 	/// When a pass produces using directives and no code, they are returned only if this is true;
-	/// otherwise the result is empty.
+	/// otherwise the result is empty. It is also true while the file's free members wait in the
+	/// Globals classes, which are appended after the pass and need those directives.
 	/// </summary>
-	public static bool UsingsOnly { get; set; } = false;
+	public static bool UsingsOnly
+	{
+		get => usingsOnly || CPlusToCSharpLogic.Language.CodeFix.GlobalClassConversion.ContainsClasslessClassScopeDeclarations;
+		set => usingsOnly = value;
+	}
+
+	private static bool usingsOnly;
 }

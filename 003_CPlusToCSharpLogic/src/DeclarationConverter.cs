@@ -116,6 +116,7 @@ internal static class DeclarationConverter
 		RemoveUnsupportedSpecifiers(ref line, true);
 
 		line = CodeText.ReplaceWord(line, "mutable ", "", false, true);
+		RemoveElaboratedTypeKeyword(ref line);
 
 		int colonIndex = CodeText.IndexOfCode(line, ':', 0);
 		// A single colon that is not part of a scope operator marks a bit field. This returns
@@ -194,6 +195,35 @@ internal static class DeclarationConverter
 					line = CodeText.ReplaceWord(line, fieldName + ";", fieldName + " = " + initializer + ";", false, true);
 				}
 			}
+		}
+	}
+
+	/// <summary>
+	/// "struct Point origin;" declares a Point: the keyword before the type name goes, since C#
+	/// names a type by its name alone. Type definitions and forward declarations ("struct Point;",
+	/// "enum class Color;") keep theirs.
+	/// </summary>
+	public static void RemoveElaboratedTypeKeyword(ref string line)
+	{
+		if (!Expressions.IsVariableDeclaration(line, out _, out _))
+			return;
+		int declaratorEnd = line.Length;
+		foreach (char end in new[] { '=', '(', '{', '[' })
+		{
+			int found = CodeText.IndexOfCode(line, end, 0);
+			if (found > -1 && found < declaratorEnd)
+				declaratorEnd = found;
+		}
+		foreach (string keyword in new[] { "struct", "class", "union", "enum" })
+		{
+			int index = CodeText.IndexOfWord(line, keyword, 0, true);
+			if (index == -1 || index > declaratorEnd)
+				continue;
+			string rest = line.Substring(index + keyword.Length).TrimStart();
+			if (rest.StartsWith("class ") || rest.StartsWith("struct "))
+				return;
+			line = line.Substring(0, index) + rest;
+			return;
 		}
 	}
 

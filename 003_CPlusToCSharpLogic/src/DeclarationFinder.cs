@@ -177,7 +177,9 @@ internal static class DeclarationFinder
 		int before = location - 1;
 		while (before >= 0 && code[before] == ' ')
 			before--;
-		if (before >= 0 && (code[before] == '.' || code[before] == '>' || code[before] == ':'))
+		// Only "." "->" and "::" qualify the name; the '>' closing a template type
+		// ("std::vector<int> init") does not.
+		if (before >= 0 && (code[before] == '.' || code[before] == '>' && before > 0 && code[before - 1] == '-' || code[before] == ':'))
 		{
 			string prefix = code.Substring(0, before + 1).TrimEnd();
 			if (!(prefix.EndsWith("this->", StringComparison.Ordinal) || prefix.EndsWith("this.", StringComparison.Ordinal)))

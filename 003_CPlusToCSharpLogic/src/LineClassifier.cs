@@ -178,6 +178,16 @@ internal static class LineClassifier
 	public static bool Copyright_LorriVik_g586(string line) => IsIgnorableLine(line);
 
 	/// <summary>
+	/// True for a lone linkage marker ('extern "C"', 'extern "C++"'); before a brace it opens a
+	/// linkage block, whose braces C# has no use for.
+	/// </summary>
+	public static bool IsLinkageSpecification(string line)
+	{
+		string s = line.Trim();
+		return s == "extern \"C\"" || s == "extern \"C++\"";
+	}
+
+	/// <summary>
 	/// True when the line is a template header on its own ("template&lt;typename T&gt;", with at
 	/// most a requires clause after it).
 	/// </summary>
@@ -609,15 +619,15 @@ internal static class LineClassifier
 	public static bool _g524(string line) => GetMethodName(line).Replace(" ", "") == "operator[]";
 
 	/// <summary>
-	/// True when the method header declares a property accessor (a Get or Set method) or carries
-	/// "__property".
+	/// True when the method header declares a property accessor (a method that a declspec
+	/// property of the file names as its get or put accessor) or carries "__property". A method
+	/// that is merely named GetX or SetX is an ordinary method.
 	/// </summary>
 	public static bool _g528(string line)
 	{
 		if (Identifiers.IndexOfWholeWord(line, "__property", 0) > -1)
 			return true;
-		string name = GetMethodName(line);
-		return name.Length > 3 && (name.StartsWith(_g532("")) || name.StartsWith(Copyright_LorriVik_g531(""))) && char.IsUpper(name[3]);
+		return SourcePreScanner.IsPropertyAccessor(GetMethodName(line), out _);
 	}
 
 	/// <summary>
@@ -709,6 +719,8 @@ internal static class LineClassifier
 
 	/// <summary>
 	/// True when both lists hold the same parameter types in the same order (spacing ignored).
+	/// A definition may name a type with more or fewer scope qualifiers than its declaration
+	/// ("const shapes::Outer&amp;" for "const Outer&amp;"), so types that differ only in those match.
 	/// </summary>
 	public static bool _g579(List<string> first, List<string> second)
 	{
@@ -716,10 +728,43 @@ internal static class LineClassifier
 			return false;
 		for (int i = 0; i < first.Count; i++)
 		{
-			if (TextEdit.RemoveWhitespace(first[i]) != TextEdit.RemoveWhitespace(second[i]))
+			if (TextEdit.RemoveWhitespace(first[i]) != TextEdit.RemoveWhitespace(second[i])
+				&& TextEdit.RemoveWhitespace(WithoutScopeQualifiers(first[i])) != TextEdit.RemoveWhitespace(WithoutScopeQualifiers(second[i])))
 				return false;
 		}
 		return true;
+	}
+
+	// The type text with every "name::" qualifier taken off ("const std::string&" gives "const string&").
+	private static string WithoutScopeQualifiers(string type)
+	{
+		StringBuilder result = new StringBuilder(type.Length);
+		int index = 0;
+		while (index < type.Length)
+		{
+			if (CodeScan.IsIdentifierChar(type[index]))
+			{
+				int end = index;
+				while (end < type.Length && CodeScan.IsIdentifierChar(type[end]))
+					end++;
+				if (end + 1 < type.Length && type[end] == ':' && type[end + 1] == ':')
+				{
+					index = end + 2;
+					continue;
+				}
+				result.Append(type, index, end - index);
+				index = end;
+				continue;
+			}
+			if (type[index] == ':' && index + 1 < type.Length && type[index + 1] == ':')
+			{
+				index += 2;
+				continue;
+			}
+			result.Append(type[index]);
+			index++;
+		}
+		return result.ToString();
 	}
 
 	/// <summary>

@@ -457,6 +457,24 @@ internal static class MethodHeaderConverter
 				}
 			}
 
+			// "char* N(" is read like "char *N(": the space goes before the '*' or '&' marks of
+			// the return type, so the character before the name is the mark.
+			if (declarationEndOffset > 1 && declaration[declarationEndOffset - 1] == ' ' && (declaration[declarationEndOffset - 2] == '*' || declaration[declarationEndOffset - 2] == '&'))
+			{
+				int marksEnd = declarationEndOffset - 1;
+				while (marksEnd > 0 && declaration[marksEnd - 1] == ' ')
+					marksEnd--;
+				int marksStart = marksEnd;
+				while (marksStart > 0 && (declaration[marksStart - 1] == '*' || declaration[marksStart - 1] == '&'))
+					marksStart--;
+				if (marksStart > 0 && declaration[marksStart - 1] != ' ')
+				{
+					string marks = declaration.Substring(marksStart, marksEnd - marksStart);
+					declaration = declaration.Substring(0, marksStart) + " " + marks + declaration.Substring(declarationEndOffset);
+					declarationEndOffset = marksStart + 1 + marks.Length;
+				}
+			}
+
 			if (declarationEndOffset > -1 && declaration.Length > declarationEndOffset - 1)
 			{
 				char returnTypeEndChar = TextUtilities.CharAt(declaration, declarationEndOffset - 1);
@@ -517,6 +535,12 @@ internal static class MethodHeaderConverter
 							// registration.
 							declaration = TextUtilities.ReplaceWholeWord(declaration, DeclarationParser.VoidTypeName, Options.PointerOptions.ConvertVoidPointerToString ? "string" : "object", false, true);
 							fixedArray = true;
+						}
+						else if (pointerCount == 1 && returnTypeArrayClause.Length == 0 && DeclarationParser.IsCharType(pointerTypeName))
+						{
+							// A char pointer return is a C string.
+							declaration = TextUtilities.ReplaceWholeWord(declaration, pointerTypeName, "string", false, true);
+							pointerTypeName = "string";
 						}
 						else if (pointerToKnownValueType && pointerCount == 1)
 							ConversionNotes.Add(ConversionNote.MethodReturningPointerToValueType);
@@ -898,6 +922,17 @@ internal static class MethodHeaderConverter
 
 					parameter = parameter.Substring(0, doubleAsteriskOffset).TrimEnd() + " " + pointerPortion;
 
+					// The innermost char pointer is a C string: "char** argv" holds strings.
+					int innerCharPointer = parameter.IndexOf('*');
+					if (innerCharPointer > -1 && DeclarationParser.IsCharType(parameterType))
+					{
+						parameter = TextUtilities.ReplaceWholeWord(parameter.Remove(innerCharPointer, 1), parameterType, "string", false, true);
+						TextUtilities.CollapseSpaces(ref parameter);
+						parameterType = "string";
+						parameterTypeDoubleNullable = false;
+						originalPointerCount--;
+					}
+
 					if (originalPointerCount != canSubstituteArrayOfSizeOne && parameterTypeDoubleNullable && !DeclarationParser.IsCharType(parameterType))
 						ConversionNotes.Add(ConversionNote.NoEquivalentToPointersToValueTypes);
 				}
@@ -974,6 +1009,16 @@ internal static class MethodHeaderConverter
 						}
 						else
 						{
+							// A char pointer is a C string, so "char* names[]" is an array of
+							// strings.
+							int charPointerOffset = parameter.IndexOf('*');
+							if (charPointerOffset > -1 && DeclarationParser.IsCharType(parameterType))
+							{
+								parameter = TextUtilities.ReplaceWholeWord(parameter.Remove(charPointerOffset, 1), parameterType, "string", false, true);
+								parameterType = "string";
+								parameterTypeDoubleNullable = false;
+							}
+
 							if (StringExtensions.IndexOfOrdinal(arrayClause, "][") == -1)
 							{
 								// Stars beyond the first add extra "[]" levels. For example,
@@ -1082,7 +1127,16 @@ internal static class MethodHeaderConverter
 							// pointer text and records a note.
 							if (PointerConverter.TryRemovePointer(ref parameter, parameterName))
 							{
-								if (Options.PointerOptions.ConvertVoidPointerToString && TextUtilities.FindWholeWord(parameter, DeclarationParser.VoidTypeName, 0, true) > -1)
+								// A single char pointer is a C string.
+								if (DeclarationParser.IsCharType(parameterType) && beforeRemoval.IndexOf('*') == beforeRemoval.LastIndexOf('*') && !DeclarationParser.HasPointerArithmetic(parameterName, lines, lineIndex + 1, false))
+								{
+									parameter = TextUtilities.ReplaceWholeWord(parameter, parameterType, "string", false, true);
+									parameterType = "string";
+									parameterTypeIsPointer = false;
+									parameterTypeConstValueType = false;
+									foundPointerToValueType = true;
+								}
+								else if (Options.PointerOptions.ConvertVoidPointerToString && TextUtilities.FindWholeWord(parameter, DeclarationParser.VoidTypeName, 0, true) > -1)
 								{
 									parameter = TextUtilities.ReplaceWholeWord(parameter, DeclarationParser.VoidTypeName, "string", false, true);
 									foundPointerToValueType = true;

@@ -301,6 +301,14 @@ internal sealed class _g2347
                     }
 
 
+                    // 'extern "C"' before a brace opens a linkage block, whose braces give no output.
+                    if (_g507.IsLinkageSpecification(line))
+                    {
+                        int braceIndex = _g1830.Copyright_LorriVik_g1886(lines, lineIndex + 1, true);
+                        if (braceIndex > -1 && lines[braceIndex].Trim() == "{")
+                            _g2373.Push(new _g2304(_g2303.ExternBlock));
+                    }
+
                     if (_g507.Copyright_LorriVik_g586(line))
                         return;
 
@@ -2542,6 +2550,8 @@ internal sealed class _g2347
                 if (_g2373.Count > 0 && currentBlock.BlockState != _g872.WaitingForClosingBrace && (currentBlock.BlockType == _g2303.ExternBlock || currentBlock.BlockType == _g2303.ExceptBlock))
                 {
                     currentBlock.WaitForClosingBrace();
+                    // A linkage block's braces are dropped, its closing one included.
+                    handled = currentBlock.BlockType == _g2303.ExternBlock;
                     return;
                 }
 
@@ -2587,6 +2597,24 @@ internal sealed class _g2347
                                     // brace (for example "} x;") can be converted as a field of
                                     // that type.
                                     closedBlockName = _g2373.Peek().Condition;
+                                    // A brace line ending in ';' ("};", "} x;") ends the
+                                    // declaration, so no later line declares that type.
+                                    string closeCode = line;
+                                    int closeComment = closeCode.IndexOf("//", StringComparison.Ordinal);
+                                    if (closeComment > -1)
+                                        closeCode = closeCode.Substring(0, closeComment);
+                                    string declarators = closeCode.Trim().Substring(1).Trim();
+                                    if (declarators.Length > 1 && declarators.EndsWith(';') && !_g1668._g1684(declarators, 0, "else", true, true))
+                                    {
+                                        // "} x, y;": the brace closes the type here and the
+                                        // declarators follow as a line of their own, which is
+                                        // then converted as fields of the closed type.
+                                        string braceIndent = _g1668._g1679(line);
+                                        lines.Insert(lineIndex + 1, braceIndent + declarators + line.Substring(closeCode.Length));
+                                        line = braceIndent + "}";
+                                    }
+                                    else if (closeCode.TrimEnd().EndsWith(';'))
+                                        closedBlockName = "";
                                 break;
 
                                 case _g2303.SwitchBlock:
@@ -2676,7 +2704,8 @@ internal sealed class _g2347
                             Copyright_LorriVik_g461._g479(directiveLines, output, _g652._g665(output), ref outputLineCount);
                         }
 
-                        if (closedBlock != null)
+                        // The closing brace of a linkage block has no opening brace in the output.
+                        if (closedBlock != null && closedBlock.BlockType != _g2303.ExternBlock)
                             closedBlock.AppendStatement(line, output, ref trailingComment, Copyright_LorriVik_g2376);
 
                         handled = true;

@@ -286,7 +286,18 @@ namespace CPlusToCSharpLogic
                     bool isProtected = !isPrivate && access == LanguageKeywords.Protected;
                     // Members record arraySize 0 for strings because their char-array size no
                     // longer applies.
-                    ConversionSession.Current.AddMemberVariable(variableName, isPrivate, isProtected, className, typeName, isStatic, isPointer, isReference, dataType, isString | isStringPointer, arrayRank, isString ? 0 : arraySize, typeArguments, isConst);
+                    // Recorded as locals are: the converted type without its template arguments,
+                    // which go separately ("List" and "<int>" for std::vector<int>), so the
+                    // member's values are read as the container's.
+                    string memberTypeName = typeName;
+                    string memberTypeArguments = typeArguments;
+                    int templateStart = typeName.IndexOf('<');
+                    if (memberTypeArguments.Length == 0 && templateStart > 0 && typeName.EndsWith('>'))
+                    {
+                        memberTypeArguments = typeName.Substring(templateStart);
+                        memberTypeName = TypeHelper.WithoutTemplateArguments(TypeHelper.ConvertTypeName(typeName));
+                    }
+                    ConversionSession.Current.AddMemberVariable(variableName, isPrivate, isProtected, className, memberTypeName, isStatic, isPointer, isReference, dataType, isString | isStringPointer, arrayRank, isString ? 0 : arraySize, memberTypeArguments, isConst);
                     if (isStatic && currentClass != null)
                     {
                         currentClass.RegisterStaticMember(variableName, false, CodeLocation.UserCode, isPrivate);

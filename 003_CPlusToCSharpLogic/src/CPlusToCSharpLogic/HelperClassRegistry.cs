@@ -156,7 +156,8 @@ public static class HelperClassRegistry
 		{
 			this.className = className;
 			FileName = fileName;
-			ClassText = classText;
+			// The stored texts end their lines with "\r" alone; the output uses "\r\n".
+			ClassText = classText.ReplaceLineEndings("\r\n");
 		}
 
 		public void MarkNeeded()

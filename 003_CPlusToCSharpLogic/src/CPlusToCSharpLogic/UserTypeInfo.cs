@@ -168,7 +168,10 @@ internal abstract class UserTypeInfo
             simpleName = simpleName.Substring(scopeIndex + 2);
         if (simpleName.StartsWith('~'))
         {
-            IsDisposable = true;
+            // A defaulted or deleted destructor is commented out, so no Dispose is written.
+            string compact = line.Replace(" ", "").Replace("\t", "").TrimEnd(';');
+            if (!compact.EndsWith("=default", StringComparison.Ordinal) && !compact.EndsWith("=delete", StringComparison.Ordinal))
+                IsDisposable = true;
             return;
         }
         if (simpleName == Name)

@@ -19,7 +19,15 @@ internal static class BracketMatcher
 
 	public static string GetEnclosedText(string text, int openIndex) => Brackets.Inner(text, openIndex);
 
-	public static string GetParameterText(string text, int openIndex) => Brackets.Inner(text, openIndex);
+	/// <summary>
+	/// The text between the parentheses as written, spaces included, since callers cut exactly
+	/// its length out of the declaration; "" when there is nothing but spaces.
+	/// </summary>
+	public static string GetParameterText(string text, int openIndex)
+	{
+		string raw = Brackets.InnerRaw(text, openIndex);
+		return raw.Trim().Length == 0 ? "" : raw;
+	}
 
 	public static string GetParenthesisContent(string text, int openIndex) => Brackets.Inner(text, openIndex);
 

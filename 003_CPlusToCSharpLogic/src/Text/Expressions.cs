@@ -675,7 +675,10 @@ internal static class Expressions
 			}
 			return false;
 		}
-		if (words.Count < 2 || StatementKeywords.Contains(words[0]) || !Identifiers.IsIdentifier(words[words.Count - 1]) || StatementKeywords.Contains(words[words.Count - 1]))
+		// An elaborated type ("struct Point p;") declares a variable of that type; "struct Point;"
+		// alone declares only the type.
+		bool elaboratedType = words.Count > 2 && (words[0] == "struct" || words[0] == "class" || words[0] == "union" || words[0] == "enum");
+		if (words.Count < 2 || StatementKeywords.Contains(words[0]) && !elaboratedType || !Identifiers.IsIdentifier(words[words.Count - 1]) || StatementKeywords.Contains(words[words.Count - 1]))
 		{
 			isMemberPointer = false;
 			isRValueReference = false;

@@ -839,7 +839,7 @@ internal static class MethodHeaderDefinitionSupport
 		if (!IsFriend)
 		{
 			string namespaceName = _g2507._g2508._g1474.Replace(".", "::");
-			string scope = (StructOrClassName.Length > 0 ? StructOrClassName + "::" : "") + namespaceName;
+			string scope = (StructOrClassName.Length > 0 && namespaceName.Length > 0 ? StructOrClassName + "::" : StructOrClassName) + namespaceName;
 			RelativeQualifiedName = scope.Length > 0
 				? scope + "::" + MethodName
 				: MethodName;
@@ -974,6 +974,13 @@ internal static class MethodHeaderDefinitionSupport
 					}
 				}
 
+				if (isMatch)
+				{
+					// Whatever still qualifies the matched name in the definition ("Outer::" of
+					// "Outer::Inner::f" matched as "Inner::f") names the scopes the declaration
+					// already sits in, so it goes with the name.
+					matchedName = WithLeadingQualifiers(line, matchedName);
+				}
 				if (isMatch &&
 				    _g904._g909(line, Lines, i))
 				{
@@ -1282,6 +1289,40 @@ internal static class MethodHeaderDefinitionSupport
 		}
 		//didn't find definition
 		return false;
+	}
+
+	/// <summary>
+	/// name as it stands before the parameter list of the definition header line, together with
+	/// the "X::" qualifiers written straight before it; name itself when it is not found there.
+	/// </summary>
+	private static string WithLeadingQualifiers(string line, string name)
+	{
+		int openParen = LineText.IndexOfCode(line, '(', 0);
+		int index = -1;
+		int found = -1;
+		while ((found = LineText.IndexOfCode(line, name, found + 1, true)) > -1 && (openParen == -1 || found < openParen))
+			index = found;
+		if (index == -1)
+			return name;
+		int start = index;
+		while (true)
+		{
+			int before = start - 1;
+			while (before >= 0 && line[before] == ' ')
+				before--;
+			if (before < 1 || line[before] != ':' || line[before - 1] != ':')
+				break;
+			before -= 2;
+			while (before >= 0 && line[before] == ' ')
+				before--;
+			int qualifierEnd = before;
+			while (before >= 0 && LineText.IsIdentifierChar(line[before]))
+				before--;
+			if (before == qualifierEnd)
+				break;
+			start = before + 1;
+		}
+		return line.Substring(start, index + name.Length - start);
 	}
 
 	public static void RemoveMethodQualifiers(ref string line, string methodName, bool isDeclaration, bool suppressComments, out bool isConst)

@@ -1141,12 +1141,28 @@ internal abstract class AppNamespaceScopeImport
 	/// object initialized from a brace list passes that list to the constructor. A class without
 	/// one is filled member by member or through a constructor with several parameters.
 	/// </summary>
-	public bool IsClassForNamespace(string name)
+	public bool IsClassForNamespace(string name) => GetListConstructorParameterType(name).Length > 0;
+
+	/// <summary>
+	/// The converted parameter type ("List&lt;int&gt;") of the class's constructor that takes the
+	/// whole brace list as one list argument; "" when the class has none.
+	/// </summary>
+	public string GetListConstructorParameterType(string name)
 	{
 		UserCode info = Copyright_LorriVik_g1756(name);
 		if (info == null || !Constructors.TryGetValue(info.FullName, out List<DeclarationQualifier> constructors))
-			return false;
+			return "";
 		string listType = CollectionTypes.CSharpName(StlContainerKind.STLVector);
-		return constructors.Any(constructor => constructor.Objs != null && constructor.Objs.Count == 1 && (constructor.Objs[0].TypeName.EndsWith("initializer_list") || constructor.Objs[0].TypeName == listType || constructor.Objs[0].TypeName.EndsWith("." + listType)));
+		foreach (DeclarationQualifier constructor in constructors)
+		{
+			if (constructor.Objs == null || constructor.Objs.Count != 1)
+				continue;
+			ObjectDeclaration parameter = constructor.Objs[0];
+			if (parameter.TypeName.EndsWith("initializer_list"))
+				return listType + parameter.GenericArguments;
+			if (parameter.TypeName == listType || parameter.TypeName.EndsWith("." + listType))
+				return parameter.TypeName + parameter.GenericArguments;
+		}
+		return "";
 	}
 }

@@ -155,6 +155,13 @@ internal static class DeclarationConverter
 			line = CodeText.ReplaceWord(line, "volatile ", "", false, true);
 
 		string typeText = TypeParser.ReadTypeName(line, -1, TypeParseOptions.None).TrimEnd(['*', ' ']).TrimStart();
+		// C# type arguments carry no pointer marks: "vector<Node*>" is declared as "vector<Node>".
+		string unmarkedTypeText = TypeAnalysis.RemoveTemplateArgumentMarks(typeText);
+		if (unmarkedTypeText != typeText && line.Contains(typeText))
+		{
+			line = line.Replace(typeText, unmarkedTypeText);
+			typeText = unmarkedTypeText;
+		}
 		fieldName = TypeAnalysis.GetDeclaredName(line, typeText, out qualifier);
 		if (qualifier.Length > 0)
 			line = CodeText.ReplaceWord(line, qualifier + "::" + fieldName, fieldName, false, true);

@@ -279,7 +279,9 @@ internal static class ExpressionLogic
                     }
                     else
                     {
-                        convertedDeclaration = convertedDeclaration.ReplaceRange(declTypeIdentStart, 1 + initializeEnd - declTypeIdentStart, "= " + Literals.New + " " + convertedReferenceType + args + "( {" + initializer + "} )");
+                        // C# passes the list as a collection the constructor's parameter type builds.
+                        var listType = LanguageConversion.LanguageConverter.GetListConstructorParameterType(Namespaces.RemoveQualifier(convertedReferenceType, -1));
+                        convertedDeclaration = convertedDeclaration.ReplaceRange(declTypeIdentStart, 1 + initializeEnd - declTypeIdentStart, "= " + Literals.New + " " + convertedReferenceType + args + "(" + Literals.New + " " + listType + "() {" + initializer + "})");
                     }
                 }
                 else if (Constants.Options.TargetLanguageIsCSharp && convertedReferenceType == "var" || !Constants.Options.TargetLanguageIsCSharp && convertedReferenceType == "auto")

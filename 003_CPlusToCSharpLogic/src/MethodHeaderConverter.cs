@@ -931,6 +931,26 @@ internal static class MethodHeaderConverter
 						parameterType = "string";
 						parameterTypeDoubleNullable = false;
 						originalPointerCount--;
+						parameter = parameter.Replace(" [", "[");
+						// The argv of main always holds the command line arguments.
+						if ((methodName == "main" || methodName == "Main") && parameter.IndexOf('*') > -1 && parameter.IndexOf('[') == -1)
+						{
+							int argvPointer = parameter.IndexOf('*');
+							parameter = parameter.Remove(argvPointer, 1).Insert(argvPointer, "[]").Replace("[] ", "[] ").Replace(" []", "[]");
+						}
+						// "string[] argv" is an array parameter, as "char* argv[]" gives.
+						int stringArrayLevels = TextUtilities.CountOccurrences(parameter, "[]");
+						if (stringArrayLevels > 0 && parameter.IndexOf('*') == -1)
+						{
+							arrayClause = TextUtilities.Repeat(stringArrayLevels, "[]");
+							requiresPreInitialization = true;
+						}
+						else if (stringArrayLevels == 0 && parameter.IndexOf('*') == parameter.LastIndexOf('*') && !pointerInCode)
+						{
+							// A pointer to one C string is how C returns a string through a
+							// parameter.
+							isByReference = true;
+						}
 					}
 
 					if (originalPointerCount != canSubstituteArrayOfSizeOne && parameterTypeDoubleNullable && !DeclarationParser.IsCharType(parameterType))
@@ -1128,7 +1148,7 @@ internal static class MethodHeaderConverter
 							if (PointerConverter.TryRemovePointer(ref parameter, parameterName))
 							{
 								// A single char pointer is a C string.
-								if (DeclarationParser.IsCharType(parameterType) && beforeRemoval.IndexOf('*') == beforeRemoval.LastIndexOf('*') && !DeclarationParser.HasPointerArithmetic(parameterName, lines, lineIndex + 1, false))
+								if (DeclarationParser.IsCharType(parameterType) && beforeRemoval.IndexOf('*') == beforeRemoval.LastIndexOf('*') && !DeclarationParser.HasPointerArithmetic(parameterName, lines, lineIndex + 1, false) && !ArrayDetector.IsUsedAsArray(parameterName, lines, lineIndex, parameterType, "", false, out _))
 								{
 									parameter = TextUtilities.ReplaceWholeWord(parameter, parameterType, "string", false, true);
 									parameterType = "string";

@@ -23,6 +23,7 @@ internal static class TypeAnalysis
 	/// </summary>
 	public static string GetTypeName(string typeText)
 	{
+		typeText = RemoveTemplateArgumentMarks(typeText);
 		List<string> kept = new List<string>();
 		foreach (string word in typeText.Replace("*", " ").Replace("&", " ").Split(' ', System.StringSplitOptions.RemoveEmptyEntries))
 		{
@@ -31,6 +32,31 @@ internal static class TypeAnalysis
 			kept.Add(word);
 		}
 		return string.Join(" ", kept);
+	}
+
+	/// <summary>
+	/// The type text without pointer and reference marks inside its template arguments; each
+	/// mark goes with the spaces before it: "vector<Node *>" gives "vector<Node>".
+	/// </summary>
+	public static string RemoveTemplateArgumentMarks(string typeText)
+	{
+		System.Text.StringBuilder unmarked = new System.Text.StringBuilder(typeText.Length);
+		int angleDepth = 0;
+		foreach (char c in typeText)
+		{
+			if (c == '<')
+				angleDepth++;
+			else if (c == '>')
+				angleDepth--;
+			if (angleDepth > 0 && (c == '*' || c == '&'))
+			{
+				while (unmarked.Length > 0 && unmarked[unmarked.Length - 1] == ' ')
+					unmarked.Length--;
+				continue;
+			}
+			unmarked.Append(c);
+		}
+		return unmarked.ToString();
 	}
 
 	public static bool IsValueType(string typeName) => TypeInference.IsValueType(typeName);

@@ -228,4 +228,31 @@ public sealed class RulesTests : IDisposable
 		Assert.Contains("int a = SQUARE(DefineConstants.SIZE);", Lines(kept));
 		Assert.DoesNotContain("replaced in-line", kept);
 	}
+
+	[Fact]
+	public void ConversionRulesForNamespacesInitializersAndAbstractClasses()
+	{
+		string output = ConvertText("#include <vector>\nnamespace Outer { namespace Inner {\nvoid g();\n} }\n" +
+			"namespace ns\n{\n\tvoid f();\n}\nvoid ns::f()\n{\n}\nextern \"C\" {\nint Api(int a);\n}\n" +
+			"struct Point\n{\n\tint x;\n\tint y;\n};\nclass Holder\n{\npublic:\n\tstd::vector<int> v = {1,2,3};\n};\n" +
+			"class Shape\n{\npublic:\n\tvirtual double Area() = 0;\n\tvirtual void Draw() = 0;\n};\n" +
+			"class Base\n{\npublic:\n\tvirtual void Run() = 0;\n\tvoid Stop() { }\n};\n" +
+			"void Use()\n{\n\tns::f();\n\tPoint p = {1, 2};\n\tstruct Point q;\n\tq.x = p.x;\n}\n");
+		// A qualified definition lands in its namespace unqualified; its call goes through that Globals.
+		Assert.Contains("public static void f()", output);
+		Assert.DoesNotContain("ns.f(", output);
+		Assert.Contains("ns.Globals.f();", output);
+		// A nested namespace the file declares itself is not imported.
+		Assert.DoesNotContain("using Outer.Inner;", output);
+		// extern "C" { } leaves no stray brace.
+		Assert.Equal(Count(output, "{"), Count(output, "}"));
+		// Brace initializers: a container's elements, an aggregate's members by name.
+		Assert.Contains("public List<int> v = new List<int>() {1, 2, 3};", output);
+		Assert.Contains("Point p = new Point() { x = 1, y = 2 };", output);
+		// An elaborated local declaration is a local.
+		Assert.Contains("Point q = new Point();", output);
+		// Only pure virtual methods: an interface; some: an abstract class.
+		Assert.Contains("public interface Shape", output);
+		Assert.Contains("public abstract class Base", output);
+	}
 }

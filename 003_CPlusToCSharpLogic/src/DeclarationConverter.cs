@@ -366,7 +366,8 @@ internal static class DeclarationConverter
 				return;
 			else if (isStaticConst)
 				isConstant = true;
-			else
+			// "const T* p" points at constant data; the field itself can still be assigned.
+			else if (constPointer || !constValue)
 				isReadOnly = true;
 		}
 	}

@@ -357,6 +357,15 @@ internal sealed class _g2347
 
                                 defaultAccessStack.Push(defaultAccess);
 
+                                // A comment after the label ("public: // API") is kept on a line
+                                // of its own at member indentation.
+                                if (trailingComment.Trim().Length > 0)
+                                {
+                                    int memberIndex = _g1830.Copyright_LorriVik_g1886(lines, lineIndex + 1, true);
+                                    string memberIndent = memberIndex > -1 ? _g1668._g1679(lines[memberIndex]) : _g1668._g1679(line) + Copyright_LorriVik_g2216.Copyright_LorriVik_g2231;
+                                    output.Append((output.Length > 0 ? "\r\n" : "") + memberIndent + _g165._g167 + trailingComment);
+                                }
+
                                 return;
                             }
 

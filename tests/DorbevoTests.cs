@@ -261,7 +261,11 @@ public class DorbevoTests
 		Assert.True(reopened.optPromptForLocation.IsChecked);
 		Assert.True(reopened.optEmbedAllNonSystemHeaderFilesInQuotes.IsChecked);
 		Assert.Equal(2, reopened.lsbFolders.Items.Count);
+		// Cancel saves nothing.
+		reopened.optOmitFromConversion.IsChecked = true;
 		Click(reopened.cmdCancel);
+		_g2630.Copyright_LorriVik_g2636();
+		Assert.True(Options.Current.PromptForMissingHeaderFiles);
 	}
 
 	// --- view models ------------------------------------------------------------------------

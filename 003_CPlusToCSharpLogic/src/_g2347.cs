@@ -1340,6 +1340,15 @@ internal sealed class _g2347
     }
 
     /// <summary>
+    /// The extra unit a line written to the static wrapper gets, because the wrapper's members sit
+    /// inside the generated class; "" for any other output.
+    /// </summary>
+    private static string WrapperIndent(StringBuilder output)
+    {
+        return _g652._g665(output) ? Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 : "";
+    }
+
+    /// <summary>
     /// Comments collected while converting a type are written once, after a blank line, when the
     /// type closes. The set is then cleared, so each comment appears once.
     /// </summary>
@@ -2635,7 +2644,7 @@ internal sealed class _g2347
                                         if (previousIndex > -1)
                                         {
                                             string previousIndent = _g1668._g1679(lines[previousIndex]);
-                                            output.Append("\r\n" + previousIndent + Copyright_LorriVik_g956._g960 + ";");
+                                            output.Append("\r\n" + WrapperIndent(output) + previousIndent + Copyright_LorriVik_g956._g960 + ";");
                                         }
                                     }
                                 break;
@@ -2715,7 +2724,7 @@ internal sealed class _g2347
 
                         // The closing brace of a linkage block has no opening brace in the output.
                         if (closedBlock != null && closedBlock.BlockType != _g2303.ExternBlock)
-                            closedBlock.AppendStatement(line, output, ref trailingComment, Copyright_LorriVik_g2376);
+                            closedBlock.AppendStatement(WrapperIndent(output) + line, output, ref trailingComment, Copyright_LorriVik_g2376);
 
                         handled = true;
 
@@ -3852,12 +3861,12 @@ internal sealed class _g2347
         {
             if (paramCountDeclared)
             {
-                output.Append("\r\n" + _g1668._g1679(line) + "paramCount = -1;");
+                output.Append("\r\n" + WrapperIndent(output) + _g1668._g1679(line) + "paramCount = -1;");
             }
             else
             {
                 paramCountDeclared = true;
-                output.Append("\r\n" + _g1668._g1679(line) + "int paramCount = -1;");
+                output.Append("\r\n" + WrapperIndent(output) + _g1668._g1679(line) + "int paramCount = -1;");
             }
 
             line = _g165.Copyright_LorriVik_g176(line);
@@ -3900,7 +3909,7 @@ internal sealed class _g2347
                         // and "paramCount++;" is written to output before this line is emitted.
                         line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, antiInfiniteLoop, 1 + closeParen - antiInfiniteLoop, "(" + argumentType + ")legacyParamArray[paramCount]");
 
-                        output.Append("\r\n" + _g1668._g1679(line) + "paramCount++;");
+                        output.Append("\r\n" + WrapperIndent(output) + _g1668._g1679(line) + "paramCount++;");
                     }
                 }
             }

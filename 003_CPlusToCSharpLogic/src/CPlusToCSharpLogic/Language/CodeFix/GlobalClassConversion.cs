@@ -111,6 +111,19 @@ public static class GlobalClassConversion
 
     public static bool ContainsClasslessClassScopeDeclarations => _globalClassMembers.Count > 0;
 
+    /// <summary>
+    /// A line written to a Globals builder gets one more indent unit, because its members sit
+    /// inside the generated class. Blank lines, and notes and directives at column 0, are kept
+    /// as they are; a line for any other output is returned unchanged.
+    /// </summary>
+    internal static string IndentMemberLine(StringBuilder output, string line)
+    {
+        if (!NamespaceAlreadyExists(output) || string.IsNullOrWhiteSpace(line) || line.StartsWith("//", StringComparison.Ordinal) || line.StartsWith('#'))
+            return line;
+
+        return LineText.ReplaceIndentation(line, "", Layout.OutputLayout.Indent);
+    }
+
     internal static void QualifyGlobalMemberReferences(ref string content, string currentMemberName)
     {
         foreach (var item in _classlessClassNamespaces)

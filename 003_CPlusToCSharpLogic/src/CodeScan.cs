@@ -27,6 +27,34 @@ internal static class CodeScan
 	}
 
 	/// <summary>
+	/// Index of the first identifier that starts at or after start, outside literals and before a
+	/// line comment (a letter or '_' not glued to the character before it); end is the index just
+	/// after the identifier. -1 when there is none.
+	/// </summary>
+	public static int NextIdentifier(string text, int start, out int end)
+	{
+		for (int i = Math.Max(0, start); i < text.Length; i++)
+		{
+			char c = text[i];
+			if (c == '"' || c == '\'')
+			{
+				i = SkipLiteral(text, i);
+				continue;
+			}
+			if (c == '/' && i + 1 < text.Length && text[i + 1] == '/')
+				break;
+			if (!(char.IsLetter(c) || c == '_') || (i > 0 && IsIdentifierChar(text[i - 1])))
+				continue;
+			end = i;
+			while (end < text.Length && IsIdentifierChar(text[end]))
+				end++;
+			return i;
+		}
+		end = -1;
+		return -1;
+	}
+
+	/// <summary>
 	/// First index of word at or after start that is outside literals and comments and not part
 	/// of a longer identifier; -1 when there is none.
 	/// </summary>

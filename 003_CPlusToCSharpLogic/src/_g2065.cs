@@ -164,21 +164,9 @@ internal static class _g2065
 	/// </summary>
 	private static void ReplaceTypedefNames(ref string line)
 	{
-		for (int i = 0; i < line.Length; i++)
+		int i = 0;
+		while ((i = CodeScan.NextIdentifier(line, i, out int end)) > -1)
 		{
-			char c = line[i];
-			if (c == '"' || c == '\'')
-			{
-				i = CodeScan.SkipLiteral(line, i);
-				continue;
-			}
-			if (c == '/' && i + 1 < line.Length && line[i + 1] == '/')
-				return;
-			if (!(char.IsLetter(c) || c == '_') || (i > 0 && CodeScan.IsIdentifierChar(line[i - 1])))
-				continue;
-			int end = i;
-			while (end < line.Length && CodeScan.IsIdentifierChar(line[end]))
-				end++;
 			string word = line.Substring(i, end - i);
 			bool member = i > 0 && (line[i - 1] == '.' || line[i - 1] == ':' || (line[i - 1] == '>' && i > 1 && line[i - 2] == '-'));
 			bool qualifier = end + 1 < line.Length && line[end] == ':' && line[end + 1] == ':';
@@ -187,7 +175,7 @@ internal static class _g2065
 				line = line.Substring(0, i) + type + line.Substring(end);
 				end = i + type.Length;
 			}
-			i = end - 1;
+			i = end;
 		}
 	}
 

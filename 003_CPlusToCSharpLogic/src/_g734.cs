@@ -16,21 +16,9 @@ internal static class _g734
 	public static void Copyright_LorriVik_g736(ref string line, Dictionary<string, List<int>> identifierUsage)
 	{
 		identifierUsage.Clear();
-		for (int i = 0; i < line.Length; i++)
+		int i = 0;
+		while ((i = CodeScan.NextIdentifier(line, i, out int end)) > -1)
 		{
-			char c = line[i];
-			if (c == '"' || c == '\'')
-			{
-				i = CodeScan.SkipLiteral(line, i);
-				continue;
-			}
-			if (c == '/' && i + 1 < line.Length && line[i + 1] == '/')
-				break;
-			if (!(char.IsLetter(c) || c == '_') || (i > 0 && CodeScan.IsIdentifierChar(line[i - 1])))
-				continue;
-			int end = i;
-			while (end < line.Length && CodeScan.IsIdentifierChar(line[end]))
-				end++;
 			string word = line.Substring(i, end - i);
 			if (!identifierUsage.TryGetValue(word, out List<int>? positions))
 			{
@@ -38,7 +26,7 @@ internal static class _g734
 				identifierUsage[word] = positions;
 			}
 			positions.Add(i);
-			i = end - 1;
+			i = end;
 		}
 	}
 

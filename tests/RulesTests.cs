@@ -237,7 +237,8 @@ public sealed class RulesTests : IDisposable
 			"struct Point\n{\n\tint x;\n\tint y;\n};\nclass Holder\n{\npublic:\n\tstd::vector<int> v = {1,2,3};\n};\n" +
 			"class Shape\n{\npublic:\n\tvirtual double Area() = 0;\n\tvirtual void Draw() = 0;\n};\n" +
 			"class Base\n{\npublic:\n\tvirtual void Run() = 0;\n\tvoid Stop() { }\n};\n" +
-			"void Use()\n{\n\tns::f();\n\tPoint p = {1, 2};\n\tstruct Point q;\n\tq.x = p.x;\n}\n");
+			"void Use()\n{\n\tns::f();\n\tPoint p = {1, 2};\n\tstruct Point q;\n\tq.x = p.x;\n}\n" +
+			"void Set(int* r)\n{\n\t*r = 1;\n}\n");
 		// A qualified definition lands in its namespace unqualified; its call goes through that Globals.
 		Assert.Contains("public static void f()", output);
 		Assert.DoesNotContain("ns.f(", output);
@@ -254,5 +255,7 @@ public sealed class RulesTests : IDisposable
 		// Only pure virtual methods: an interface; some: an abstract class.
 		Assert.Contains("public interface Shape", output);
 		Assert.Contains("public abstract class Base", output);
+		// A pointer parameter to a value type is "ref"; a statement's leading "*r" is "r".
+		Assert.Matches(@"Set\(ref int r\)\s*\{\s*r = 1;", output);
 	}
 }

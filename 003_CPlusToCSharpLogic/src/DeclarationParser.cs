@@ -270,7 +270,9 @@ internal static class DeclarationParser
 			bool memberOrIndexed = (before >= 0 && (line[before] == '.' || line[before] == '>')) || (after < line.Length && line[after] == '[');
 			if (!memberOrIndexed)
 			{
-				if (Starts(line, after, "++") || Starts(line, after, "--") || Starts(line, after, "+=") || Starts(line, after, "-="))
+				// "*name += n" changes the value pointed to; "*name++" still moves the pointer.
+				bool dereferenced = before >= 0 && line[before] == '*' && CodeScan.IsUnaryAt(line, before);
+				if (Starts(line, after, "++") || Starts(line, after, "--") || (!dereferenced && (Starts(line, after, "+=") || Starts(line, after, "-="))))
 					return true;
 				if (before >= 1 && ((line[before] == '+' && line[before - 1] == '+') || (line[before] == '-' && line[before - 1] == '-')))
 					return true;

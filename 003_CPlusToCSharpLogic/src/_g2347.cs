@@ -33,6 +33,7 @@ internal sealed class _g2347
     private Dictionary<string, string> replacements = new Dictionary<string, string>();
     private List<string> deferredDeclarations = new List<string>();
     private List<string> methodLocals = new List<string>();
+    private HashSet<string> byReferenceParameters = new HashSet<string>(); //ref/out/in parameters of the current method
     private string templateClause = "";
 
     public Stack<_g2304> _g2373 { get; private set; } = new Stack<_g2304>();
@@ -1145,6 +1146,9 @@ internal sealed class _g2347
 
                                 _g734.Copyright_LorriVik_g736(ref line, identifierUsage);
                                 _g734._g737(ref line, Copyright_LorriVik_g956._g1002);
+                                // "*r" of a parameter passed by reference is its value, "r" in C#.
+                                foreach (string byReferenceParameter in byReferenceParameters)
+                                    _g734._g737(ref line, byReferenceParameter);
 
                                 if (statementType == Copyright_LorriVik_g506.None || statementType == Copyright_LorriVik_g506.FieldDeclaration)
                                 {
@@ -1332,6 +1336,7 @@ internal sealed class _g2347
         conceptFlag = false;
         isStaticMethod = false;
         hasVariadicParameters = false;
+        byReferenceParameters.Clear();
         paramCountDeclared = false;
         callsBaseDispose = false;
         conceptInfo = null;
@@ -1591,6 +1596,7 @@ internal sealed class _g2347
         _g2405.ConvertMethodHeader(ref line, lines, ref lineIndex, ref insertionIndex, output, _g2374,
             out hasVariadicParameters, pendingLines, className, _g2507._g2508.Copyright_LorriVik_g1491, isDeclaration, isStatic, templateClause, out conceptFlag,
             false, functionInfos, defaultAccess, false, statementType, this, out conceptSource, out addPendingLines, "");
+        _g734.CollectByReferenceParameters(line, byReferenceParameters);
 
         // A base type can require that this override modifier be removed from the header.
         if (_g1668._g1710(line, Copyright_LorriVik_g956._g989, 0, true) > -1)
@@ -2069,6 +2075,7 @@ internal sealed class _g2347
         _g2405.ConvertMethodHeader(ref line, lines, ref lineIndex, ref insertionIndex, output, _g2374,
             out hasVariadicParameters, pendingLines, className, _g2507._g2508.Copyright_LorriVik_g1491, false, false, templateClause, out conceptFlag,
             true, functionInfos, defaultAccess, false, statementType, this, out conceptSource, out addPendingLines, "");
+        _g734.CollectByReferenceParameters(line, byReferenceParameters);
         templateClause = "";
 
 

@@ -36,7 +36,18 @@ internal static class _g734
 	/// </summary>
 	public static void _g737(ref string line, string name)
 	{
-		line = line.Replace("(*" + name + ")", name);
+		// "(*name)" loses its parentheses unless they are a call's ("f(*name)").
+		int group = 0;
+		while ((group = line.IndexOf("(*" + name + ")", group, StringComparison.Ordinal)) > -1)
+		{
+			int before = group - 1;
+			while (before >= 0 && line[before] == ' ')
+				before--;
+			if (before >= 0 && (CodeScan.IsIdentifierChar(line[before]) || line[before] == ')' || line[before] == ']' || line[before] == '>'))
+				group++;
+			else
+				line = line.Substring(0, group) + name + line.Substring(group + name.Length + 3);
+		}
 		int index = 0;
 		while ((index = CodeScan.IndexOfWord(line, name, index)) > -1)
 		{
@@ -49,6 +60,47 @@ internal static class _g734
 				index = star;
 			}
 			index += name.Length;
+		}
+	}
+
+	/// <summary>
+	/// Adds to names the parameters of a converted C# method header that are passed by reference
+	/// ("ref int r", "out", "in") and no longer have a pointer type: C++ reached their value
+	/// through "*name", which C# writes as the name itself.
+	/// </summary>
+	public static void CollectByReferenceParameters(string header, ICollection<string> names)
+	{
+		int open = header.IndexOf('(');
+		// "operator ()(...)": the parameters are in the second group.
+		if (open > -1 && header.Substring(0, open).TrimEnd().EndsWith("operator", StringComparison.Ordinal) && CodeScan.SkipSpaces(header, open + 1) < header.Length && header[CodeScan.SkipSpaces(header, open + 1)] == ')')
+			open = header.IndexOf('(', CodeScan.SkipSpaces(header, open + 1));
+		int close = open > -1 ? CodeScan.FindClosing(header, open) : -1;
+		if (close == -1)
+			return;
+		string list = header.Substring(open + 1, close - open - 1);
+		int depth = 0, partStart = 0;
+		for (int i = 0; i <= list.Length; i++)
+		{
+			char c = i < list.Length ? list[i] : ',';
+			if (c == '(' || c == '<' || c == '[')
+				depth++;
+			else if (c == ')' || c == '>' || c == ']')
+				depth--;
+			else if (c == ',' && depth <= 0)
+			{
+				string part = list.Substring(partStart, i - partStart).Trim();
+				partStart = i + 1;
+				int equals = part.IndexOf('=');
+				if (equals > -1)
+					part = part.Substring(0, equals).TrimEnd();
+				if (!(part.StartsWith("ref ", StringComparison.Ordinal) || part.StartsWith("out ", StringComparison.Ordinal) || part.StartsWith("in ", StringComparison.Ordinal)) || part.IndexOf('*') > -1)
+					continue;
+				int nameStart = part.Length;
+				while (nameStart > 0 && CodeScan.IsIdentifierChar(part[nameStart - 1]))
+					nameStart--;
+				if (nameStart < part.Length && !char.IsDigit(part[nameStart]))
+					names.Add(part.Substring(nameStart));
+			}
 		}
 	}
 

@@ -96,8 +96,10 @@ internal static class CodeScan
 
 	/// <summary>
 	/// Index of the bracket that closes the one at open ('(', '[', '{' or '&lt;'); -1 when unmatched.
+	/// With angleEndsAtStatement, a '&lt;' list also gives up at a ';' or '{' (no template list
+	/// spans those).
 	/// </summary>
-	public static int FindClosing(string text, int open)
+	public static int FindClosing(string text, int open, bool angleEndsAtStatement = false)
 	{
 		if (open < 0 || open >= text.Length)
 			return -1;
@@ -118,6 +120,8 @@ internal static class CodeScan
 				depth++;
 			else if (c == closing && --depth == 0)
 				return i;
+			else if (angleEndsAtStatement && opening == '<' && (c == ';' || c == '{'))
+				return -1;
 		}
 		return -1;
 	}

@@ -1298,38 +1298,9 @@ internal static class LineClassifier
 	}
 
 	/// <summary>
-	/// Index of the bracket matching the one at open ('(', '[', '{' or '&lt;'), skipping literals.
+	/// Index of the bracket matching the one at open, skipping literals; a '&lt;' list ends at ';' or '{'.
 	/// </summary>
-	private static int FindClosing(string text, int open)
-	{
-		if (open < 0 || open >= text.Length)
-			return -1;
-		char opening = text[open];
-		char closing = opening switch { '(' => ')', '[' => ']', '{' => '}', '<' => '>', _ => '\0' };
-		if (closing == '\0')
-			return -1;
-		int depth = 0;
-		for (int i = open; i < text.Length; i++)
-		{
-			char c = text[i];
-			if (c == '"' || c == '\'')
-			{
-				i = CodeScan.SkipLiteral(text, i);
-				continue;
-			}
-			if (c == opening)
-				depth++;
-			else if (c == closing)
-			{
-				depth--;
-				if (depth == 0)
-					return i;
-			}
-			else if (opening == '<' && (c == ';' || c == '{'))
-				return -1;
-		}
-		return -1;
-	}
+	private static int FindClosing(string text, int open) => CodeScan.FindClosing(text, open, true);
 
 	/// <summary>
 	/// First c at nesting depth zero (outside (), [], {} and literals) from start.

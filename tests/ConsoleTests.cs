@@ -99,12 +99,22 @@ public sealed class ConsoleTests : IDisposable
 		_g158._g3();
 		_g2655._g3();
 		var projectInformation = _g2655._g2675(input, "two.cpp", basePath);
-		var converter = new InputConverter(projectInformation._g2657, false, "two.cpp", projectInformation._g2658);
-		converter.Convert();
-		SingleFileConversion.SaveResult(target, converter.Output);
+		ConversionState._g40 = true;
+		try
+		{
+			_g158._g3();
+			_g2655._g3();
+			var converter = new InputConverter(projectInformation._g2657, false, "two.cpp", projectInformation._g2658);
+			converter.Convert();
+			SingleFileConversion.SaveResult(target, converter.Output);
+		}
+		finally
+		{
+			ConversionState._g40 = false;
+		}
 
 		string output = File.ReadAllText(target);
-		Assert.StartsWith(AppCore.TrialHeader, output);
+		Assert.DoesNotContain(AppCore.TrialHeader, output);
 		Assert.Contains("public class Counter", output);
 		Assert.Contains("public class Printer", output);
 		Assert.Contains("public int count;", output);

@@ -895,6 +895,10 @@ internal static class MultiLineStatementLogic
 				return false;
 			// A declaration has at least a type and a name before any '(' or '=' or ';'.
 			int stop = text.IndexOfAny(new[] { '(', '=', ';', '{', '[' });
+			// "T operator+(" declares an operator function: its head ends at the keyword.
+			int op = CodeScanner.IndexOfWord(text, "operator");
+			if (op > -1 && op < stop)
+				stop = op + "operator".Length;
 			string head = (stop == -1 ? text : text.Substring(0, stop)).Trim();
 			if (head.Length == 0)
 				return false;

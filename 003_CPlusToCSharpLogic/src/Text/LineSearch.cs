@@ -316,9 +316,8 @@ internal static class LineSearch
 	}
 
 	/// <summary>
-	/// C# has no unions. A named union becomes a struct (its members no longer share storage); the
-	/// braces of an anonymous union are commented out, so its members become members of the
-	/// enclosing type.
+	/// C# has no unions. The header and braces of a union, named or anonymous, are commented out, so
+	/// its members become members of the enclosing type (no type block is opened for a union).
 	/// </summary>
 	public static void ConvertUnion(ref string line, List<string> lines, int lineIndex)
 	{
@@ -329,12 +328,6 @@ internal static class LineSearch
 		int union = LineText.IndexOfWord(line, "union", 0, true);
 		if (union < 0)
 		{
-			return;
-		}
-		string name = Identifiers.ReadIdentifier(line, union + "union".Length);
-		if (name.Length > 0)
-		{
-			line = line.Substring(0, union) + "struct" + line.Substring(union + "union".Length);
 			return;
 		}
 		int closing = FindBlockEnd(lines, lineIndex);

@@ -691,7 +691,7 @@ internal static class LineClassifier
 
 	/// <summary>
 	/// Splits the parameter list of a header into the parameter types, names and default values
-	/// ("" where a name or default is missing). "void" alone is no parameter.
+	/// (" = value"; "" where a name or default is missing). "void" alone is no parameter.
 	/// </summary>
 	public static void _g545(string line, out List<string> types, out List<string> names, out List<string> defaults)
 	{
@@ -707,7 +707,7 @@ internal static class LineClassifier
 			int equals = IndexOfTopLevel(p, '=', 0);
 			if (equals > -1)
 			{
-				defaultValue = p.Substring(equals + 1).Trim();
+				defaultValue = " = " + p.Substring(equals + 1).Trim();
 				p = p.Substring(0, equals).Trim();
 			}
 			SplitDeclarator(p, out string type, out string name);

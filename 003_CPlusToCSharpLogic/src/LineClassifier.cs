@@ -366,8 +366,8 @@ internal static class LineClassifier
 	public static bool _g517(string line) => IsFunctionPointerDeclaration(line);
 
 	/// <summary>
-	/// The name inside "(*name)" and its index in line; "" and -1 when the line declares no
-	/// function pointer.
+	/// The name inside "(*name)" and the index in line just after it; "" and -1 when the line
+	/// declares no function pointer.
 	/// </summary>
 	public static string GetFunctionPointerName(string line, out int nameIndex)
 	{
@@ -381,7 +381,7 @@ internal static class LineClassifier
 		string name = ReadIdentifier(line, i);
 		if (name.Length == 0)
 			return "";
-		nameIndex = i;
+		nameIndex = i + name.Length;
 		return name;
 	}
 
@@ -400,7 +400,7 @@ internal static class LineClassifier
 		string name = GetFunctionPointerName(line, out int nameIndex);
 		if (name.Length == 0)
 			return false;
-		int afterName = CodeScan.SkipSpaces(line, nameIndex + name.Length);
+		int afterName = CodeScan.SkipSpaces(line, nameIndex);
 		if (afterName >= line.Length || line[afterName] != '(')
 			return false;
 		int afterGroup = CodeScan.SkipSpaces(line, close + 1);

@@ -102,8 +102,8 @@ internal static class TypeHelper
     /// The initializer a declaration without one gets, as C++ would construct it: a class or
     /// struct is default-constructed ("new T()"). Primitives, enums and pointers get their zero
     /// value only when includeValueTypes is set, since C# fields start at zero and C++ leaves such
-    /// locals uninitialized. Arrays, references, strings, type aliases and template parameters
-    /// get none.
+    /// locals uninitialized. Arrays, references, strings, type aliases, delegate types and
+    /// template parameters get none.
     /// </summary>
     public static bool TryGetDefaultValue(string typeName, string typeArguments, bool isArray, bool isReference, bool isPointer, bool includeValueTypes, out string value)
     {
@@ -136,8 +136,9 @@ internal static class TypeHelper
         return true;
     }
 
-    // A named class type: no alias (its target is unknown here), no template parameter of the
-    // current class or method, nothing but a possibly qualified, possibly generic name.
+    // A named class type: no alias (its target is unknown here), no delegate (function pointer)
+    // type, no template parameter of the current class or method, nothing but a possibly
+    // qualified, possibly generic name.
     private static bool IsDefaultConstructible(string typeName)
     {
         string baseName = typeName;
@@ -152,7 +153,7 @@ internal static class TypeHelper
             if (!(char.IsLetterOrDigit(c) || c == '_' || c == ':' || c == '.'))
                 return false;
         }
-        if (AppData.Current.IsTypeAlias(typeName))
+        if (AppData.Current.IsTypeAlias(typeName) || AppData.Current.FindClass(typeName)?.Category == TypeCategory.FunctionPointerType)
             return false;
         Custom.Scope.CustomScope scope = Custom.Scope.CustomScope.Current;
         if (scope != null && (scope._g1462 != null && scope._g1462.Contains(baseName) || scope.Copyright_LorriVik_g1451 != null && scope.Copyright_LorriVik_g1451.Contains(baseName)))

@@ -258,4 +258,27 @@ public sealed class RulesTests : IDisposable
 		// A pointer parameter to a value type is "ref"; a statement's leading "*r" is "r".
 		Assert.Matches(@"Set\(ref int r\)\s*\{\s*r = 1;", output);
 	}
+
+	[Fact]
+	public void DeclarationRulesForDefaultsOperatorsDelegatesAndUnions()
+	{
+		string output = ConvertText("class Logger\n{\npublic:\n\tvoid Log(int msg, bool newline = true);\n" +
+			"\tvoid (*m_cb)(int, int);\n\ttypedef int (*Handler)(int);\n\tHandler m_handler;\n};\n" +
+			"void Logger::Log(int msg, bool newline) { }\n");
+		// An out-of-class definition takes the declaration's default values whole.
+		Assert.Contains("public void Log(int msg, bool newline = true)", output);
+		// A function pointer's delegate type is "nameDelegate"; a delegate field is not constructed.
+		Assert.Contains("public delegate void m_cbDelegate(int unnamedParameter, int unnamedParameter2);", output);
+		Assert.Contains("public m_cbDelegate m_cb;", output);
+		Assert.Contains("public Handler m_handler;", output);
+
+		// A file-scope operator function is a global: it goes into the Globals class.
+		output = ConvertText("struct P { int x; };\nP operator+(const P& a, const P& b)\n{\n\treturn a;\n}\n");
+		Assert.Matches(@"public static class Globals\s*\{\s*public static P operator \+", output);
+
+		// A named union's header and braces are commented out, as for an anonymous one.
+		output = ConvertText("union Value\n{\n\tint i;\n\tfloat f;\n};\n\nvoid Run()\n{\n}\n");
+		Assert.Contains("//union Value", output);
+		Assert.Equal(Count(output, "{"), Count(output, "}"));
+	}
 }

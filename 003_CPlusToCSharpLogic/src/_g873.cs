@@ -10,6 +10,8 @@ internal static class _g873
 	// Brace depth at which each pending "typedef struct ... {" closes, innermost last.
 	private static readonly Stack<int> pendingTypedefDepths = new Stack<int>();
 	private static int typeLevelDepth;
+	// The type of the first part of a for-init; later parts without a type reuse it.
+	private static string forInitType = "";
 
 	/// <summary>
 	/// Forgets the typedef state; called when a new file starts.
@@ -175,6 +177,10 @@ internal static class _g873
 			nameStart--;
 		name = cleaned.Substring(nameStart);
 		string typePart = cleaned.Substring(0, nameStart).Trim();
+		if (isFirst)
+			forInitType = typePart;
+		// Only a pointer to a value type stays a pointer; a class pointer becomes a reference.
+		isPointer = isPointer && PointerAndReferenceConverter.IsValueType(typePart.Length > 0 ? typePart : forInitType);
 
 		if (typePart.Length > 0)
 		{

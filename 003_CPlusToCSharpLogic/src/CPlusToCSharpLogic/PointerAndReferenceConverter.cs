@@ -116,7 +116,7 @@ internal static class PointerAndReferenceConverter
         }
     }
 
-    private static bool IsValueType(string typeName)
+    internal static bool IsValueType(string typeName)
     {
         string name = typeName.Trim();
         return STLHelpers.IsPrimitiveTypeName(name) && STLHelpers.GetPrimitiveKind(name) is not PrimitiveType.String and not PrimitiveType.Object || MemberConverter.IsStructType(name);

@@ -1217,7 +1217,7 @@ internal static class LineClassifier
 	}
 
 	/// <summary>
-	/// The name of the variable declared by declaration (whose type is typeName). qualifier
+	/// The name of the (first) variable declared by declaration (whose type is typeName). qualifier
 	/// receives a "Class::" prefix the name carried, "" when none.
 	/// </summary>
 	public static string _g512(string declaration, string typeName, out string qualifier)
@@ -1229,6 +1229,10 @@ internal static class LineClassifier
 		int cut = IndexOfTopLevel(rest, '=', 0);
 		if (cut > -1)
 			rest = rest.Substring(0, cut);
+		// Of "x, y" the first declarator is named; the others are split off later.
+		int comma = IndexOfTopLevelOutsideAngles(rest, ',', 0);
+		if (comma > -1)
+			rest = rest.Substring(0, comma);
 		int paren = IndexOfTopLevel(rest, '(', 0);
 		if (paren > -1)
 			rest = rest.Substring(0, paren);

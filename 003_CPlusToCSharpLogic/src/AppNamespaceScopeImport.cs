@@ -938,6 +938,12 @@ internal abstract class AppNamespaceScopeImport
 			typeName = TypeInference.ToCSharpName(primitiveType);
 			return true;
 		}
+		// A negation and an && or || outside brackets are bool.
+		if (expression.StartsWith('!') || expression.IndexOfAnyOperatorAtLevel(0, new[] { "&&", "||" }, out _) > 0)
+		{
+			typeName = "bool";
+			return true;
+		}
 
 		if (expression.StartsWith("new "))
 			return SplitCreation(expression.Substring("new ".Length).Trim(), out typeName, out typeArguments, out suffix);

@@ -3,7 +3,10 @@
 /// </summary>
 internal static class StringExt
 {
-	public static char GetCharAtIndex(string text, int index) => TextEdit.CharAt(text, index);
+	/// <summary>
+	/// text[index] when it lies in a string or character literal, otherwise '\0'.
+	/// </summary>
+	public static char GetCharAtIndex(string text, int index) => index >= 0 && index < (text?.Length ?? 0) && LineText.NonCodeMask(text, false)[index] ? text[index] : '\0';
 
 	public static int PositionOfClosingCurly(string text, int openIndex) => Brackets.FindClosing(text, openIndex);
 

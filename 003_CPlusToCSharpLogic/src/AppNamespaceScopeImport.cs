@@ -553,8 +553,8 @@ internal abstract class AppNamespaceScopeImport
 	}
 
 	/// <summary>
-	/// A member variable of the current class ("this." may precede it) whose type is a primitive
-	/// or an enum, so it is assigned a value directly.
+	/// A member variable of the current class ("this." may precede it) whose type is a primitive,
+	/// an enum or a pointer, so it is assigned a value directly.
 	/// </summary>
 	public bool IsKnownValueMember(string memberName)
 	{
@@ -563,7 +563,7 @@ internal abstract class AppNamespaceScopeImport
 		if (member == null)
 			return false;
 		string typeName = member.Replacement.TypeName;
-		return typeName.Length > 0 && member.Replacement.ArrayDimensions.Length == 0 && (TypeInference.ParseTypeName(typeName) != PrimitiveType.None || _g1769(typeName));
+		return typeName.Length > 0 && member.Replacement.ArrayDimensions.Length == 0 && (member.Replacement.IsPointer || TypeInference.ParseTypeName(typeName) != PrimitiveType.None || _g1769(typeName));
 	}
 
 	/// <summary>

@@ -5,9 +5,9 @@ using System.Text;
 /// <summary>
 /// Brings a C++ line into one spelling before it is classified, so the tests that follow need
 /// not allow for every variant: runs of whitespace become one space (the indentation is kept),
-/// no space stands before ';' or ',', "&gt; &gt;" closing two template lists becomes "&gt;&gt;", and
-/// the alternative operator tokens ("and", "not_eq", ...) become their symbols. String and
-/// character literals are left as they are.
+/// no space stands before ';' or ',', "&gt; &gt;" closing two template lists becomes "&gt;&gt;",
+/// the alternative operator tokens ("and", "not_eq", ...) become their symbols, and a plain
+/// "long" becomes "int". String and character literals are left as they are.
 /// </summary>
 internal static class LineNormalizer
 {
@@ -96,6 +96,9 @@ internal static class LineNormalizer
 					result.Append(symbol);
 				else if (!member && !insideMethod && SpecifierSpellings.TryGetValue(word, out string? specifier))
 					result.Append(specifier);
+				// A 32-bit C++ long is spelled int; "long long", "long int" and "long double" stay.
+				else if (word == "long" && !(i > 0 && Identifiers.IdentifierBefore(code, i - 1) == "long") && Identifiers.ReadIdentifier(code, end) is not ("long" or "int" or "double"))
+					result.Append("int");
 				else
 					result.Append(word);
 				i = end;

@@ -272,6 +272,10 @@ public sealed class RulesTests : IDisposable
 		Assert.Contains("public m_cbDelegate m_cb;", output);
 		Assert.Contains("public Handler m_handler;", output);
 
+		// Every name of a multi-name field is a member that a member operator's body qualifies.
+		output = ConvertText("struct Vec\n{\n\tfloat x, y;\n\tVec operator+(const Vec& o) const { return Vec(x + o.x, y + o.y); }\n};\n");
+		Assert.Contains("impliedObject.x + o.x, impliedObject.y + o.y", output);
+
 		// A file-scope operator function is a global: it goes into the Globals class.
 		output = ConvertText("struct P { int x; };\nP operator+(const P& a, const P& b)\n{\n\treturn a;\n}\n");
 		Assert.Matches(@"public static class Globals\s*\{\s*public static P operator \+", output);
@@ -280,5 +284,25 @@ public sealed class RulesTests : IDisposable
 		output = ConvertText("union Value\n{\n\tint i;\n\tfloat f;\n};\n\nvoid Run()\n{\n}\n");
 		Assert.Contains("//union Value", output);
 		Assert.Equal(Count(output, "{"), Count(output, "}"));
+	}
+
+	[Fact]
+	public void StatementRulesForConditionsPointersAndLong()
+	{
+		string output = ConvertText("class Foo\n{\npublic:\n\tFoo(int x) {}\n};\nstruct Node\n{\n\tint value;\n\tNode* next;\n};\n" +
+			"class MemberInit\n{\n\tFoo *m_pointer;\n\tMemberInit() : m_pointer(NULL) {}\n};\n" +
+			"void F(int n, bool b)\n{\n\tif (!n) n--;\n\tif (b && n) n++;\n}\n" +
+			"int Sum(Node* head)\n{\n\tint total = 0;\n\tfor (Node* p = head; p != nullptr; p = p->next) total += p->value;\n\treturn total;\n}\n" +
+			"long Twice(long x, int n)\n{\n\tlong c = (long)n;\n\treturn x + c;\n}\n");
+		// Integers in a negation or beside && are compared with zero.
+		Assert.Contains("if (n == 0)", output);
+		Assert.Contains("if (b && n != 0)", output);
+		// A pointer member is assigned, not constructed.
+		Assert.Contains("this.m_pointer = null;", output);
+		// A class pointer declared in a for loop is a reference.
+		Assert.Contains("for (Node p = head; p != null; p = p.next)", output);
+		// A 32-bit long is int everywhere.
+		Assert.Contains("int Twice(int x, int n)", output);
+		Assert.Contains("int c = (int)n;", output);
 	}
 }

@@ -9,7 +9,8 @@ internal static class LiteralConversion
 	/// <summary>
 	/// Digit separators (') become '_', the "ll"/"LL" suffixes become "L" ("ull" becomes "UL"), a
 	/// long double suffix on a real number is dropped, octal literals (0755) become decimal, and
-	/// the L, u, U and u8 prefixes of string and character literals are removed.
+	/// the L, u, U and u8 prefixes of string and character literals are removed. Last, the
+	/// converted arguments of an output statement go into the holes of its interpolated string.
 	/// </summary>
 	internal static void ConvertLiterals(ref string line)
 	{
@@ -17,6 +18,7 @@ internal static class LiteralConversion
 			return;
 		line = RemoveLiteralPrefixes(line);
 		line = FinalPassText.EditCode(line, ConvertNumbers);
+		_g483.FillHoles(ref line);
 	}
 
 	private static string RemoveLiteralPrefixes(string line)

@@ -6,7 +6,9 @@ using System.Text;
 /// Converts C++ console-output statements ("std::cout &lt;&lt; ... ;", also cerr, clog and the wide
 /// streams) into System.Console.Write / WriteLine calls. Stream manipulators become format items
 /// of an interpolated string; the ones C++ keeps in effect (fixed, setprecision, hex, ...) are
-/// remembered across statements, as on a C++ stream.
+/// remembered across statements, as on a C++ stream. The expressions stay arguments after the
+/// string ("$\"n={0}\", p->name") while the later line steps convert them; FillHoles then moves
+/// them into the holes.
 /// </summary>
 internal static class _g483
 {
@@ -151,7 +153,7 @@ internal static class _g483
 				continue;
 			}
 
-			format.Append(FormatItem(part, width, formatSetHere || IsFloatingLiteral(part)));
+			format.Append(FormatItem(ref part, expressions.Count, width, formatSetHere || IsFloatingLiteral(part)));
 			expressions.Add(part);
 			width = -1;
 		}
@@ -175,12 +177,12 @@ internal static class _g483
 
 		string argument;
 		string formatText = format.ToString();
-		if (expressions.Count == 1 && literalCount == 0 && formatText == "{" + expressions[0] + "}")
+		if (expressions.Count == 1 && literalCount == 0 && formatText == "{0}")
 			argument = expressions[0];
 		else if (expressions.Count == 0)
 			argument = "\"" + formatText.Replace("{{", "{").Replace("}}", "}") + "\"";
 		else
-			argument = "$\"" + formatText + "\"";
+			argument = "$\"" + formatText + "\", " + string.Join(", ", expressions);
 
 		line = indent + method + "(" + argument + ")" + (hasSemicolon ? ";" : "");
 	}
@@ -375,23 +377,18 @@ internal static class _g483
 	}
 
 	/// <summary>
-	/// The interpolation item for an expression under the current stream state:
-	/// "{x,8:F2}", "{x:x}" and so on.
+	/// The interpolation item for the expression numbered index under the current stream state:
+	/// "{0,8:F2}", "{1:x}" and so on; FillHoles puts the expression in place of the number.
 	/// </summary>
-	private static string FormatItem(string expression, int width, bool applyNumberFormat)
+	private static string FormatItem(ref string expression, int index, int width, bool applyNumberFormat)
 	{
-		string e = expression;
-		// A conditional or a format-like colon inside the braces needs parentheses.
-		if (e.Contains('?') || ContainsSingleColon(e) || e.Contains('"'))
-			e = "(" + e + ")";
-
 		// The integer base stays in effect across statements; the floating-point formats only
 		// where applyNumberFormat allows them.
 		string spec = "";
 		if (numberBase == 16)
 			spec = upperCase ? "X" : "x";
 		else if (numberBase == 8)
-			e = "System.Convert.ToString(" + expression + ", 8)";
+			expression = "System.Convert.ToString(" + expression + ", 8)";
 		else if (!applyNumberFormat)
 			spec = "";
 		else if (fixedNotation)
@@ -402,7 +399,46 @@ internal static class _g483
 			spec = "G" + precision;
 
 		string alignment = width > 0 ? "," + (leftAlign ? "-" : "") + width : "";
-		return "{" + e + alignment + (spec.Length > 0 ? ":" + spec : "") + "}";
+		return "{" + index + alignment + (spec.Length > 0 ? ":" + spec : "") + "}";
+	}
+
+	/// <summary>
+	/// Final-pass step: "Write($\"n={0} len={1}\", p.name, s.Length)", written by
+	/// Copyright_LorriVik_g496 and since converted by the line steps, becomes
+	/// "Write($\"n={p.name} len={s.Length}\")".
+	/// </summary>
+	internal static void FillHoles(ref string line)
+	{
+		int open = line.IndexOf("($\"", StringComparison.Ordinal);
+		if (open == -1 || !(line.Substring(0, open).EndsWith("Write") || line.Substring(0, open).EndsWith("WriteLine")))
+			return;
+		int end = CodeScan.SkipLiteral(line, open + 2);
+		int close = CodeScan.FindClosing(line, open);
+		if (close == -1 || line[end + 1] != ',')
+			return;
+		List<string> arguments = LineText.SplitOutsideBrackets(line.Substring(end + 2, close - end - 2), ',');
+		StringBuilder literal = new StringBuilder();
+		for (int i = open + 1; i <= end; i++)
+		{
+			literal.Append(line[i]);
+			if (line[i] != '{')
+				continue;
+			if (line[i + 1] == '{')
+			{
+				literal.Append(line[++i]);
+				continue;
+			}
+			int digits = i + 1;
+			while (char.IsDigit(line[digits]))
+				digits++;
+			string e = arguments[int.Parse(line.Substring(i + 1, digits - i - 1))].Trim();
+			// A conditional or a format-like colon inside the braces needs parentheses.
+			if (e.Contains('?') || ContainsSingleColon(e) || e.Contains('"'))
+				e = "(" + e + ")";
+			literal.Append(e);
+			i = digits - 1;
+		}
+		line = line.Substring(0, open + 1) + literal + line.Substring(close);
 	}
 
 	private static bool IsFloatingLiteral(string text)

@@ -287,7 +287,7 @@ public sealed class RulesTests : IDisposable
 	}
 
 	[Fact]
-	public void StatementRulesForConditionsPointersAndLong()
+	public void StatementRulesForConditionsPointersLongAndOutput()
 	{
 		string output = ConvertText("class Foo\n{\npublic:\n\tFoo(int x) {}\n};\nstruct Node\n{\n\tint value;\n\tNode* next;\n};\n" +
 			"class MemberInit\n{\n\tFoo *m_pointer;\n\tMemberInit() : m_pointer(NULL) {}\n};\n" +
@@ -304,5 +304,12 @@ public sealed class RulesTests : IDisposable
 		// A 32-bit long is int everywhere.
 		Assert.Contains("int Twice(int x, int n)", output);
 		Assert.Contains("int c = (int)n;", output);
+
+		// The operands of an output chain are converted inside the holes of its interpolated string.
+		output = ConvertText("#include <iostream>\n#include <string>\nusing namespace std;\nstruct P { string name; int Get(); };\n" +
+			"void F(P* p, string s)\n{\n\tcout << \"n=\" << p->name << \" len=\" << s.length() << endl;\n" +
+			"\tcout << \"d=\" << static_cast<double>(p->Get()) << \" t=\" << to_string(p->Get()) << endl;\n}\n");
+		Assert.Contains("Console.WriteLine($\"n={p.name} len={s.Length}\");", output);
+		Assert.Contains("Console.WriteLine($\"d={(double)p.Get()} t={Convert.ToString(p.Get())}\");", output);
 	}
 }

@@ -78,7 +78,8 @@ internal static class CollectionTypes
 
 	/// <summary>
 	/// The container kind of a type name, written in C++ ("std::vector&lt;int&gt;") or in C#
-	/// ("List&lt;int&gt;"); None when it is no container. A C# LinkedList counts as list.
+	/// ("List&lt;int&gt;"); None when it is no container. A C# LinkedList counts as list; a user
+	/// type with the C# name (a class Stack) is no container.
 	/// </summary>
 	public static StlContainerKind GetCollectionKind(string typeName)
 	{
@@ -89,7 +90,7 @@ internal static class CollectionTypes
 			if (name == CppName(kind))
 				return kind;
 		foreach (StlContainerKind kind in _kinds)
-			if (name == CSharpName(kind))
+			if (name == CSharpName(kind) && !AppData.Instance._g1758(typeName))
 				return kind;
 		return StlContainerKind.None;
 	}

@@ -74,7 +74,7 @@ namespace CPlusToCSharpLogic
                 {
                     if (isPointer)
                     {
-                        PointerAndReferenceConverter.ConvertPointer(ref statement, variableName, typeName, isString | isStringPointer, isStringArray, isArray, arrayRank, variableNames, lineIndex, false);
+                        PointerAndReferenceConverter.ConvertPointer(ref statement, variableName, typeName, isString | isStringPointer, isStringArray, isArray, arrayRank, variableNames, lineIndex, !addDefaultInitializer);
                     }
                     else
                     {

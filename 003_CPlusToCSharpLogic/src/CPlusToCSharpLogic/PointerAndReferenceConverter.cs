@@ -58,10 +58,10 @@ internal static class PointerAndReferenceConverter
     /// Rewrites a pointer declaration: the '*' marks go (a pointer used as an array or an array
     /// of strings keeps its array rank), an address-of initializer loses its '&amp;', null
     /// pointer constants become null, and a local without an initializer is initialised to null
-    /// so that C# sees it definitely assigned. Value-type pointers that are neither strings nor
+    /// where default values are requested, so that C# sees it definitely assigned. Value-type pointers that are neither strings nor
     /// arrays are left as written, since C# has no safe equivalent.
     /// </summary>
-    public static void ConvertPointer(ref string statement, string variableName, string typeName, bool isString, bool isStringArray, bool isArray, string arrayRank, List<string> lines, int lineIndex, bool isMember)
+    public static void ConvertPointer(ref string statement, string variableName, string typeName, bool isString, bool isStringArray, bool isArray, string arrayRank, List<string> lines, int lineIndex, bool noDefaultValue)
     {
         int nameIndex = SourceScan.IndexOfWord(statement, variableName, 0);
         if (nameIndex < 0)
@@ -109,7 +109,7 @@ internal static class PointerAndReferenceConverter
                 statement = statement.Substring(0, valueStart) + converted + statement.Substring(valueStart + value.Length);
             }
         }
-        else if (!isMember)
+        else if (!noDefaultValue)
         {
             bool endsWithSemicolon = statement.TrimEnd().EndsWith(';');
             statement = statement.TrimEnd().TrimEnd(';').TrimEnd() + " = null" + (endsWithSemicolon ? ";" : "");

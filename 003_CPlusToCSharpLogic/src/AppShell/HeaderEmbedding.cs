@@ -105,8 +105,8 @@ public static class HeaderEmbedding
 							result.Append(embedded);
 							if (!embedded.EndsWith("\n"))
 								result.Append(newLine);
-							if (Options.Copyright_LorriVik_g691._g707)
-								result.Append(Comments.SourceLineComment).Append("Dorbevo Original File Option End").Append(newLine);
+							// The end marker also tells the first pass where the header's include guard ends.
+							result.Append(Comments.SourceLineComment).Append("Dorbevo Original File Option End").Append(newLine);
 						}
 						// The #include line itself is dropped; the last line keeps the text's
 						// own ending.

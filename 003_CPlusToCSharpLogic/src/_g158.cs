@@ -32,12 +32,13 @@ internal static class _g158
 	}
 
 	/// <summary>
-	/// A new file: the type registry, the scope, the source-info results, the lambda store and
-	/// the per-file state of the line converter's steps.
+	/// A new file: the type registry and its per-type caches, the scope, the source-info results,
+	/// the lambda store and the per-file state of the line converter's steps.
 	/// </summary>
 	internal static void _g159()
 	{
 		AppData.Instance.ResetThis();
+		_g160();
 		CustomScope.Current.Initialize(true);
 		AcquireSourceInfo.Reset();
 		LambdaTokenLogic.Clear();

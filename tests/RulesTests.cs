@@ -312,4 +312,35 @@ public sealed class RulesTests : IDisposable
 		Assert.Contains("Console.WriteLine($\"n={p.name} len={s.Length}\");", output);
 		Assert.Contains("Console.WriteLine($\"d={(double)p.Get()} t={Convert.ToString(p.Get())}\");", output);
 	}
+
+	[Fact]
+	public async Task CallRulesForLibraryReceiversRangeForAndGuards()
+	{
+		// A user class named like a C# container keeps its own calls.
+		string output = ConvertText("class Stack { public: void push(int x) { } int top() { return 0; } };\nvoid F() { Stack st; st.push(1); int x = st.top(); }\n");
+		Assert.Contains("st.push(1);", output);
+		Assert.Contains("int x = st.top();", output);
+
+		// A pointer loop variable gets no default value inside foreach.
+		output = ConvertText("#include <vector>\nstruct Item { int w; };\nvoid F(std::vector<Item*>& items) { int x = 0; for (Item* it : items) x += it->w; }\n");
+		Assert.Contains("foreach (Item it in items)", output);
+
+		// The include guard of a header embedded into its source goes, as in the header alone.
+		Write("guard/Point.h", "#ifndef POINT_H\n#define POINT_H\nclass Point { public: int x; };\n#endif\n");
+		Write("guard/Point.cpp", "#include \"Point.h\"\n#include <iostream>\nvoid Show(Point p) { std::cout << p.x << std::endl; }\n");
+		await _g2868.Copyright_LorriVik_g2871(Path.Combine(_folder, "guard"), Path.Combine(_folder, "guardOut"), true, true);
+		Assert.DoesNotContain("POINT_H", File.ReadAllText(Path.Combine(_folder, "guardOut", "Point.cs")));
+	}
+
+	[Fact]
+	public async Task EnumRulesForMembersConditionalsAndFolderState()
+	{
+		// A type kind found in one file of a folder is not used for the next: main.cpp, which does
+		// not see Shape.h, comes first, and Shape.cpp still returns its enum member as it is.
+		Write("enums/Shape.h", "namespace geo { enum class Color { Red, Green }; class Shape { public: Color GetColor() const; private: Color m_color; }; }\n");
+		Write("enums/Shape.cpp", "#include \"Shape.h\"\nnamespace geo { Color Shape::GetColor() const { return m_color; } }\n");
+		Write("enums/main.cpp", "#include \"Shape.h\"\nusing namespace geo;\nvoid Paint(Color c) { }\n");
+		await _g2868.Copyright_LorriVik_g2871(Path.Combine(_folder, "enums"), Path.Combine(_folder, "enumsOut"), true, true);
+		Assert.Contains("return m_color;", File.ReadAllText(Path.Combine(_folder, "enumsOut", "Shape.cs")));
+	}
 }

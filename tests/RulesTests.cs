@@ -316,8 +316,15 @@ public sealed class RulesTests : IDisposable
 	[Fact]
 	public async Task CallRulesForLibraryReceiversRangeForAndGuards()
 	{
+		// The std::string member rules rewrite calls on strings only.
+		string output = ConvertText("#include <vector>\n#include <string>\nclass Table { public: void insert(int a, int b) { } };\n" +
+			"void F(std::vector<int>& v, std::string s) { v.insert(v.begin(), 5); Table t; t.insert(1, 2); s.insert(0, \"ab\"); }\n");
+		Assert.Contains("t.insert(1, 2);", output);
+		Assert.DoesNotContain("v = v.Insert", output);
+		Assert.Contains("s = s.Insert(0, \"ab\");", output);
+
 		// A user class named like a C# container keeps its own calls.
-		string output = ConvertText("class Stack { public: void push(int x) { } int top() { return 0; } };\nvoid F() { Stack st; st.push(1); int x = st.top(); }\n");
+		output = ConvertText("class Stack { public: void push(int x) { } int top() { return 0; } };\nvoid F() { Stack st; st.push(1); int x = st.top(); }\n");
 		Assert.Contains("st.push(1);", output);
 		Assert.Contains("int x = st.top();", output);
 

@@ -254,11 +254,13 @@ internal static class OperatorHelpers
 
     /// <summary>
     /// The operand that starts after index: the text up to a top-level ';', ',', "&amp;&amp;",
-    /// "||", or a closing bracket that was not opened inside it. Returned untrimmed.
+    /// "||", or a closing bracket that was not opened inside it. After a comparison it also ends
+    /// at a top-level '?', since "a == b ? x : y" compares only b. Returned untrimmed.
     /// </summary>
     public static string GetOperandAfter(string code, int index, LastChar stop)
     {
         int start = index + 1;
+        bool afterComparison = GetReverseExtremeOperator(code, start).Length > 0;
         int i = start;
         while (i < code.Length)
         {
@@ -270,7 +272,7 @@ internal static class OperatorHelpers
             }
 
             char c = code[i];
-            if (c == ';' || c == ',' || c == ')' || c == ']' || c == '}' || StartsAt(code, i, "&&") || StartsAt(code, i, "||"))
+            if (c == ';' || c == ',' || c == ')' || c == ']' || c == '}' || StartsAt(code, i, "&&") || StartsAt(code, i, "||") || (c == '?' && afterComparison))
             {
                 break;
             }

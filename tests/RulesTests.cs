@@ -340,8 +340,12 @@ public sealed class RulesTests : IDisposable
 	}
 
 	[Fact]
-	public async Task EnumRulesForMembersConditionalsAndFolderState()
+	public async Task EnumRulesForConditionalsAndFolderState()
 	{
+		// The operand after a comparison ends at '?': the branches are not enum values.
+		string output = ConvertText("enum class Mode { Fast, Slow };\nint F(Mode n)\n{\n\treturn n == Mode::Slow ? 3 : 0;\n}\n");
+		Assert.Contains("return n == Mode.Slow ? 3 : 0;", output);
+
 		// A type kind found in one file of a folder is not used for the next: main.cpp, which does
 		// not see Shape.h, comes first, and Shape.cpp still returns its enum member as it is.
 		Write("enums/Shape.h", "namespace geo { enum class Color { Red, Green }; class Shape { public: Color GetColor() const; private: Color m_color; }; }\n");

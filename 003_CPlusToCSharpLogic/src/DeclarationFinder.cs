@@ -113,10 +113,10 @@ internal static class DeclarationFinder
 
 		if (definition != null && definition._g330 >= 0)
 		{
+			if (after >= code.Length || code[after] != '(')
+				return false;
 			// The member is scopeName's: a receiver whose type is known must be of that type.
 			if (isMember && TypeInference.GetVariableType(baseReference, false) is string receiverType && receiverType.Length > 0 && !TypeInference.NamesMatch(scopeName, receiverType))
-				return false;
-			if (after >= code.Length || code[after] != '(')
 				return false;
 			int close = CodeScan.FindClosing(code, after);
 			if (close == -1)

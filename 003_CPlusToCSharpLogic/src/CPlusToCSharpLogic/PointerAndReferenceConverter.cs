@@ -58,8 +58,9 @@ internal static class PointerAndReferenceConverter
     /// Rewrites a pointer declaration: the '*' marks go (a pointer used as an array or an array
     /// of strings keeps its array rank), an address-of initializer loses its '&amp;', null
     /// pointer constants become null, and a local without an initializer is initialised to null
-    /// where default values are requested, so that C# sees it definitely assigned. Value-type pointers that are neither strings nor
-    /// arrays are left as written, since C# has no safe equivalent.
+    /// where default values are requested, so that C# sees it definitely assigned. Value-type
+    /// pointers that are neither strings nor arrays are left as written, since C# has no safe
+    /// equivalent.
     /// </summary>
     public static void ConvertPointer(ref string statement, string variableName, string typeName, bool isString, bool isStringArray, bool isArray, string arrayRank, List<string> lines, int lineIndex, bool noDefaultValue)
     {

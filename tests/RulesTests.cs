@@ -354,4 +354,13 @@ public sealed class RulesTests : IDisposable
 		await _g2868.Copyright_LorriVik_g2871(Path.Combine(_folder, "enums"), Path.Combine(_folder, "enumsOut"), true, true);
 		Assert.Contains("return m_color;", File.ReadAllText(Path.Combine(_folder, "enumsOut", "Shape.cs")));
 	}
+
+	[Fact]
+	public void ConditionsConversionOperatorsAndTemporaries()
+	{
+		// A conversion operator takes the object as its parameter, as the other member operators do.
+		string output = ConvertText("class Vec\n{\npublic:\n\tint x;\n\toperator int() const { return x; }\n};\n");
+		Assert.Contains("public static implicit operator int(Vec impliedObject)", output);
+		Assert.Contains("return impliedObject.x;", output);
+	}
 }

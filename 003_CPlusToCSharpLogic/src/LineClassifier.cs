@@ -1097,8 +1097,9 @@ internal static class LineClassifier
 
 	/// <summary>
 	/// True when a member operator with operandCount parameters (the object itself not counted)
-	/// is one the converter rewrites: a unary operator with none, a binary one with one. "->" and
-	/// unary '*' are among them (they become methods); the others become static operators.
+	/// is one the converter rewrites: a unary or conversion operator with none, a binary one with
+	/// one. "->" and unary '*' are among them (they become methods); the others become static
+	/// operators.
 	/// </summary>
 	public static bool _g578(string operatorSymbol, int operandCount)
 	{
@@ -1106,7 +1107,7 @@ internal static class LineClassifier
 		switch (operandCount)
 		{
 			case 0:
-				return symbol is "+" or "-" or "*" or "!" or "~" or "++" or "--" or "->";
+				return symbol is "+" or "-" or "*" or "!" or "~" or "++" or "--" or "->" || (symbol.Length > 0 && _g1069._g1072(symbol[0]));
 			case 1:
 				return symbol is "+" or "-" or "*" or "/" or "%" or "^" or "&" or "|" or "<<" or ">>" or "<" or ">" or "==" or "!=" or "<=" or ">=";
 			default:

@@ -1195,6 +1195,7 @@ internal sealed class _g2347
 
                                     if (!inInterface && statementType == Copyright_LorriVik_g506.None)
                                     {
+                                        _g2538._g2508.WrapConstructorCallsForMemberAccess(ref line, false);
                                         _g2538._g2508
                                             .Copyright_LorriVik_g2541(ref line, _g2507._g2508.Copyright_LorriVik_g1491,
                                             isLocalDeclaration || statementType == Copyright_LorriVik_g506.FieldDeclaration);

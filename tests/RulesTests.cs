@@ -362,5 +362,14 @@ public sealed class RulesTests : IDisposable
 		string output = ConvertText("class Vec\n{\npublic:\n\tint x;\n\toperator int() const { return x; }\n};\n");
 		Assert.Contains("public static implicit operator int(Vec impliedObject)", output);
 		Assert.Contains("return impliedObject.x;", output);
+
+		// A temporary of a user class is created with new, once; a member access on it is wrapped.
+		output = ConvertText("class Vec\n{\npublic:\n\tint x;\n\tVec(int a) : x(a) {}\n\tint Get() const { return x; }\n};\nint Take(Vec v) { return v.x; }\n" +
+			"Vec Make(int a)\n{\n\tVec v = Vec(a);\n\tint t = Take(Vec(3));\n\tint g = Vec(4).Get();\n\treturn Vec(a + t + g);\n}\n");
+		Assert.Contains("public Vec(int a)", output);
+		Assert.Contains("Vec v = new Vec(a);", output);
+		Assert.Contains("int t = Take(new Vec(3));", output);
+		Assert.Contains("int g = (new Vec(4)).Get();", output);
+		Assert.Contains("return new Vec(a + t + g);", output);
 	}
 }

@@ -388,7 +388,16 @@ internal static class TypeInference
 	/// The expression is one typed value (a literal, variable, member, call or creation); its type
 	/// comes back split into name, template arguments and array clause.
 	/// </summary>
-	public static bool SectionIsVariableDeclarationWithOrWithoutInitializer(string section, out string typeName, out string typeArguments, out string suffix, bool withArguments, bool elementType) => TryGetVariableType(section, out typeName, out typeArguments, out suffix, withArguments, elementType);
+	public static bool SectionIsVariableDeclarationWithOrWithoutInitializer(string section, out string typeName, out string typeArguments, out string suffix, bool withArguments, bool elementType)
+	{
+		if (!TryGetVariableType(section, out typeName, out typeArguments, out suffix, withArguments, elementType))
+			return false;
+		// A pointer to a class is a reference, not a class value: its type keeps the '*', so a
+		// condition compares it with null.
+		if (AppData.Instance.Copyright_LorriVik_g1826(section.Trim(), out _, out _)?.Replacement is { IsPointer: true, TypeKind: _g505.ClassicUserDefinedType })
+			typeName += "*";
+		return true;
+	}
 	/// <summary>
 	/// A type with no null of its own (a value type), so an optional of it becomes Nullable.
 	/// </summary>

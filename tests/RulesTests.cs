@@ -358,8 +358,16 @@ public sealed class RulesTests : IDisposable
 	[Fact]
 	public void ConditionsConversionOperatorsAndTemporaries()
 	{
+		// A pointer to a class in a condition is compared with null; a class value is left as it is.
+		string output = ConvertText("class Handle { public: bool ok; };\nstruct Node { int value; Node* next; };\n" +
+			"int F(Node* head, Handle h)\n{\n\tint n = 0;\n\tif (h)\n\t\tn = 1;\n\tNode* p = head;\n\twhile (p)\n\t\tp = p->next;\n\tif (!head)\n\t\treturn 0;\n\tif (p && n > 2)\n\t\tn--;\n\treturn n;\n}\n");
+		Assert.Contains("if (h)", output);
+		Assert.Contains("while (p != null)", output);
+		Assert.Contains("if (head == null)", output);
+		Assert.Contains("if (p != null && n > 2)", output);
+
 		// A conversion operator takes the object as its parameter, as the other member operators do.
-		string output = ConvertText("class Vec\n{\npublic:\n\tint x;\n\toperator int() const { return x; }\n};\n");
+		output = ConvertText("class Vec\n{\npublic:\n\tint x;\n\toperator int() const { return x; }\n};\n");
 		Assert.Contains("public static implicit operator int(Vec impliedObject)", output);
 		Assert.Contains("return impliedObject.x;", output);
 

@@ -1087,6 +1087,7 @@ internal sealed class _g2347
                                         return;
 
                                     Copyright_LorriVik_g601._g618(ref line);
+                                    Copyright_LorriVik_g601._g619(ref line);
                                     _g792.ConvertLimitConstants(ref line);
                                     _g792.ConvertMathFunctions(ref line);
                                     _g792.ConvertUtilityFunctions(ref line);
@@ -1251,6 +1252,7 @@ internal sealed class _g2347
                     _g792.ConvertOptionalType(ref line);
 
                     _g1614._g1635(ref line);
+                    Copyright_LorriVik_g601._g619(ref line);
 
                     // The last rewrite is skipped only when all three conditions fail: the flag is
                     // off, the output is the static wrapper, and the option is set.

@@ -42,11 +42,7 @@ internal static class DeclarationFinder
 			string before = code.Substring(0, position).TrimEnd();
 			string type = TypeBefore(before);
 			if (type.Length > 0)
-			{
-				if (!allowDeclaration)
-					return false;
 				declarationType = type;
-			}
 		}
 		return true;
 	}

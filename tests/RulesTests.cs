@@ -380,4 +380,28 @@ public sealed class RulesTests : IDisposable
 		Assert.Contains("int g = (new Vec(4)).Get();", output);
 		Assert.Contains("return new Vec(a + t + g);", output);
 	}
+
+	[Fact]
+	public void VectorConstructionsInitializersAndExceptions()
+	{
+		// Sized, filled, copied and temporary vectors become slices, helper calls or new lists.
+		string output = ConvertText("#include <vector>\n#include <string>\nint Count(std::vector<int> v) { return (int)v.size(); }\n" +
+			"int Grid(int n, int m)\n{\n\tstd::vector<int> sized(n);\n\tstd::vector<int> zeros(n, 0);\n\tstd::vector<std::vector<int>> grid(n, std::vector<int>(m, 0));\n" +
+			"\tstd::vector<int> copy(zeros.begin(), zeros.end());\n\tstd::vector<int> tail(zeros.begin() + 1, zeros.end());\n\tstd::string stars(5, '*');\n" +
+			"\tstd::vector<int> v = std::vector<int>();\n\treturn Count(std::vector<int>(3)) + (int)grid.size() + (int)copy.size();\n}\n");
+		Assert.Contains("List<int> sized = new List<int>(new int[n]);", output);
+		Assert.Contains("List<int> zeros = VectorHelper.InitializedList(n, 0);", output);
+		Assert.Contains("List<List<int>> grid = VectorHelper.NestedList(n, m, 0);", output);
+		Assert.Contains("List<int> copy = new List<int>(zeros);", output);
+		Assert.Contains("List<int> tail = new List<int>(zeros.GetRange(1, zeros.Count - 1));", output);
+		Assert.Contains("string stars = new string('*', 5);", output);
+		Assert.Contains("List<int> v = new List<int>();", output);
+		Assert.Contains("return Count(new List<int>(new int[3])) +", output);
+		Assert.Contains("internal static class VectorHelper", output);
+
+		// A local collection's brace initializer gets its constructor with a space indent too.
+		output = ConvertText("#include <vector>\n#include <map>\nint F()\n{\n    std::vector<int> v = {3, 1, 2};\n    std::map<int, int> m = {{1, 2}};\n    return (int)v.size() + (int)m.size();\n}\n");
+		Assert.Contains("List<int> v = new List<int>() {3, 1, 2};", output);
+		Assert.Contains("SortedDictionary<int, int> m = new SortedDictionary<int, int>()", output);
+	}
 }

@@ -160,7 +160,7 @@ internal static class CollectionTypes
 	/// </summary>
 	public static void ConvertTypeNames(ref string line)
 	{
-		if (line.IndexOf('<') == -1)
+		if (line.IndexOf('<') == -1 && line.IndexOf("std::", StringComparison.Ordinal) == -1)
 			return;
 		StringBuilder result = new StringBuilder(line.Length);
 		int i = 0;
@@ -202,7 +202,7 @@ internal static class CollectionTypes
 					kind = StlContainerKind.None;
 				// The collection is written qualified; the using tracker that runs next on the
 				// line takes the namespace off and writes its using directive.
-				result.Append(kind != StlContainerKind.None ? CollectionNamespace + "." + CSharpName(kind) : word);
+				result.Append(kind != StlContainerKind.None ? CollectionNamespace + "." + CSharpName(kind) : SystemTypeName(word) ?? word);
 				i = end;
 				continue;
 			}
@@ -211,6 +211,19 @@ internal static class CollectionTypes
 		}
 		line = result.ToString();
 	}
+
+	/// <summary>
+	/// The System class a standard exception type or std::pair becomes, qualified like the
+	/// collections; null for any other name.
+	/// </summary>
+	public static string SystemTypeName(string name) => name switch
+	{
+		"std::invalid_argument" => "System.ArgumentException",
+		"std::overflow_error" => "System.OverflowException",
+		"std::out_of_range" => "System.IndexOutOfRangeException",
+		"std::pair" => "System.Tuple",
+		_ => _g1927._g2048.Contains(name) ? "System.Exception" : null
+	};
 
 	public static string GetTypeName(StlContainerKind kind) => CSharpName(kind);
 	public static IReadOnlyList<string> cSharpCollectionNames => CSharpNames;

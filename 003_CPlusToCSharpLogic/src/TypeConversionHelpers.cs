@@ -52,7 +52,7 @@ internal static class TypeConversionHelpers
 		foreach (string qualifier in new[] { "const ", "volatile ", "typename ", "struct ", "class ", "enum " })
 			if (baseName.StartsWith(qualifier))
 				baseName = baseName.Substring(qualifier.Length).Trim();
-		baseName = baseName.Replace("::", ".");
+		baseName = (CollectionTypes.SystemTypeName(baseName) ?? baseName).Replace("::", ".");
 		if (baseName.StartsWith("std."))
 			baseName = baseName.Substring(4);
 

@@ -403,5 +403,15 @@ public sealed class RulesTests : IDisposable
 		output = ConvertText("#include <vector>\n#include <map>\nint F()\n{\n    std::vector<int> v = {3, 1, 2};\n    std::map<int, int> m = {{1, 2}};\n    return (int)v.size() + (int)m.size();\n}\n");
 		Assert.Contains("List<int> v = new List<int>() {3, 1, 2};", output);
 		Assert.Contains("SortedDictionary<int, int> m = new SortedDictionary<int, int>()", output);
+
+		// Standard exceptions and std::pair get their System classes, and with them new, Message and Item1.
+		output = ConvertText("#include <stdexcept>\n#include <utility>\nint Safe(int n)\n{\n\ttry\n\t{\n\t\tif (n < 0)\n\t\t\tthrow std::invalid_argument(\"negative\");\n\t\treturn n;\n\t}\n" +
+			"\tcatch (const std::exception& e)\n\t{\n\t\tn = (int)e.what()[0];\n\t}\n\tstd::pair<int, int> p(1, 2);\n\treturn n + p.first;\n}\n");
+		Assert.Contains("throw new ArgumentException(\"negative\");", output);
+		Assert.Contains("catch (Exception e)", output);
+		Assert.Contains("e.Message", output);
+		Assert.Contains("Tuple<int, int> p = new Tuple<int, int>(1, 2);", output);
+		Assert.Contains("return n + p.Item1;", output);
+		Assert.Contains("using System;", output);
 	}
 }

@@ -155,8 +155,9 @@ internal static class CollectionTypes
 	/// <summary>
 	/// Rewrites STL container types written with template arguments ("std::vector&lt;int&gt;",
 	/// "map&lt;K, V&gt;") to their C# collections, qualified with CollectionNamespace; a
-	/// collection already written with its C# name ("List&lt;int&gt;") is qualified as well.
-	/// String and character literals are skipped.
+	/// collection already written with its C# name ("List&lt;int&gt;") is qualified as well, and a
+	/// standard exception type or std::pair gets its SystemTypeName. String and character
+	/// literals are skipped.
 	/// </summary>
 	public static void ConvertTypeNames(ref string line)
 	{

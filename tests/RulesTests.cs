@@ -385,7 +385,8 @@ public sealed class RulesTests : IDisposable
 	public void VectorConstructionsInitializersAndExceptions()
 	{
 		// Sized, filled, copied and temporary vectors become slices, helper calls or new lists.
-		string output = ConvertText("#include <vector>\n#include <string>\nint Count(std::vector<int> v) { return (int)v.size(); }\n" +
+		// A constructor of a user class named like a collection gets no new.
+		string output = ConvertText("#include <vector>\n#include <string>\nint Count(std::vector<int> v) { return (int)v.size(); }\nclass Stack\n{\npublic:\n\tint n;\n\tStack(int a) : n(a) {}\n};\n" +
 			"int Grid(int n, int m)\n{\n\tstd::vector<int> sized(n);\n\tstd::vector<int> zeros(n, 0);\n\tstd::vector<std::vector<int>> grid(n, std::vector<int>(m, 0));\n" +
 			"\tstd::vector<int> copy(zeros.begin(), zeros.end());\n\tstd::vector<int> tail(zeros.begin() + 1, zeros.end());\n\tstd::string stars(5, '*');\n" +
 			"\tstd::vector<int> v = std::vector<int>();\n\treturn Count(std::vector<int>(3)) + (int)grid.size() + (int)copy.size();\n}\n");
@@ -398,6 +399,7 @@ public sealed class RulesTests : IDisposable
 		Assert.Contains("List<int> v = new List<int>();", output);
 		Assert.Contains("return Count(new List<int>(new int[3])) +", output);
 		Assert.Contains("internal static class VectorHelper", output);
+		Assert.Contains("public Stack(int a)", output);
 
 		// A local collection's brace initializer gets its constructor with a space indent too.
 		output = ConvertText("#include <vector>\n#include <map>\nint F()\n{\n    std::vector<int> v = {3, 1, 2};\n    std::map<int, int> m = {{1, 2}};\n    return (int)v.size() + (int)m.size();\n}\n");

@@ -1218,6 +1218,8 @@ internal sealed class _g2347
                                 if (statementType == Copyright_LorriVik_g506.None)
                                 {
                                     ConvertThrow(ref line);
+                                    _g1614._g1635(ref line);
+                                    Copyright_LorriVik_g601._g619(ref line);
 
                                     if (_g792.ConvertTie(ref line, output))
                                     {
@@ -1252,7 +1254,6 @@ internal sealed class _g2347
                     _g792.ConvertOptionalType(ref line);
 
                     _g1614._g1635(ref line);
-                    Copyright_LorriVik_g601._g619(ref line);
 
                     // The last rewrite is skipped only when all three conditions fail: the flag is
                     // off, the output is the static wrapper, and the option is set.

@@ -150,7 +150,7 @@ public sealed class ConsoleTests : IDisposable
 	{
 		string source = WriteSourceTree();
 		string target = Path.Combine(_folder, "out");
-		string optionsFile = Write("my.opt", "# exported options\nOptions.General.FileHeader=// Copyright Example Ltd.%0D%0A\n");
+		string optionsFile = Write("my.opt", "# exported options\nOptions.General.FileHeader=// Copyright Example Ltd.%0D%0A\nOptions.General.InteractiveConsole=true\n");
 
 		string missing = Path.Combine(_folder, "missing.opt");
 		Assert.False(ConsoleCommon.ContinueAfterLicenseCheck(new[] { source, target, missing }));
@@ -164,6 +164,12 @@ public sealed class ConsoleTests : IDisposable
 		Assert.StartsWith(AppCore.TrialHeader + "// Copyright Example Ltd.\r\n", shapes);
 		// Imported options hold for this run only; the settings file keeps its own.
 		Assert.DoesNotContain("Copyright Example", File.ReadAllText(_g2630.SettingsFilePath));
+
+		// The options turn the prompt on; a typed source and target convert there too.
+		Assert.True(Options._g217._g228);
+		Console.SetIn(new StringReader("\"" + source + "\" \"" + target + "2\"\nexit\n"));
+		await ConsoleCommon.ConsoleLoop();
+		Assert.True(File.Exists(Path.Combine(target + "2", "shapes.cs")));
 	}
 
 	[Fact]

@@ -8,7 +8,8 @@ internal static class ConsoleCommon
 {
     /// <summary>
     /// Set only when the last command-line argument names a .opt file; PerformCommandLineConversion
-    /// then leaves that argument out of the count.
+    /// then leaves that argument out of the count. The prompt clears it, since a typed conversion
+    /// names no options file.
     /// </summary>
     public static bool _importedOptions { get; private set; } = false;
 
@@ -89,6 +90,7 @@ internal static class ConsoleCommon
 
     public static async Task ConsoleLoop()
     {
+        _importedOptions = false;
         while (true)
         {
             Console.Write("> "); 

@@ -495,7 +495,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 							if (expressionFunctionTemplateArgumentsCloseAngleIndex == -1 || expressionFunctionTemplateArgumentsCloseAngleIndex + 1 == convertedCode.Length)
 								continue;
 							functionCallOpenParenIndex = expressionFunctionTemplateArgumentsCloseAngleIndex + 1;
-							firstCharAfterSearchString = _g1668._g1723(convertedCode, functionCallOpenParenIndex + 1);
+							firstCharAfterSearchString = _g1668._g1723(convertedCode, functionCallOpenParenIndex);
 						}
 						else if (firstCharAfterSearchString == '(')
 						{

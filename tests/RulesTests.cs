@@ -200,6 +200,27 @@ public sealed class RulesTests : IDisposable
 	}
 
 	[Fact]
+	public void MemberRulesForStringConstantsAndTemplatedConstructorCalls()
+	{
+		const string source = "class Names\n{\npublic:\n\tstatic char label[] = \"b\";\n\tchar word[] = \"d\";\n\tint count = 3;\n};\n" +
+			"template <typename T>\nclass Box\n{\npublic:\n\tBox(T v) : value(v) { }\n\tT get() { return value; }\n\tT value;\n};\n" +
+			"void Use()\n{\n\tint a = Box<int>(1).get();\n}\n";
+		static string[] Lines(string output) => output.Split("\r\n").Select(line => line.Trim()).ToArray();
+
+		string[] lines = Lines(ConvertText(source));
+		// A static string member given a literal becomes const, which is already static.
+		Assert.Contains("public const string label = \"b\";", lines);
+		// A templated constructor call followed by member access is wrapped like a plain one.
+		Assert.Contains("int a = (new Box<int>(1)).get();", lines);
+
+		// With auto properties on, a string member made const by its literal stays a const field.
+		Options.ConversionOptions.UseAutoProperties = true;
+		string[] properties = Lines(ConvertText(source));
+		Assert.Contains("public const string word = \"d\";", properties);
+		Assert.Contains("public int count { get; set; } = 3;", properties);
+	}
+
+	[Fact]
 	public void FirstPassConvertsConditionsAndMacros()
 	{
 		const string source = "#if 0\n#elif 1\n#endif\n#if defined(A) && !defined B // both\n#endif\n" +

@@ -175,7 +175,7 @@ namespace CPlusToCSharpLogic
             }
             // Static is added only without const, since a C# const is already static; the prefix
             // order gives readonly static const.
-            if (isStatic && !isConst)
+            if (isStatic && !(isConst | constWithStringValue))
             {
                 statement = StringHelper.GetLeadingWhitespace(statement) + LanguageKeywords.Static + " " + statement.Trim();
             }
@@ -334,7 +334,7 @@ namespace CPlusToCSharpLogic
                     }
                 }
                 // check for properties (do last after all other processing)
-                if (context == DeclarationContext.None && Options.Conversion.UseAutoProperties && !isConst && !isReadonly && access == "public")
+                if (context == DeclarationContext.None && Options.Conversion.UseAutoProperties && !(isConst | constWithStringValue) && !isReadonly && access == "public")
                 {
                     int equalsPos = statement.IndexOf('=');
                     if (equalsPos == -1)

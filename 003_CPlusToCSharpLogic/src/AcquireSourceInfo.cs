@@ -497,7 +497,7 @@ public static class AcquireSourceInfo
 									{
 									    LineClassifier.CountParameters(line, out int minParams, out int maxParams);
 
-										currentType.AddMethod(LineClassifier.GetMethodName(line), StringUtil.IndexOfWord(line, Keywords.Property, 0, true) == -1, minParams, minParams, false, MemberOrigin.UserCode, currentAccess == Keywords.Private, TypeContext.Current.InTemplateType);
+										currentType.AddMethod(LineClassifier.GetMethodName(line), StringUtil.IndexOfWord(line, Keywords.Property, 0, true) == -1, minParams, maxParams, false, MemberOrigin.UserCode, currentAccess == Keywords.Private, TypeContext.Current.InTemplateType);
 									}
 								}
 							}

@@ -260,7 +260,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 						return false;
 
 					ClassConversionCase forwardDeclarationInheritedFromBaseClass = _g1757(classDefinition._g342, classDefinition._g344);
-					if (forwardDeclarationInheritedFromBaseClass != null)
+					if (forwardDeclarationInheritedFromBaseClass != null && forwardDeclarationInheritedFromBaseClass != cvForwardDeclarationCase)
 						return ForwardDeclarationInheritsFrom(forwardDeclarationInheritedFromBaseClass, cvClassReferenceFullName, cvBaseClassDefinitionFile);
 				}
 			}

@@ -230,6 +230,14 @@ public sealed class RulesTests : IDisposable
 	}
 
 	[Fact]
+	public void GlobalQualificationRulesForNamespaceMembers()
+	{
+		string output = ConvertText("namespace A { namespace B {\nint n = 0;\nclass C\n{\npublic:\n\tint m() { return A::B::n+n; }\n};\n} }\n");
+		// A fully qualified global and the unqualified use right after it both go through Globals.
+		Assert.Contains("return A.B.Globals.n+A.B.Globals.n;", output);
+	}
+
+	[Fact]
 	public void ConversionRulesForNamespacesInitializersAndAbstractClasses()
 	{
 		string output = ConvertText("#include <vector>\nnamespace Outer { namespace Inner {\nvoid g();\n} }\n" +

@@ -347,7 +347,7 @@ public static class GlobalClassConversion
                 {
                     // Replaces the C++ qualifier in place with the full C# path, "Ns.Globals.".
                     content = Token.ReplaceKeyword(content, qualifierStart, index - qualifierStart, _namespaceString + "." + DefaultGlobalClassName + ".");
-                    index += DefaultGlobalClassName.Length + 1;
+                    index = qualifierStart + _namespaceString.Length + DefaultGlobalClassName.Length + 2;
                 }
                 else if (!inGlobalScope)
                 {

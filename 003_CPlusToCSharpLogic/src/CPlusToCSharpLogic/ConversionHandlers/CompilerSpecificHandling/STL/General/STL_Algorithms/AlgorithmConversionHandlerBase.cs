@@ -261,7 +261,7 @@ internal class AlgorithmConversionHandlerBase : GeneralConversions
 					body = body.UnspacedStringReplace("(*" + iteratorName + ").second", pointedValueVarName + ".Value");
 					body = body.UnspacedStringReplace(iteratorName + "->first", pointedValueVarName + ".Key");
 					body = body.UnspacedStringReplace(iteratorName + "->second", pointedValueVarName + ".Value");
-					body = body.UnspacedStringReplace(iteratorName + "->", pointedValueVarName);
+					body = body.UnspacedStringReplace(iteratorName + "->", pointedValueVarName + ".");
 				}
 				// The parenthesized dereference is replaced before the bare "*it" form, so "(*it)"
 				// leaves no stray parentheses behind.

@@ -492,13 +492,9 @@ internal static class StatementFinisher
             namespaceToCompare = namespaceName;
         }
 
-        if (fieldsByClass.Count > 0)
+        if (fieldsByClass.ContainsKey(key))
         {
-            List<_g2557> currentFieldsInfo;
-            if (fieldsByClass.ContainsKey(key))
-                currentFieldsInfo = fieldsByClass[key];
-            else
-                return;
+            List<_g2557> currentFieldsInfo = fieldsByClass[key];
 
             foreach (_g2557 currentFieldInfo in currentFieldsInfo)
             {

@@ -119,8 +119,9 @@ internal sealed class CustomScope : ScopeBase
             get
             {
                 CustomFrame copy = (CustomFrame)base.Clone;
-                // Processed names are copied so the clone tracks them separately.
+                // Processed names and declarations are copied so the clone tracks them separately.
                 copy.ProcessedNames = CollectionHelpers.Clone<string>(ProcessedNames, null);
+                copy.Declarations = CollectionHelpers.Clone<DeclarationInfo>(Declarations, null);
                 return copy;
             }
         }

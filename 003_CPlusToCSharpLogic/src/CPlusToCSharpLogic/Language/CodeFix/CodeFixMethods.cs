@@ -302,7 +302,7 @@ public static class CodeFixMethods
 
             // With no namespace the class sits at column zero. Otherwise it sits one tab inside
             // the innermost namespace.
-            var classNameIndentString = namespaceString.Length > 0 ? namespaceString + Indentation.Tab : "";
+            var classNameIndentString = namespaceIndents != null ? namespaceString + Indentation.Tab : "";
 
             lineNum += 1;
             sb.Insert(lineNum, classNameIndentString + Keywords.@public + " " + Keywords.@class + " " + className);
@@ -311,7 +311,7 @@ public static class CodeFixMethods
             sb.Insert(lineNum, classNameIndentString + "{");
             foreach (var method in _methodImplementationNotFound[classIndent])
             {
-                method.AddBackOrphanedCode(namespaceString, sb, ref lineNum);
+                method.AddBackOrphanedCode(classNameIndentString, sb, ref lineNum);
             }
             lineNum += 1;
             sb.Insert(lineNum, classNameIndentString + "}");

@@ -260,6 +260,19 @@ public sealed class RulesTests : IDisposable
 	}
 
 	[Fact]
+	public void HeaderRulesForMainVariadicListsAndExceptionBases()
+	{
+		// A void main keeps the int of its argc parameter.
+		string output = ConvertText("#include <stdio.h>\nvoid main(int argc, char* argv[])\n{\n\tprintf(\"%d\", argc);\n}\n");
+		Assert.Contains("internal static void Main(int argc, string[] args)", output);
+
+		// An int main that returns another value keeps its "return 0".
+		output = ConvertText("int main(int argc, char* argv[])\n{\n\tif (argc > 1)\n\t{\n\t\treturn 2;\n\t}\n\treturn 0;\n}\n");
+		Assert.Contains("internal static int Main(int argc, string[] args)", output);
+		Assert.Contains("\t\treturn 0;\r\n", output);
+	}
+
+	[Fact]
 	public void DeclarationRulesForDefaultsOperatorsDelegatesAndUnions()
 	{
 		string output = ConvertText("class Logger\n{\npublic:\n\tvoid Log(int msg, bool newline = true);\n" +

@@ -500,8 +500,8 @@ internal static class MethodHeaderDefinitionSupport
 				line = _g1668._g1679(line) + Copyright_LorriVik_g956._g328 + " " + line.Trim();
 			}
 
-			// The body of main is scanned for argv, argc and return statements. "return 0" lines
-			// are dropped. Main becomes void unless another return value is found.
+			// The body of main is scanned for argv, argc and return statements. Unless another
+			// return value is found, an int Main becomes void and its "return 0" lines are dropped.
 			int bodyEndIndex = _g904._g910(lines, lineIndex);
 			if (bodyEndIndex > -1)
 			{
@@ -519,6 +519,7 @@ internal static class MethodHeaderDefinitionSupport
 
 				//if this is set then main returns something other than 0, so then don't make main void
 				bool returnsValue = false;
+				List<int> returnZeroIndexes = new List<int>();
 				bool argcUsedInBody = false;
 				bool argcUsed = _g1668._g1710(line, "argc", 0, true) > -1;
 				bool argvUsed = _g1668._g1710(line, "argv", 0, true) > -1;
@@ -551,7 +552,7 @@ internal static class MethodHeaderDefinitionSupport
 					{
 						if (_g1668._g1684(bodyLine, 0, _g1140._g1178 + " 0", true, true))
 						{
-							lines[i] = "ignore";
+							returnZeroIndexes.Add(i);
 						}
 						else
 						{
@@ -565,9 +566,13 @@ internal static class MethodHeaderDefinitionSupport
 					}
 				}
 
-				if (!returnsValue)
+				if (returnsInt && !returnsValue)
 				{
 					line = _g1668._g1703(line, intTypeName, "void", false, true);
+					foreach (int returnZeroIndex in returnZeroIndexes)
+					{
+						lines[returnZeroIndex] = "ignore";
+					}
 				}
 
 				// An argc that is never used is removed, but only when it is written in the exact

@@ -270,6 +270,10 @@ public sealed class RulesTests : IDisposable
 		output = ConvertText("int main(int argc, char* argv[])\n{\n\tif (argc > 1)\n\t{\n\t\treturn 2;\n\t}\n\treturn 0;\n}\n");
 		Assert.Contains("internal static int Main(int argc, string[] args)", output);
 		Assert.Contains("\t\treturn 0;\r\n", output);
+
+		// An ellipsis after ", " becomes the params array, with no empty parameter before it.
+		output = ConvertText("int Sum(int n, ...)\n{\n\treturn n;\n}\n");
+		Assert.Contains("public static int Sum(int n, params object[] legacyParamArray)", output);
 	}
 
 	[Fact]

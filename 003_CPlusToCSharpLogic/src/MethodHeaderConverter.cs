@@ -91,7 +91,7 @@ internal static class MethodHeaderConverter
 			if (StringExtensions.EndsWithOrdinal(parameterDetails.TrimEnd(), "...") && parameterDetails.Trim() != "...")
 			{
 				int ellipsesOffset = StringExtensions.FindText(parameterDetails, "...");
-				if (TextUtilities.CharAt(parameterDetails, ellipsesOffset - 1) != ',')
+				if (LineText.PreviousNonSpaceChar(parameterDetails, ellipsesOffset - 1) != ',')
 					parameterDetails = parameterDetails.Insert(ellipsesOffset, ",");
 			}
 

@@ -274,6 +274,10 @@ public sealed class RulesTests : IDisposable
 		// An ellipsis after ", " becomes the params array, with no empty parameter before it.
 		output = ConvertText("int Sum(int n, ...)\n{\n\treturn n;\n}\n");
 		Assert.Contains("public static int Sum(int n, params object[] legacyParamArray)", output);
+
+		// A thrown type with a destructor has one base list: Exception, then IDisposable.
+		output = ConvertText("class Err\n{\npublic:\n\t~Err() {}\n};\nvoid F()\n{\n\tthrow Err();\n}\n");
+		Assert.Contains("public class Err : Exception, IDisposable", output);
 	}
 
 	[Fact]

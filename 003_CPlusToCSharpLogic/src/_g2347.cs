@@ -2476,7 +2476,7 @@ internal sealed class _g2347
         {
             // A type flagged by type info that has no bases derives from System.Exception. One
             // flagged as disposable gets System.IDisposable, which is added as the first base or
-            // after the others, unless the name is already present.
+            // after the others (System.Exception among them), unless the name is already present.
             if (baseTypes.Count == 0 && currentTypeInfo._g1584)
             {
                 line = line + " : System.Exception";
@@ -2486,7 +2486,7 @@ internal sealed class _g2347
             {
                 if (Copyright_LorriVik_g1636._g1647(line, "IDisposable") == -1)
                 {
-                    if (baseTypes.Count == 0)
+                    if (baseTypes.Count == 0 && !currentTypeInfo._g1584)
                     {
                         line = line + " : System.IDisposable";
                     }

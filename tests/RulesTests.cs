@@ -289,6 +289,27 @@ public sealed class RulesTests : IDisposable
 	}
 
 	[Fact]
+	public void HeaderRulesForMainVariadicListsAndExceptionBases()
+	{
+		// A void main keeps the int of its argc parameter.
+		string output = ConvertText("#include <stdio.h>\nvoid main(int argc, char* argv[])\n{\n\tprintf(\"%d\", argc);\n}\n");
+		Assert.Contains("internal static void Main(int argc, string[] args)", output);
+
+		// An int main that returns another value keeps its "return 0".
+		output = ConvertText("int main(int argc, char* argv[])\n{\n\tif (argc > 1)\n\t{\n\t\treturn 2;\n\t}\n\treturn 0;\n}\n");
+		Assert.Contains("internal static int Main(int argc, string[] args)", output);
+		Assert.Contains("\t\treturn 0;\r\n", output);
+
+		// An ellipsis after ", " becomes the params array, with no empty parameter before it.
+		output = ConvertText("int Sum(int n, ...)\n{\n\treturn n;\n}\n");
+		Assert.Contains("public static int Sum(int n, params object[] legacyParamArray)", output);
+
+		// A thrown type with a destructor has one base list: Exception, then IDisposable.
+		output = ConvertText("class Err\n{\npublic:\n\t~Err() {}\n};\nvoid F()\n{\n\tthrow Err();\n}\n");
+		Assert.Contains("public class Err : Exception, IDisposable", output);
+	}
+
+	[Fact]
 	public void DeclarationRulesForDefaultsOperatorsDelegatesAndUnions()
 	{
 		string output = ConvertText("class Logger\n{\npublic:\n\tvoid Log(int msg, bool newline = true);\n" +

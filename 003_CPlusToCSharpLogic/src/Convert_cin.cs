@@ -22,10 +22,10 @@ static class Convert_cin {
         // "cin" and "std::cin".
         line = StringUtils.replace(line, "wcin", "cin", true, true);
         line = StringUtils.replace(line, "std::wcin", "cin", true, true);
-        // The plain "cin.get" replacement runs before the "std::cin.get" one, so a "std::cin.get"
-        // is probably already rewritten by the time the second call runs.
-        CSPToCsharpReplace.replaceLast(ref line, "cin.get", "System.Console.Read", 0);
+        // The "std::cin.get" replacement runs before the plain "cin.get" one, which would
+        // otherwise match inside it and leave "std::" before the replacement.
         CSPToCsharpReplace.replaceLast(ref line, "std::cin.get", "System.Console.Read", 0);
+        CSPToCsharpReplace.replaceLast(ref line, "cin.get", "System.Console.Read", 0);
 
         EndlConverter.convertIfEndlCinCodes(ref line);
 
@@ -231,9 +231,9 @@ static class Convert_cin {
                     variableName = strToConvert.Substring(index + 2, nextShift - index - 2).Trim();
                 }
                 else if (cinToCin) {
-                    // In a condition the last target ends before the closing parenthesis. In a
-                    // statement it ends before the semicolon.
-                    variableName = strToConvert.Substring(index + 2).Trim().TrimEnd(')');
+                    // In a condition the last target ends before the closing parenthesis (and the
+                    // semicolon of a do-while end). In a statement it ends before the semicolon.
+                    variableName = strToConvert.Substring(index + 2).Trim().TrimEnd(';').TrimEnd().TrimEnd(')');
                 }
                 else {
                     variableName = strToConvert.Substring(index + 2).Trim().TrimEnd(';');
@@ -353,6 +353,9 @@ static class Convert_cin {
                                 else if (StringHelperClass.stringStartsWith(variableName, "resetiosflags") || StringHelperClass.stringStartsWith(variableName, "std::resetiosflags")) {
                                     handleCinModifier(flag, false);
                                 }
+                                else if (StringHelperClass.stringStartsWith(variableName, "setbase") || StringHelperClass.stringStartsWith(variableName, "std::setbase")) {
+                                    handleCinModifier(flag == "16" ? "ios::hex" : flag == "8" ? "ios::oct" : "", true);
+                                }
                                 else {
                                     isVariable = false;
                                 }
@@ -393,8 +396,8 @@ static class Convert_cin {
                     }
 
                     // In a condition each read becomes a non-empty-result test joined with &&. For
-                    // example, "if (cin >> a >> b)" gives two tests. inc is bumped either way,
-                    // keeping insert positions in order.
+                    // example, "if (cin >> a >> b)" gives two tests. inc is bumped only for an
+                    // inserted line, keeping insert positions in order.
                     if (cinToCin) {
                         if (afterCin.Length > 0) {
                             afterCin += " && ";
@@ -408,8 +411,8 @@ static class Convert_cin {
                     }
                     else {
                         lines.Insert(i + inc, begin + wordLine + ";");
+                        inc++;
                     }
-                    inc++;
                 }
             }
 

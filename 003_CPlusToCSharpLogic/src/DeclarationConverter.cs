@@ -546,7 +546,8 @@ internal static class DeclarationConverter
 									return;
 								}
 
-								lines[lineIndex] = candidate;
+								// The line keeps its indentation and its trailing comment.
+								lines[lineIndex] = lines[lineIndex][..(lines[lineIndex].Length - lines[lineIndex].TrimStart().Length)] + candidate + (comment.Length > 0 ? " " + Comments.LineCommentStart + comment : "");
 								return;
 							}
 						}
@@ -772,7 +773,8 @@ internal static class DeclarationConverter
 								}
 								else
 								{
-									string padded = inner + CodeText.Repeat(lastSize - innerCount, ", " + defaultValue);
+									// An empty list "{}" takes the defaults without a leading comma.
+									string padded = (inner + CodeText.Repeat(lastSize - innerCount, ", " + defaultValue)).TrimStart(',', ' ');
 									newInitializer = TextOps.ReplaceRange(newInitializer, position + 1, closePosition - position - 1, padded);
 								}
 							}

@@ -194,6 +194,8 @@ internal static class LambdaTokenLogic
 
                                 // When the owning statement is still open, later lines are
                                 // appended to it and removed from _file until one ends with ';'.
+                                // Comment, directive and "ignore" lines, and the trailing comments
+                                // of appended lines, stay in _file as lines after the statement.
                                 if (!SyntaxCheck.IsComplete(line) && !line.EndsWith(';'))
                                 {
                                     for (int j = i + 1; j < _file.Count; j--, j++)
@@ -210,9 +212,20 @@ internal static class LambdaTokenLogic
                                             ConvertLambdaHeaders(ref nextLine, _file, j, clarification, sb, ref tab);
                                             ExtractLambdaBodies(ref nextLine, _file, j, ref tab, clarification, sb);
                                         }
+                                        else if (nextLine.Length > 0)
+                                        {
+                                            j++;
+                                            continue;
+                                        }
 
                                         line += nextLine.TrimStart();
-                                        _file.RemoveAt(j);
+                                        if (nextPostComment.Length > 0)
+                                        {
+                                            _file[j] = TextHelper.GetIndent(_file[j]) + Comments.LineCommentStart + nextPostComment;
+                                            j++;
+                                        }
+                                        else
+                                            _file.RemoveAt(j);
                                         if (nextLine.EndsWith(';'))
                                             break;
                                     }

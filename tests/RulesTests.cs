@@ -287,6 +287,25 @@ public sealed class RulesTests : IDisposable
 	}
 
 	[Fact]
+	public void InputRulesForSetbaseGetDoWhileReadsAndEmptyArrayRows()
+	{
+		string output = ConvertText("#include <iostream>\n#include <iomanip>\n#include <string>\nusing namespace std;\nint main()\n{\n\tint n;\n\tchar c;\n\tstring w;\n" +
+			"\tcin >> setbase(16) >> n;\n\tc = std::cin.get();\n\tdo\n\t{\n\t\tn++;\n\t} while (cin >> w);\n\treturn 0;\n}\n");
+		// A setbase manipulator sets the base; it is not a read target.
+		Assert.DoesNotContain("setbase(16) = ", output);
+		Assert.Contains("n = int.Parse(ConsoleInput.ReadToWhiteSpace(true));", output);
+		// A qualified std::cin.get becomes Console.Read without a stray namespace.
+		Assert.Contains("c = Console.Read();", output);
+		// The read that ends a do-while stops before the semicolon and the closing parenthesis.
+		Assert.Contains("while ((w = ConsoleInput.ReadToWhiteSpace(true)).Length > 0);", output);
+
+		// An empty inner brace list of a nested array initializer is padded without a leading comma.
+		string row = "b[2][2] = { {}, {1, 2} }";
+		DeclarationConverter.ConvertArrayInitializer(ref row, "[2][2]", "int", "", false);
+		Assert.Equal("b[2][2] = { {0, 0}, {1, 2} }", row);
+	}
+
+	[Fact]
 	public void StatementRulesForConditionsPointersLongAndOutput()
 	{
 		string output = ConvertText("class Foo\n{\npublic:\n\tFoo(int x) {}\n};\nstruct Node\n{\n\tint value;\n\tNode* next;\n};\n" +

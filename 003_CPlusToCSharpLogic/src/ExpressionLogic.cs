@@ -124,6 +124,11 @@ internal static class ExpressionLogic
                                 var index2 = part2.LastIndexOf('!');
                                 convertedCode = part2.Substring(0, index2) + "== 0";
                             }
+                            else if (part2.EndsWithOrdinal("!= '\\0'"))
+                            {
+                                var index2 = part2.LastIndexOf('!');
+                                convertedCode = part2.Substring(0, index2) + "== '\\0'";
+                            }
                             else if (Constants.Options.TargetLanguageIsPython && part2.EndsWithOrdinal(" is not None"))
                             {
                                 var index2 = part2.LastIndexOfOrdinal(" is not ");
@@ -498,14 +503,18 @@ internal static class ExpressionLogic
                     nonIgnoredCount++;
                     if (enumVariables[element].ArraySizeValue > 0)
                     {
+                        // As for scalar members, the members left when the values run out are
+                        // left out, and an array stops at the last value.
+                        if (index + 1 == cpp.Count)
+                        {
+                            break;
+                        }
                         if (nonIgnoredCount > 1)
                         {
                             convertedList += ", ";
                         }
                         convertedList = convertedList + "new[" + enumVariables[element].ArrayTypeId.PositionSizeString + "] { ";
-                        // Array members read their values without a bounds check, so callers must
-                        // ensure cpp holds enough values.
-                        for (var arrayIndex = 0; arrayIndex < enumVariables[element].ArraySizeValue; arrayIndex++)
+                        for (var arrayIndex = 0; arrayIndex < enumVariables[element].ArraySizeValue && index + 1 < cpp.Count; arrayIndex++)
                         {
                             if (arrayIndex > 0)
                             {
@@ -546,6 +555,12 @@ internal static class ExpressionLogic
                     nonIgnoredCount++;
                     if (enumVariables[element].ArraySizeValue > 0)
                     {
+                        // The members left when the values run out keep their defaults; an array
+                        // begun with the last values is filled up with default, as C zeroes it.
+                        if (index + 1 == cpp.Count)
+                        {
+                            break;
+                        }
                         if (nonIgnoredCount > 1)
                         {
                             convertedList += ", ";
@@ -558,7 +573,7 @@ internal static class ExpressionLogic
                                 convertedList += ", ";
                             }
                             index++;
-                            convertedList += cpp[index].Trim();
+                            convertedList += index < cpp.Count ? cpp[index].Trim() : "default";
                         }
                         convertedList += " }";
                     }

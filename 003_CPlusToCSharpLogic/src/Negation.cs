@@ -4,9 +4,10 @@
 internal static class Negation
 {
 	/// <summary>
-	/// After ".empty()" became ".Count == 0" on the variable at [start, end), a "!" before the
-	/// variable would negate only the variable ("!v.Count == 0"). It is removed and the test
-	/// becomes "v.Count != 0"; start and end move left by the removed length.
+	/// After ".empty()" became ".Count == 0" (".Length == 0" on a string or array) on the
+	/// variable at [start, end), a "!" before the variable would negate only the variable
+	/// ("!v.Count == 0"). It is removed and the test becomes "v.Count != 0"; start and end move
+	/// left by the removed length.
 	/// </summary>
 	public static void AdjustEmptyCheck(ref string line, ref int start, ref int end)
 	{

@@ -299,7 +299,7 @@ internal static class StandardLibraryConversion
 					// untouched.
 					if (argument.Length > 0 && LineText.SplitOutsideBrackets(argument, ',', false).Count == 1)
 					{
-						line = TextEdit.ReplaceRange(line, callIndex, 1 + closeParen - callIndex, " ! Double.IsInfinity(" + argument + ") && ! Double.IsNaN(" + argument + ")");
+						line = TextEdit.ReplaceRange(line, callIndex, 1 + closeParen - callIndex, " (! Double.IsInfinity(" + argument + ") && ! Double.IsNaN(" + argument + "))");
 					}
 				}
 			}
@@ -369,7 +369,7 @@ internal static class StandardLibraryConversion
 			MethodReplacement.ReplaceFunction(ref line, "remainder", replacement, 2);
 			MethodReplacement.ReplaceFunction(ref line, "std::remainder", replacement, 2);
 		}
-		// For float arguments, MidpointRounding.AwayFromZero is appended and a float cast is
+		// MidpointRounding.AwayFromZero is appended, and for float arguments a float cast is
 		// added. This matches C round, which rounds halves away from zero, while Math.Round
 		// defaults to banker's rounding.
 		if (!UserDefinitions.IsFunctionDefined("round", 1))
@@ -395,8 +395,8 @@ internal static class StandardLibraryConversion
 					}
 					else
 					{
-						// Non-float arguments only get the name change, so they keep Math.Round's
-						// default midpoint rule.
+						// Other arguments get the same midpoint rule without the cast.
+						line = line.Insert(closeParen, ", System.MidpointRounding.AwayFromZero");
 						line = TextEdit.ReplaceRange(line, callIndex, "round".Length, "System.Math.Round");
 					}
 				}
@@ -3203,6 +3203,7 @@ internal static class StandardLibraryConversion
 			line = TextEdit.ReplaceRange(line, start, 1 + closeParen - start, replacement);
 			start = LineText.IndexOfWord(line, variableName, start, true);
 			end = start + variableName.Length;
+			Negation.AdjustEmptyCheck(ref line, ref start, ref end);
 		}
 	}
 	/// <summary>
@@ -3673,6 +3674,7 @@ internal static class StandardLibraryConversion
 		if (end < line.Length && LineText.MatchesAt(line, end, ".empty()", false, true))
 		{
 			line = TextEdit.ReplaceRange(line, end, ".empty()".Length, ".Length == 0");
+			Negation.AdjustEmptyCheck(ref line, ref start, ref end);
 			return true;
 		}
 		if (end < line.Length && LineText.MatchesAt(line, end, ".front()", false, true))

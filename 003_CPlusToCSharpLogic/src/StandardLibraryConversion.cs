@@ -1251,6 +1251,8 @@ internal static class StandardLibraryConversion
 	private static void ConvertSprintf(ref string line, string functionName, System.Collections.Generic.List<string> lines, ref int lineIndex, ref bool converted, bool allowAssignment)
 	{
 		int callIndex = LineText.IndexOfCode(line, functionName, 0, true);
+		// sprintf and wsprintf, with or without std::, take no size argument before the format.
+		bool unsized = functionName.EndsWith("sprintf");
 		if (callIndex > -1)
 		{
 			bool atStart = LineText.MatchesAt(line, 0, functionName, true, true);
@@ -1303,13 +1305,13 @@ internal static class StandardLibraryConversion
 				System.Collections.Generic.List<string> arguments = LineText.SplitOutsideBrackets(argumentText, ',', false);
 				// The format position depends on the variant: sprintf takes (buffer, format, ...),
 				// while the other names here expect (buffer, size, format, ...).
-				if (functionName == "sprintf")
+				if (unsized)
 				{
 					if (arguments.Count == 2)
 					{
 						// A bare copy with no format items, at statement start, becomes a plain
-						// assignment of the source to the buffer.
-						if (atStart)
+						// assignment of the source to the buffer; a "%%" still needs collapsing.
+						if (atStart && TextEdit.IndexOfText(arguments[1], "%%") == -1)
 						{
 							line = LineText.Indentation(line) + arguments[0].Trim() + " = " + arguments[1].Trim() + ";";
 							return;
@@ -1326,8 +1328,8 @@ internal static class StandardLibraryConversion
 				}
 				bool hasFormatItems;
 				// The format has items only when value arguments follow, or when it contains "%%"
-				// that needs collapsing.
-				if (arguments.Count < 3 && TextEdit.IndexOfText(arguments[0], "%%") == -1)
+				// that needs collapsing or braces that need escaping.
+				if (arguments.Count < 3 && TextEdit.IndexOfText(arguments[arguments.Count - 1], "%%") == -1 && arguments[arguments.Count - 1].IndexOfAny(['{', '}']) == -1)
 				{
 					hasFormatItems = false;
 				}
@@ -1340,7 +1342,7 @@ internal static class StandardLibraryConversion
 				if (hasFormatItems)
 				{
 					string format;
-					if (functionName == "sprintf")
+					if (unsized)
 					{
 						format = arguments[1].Trim();
 					}
@@ -1357,6 +1359,7 @@ internal static class StandardLibraryConversion
 					newFormat = newFormat.Replace("}", "}}");
 					int argumentIndex = 0;
 					int percentIndex = -1;
+					System.Collections.Generic.List<int> charArguments = new System.Collections.Generic.List<int>();
 					while ((percentIndex = newFormat.IndexOf('%', percentIndex + 1)) > -1)
 					{
 						if (AppCore.CancelRequested)
@@ -1369,6 +1372,15 @@ internal static class StandardLibraryConversion
 						}
 						else
 						{
+							int typeIndex = percentIndex + 1;
+							while (typeIndex < newFormat.Length && "-0123456789.lhL".IndexOf(newFormat[typeIndex]) > -1)
+							{
+								typeIndex++;
+							}
+							if (typeIndex < newFormat.Length && newFormat[typeIndex] == 'c')
+							{
+								charArguments.Add(argumentIndex);
+							}
 							ConvertFormatSpecifier(ref newFormat, percentIndex, argumentIndex);
 							argumentIndex++;
 						}
@@ -1379,13 +1391,13 @@ internal static class StandardLibraryConversion
 						// For sprintf, every argument from index 2 on is a value. For the sized
 						// variants, index 2 is the format itself and is skipped, because
 						// newArguments already starts with it.
-						if (!(functionName != "sprintf") || index != 2)
+						if (unsized || index != 2)
 						{
 							string argument = arguments[index].Trim();
-							// Integer literals passed as values are wrapped in Convert.ToChar.
-							// This treats them as character codes, as in sprintf(buf, "%c", 65),
-							// and it sets the caller's converted flag.
-							if (Literals.IsNumericLiteral(argument) && argument.IndexOf('.') == -1)
+							// Integer literals passed as values of %c items are wrapped in
+							// Convert.ToChar. This treats them as character codes, as in
+							// sprintf(buf, "%c", 65), and it sets the caller's converted flag.
+							if (Literals.IsNumericLiteral(argument) && argument.IndexOf('.') == -1 && charArguments.Contains(index - (unsized ? 2 : 3)))
 							{
 								argument = "System.Convert.ToChar(" + argument + ")";
 								converted = true;
@@ -1399,7 +1411,7 @@ internal static class StandardLibraryConversion
 					newArguments = "";
 					for (int index = 1; index < arguments.Count; index++)
 					{
-						if (!(functionName != "sprintf") || index != 1)
+						if (unsized || index != 1)
 						{
 							string argument = arguments[index].Trim();
 							if (Literals.IsNumericLiteral(argument) && argument.IndexOf('.') == -1)

@@ -3763,7 +3763,7 @@ internal static class StandardLibraryConversion
 									{
 										ConversionNotes.Add(ConversionNote.NoEquivalentToCompareParameterOfStandardSort);
 										string comparer = restArguments[1].Trim();
-										line = LineText.Indentation(line) + variableName + ".Sort(" + comparer + ");";
+										line = LineText.Indentation(line) + "System.Array.Sort(" + variableName + ", " + comparer + ");";
 										start = LineText.IndexOfWord(line, variableName, 0, true);
 										end = start + variableName.Length;
 										return true;
@@ -3923,9 +3923,13 @@ internal static class StandardLibraryConversion
 							item = "{" + innerItems + "}";
 						}
 					}
-					// Only items that begin with '{' are added to the output. Other items leave
-					// only the separator.
+					// An item that begins with '{' becomes a new element list; any other item, such
+					// as a named list, is kept as it is.
 					converted = converted + Keywords.New + " " + elementType + " " + item;
+				}
+				else
+				{
+					converted += item;
 				}
 			}
 			initializer = converted;

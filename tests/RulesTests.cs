@@ -356,6 +356,34 @@ public sealed class RulesTests : IDisposable
 	}
 
 	[Fact]
+	public void NegatedTestsRoundingNestedListsAndSprintfFormats()
+	{
+		// A negated char is compared equal to NUL; a negated isfinite call negates both of its
+		// tests; a negated string empty() tests for a nonzero length.
+		string output = ConvertText("#include <cmath>\n#include <string>\nint F(char c, double x, std::string s)\n{\n\tif (!c)\n\t\treturn 1;\n" +
+			"\tif (!isfinite(x))\n\t\treturn 2;\n\tif (!s.empty())\n\t\treturn 3;\n\treturn 0;\n}\n");
+		Assert.Contains("if (c == '\\0')", output);
+		Assert.Contains("if (! (! Double.IsInfinity(x) && ! Double.IsNaN(x)))", output);
+		Assert.Contains("if (s.Length != 0)", output);
+
+		// round of a double rounds halves away from zero, as C does.
+		output = ConvertText("#include <cmath>\ndouble F(double x)\n{\n\tdouble r = round(x);\n\treturn r;\n}\n");
+		Assert.Contains("double r = Math.Round(x, MidpointRounding.AwayFromZero);", output);
+
+		// A named list among the brace lists of a nested vector initializer is kept.
+		output = ConvertText("#include <vector>\nint F()\n{\n\tstd::vector<int> row = {4, 5};\n\tstd::vector<std::vector<int>> grid = {{1, 2}, row, {3}};\n\treturn (int)grid.size();\n}\n");
+		Assert.Contains("List<List<int>> grid = new List<List<int>>() {new List<int> {1, 2}, row, new List<int> {3}};", output);
+
+		// A sprintf format without values still has its braces escaped and its %% collapsed;
+		// std::sprintf takes its format second, as sprintf does.
+		output = ConvertText("#include <cstdio>\nusing namespace std;\nvoid F(int n)\n{\n\tchar buf[64];\n\tint k = sprintf(buf, \"{100%%}\");\n" +
+			"\tsprintf(buf, \"50%%\");\n\tstd::sprintf(buf, \"%d\", n);\n}\n");
+		Assert.Contains("buf = string.Format(\"{{100%}}\");", output);
+		Assert.Contains("buf = string.Format(\"50%\");", output);
+		Assert.Contains("buf = string.Format(\"{0:D}\", n);", output);
+	}
+
+	[Fact]
 	public void ConditionsConversionOperatorsAndTemporaries()
 	{
 		// A pointer to a class in a condition is compared with null; a class value is left as it is.

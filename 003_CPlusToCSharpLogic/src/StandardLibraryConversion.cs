@@ -299,7 +299,7 @@ internal static class StandardLibraryConversion
 					// untouched.
 					if (argument.Length > 0 && LineText.SplitOutsideBrackets(argument, ',', false).Count == 1)
 					{
-						line = TextEdit.ReplaceRange(line, callIndex, 1 + closeParen - callIndex, " ! Double.IsInfinity(" + argument + ") && ! Double.IsNaN(" + argument + ")");
+						line = TextEdit.ReplaceRange(line, callIndex, 1 + closeParen - callIndex, " (! Double.IsInfinity(" + argument + ") && ! Double.IsNaN(" + argument + "))");
 					}
 				}
 			}
@@ -369,7 +369,7 @@ internal static class StandardLibraryConversion
 			MethodReplacement.ReplaceFunction(ref line, "remainder", replacement, 2);
 			MethodReplacement.ReplaceFunction(ref line, "std::remainder", replacement, 2);
 		}
-		// For float arguments, MidpointRounding.AwayFromZero is appended and a float cast is
+		// MidpointRounding.AwayFromZero is appended, and for float arguments a float cast is
 		// added. This matches C round, which rounds halves away from zero, while Math.Round
 		// defaults to banker's rounding.
 		if (!UserDefinitions.IsFunctionDefined("round", 1))
@@ -395,8 +395,8 @@ internal static class StandardLibraryConversion
 					}
 					else
 					{
-						// Non-float arguments only get the name change, so they keep Math.Round's
-						// default midpoint rule.
+						// Other arguments get the same midpoint rule without the cast.
+						line = line.Insert(closeParen, ", System.MidpointRounding.AwayFromZero");
 						line = TextEdit.ReplaceRange(line, callIndex, "round".Length, "System.Math.Round");
 					}
 				}
@@ -1251,6 +1251,8 @@ internal static class StandardLibraryConversion
 	private static void ConvertSprintf(ref string line, string functionName, System.Collections.Generic.List<string> lines, ref int lineIndex, ref bool converted, bool allowAssignment)
 	{
 		int callIndex = LineText.IndexOfCode(line, functionName, 0, true);
+		// sprintf and wsprintf, with or without std::, take no size argument before the format.
+		bool unsized = functionName.EndsWith("sprintf");
 		if (callIndex > -1)
 		{
 			bool atStart = LineText.MatchesAt(line, 0, functionName, true, true);
@@ -1303,13 +1305,13 @@ internal static class StandardLibraryConversion
 				System.Collections.Generic.List<string> arguments = LineText.SplitOutsideBrackets(argumentText, ',', false);
 				// The format position depends on the variant: sprintf takes (buffer, format, ...),
 				// while the other names here expect (buffer, size, format, ...).
-				if (functionName == "sprintf")
+				if (unsized)
 				{
 					if (arguments.Count == 2)
 					{
 						// A bare copy with no format items, at statement start, becomes a plain
-						// assignment of the source to the buffer.
-						if (atStart)
+						// assignment of the source to the buffer; a "%%" still needs collapsing.
+						if (atStart && TextEdit.IndexOfText(arguments[1], "%%") == -1)
 						{
 							line = LineText.Indentation(line) + arguments[0].Trim() + " = " + arguments[1].Trim() + ";";
 							return;
@@ -1326,8 +1328,8 @@ internal static class StandardLibraryConversion
 				}
 				bool hasFormatItems;
 				// The format has items only when value arguments follow, or when it contains "%%"
-				// that needs collapsing.
-				if (arguments.Count < 3 && TextEdit.IndexOfText(arguments[0], "%%") == -1)
+				// that needs collapsing or braces that need escaping.
+				if (arguments.Count < 3 && TextEdit.IndexOfText(arguments[arguments.Count - 1], "%%") == -1 && arguments[arguments.Count - 1].IndexOfAny(['{', '}']) == -1)
 				{
 					hasFormatItems = false;
 				}
@@ -1340,7 +1342,7 @@ internal static class StandardLibraryConversion
 				if (hasFormatItems)
 				{
 					string format;
-					if (functionName == "sprintf")
+					if (unsized)
 					{
 						format = arguments[1].Trim();
 					}
@@ -1357,6 +1359,7 @@ internal static class StandardLibraryConversion
 					newFormat = newFormat.Replace("}", "}}");
 					int argumentIndex = 0;
 					int percentIndex = -1;
+					System.Collections.Generic.List<int> charArguments = new System.Collections.Generic.List<int>();
 					while ((percentIndex = newFormat.IndexOf('%', percentIndex + 1)) > -1)
 					{
 						if (AppCore.CancelRequested)
@@ -1369,6 +1372,15 @@ internal static class StandardLibraryConversion
 						}
 						else
 						{
+							int typeIndex = percentIndex + 1;
+							while (typeIndex < newFormat.Length && "-0123456789.lhL".IndexOf(newFormat[typeIndex]) > -1)
+							{
+								typeIndex++;
+							}
+							if (typeIndex < newFormat.Length && newFormat[typeIndex] == 'c')
+							{
+								charArguments.Add(argumentIndex);
+							}
 							ConvertFormatSpecifier(ref newFormat, percentIndex, argumentIndex);
 							argumentIndex++;
 						}
@@ -1379,13 +1391,13 @@ internal static class StandardLibraryConversion
 						// For sprintf, every argument from index 2 on is a value. For the sized
 						// variants, index 2 is the format itself and is skipped, because
 						// newArguments already starts with it.
-						if (!(functionName != "sprintf") || index != 2)
+						if (unsized || index != 2)
 						{
 							string argument = arguments[index].Trim();
-							// Integer literals passed as values are wrapped in Convert.ToChar.
-							// This treats them as character codes, as in sprintf(buf, "%c", 65),
-							// and it sets the caller's converted flag.
-							if (Literals.IsNumericLiteral(argument) && argument.IndexOf('.') == -1)
+							// Integer literals passed as values of %c items are wrapped in
+							// Convert.ToChar. This treats them as character codes, as in
+							// sprintf(buf, "%c", 65), and it sets the caller's converted flag.
+							if (Literals.IsNumericLiteral(argument) && argument.IndexOf('.') == -1 && charArguments.Contains(index - (unsized ? 2 : 3)))
 							{
 								argument = "System.Convert.ToChar(" + argument + ")";
 								converted = true;
@@ -1399,7 +1411,7 @@ internal static class StandardLibraryConversion
 					newArguments = "";
 					for (int index = 1; index < arguments.Count; index++)
 					{
-						if (!(functionName != "sprintf") || index != 1)
+						if (unsized || index != 1)
 						{
 							string argument = arguments[index].Trim();
 							if (Literals.IsNumericLiteral(argument) && argument.IndexOf('.') == -1)
@@ -3203,6 +3215,7 @@ internal static class StandardLibraryConversion
 			line = TextEdit.ReplaceRange(line, start, 1 + closeParen - start, replacement);
 			start = LineText.IndexOfWord(line, variableName, start, true);
 			end = start + variableName.Length;
+			Negation.AdjustEmptyCheck(ref line, ref start, ref end);
 		}
 	}
 	/// <summary>
@@ -3673,6 +3686,7 @@ internal static class StandardLibraryConversion
 		if (end < line.Length && LineText.MatchesAt(line, end, ".empty()", false, true))
 		{
 			line = TextEdit.ReplaceRange(line, end, ".empty()".Length, ".Length == 0");
+			Negation.AdjustEmptyCheck(ref line, ref start, ref end);
 			return true;
 		}
 		if (end < line.Length && LineText.MatchesAt(line, end, ".front()", false, true))
@@ -3749,7 +3763,7 @@ internal static class StandardLibraryConversion
 									{
 										ConversionNotes.Add(ConversionNote.NoEquivalentToCompareParameterOfStandardSort);
 										string comparer = restArguments[1].Trim();
-										line = LineText.Indentation(line) + variableName + ".Sort(" + comparer + ");";
+										line = LineText.Indentation(line) + "System.Array.Sort(" + variableName + ", " + comparer + ");";
 										start = LineText.IndexOfWord(line, variableName, 0, true);
 										end = start + variableName.Length;
 										return true;
@@ -3909,9 +3923,13 @@ internal static class StandardLibraryConversion
 							item = "{" + innerItems + "}";
 						}
 					}
-					// Only items that begin with '{' are added to the output. Other items leave
-					// only the separator.
+					// An item that begins with '{' becomes a new element list; any other item, such
+					// as a named list, is kept as it is.
 					converted = converted + Keywords.New + " " + elementType + " " + item;
+				}
+				else
+				{
+					converted += item;
 				}
 			}
 			initializer = converted;

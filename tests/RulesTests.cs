@@ -382,6 +382,18 @@ public sealed class RulesTests : IDisposable
 	}
 
 	[Fact]
+	public void FormatPlaceholdersMovedDefinesAndVerbatimLiterals()
+	{
+		// A zero flag with a width and no alignment pads with zeros, as std::format does.
+		string output = ConvertText("#include <format>\n#include <string>\nstd::string F(int n)\n{\n\treturn std::format(\"{:05d}\", n);\n}\n");
+		Assert.Contains("return string.Format(\"{0,5:d5}\", n);", output);
+
+		// A first placeholder with an index and no colon formats the argument it names.
+		output = ConvertText("#include <format>\n#include <string>\nstd::string F(int a, int b)\n{\n\treturn std::format(\"{1} {0}\", a, b);\n}\n");
+		Assert.Contains("return string.Format(\"{1} {0}\", a, b);", output);
+	}
+
+	[Fact]
 	public void VectorConstructionsInitializersAndExceptions()
 	{
 		// Sized, filled, copied and temporary vectors become slices, helper calls or new lists.

@@ -1974,7 +1974,7 @@ public static class Copyright_LorriVik_g601
             // placeholders are numbered automatically from 0.
             if (isFirstPlaceholder)
             {
-                if (colonPos == -1 || string.IsNullOrWhiteSpace(argInner.Substring(0, colonPos)))
+                if (string.IsNullOrWhiteSpace(colonPos == -1 ? argInner : argInner.Substring(0, colonPos)))
                 {
                     wantAutomaticPositions = true;
                 }
@@ -2011,8 +2011,9 @@ public static class Copyright_LorriVik_g601
             }
             else
             {
-                // In explicit mode a placeholder without ':' is not handled, even "{1}".
-                return "";
+                // In explicit mode a placeholder without ':' holds only its index, as "{1}".
+                placeholderIndex = _g1333._g1360(argInner.Trim());
+                argInner = "";
             }
 
             // Parse [[fill_character][align_option]
@@ -2066,11 +2067,11 @@ public static class Copyright_LorriVik_g601
                 return "";
             }
 
-            // The '0' flag only sets the fill character when an alignment was given. Without one,
-            // the '0' is removed and no zero padding is produced.
+            // The '0' flag sets the fill character only when no alignment was given; with one,
+            // std::format ignores it and the '0' is just removed.
             if (argInner.StartsWith('0')) // Zero-filling option.
             {
-                if (alignment != Alignment.DefaultAligned)
+                if (alignment == Alignment.DefaultAligned)
                 {
                     fillChar = '0';
                 }

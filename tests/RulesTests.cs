@@ -391,6 +391,10 @@ public sealed class RulesTests : IDisposable
 		// A first placeholder with an index and no colon formats the argument it names.
 		output = ConvertText("#include <format>\n#include <string>\nstd::string F(int a, int b)\n{\n\treturn std::format(\"{1} {0}\", a, b);\n}\n");
 		Assert.Contains("return string.Format(\"{1} {0}\", a, b);", output);
+
+		// Every held-back define that one #if tests is written at the top, not just the first.
+		output = ConvertText("#define ALPHA\n#define BETA\n#if defined(ALPHA) && defined(BETA)\nint F() { return 1; }\n#endif\n");
+		Assert.Contains("#define ALPHA\r\n#define BETA\r\n", output);
 	}
 
 	[Fact]

@@ -160,14 +160,12 @@ public static class FinalPass
 												openIfCount++;
 											foreach (string define in movedDefines)
 											{
-												// Stops at the first moved define whose symbol the
-												// test uses and is not yet recorded, so each
-												// #if/#elif marks at most one.
+												// Every moved define whose symbol the test uses is
+												// recorded, so a test of several symbols gets them all.
 												string symbol = IdentifierParser.ReadIdentifier(define.Substring(StringHelper.StartsWith(define, 0, "#define ", ignoreCase: true) ? "#define ".Length : "#undef ".Length), 0);
 												if (StringHelper.IndexOfWord(test, symbol, 0, ignoreCase: true) > -1 && !testedDefines.Contains(define))
 												{
 													testedDefines.Add(define);
-													break;
 												}
 											}
 										}

@@ -395,6 +395,12 @@ public sealed class RulesTests : IDisposable
 		// Every held-back define that one #if tests is written at the top, not just the first.
 		output = ConvertText("#define ALPHA\n#define BETA\n#if defined(ALPHA) && defined(BETA)\nint F() { return 1; }\n#endif\n");
 		Assert.Contains("#define ALPHA\r\n#define BETA\r\n", output);
+
+		// With verbatim strings on, a literal holding a newline escape besides an escaped
+		// backslash stays an ordinary string.
+		Options.Literals.UseVerbatimStrings = true;
+		output = ConvertText("const char* F()\n{\n\treturn \"a\\\\b\\n\";\n}\n");
+		Assert.Contains("return \"a\\\\b\\n\";", output);
 	}
 
 	[Fact]

@@ -241,6 +241,10 @@ public static class FinalPass
 										// Example: "a\\\\b\\\"c" becomes @"a\b""c" when both
 										// escapes are present.
 										string literal = line.Substring(quoteIndex + 1, closingQuoteIndex - quoteIndex - 1);
+										// A literal with any other escape, such as \n, stays an
+										// ordinary string: a verbatim one would keep it as text.
+										if (literal.Replace("\\\\", "").Replace("\\\"", "").IndexOf('\\') > -1)
+											continue;
 										if (TextSearch.IndexOfOrdinal(literal, "\\\\") > -1)
 										{
 											changed = true;

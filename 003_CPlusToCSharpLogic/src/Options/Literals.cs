@@ -6,7 +6,8 @@ namespace Options;
 public static class Literals
 {
 	/// <summary>
-	/// Write a string literal holding escaped backslashes or quotes as a verbatim string (@"...").
+	/// Write a string literal holding escaped backslashes or quotes, and no other escape, as a
+	/// verbatim string (@"...").
 	/// </summary>
 	public static bool UseVerbatimStrings { get; set; } = false;
 }

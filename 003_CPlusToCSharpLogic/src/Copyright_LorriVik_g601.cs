@@ -1685,7 +1685,7 @@ public static class Copyright_LorriVik_g601
                         {
                             if (_g78._g85)
                             {
-                                line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = " + second + ".substring(" + offset + ", " + originalParams[2].Trim() + ")");
+                                line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = " + second + ".substring(" + offset + ", " + offset + " + " + originalParams[2].Trim() + ")");
                             }
                             else if (_g78._g84)
                             {

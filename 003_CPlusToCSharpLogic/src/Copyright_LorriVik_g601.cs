@@ -1903,7 +1903,7 @@ public static class Copyright_LorriVik_g601
                         // afterwards at "from". That order works because the literal comes after
                         // the name.
                         line = _g1668.Copyright_LorriVik_g1701(line, fmt, converted, false, true);
-                        line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, from, "std::format".Length, _g2090._g2157(_g184.String) + ".Format");
+                        line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, from, "std::format".Length, _g2090._g2157(_g184.String) + (_g78._g85 ? ".format" : ".Format"));
                     }
                 }
             }
@@ -1926,6 +1926,12 @@ public static class Copyright_LorriVik_g601
         else
         {
             return "";
+        }
+        // A literal '%' is doubled for Java's formatter before any placeholder becomes a '%'
+        // specifier.
+        if (_g78._g85)
+        {
+            fmt = fmt.Replace("%", "%%");
         }
 
         bool wantAutomaticPositions;
@@ -2287,6 +2293,11 @@ public static class Copyright_LorriVik_g601
                 formatString += formatType;
                 fmt = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(fmt, curlyBracePos, argInnerNested.Length, formatString);
             }
+        }
+        // Java specifiers hold no braces, so what is left of "{{" and "}}" is a literal brace.
+        if (_g78._g85)
+        {
+            fmt = fmt.Replace("{{", "{").Replace("}}", "}");
         }
 
         return '"' + fmt + '"';

@@ -2205,9 +2205,17 @@ public static class Copyright_LorriVik_g601
                 {
                     if (fillChar == '0')
                     {
-                        // Zero-filling an integer is done through precision, which pads with
-                        // leading zeros. Width 5 gives "d5" in C# and ".5d" in Java.
-                        if (precisionWidth.Length == 0)
+                        // Zero-filling an integer is done through precision in C#, which pads
+                        // with leading zeros, and through the '0' flag in Java, which rejects a
+                        // precision on integers. Width 5 gives "d5" in C# and "05d" in Java.
+                        if (_g78._g85)
+                        {
+                            if (fieldWidth.Length > 0 && alignment != Alignment.LeftAligned)
+                            {
+                                fieldWidth = "0" + fieldWidth;
+                            }
+                        }
+                        else if (precisionWidth.Length == 0)
                         {
                             precisionWidth = fieldWidth;
                         }

@@ -242,6 +242,7 @@ public static class Copyright_LorriVik_g601
         // Counts the target arguments consumed. It starts at 0 because args[0] is the format
         // string and it is incremented before each use.
         int argument = 0;
+        int firstLineIndex = lineIndex;
         string indent = _g1668._g1679(line);
         // A format without any '%' reads nothing, so the call is left as is.
         if (args0Inner.IndexOf('%') == -1)
@@ -258,12 +259,14 @@ public static class Copyright_LorriVik_g601
                 return false;
             }
             // A "%%" literal is not a conversion, so the scan jumps to the next '%'. If there is
-            // none, the call is rejected.
+            // none, the call is rejected and the lines inserted for earlier specifiers go again.
             if (args0Inner[percentStart + 1] == '%')
             {
                 percentStart = args0Inner.IndexOf('%', percentStart + 2);
                 if (percentStart == -1)
                 {
+                    lines.RemoveRange(firstLineIndex + 1, lineIndex - firstLineIndex);
+                    lineIndex = firstLineIndex;
                     return false;
                 }
             }
@@ -496,7 +499,9 @@ public static class Copyright_LorriVik_g601
 
             default:
                 // Any other conversion letter rejects the call. Lines already inserted for earlier
-                // specifiers stay in the list.
+                // specifiers are taken out of the list again.
+                lines.RemoveRange(firstLineIndex + 1, lineIndex - firstLineIndex);
+                lineIndex = firstLineIndex;
                 return false;
             }
         }

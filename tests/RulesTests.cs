@@ -387,6 +387,10 @@ public sealed class RulesTests : IDisposable
 		// A zero flag with a width and no alignment pads with zeros, as std::format does.
 		string output = ConvertText("#include <format>\n#include <string>\nstd::string F(int n)\n{\n\treturn std::format(\"{:05d}\", n);\n}\n");
 		Assert.Contains("return string.Format(\"{0,5:d5}\", n);", output);
+		// A zero-filled fixed-point value, which composite format cannot pad with zeros, is not
+		// converted to space padding.
+		output = ConvertText("#include <format>\n#include <string>\nstd::string F(double x)\n{\n\treturn std::format(\"{:08.3f}\", x);\n}\n");
+		Assert.DoesNotContain("{0,8:f3}", output);
 
 		// A first placeholder with an index and no colon formats the argument it names.
 		output = ConvertText("#include <format>\n#include <string>\nstd::string F(int a, int b)\n{\n\treturn std::format(\"{1} {0}\", a, b);\n}\n");

@@ -2246,12 +2246,11 @@ public static class Copyright_LorriVik_g601
                     }
                     if (_g78._g84)
                     {
-                        if (formatType.Length == 0)
+                        // Composite format zero-fills only integers, so a zero-filled value of
+                        // any other type, with or without a type letter, is left unconverted.
+                        if (fillChar == '0')
                         {
-                            if (fillChar == '0')
-                            {
-                                return "";
-                            }
+                            return "";
                         }
                     }
                 }

@@ -479,6 +479,32 @@ public sealed class RulesTests : IDisposable
 	}
 
 	[Fact]
+	public void FormatPlaceholdersMovedDefinesAndVerbatimLiterals()
+	{
+		// A zero flag with a width and no alignment pads with zeros, as std::format does.
+		string output = ConvertText("#include <format>\n#include <string>\nstd::string F(int n)\n{\n\treturn std::format(\"{:05d}\", n);\n}\n");
+		Assert.Contains("return string.Format(\"{0,5:d5}\", n);", output);
+		// A zero-filled fixed-point value, which composite format cannot pad with zeros, is not
+		// converted to space padding.
+		output = ConvertText("#include <format>\n#include <string>\nstd::string F(double x)\n{\n\treturn std::format(\"{:08.3f}\", x);\n}\n");
+		Assert.DoesNotContain("{0,8:f3}", output);
+
+		// A first placeholder with an index and no colon formats the argument it names.
+		output = ConvertText("#include <format>\n#include <string>\nstd::string F(int a, int b)\n{\n\treturn std::format(\"{1} {0}\", a, b);\n}\n");
+		Assert.Contains("return string.Format(\"{1} {0}\", a, b);", output);
+
+		// Every held-back define that one #if tests is written at the top, not just the first.
+		output = ConvertText("#define ALPHA\n#define BETA\n#if defined(ALPHA) && defined(BETA)\nint F() { return 1; }\n#endif\n");
+		Assert.Contains("#define ALPHA\r\n#define BETA\r\n", output);
+
+		// With verbatim strings on, a literal holding a newline escape besides an escaped
+		// backslash stays an ordinary string.
+		Options.Literals.UseVerbatimStrings = true;
+		output = ConvertText("const char* F()\n{\n\treturn \"a\\\\b\\n\";\n}\n");
+		Assert.Contains("return \"a\\\\b\\n\";", output);
+	}
+
+	[Fact]
 	public void VectorConstructionsInitializersAndExceptions()
 	{
 		// Sized, filled, copied and temporary vectors become slices, helper calls or new lists.

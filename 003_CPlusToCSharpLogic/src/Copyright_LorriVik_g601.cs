@@ -242,6 +242,7 @@ public static class Copyright_LorriVik_g601
         // Counts the target arguments consumed. It starts at 0 because args[0] is the format
         // string and it is incremented before each use.
         int argument = 0;
+        int firstLineIndex = lineIndex;
         string indent = _g1668._g1679(line);
         // A format without any '%' reads nothing, so the call is left as is.
         if (args0Inner.IndexOf('%') == -1)
@@ -258,12 +259,14 @@ public static class Copyright_LorriVik_g601
                 return false;
             }
             // A "%%" literal is not a conversion, so the scan jumps to the next '%'. If there is
-            // none, the call is rejected.
+            // none, the call is rejected and the lines inserted for earlier specifiers go again.
             if (args0Inner[percentStart + 1] == '%')
             {
                 percentStart = args0Inner.IndexOf('%', percentStart + 2);
                 if (percentStart == -1)
                 {
+                    lines.RemoveRange(firstLineIndex + 1, lineIndex - firstLineIndex);
+                    lineIndex = firstLineIndex;
                     return false;
                 }
             }
@@ -496,7 +499,9 @@ public static class Copyright_LorriVik_g601
 
             default:
                 // Any other conversion letter rejects the call. Lines already inserted for earlier
-                // specifiers stay in the list.
+                // specifiers are taken out of the list again.
+                lines.RemoveRange(firstLineIndex + 1, lineIndex - firstLineIndex);
+                lineIndex = firstLineIndex;
                 return false;
             }
         }
@@ -1685,7 +1690,7 @@ public static class Copyright_LorriVik_g601
                         {
                             if (_g78._g85)
                             {
-                                line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = " + second + ".substring(" + offset + ", " + originalParams[2].Trim() + ")");
+                                line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = " + second + ".substring(" + offset + ", " + offset + " + " + originalParams[2].Trim() + ")");
                             }
                             else if (_g78._g84)
                             {
@@ -1903,7 +1908,7 @@ public static class Copyright_LorriVik_g601
                         // afterwards at "from". That order works because the literal comes after
                         // the name.
                         line = _g1668.Copyright_LorriVik_g1701(line, fmt, converted, false, true);
-                        line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, from, "std::format".Length, _g2090._g2157(_g184.String) + ".Format");
+                        line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, from, "std::format".Length, _g2090._g2157(_g184.String) + (_g78._g85 ? ".format" : ".Format"));
                     }
                 }
             }
@@ -1926,6 +1931,12 @@ public static class Copyright_LorriVik_g601
         else
         {
             return "";
+        }
+        // A literal '%' is doubled for Java's formatter before any placeholder becomes a '%'
+        // specifier.
+        if (_g78._g85)
+        {
+            fmt = fmt.Replace("%", "%%");
         }
 
         bool wantAutomaticPositions;
@@ -1974,7 +1985,7 @@ public static class Copyright_LorriVik_g601
             // placeholders are numbered automatically from 0.
             if (isFirstPlaceholder)
             {
-                if (colonPos == -1 || string.IsNullOrWhiteSpace(argInner.Substring(0, colonPos)))
+                if (string.IsNullOrWhiteSpace(colonPos == -1 ? argInner : argInner.Substring(0, colonPos)))
                 {
                     wantAutomaticPositions = true;
                 }
@@ -2011,8 +2022,9 @@ public static class Copyright_LorriVik_g601
             }
             else
             {
-                // In explicit mode a placeholder without ':' is not handled, even "{1}".
-                return "";
+                // In explicit mode a placeholder without ':' holds only its index, as "{1}".
+                placeholderIndex = _g1333._g1360(argInner.Trim());
+                argInner = "";
             }
 
             // Parse [[fill_character][align_option]
@@ -2066,11 +2078,11 @@ public static class Copyright_LorriVik_g601
                 return "";
             }
 
-            // The '0' flag only sets the fill character when an alignment was given. Without one,
-            // the '0' is removed and no zero padding is produced.
+            // The '0' flag sets the fill character only when no alignment was given; with one,
+            // std::format ignores it and the '0' is just removed.
             if (argInner.StartsWith('0')) // Zero-filling option.
             {
-                if (alignment != Alignment.DefaultAligned)
+                if (alignment == Alignment.DefaultAligned)
                 {
                     fillChar = '0';
                 }
@@ -2198,9 +2210,17 @@ public static class Copyright_LorriVik_g601
                 {
                     if (fillChar == '0')
                     {
-                        // Zero-filling an integer is done through precision, which pads with
-                        // leading zeros. Width 5 gives "d5" in C# and ".5d" in Java.
-                        if (precisionWidth.Length == 0)
+                        // Zero-filling an integer is done through precision in C#, which pads
+                        // with leading zeros, and through the '0' flag in Java, which rejects a
+                        // precision on integers. Width 5 gives "d5" in C# and "05d" in Java.
+                        if (_g78._g85)
+                        {
+                            if (fieldWidth.Length > 0 && alignment != Alignment.LeftAligned)
+                            {
+                                fieldWidth = "0" + fieldWidth;
+                            }
+                        }
+                        else if (precisionWidth.Length == 0)
                         {
                             precisionWidth = fieldWidth;
                         }
@@ -2226,12 +2246,11 @@ public static class Copyright_LorriVik_g601
                     }
                     if (_g78._g84)
                     {
-                        if (formatType.Length == 0)
+                        // Composite format zero-fills only integers, so a zero-filled value of
+                        // any other type, with or without a type letter, is left unconverted.
+                        if (fillChar == '0')
                         {
-                            if (fillChar == '0')
-                            {
-                                return "";
-                            }
+                            return "";
                         }
                     }
                 }
@@ -2286,6 +2305,11 @@ public static class Copyright_LorriVik_g601
                 formatString += formatType;
                 fmt = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(fmt, curlyBracePos, argInnerNested.Length, formatString);
             }
+        }
+        // Java specifiers hold no braces, so what is left of "{{" and "}}" is a literal brace.
+        if (_g78._g85)
+        {
+            fmt = fmt.Replace("{{", "{").Replace("}}", "}");
         }
 
         return '"' + fmt + '"';

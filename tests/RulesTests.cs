@@ -425,6 +425,20 @@ public sealed class RulesTests : IDisposable
 	}
 
 	[Fact]
+	public void BraceInitializerRulesForArrayMembersAndMemberOrder()
+	{
+		const string source = "struct Item\n{\n\tint id;\n\tint values[3];\n};\nstruct Pair\n{\n\tint xs[2];\n\tint tag;\n};\n" +
+			"void Use()\n{\n\tItem a = {1, 2};\n\tPair c = {5, 6, 7};\n}\n";
+		static string[] Lines(string output) => output.Split("\r\n").Select(line => line.Trim()).ToArray();
+
+		string[] lines = Lines(ConvertText(source));
+		// An array member takes as many values as its size; the slots left keep their default.
+		Assert.Contains("Item a = new Item() { id = 1, values = new[] { 2, default, default } };", lines);
+		// The values fill the members in their declared order, an array member before a later one.
+		Assert.Contains("Pair c = new Pair() { xs = new[] { 5, 6 }, tag = 7 };", lines);
+	}
+
+	[Fact]
 	public void NegatedTestsRoundingNestedListsAndSprintfFormats()
 	{
 		// A negated char is compared equal to NUL; a negated isfinite call negates both of its

@@ -1126,16 +1126,13 @@ internal abstract class AppNamespaceScopeImport
 			return null;
 		List<EnumVariable> variables = new List<EnumVariable>();
 		// The "this" and "base" entries the source-info pass registers for every type hold no value.
-		foreach (VariableConversion member in members.Where(member => !member.IsClassMember && !member.IsSpecial && member.OriginalName != CSharpKeywords.This && member.OriginalName != CSharpKeywords.Base).OrderBy(member => member.DeclarationOrder))
+		// The list holds the members as they were declared. A member's array size is registered in
+		// the DeclarationOrder slot (0 when it is no array of one fixed size); its ArrayDimensions
+		// hold only the C# rank ("[]").
+		foreach (VariableConversion member in members.Where(member => !member.IsClassMember && !member.IsSpecial && member.OriginalName != CSharpKeywords.This && member.OriginalName != CSharpKeywords.Base))
 		{
-			string dimensions = member.Replacement.ArrayDimensions;
-			string size = "";
-			if (dimensions.StartsWith('['))
-			{
-				int close = dimensions.IndexOf(']');
-				size = close > 0 ? dimensions.Substring(1, close - 1).Trim() : "";
-			}
-			int.TryParse(size, out int sizeValue);
+			int sizeValue = member.DeclarationOrder;
+			string size = sizeValue > 0 ? sizeValue.ToString() : "";
 			variables.Add(new EnumVariable(member.OriginalName, sizeValue, size));
 		}
 		return variables;

@@ -221,6 +221,18 @@ public sealed class RulesTests : IDisposable
 	}
 
 	[Fact]
+	public void OverrideRulesForParameterCounts()
+	{
+		const string source = "class B\n{\npublic:\n\tvirtual void F() {}\n\tvirtual void G(int a, int b = 2) {}\n};\n" +
+			"class D : public B\n{\npublic:\n\tvoid F(int a, int b) {}\n\tvoid G(int a, int b) {}\n};\n";
+		string[] lines = ConvertText(source).Split("\r\n").Select(line => line.Trim()).ToArray();
+		// A method that only shares its name with a base virtual method, not its parameter count, overrides nothing.
+		Assert.Contains("public void F(int a, int b)", lines);
+		// A method with the base method's parameter count overrides it, also where the base gives a default.
+		Assert.Contains("public override void G(int a, int b)", lines);
+	}
+
+	[Fact]
 	public void FirstPassConvertsConditionsAndMacros()
 	{
 		const string source = "#if 0\n#elif 1\n#endif\n#if defined(A) && !defined B // both\n#endif\n" +

@@ -212,7 +212,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 					if (caseOfClassClassicReferencesEnum != null)
 					{
 						bool baseOfBaseClassHasIncompleteDetection;
-						if (caseOfClassClassicReferencesEnum._g1599(cvClassReferenceFullName, "", out cvBaseClassHasIncompleteDetection, out baseOfBaseClassHasIncompleteDetection))
+						if (caseOfClassClassicReferencesEnum._g1599(cvClassReferenceFullName, "", out cvBaseClassHasIncompleteDetection, out baseOfBaseClassHasIncompleteDetection) && caseOfClassClassicReferencesEnum._g1599(cvClassReferenceFullName, Copyright_LorriVik_g31._g33, out _, out _))
 						{
 							// A match that reports incomplete detection further up is rejected
 							// rather than accepted.

@@ -247,9 +247,9 @@ internal abstract class UserTypeInfo
     /// of the name is private, so derived types neither override nor hide it.
     /// Without a header line (sourceLine "") the first out value tells whether a declaration is
     /// virtual, so a derived method of that name overrides it. With the header line of a derived
-    /// method that carries "override", the declarations that accept its argument count are
-    /// checked and the first out value tells whether none of them is virtual, so the override
-    /// modifier must go.
+    /// method, only the declarations with as many parameters count, as only those can be
+    /// overridden: false when there is none, else the first out value tells whether none of them
+    /// is virtual, so an "override" the line carries must go.
     /// </summary>
     public bool HasMethod(string methodName, string sourceLine, out bool flag, out bool isHidden)
     {
@@ -265,10 +265,10 @@ internal abstract class UserTypeInfo
             return true;
         }
 
-        CountArguments(sourceLine, out int minArgs, out int maxArgs);
-        List<MethodInfo> matching = methods.Where(method => method.MinArgs <= maxArgs && minArgs <= method.MaxArgs).ToList();
+        CountArguments(sourceLine, out _, out int maxArgs);
+        List<MethodInfo> matching = methods.Where(method => method.MaxArgs == maxArgs).ToList();
         if (matching.Count == 0)
-            matching = methods;
+            return false;
         flag = !matching.Any(method => method.IsVirtual);
         return true;
     }

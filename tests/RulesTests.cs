@@ -251,6 +251,27 @@ public sealed class RulesTests : IDisposable
 	}
 
 	[Fact]
+	public void OrphanedMethodRulesForClassesNotInTheFile()
+	{
+		// As the console's single-file conversion runs, orphaned methods are appended to the file.
+		ConversionState._g40 = true;
+		try
+		{
+			// A definition whose class the file does not declare goes into a generated class of that name.
+			string output = ConvertText("void Widget::Run()\n{\n\tint x = 1;\n}\n");
+			Assert.Contains("public partial class Widget\r\n{\r\n\tpublic void Run()\r\n\t{\r\n\t\tint x = 1;\r\n\t}\r\n}", output);
+			Assert.DoesNotContain("Widget.Run", output);
+			// A namespace qualifier before the class name gives the generated class's namespace.
+			output = ConvertText("void N::Widget::Run()\n{\n}\n");
+			Assert.Contains("namespace N\r\n{\r\n\tpublic partial class Widget\r\n\t{\r\n\t\tpublic void Run()\r\n", output);
+		}
+		finally
+		{
+			ConversionState._g40 = false;
+		}
+	}
+
+	[Fact]
 	public void GlobalQualificationRulesForNamespaceMembers()
 	{
 		string output = ConvertText("namespace A { namespace B {\nint n = 0;\nclass C\n{\npublic:\n\tint m() { return A::B::n+n; }\n};\n} }\n");

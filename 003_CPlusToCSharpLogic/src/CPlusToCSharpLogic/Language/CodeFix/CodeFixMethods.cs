@@ -189,6 +189,13 @@ public static class CodeFixMethods
         else
             line = line[..markerIndex];
 
+        // The first pass leaves the C++ scope operator in the header ("N::Widget::Run"), so the
+        // qualifier before the name is written with '.' here, as the search below reads it.
+        var scopeIndex = Token.IndexOf(content, "::" + methodName);
+        var qualifier = scopeIndex > 0 ? Identifiers.GetBackwardString(content, scopeIndex - 1) : "";
+        if (qualifier.Length > 0)
+            content = content[..(scopeIndex - qualifier.Length)] + qualifier.Replace("::", ".") + "." + content[(scopeIndex + 2)..];
+
         var dotIndex = Token.IndexOf(content, "." + methodName);
         if (dotIndex > -1)
         {

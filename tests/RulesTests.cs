@@ -461,7 +461,7 @@ public sealed class RulesTests : IDisposable
 	public void BraceInitializerRulesForArrayMembersAndMemberOrder()
 	{
 		const string source = "struct Item\n{\n\tint id;\n\tint values[3];\n};\nstruct Pair\n{\n\tint xs[2];\n\tint tag;\n};\n" +
-			"void Use()\n{\n\tItem a = {1, 2};\n\tPair c = {5, 6, 7};\n}\n";
+			"void Use()\n{\n\tItem a = {1, 2};\n\tPair c = {5, 6, 7};\n\tPair d = {5};\n}\n";
 		static string[] Lines(string output) => output.Split("\r\n").Select(line => line.Trim()).ToArray();
 
 		string[] lines = Lines(ConvertText(source));
@@ -469,6 +469,8 @@ public sealed class RulesTests : IDisposable
 		Assert.Contains("Item a = new Item() { id = 1, values = new[] { 2, default, default } };", lines);
 		// The values fill the members in their declared order, an array member before a later one.
 		Assert.Contains("Pair c = new Pair() { xs = new[] { 5, 6 }, tag = 7 };", lines);
+		// Values that run out inside an array leave the members after it at their defaults.
+		Assert.Contains("Pair d = new Pair() { xs = new[] { 5, default } };", lines);
 	}
 
 	[Fact]

@@ -572,8 +572,7 @@ internal static class ExpressionLogic
                             {
                                 convertedList += ", ";
                             }
-                            index++;
-                            convertedList += index < cpp.Count ? cpp[index].Trim() : "default";
+                            convertedList += index + 1 < cpp.Count ? cpp[++index].Trim() : "default";
                         }
                         convertedList += " }";
                     }

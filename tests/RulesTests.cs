@@ -374,8 +374,9 @@ public sealed class RulesTests : IDisposable
 	{
 		string output = ConvertText("#include <iostream>\n#include <iomanip>\n#include <string>\nusing namespace std;\nint main()\n{\n\tint n;\n\tchar c;\n\tstring w;\n" +
 			"\tcin >> setbase(16) >> n;\n\tc = std::cin.get();\n\tdo\n\t{\n\t\tn++;\n\t} while (cin >> w);\n\treturn 0;\n}\n");
-		// A setbase manipulator sets the base; it is not a read target.
+		// A setbase manipulator sets the base, noted as the hex flag is; it is not a read target.
 		Assert.DoesNotContain("setbase(16) = ", output);
+		Assert.Contains("The cin 'hex' flag", output);
 		Assert.Contains("n = int.Parse(ConsoleInput.ReadToWhiteSpace(true));", output);
 		// A qualified std::cin.get becomes Console.Read without a stray namespace.
 		Assert.Contains("c = Console.Read();", output);

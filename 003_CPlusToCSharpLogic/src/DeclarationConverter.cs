@@ -547,7 +547,7 @@ internal static class DeclarationConverter
 								}
 
 								// The line keeps its indentation and its trailing comment.
-								lines[lineIndex] = lines[lineIndex][..(lines[lineIndex].Length - lines[lineIndex].TrimStart().Length)] + candidate + (comment.Length > 0 ? " " + Comments.LineCommentStart + comment : "");
+								lines[lineIndex] = CodeText.GetIndentation(lines[lineIndex]) + candidate + (comment.Length > 0 ? " " + Comments.LineCommentStart + comment : "");
 								return;
 							}
 						}

@@ -1372,16 +1372,10 @@ internal static class StandardLibraryConversion
 						}
 						else
 						{
-							int typeIndex = percentIndex + 1;
-							while (typeIndex < newFormat.Length && "-0123456789.lhL".IndexOf(newFormat[typeIndex]) > -1)
-							{
-								typeIndex++;
-							}
-							if (typeIndex < newFormat.Length && newFormat[typeIndex] == 'c')
+							if (ConvertFormatSpecifier(ref newFormat, percentIndex, argumentIndex) == 'c')
 							{
 								charArguments.Add(argumentIndex);
 							}
-							ConvertFormatSpecifier(ref newFormat, percentIndex, argumentIndex);
 							argumentIndex++;
 						}
 					}
@@ -1840,8 +1834,9 @@ internal static class StandardLibraryConversion
 	/// <summary>
 	/// Rewrites the single printf specifier starting at percentIndex into a "{n...}" item in place.
 	/// The caller keeps scanning from percentIndex, so the replaced text must not begin with '%'.
+	/// Returns the printf type letter read, such as 'c'.
 	/// </summary>
-	private static void ConvertFormatSpecifier(ref string format, int percentIndex, int argumentIndex)
+	private static char ConvertFormatSpecifier(ref string format, int percentIndex, int argumentIndex)
 	{
 		bool readingWidth = true;
 		bool readingPrecision = false;
@@ -1950,15 +1945,17 @@ internal static class StandardLibraryConversion
 					// printf positions.
 					default:
 						ConversionNotes.Add(ConversionNote.FormatSpecifierCannotBeTranslated);
-						return;
+						return format[index];
 				}
 				break;
 			}
 		}
 		item = BuildFormatItem(argumentIndex, width, formatType, precision, isStringOrChar, leftAlign, zeroPad);
+		char typeLetter = format[typeIndex];
 		// Replaces from the '%' through the type character inclusive. For example, "%-6.2f" at
 		// position 4 with argument 1 becomes "{1,-6:f2}".
 		format = TextEdit.ReplaceRange(format, percentIndex, 1 + typeIndex - percentIndex, item);
+		return typeLetter;
 	}
 	public static bool ConvertGetline(ref string line)
 	{

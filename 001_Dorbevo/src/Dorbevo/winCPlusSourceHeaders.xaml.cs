@@ -54,8 +54,7 @@ namespace Dorbevo {
 			folders.Sort();
 			foreach (string f in folders) {
 				// convert each string back into a list box item
-				ListBoxItem x = new ListBoxItem() { Content = f };
-				lsbFolders.Items.Add(x);
+				lsbFolders.Items.Add(new ListBoxItem() { Content = f });
 			}
 		}
 

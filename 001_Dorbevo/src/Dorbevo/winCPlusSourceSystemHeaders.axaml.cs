@@ -34,29 +34,26 @@ namespace Dorbevo
             _viewModel = new DefaultSystemHeadersViewModel();
             grdDefaultHeaders.DataContext = _viewModel;
 
-            List<string> _systemHeadersList = SystemHeaderSettings.AdditionalSystemHeaders.ToList();
-
             // Populate additional list
-            PopulateAdditionalHeadersFromList(_systemHeadersList);
+            PopulateAdditionalHeadersFromList(SystemHeaderSettings.AdditionalSystemHeaders.ToList());
 
             // Disable the delete button - only enable it when an item is selected
             cmdDelete.IsEnabled = false;
         }
 
-        private void PopulateAdditionalHeadersFromList(List<string> _p0)
+        private void PopulateAdditionalHeadersFromList(List<string> headers)
         {
             lsbAdditionalHeaders.Items.Clear();
             // Sort works in place, so the caller's list is reordered as well. The box shows it in
             // ordinal-culture order as List.Sort compares strings.
-            _p0.Sort();
-            foreach (string _item in _p0)
+            headers.Sort();
+            foreach (string _item in headers)
             {
-                var _li = new ListBoxItem { Content = _item };
-                lsbAdditionalHeaders.Items.Add(_li);
+                lsbAdditionalHeaders.Items.Add(new ListBoxItem { Content = _item });
             }
         }
 
-        private async void cmdAdd_Click(object? _p0, RoutedEventArgs e)
+        private async void cmdAdd_Click(object? sender, RoutedEventArgs e)
         {
             // Build the current item list.
             var _currentItems = new List<string>();
@@ -104,7 +101,7 @@ namespace Dorbevo
             }
         }
 
-        private void cmdDelete_Click(object? _p0, RoutedEventArgs e)
+        private void cmdDelete_Click(object? sender, RoutedEventArgs e)
         {
             // SelectedIndex is used only when exactly one item is selected, so it points at the
             // item being removed.
@@ -117,7 +114,7 @@ namespace Dorbevo
             }
         }
 
-        private void lsbAdditionalHeaders_SelectionChanged(object? _p0, SelectionChangedEventArgs e)
+        private void lsbAdditionalHeaders_SelectionChanged(object? sender, SelectionChangedEventArgs e)
         {
             cmdDelete.IsEnabled = lsbAdditionalHeaders.SelectedItems.Count == 1;
         }
@@ -126,7 +123,7 @@ namespace Dorbevo
         ///     1) Saves the default system headers that are not selected and
         ///     2) Saves the AdditionalHeaders list
         /// </summary>
-        public void cmdOK_Click(object? _p0, RoutedEventArgs e)
+        public void cmdOK_Click(object? sender, RoutedEventArgs e)
         {
             // Existing regular items
             List<string> systemHeaders = new List<string>();
@@ -160,7 +157,7 @@ namespace Dorbevo
             this.Close();
         }
 
-        public void cmdCancel_Click(object? _p0, RoutedEventArgs e)
+        public void cmdCancel_Click(object? sender, RoutedEventArgs e)
         {
             Close();
         }

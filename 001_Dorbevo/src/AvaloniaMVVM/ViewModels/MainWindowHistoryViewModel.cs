@@ -24,9 +24,8 @@ namespace AvaloniaMVVM.ViewModels
             {
                 // Each entry must have at least four elements; a shorter one throws
                 // IndexOutOfRangeException, and any element after the fourth is ignored.
-                HistoryItem newItem = new HistoryItem(historyEntry[0], historyEntry[1],
-                     historyEntry[2], historyEntry[3]);
-                _historyItemList.Add(newItem);
+                _historyItemList.Add(new HistoryItem(historyEntry[0], historyEntry[1],
+                     historyEntry[2], historyEntry[3]));
             }
         }
     }

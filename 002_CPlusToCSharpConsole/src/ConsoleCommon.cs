@@ -23,7 +23,7 @@ internal static class ConsoleCommon
 
     public static async Task<bool> InitializeConsoleApp(string[] args)
     {
-        _g1013._g1025("+ InitializeConsoleApp");
+        DiagnosticLog._g1025("+ InitializeConsoleApp");
 
         AppCore.Copyright_LorriVik_g51(_g42.ConsoleApp);
         await _g2269._g2285();
@@ -38,7 +38,7 @@ internal static class ConsoleCommon
             Console.WriteLine(_g1290.Copyright_LorriVik_g1291() + " (" + licenseExpirationDate + "). " + _g1290._g1303() + ".");
             return false;
         }
-        if (Copyright_LorriVik_g31.Copyright_LorriVik_g36)
+        if (ConversionState.Copyright_LorriVik_g36)
         {
             Console.WriteLine(_g1290._g1304());
             return false;
@@ -83,7 +83,7 @@ internal static class ConsoleCommon
             }
         }
 
-        _g1013._g1025("- InitializeConsoleApp");
+        DiagnosticLog._g1025("- InitializeConsoleApp");
 
         return true;
     }

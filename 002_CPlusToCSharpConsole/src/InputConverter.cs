@@ -23,7 +23,7 @@ internal sealed class InputConverter
     }
     public void Convert()
     {
-        Copyright_LorriVik_g31._g39 = true;
+        ConversionState._g39 = true;
 
         try
         {
@@ -31,43 +31,43 @@ internal sealed class InputConverter
             if (_input.Length > 0)
             {
                 bool concatenateStringsWithNoKnownType = _concatenateStringsWithNoKnownType;
-                _g1552 instancesWithPointerMembers = new _g1552();
-                _g1527 generatedForLoopIndexVariables = new _g1527();
+                MixedRealResults instancesWithPointerMembers = new MixedRealResults();
+                MixedRealContext generatedForLoopIndexVariables = new MixedRealContext();
 
-                string modifiedInput = _g367.Copyright_LorriVik_g411(_input, true, _isSnippet, _fileName, ref concatenateStringsWithNoKnownType, instancesWithPointerMembers, generatedForLoopIndexVariables);
+                string modifiedInput = MultiLineStatementLogic.Copyright_LorriVik_g411(_input, true, _isSnippet, _fileName, ref concatenateStringsWithNoKnownType, instancesWithPointerMembers, generatedForLoopIndexVariables);
                 if (AppCore._g68)
                 {
                     return;
                 }
-                modifiedInput = _g367._g413(modifiedInput, _fileName);
+                modifiedInput = MultiLineStatementLogic._g413(modifiedInput, _fileName);
                 if (AppCore._g68)
                 {
                     return;
                 }
                 // Worked out once and passed to every later pass, unlike the project conversion
                 // which always passes false.
-                bool hasMacroOrEnum = Copyright_LorriVik_g1._g9(modifiedInput);
-                Copyright_LorriVik_g1._g4(modifiedInput, _g0.OptimizeCode, hasMacroOrEnum, false, _fileName);
+                bool hasMacroOrEnum = AcquireSourceInfo._g9(modifiedInput);
+                AcquireSourceInfo._g4(modifiedInput, ConversionPass.OptimizeCode, hasMacroOrEnum, false, _fileName);
                 if (AppCore._g68)
                 {
                     return;
                 }
-                Copyright_LorriVik_g1._g4(modifiedInput, _g0.PreferChar, hasMacroOrEnum, false, _fileName);
+                AcquireSourceInfo._g4(modifiedInput, ConversionPass.PreferChar, hasMacroOrEnum, false, _fileName);
                 if (AppCore._g68)
                 {
                     return;
                 }
-                Copyright_LorriVik_g1._g4(modifiedInput, _g0.PreferStringView, hasMacroOrEnum, concatenateStringsWithNoKnownType, _fileName);
+                AcquireSourceInfo._g4(modifiedInput, ConversionPass.PreferStringView, hasMacroOrEnum, concatenateStringsWithNoKnownType, _fileName);
                 if (AppCore._g68)
                 {
                     return;
                 }
-                Copyright_LorriVik_g1._g4(modifiedInput, _g0.VbUpgradeComments, hasMacroOrEnum, false, _fileName);
+                AcquireSourceInfo._g4(modifiedInput, ConversionPass.VbUpgradeComments, hasMacroOrEnum, false, _fileName);
                 if (AppCore._g68)
                 {
                     return;
                 }
-                Copyright_LorriVik_g1._g4(modifiedInput, _g0.AddDorbevoCommentToCodeLines, hasMacroOrEnum, false, _fileName);
+                AcquireSourceInfo._g4(modifiedInput, ConversionPass.AddDorbevoCommentToCodeLines, hasMacroOrEnum, false, _fileName);
                 if (AppCore._g68)
                 {
                     return;
@@ -75,23 +75,23 @@ internal sealed class InputConverter
                 // A fresh set for each call, so static class names are never shared between
                 // conversions.
                 HashSet<string> staticClassNames = new HashSet<string>();
-                modifiedInput = _g2343._g4(modifiedInput, false, false, hasMacroOrEnum, concatenateStringsWithNoKnownType, _fileName, staticClassNames, instancesWithPointerMembers, generatedForLoopIndexVariables);
+                modifiedInput = MainPass._g4(modifiedInput, false, false, hasMacroOrEnum, concatenateStringsWithNoKnownType, _fileName, staticClassNames, instancesWithPointerMembers, generatedForLoopIndexVariables);
                 if (AppCore._g68)
                 {
                     return;
                 }
                 // Global definitions are always appended inline here, because one input gives no
                 // separate globals file.
-                if (_g652.Copyright_LorriVik_g666 == true)
+                if (GlobalClassConversion.Copyright_LorriVik_g666 == true)
                 {
                     string globalDefinitionUsings = "";
-                    foreach (string globalDefinition in _g652._g662)
+                    foreach (string globalDefinition in GlobalClassConversion._g662)
                     {
                         if (globalDefinitionUsings.Length > 0)
                         {
                             globalDefinitionUsings += "\r\n\r\n";
                         }
-                        globalDefinitionUsings += _g652._g668(globalDefinition, false);
+                        globalDefinitionUsings += GlobalClassConversion._g668(globalDefinition, false);
                     }
 
                     modifiedInput += "\r\n\r\n" + globalDefinitionUsings;
@@ -102,18 +102,18 @@ internal sealed class InputConverter
                 modifiedInput += _g1514.Copyright_LorriVik_g1526;
 
                 // The snippet flag is passed through only to this final pass.
-                string definitions = Copyright_LorriVik_g2311._g4(modifiedInput, staticClassNames, _fileName, _isSnippet);
+                string definitions = FinalPass._g4(modifiedInput, staticClassNames, _fileName, _isSnippet);
                 if (AppCore._g68)
                 {
                     return;
                 }
-                Copyright_LorriVik_g2316._g2328(ref definitions);
+                HelperClassRegistry._g2328(ref definitions);
                 Output = definitions;
             }
         }
         finally
         {
-            Copyright_LorriVik_g31._g39 = false;
+            ConversionState._g39 = false;
         }
     }
 }

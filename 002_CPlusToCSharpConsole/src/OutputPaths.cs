@@ -13,10 +13,10 @@ internal static class OutputPaths
         // A path with no dot keeps its name unchanged and is not checked against existing paths.
         if (extensionIndex > -1)
         {
-            string pathCs = modifiedSourcePath.Substring(0, extensionIndex) + _g78._g108;
+            string pathCs = modifiedSourcePath.Substring(0, extensionIndex) + Target._g108;
             if (existingPaths.Contains(pathCs))
             {
-                modifiedSourcePath += _g78._g108; // e.g. 'MyDuplicateNamedClass.h.cs'
+                modifiedSourcePath += Target._g108; // e.g. 'MyDuplicateNamedClass.h.cs'
             }
             else
             {

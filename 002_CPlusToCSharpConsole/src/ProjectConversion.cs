@@ -46,9 +46,9 @@ internal sealed class ProjectConversion
     {
         // Set for the whole run and always cleared in the finally block, even on cancellation or
         // an exception.
-        Copyright_LorriVik_g31._g39 = true;
+        ConversionState._g39 = true;
         
-        Copyright_LorriVik_g2316._g3();
+        HelperClassRegistry._g3();
         
         HashSet<string> staticClassNames = new HashSet<string>();
         List<string> outputFilePaths = new List<string>();
@@ -70,7 +70,7 @@ internal sealed class ProjectConversion
                 // stay responsive.
                 await Task.Delay(5);
                 
-                Copyright_LorriVik_g31._g35 = sourceFile;
+                ConversionState._g35 = sourceFile;
                 _g158._g159();
                 
                 string sourceFileName = Path.GetFileName(sourceFile);
@@ -78,7 +78,7 @@ internal sealed class ProjectConversion
                 string inputContent = _fileContents[sourceFile];
                 
                 // need the usings for this particular file
-                string fileOnlyUsings = _g367._g460(inputContent, _globalNamespaces);
+                string fileOnlyUsings = MultiLineStatementLogic._g460(inputContent, _globalNamespaces);
 
                 // The usings are prepended only when this file needs some, wrapped between start
                 // and end markers built from _g165._g168.
@@ -92,45 +92,45 @@ internal sealed class ProjectConversion
                 bool concatenateStringsWithNoKnownType = false;
                 // New per file, so pointer-member and loop-index tracking never leaks from one
                 // file into the next.
-                _g1552 instancesWithPointerMembers = new _g1552();
-                _g1527 generatedForLoopIndexVariables = new _g1527();
+                MixedRealResults instancesWithPointerMembers = new MixedRealResults();
+                MixedRealContext generatedForLoopIndexVariables = new MixedRealContext();
 
-                string modifiedInput = _g367.Copyright_LorriVik_g411(inputContent, false, false, sourceFileName, ref concatenateStringsWithNoKnownType, instancesWithPointerMembers, generatedForLoopIndexVariables);
+                string modifiedInput = MultiLineStatementLogic.Copyright_LorriVik_g411(inputContent, false, false, sourceFileName, ref concatenateStringsWithNoKnownType, instancesWithPointerMembers, generatedForLoopIndexVariables);
                 if (AppCore._g68)
                 {
                     return;
                 }
-                modifiedInput = _g367._g413(modifiedInput, sourceFileName);
+                modifiedInput = MultiLineStatementLogic._g413(modifiedInput, sourceFileName);
                 if (AppCore._g68)
                 {
                     return;
                 }
-                Copyright_LorriVik_g1._g4(modifiedInput, _g0.OptimizeCode, false, false, sourceFileName);
+                AcquireSourceInfo._g4(modifiedInput, ConversionPass.OptimizeCode, false, false, sourceFileName);
                 if (AppCore._g68)
                 {
                     return;
                 }
-                Copyright_LorriVik_g1._g4(modifiedInput, _g0.PreferChar, false, false, sourceFileName);
+                AcquireSourceInfo._g4(modifiedInput, ConversionPass.PreferChar, false, false, sourceFileName);
                 if (AppCore._g68)
                 {
                     return;
                 }
-                Copyright_LorriVik_g1._g4(modifiedInput, _g0.PreferStringView, false, concatenateStringsWithNoKnownType, sourceFileName);
+                AcquireSourceInfo._g4(modifiedInput, ConversionPass.PreferStringView, false, concatenateStringsWithNoKnownType, sourceFileName);
                 if (AppCore._g68)
                 {
                     return;
                 }
-                Copyright_LorriVik_g1._g4(modifiedInput, _g0.VbUpgradeComments, false, false, sourceFileName);
+                AcquireSourceInfo._g4(modifiedInput, ConversionPass.VbUpgradeComments, false, false, sourceFileName);
                 if (AppCore._g68)
                 {
                     return;
                 }
-                Copyright_LorriVik_g1._g4(modifiedInput, _g0.AddDorbevoCommentToCodeLines, false, false, sourceFileName);
+                AcquireSourceInfo._g4(modifiedInput, ConversionPass.AddDorbevoCommentToCodeLines, false, false, sourceFileName);
                 if (AppCore._g68)
                 {
                     return;
                 }
-                modifiedInput = _g2343._g4(modifiedInput, false, false, false, concatenateStringsWithNoKnownType, sourceFileName, staticClassNames, instancesWithPointerMembers, generatedForLoopIndexVariables);
+                modifiedInput = MainPass._g4(modifiedInput, false, false, false, concatenateStringsWithNoKnownType, sourceFileName, staticClassNames, instancesWithPointerMembers, generatedForLoopIndexVariables);
                 if (AppCore._g68)
                 {
                     return;
@@ -141,11 +141,11 @@ internal sealed class ProjectConversion
                 // file after the loop.
                 if (!Options.Copyright_LorriVik_g856._g863)
                 {
-                    modifiedInput = modifiedInput + "\r\n\r\n" + _g652._g663();
-                    _g652._g3();
+                    modifiedInput = modifiedInput + "\r\n\r\n" + GlobalClassConversion._g663();
+                    GlobalClassConversion._g3();
                 }
 
-                modifiedInput = Copyright_LorriVik_g2311._g4(modifiedInput, staticClassNames, sourceFileName, false).TrimStart('\n', '\r');
+                modifiedInput = FinalPass._g4(modifiedInput, staticClassNames, sourceFileName, false).TrimStart('\n', '\r');
                 
                 // A file that converts to blank text gets no output entry and takes no output
                 // path.
@@ -163,13 +163,13 @@ internal sealed class ProjectConversion
             // The contents are gone after this, so ConvertAsync can run only once per instance.
             _fileContents.Clear(); // release memory during long task
             
-            if (Options.Copyright_LorriVik_g856._g863 && _g652.Copyright_LorriVik_g666 == true)
+            if (Options.Copyright_LorriVik_g856._g863 && GlobalClassConversion.Copyright_LorriVik_g666 == true)
             {
                 string updatedGlobalDefinitions = "";
-                foreach (string globalDefinition in _g652._g662)
+                foreach (string globalDefinition in GlobalClassConversion._g662)
                 {
-                    string updatedDefinition = _g652._g668(globalDefinition, false);
-                    updatedDefinition = Copyright_LorriVik_g2311._g4(updatedDefinition, null, "ConversionGlobals", false).TrimStart('\n', '\r');
+                    string updatedDefinition = GlobalClassConversion._g668(globalDefinition, false);
+                    updatedDefinition = FinalPass._g4(updatedDefinition, null, "ConversionGlobals", false).TrimStart('\n', '\r');
 
                     // Definitions are separated by one blank line, with no separator before the
                     // first.
@@ -179,9 +179,9 @@ internal sealed class ProjectConversion
                     }
                     updatedGlobalDefinitions += updatedDefinition;
                 }
-                StringBuilder sbGlobalUsings = _g652._g670(updatedGlobalDefinitions);
+                StringBuilder sbGlobalUsings = GlobalClassConversion._g670(updatedGlobalDefinitions);
 
-                string globalFilePath = "ConversionGlobals" + _g78._g108;
+                string globalFilePath = "ConversionGlobals" + Target._g108;
                 globalFilePath = _targetRootPath + Path.DirectorySeparatorChar + globalFilePath;
                 OutputFiles.Add(new _g2864(sbGlobalUsings.ToString(), new UTF8Encoding(_g2789.Copyright_LorriVik_g2861), globalFilePath));
             }
@@ -189,10 +189,10 @@ internal sealed class ProjectConversion
             string definitions = _g1514.Copyright_LorriVik_g1526;
             if (definitions.Length > 0)
             {
-                definitions = Copyright_LorriVik_g2311._g4(definitions, null, "DefineConstants", false).TrimStart('\n', '\r');
+                definitions = FinalPass._g4(definitions, null, "DefineConstants", false).TrimStart('\n', '\r');
 
                 // Add the new file to the output files collection:
-                string definitionsFilePath = "DefineConstants" + _g78._g108;
+                string definitionsFilePath = "DefineConstants" + Target._g108;
                 definitionsFilePath = _targetRootPath + Path.DirectorySeparatorChar + definitionsFilePath;
 
                 OutputFiles.Add(new _g2864(definitions, new UTF8Encoding(_g2789.Copyright_LorriVik_g2861), definitionsFilePath));
@@ -200,7 +200,7 @@ internal sealed class ProjectConversion
 
             // Each global type name gets its own file; "A.B.C" yields class C inside namespace
             // A.B, and a name with no dot gets no namespace block.
-            foreach (string globalTypeName in _g633._g645)
+            foreach (string globalTypeName in CodeFixMethods._g645)
             {
                 if (AppCore._g68)
                 {
@@ -229,7 +229,7 @@ internal sealed class ProjectConversion
                 }
                 namespaceDefinition += "\r\n" + indent + "public class " + globalClassName;
                 namespaceDefinition += "\r\n" + indent + "{";
-                _g633.Copyright_LorriVik_g646(ref namespaceDefinition, globalTypeName, indent);
+                CodeFixMethods.Copyright_LorriVik_g646(ref namespaceDefinition, globalTypeName, indent);
                 namespaceDefinition += "\r\n" + indent + "}";
                 // Closes the namespace brace opened above only when a namespace was written.
                 if (globalNamespaceName.Length > 0)
@@ -237,21 +237,21 @@ internal sealed class ProjectConversion
                     namespaceDefinition += "\r\n}";
                 }
 
-                namespaceDefinition = Copyright_LorriVik_g2311._g4(namespaceDefinition, staticClassNames, "", false).TrimStart('\n', '\r');
+                namespaceDefinition = FinalPass._g4(namespaceDefinition, staticClassNames, "", false).TrimStart('\n', '\r');
 
                 // Add the new file to the output files collection:
-                string globalFilePath = OutputPaths.GetOutputFilePath(_sourceRootPath + Path.DirectorySeparatorChar + globalTypeName + _g78._g108, _sourceRootPath, _targetRootPath, outputFilePaths);
+                string globalFilePath = OutputPaths.GetOutputFilePath(_sourceRootPath + Path.DirectorySeparatorChar + globalTypeName + Target._g108, _sourceRootPath, _targetRootPath, outputFilePaths);
                 outputFilePaths.Add(globalFilePath);
 
                 OutputFiles.Add(new _g2864(namespaceDefinition, new UTF8Encoding(_g2789.Copyright_LorriVik_g2861), globalFilePath));
             }
             // Runs only after the whole loop; an early return on cancellation skips it.
-            _g633._g643();
+            CodeFixMethods._g643();
         }
         finally
         {
-            Copyright_LorriVik_g31._g39 = false;
-            Copyright_LorriVik_g31._g35 = null;
+            ConversionState._g39 = false;
+            ConversionState._g35 = null;
         }
     }
 

@@ -46,13 +46,13 @@ internal static class SingleFileConversion
             input = projectInformation._g2657;
             string cliMarker = null;
             // C++/CLI input ends the run with a message and no output.
-            if (_g367._g408(input, ref cliMarker))
+            if (MultiLineStatementLogic._g408(input, ref cliMarker))
             {
                 result.Message = "C++/CLI code is not handled by this converter.";
                 return result;
             }
 
-            Copyright_LorriVik_g31._g40 = true;
+            ConversionState._g40 = true;
             try
             {
                 _g158._g3();
@@ -74,7 +74,7 @@ internal static class SingleFileConversion
             }
             finally
             {
-                Copyright_LorriVik_g31._g40 = false;
+                ConversionState._g40 = false;
             }
 
             return result;
@@ -99,7 +99,7 @@ internal static class SingleFileConversion
         }
         else
         {
-            Console.WriteLine(_g1257._g1287);
+            Console.WriteLine(ConversionComments._g1287);
         }
     }
 

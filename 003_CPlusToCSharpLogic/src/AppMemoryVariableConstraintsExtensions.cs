@@ -45,20 +45,20 @@ internal static class AppMemoryVariableConstraintsExtensions
 			}
 			else
 			{
-				_g2253._g2265(ref lvalue);
+				LineNormalizer._g2265(ref lvalue);
 				bool wrongCase = false, isCase;
 				
 				if (_g1830._g1902(lvalue, out wrongCase, out isCase) && _g1668._g1684(lvalue, 0, ReplaceableTokenCasePreserver._g328 + " ", true, true))
 				{
 					sourceLines[j] = _g165.Copyright_LorriVik_g176(sourceLines[j]);
-					_g1257.Copyright_LorriVik_g1281(sourceLines, j, Copyright_LorriVik_g346.StaticLocalVariableMoved);
+					ConversionComments.Copyright_LorriVik_g1281(sourceLines, j, ConversionIssue.StaticLocalVariableMoved);
 					// Skips the marker line just inserted so j stays on the declaration.
 					++j;
 					hasLocalStatics = true;
 					
 					lvalue = _g1668.Copyright_LorriVik_g1701(lvalue, ReplaceableTokenCasePreserver._g328 + " ", "", false, true);
 					
-					string type = _g1830._g1895(lvalue, -1, _g1828.None).Trim();
+					string type = _g1830._g1895(lvalue, -1, ExpressionOptions.None).Trim();
 					string typeMinusPtr = type.TrimEnd(new char[] { '*', ' ' });
 					
 					List<string> multipleVariables = _g1668._g1704(lvalue, ',', false);
@@ -77,7 +77,7 @@ internal static class AppMemoryVariableConstraintsExtensions
 						lvalue = multipleVariables[0].TrimEnd() + ";";
 					}
 					
-					string staticVariableName = _g507._g512(lvalue, typeMinusPtr, out _);
+					string staticVariableName = LineClassifier._g512(lvalue, typeMinusPtr, out _);
 					if (cvDefinedIdentifiers != null)
 						cvDefinedIdentifiers.Add(staticVariableName);
 					
@@ -97,9 +97,9 @@ internal static class AppMemoryVariableConstraintsExtensions
 			int n = 0;
 			for (int i = 0; i < transformedStatics.Count; i++)
 			{
-				if (!_g2507._g2508.Copyright_LorriVik_g1441)
+				if (!CustomScope._g2508.Copyright_LorriVik_g1441)
 				{
-					_g1257.Copyright_LorriVik_g1281(sourceLines, cvLineIndex + n, Copyright_LorriVik_g346.StaticLocalVariable);
+					ConversionComments.Copyright_LorriVik_g1281(sourceLines, cvLineIndex + n, ConversionIssue.StaticLocalVariable);
 					++n;
 				}
 				// Each moved variable gets its own "private:" line ahead of it.

@@ -52,7 +52,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 	/// </summary>
 	public void AddEnumTypeDefinedOutsideClass(string cvEnumDefinition)
 	{
-		string enclosingScopeFullName = _g2507._g2508._g1472();
+		string enclosingScopeFullName = CustomScope._g2508._g1472();
 		if (enclosingScopeFullName.Length > 0)
 		{
 			// Trailing ';' and spaces are dropped first, so "E;" and "E " record under the same
@@ -99,8 +99,8 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 	{
 		get
 		{
-			if (_enumTypesDefinedOutsideClasses.ContainsKey(_g2507._g2508._g1473))
-				return _enumTypesDefinedOutsideClasses[_g2507._g2508._g1473];
+			if (_enumTypesDefinedOutsideClasses.ContainsKey(CustomScope._g2508._g1473))
+				return _enumTypesDefinedOutsideClasses[CustomScope._g2508._g1473];
 			return null;
 		}
 	}
@@ -147,7 +147,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 			// false does.
 			if (conversionCase != null && !conversionCase._g1593)
 				return false;
-			if (!_g507.Copyright_LorriVik_g561(definition._g342, definition._g344))
+			if (!LineClassifier.Copyright_LorriVik_g561(definition._g342, definition._g344))
 				return false;
 		}
 		return true;
@@ -185,7 +185,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 			else
 				languageConstruct = LanguageConstruct.ClassType;
 
-			AddClassConversionCase(identifier, new ClassConversionCase(identifier, cvClassReferenceFullName, languageConstruct, cvConditionalAccessCase, definitions, _g2507._g2508._g1462));
+			AddClassConversionCase(identifier, new ClassConversionCase(identifier, cvClassReferenceFullName, languageConstruct, cvConditionalAccessCase, definitions, CustomScope._g2508._g1462));
 		}
 	}
 
@@ -212,7 +212,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 					if (caseOfClassClassicReferencesEnum != null)
 					{
 						bool baseOfBaseClassHasIncompleteDetection;
-						if (caseOfClassClassicReferencesEnum._g1599(cvClassReferenceFullName, "", out cvBaseClassHasIncompleteDetection, out baseOfBaseClassHasIncompleteDetection) && caseOfClassClassicReferencesEnum._g1599(cvClassReferenceFullName, Copyright_LorriVik_g31._g33, out _, out _))
+						if (caseOfClassClassicReferencesEnum._g1599(cvClassReferenceFullName, "", out cvBaseClassHasIncompleteDetection, out baseOfBaseClassHasIncompleteDetection) && caseOfClassClassicReferencesEnum._g1599(cvClassReferenceFullName, ConversionState._g33, out _, out _))
 						{
 							// A match that reports incomplete detection further up is rejected
 							// rather than accepted.
@@ -253,7 +253,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 
 				if (classDefinition._g344 == cvBaseClassDefinitionFile)
 				{
-					if (_g2090._g2193(cvClassReferenceFullName, classDefinition._g342) || _g2090._g2193(classDefinition._g342, cvClassReferenceFullName))
+					if (TypeInference._g2193(cvClassReferenceFullName, classDefinition._g342) || TypeInference._g2193(classDefinition._g342, cvClassReferenceFullName))
 						return true;
 
 					if (AppCore._g68)
@@ -277,18 +277,18 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 	{
 		if (_checkedEnumTypesByIdentifier.ContainsKey(identifier))
 			return _checkedEnumTypesByIdentifier[identifier];
-		if (_g2090._g2153(identifier) != _g184.None)
+		if (TypeInference._g2153(identifier) != PrimitiveType.None)
 		{
 			_checkedEnumTypesByIdentifier.TryAdd(identifier, ConditionalAccessConstCase.FundamentalType);
 			return ConditionalAccessConstCase.FundamentalType;
 		}
-		if (_g1614._g1623(identifier) || _g1614.Copyright_LorriVik_g1631(identifier))
+		if (CollectionTypes._g1623(identifier) || CollectionTypes.Copyright_LorriVik_g1631(identifier))
 		{
 			_checkedEnumTypesByIdentifier.TryAdd(identifier, ConditionalAccessConstCase.ClassicUserDefinedType);
 			return ConditionalAccessConstCase.ClassicUserDefinedType;
 		}
-		// The "java.util." rule applies only while _g78._g85 is set.
-		if (_g78._g85 && Copyright_LorriVik_g1636._g1643(identifier, "java.util."))
+		// The "java.util." rule applies only while Target._g85 is set.
+		if (Target._g85 && Copyright_LorriVik_g1636._g1643(identifier, "java.util."))
 		{
 			_checkedEnumTypesByIdentifier.TryAdd(identifier, ConditionalAccessConstCase.ClassicUserDefinedType);
 			return ConditionalAccessConstCase.ClassicUserDefinedType;
@@ -299,7 +299,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 			_checkedEnumTypesByIdentifier.TryAdd(identifier, classCase._g1582);
 			return classCase._g1582;
 		}
-		if (_g2507._g2508._g1459(identifier) || _g2507._g2508._g1457(identifier))
+		if (CustomScope._g2508._g1459(identifier) || CustomScope._g2508._g1457(identifier))
 		{
 			_checkedEnumTypesByIdentifier.TryAdd(identifier, ConditionalAccessConstCase.TemplateTypeParameter);
 			return ConditionalAccessConstCase.TemplateTypeParameter;
@@ -314,7 +314,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 		// as key.
 		if (_g1069._g1074(cvIdentifier))
 		{
-			String fileName = _g2507._g2508.Copyright_LorriVik_g1481;
+			String fileName = CustomScope._g2508.Copyright_LorriVik_g1481;
 			if (_namespaceBelievedAliasesByNamespace.ContainsKey(fileName))
 			{
 				List<NamespaceAlias> aliases = _namespaceBelievedAliasesByNamespace[fileName];
@@ -363,7 +363,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 	{
 		string key = cvClassDefinitionName + "-" + cvClassName;
 		List<FoldedMember> foldedMembers;
-		if (!_g2507._g2508.Copyright_LorriVik_g1441 && _cachedFoldedMembers.TryGetValue(key, out foldedMembers))
+		if (!CustomScope._g2508.Copyright_LorriVik_g1441 && _cachedFoldedMembers.TryGetValue(key, out foldedMembers))
 			return foldedMembers;
 		
 		if (_foldedMembers.Count > 0)
@@ -376,7 +376,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 				// _g2193.
 				if (!_foldedMembers.TryGetValue(cvClassName, out namespaceFoldedMembers))
 					foreach (string name in _foldedMembers.Keys)
-						if (_g2090._g2193(cvClassName, name))
+						if (TypeInference._g2193(cvClassName, name))
 						{
 							namespaceFoldedMembers = _foldedMembers[name];
 							break;
@@ -389,11 +389,11 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 				}
 			}
 
-			if (!_g2507._g2508.Copyright_LorriVik_g1441)
+			if (!CustomScope._g2508.Copyright_LorriVik_g1441)
 				_cachedFoldedMembers.TryAdd(key, members);
 			return members;
 		}
-		if (!_g2507._g2508.Copyright_LorriVik_g1441)
+		if (!CustomScope._g2508.Copyright_LorriVik_g1441)
 			_cachedFoldedMembers.TryAdd(key, null);
 		return null;
 	}
@@ -432,7 +432,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 			List<Member> namespaceStaticMembers;
 			if (!_staticMembers.TryGetValue(cvClassName, out namespaceStaticMembers))
 				foreach (string scopeFullName in _staticMembers.Keys)
-					if (_g2090._g2193(cvClassName, scopeFullName))
+					if (TypeInference._g2193(cvClassName, scopeFullName))
 					{
 						namespaceStaticMembers = _staticMembers[scopeFullName];
 						break;
@@ -572,7 +572,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 		if (!_g1758(cvBaseClassName, templateParameterCount))
 			return;
 
-		string currentFileName = _g2507._g2508.Copyright_LorriVik_g1481;
+		string currentFileName = CustomScope._g2508.Copyright_LorriVik_g1481;
 		bool isPrivateInheritance = baseClassInheritanceConstruct == InheritanceBaseClassAccessCase.PrivateInheritance;
 		bool isProtectedInheritance = baseClassInheritanceConstruct == InheritanceBaseClassAccessCase.ProtectedInheritance;
 		List<Member> baseMembers;

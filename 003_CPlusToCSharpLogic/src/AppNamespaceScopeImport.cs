@@ -217,7 +217,7 @@ internal abstract class AppNamespaceScopeImport
 			string simpleName = lastDot > -1 ? written.Substring(lastDot + 1) : written;
 			if (_shadowedMembersOfType.TryGetValue(simpleName, out List<UserCode> sameName))
 			{
-				List<UserCode> matching = sameName.Where(info => (templateArity < 0 || info.TemplateArity == templateArity) && _g2090._g2193(info.FullName, written)).ToList();
+				List<UserCode> matching = sameName.Where(info => (templateArity < 0 || info.TemplateArity == templateArity) && TypeInference._g2193(info.FullName, written)).ToList();
 				if (matching.Count == 1)
 					return matching[0];
 			}
@@ -318,7 +318,7 @@ internal abstract class AppNamespaceScopeImport
 
 	public bool IsFriend(string className, string friendName)
 	{
-		return _friends.TryGetValue(className, out List<string> friends) && friends.Any(friend => _g2090._g2193(friend, Normalize(friendName)) || _g2090._g2193(Normalize(friendName), friend));
+		return _friends.TryGetValue(className, out List<string> friends) && friends.Any(friend => TypeInference._g2193(friend, Normalize(friendName)) || TypeInference._g2193(Normalize(friendName), friend));
 	}
 
 	/// <summary>

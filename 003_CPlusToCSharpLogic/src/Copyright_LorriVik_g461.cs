@@ -127,7 +127,7 @@ internal static class Copyright_LorriVik_g461
 
 		if (body.StartsWith("enum ", StringComparison.Ordinal))
 		{
-			_g1257._g1279(Copyright_LorriVik_g346.UsingEnum);
+			ConversionComments._g1279(ConversionIssue.UsingEnum);
 			line = _g165.Copyright_LorriVik_g176(line);
 			finishNow = true;
 			return true;
@@ -140,7 +140,7 @@ internal static class Copyright_LorriVik_g461
 			string target = body.Substring(equals + 1).Trim();
 			if (templateClause.Length > 0 || target.Length == 0)
 			{
-				_g1257._g1279(Copyright_LorriVik_g346.NoEquivalentToCPlusTemplatesAliases);
+				ConversionComments._g1279(ConversionIssue.NoEquivalentToCPlusTemplatesAliases);
 				line = _g165.Copyright_LorriVik_g176(line);
 				templateClause = "";
 				finishNow = true;
@@ -189,13 +189,13 @@ internal static class Copyright_LorriVik_g461
 		string s = RemoveSpaces(line.Trim().TrimEnd(';'));
 		if (s.EndsWith("=delete", StringComparison.Ordinal))
 		{
-			_g1257._g1279(Copyright_LorriVik_g346.NoEquivalentToEqualsDelete);
+			ConversionComments._g1279(ConversionIssue.NoEquivalentToEqualsDelete);
 			line = _g165.Copyright_LorriVik_g176(line);
 			return true;
 		}
 		if (s.EndsWith("=default", StringComparison.Ordinal))
 		{
-			_g1257._g1279(Copyright_LorriVik_g346.NoEquivalentToEqualsDefault);
+			ConversionComments._g1279(ConversionIssue.NoEquivalentToEqualsDefault);
 			line = _g165.Copyright_LorriVik_g176(line);
 			return true;
 		}
@@ -383,7 +383,7 @@ internal static class Copyright_LorriVik_g461
 	/// qualification with the class's own name (className) is dropped. Declarations keep the
 	/// qualified type before the declared name.
 	/// </summary>
-	public static void _g469(ref string line, IReadOnlyList<_g339> baseTypes, bool isStaticMethod, string className, bool isDeclaration)
+	public static void _g469(ref string line, IReadOnlyList<BaseTypeInfo> baseTypes, bool isStaticMethod, string className, bool isDeclaration)
 	{
 		if (line.IndexOf("::", StringComparison.Ordinal) == -1)
 			return;
@@ -391,7 +391,7 @@ internal static class Copyright_LorriVik_g461
 		List<string> qualifiers = new List<string>();
 		if (baseTypes != null)
 		{
-			foreach (_g339 baseType in baseTypes)
+			foreach (BaseTypeInfo baseType in baseTypes)
 			{
 				if (baseType._g342.Length > 0)
 					qualifiers.Add(baseType._g342 + baseType._g343);
@@ -487,7 +487,7 @@ internal static class Copyright_LorriVik_g461
 					int closeAngle = CodeScan.FindClosing(line, open);
 					open = closeAngle > -1 ? closeAngle + 1 : -1;
 				}
-				if (qualifiedElsewhere || open == -1 || open >= line.Length || line[open] != '(' || (!function.StartsWith("std::") && !_g507._g582(function)))
+				if (qualifiedElsewhere || open == -1 || open >= line.Length || line[open] != '(' || (!function.StartsWith("std::") && !LineClassifier._g582(function)))
 				{
 					index += function.Length;
 					continue;

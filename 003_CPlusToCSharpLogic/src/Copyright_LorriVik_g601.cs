@@ -1,6 +1,6 @@
 
 /// <summary>
-/// Rewrites single C++ source lines in place for the target language chosen by the _g78 flags. The
+/// Rewrites single C++ source lines in place for the target language chosen by the Target flags. The
 /// list-type and string-conversion tables are static, so they are shared by every caller.
 /// </summary>
 public static class Copyright_LorriVik_g601
@@ -13,8 +13,8 @@ public static class Copyright_LorriVik_g601
     {
         private readonly string _className;
         private readonly string _stringType;
-        private readonly _g323 _member;
-        private readonly _g2420 _replacementType;
+        private readonly CodeLine _member;
+        private readonly MemberTypeObject _replacementType;
 
         /// <summary>
         /// followReplacement only matters when className is non-empty. In that case the constructor
@@ -27,9 +27,9 @@ public static class Copyright_LorriVik_g601
             // The minimum and maximum argument counts are both argumentCount, so each instance
             // matches exactly one arity. That is why "substr" is registered twice, once for 1
             // argument and once for 2.
-            _member = new _g323(memberName, true, false, false, argumentCount, argumentCount, false, followReplacement, false);
+            _member = new CodeLine(memberName, true, false, false, argumentCount, argumentCount, false, followReplacement, false);
 
-            _replacementType = new _g2420(_stringType, false, false, _g505.ClassicUserDefinedType, false, "", "");
+            _replacementType = new MemberTypeObject(_stringType, false, false, TypeCategory.ClassicUserDefinedType, false, "", "");
 
             // Registering happens from inside the constructor, straight into the static
             // _stringConversions list. This only runs while AddStringConversions is building the
@@ -87,11 +87,11 @@ public static class Copyright_LorriVik_g601
                 string declaration;
                 int start, end;
                 string arguments;
-                if (_g1184.Copyright_LorriVik_g1196(line, _member._g324, begin, _g183.Global, _className, 0, null, out declaration, out start, out end, out arguments, false, primaryListType, _member, option, Copyright_LorriVik_g181.UserCode, null, false, false, false, false))
+                if (DeclarationFinder.Copyright_LorriVik_g1196(line, _member._g324, begin, VariableScope.Global, _className, 0, null, out declaration, out start, out end, out arguments, false, primaryListType, _member, option, CodeOrigin.UserCode, null, false, false, false, false))
                 {
                     // start and end come from the matcher for this hit. They are used only for
                     // this replacement, and the search resumes from begin, not from end.
-                    _g2420.ConvertAccess(_replacementType, ref line, ref start, ref end, true, false);
+                    MemberTypeObject.ConvertAccess(_replacementType, ref line, ref start, ref end, true, false);
                 }
             }
         }
@@ -110,7 +110,7 @@ public static class Copyright_LorriVik_g601
 
     /// <summary>
     /// Type names that _g619 scans for as constructor calls. It is filled once in the static
-    /// constructor with the STL names from _g1614, the target string type, and target-specific
+    /// constructor with the STL names from CollectionTypes, the target string type, and target-specific
     /// exception and utility types.
     /// </summary>
     private static readonly System.Collections.Generic.List<string> _listTypes = new System.Collections.Generic.List<string>();
@@ -127,24 +127,24 @@ public static class Copyright_LorriVik_g601
     private static readonly System.Collections.Generic.IReadOnlyList<string> _allocFunctions = new System.Collections.Generic.List<string>{"malloc", "calloc"};
 
     /// <summary>
-    /// The order here matters. AddStringConversions needs the string type from _g2090, and
+    /// The order here matters. AddStringConversions needs the string type from TypeInference, and
     /// _listTypes gets the target string type after the STL names.
     /// </summary>
     static Copyright_LorriVik_g601()
     {
         AddStringConversions();
-        _g1614._g1624(_listTypes);
-        string value = _g2090._g2157(_g184.String);
+        CollectionTypes._g1624(_listTypes);
+        string value = TypeInference._g2157(PrimitiveType.String);
         _listTypes.Add(value);
         // The Java and C# branches add the exception and helper types whose C++ constructor-call
         // form still needs a "new" keyword inserted by _g619. Python adds none.
-        if (_g78._g85)
+        if (Target._g85)
         {
             _listTypes.Add("RuntimeException");
             _listTypes.Add("IllegalArgumentException");
             _listTypes.Add("ArrayIndexOutOfBoundsException");
         }
-        else if (_g78._g84)
+        else if (Target._g84)
         {
             _listTypes.Add("System.Exception");
             _listTypes.Add("System.ArgumentException");
@@ -170,7 +170,7 @@ public static class Copyright_LorriVik_g601
     private static void AddStringConversions()
     {
         // Every conversion is given the same replacement type, the target-language string type.
-        string argType = _g2090._g2157(_g184.String);
+        string argType = TypeInference._g2157(PrimitiveType.String);
         _stringConversions.Add(new StringMemberConversion("erase", "std::string", false, 2, argType));
         _stringConversions.Add(new StringMemberConversion("insert", "std::string", false, 2, argType));
         _stringConversions.Add(new StringMemberConversion("substr", "std::string", false, 1, argType));
@@ -184,7 +184,7 @@ public static class Copyright_LorriVik_g601
     public static void _g613(ref string line, bool option)
     {
         // The primary list type is read once per line and shared by all conversions.
-        string primaryListType = _g2507._g2508._g1472();
+        string primaryListType = CustomScope._g2508._g1472();
         foreach (StringMemberConversion item in _stringConversions)
         {
             item.Apply(ref line, primaryListType, option);
@@ -275,7 +275,7 @@ public static class Copyright_LorriVik_g601
             // preceding text, the _g1183 marker stands in.
             if (percentStart == i)
             {
-                prefix = _g1140._g1183; // first character is '%'
+                prefix = Keywords._g1183; // first character is '%'
             }
             else
             {
@@ -396,11 +396,11 @@ public static class Copyright_LorriVik_g601
                 string scanfMethod;
                 // The helper method name depends on the target. For targets other than Java and C#
                 // it is empty, which produces a call with no method name.
-                if (_g78._g85)
+                if (Target._g85)
                 {
                     scanfMethod = "scanfRead";
                 }
-                else if (_g78._g84)
+                else if (Target._g84)
                 {
                     scanfMethod = "ScanfRead";
                 }
@@ -418,7 +418,7 @@ public static class Copyright_LorriVik_g601
                     {
                         lines.Insert(lineIndex, indent + HelperClasses.ConsoleInputClassName + "." + scanfMethod + "(" + prefix + ", " + fieldWidth + ");");
                     }
-                    else if (prefix != _g1140._g1183)
+                    else if (prefix != Keywords._g1183)
                     {
                         lines.Insert(lineIndex, indent + HelperClasses.ConsoleInputClassName + "." + scanfMethod + "(" + prefix + ");");
                     }
@@ -433,13 +433,13 @@ public static class Copyright_LorriVik_g601
                     value = Copyright_LorriVik_g2216._g2244;
 
                     string typeName;
-                    typeName = _g2090._g2157(_g184.String);
+                    typeName = TypeInference._g2157(PrimitiveType.String);
                     lineIndex = lineIndex + 1;
                     if (fieldWidth != "-1")
                     {
                         lines.Insert(lineIndex, indent + typeName + ' ' + value + " = " + HelperClasses.ConsoleInputClassName + "." + scanfMethod + "(" + prefix + ", " + fieldWidth + ");");
                     }
-                    else if (prefix != _g1140._g1183)
+                    else if (prefix != Keywords._g1183)
                     {
                         lines.Insert(lineIndex, indent + typeName + ' ' + value + " = " + HelperClasses.ConsoleInputClassName + "." + scanfMethod + "(" + prefix + ");");
                     }
@@ -451,19 +451,19 @@ public static class Copyright_LorriVik_g601
                     lineIndex = lineIndex + 1;
                     // The guard has no braces, so the assignment inserted on the next line is its
                     // only body. No other line may be inserted between the two.
-                    lines.Insert(lineIndex, indent + "if (" + value + " != " + _g1140._g1183 + ")");
-                    _g184 typeEnum;
-                    typeEnum = _g2090.Copyright_LorriVik_g2161(arg);
+                    lines.Insert(lineIndex, indent + "if (" + value + " != " + Keywords._g1183 + ")");
+                    PrimitiveType typeEnum;
+                    typeEnum = TypeInference.Copyright_LorriVik_g2161(arg);
                     lineIndex = lineIndex + 1;
                     // A char target takes the first character of the read text instead of going
                     // through a conversion method.
-                    if (typeEnum == _g184.Char)
+                    if (typeEnum == PrimitiveType.Char)
                     {
-                        if (_g78._g85)
+                        if (Target._g85)
                         {
                             lines.Insert(lineIndex, indent + Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + arg + " = " + value + ".charAt(0);");
                         }
-                        else if (_g78._g84)
+                        else if (Target._g84)
                         {
                             lines.Insert(lineIndex, indent + Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + arg + " = " + value + "[0];");
                         }
@@ -476,11 +476,11 @@ public static class Copyright_LorriVik_g601
                         {
                         // None and String need no conversion call, so the read string is assigned
                         // directly.
-                        case _g184.None:
-                        case _g184.String:
+                        case PrimitiveType.None:
+                        case PrimitiveType.String:
                             break;
                         default:
-                            convertMethod = _g844.GetParseMethod(typeEnum);
+                            convertMethod = StatementFinisher.GetParseMethod(typeEnum);
                             break;
                         }
                         if (convertMethod.Length > 0)
@@ -532,15 +532,15 @@ public static class Copyright_LorriVik_g601
                     System.Collections.Generic.List<string> originalParams = _g1668._g1704(inner, ',', false);
                     if (originalParams.Count == 1)
                     {
-                        if (_g78._g85)
+                        if (Target._g85)
                         {
                             line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = new Scanner(System.in).nextLine()");
                         }
-                        else if (_g78._g84)
+                        else if (Target._g84)
                         {
                             line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = Console.ReadLine()");
                         }
-                        else if (_g78.Copyright_LorriVik_g86)
+                        else if (Target.Copyright_LorriVik_g86)
                         {
                             line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = input()");
                         }
@@ -571,15 +571,15 @@ public static class Copyright_LorriVik_g601
                     System.Collections.Generic.List<string> originalParams = _g1668._g1704(inner, ',', false);
                     if (originalParams.Count == 1)
                     {
-                        if (_g78._g85)
+                        if (Target._g85)
                         {
                             line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = new Scanner(System.in).nextLine()");
                         }
-                        else if (_g78._g84)
+                        else if (Target._g84)
                         {
                             line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = Console.ReadLine()");
                         }
-                        else if (_g78.Copyright_LorriVik_g86)
+                        else if (Target.Copyright_LorriVik_g86)
                         {
                             line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = input()");
                         }
@@ -651,7 +651,7 @@ public static class Copyright_LorriVik_g601
     /// </summary>
     public static void _g618(ref string line)
     {
-        bool usageDirective = _g507._g582("");
+        bool usageDirective = LineClassifier._g582("");
 
         if (usageDirective)
         {
@@ -674,7 +674,7 @@ public static class Copyright_LorriVik_g601
         ConvertStrcpy(ref line, "std::_mbscpy_s");
         // The strncpy and strdup rewrites are skipped when _g503 reports that name as already
         // handled for "std" with that argument count.
-        if (!Copyright_LorriVik_g501._g503("strncpy", "std", 3))
+        if (!UserDefinitions._g503("strncpy", "std", 3))
         {
             if (usageDirective)
             {
@@ -682,7 +682,7 @@ public static class Copyright_LorriVik_g601
             }
             ConvertStrncpy(ref line, "std::strncpy");
         }
-        if (!Copyright_LorriVik_g501._g503("strncpy_s", "std", 3))
+        if (!UserDefinitions._g503("strncpy_s", "std", 3))
         {
             if (usageDirective)
             {
@@ -690,7 +690,7 @@ public static class Copyright_LorriVik_g601
             }
             ConvertStrncpy(ref line, "std::strncpy_s");
         }
-        if (!Copyright_LorriVik_g501._g503("strdup", "std", 1))
+        if (!UserDefinitions._g503("strdup", "std", 1))
         {
             if (usageDirective)
             {
@@ -711,9 +711,9 @@ public static class Copyright_LorriVik_g601
         ConvertStrcat(ref line, "std::wcsncat_s");
 
 
-        // Further string rewrites for this line happen in _g792, after the calls above have
+        // Further string rewrites for this line happen in StandardLibraryConversion, after the calls above have
         // already become assignments.
-        _g792.ConvertCharacterAndStringFunctions(ref line, usageDirective);
+        StandardLibraryConversion.ConvertCharacterAndStringFunctions(ref line, usageDirective);
     }
 
     /// <summary>
@@ -729,7 +729,7 @@ public static class Copyright_LorriVik_g601
         {
             return;
         }
-        bool usageDirective = _g507._g582("");
+        bool usageDirective = LineClassifier._g582("");
 
         foreach (string listType in _listTypes)
         {
@@ -804,7 +804,7 @@ public static class Copyright_LorriVik_g601
                             // The vector-specific rewrites apply only when this list type is the
                             // STL vector name. Other types fall through to the plain "new"
                             // insertion.
-                            if (end > -1 && listType == _g1614._g1629(_g1613.STLVector))
+                            if (end > -1 && listType == CollectionTypes._g1629(StlContainerKind.STLVector))
                             {
                                 string inner;
                                 inner = _g132._g134(line, fromParen, end);
@@ -820,14 +820,14 @@ public static class Copyright_LorriVik_g601
                                         // A single numeric argument is a size. It has to be a bare
                                         // numeric type with no prefix or suffix, or it is treated
                                         // as something else.
-                                        if (_g2090._g1772(originalParams[0].Trim(), out lhsTypeName, out prefixData, out suffixData, false, false) && prefixData.Length == 0 && suffixData.Length == 0 && _g2090._g2148(lhsTypeName))
+                                        if (TypeInference._g1772(originalParams[0].Trim(), out lhsTypeName, out prefixData, out suffixData, false, false) && prefixData.Length == 0 && suffixData.Length == 0 && TypeInference._g2148(lhsTypeName))
                                         {
                                             string arrayType;
                                             arrayType = _g1042._g1057(afterTemplIn);
 
                                             string listSize;
                                             listSize = originalParams[0].Trim();
-                                            if (_g78._g84)
+                                            if (Target._g84)
                                             {
                                                 string result;
                                                 result = "new " + arrayType + "[" + listSize + "]";
@@ -837,38 +837,38 @@ public static class Copyright_LorriVik_g601
                                                 // constructor call.
                                                 line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, fromParen + 1, end - fromParen - 1, result);
                                             }
-                                            else if (_g78._g85)
+                                            else if (Target._g85)
                                             {
                                                 string result;
                                                 result = "Arrays.asList(new " + arrayType + "[" + listSize + "])";
                                                 line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, fromParen + 1, end - fromParen - 1, result);
                                             }
-                                            else if (_g78.Copyright_LorriVik_g86)
+                                            else if (Target.Copyright_LorriVik_g86)
                                             {
                                                 // In Python every replacement below covers the type
                                                 // name itself, so no "new" keyword may be inserted.
                                                 wantNewKeyword = false;
-                                                _g184 enumVal;
+                                                PrimitiveType enumVal;
                                                 // A generic element type is not looked up and
                                                 // defaults to None.
                                                 if (arrayType.EndsWith('>'))
                                                 {
-                                                    enumVal = _g184.None;
+                                                    enumVal = PrimitiveType.None;
                                                 }
                                                 else
                                                 {
-                                                    enumVal = _g2090._g2153(arrayType);
+                                                    enumVal = TypeInference._g2153(arrayType);
                                                 }
                                                 string initValue;
-                                                if (_g2090._g2148(enumVal))
+                                                if (TypeInference._g2148(enumVal))
                                                 {
                                                     initValue = "0";
                                                 }
-                                                else if (enumVal == _g184.Boolean)
+                                                else if (enumVal == PrimitiveType.Boolean)
                                                 {
                                                     initValue = "False";
                                                 }
-                                                else if (enumVal == _g184.Char)
+                                                else if (enumVal == PrimitiveType.Char)
                                                 {
                                                     initValue = "'\\0'";
                                                 }
@@ -918,7 +918,7 @@ public static class Copyright_LorriVik_g601
                                                 // "(v.begin(), v.end())" copies v.
                                                 if (list == list2) 
                                                 {
-                                                    if (_g78.Copyright_LorriVik_g86) // copy whole list
+                                                    if (Target.Copyright_LorriVik_g86) // copy whole list
                                                     {
                                                         wantNewKeyword = false;
                                                         line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, from, 1 + end - from, list + "[:]");
@@ -946,15 +946,15 @@ public static class Copyright_LorriVik_g601
                                                     {
                                                         string endPos;
                                                         endPos = afterDot.TrimStart('+', ' ');
-                                                        if (_g78._g85)
+                                                        if (Target._g85)
                                                         {
                                                             line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, fromParen + 1, end - fromParen - 1, list + ".subList(0, " + endPos + ")");
                                                         }
-                                                        else if (_g78._g84)
+                                                        else if (Target._g84)
                                                         {
                                                             line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, fromParen + 1, end - fromParen - 1, list + ".GetRange(0, " + endPos + ")");
                                                         }
-                                                        else if (_g78.Copyright_LorriVik_g86)
+                                                        else if (Target.Copyright_LorriVik_g86)
                                                         {
                                                             wantNewKeyword = false;
                                                             line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, from, 1 + end - from, list + "[:" + endPos + "]");
@@ -981,18 +981,18 @@ public static class Copyright_LorriVik_g601
 
                                             if (secondParam == list + ".end()" || secondParam == list + ".cend()")
                                             {
-                                                if (_g78._g85)
+                                                if (Target._g85)
                                                 {
                                                     line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, fromParen + 1, end - fromParen - 1, list + ".subList(" + startPos + ", " + list + ".size())");
                                                 }
-                                                else if (_g78._g84)
+                                                else if (Target._g84)
                                                 {
                                                     // C# GetRange takes a count, not an end index.
                                                     // "(v.begin() + 2, v.end())" becomes "v.GetRange(2,
                                                     // v.Count - 2)".
                                                     line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, fromParen + 1, end - fromParen - 1, list + ".GetRange(" + startPos + ", " + list + ".Count - " + startPos + ")");
                                                 }
-                                                else if (_g78.Copyright_LorriVik_g86)
+                                                else if (Target.Copyright_LorriVik_g86)
                                                 {
                                                     wantNewKeyword = false;
                                                     line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, from, 1 + end - from, list + "[" + startPos + ":]");
@@ -1008,11 +1008,11 @@ public static class Copyright_LorriVik_g601
                                                 iPlus = secondParam.IndexOf('+', iDot);
                                                 string endPos;
                                                 endPos = secondParam.Substring(iPlus + 1).TrimStart();
-                                                if (_g78._g85)
+                                                if (Target._g85)
                                                 {
                                                     line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, fromParen + 1, end - fromParen - 1, list + ".subList(" + startPos + ", " + endPos + ")");
                                                 }
-                                                else if (_g78._g84)
+                                                else if (Target._g84)
                                                 {
                                                     // When both offsets are numeric literals, the count
                                                     // is computed now. Offsets 2 and 5 give "GetRange(2,
@@ -1028,7 +1028,7 @@ public static class Copyright_LorriVik_g601
                                                         line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, fromParen + 1, end - fromParen - 1, list + ".GetRange(" + startPos + ", " + endPos + " - " + startPos + ")");
                                                     }
                                                 }
-                                                else if (_g78.Copyright_LorriVik_g86)
+                                                else if (Target.Copyright_LorriVik_g86)
                                                 {
                                                     wantNewKeyword = false;
                                                     line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, from, 1 + end - from, list + "[" + startPos + ":" + endPos + "]");
@@ -1063,7 +1063,7 @@ public static class Copyright_LorriVik_g601
                                                             // array is copied.
                                                             if (paramEnd == firstParam.Length - 1) // copy whole array
                                                             {
-                                                                if (_g78.Copyright_LorriVik_g86)
+                                                                if (Target.Copyright_LorriVik_g86)
                                                                 {
                                                                     wantNewKeyword = false;
                                                                     line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, from, 1 + end - from, param + "[:]");
@@ -1081,15 +1081,15 @@ public static class Copyright_LorriVik_g601
                                                                 {
                                                                     string arrayCount;
                                                                     arrayCount = afterParen.TrimStart('+', ' ');
-                                                                    if (_g78._g85)
+                                                                    if (Target._g85)
                                                                     {
                                                                         line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, fromParen + 1, end - fromParen - 1, param + ".subList(" + arrayCount + ", " + param + ".size())");
                                                                     }
-                                                                    else if (_g78._g84)
+                                                                    else if (Target._g84)
                                                                     {
                                                                         line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, fromParen + 1, end - fromParen - 1, param + ".GetRange(" + arrayCount + ", " + param + ".Count - " + arrayCount + ")");
                                                                     }
-                                                                    else if (_g78.Copyright_LorriVik_g86)
+                                                                    else if (Target.Copyright_LorriVik_g86)
                                                                     {
                                                                         wantNewKeyword = false;
                                                                         line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, from, 1 + end - from, param + '[' + arrayCount + ":]");
@@ -1125,15 +1125,15 @@ public static class Copyright_LorriVik_g601
                                                                 // std::begin(a) + 4)" takes the first 4 elements.
                                                                 if (paramEnd == firstParam.Length - 1)
                                                                 {
-                                                                    if (_g78._g85)
+                                                                    if (Target._g85)
                                                                     {
                                                                         line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, fromParen + 1, end - fromParen - 1, param + ".subList(0, " + arrayCount + ")");
                                                                     }
-                                                                    else if (_g78._g84)
+                                                                    else if (Target._g84)
                                                                     {
                                                                         line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, fromParen + 1, end - fromParen - 1, param + ".GetRange(0, " + arrayCount + ")");
                                                                     }
-                                                                    else if (_g78.Copyright_LorriVik_g86)
+                                                                    else if (Target.Copyright_LorriVik_g86)
                                                                     {
                                                                         wantNewKeyword = false;
                                                                         line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, from, 1 + end - from, param + "[:" + arrayCount + "]");
@@ -1147,11 +1147,11 @@ public static class Copyright_LorriVik_g601
                                                                     {
                                                                         string startPos;
                                                                         startPos = afterParen3.TrimStart('+', ' ');
-                                                                        if (_g78._g85)
+                                                                        if (Target._g85)
                                                                         {
                                                                             line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, fromParen + 1, end - fromParen - 1, param + ".subList(" + startPos + ", " + arrayCount + ")");
                                                                         }
-                                                                        else if (_g78._g84)
+                                                                        else if (Target._g84)
                                                                         {
                                                                             // As above, literal offsets are turned into a count.
                                                                             // Start 1 and end 4 give "GetRange(1, 3)".
@@ -1166,7 +1166,7 @@ public static class Copyright_LorriVik_g601
                                                                                 line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, fromParen + 1, end - fromParen - 1, param + ".GetRange(" + startPos + ", " + arrayCount + " - " + startPos + ")");
                                                                             }
                                                                         }
-                                                                        else if (_g78.Copyright_LorriVik_g86)
+                                                                        else if (Target.Copyright_LorriVik_g86)
                                                                         {
                                                                             wantNewKeyword = false;
                                                                             line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, from, 1 + end - from, param + "[" + startPos + ":" + arrayCount + "]");
@@ -1186,7 +1186,7 @@ public static class Copyright_LorriVik_g601
                                             // Otherwise this is the (count, value) fill
                                             // constructor. The first argument must pass _g2138 for
                                             // that.
-                                            if (_g2090._g2138(typeParam))
+                                            if (TypeInference._g2138(typeParam))
                                             {
                                                 string argType;
 
@@ -1198,7 +1198,7 @@ public static class Copyright_LorriVik_g601
                                                     string primaryListType;
 
                                                     wantColorList = false;
-                                                    primaryListType = _g1614._g1629(_g1613.STLVector);
+                                                    primaryListType = CollectionTypes._g1629(StlContainerKind.STLVector);
                                                     // wantColorList is true when the element type is
                                                     // itself the vector type with its own template
                                                     // argument. That is the nested-list case, handled by
@@ -1257,9 +1257,9 @@ public static class Copyright_LorriVik_g601
                                                                                     // A "new" already present before the type is
                                                                                     // included in the replaced span, so the helper call
                                                                                     // is not preceded by "new".
-                                                                                    if (_g1069.Copyright_LorriVik_g1076(line, typeStart - 1) == _g1140._g1177)
+                                                                                    if (_g1069.Copyright_LorriVik_g1076(line, typeStart - 1) == Keywords._g1177)
                                                                                     {
-                                                                                        insertPoint = Copyright_LorriVik_g1636._g1652(line, _g1140._g1177, typeStart);
+                                                                                        insertPoint = Copyright_LorriVik_g1636._g1652(line, Keywords._g1177, typeStart);
                                                                                     }
                                                                                     else
                                                                                     {
@@ -1275,7 +1275,7 @@ public static class Copyright_LorriVik_g601
                                                                                     line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, insertPoint, 1 + end - insertPoint, replacement);
                                                                                     // Records that the vector helper class must be
                                                                                     // generated for this output.
-                                                                                    Copyright_LorriVik_g2316.Copyright_LorriVik_g2326(_g2315.VectorHelper);
+                                                                                    HelperClassRegistry.Copyright_LorriVik_g2326(HelperKind.VectorHelper);
                                                                                     wantNewKeyword = false;
                                                                                 }
                                                                             }
@@ -1295,9 +1295,9 @@ public static class Copyright_LorriVik_g601
                                                         fillValue = originalParams[1].Trim();
 
                                                         int insertPoint;
-                                                        if (_g1069.Copyright_LorriVik_g1076(line, typeStart - 1) == _g1140._g1177)
+                                                        if (_g1069.Copyright_LorriVik_g1076(line, typeStart - 1) == Keywords._g1177)
                                                         {
-                                                            insertPoint = Copyright_LorriVik_g1636._g1652(line, _g1140._g1177, typeStart);
+                                                            insertPoint = Copyright_LorriVik_g1636._g1652(line, Keywords._g1177, typeStart);
                                                         }
                                                         else
                                                         {
@@ -1308,7 +1308,7 @@ public static class Copyright_LorriVik_g601
                                                         // "<helper>.InitializedList(n, 7)".
                                                         string replacement = HelperClasses.VectorHelperClassName + ".InitializedList(" + typeParam + ", " + fillValue + ")";
                                                         line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, insertPoint, 1 + end - insertPoint, replacement);
-                                                        Copyright_LorriVik_g2316.Copyright_LorriVik_g2326(_g2315.VectorHelper);
+                                                        HelperClassRegistry.Copyright_LorriVik_g2326(HelperKind.VectorHelper);
                                                         wantNewKeyword = false;
                                                     }
                                                 }
@@ -1319,7 +1319,7 @@ public static class Copyright_LorriVik_g601
                             }
                         }
                     }
-                    else if (listType == _g2090._g2157(_g184.String))
+                    else if (listType == TypeInference._g2157(PrimitiveType.String))
                     {
                         int startPos = line.IndexOf('(', from);
                         int endPos;
@@ -1337,7 +1337,7 @@ public static class Copyright_LorriVik_g601
                                     // A target string built from (count, char) takes its arguments
                                     // in the opposite order. For example, "(5, 'x')" becomes
                                     // "('x', 5)".
-                                    if (_g2090._g2144(_g2090.Copyright_LorriVik_g2161(first)))
+                                    if (TypeInference._g2144(TypeInference.Copyright_LorriVik_g2161(first)))
                                     {
                                         string second;
                                         second = parameters[1].Trim();
@@ -1358,12 +1358,12 @@ public static class Copyright_LorriVik_g601
                         // the line and is not already preceded by the keyword. At line start this
                         // is taken to be a declaration.
                         if (typeStart > line.Length - line.TrimStart().Length &&
-                            _g1069.Copyright_LorriVik_g1076(line, typeStart - 1) != _g1140._g1177)
+                            _g1069.Copyright_LorriVik_g1076(line, typeStart - 1) != Keywords._g1177)
                         {
-                            line = line.Insert(typeStart, _g1140._g1177 + ' ');
+                            line = line.Insert(typeStart, Keywords._g1177 + ' ');
                             // Advances past the inserted "new " so the next search does not find
                             // the same type again at a shifted index.
-                            from += _g1140._g1177.Length + 1;
+                            from += Keywords._g1177.Length + 1;
                         }
                     }
                 }
@@ -1576,7 +1576,7 @@ public static class Copyright_LorriVik_g601
                     {
                         // _g503 reports names already handled elsewhere for that argument count.
                         // Those calls are left unchanged.
-                        if (!Copyright_LorriVik_g501._g503(functionName, 2))
+                        if (!UserDefinitions._g503(functionName, 2))
                         {
                             line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " += " + originalParams[1].Trim().TrimStart('&', ' '));
                         }
@@ -1585,7 +1585,7 @@ public static class Copyright_LorriVik_g601
                     {
                         if (Copyright_LorriVik_g1636._g1645(functionName, "_s"))
                         {
-                            if (!Copyright_LorriVik_g501._g503(functionName, 3))
+                            if (!UserDefinitions._g503(functionName, 3))
                             {
                                 line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " += " + originalParams[2].Trim().TrimStart('&', ' '));
                             }
@@ -1615,7 +1615,7 @@ public static class Copyright_LorriVik_g601
                     System.Collections.Generic.List<string> originalParams = _g1668._g1704(inner, ',', false);
                     if (originalParams.Count == 2)
                     {
-                        if (!Copyright_LorriVik_g501._g503(functionName, 2))
+                        if (!UserDefinitions._g503(functionName, 2))
                         {
                             line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = " + originalParams[1].Trim().TrimStart('&', ' '));
                         }
@@ -1624,7 +1624,7 @@ public static class Copyright_LorriVik_g601
                     {
                         if (Copyright_LorriVik_g1636._g1645(functionName, "_s"))
                         {
-                            if (!Copyright_LorriVik_g501._g503(functionName, 3))
+                            if (!UserDefinitions._g503(functionName, 3))
                             {
                                 line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = " + originalParams[2].Trim().TrimStart('&', ' '));
                             }
@@ -1670,15 +1670,15 @@ public static class Copyright_LorriVik_g601
                         // conversion so that a substring call applies.
                         if (!_g1069._g1074(second) && !_g1668.Copyright_LorriVik_g1691(second))
                         {
-                            if (_g78._g85)
+                            if (Target._g85)
                             {
                                 second = "String.valueOf(" + second + ")";
                             }
-                            else if (_g78._g84)
+                            else if (Target._g84)
                             {
                                 second = "System.Convert.ToString(" + second + ")";
                             }
-                            else if (_g78.Copyright_LorriVik_g86)
+                            else if (Target.Copyright_LorriVik_g86)
                             {
                                 second = "str(" + second + ")";
                             }
@@ -1688,11 +1688,11 @@ public static class Copyright_LorriVik_g601
                         // not rewritten.
                         if (end > -1)
                         {
-                            if (_g78._g85)
+                            if (Target._g85)
                             {
                                 line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = " + second + ".substring(" + offset + ", " + offset + " + " + originalParams[2].Trim() + ")");
                             }
-                            else if (_g78._g84)
+                            else if (Target._g84)
                             {
                                 line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = " + second + ".Substring(" + offset + ", " + originalParams[2].Trim() + ")");
                             }
@@ -1761,7 +1761,7 @@ public static class Copyright_LorriVik_g601
                             type = _g132._g134(inner, openParen, closeParen);
                             if (type.Length > 0 && _g1069._g1074(type))
                             {
-                                line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, from, 1 + end - from, _g1140._g1177 + " " + type + "()");
+                                line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, from, 1 + end - from, Keywords._g1177 + " " + type + "()");
 
                                 // A matching "(T)" cast directly before the allocation is removed,
                                 // because the "new" expression already has the type.
@@ -1792,26 +1792,26 @@ public static class Copyright_LorriVik_g601
             {
                 string arg;
                 arg = _g132._g134(line, start, end);
-                // Only a plain identifier whose type is unknown (_g184.None) is cleared. For
+                // Only a plain identifier whose type is unknown (PrimitiveType.None) is cleared. For
                 // example, "free(p);" becomes "p = <_g1183>;". Anything else is reported.
-                if (arg.Length > 0 && _g1069._g1074(arg) && _g2090.Copyright_LorriVik_g2161(arg) == _g184.None)
+                if (arg.Length > 0 && _g1069._g1074(arg) && TypeInference.Copyright_LorriVik_g2161(arg) == PrimitiveType.None)
                 {
                     found = true;
                     string assignHead;
                     assignHead = _g1668._g1679(line);
-                    line = assignHead + arg + " = " + _g1140._g1183;
+                    line = assignHead + arg + " = " + Keywords._g1183;
                     line = line + ';';
                 }
             }
 
             if (!found)
             {
-                _g1257._g1279(Copyright_LorriVik_g346.MemoryMgtFunction, "free");
+                ConversionComments._g1279(ConversionIssue.MemoryMgtFunction, "free");
             }
         }
         else if (_g1668._g1684(line, 0, "hfree(", true, true))
         {
-            _g1257._g1279(Copyright_LorriVik_g346.MemoryMgtFunction, "hfree");
+            ConversionComments._g1279(ConversionIssue.MemoryMgtFunction, "hfree");
         }
         else
         {
@@ -1822,7 +1822,7 @@ public static class Copyright_LorriVik_g601
                 line = _g1668._g1703(line, "std::" + func2, func2, true, true);
                 if (_g1668._g1710(line, func2 + '(', 0, true) > -1)
                 {
-                    _g1257._g1279(Copyright_LorriVik_g346.MemoryMgtFunction, func2);
+                    ConversionComments._g1279(ConversionIssue.MemoryMgtFunction, func2);
                 }
             }
         }
@@ -1835,7 +1835,7 @@ public static class Copyright_LorriVik_g601
     /// </summary>
     public static void _g630(ref string line)
     {
-        if (_g507._g582(""))
+        if (LineClassifier._g582(""))
         {
             // Under the usage directive, bare "format" is first qualified, so the loop below needs
             // to look for only one spelling.
@@ -1882,7 +1882,7 @@ public static class Copyright_LorriVik_g601
                     continue; // invalid string literal or no placeholders for arguments
                 }
 
-                if (_g78.Copyright_LorriVik_g86)
+                if (Target.Copyright_LorriVik_g86)
                 {
                     string args = "";
                     for (int i = 1; i < parameters.Count; i++)
@@ -1908,7 +1908,7 @@ public static class Copyright_LorriVik_g601
                         // afterwards at "from". That order works because the literal comes after
                         // the name.
                         line = _g1668.Copyright_LorriVik_g1701(line, fmt, converted, false, true);
-                        line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, from, "std::format".Length, _g2090._g2157(_g184.String) + (_g78._g85 ? ".format" : ".Format"));
+                        line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, from, "std::format".Length, TypeInference._g2157(PrimitiveType.String) + (Target._g85 ? ".format" : ".Format"));
                     }
                 }
             }
@@ -1934,7 +1934,7 @@ public static class Copyright_LorriVik_g601
         }
         // A literal '%' is doubled for Java's formatter before any placeholder becomes a '%'
         // specifier.
-        if (_g78._g85)
+        if (Target._g85)
         {
             fmt = fmt.Replace("%", "%%");
         }
@@ -2042,7 +2042,7 @@ public static class Copyright_LorriVik_g601
                 }
                 else
                 {
-                    _g1257._g1279(Copyright_LorriVik_g346.NoEquivalentToStdFormatFillChar);
+                    ConversionComments._g1279(ConversionIssue.NoEquivalentToStdFormatFillChar);
                     return "";
                 }
                 if (argInner[1] == '<')
@@ -2057,7 +2057,7 @@ public static class Copyright_LorriVik_g601
             }
             else if (argInner.Length > 1 && argInner[1] == '^') // center-alignment option
             {
-                _g1257._g1279(Copyright_LorriVik_g346.NoEquivalentToStdFormatCenterAlignment);
+                ConversionComments._g1279(ConversionIssue.NoEquivalentToStdFormatCenterAlignment);
                 return "";
             }
 
@@ -2068,13 +2068,13 @@ public static class Copyright_LorriVik_g601
             }
             else if (argInner.StartsWith('+') || argInner.StartsWith(' '))
             {
-                _g1257._g1279(Copyright_LorriVik_g346.NoEquivalentToStdFormatSignOption);
+                ConversionComments._g1279(ConversionIssue.NoEquivalentToStdFormatSignOption);
                 return "";
             }
 
             if (argInner.StartsWith('#')) // Alternate form option.
             {
-                _g1257._g1279(Copyright_LorriVik_g346.NoEquivalentToStdFormatAlternateForm);
+                ConversionComments._g1279(ConversionIssue.NoEquivalentToStdFormatAlternateForm);
                 return "";
             }
 
@@ -2167,17 +2167,17 @@ public static class Copyright_LorriVik_g601
 
                 if (formatType == "b" || formatType == "B")
                 {
-                    _g1257._g1279(Copyright_LorriVik_g346.NoEquivalentToStdFormatType);
+                    ConversionComments._g1279(ConversionIssue.NoEquivalentToStdFormatType);
                     return "";
                 }
-                if (_g78._g84)
+                if (Target._g84)
                 {
                     switch (formatType)
                     {
                     case "o":
                     case "a":
                     case "A":
-                        _g1257._g1279(Copyright_LorriVik_g346.NoEquivalentToStdFormatType);
+                        ConversionComments._g1279(ConversionIssue.NoEquivalentToStdFormatType);
                         return "";
                     case "s":
                     case "c":
@@ -2193,7 +2193,7 @@ public static class Copyright_LorriVik_g601
             {
                 return "";
             }
-            else if (_g78._g85)
+            else if (Target._g85)
             {
                 // With no type given, Java needs "s" to complete the specifier, while C# uses the
                 // default format.
@@ -2213,7 +2213,7 @@ public static class Copyright_LorriVik_g601
                         // Zero-filling an integer is done through precision in C#, which pads
                         // with leading zeros, and through the '0' flag in Java, which rejects a
                         // precision on integers. Width 5 gives "d5" in C# and "05d" in Java.
-                        if (_g78._g85)
+                        if (Target._g85)
                         {
                             if (fieldWidth.Length > 0 && alignment != Alignment.LeftAligned)
                             {
@@ -2234,7 +2234,7 @@ public static class Copyright_LorriVik_g601
                 }
                 else
                 {
-                    if (_g78._g85)
+                    if (Target._g85)
                     {
                         if (formatType == "s" || formatType == "c")
                         {
@@ -2244,7 +2244,7 @@ public static class Copyright_LorriVik_g601
                             }
                         }
                     }
-                    if (_g78._g84)
+                    if (Target._g84)
                     {
                         // Composite format zero-fills only integers, so a zero-filled value of
                         // any other type, with or without a type letter, is left unconverted.
@@ -2258,7 +2258,7 @@ public static class Copyright_LorriVik_g601
 
             // C# composite form is "{index[,width]:[type][precision]}". A negative width means
             // left aligned.
-            if (_g78._g84)
+            if (Target._g84)
             {
                 string curPlaceholderString;
                 curPlaceholderString = "{";
@@ -2283,7 +2283,7 @@ public static class Copyright_LorriVik_g601
                 // replacement's own '{', so the new text is never re-parsed as a placeholder.
                 fmt = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(fmt, curlyBracePos, argInnerNested.Length, curPlaceholderString);
             }
-            else if (_g78._g85)
+            else if (Target._g85)
             {
                 string formatString;
                 formatString = "%";
@@ -2307,7 +2307,7 @@ public static class Copyright_LorriVik_g601
             }
         }
         // Java specifiers hold no braces, so what is left of "{{" and "}}" is a literal brace.
-        if (_g78._g85)
+        if (Target._g85)
         {
             fmt = fmt.Replace("{{", "{").Replace("}}", "}");
         }

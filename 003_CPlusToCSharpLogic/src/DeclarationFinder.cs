@@ -15,9 +15,9 @@ internal static class DeclarationFinder
 	/// after the name. declarationType is the type written before the name when the occurrence
 	/// declares it, "" otherwise.
 	/// </summary>
-	public static bool FindDeclaration(string code, string name, int position, _g183 scope, bool isClassMember, string scopeName, int nestingLevel,
+	public static bool FindDeclaration(string code, string name, int position, VariableScope scope, bool isClassMember, string scopeName, int nestingLevel,
 		List<string> enclosingScopes, out string declarationType, out int start, out int beyondEnd, bool allowDeclaration, string context, bool checkScope,
-		Copyright_LorriVik_g181 origin, bool allowCalls)
+		CodeOrigin origin, bool allowCalls)
 	{
 		declarationType = "";
 		start = position;
@@ -47,9 +47,9 @@ internal static class DeclarationFinder
 		return true;
 	}
 
-	public static bool _g1197(string code, string name, int position, _g183 scope, bool isClassMember, string scopeName, int nestingLevel,
+	public static bool _g1197(string code, string name, int position, VariableScope scope, bool isClassMember, string scopeName, int nestingLevel,
 		List<string> enclosingScopes, out string declarationType, out int start, out int beyondEnd, bool allowDeclaration, string context, bool checkScope,
-		Copyright_LorriVik_g181 origin, bool allowCalls) =>
+		CodeOrigin origin, bool allowCalls) =>
 		FindDeclaration(code, name, position, scope, isClassMember, scopeName, nestingLevel, enclosingScopes, out declarationType, out start, out beyondEnd,
 			allowDeclaration, context, checkScope, origin, allowCalls);
 
@@ -61,9 +61,9 @@ internal static class DeclarationFinder
 	/// count, the name must be called with a matching number of arguments, and keywords holds the
 	/// argument text; otherwise keywords holds the member chain after the name ("a.b").
 	/// </summary>
-	public static bool FindSuffixedDeclaration(string code, string name, int position, _g183 scope, string scopeName, int nestingLevel,
+	public static bool FindSuffixedDeclaration(string code, string name, int position, VariableScope scope, string scopeName, int nestingLevel,
 		List<string> enclosingScopes, out string baseReference, out int start, out int end, out string keywords, bool allowDeclaration, string context,
-		_g323 definition, bool checkScope, Copyright_LorriVik_g181 origin, IReadOnlyList<Copyright_LorriVik_g2501>? members, bool isResolved,
+		CodeLine definition, bool checkScope, CodeOrigin origin, IReadOnlyList<ObjectDeclaration>? members, bool isResolved,
 		bool isDeferred, bool allowCalls, bool allowUnsuffixed)
 	{
 		baseReference = "";
@@ -95,7 +95,7 @@ internal static class DeclarationFinder
 		{
 			if (accessor > 0 && code[accessor] == ':' && code[accessor - 1] == ':')
 			{
-				if (!ReadQualifier(code, position, scope, scope == _g183.ClassLevel, scopeName, enclosingScopes, out int qualifierStart))
+				if (!ReadQualifier(code, position, scope, scope == VariableScope.ClassLevel, scopeName, enclosingScopes, out int qualifierStart))
 					return false;
 				baseReference = code.Substring(qualifierStart, position - qualifierStart);
 			}
@@ -157,9 +157,9 @@ internal static class DeclarationFinder
 		return true;
 	}
 
-	public static bool Copyright_LorriVik_g1196(string code, string name, int position, _g183 scope, string scopeName, int nestingLevel,
+	public static bool Copyright_LorriVik_g1196(string code, string name, int position, VariableScope scope, string scopeName, int nestingLevel,
 		List<string> enclosingScopes, out string baseReference, out int start, out int end, out string keywords, bool allowDeclaration, string context,
-		_g323 definition, bool checkScope, Copyright_LorriVik_g181 origin, IReadOnlyList<Copyright_LorriVik_g2501>? members, bool isResolved,
+		CodeLine definition, bool checkScope, CodeOrigin origin, IReadOnlyList<ObjectDeclaration>? members, bool isResolved,
 		bool isDeferred, bool allowCalls, bool allowUnsuffixed) =>
 		FindSuffixedDeclaration(code, name, position, scope, scopeName, nestingLevel, enclosingScopes, out baseReference, out start, out end, out keywords,
 			allowDeclaration, context, definition, checkScope, origin, members, isResolved, isDeferred, allowCalls, allowUnsuffixed);
@@ -306,7 +306,7 @@ internal static class DeclarationFinder
 	/// else ("other.name", "Other::name") makes the occurrence no use of the variable.
 	/// qualifierStart is where the accepted qualifier starts.
 	/// </summary>
-	private static bool ReadQualifier(string code, int position, _g183 scope, bool isClassMember, string scopeName, List<string>? enclosingScopes,
+	private static bool ReadQualifier(string code, int position, VariableScope scope, bool isClassMember, string scopeName, List<string>? enclosingScopes,
 		out int qualifierStart)
 	{
 		qualifierStart = position;
@@ -333,7 +333,7 @@ internal static class DeclarationFinder
 
 		if (arrow || dot)
 		{
-			if (qualifier == "this" && (isClassMember || scope == _g183.ClassLevel))
+			if (qualifier == "this" && (isClassMember || scope == VariableScope.ClassLevel))
 			{
 				qualifierStart = q + 1;
 				return true;
@@ -345,7 +345,7 @@ internal static class DeclarationFinder
 		if (qualifier.Length == 0)
 		{
 			qualifierStart = i - 1;
-			return scope == _g183.Global;
+			return scope == VariableScope.Global;
 		}
 		string lastPart = qualifier;
 		int separator = qualifier.LastIndexOf("::", StringComparison.Ordinal);
@@ -365,11 +365,11 @@ internal static class DeclarationFinder
 	/// class (or a class nested in it, or an out-of-class member definition, which has no current
 	/// type); locals and globals are always visible.
 	/// </summary>
-	private static bool IsInScope(_g183 scope, string scopeName, List<string>? enclosingScopes)
+	private static bool IsInScope(VariableScope scope, string scopeName, List<string>? enclosingScopes)
 	{
-		if (scope != _g183.ClassLevel || scopeName.Length == 0)
+		if (scope != VariableScope.ClassLevel || scopeName.Length == 0)
 			return true;
-		string currentType = _g2507._g2508._g1472();
+		string currentType = CustomScope._g2508._g1472();
 		if (currentType.Length == 0 || currentType == scopeName)
 			return true;
 		if (scopeName.EndsWith("." + currentType, StringComparison.Ordinal) || scopeName.EndsWith("::" + currentType, StringComparison.Ordinal))

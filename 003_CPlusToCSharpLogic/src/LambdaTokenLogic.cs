@@ -317,13 +317,13 @@ internal static class LambdaTokenLogic
         if (stack != null)
         {
             if (line.Length > 0)
-                filestr.Append("\r\n" + _g652.IndentMemberLine(filestr, line));
+                filestr.Append("\r\n" + GlobalClassConversion.IndentMemberLine(filestr, line));
 
             while (stack.Count > 0)
             {
                 List<string> tuesday = stack.Pop();
                 for (int i = 0; i < tuesday.Count; i++)
-                    filestr.Append("\r\n" + _g652.IndentMemberLine(filestr, tuesday[i]));
+                    filestr.Append("\r\n" + GlobalClassConversion.IndentMemberLine(filestr, tuesday[i]));
             }
 
             return true;

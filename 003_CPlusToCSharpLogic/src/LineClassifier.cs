@@ -515,7 +515,7 @@ internal static class LineClassifier
 		if (StartsWithWord(s, "template"))
 			isTemplateType = true;
 
-		isNestedType = typeName.Contains("::") || _g2507._g2508._g1464 > 0;
+		isNestedType = typeName.Contains("::") || CustomScope._g2508._g1464 > 0;
 	}
 
 	public static void _g552(string line, LineKind kind, out bool isTemplateType, out bool isNestedType, out string typeKeyword, out string typeName) =>
@@ -860,7 +860,7 @@ internal static class LineClassifier
 		if (Identifiers.IndexOfWholeWord(s, "__asm", 0) > -1 || Identifiers.IndexOfWholeWord(s, "_asm", 0) > -1 || Identifiers.IndexOfWholeWord(s, "__asm__", 0) > -1 ||
 			(Identifiers.IndexOfWholeWord(s, "asm", 0) > -1 && s.Substring(Identifiers.IndexOfWholeWord(s, "asm", 0) + 3).TrimStart().StartsWith('(')))
 		{
-			_g1257._g1279(Copyright_LorriVik_g346.TargetLanguageDoesNotAllowEmbeddedAssemblyInstructions);
+			ConversionComments._g1279(ConversionIssue.TargetLanguageDoesNotAllowEmbeddedAssemblyInstructions);
 			return true;
 		}
 		return false;
@@ -928,7 +928,7 @@ internal static class LineClassifier
 		foreach (string word in name.Split(' ', StringSplitOptions.RemoveEmptyEntries))
 		{
 			if (!FundamentalTypes.Contains(word) && !ValueTypeNames.Contains(word))
-				return _g2538._g2508._g1758(name, 0, out _g2580 info) && info != null && info._g1444 == _g185.EnumType;
+				return AppData._g2508._g1758(name, 0, out UserCode info) && info != null && info._g1444 == TypeKind.EnumType;
 		}
 		return true;
 	}
@@ -948,7 +948,7 @@ internal static class LineClassifier
 	/// Removes from baseTypes the bases that are template parameters of the type: C# cannot
 	/// derive from a type parameter.
 	/// </summary>
-	public static void _g572(List<_g339> baseTypes, List<string>? templateParameters)
+	public static void _g572(List<BaseTypeInfo> baseTypes, List<string>? templateParameters)
 	{
 		if (templateParameters == null || templateParameters.Count == 0)
 			return;
@@ -1148,9 +1148,9 @@ internal static class LineClassifier
 	/// </summary>
 	public static bool Copyright_LorriVik_g561(string baseName, int typeArgumentCount)
 	{
-		if (!_g2538._g2508._g1758(baseName, typeArgumentCount, out _g2580 info) || info == null)
+		if (!AppData._g2508._g1758(baseName, typeArgumentCount, out UserCode info) || info == null)
 			return false;
-		return info._g1444 == _g185.InterfaceType || info._g1593;
+		return info._g1444 == TypeKind.InterfaceType || info._g1593;
 	}
 
 	/// <summary>
@@ -1619,7 +1619,7 @@ internal static class LineClassifier
 				return false;
 			string[] words = p.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
 			bool typeLike = words.Length > 1 || p.Contains('*') || p.Contains('&') || p.Contains('<') || FundamentalTypes.Contains(p) || ValueTypeNames.Contains(p);
-			if (!typeLike && !_g2538._g2508._g1758(p))
+			if (!typeLike && !AppData._g2508._g1758(p))
 				return false;
 			if (p.Contains('.') || p.Contains("->") || p.Contains('+') || p.Contains('/'))
 				return false;

@@ -131,7 +131,7 @@ internal static class LineNormalizer
 			return line;
 		foreach (char c in operatorSymbol)
 		{
-			if (!_g507._g508.Contains(c))
+			if (!LineClassifier._g508.Contains(c))
 				return line;
 		}
 		int index = Identifiers.IndexOfWholeWord(line, "operator", 0);

@@ -90,7 +90,7 @@ internal static class TypeHeaderConverter
 	/// base to baseTypes. inheritance is the access of the first base (structs inherit publicly
 	/// by default, classes privately).
 	/// </summary>
-	public static void ParseBaseTypes(ref string line, bool isStruct, List<_g339> baseTypes, out InheritanceKind inheritance)
+	public static void ParseBaseTypes(ref string line, bool isStruct, List<BaseTypeInfo> baseTypes, out InheritanceKind inheritance)
 	{
 		inheritance = InheritanceKind.NotApplicable;
 		int colon = IndexOfBaseColon(line);
@@ -158,11 +158,11 @@ internal static class TypeHeaderConverter
 			if (fullName.StartsWith("std."))
 				fullName = fullName.Substring(4);
 
-			baseTypes.Add(new _g339(qualifiedName, fullName, templateArguments.Replace("::", "."), arity));
+			baseTypes.Add(new BaseTypeInfo(qualifiedName, fullName, templateArguments.Replace("::", "."), arity));
 		}
 	}
 
-	public static void _g2062(ref string line, bool isStruct, List<_g339> baseTypes, out InheritanceKind inheritance) =>
+	public static void _g2062(ref string line, bool isStruct, List<BaseTypeInfo> baseTypes, out InheritanceKind inheritance) =>
 		ParseBaseTypes(ref line, isStruct, baseTypes, out inheritance);
 
 	/// <summary>
@@ -211,7 +211,7 @@ internal static class TypeHeaderConverter
 	{
 		if (typeName.Length == 0 || Identifiers.IndexOfWholeWord(line, "abstract", 0) > -1)
 			return;
-		_g2580 typeInfo = _g2538._g2508.Copyright_LorriVik_g1756(typeName, templateParameterCount);
+		UserCode typeInfo = AppData._g2508.Copyright_LorriVik_g1756(typeName, templateParameterCount);
 		if (typeInfo == null || !typeInfo.HasAbstractMethods)
 			return;
 		int keywordIndex = Identifiers.IndexOfWholeWord(line, "class", 0);

@@ -394,7 +394,7 @@ internal static class TypeInference
 			return false;
 		// A pointer to a class is a reference, not a class value: its type keeps the '*', so a
 		// condition compares it with null.
-		if (AppData.Instance.Copyright_LorriVik_g1826(section.Trim(), out _, out _)?.Replacement is { IsPointer: true, TypeKind: _g505.ClassicUserDefinedType })
+		if (AppData.Instance.Copyright_LorriVik_g1826(section.Trim(), out _, out _)?.Replacement is { IsPointer: true, TypeKind: TypeCategory.ClassicUserDefinedType })
 			typeName += "*";
 		return true;
 	}

@@ -19,7 +19,7 @@ internal static class _g1415
 	/// The member handlers registered for a type, or null when there are none. For a template
 	/// type the handlers of its name without arguments apply.
 	/// </summary>
-	public static IReadOnlyList<_g1215>? Copyright_LorriVik_g1421(string typeName, string genericArguments, IReadOnlyList<_g339>? templateParameters)
+	public static IReadOnlyList<_g1215>? Copyright_LorriVik_g1421(string typeName, string genericArguments, IReadOnlyList<BaseTypeInfo>? templateParameters)
 	{
 		IReadOnlyList<_g1215>? handlers = Copyright_LorriVik_g1241.ForClass(typeName);
 		if (handlers == null && genericArguments.Length > 0)
@@ -106,9 +106,9 @@ internal static class _g1415
 	/// copies becomes a copy: "name = new Type(other);". Pointers (unless initialised as arrays),
 	/// fundamental types, enums and template parameters are assigned as they are.
 	/// </summary>
-	public static void _g1423(ref string code, string name, _g505 kind, bool isPointer, string typeName, string genericArguments, bool arrayedInitialization)
+	public static void _g1423(ref string code, string name, TypeCategory kind, bool isPointer, string typeName, string genericArguments, bool arrayedInitialization)
 	{
-		if (kind != _g505.ClassicUserDefinedType || (isPointer && !arrayedInitialization))
+		if (kind != TypeCategory.ClassicUserDefinedType || (isPointer && !arrayedInitialization))
 			return;
 		int equals = code.IndexOf('=');
 		if (equals == -1 || (equals + 1 < code.Length && code[equals + 1] == '='))
@@ -125,7 +125,7 @@ internal static class _g1415
 	/// </summary>
 	public static void Copyright_LorriVik_g1426(ref string code, string name, MemberTypeObject type, ref int start, ref int end)
 	{
-		if (type.TypeKind != _g505.ClassicUserDefinedType || type.IsPointer || type.IsReference)
+		if (type.TypeKind != TypeCategory.ClassicUserDefinedType || type.IsPointer || type.IsReference)
 			return;
 		string copy = "new " + type.TypeName + type.GenericArguments + "(" + name + ")";
 		code = code.Substring(0, start) + copy + code.Substring(end);

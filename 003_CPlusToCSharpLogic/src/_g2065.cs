@@ -60,7 +60,7 @@ internal static class _g2065
 		if (declarationScan)
 			return;
 
-		string currentType = _g2507._g2508._g1472();
+		string currentType = CustomScope._g2508._g1472();
 		if (currentType.Length == 0 || !genericParameters.TryGetValue(currentType, out string? parameters))
 			return;
 
@@ -117,7 +117,7 @@ internal static class _g2065
 	/// </summary>
 	public static void _g2080(ref string line, ref string methodName, int parameterCount, bool isInstance)
 	{
-		string currentType = _g2507._g2508._g1472();
+		string currentType = CustomScope._g2508._g1472();
 		if (methodName.Length == 0 || methodName.StartsWith('~') || methodName.StartsWith("operator", StringComparison.Ordinal))
 			return;
 
@@ -154,7 +154,7 @@ internal static class _g2065
 			}
 			index = CodeScan.IndexOfWord(line, methodName, index + methodName.Length);
 		}
-		_g1257._g1279(Copyright_LorriVik_g346.MembersCannotBeNamedSameAsEnclosingType);
+		ConversionComments._g1279(ConversionIssue.MembersCannotBeNamedSameAsEnclosingType);
 		methodName = newName;
 	}
 

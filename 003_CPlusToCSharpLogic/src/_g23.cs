@@ -99,7 +99,7 @@ internal static class _g23
 		if ((s.StartsWith("static_assert", StringComparison.Ordinal) || s.StartsWith("_Static_assert", StringComparison.Ordinal)) &&
 			s.Substring(s.IndexOf("assert", StringComparison.Ordinal) + "assert".Length).TrimStart().StartsWith('('))
 		{
-			_g1257._g1279(Copyright_LorriVik_g346.StaticAssert);
+			ConversionComments._g1279(ConversionIssue.StaticAssert);
 			line = _g165.Copyright_LorriVik_g176(line);
 		}
 	}

@@ -13,7 +13,7 @@ internal sealed class _g2347
     private bool conceptFlag;
     private List<string>? templateParameters = null; //for template classes or generic methods
 
-    private _g2485? conceptInfo = null; //for use with concepts
+    private ValueQualifier? conceptInfo = null; //for use with concepts
 
     private bool hasVariadicParameters;
     private bool paramCountDeclared; //when va_start has been used
@@ -27,7 +27,7 @@ internal sealed class _g2347
     private string defaultAccess = "";
     private string currentEnumName = "";
     private HashSet<string> declaredTypeKeys = new HashSet<string>();
-    private Dictionary<string, Copyright_LorriVik_g841> functionInfos = new Dictionary<string, Copyright_LorriVik_g841>();
+    private Dictionary<string, FunctionPointerSignature> functionInfos = new Dictionary<string, FunctionPointerSignature>();
     private string requiresClause = "";
     private string closedBlockName = "";
     private Dictionary<string, string> replacements = new Dictionary<string, string>();
@@ -36,10 +36,10 @@ internal sealed class _g2347
     private HashSet<string> byReferenceParameters = new HashSet<string>(); //ref/out/in parameters of the current method
     private string templateClause = "";
 
-    public Stack<_g2304> _g2373 { get; private set; } = new Stack<_g2304>();
+    public Stack<PreprocessorBlock> _g2373 { get; private set; } = new Stack<PreprocessorBlock>();
     public string _g2374 { get; private set; } = "";
     public string _g2375 { get; private set; } = "";
-    public _g1033 _g2377 { get; private set; } = new _g1033();
+    public UsingNamespaceTracker _g2377 { get; private set; } = new UsingNamespaceTracker();
 
     public bool Copyright_LorriVik_g2376 { get; private set; } //whether the current line is inside a method body
     public void _g2378(bool choose) { Copyright_LorriVik_g2376 = choose; }
@@ -88,8 +88,8 @@ internal sealed class _g2347
     public void _g2379(ref string line, List<string> lines, ref int lineIndex,
         bool continuing, bool forceIndent, List<string> directiveLines, StringBuilder preStatements,
         StringBuilder outerOutput, ref StringBuilder output, ref int outputLineCount,
-        bool isStaticContext, _g1552? conditionalTracker, bool inConditional,
-        _g1527? macroTable,
+        bool isStaticContext, MixedRealResults? conditionalTracker, bool inConditional,
+        MixedRealContext? macroTable,
         Stack<string> includeStack, HashSet<string>? duplicateTypes)
     {
         // This is a working copy of lineIndex that helpers advance as they queue declarations.
@@ -100,9 +100,9 @@ internal sealed class _g2347
         // saved source text are reset only at the start of a new statement.
         if (!continuing)
         {
-            _g1257.Copyright_LorriVik_g1271();
-            Copyright_LorriVik_g31._g33 = line;
-            Copyright_LorriVik_g31._g34 = line;
+            ConversionComments.Copyright_LorriVik_g1271();
+            ConversionState._g33 = line;
+            ConversionState._g34 = line;
         }
 
         // Indentation is measured again for a new statement or when forced. Otherwise a
@@ -186,7 +186,7 @@ internal sealed class _g2347
                 _g2065._g2073(ref line, false);
 
 
-                Copyright_LorriVik_g501._g504(ref line);
+                UserDefinitions._g504(ref line);
 
                 bool keepLine;
 
@@ -201,7 +201,7 @@ internal sealed class _g2347
                 // flushes them here, because no code line will follow to carry them.
                 if (_g1668._g1684(line, 0, '#', true))
                 {
-                    Copyright_LorriVik_g31._g33 = line;
+                    ConversionState._g33 = line;
 
                     ConvertPreprocessorLine(ref line, inConditional, directiveLines, macroTable, ref trailingComment);
 
@@ -209,38 +209,38 @@ internal sealed class _g2347
                     {
                         if (_g1668._g1684(line, 0, "#endif", true, true) || _g1668._g1684(line, 0, "#endregion", true, true))
                         {
-                            Copyright_LorriVik_g461._g479(directiveLines, output, _g652._g665(output), ref outputLineCount);
+                            Copyright_LorriVik_g461._g479(directiveLines, output, GlobalClassConversion._g665(output), ref outputLineCount);
                         }
                     }
 
                     return;
                 }
 
-                if (_g507._g554(line))
+                if (LineClassifier._g554(line))
                 {
-                    _g1257._g1279(Copyright_LorriVik_g346.TargetLanguageHasNoConceptOfFriendFunction);
+                    ConversionComments._g1279(ConversionIssue.TargetLanguageHasNoConceptOfFriendFunction);
                     line = _g165.Copyright_LorriVik_g176(line);
                 }
-                else if (_g507._g519(line))
+                else if (LineClassifier._g519(line))
                 {
                     // Only a non-specialised template header is parsed into templateClause,
                     // templateParameters and requiresClause. The header line itself produces no
                     // output, and the state it sets is used by the next type or method header.
                     if (!Copyright_LorriVik_g1636._g1643(Copyright_LorriVik_g1636._g1640(line), "template<>"))
                     {
-                        _g507.Copyright_LorriVik_g591(line, out templateClause, out templateParameters, out requiresClause);
+                        LineClassifier.Copyright_LorriVik_g591(line, out templateClause, out templateParameters, out requiresClause);
 
                         if (directiveLines.Count > 0)
-                            Copyright_LorriVik_g461._g479(directiveLines, output, _g652._g665(output), ref outputLineCount);
+                            Copyright_LorriVik_g461._g479(directiveLines, output, GlobalClassConversion._g665(output), ref outputLineCount);
 
-                        _g1257._g1272(output);
+                        ConversionComments._g1272(output);
                     }
 
                     return;
                 }
-                else if (_g507._g540(line))
+                else if (LineClassifier._g540(line))
                 {
-                    _g2058._g2063(ref line, lines, lineIndex, _g2375, out bool lineReplaced);
+                    TypeHeaderConverter._g2063(ref line, lines, lineIndex, _g2375, out bool lineReplaced);
                     if (lineReplaced)
                         return;
                 }
@@ -252,8 +252,8 @@ internal sealed class _g2347
                     // only sees the declaration.
                     if (_g1668._g1684(line, 0, '[', true))
                     {
-                        Copyright_LorriVik_g31._g33 = line;
-                        _g2413.ExtractAttributes(ref line, out attributes);
+                        ConversionState._g33 = line;
+                        ExpressionUtility.ExtractAttributes(ref line, out attributes);
 
                         // The line holds attributes followed by ';'. Only the attributes are
                         // emitted.
@@ -298,19 +298,19 @@ internal sealed class _g2347
 
                     if (!continuing)
                     {
-                        Copyright_LorriVik_g31._g33 = line;
+                        ConversionState._g33 = line;
                     }
 
 
                     // 'extern "C"' before a brace opens a linkage block, whose braces give no output.
-                    if (_g507.IsLinkageSpecification(line))
+                    if (LineClassifier.IsLinkageSpecification(line))
                     {
                         int braceIndex = _g1830.Copyright_LorriVik_g1886(lines, lineIndex + 1, true);
                         if (braceIndex > -1 && lines[braceIndex].Trim() == "{")
-                            _g2373.Push(new _g2304(_g2303.ExternBlock));
+                            _g2373.Push(new PreprocessorBlock(BlockType.ExternBlock));
                     }
 
-                    if (_g507.Copyright_LorriVik_g586(line))
+                    if (LineClassifier.Copyright_LorriVik_g586(line))
                         return;
 
                     // The method flag is captured before brace handling, because a closing brace
@@ -349,7 +349,7 @@ internal sealed class _g2347
                             // An access label such as "public:" replaces the current level on the
                             // stack instead of adding one. The stack therefore always holds one
                             // entry per open type. The label line itself emits nothing.
-                            if (_g507.Copyright_LorriVik_g571(line, out string accessSpecifier))
+                            if (LineClassifier.Copyright_LorriVik_g571(line, out string accessSpecifier))
                             {
                                 defaultAccess = accessSpecifier;
 
@@ -373,7 +373,7 @@ internal sealed class _g2347
                             if (inEnumBlock)
                             {
                                 if (directiveLines.Count > 0)
-                                    Copyright_LorriVik_g461._g479(directiveLines, output, _g652._g665(output), ref outputLineCount);
+                                    Copyright_LorriVik_g461._g479(directiveLines, output, GlobalClassConversion._g665(output), ref outputLineCount);
 
                                 ConvertEnumMembers(line, output, hasAttributes, attributes, ref trailingComment, out bool enumHandled);
                                 if (enumHandled)
@@ -381,10 +381,10 @@ internal sealed class _g2347
                             }
                             else
                             {
-                                _g2335.ConvertLambdaHeaders(ref line, lines, lineIndex, this, outerOutput, ref insertionIndex);
-                                _g2335.ExtractLambdaBodies(ref line, lines, lineIndex, ref insertionIndex, this, outerOutput);
+                                LambdaTokenLogic.ConvertLambdaHeaders(ref line, lines, lineIndex, this, outerOutput, ref insertionIndex);
+                                LambdaTokenLogic.ExtractLambdaBodies(ref line, lines, lineIndex, ref insertionIndex, this, outerOutput);
 
-                                _g2253._g2263(ref line, Copyright_LorriVik_g2376);
+                                LineNormalizer._g2263(ref line, Copyright_LorriVik_g2376);
 
                                 bool hasBody = _g904._g909(line, lines, lineIndex);
                                 bool isFunctionPointer;
@@ -394,39 +394,39 @@ internal sealed class _g2347
                                 if (hasBody)
                                     isFunctionPointer = false;
                                 else
-                                    isFunctionPointer = _g507._g517(line);
+                                    isFunctionPointer = LineClassifier._g517(line);
 
-                                Copyright_LorriVik_g506 statementType;
+                                LineKind statementType;
 
                                 // Inside a method body every line is method logic. Declarations
                                 // are only classified outside methods, except for function
                                 // pointers.
                                 if (Copyright_LorriVik_g2376 && !isFunctionPointer)
                                 {
-                                    statementType = Copyright_LorriVik_g506.MethodLogic;
+                                    statementType = LineKind.MethodLogic;
                                 }
                                 else
                                 {
                                     if (isFunctionPointer)
-                                        statementType = Copyright_LorriVik_g506.FunctionPointer;
+                                        statementType = LineKind.FunctionPointer;
                                     else
-                                        statementType = _g507.Copyright_LorriVik_g511(line, hasBody, _g2507._g2508._g1472(), lines, lineIndex, closedBlockName.Length > 0, attributes);
+                                        statementType = LineClassifier.Copyright_LorriVik_g511(line, hasBody, CustomScope._g2508._g1472(), lines, lineIndex, closedBlockName.Length > 0, attributes);
 
                                     // A field may directly follow a closed type or enum (for
                                     // example "} name;"), so closedBlockName survives only for
                                     // field declarations.
-                                    if (statementType != Copyright_LorriVik_g506.FieldDeclaration)
+                                    if (statementType != LineKind.FieldDeclaration)
                                         closedBlockName = "";
 
                                     switch (statementType)
                                     {
-                                        case Copyright_LorriVik_g506.APIDeclaration:
-                                        case Copyright_LorriVik_g506.FunctionPointer:
-                                        case Copyright_LorriVik_g506.DeclspecProperty:
-                                        case Copyright_LorriVik_g506.StandardMethodHeader:
-                                        case Copyright_LorriVik_g506.StandardMethodHeaderDeclaration:
-                                        case Copyright_LorriVik_g506.ConstructorMethodHeader:
-                                        case Copyright_LorriVik_g506.ConstructorMethodHeaderDeclaration:
+                                        case LineKind.APIDeclaration:
+                                        case LineKind.FunctionPointer:
+                                        case LineKind.DeclspecProperty:
+                                        case LineKind.StandardMethodHeader:
+                                        case LineKind.StandardMethodHeaderDeclaration:
+                                        case LineKind.ConstructorMethodHeader:
+                                        case LineKind.ConstructorMethodHeaderDeclaration:
 
                                             if (Copyright_LorriVik_g461._g482(ref line, lines, lineIndex))
                                                 goto finishWithSpecialCase;
@@ -437,7 +437,7 @@ internal sealed class _g2347
                                             // a following type header does not reuse them.
                                             if (templateParameters != null)
                                             {
-                                                _g2507._g2508._g1485(templateParameters);
+                                                CustomScope._g2508._g1485(templateParameters);
                                                 templateParameters = null;
                                             }
 
@@ -447,7 +447,7 @@ internal sealed class _g2347
                                             bool isPrototype;
                                             bool isMacro;
 
-                                            if (statementType == Copyright_LorriVik_g506.ConstructorMethodHeader || statementType == Copyright_LorriVik_g506.ConstructorMethodHeaderDeclaration)
+                                            if (statementType == LineKind.ConstructorMethodHeader || statementType == LineKind.ConstructorMethodHeaderDeclaration)
                                             {
                                                 ConvertConstructorHeader(ref line, ref statementType, isStaticContext, ref output, outerOutput, lines, ref lineIndex, ref insertionIndex,
                                                     attributes, ref trailingComment, out isPrototype, out isMacro, extraLines, out needsEndif);
@@ -490,7 +490,7 @@ internal sealed class _g2347
                                             }
                                             else if (isPrototype)
                                             {
-                                                _g1257._g1272(outerOutput);
+                                                ConversionComments._g1272(outerOutput);
                                                 return; //for a prototype
                                             }
                                             else if (isMacro)
@@ -507,9 +507,9 @@ internal sealed class _g2347
                                                 {
                                                     string declaration = line.TrimStart();
 
-                                                    if (_g2507._g2508._g1464 == 0 || !_g2507._g2508._g2515(declaration))
+                                                    if (CustomScope._g2508._g1464 == 0 || !CustomScope._g2508._g2515(declaration))
                                                     {
-                                                        _g2507._g2508.Copyright_LorriVik_g2516(declaration);
+                                                        CustomScope._g2508.Copyright_LorriVik_g2516(declaration);
                                                         deferredDeclarations.Add(declaration);
                                                     }
 
@@ -519,9 +519,9 @@ internal sealed class _g2347
 
                                             break;
 
-                                        case Copyright_LorriVik_g506.ClassHeader:
-                                        case Copyright_LorriVik_g506.StructureHeader:
-                                        case Copyright_LorriVik_g506.UnionHeader:
+                                        case LineKind.ClassHeader:
+                                        case LineKind.StructureHeader:
+                                        case LineKind.UnionHeader:
                                             {
                                                 // Type headers are written to the outer output,
                                                 // never into the wrapper used for static members.
@@ -535,7 +535,7 @@ internal sealed class _g2347
                                                     if (includeStack.Count > 0) { trailingComment = "Type originates from: " + includeStack.Peek(); }
                                                 }
 
-                                                _g2580 typeInfo = _g2538._g2508._g1755;
+                                                UserCode typeInfo = AppData._g2508._g1755;
 
                                                 // For a type with this property, a "public:" label,
                                                 // an empty default constructor and a blank line are
@@ -550,7 +550,7 @@ internal sealed class _g2347
                                                         string memberIndent = _g1668._g1679(line) + Copyright_LorriVik_g2216.Copyright_LorriVik_g2231;
 
                                                         //if extra indents are being added, remove it here
-                                                        if (_g2507._g2508._g1468 > 0 && memberIndent.Length > Copyright_LorriVik_g2216.Copyright_LorriVik_g2231.Length)
+                                                        if (CustomScope._g2508._g1468 > 0 && memberIndent.Length > Copyright_LorriVik_g2216.Copyright_LorriVik_g2231.Length)
                                                         {
                                                             memberIndent = memberIndent.Substring(Copyright_LorriVik_g2216.Copyright_LorriVik_g2231.Length);
                                                         }
@@ -564,7 +564,7 @@ internal sealed class _g2347
                                                             lines.Insert(braceIndex, "public:");
 
                                                             braceIndex++;
-                                                            lines.Insert(braceIndex, memberIndent + _g2507._g2508._g1472() + "()");
+                                                            lines.Insert(braceIndex, memberIndent + CustomScope._g2508._g1472() + "()");
 
                                                             braceIndex++;
                                                             lines.Insert(braceIndex, memberIndent + "{");
@@ -583,7 +583,7 @@ internal sealed class _g2347
                                                 break;
                                             }
 
-                                        case Copyright_LorriVik_g506.EnumHeader:
+                                        case LineKind.EnumHeader:
 
                                             output = outerOutput;
 
@@ -597,25 +597,25 @@ internal sealed class _g2347
                                             // A top-level enum with no access keyword gets one
                                             // prepended. A nested enum gets the access level in
                                             // effect for its enclosing type.
-                                            if (_g2507._g2508._g1464 == 0)
+                                            if (CustomScope._g2508._g1464 == 0)
                                             {
-                                                if (!Copyright_LorriVik_g866.StartsWithAccessModifier(line))
+                                                if (!CodeHelpers.StartsWithAccessModifier(line))
                                                 {
-                                                    line = _g1668._g1679(line) + Copyright_LorriVik_g956._g993 + " " + line.Trim();
+                                                    line = _g1668._g1679(line) + Keywords._g993 + " " + line.Trim();
                                                 }
                                             }
                                             else
                                             {
-                                                _g2413.AddAccessModifierIfNeeded(ref line, defaultAccess, _g2507._g2508._g1493, false);
+                                                ExpressionUtility.AddAccessModifierIfNeeded(ref line, defaultAccess, CustomScope._g2508._g1493, false);
                                             }
 
                                             // "enum class" and "enum struct" are both reduced to
                                             // the plain enum keyword.
-                                            line = _g1668.Copyright_LorriVik_g1701(line, Copyright_LorriVik_g956._g970 + " " + Copyright_LorriVik_g956._g963, Copyright_LorriVik_g956._g970, false, true);
-                                            line = _g1668.Copyright_LorriVik_g1701(line, Copyright_LorriVik_g956._g970 + " " + Copyright_LorriVik_g956._g999, Copyright_LorriVik_g956._g970, false, true);
+                                            line = _g1668.Copyright_LorriVik_g1701(line, Keywords._g970 + " " + Keywords._g963, Keywords._g970, false, true);
+                                            line = _g1668.Copyright_LorriVik_g1701(line, Keywords._g970 + " " + Keywords._g999, Keywords._g970, false, true);
 
 
-                                            currentEnumName = _g507._g527(line);
+                                            currentEnumName = LineClassifier._g527(line);
 
                                             // An anonymous enum gets a generated name, and the
                                             // missing name is reported, because C# enums must be
@@ -623,15 +623,15 @@ internal sealed class _g2347
                                             if (currentEnumName.Length == 0)
                                             {
                                                 currentEnumName = "AnonymousEnum";
-                                                _g2538._g2508._g769(ref currentEnumName);
-                                                _g1257._g1279(Copyright_LorriVik_g346.EnumsMustBeNamed);
-                                                line = _g1668.Copyright_LorriVik_g1701(line, Copyright_LorriVik_g956._g970, Copyright_LorriVik_g956._g970 + " " + currentEnumName, false, true);
+                                                AppData._g2508._g769(ref currentEnumName);
+                                                ConversionComments._g1279(ConversionIssue.EnumsMustBeNamed);
+                                                line = _g1668.Copyright_LorriVik_g1701(line, Keywords._g970, Keywords._g970 + " " + currentEnumName, false, true);
                                             }
 
 
                                             // The enum block is pushed here. The matching closing
                                             // brace clears inEnumBlock and currentEnumName.
-                                            _g2373.Push(new _g2304(_g2303.EnumBlock, currentEnumName));
+                                            _g2373.Push(new PreprocessorBlock(BlockType.EnumBlock, currentEnumName));
 
 
                                             if (Options.Copyright_LorriVik_g691._g707)
@@ -642,22 +642,22 @@ internal sealed class _g2347
 
                                             string originalName;
 
-                                            if (_g1082._g1122(currentEnumName, out originalName))
+                                            if (NameConversion._g1122(currentEnumName, out originalName))
                                             {
                                                 line = _g1668._g1703(line, currentEnumName, originalName, false, true);
                                             }
 
                                             break;
 
-                                        case Copyright_LorriVik_g506.AccessRedeclaration:
+                                        case LineKind.AccessRedeclaration:
 
-                                            _g1257._g1279(Copyright_LorriVik_g346.AccessDeclarations);
+                                            ConversionComments._g1279(ConversionIssue.AccessDeclarations);
 
                                             line = _g165.Copyright_LorriVik_g176(line);
 
                                             goto finishWithSpecialCase;
 
-                                        case Copyright_LorriVik_g506.FieldDeclaration:
+                                        case LineKind.FieldDeclaration:
 
                                             // A template clause on a variable cannot be converted.
                                             // It is discarded and reported so it does not attach
@@ -665,71 +665,71 @@ internal sealed class _g2347
                                             if (templateClause.Length > 0)
                                             {
                                                 templateClause = "";
-                                                _g1257._g1279(Copyright_LorriVik_g346.TemplateOnVariable);
+                                                ConversionComments._g1279(ConversionIssue.TemplateOnVariable);
                                             }
 
 
                                             // At the top level of a file, fields go into the
                                             // static wrapper output instead of the current output.
-                                            if (isStaticContext && _g2507._g2508._g1464 == 0 && !inInterface)
+                                            if (isStaticContext && CustomScope._g2508._g1464 == 0 && !inInterface)
                                             {
-                                                _g652._g664(ref output);
+                                                GlobalClassConversion._g664(ref output);
                                             }
 
 
 
                                             // Extern variable declarations are reported and
                                             // commented out, not converted.
-                                            if (_g1668._g1707(line, Copyright_LorriVik_g956._g972, 0, true) > -1)
+                                            if (_g1668._g1707(line, Keywords._g972, 0, true) > -1)
                                             {
-                                                _g1257._g1279(Copyright_LorriVik_g346.ExternVariableDeclarations);
+                                                ConversionComments._g1279(ConversionIssue.ExternVariableDeclarations);
                                                 line = _g165.Copyright_LorriVik_g176(line);
 
                                                 goto finishWithSpecialCase;
                                             }
 
 
-                                            bool isStaticField = _g1668._g1710(line, Copyright_LorriVik_g956._g328, 0, true) > -1;
+                                            bool isStaticField = _g1668._g1710(line, Keywords._g328, 0, true) > -1;
                                             isFieldDeclaration = true;
 
 
                                             string unusedFieldInfo;
-                                            _g2600.ConvertMemberDeclaration(ref line, lines, lineIndex, ref insertionIndex, _g2507._g2508._g1472(), closedBlockName, out declaredType, defaultAccess, _g0.None, out unusedFieldInfo);
+                                            CSharpBuilder.ConvertMemberDeclaration(ref line, lines, lineIndex, ref insertionIndex, CustomScope._g2508._g1472(), closedBlockName, out declaredType, defaultAccess, ConversionPass.None, out unusedFieldInfo);
 
 
                                             // Inside the static wrapper, a field that is not
                                             // already static and lacks the other modifier checked
                                             // here gets a static prefix.
-                                            if (!isStaticField && _g1668._g1710(line, Copyright_LorriVik_g956._g964, 0, true) == -1 && _g652._g665(output))
+                                            if (!isStaticField && _g1668._g1710(line, Keywords._g964, 0, true) == -1 && GlobalClassConversion._g665(output))
                                             {
-                                                line = _g1668._g1679(line) + Copyright_LorriVik_g956._g328 + " " + line.TrimStart();
+                                                line = _g1668._g1679(line) + Keywords._g328 + " " + line.TrimStart();
                                             }
 
                                             // Fields in the static wrapper get a fixed access
                                             // level: one keyword for static fields, another for
                                             // all others. Fields in types use the access currently
                                             // in effect.
-                                            if (_g652._g665(output))
+                                            if (GlobalClassConversion._g665(output))
                                             {
                                                 if (isStaticField)
                                                 {
-                                                    _g2413.AddAccessModifierIfNeeded(ref line, Copyright_LorriVik_g956._g983, _g2507._g2508._g1493, false);
+                                                    ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords._g983, CustomScope._g2508._g1493, false);
                                                 }
                                                 else
                                                 {
-                                                    _g2413.AddAccessModifierIfNeeded(ref line, Copyright_LorriVik_g956._g993, _g2507._g2508._g1493, false);
+                                                    ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords._g993, CustomScope._g2508._g1493, false);
                                                 }
                                             }
                                             else
                                             {
-                                                _g2413.AddAccessModifierIfNeeded(ref line, defaultAccess, _g2507._g2508._g1493, false);
+                                                ExpressionUtility.AddAccessModifierIfNeeded(ref line, defaultAccess, CustomScope._g2508._g1493, false);
                                             }
 
                                             closedBlockName = "";
 
                                             break;
 
-                                        case Copyright_LorriVik_g506.NamespaceAlias:
+                                        case LineKind.NamespaceAlias:
 
                                             output = outerOutput;
 
@@ -746,11 +746,11 @@ internal sealed class _g2347
                                             goto finishWithSpecialCase;
 
 
-                                        case Copyright_LorriVik_g506.NamespaceStatement:
+                                        case LineKind.NamespaceStatement:
 
                                             output = outerOutput;
 
-                                            string namespaceName = _g507.Copyright_LorriVik_g526(line);
+                                            string namespaceName = LineClassifier.Copyright_LorriVik_g526(line);
 
                                             // An anonymous namespace is reported and commented
                                             // out. Its opening brace is marked "ignore" and its
@@ -759,7 +759,7 @@ internal sealed class _g2347
                                             // it.
                                             if (namespaceName.Length == 0)
                                             {
-                                                _g1257._g1279(Copyright_LorriVik_g346.AnonymousNamespace);
+                                                ConversionComments._g1279(ConversionIssue.AnonymousNamespace);
                                                 line = _g165.Copyright_LorriVik_g176(line);
 
                                                 int openBraceIndex = _g1830.Copyright_LorriVik_g1886(lines, lineIndex + 1, true);
@@ -778,7 +778,7 @@ internal sealed class _g2347
                                             }
                                             else
                                             {
-                                                _g844.MergeNestedNamespaces(ref line, lines, lineIndex, ref namespaceName);
+                                                StatementFinisher.MergeNestedNamespaces(ref line, lines, lineIndex, ref namespaceName);
 
                                             }
 
@@ -788,9 +788,9 @@ internal sealed class _g2347
                                             if (namespaceName.Contains("::"))
                                                 line = line.Replace("::", ".");
 
-                                            _g2373.Push(new _g2304(_g2303.NamespaceBlock));
+                                            _g2373.Push(new PreprocessorBlock(BlockType.NamespaceBlock));
 
-                                            _g2507._g2508._g1469(_g2375);
+                                            CustomScope._g2508._g1469(_g2375);
                                             goto finishWithSpecialCase;
 
                                         // The declaration was not recognised. If it has a body, it
@@ -808,20 +808,20 @@ internal sealed class _g2347
                                                 if (_g904._g909(line, lines, lineIndex))
                                                 {
                                                     Copyright_LorriVik_g2376 = true;
-                                                    _g2303 blockType = _g2303.MethodBlock;
-                                                    _g2373.Push(new _g2304(blockType));
-                                                    _g1257._g1279(Copyright_LorriVik_g346.MethodFormatNotRecognized);
+                                                    BlockType blockType = BlockType.MethodBlock;
+                                                    _g2373.Push(new PreprocessorBlock(blockType));
+                                                    ConversionComments._g1279(ConversionIssue.MethodFormatNotRecognized);
                                                     goto finishWithSpecialCase;
                                                 }
 
-                                                _g1257._g1279(Copyright_LorriVik_g346.StatementNotRecognized);
+                                                ConversionComments._g1279(ConversionIssue.StatementNotRecognized);
                                                 goto finishWithSpecialCase;
                                             }
 
                                     }
                                 }
 
-                                if (statementType == Copyright_LorriVik_g506.None)
+                                if (statementType == LineKind.None)
                                 {
                                     closedBlockName = "";
 
@@ -833,7 +833,7 @@ internal sealed class _g2347
                                         Copyright_LorriVik_g2376 = true;
                                         _g904._g919(lines, lineIndex); //can't combine conditional with declaration, except in for statements
 
-                                        _g507._g573(line, lines, lineIndex, _g1829.IfBlock, out bool ifSplit);
+                                        LineClassifier._g573(line, lines, lineIndex, BlockKind.IfBlock, out bool ifSplit);
                                         if (ifSplit)
                                         {
                                             // The helper split the line in lines. The index is
@@ -843,14 +843,14 @@ internal sealed class _g2347
                                             return;
                                         }
 
-                                        _g2373.Push(new _g2304(_g2303.IfBlock));
+                                        _g2373.Push(new PreprocessorBlock(BlockType.IfBlock));
                                     }
                                     else if (_g873._g889(line))
                                     {
                                         Copyright_LorriVik_g2376 = true;
                                         _g904._g919(lines, lineIndex); // braces, as for "if"
 
-                                        _g507._g573(line, lines, lineIndex, _g1829.ElseIfBlock, out bool elseIfSplit);
+                                        LineClassifier._g573(line, lines, lineIndex, BlockKind.ElseIfBlock, out bool elseIfSplit);
                                         if (elseIfSplit)
                                         {
                                             lineIndex = lineIndex - 1;
@@ -858,7 +858,7 @@ internal sealed class _g2347
                                         }
 
 
-                                        _g2373.Push(new _g2304(_g2303.ElseIfBlock));
+                                        _g2373.Push(new PreprocessorBlock(BlockType.ElseIfBlock));
                                     }
                                     else if (_g873._g890(line))
                                     {
@@ -872,7 +872,7 @@ internal sealed class _g2347
                                         ConvertForStatement(ref line, lines, lineIndex, ref insertionIndex, outerOutput, out declaredType, out bool replaceLoop, out string replacementLoop);
 
 
-                                        Copyright_LorriVik_g2331.For_Each(ref line, lines, lineIndex, replaceLoop);
+                                        AlgorithmConversionHandlerBase.For_Each(ref line, lines, lineIndex, replaceLoop);
 
 
                                         if (replaceLoop)
@@ -880,7 +880,7 @@ internal sealed class _g2347
                                             line = replacementLoop;
                                         }
 
-                                        _g2304 forBlock = new _g2304(_g2303.ForBlock);
+                                        PreprocessorBlock forBlock = new PreprocessorBlock(BlockType.ForBlock);
                                         _g2373.Push(forBlock);
                                     }
                                     else if (_g873.Copyright_LorriVik_g891(line, out bool isWhile, out bool isDoWhileEnd))
@@ -889,14 +889,14 @@ internal sealed class _g2347
 
                                         if (isWhile)
                                         {
-                                            _g507._g573(line, lines, lineIndex, _g1829.WhileBlock, out bool whileSplit);
+                                            LineClassifier._g573(line, lines, lineIndex, BlockKind.WhileBlock, out bool whileSplit);
                                             if (whileSplit)
                                             {
                                                 lineIndex = lineIndex - 1;
                                                 return;
                                             }
 
-                                            Copyright_LorriVik_g2331.For_Each_Old(ref line, lines, lineIndex);
+                                            AlgorithmConversionHandlerBase.For_Each_Old(ref line, lines, lineIndex);
 
                                             // A C++ "while (...);" with an empty body becomes a
                                             // header followed by a separate, further-indented ";"
@@ -911,25 +911,25 @@ internal sealed class _g2347
 
                                             _g904._g919(lines, lineIndex); //can't combine conditional with declaration, except in for statements
 
-                                            _g2373.Push(new _g2304(_g2303.WhileBlock));
+                                            _g2373.Push(new PreprocessorBlock(BlockType.WhileBlock));
                                         }
                                         else
                                         {
                                             // The "while" that ends a do-while only counts as the
                                             // end when the innermost open block is a do-while. The
                                             // block is popped after the line is written.
-                                            if (isDoWhileEnd && _g2373.Count > 0 && _g2373.Peek().BlockType == _g2303.DoWhileBlock)
+                                            if (isDoWhileEnd && _g2373.Count > 0 && _g2373.Peek().BlockType == BlockType.DoWhileBlock)
                                             {
                                                 endsDoWhile = true;
                                             }
                                         }
                                     }
-                                    else if (_g1668._g1684(line, 0, Copyright_LorriVik_g956._g962, true, true)) //catch block
+                                    else if (_g1668._g1684(line, 0, Keywords._g962, true, true)) //catch block
                                     {
                                         // "catch (...)" becomes a bare catch.
-                                        if (Copyright_LorriVik_g1636._g1640(line) == Copyright_LorriVik_g956._g962 + "(...)")
+                                        if (Copyright_LorriVik_g1636._g1640(line) == Keywords._g962 + "(...)")
                                         {
-                                            line = _g1668._g1679(line) + Copyright_LorriVik_g956._g962;
+                                            line = _g1668._g1679(line) + Keywords._g962;
                                         }
                                         else
                                         {
@@ -946,7 +946,7 @@ internal sealed class _g2347
                                                 if (exceptionDeclaration.IndexOf(' ') > -1)
                                                 {
                                                     string declarationStatement = exceptionDeclaration + ";";
-                                                    _g2600.ConvertLocalDeclaration(ref declarationStatement, lines, lineIndex, ref insertionIndex, false, _g2373.Count, out declaredType);
+                                                    CSharpBuilder.ConvertLocalDeclaration(ref declarationStatement, lines, lineIndex, ref insertionIndex, false, _g2373.Count, out declaredType);
                                                     line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, openParen + 1, closeParen - openParen - 1, declarationStatement.TrimEnd(';'));
                                                 }
                                                 else
@@ -956,15 +956,15 @@ internal sealed class _g2347
                                             }
                                         }
 
-                                        _g2373.Push(new _g2304(_g2303.CatchBlock));
+                                        _g2373.Push(new PreprocessorBlock(BlockType.CatchBlock));
                                     }
                                     else if (_g1668._g1684(line, 0, "__except", true, true))
                                     {
-                                        _g1257._g1279(Copyright_LorriVik_g346.ExceptBlocks);
-                                        _g2373.Push(new _g2304(_g2303.ExceptBlock));
+                                        ConversionComments._g1279(ConversionIssue.ExceptBlocks);
+                                        _g2373.Push(new PreprocessorBlock(BlockType.ExceptBlock));
                                         goto finishWithSpecialCase;
                                     }
-                                    else if (_g1668._g1684(line, 0, Copyright_LorriVik_g956.Copyright_LorriVik_g961, true, true))
+                                    else if (_g1668._g1684(line, 0, Keywords.Copyright_LorriVik_g961, true, true))
                                     {
                                         Copyright_LorriVik_g2376 = true;
 
@@ -975,20 +975,20 @@ internal sealed class _g2347
                                             outerOutput.Append("\r\n" + _g1668._g1679(line) + Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + "goto " + line.Trim().TrimEnd(new char[2] { ':', ' ' }) + ";");
                                         }
                                     }
-                                    else if (_g1668._g1684(line, 0, Copyright_LorriVik_g956.Copyright_LorriVik_g1001, true, true)) //switch
+                                    else if (_g1668._g1684(line, 0, Keywords.Copyright_LorriVik_g1001, true, true)) //switch
                                     {
                                         Copyright_LorriVik_g2376 = true;
 
-                                        _g507._g573(line, lines, lineIndex, _g1829.SwitchBlock, out bool switchSplit);
+                                        LineClassifier._g573(line, lines, lineIndex, BlockKind.SwitchBlock, out bool switchSplit);
                                         if (switchSplit)
                                         {
                                             lineIndex = lineIndex - 1;
                                             return;
                                         }
 
-                                        _g2373.Push(new _g2304(_g2303.SwitchBlock));
+                                        _g2373.Push(new PreprocessorBlock(BlockType.SwitchBlock));
                                     }
-                                    else if (Copyright_LorriVik_g1636._g1640(line) == Copyright_LorriVik_g956.Copyright_LorriVik_g966 + ":")
+                                    else if (Copyright_LorriVik_g1636._g1640(line) == Keywords.Copyright_LorriVik_g966 + ":")
                                     {
                                         Copyright_LorriVik_g2376 = true;
 
@@ -1006,16 +1006,16 @@ internal sealed class _g2347
                                             lines.Insert(nextIndex, _g1668._g1679(line) + Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + "break;");
                                         }
                                     }
-                                    else if (_g507._g563(line))
+                                    else if (LineClassifier._g563(line))
                                     {
                                         _g904.Copyright_LorriVik_g906(ref line, lines, lineIndex);
                                         return;
                                     }
                                     else if (Copyright_LorriVik_g2376 && _g1830._g1902(line, out bool isMemberPointer, out bool isRValueReference))
                                     {
-                                        if (_g1668._g1707(line, Copyright_LorriVik_g956._g972, 0, true) > -1)
+                                        if (_g1668._g1707(line, Keywords._g972, 0, true) > -1)
                                         {
-                                            _g1257._g1279(Copyright_LorriVik_g346.ExternVariableDeclarations);
+                                            ConversionComments._g1279(ConversionIssue.ExternVariableDeclarations);
                                             line = _g165.Copyright_LorriVik_g176(line);
 
                                             goto finishWithSpecialCase;
@@ -1026,7 +1026,7 @@ internal sealed class _g2347
                                         // references are passed through unchanged.
                                         if (isMemberPointer)
                                         {
-                                            _g1257._g1279(Copyright_LorriVik_g346.DataMemberPointer);
+                                            ConversionComments._g1279(ConversionIssue.DataMemberPointer);
                                             line = _g165.Copyright_LorriVik_g176(line);
 
                                             goto finishWithSpecialCase;
@@ -1035,20 +1035,20 @@ internal sealed class _g2347
 
                                         if (isRValueReference)
                                         {
-                                            _g1257._g1279(Copyright_LorriVik_g346.RValueReference);
+                                            ConversionComments._g1279(ConversionIssue.RValueReference);
 
                                             goto finishWithSpecialCase;
                                         }
 
 
-                                        _g2600.ConvertLocalDeclaration(ref line, lines, lineIndex, ref insertionIndex, true, _g2373.Count, out declaredType);
+                                        CSharpBuilder.ConvertLocalDeclaration(ref line, lines, lineIndex, ref insertionIndex, true, _g2373.Count, out declaredType);
                                         isLocalDeclaration = true;
                                     }
 
                                     // Example: if T is listed, "T()" becomes "default(T)". Both
                                     // lists of type names are applied.
-                                    ConvertDefaultConstructions(ref line, _g2507._g2508._g1462);
-                                    ConvertDefaultConstructions(ref line, _g2507._g2508.Copyright_LorriVik_g1451);
+                                    ConvertDefaultConstructions(ref line, CustomScope._g2508._g1462);
+                                    ConvertDefaultConstructions(ref line, CustomScope._g2508.Copyright_LorriVik_g1451);
 
                                     // A member operator is turned into a static method whose first
                                     // parameter is named impliedObject, so "this" in its body is
@@ -1056,17 +1056,17 @@ internal sealed class _g2347
                                     if (hasOperatorOverload)
                                     {
                                         line = _g1668._g1703(line, "this", ImpliedObjectName, true, true);
-                                        _g2538._g2508._g854(ref line, ImpliedObjectName, isLocalDeclaration);
+                                        AppData._g2508._g854(ref line, ImpliedObjectName, isLocalDeclaration);
                                     }
 
                                     if (ConvertLock(ref line, lines, lineIndex))
                                     {
-                                        _g2373.Push(new _g2304(_g2303.ConvertedLockBlock));
+                                        _g2373.Push(new PreprocessorBlock(BlockType.ConvertedLockBlock));
                                         goto finishWithSpecialCase;
                                     }
 
-                                    _g792.ConvertDynamicLibraryCalls(ref line, replacements, functionInfos, blockEndComments);
-                                    _g652._g667(ref line, declaredType);
+                                    StandardLibraryConversion.ConvertDynamicLibraryCalls(ref line, replacements, functionInfos, blockEndComments);
+                                    GlobalClassConversion._g667(ref line, declaredType);
                                     Copyright_LorriVik_g461._g475(ref line, false);
                                     _g23.Copyright_LorriVik_g26(ref line);
                                     Copyright_LorriVik_g461.Copyright_LorriVik_g466(ref line);
@@ -1074,7 +1074,7 @@ internal sealed class _g2347
 
                                     // Each of these helpers may write the line itself. If one
                                     // does, nothing is left to emit here.
-                                    Copyright_LorriVik_g351.convertCin(ref line, output, lines, lineIndex, endsDoWhile, out bool handled);
+                                    Convert_cin.convertCin(ref line, output, lines, lineIndex, endsDoWhile, out bool handled);
                                     if (handled)
                                         return;
 
@@ -1082,20 +1082,20 @@ internal sealed class _g2347
                                     if (handled)
                                         return;
 
-                                    _g792.ConvertConsoleFunctions(ref line, lines, ref insertionIndex, isLocalDeclaration, out handled);
+                                    StandardLibraryConversion.ConvertConsoleFunctions(ref line, lines, ref insertionIndex, isLocalDeclaration, out handled);
                                     if (handled)
                                         return;
 
                                     Copyright_LorriVik_g601._g618(ref line);
                                     Copyright_LorriVik_g601._g619(ref line);
-                                    _g792.ConvertLimitConstants(ref line);
-                                    _g792.ConvertMathFunctions(ref line);
-                                    _g792.ConvertUtilityFunctions(ref line);
-                                    _g792.ConvertStringConversions(ref line);
+                                    StandardLibraryConversion.ConvertLimitConstants(ref line);
+                                    StandardLibraryConversion.ConvertMathFunctions(ref line);
+                                    StandardLibraryConversion.ConvertUtilityFunctions(ref line);
+                                    StandardLibraryConversion.ConvertStringConversions(ref line);
                                     ConvertCasts(ref line);
                                     _g23._g25(ref line);
                                     _g23._g28(ref line);
-                                    _g507._g555(line);
+                                    LineClassifier._g555(line);
                                     Copyright_LorriVik_g461._g468(ref line);
                                     Copyright_LorriVik_g601._g613(ref line, isLocalDeclaration);
                                     ConvertTypeId(ref line);
@@ -1112,33 +1112,33 @@ internal sealed class _g2347
 
                                 // The first comparison is against false, so the step runs for
                                 // every statement type the helper rejects.
-                                if (_g507._g533(statementType) == false)
+                                if (LineClassifier._g533(statementType) == false)
                                 {
-                                    _g367._g448(ref line, isFieldDeclaration);
+                                    MultiLineStatementLogic._g448(ref line, isFieldDeclaration);
                                 }
 
                                 switch (statementType)
                                 {
-                                    case Copyright_LorriVik_g506.MethodLogic:
-                                    case Copyright_LorriVik_g506.StandardMethodHeader:
-                                    case Copyright_LorriVik_g506.ConstructorMethodHeader:
-                                    case Copyright_LorriVik_g506.FieldDeclaration:
-                                        _g358.applyCppFunctionStreamNamespaceChanges(ref line, _g2375, "");
+                                    case LineKind.MethodLogic:
+                                    case LineKind.StandardMethodHeader:
+                                    case LineKind.ConstructorMethodHeader:
+                                    case LineKind.FieldDeclaration:
+                                        extendedCppMethods.applyCppFunctionStreamNamespaceChanges(ref line, _g2375, "");
 
                                         break;
                                 }
 
                                 // Inside a method that has concept information, the expression
                                 // after this keyword is rewritten when the helper can do it.
-                                if (statementType == Copyright_LorriVik_g506.None && _g1668._g1684(line, 0, Copyright_LorriVik_g956.Copyright_LorriVik_g996, true, true) && !object.ReferenceEquals(conceptInfo, null))
+                                if (statementType == LineKind.None && _g1668._g1684(line, 0, Keywords.Copyright_LorriVik_g996, true, true) && !object.ReferenceEquals(conceptInfo, null))
                                 {
-                                    int keywordIndex = Copyright_LorriVik_g1636._g1647(line, Copyright_LorriVik_g956.Copyright_LorriVik_g996);
+                                    int keywordIndex = Copyright_LorriVik_g1636._g1647(line, Keywords.Copyright_LorriVik_g996);
                                     if (keywordIndex > -1)
                                     {
-                                        string expression = line.Substring(keywordIndex + Copyright_LorriVik_g956.Copyright_LorriVik_g996.Length).TrimStart().TrimEnd(new char[2] { ';', ' ' });
+                                        string expression = line.Substring(keywordIndex + Keywords.Copyright_LorriVik_g996.Length).TrimStart().TrimEnd(new char[2] { ';', ' ' });
                                         if (conceptInfo.QualifyValue(ref expression, false))
                                         {
-                                            line = _g1668._g1679(line) + Copyright_LorriVik_g956.Copyright_LorriVik_g996 + " " + expression + ";";
+                                            line = _g1668._g1679(line) + Keywords.Copyright_LorriVik_g996 + " " + expression + ";";
                                         }
                                     }
                                 }
@@ -1146,34 +1146,34 @@ internal sealed class _g2347
                                 _g23._g27(ref line);
 
                                 _g734.Copyright_LorriVik_g736(ref line, identifierUsage);
-                                _g734._g737(ref line, Copyright_LorriVik_g956._g1002);
+                                _g734._g737(ref line, Keywords._g1002);
                                 // "*r" of a parameter passed by reference is its value, "r" in C#.
                                 foreach (string byReferenceParameter in byReferenceParameters)
                                     _g734._g737(ref line, byReferenceParameter);
 
-                                if (statementType == Copyright_LorriVik_g506.None || statementType == Copyright_LorriVik_g506.FieldDeclaration)
+                                if (statementType == LineKind.None || statementType == LineKind.FieldDeclaration)
                                 {
                                     _g734.Copyright_LorriVik_g741(ref line);
-                                    _g792.ConvertNumericLimits(ref line);
+                                    StandardLibraryConversion.ConvertNumericLimits(ref line);
 
-                                    Copyright_LorriVik_g461._g469(ref line, _g2507._g2508.Copyright_LorriVik_g1491, isStaticMethod, "", isLocalDeclaration || isFieldDeclaration);
+                                    Copyright_LorriVik_g461._g469(ref line, CustomScope._g2508.Copyright_LorriVik_g1491, isStaticMethod, "", isLocalDeclaration || isFieldDeclaration);
 
                                     Copyright_LorriVik_g461._g470(ref line, isStaticMethod);
                                 }
 
-                                if (statementType == Copyright_LorriVik_g506.None || statementType == Copyright_LorriVik_g506.FieldDeclaration)
+                                if (statementType == LineKind.None || statementType == LineKind.FieldDeclaration)
                                 {
                                     // Member references and member access are converted in two
                                     // passes. The first (firstPass true) runs only when this
                                     // option is set. The second always runs for plain statements
                                     // and fields. Between them, _g471 adjusts the line.
-                                    if (Copyright_LorriVik_g1._g2)
+                                    if (AcquireSourceInfo._g2)
                                     {
                                         ConvertMemberReferences(ref line, statementType, isLocalDeclaration, out bool ignoreLine, true);
                                         if (ignoreLine)
                                             return;
 
-                                        if (!inInterface && statementType == Copyright_LorriVik_g506.None)
+                                        if (!inInterface && statementType == LineKind.None)
                                         {
                                             ConvertMemberAccess(ref line, statementType, isLocalDeclaration, true);
                                         }
@@ -1183,9 +1183,9 @@ internal sealed class _g2347
                                 Copyright_LorriVik_g461.Copyright_LorriVik_g471(ref line);
 
 
-                                if (statementType == Copyright_LorriVik_g506.None || statementType == Copyright_LorriVik_g506.FieldDeclaration)
+                                if (statementType == LineKind.None || statementType == LineKind.FieldDeclaration)
                                 {
-                                    _g789.PrefixClassReferences(ref line, _g2374, methodLocals);
+                                    AppMemoryVariableConstraintsExtensions.PrefixClassReferences(ref line, _g2374, methodLocals);
 
                                     ConvertMemberReferences(ref line, statementType, isLocalDeclaration, out bool secondIgnore, false);
                                     // A line set to "ignore" means the whole line was consumed, so
@@ -1194,12 +1194,12 @@ internal sealed class _g2347
                                         return;
 
 
-                                    if (!inInterface && statementType == Copyright_LorriVik_g506.None)
+                                    if (!inInterface && statementType == LineKind.None)
                                     {
-                                        _g2538._g2508.WrapConstructorCallsForMemberAccess(ref line, false);
-                                        _g2538._g2508
-                                            .Copyright_LorriVik_g2541(ref line, _g2507._g2508.Copyright_LorriVik_g1491,
-                                            isLocalDeclaration || statementType == Copyright_LorriVik_g506.FieldDeclaration);
+                                        AppData._g2508.WrapConstructorCallsForMemberAccess(ref line, false);
+                                        AppData._g2508
+                                            .Copyright_LorriVik_g2541(ref line, CustomScope._g2508.Copyright_LorriVik_g1491,
+                                            isLocalDeclaration || statementType == LineKind.FieldDeclaration);
 
                                         ConvertMemberAccess(ref line, statementType, isLocalDeclaration, false);
                                     }
@@ -1207,21 +1207,21 @@ internal sealed class _g2347
                                     ConvertConditions(ref line);
                                     Copyright_LorriVik_g461._g463(ref line);
                                     ConvertSizeOf(ref line);
-                                    _g792.ConvertTupleConstruction(ref line);
-                                    _g792.ConvertIsEnum(ref line);
+                                    StandardLibraryConversion.ConvertTupleConstruction(ref line);
+                                    StandardLibraryConversion.ConvertIsEnum(ref line);
                                     Copyright_LorriVik_g601._g630(ref line);
                                 }
 
                                 ConvertDelete(ref line);
                                 Copyright_LorriVik_g601._g629(ref line);
 
-                                if (statementType == Copyright_LorriVik_g506.None)
+                                if (statementType == LineKind.None)
                                 {
                                     ConvertThrow(ref line);
-                                    _g1614._g1635(ref line);
+                                    CollectionTypes._g1635(ref line);
                                     Copyright_LorriVik_g601._g619(ref line);
 
-                                    if (_g792.ConvertTie(ref line, output))
+                                    if (StandardLibraryConversion.ConvertTie(ref line, output))
                                     {
                                         return;
                                     }
@@ -1232,12 +1232,12 @@ internal sealed class _g2347
                                 // is set.
                                 if ((isLocalDeclaration || isFieldDeclaration) && Options._g748._g750)
                                 {
-                                    Copyright_LorriVik_g866.UseTargetTypedNew(ref line);
+                                    CodeHelpers.UseTargetTypedNew(ref line);
                                 }
                             }
 
                             Copyright_LorriVik_g11.Copyright_LorriVik_g16(ref line);
-                            _g1082._g1139(ref line);
+                            NameConversion._g1139(ref line);
                         }
                     }
 
@@ -1251,22 +1251,22 @@ internal sealed class _g2347
                 // Lines that are already comments skip the final rewrites.
                 if (line.Length > 0 && !_g1668._g1684(line, 0, _g165._g167, true, true))
                 {
-                    _g792.ConvertOptionalType(ref line);
+                    StandardLibraryConversion.ConvertOptionalType(ref line);
 
-                    _g1614._g1635(ref line);
+                    CollectionTypes._g1635(ref line);
 
                     // The last rewrite is skipped only when all three conditions fail: the flag is
                     // off, the output is the static wrapper, and the option is set.
-                    if (Copyright_LorriVik_g31._g40 || _g652._g665(output) == false || Options.Copyright_LorriVik_g856._g863 == false)
+                    if (ConversionState._g40 || GlobalClassConversion._g665(output) == false || Options.Copyright_LorriVik_g856._g863 == false)
                         _g2377._g1039(ref line);
                 }
 
                 if (directiveLines.Count > 0)
-                    Copyright_LorriVik_g461._g479(directiveLines, output, _g652._g665(output), ref outputLineCount);
+                    Copyright_LorriVik_g461._g479(directiveLines, output, GlobalClassConversion._g665(output), ref outputLineCount);
 
                 if (continuing == false)
                 {
-                    _g1257._g1272(output);
+                    ConversionComments._g1272(output);
                 }
 
                 if (hasAttributes)
@@ -1275,7 +1275,7 @@ internal sealed class _g2347
                     // statement's indent, plus one unit inside the static wrapper.
                     foreach (string attribute in SplitAttributes(attributes))
                     {
-                        if (_g652._g665(output))
+                        if (GlobalClassConversion._g665(output))
                             output.Append("\r\n" + Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + _g1668._g1679(line) + attribute);
                         else
                             output.Append("\r\n" + _g1668._g1679(line) + attribute);
@@ -1283,11 +1283,11 @@ internal sealed class _g2347
                 }
 
 
-                if (!_g2335.ExpandLambdaTokens(ref line, output, this))
+                if (!LambdaTokenLogic.ExpandLambdaTokens(ref line, output, this))
                 {
                     // Lines in the static wrapper are indented one extra unit, because they sit
                     // inside the generated class.
-                    if (_g652._g665(output) && line.Length > 0)
+                    if (GlobalClassConversion._g665(output) && line.Length > 0)
                     {
                         output.Append((output.Length > 0 ? "\r\n" : "") + Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + line);
                     }
@@ -1316,13 +1316,13 @@ internal sealed class _g2347
                     PopBlock(lines, lineIndex, false,
                         out closedClass, out closedInterface, out closedMethod, out closedEnum, out closedNamespace);
 
-                    _g2538._g2508._g905(_g2373.Count + 1);
+                    AppData._g2508._g905(_g2373.Count + 1);
                 }
             }
         }
         catch (Exception exception)
         {
-            _g1257._g1288(output, continuing, exception);
+            ConversionComments._g1288(output, continuing, exception);
         }
     }
 
@@ -1332,7 +1332,7 @@ internal sealed class _g2347
     /// </summary>
     private void ResetMethodState()
     {
-        _g2507._g2508._g1449();
+        CustomScope._g2508._g1449();
         Copyright_LorriVik_g2376 = false;
         hasOperatorOverload = false;
         _g2374 = "";
@@ -1354,7 +1354,7 @@ internal sealed class _g2347
     /// </summary>
     private static string WrapperIndent(StringBuilder output)
     {
-        return _g652._g665(output) ? Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 : "";
+        return GlobalClassConversion._g665(output) ? Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 : "";
     }
 
     /// <summary>
@@ -1381,23 +1381,23 @@ internal sealed class _g2347
     /// Member access is resolved against the current class first, then against each recorded base
     /// class, and then by the two general passes.
     /// </summary>
-    private void ConvertMemberAccess(ref string line, Copyright_LorriVik_g506 statementType, bool isDeclaration, bool firstPass)
+    private void ConvertMemberAccess(ref string line, LineKind statementType, bool isDeclaration, bool firstPass)
     {
-        _g2538._g2508._g2539(ref line, _g2507._g2508._g1472(), false, isDeclaration || statementType == Copyright_LorriVik_g506.FieldDeclaration, identifierUsage, firstPass);
+        AppData._g2508._g2539(ref line, CustomScope._g2508._g1472(), false, isDeclaration || statementType == LineKind.FieldDeclaration, identifierUsage, firstPass);
 
-        if (_g2507._g2508._g1472().Length > 0)
+        if (CustomScope._g2508._g1472().Length > 0)
         {
-            if (_g2538._g2508._g772 != null)
+            if (AppData._g2508._g772 != null)
             {
-                foreach (string baseClass in _g2538._g2508._g772)
+                foreach (string baseClass in AppData._g2508._g772)
                 {
-                    _g2538._g2508._g2539(ref line, baseClass, true, isDeclaration || statementType == Copyright_LorriVik_g506.FieldDeclaration, identifierUsage, firstPass);
+                    AppData._g2508._g2539(ref line, baseClass, true, isDeclaration || statementType == LineKind.FieldDeclaration, identifierUsage, firstPass);
                 }
             }
         }
 
-        _g2538._g2508._g2540(ref line, _g2507._g2508._g1472(), isDeclaration || statementType == Copyright_LorriVik_g506.FieldDeclaration, identifierUsage, firstPass);
-        _g2538._g2508._g2542(ref line, _g2507._g2508._g1472(), isDeclaration || statementType == Copyright_LorriVik_g506.FieldDeclaration, identifierUsage, firstPass);
+        AppData._g2508._g2540(ref line, CustomScope._g2508._g1472(), isDeclaration || statementType == LineKind.FieldDeclaration, identifierUsage, firstPass);
+        AppData._g2508._g2542(ref line, CustomScope._g2508._g1472(), isDeclaration || statementType == LineKind.FieldDeclaration, identifierUsage, firstPass);
     }
 
 
@@ -1405,27 +1405,27 @@ internal sealed class _g2347
     /// Runs in the same order as ConvertMemberAccess. Plain statements get one more pass. A result
     /// of "ignore" means the whole line was consumed.
     /// </summary>
-    private void ConvertMemberReferences(ref string line, Copyright_LorriVik_g506 statementType, bool isDeclaration, out bool ignoreLine, bool firstPass)
+    private void ConvertMemberReferences(ref string line, LineKind statementType, bool isDeclaration, out bool ignoreLine, bool firstPass)
     {
-        _g2538._g2508._g2549(ref line, _g2507._g2508._g1472(), false, isDeclaration || statementType == Copyright_LorriVik_g506.FieldDeclaration, firstPass);
+        AppData._g2508._g2549(ref line, CustomScope._g2508._g1472(), false, isDeclaration || statementType == LineKind.FieldDeclaration, firstPass);
 
-        if (_g2507._g2508._g1472().Length > 0)
+        if (CustomScope._g2508._g1472().Length > 0)
         {
-            if (_g2538._g2508._g772 != null)
+            if (AppData._g2508._g772 != null)
             {
-                foreach (string baseClass in _g2538._g2508._g772)
+                foreach (string baseClass in AppData._g2508._g772)
                 {
-                    _g2538._g2508._g2549(ref line, baseClass, true, isDeclaration || statementType == Copyright_LorriVik_g506.FieldDeclaration, firstPass);
+                    AppData._g2508._g2549(ref line, baseClass, true, isDeclaration || statementType == LineKind.FieldDeclaration, firstPass);
                 }
             }
         }
 
-        _g2538._g2508._g2550(ref line, _g2507._g2508._g1472(), isDeclaration || statementType == Copyright_LorriVik_g506.FieldDeclaration, firstPass);
-        _g2538._g2508._g2552(ref line, _g2507._g2508._g1472(), isDeclaration || statementType == Copyright_LorriVik_g506.FieldDeclaration, firstPass);
+        AppData._g2508._g2550(ref line, CustomScope._g2508._g1472(), isDeclaration || statementType == LineKind.FieldDeclaration, firstPass);
+        AppData._g2508._g2552(ref line, CustomScope._g2508._g1472(), isDeclaration || statementType == LineKind.FieldDeclaration, firstPass);
 
-        if (statementType == Copyright_LorriVik_g506.None)
+        if (statementType == LineKind.None)
         {
-            _g2538._g2508.Copyright_LorriVik_g2551(ref line, _g2507._g2508._g1472(), isDeclaration, firstPass);
+            AppData._g2508.Copyright_LorriVik_g2551(ref line, CustomScope._g2508._g1472(), isDeclaration, firstPass);
         }
 
         if (line == "ignore")
@@ -1442,7 +1442,7 @@ internal sealed class _g2347
     /// skipRest means the line is already handled. commentedOut means it became a comment.
     /// extraLines means other lines will be converted in its place.
     /// </summary>
-    private void ConvertMethodHeader(ref string line, ref Copyright_LorriVik_g506 statementType, bool isStaticContext, ref StringBuilder output, StringBuilder outerOutput,
+    private void ConvertMethodHeader(ref string line, ref LineKind statementType, bool isStaticContext, ref StringBuilder output, StringBuilder outerOutput,
         List<string> lines, ref int lineIndex, ref int insertionIndex, bool hasBody, string attributes, bool isFunctionPointer,
         ref string trailingComment, out bool skipRest, out bool commentedOut, List<string> extraLines, out bool needsEndif)
     {
@@ -1450,27 +1450,27 @@ internal sealed class _g2347
         commentedOut = false;
         needsEndif = false;
 
-        if (_g507.Copyright_LorriVik_g551(line))
+        if (LineClassifier.Copyright_LorriVik_g551(line))
         {
             commentedOut = true;
             line = _g165.Copyright_LorriVik_g176(line);
             trailingComment = "";
             return;
         }
-        _g187.ConvertOldStyleParameterDeclarations(ref line, ref statementType, lines, lineIndex);
+        MethodHeaderDefinitionSupport.ConvertOldStyleParameterDeclarations(ref line, ref statementType, lines, lineIndex);
 
         // An orphan is an implementation found outside its class. It is written to the outer
         // output and marked with a trailing comment instead of getting the static wrapper.
-        bool isOrphan = _g633._g647(statementType, line);
-        if (isOrphan && _g507._g562(line, lines, lineIndex))
+        bool isOrphan = CodeFixMethods._g647(statementType, line);
+        if (isOrphan && LineClassifier._g562(line, lines, lineIndex))
         {
             skipRest = true;
             return;
         }
 
-        if (isStaticContext && _g2507._g2508._g1464 == 0 && !inInterface && !isOrphan && !isFunctionPointer)
+        if (isStaticContext && CustomScope._g2508._g1464 == 0 && !inInterface && !isOrphan && !isFunctionPointer)
         {
-            _g652._g664(ref output);
+            GlobalClassConversion._g664(ref output);
         }
         else if (isOrphan)
         {
@@ -1478,7 +1478,7 @@ internal sealed class _g2347
         }
 
 
-        string className = _g2507._g2508._g1472();
+        string className = CustomScope._g2508._g1472();
 
         bool isDeclaration = false;
         bool marksDisposable = false;
@@ -1487,7 +1487,7 @@ internal sealed class _g2347
         string methodName;
         bool implementationNotFound;
         bool skipAccessModifier;
-        _g187.ConvertMethodHeaderDeclaration(ref line, ref statementType, true, lines, ref lineIndex,
+        MethodHeaderDefinitionSupport.ConvertMethodHeaderDeclaration(ref line, ref statementType, true, lines, ref lineIndex,
             output, ref insertionIndex, hasBody, className, closedBlockName, attributes, _g1069._g1075(_g2375, -1),
                 out alreadyConverted, out isPrototype, out methodName,
                 out implementationNotFound, out skipAccessModifier, extraLines, out needsEndif, null);
@@ -1499,20 +1499,20 @@ internal sealed class _g2347
         {
             if (isFunctionPointer)
             {
-                _g187.ConvertFunctionPointerDeclaration(ref line, lines, ref insertionIndex, Copyright_LorriVik_g2376, false, false, defaultAccess);
+                MethodHeaderDefinitionSupport.ConvertFunctionPointerDeclaration(ref line, lines, ref insertionIndex, Copyright_LorriVik_g2376, false, false, defaultAccess);
             }
 
-            if (_g507._g517(line))
+            if (LineClassifier._g517(line))
             {
-                if (_g507._g568(line, out string pointerDeclaration))
+                if (LineClassifier._g568(line, out string pointerDeclaration))
                 {
-                    _g2405.ConvertFunctionPointerDeclaration(ref line, ref pointerDeclaration, this, lines, lineIndex, ref insertionIndex, output, defaultAccess);
+                    MethodHeaderConverter.ConvertFunctionPointerDeclaration(ref line, ref pointerDeclaration, this, lines, lineIndex, ref insertionIndex, output, defaultAccess);
                 }
             }
 
             bool defaultCase;
 
-            _g187.ConvertMethodHeader(ref line, statementType, true, lines, lineIndex,
+            MethodHeaderDefinitionSupport.ConvertMethodHeader(ref line, statementType, true, lines, lineIndex,
                 className, out isPrototype, ref methodName, out isDeclaration, implementationNotFound,
                 out callsBaseDispose, out defaultCase, out marksDisposable);
 
@@ -1536,15 +1536,15 @@ internal sealed class _g2347
             return;
         }
 
-        bool isStatic = _g1668._g1707(line, Copyright_LorriVik_g956._g328, 0, true) > -1;
+        bool isStatic = _g1668._g1707(line, Keywords._g328, 0, true) > -1;
 
         if (!isFunctionPointer && !isDeclaration && !skipAccessModifier)
         {
-            _g187.MoveNestedTypeDefinitionsAfterClass(lines, lineIndex);
+            MethodHeaderDefinitionSupport.MoveNestedTypeDefinitionsAfterClass(lines, lineIndex);
 
             // The helper rewrote lines starting at this header. Leaving the method and moving the
             // index back makes the rewritten header be processed again from the start.
-            if (_g789.MoveStaticLocalVariables(lines, lineIndex, isStatic || (_g652._g665(output) && !isOrphan), methodLocals, _g2374, defaultAccess))
+            if (AppMemoryVariableConstraintsExtensions.MoveStaticLocalVariables(lines, lineIndex, isStatic || (GlobalClassConversion._g665(output) && !isOrphan), methodLocals, _g2374, defaultAccess))
             {
                 skipRest = true;
                 Copyright_LorriVik_g2376 = false;
@@ -1559,21 +1559,21 @@ internal sealed class _g2347
         if (!isDeclaration && !isFunctionPointer && !skipAccessModifier)
         {
             Copyright_LorriVik_g2376 = true;
-            _g2373.Push(new _g2304(_g2303.MethodBlock));
+            _g2373.Push(new PreprocessorBlock(BlockType.MethodBlock));
         }
 
         if (isPrototype)
         {
             if (implementationNotFound)
             {
-                if (Copyright_LorriVik_g31._g40)
+                if (ConversionState._g40)
                 {
-                    _g1257._g1279(Copyright_LorriVik_g346.MethodImplementationNotFound);
+                    ConversionComments._g1279(ConversionIssue.MethodImplementationNotFound);
                     line = _g165.Copyright_LorriVik_g176(line);
                 }
                 else
                 {
-                    line = _g165.Copyright_LorriVik_g176(line) + "Dorbevo Method Implementation Not Found" + _g2507._g2508.Copyright_LorriVik_g1481 + "-" + _g2374;
+                    line = _g165.Copyright_LorriVik_g176(line) + "Dorbevo Method Implementation Not Found" + CustomScope._g2508.Copyright_LorriVik_g1481 + "-" + _g2374;
                 }
 
                 commentedOut = true;
@@ -1583,42 +1583,42 @@ internal sealed class _g2347
         }
         else if (isStatic && isFunctionPointer)
         {
-            line = _g1668._g1703(line, Copyright_LorriVik_g956._g328 + " ", "", false, true);
+            line = _g1668._g1703(line, Keywords._g328 + " ", "", false, true);
             isStatic = false;
         }
 
         isStaticMethod = isStatic;
 
-        int parameterCount = _g507._g543(line);
+        int parameterCount = LineClassifier._g543(line);
 
         List<string> pendingLines = new List<string>();
 
-        _g337 conceptSource;
+        ReturnTypeInfo conceptSource;
 
 
         bool addPendingLines;
-        _g2405.ConvertMethodHeader(ref line, lines, ref lineIndex, ref insertionIndex, output, _g2374,
-            out hasVariadicParameters, pendingLines, className, _g2507._g2508.Copyright_LorriVik_g1491, isDeclaration, isStatic, templateClause, out conceptFlag,
+        MethodHeaderConverter.ConvertMethodHeader(ref line, lines, ref lineIndex, ref insertionIndex, output, _g2374,
+            out hasVariadicParameters, pendingLines, className, CustomScope._g2508.Copyright_LorriVik_g1491, isDeclaration, isStatic, templateClause, out conceptFlag,
             false, functionInfos, defaultAccess, false, statementType, this, out conceptSource, out addPendingLines, "");
         _g734.CollectByReferenceParameters(line, byReferenceParameters);
 
         // A base type can require that this override modifier be removed from the header.
-        if (_g1668._g1710(line, Copyright_LorriVik_g956._g989, 0, true) > -1)
+        if (_g1668._g1710(line, Keywords._g989, 0, true) > -1)
         {
-            IReadOnlyList<_g339> baseTypes = _g2507._g2508.Copyright_LorriVik_g1491;
+            IReadOnlyList<BaseTypeInfo> baseTypes = CustomScope._g2508.Copyright_LorriVik_g1491;
             if (baseTypes != null)
             {
-                foreach (_g339 baseType in baseTypes)
+                foreach (BaseTypeInfo baseType in baseTypes)
                 {
                     if (baseType._g345)
                     {
-                        _g2580 baseTypeInfo = _g2538._g2508._g1757(baseType._g342, baseType._g344);
+                        UserCode baseTypeInfo = AppData._g2508._g1757(baseType._g342, baseType._g344);
 
-                        if (baseTypeInfo != null && baseTypeInfo._g1599(_g2374, Copyright_LorriVik_g31._g33, out bool removeModifier, out _))
+                        if (baseTypeInfo != null && baseTypeInfo._g1599(_g2374, ConversionState._g33, out bool removeModifier, out _))
                         {
                             if (removeModifier)
                             {
-                                line = _g1668._g1703(line, Copyright_LorriVik_g956._g989 + " ", "", false, true);
+                                line = _g1668._g1703(line, Keywords._g989 + " ", "", false, true);
                             }
                         }
                     }
@@ -1632,12 +1632,12 @@ internal sealed class _g2347
         // Main keeps its name. Other methods can be renamed, and their access changed, when the
         // type-state lookup asks for it. Later steps use the new name.
         if (!_g1668._g1684(line, 0, "static void Main(", true, true) && !_g1668._g1684(line, 0, "static int Main(", true, true)
-            && _g2538._g2508._g1789(out string newMethodName,
-                out _g2537 changeAccessTo))
+            && AppData._g2508._g1789(out string newMethodName,
+                out NameConflictKind changeAccessTo))
         {
-            if (changeAccessTo != _g2537.None)
+            if (changeAccessTo != NameConflictKind.None)
             {
-                _g2538._g2508._g2553(_g2374, changeAccessTo);
+                AppData._g2508._g2553(_g2374, changeAccessTo);
             }
             line = _g1668._g1703(line, _g2374, newMethodName, false, true);
             _g2374 = newMethodName;
@@ -1645,7 +1645,7 @@ internal sealed class _g2347
 
         if (!ReferenceEquals(conceptSource, null))
         {
-            conceptInfo = new _g2485(conceptSource.Copyright_LorriVik_g316, conceptSource._g317, conceptSource._g338, conceptFlag);
+            conceptInfo = new ValueQualifier(conceptSource.Copyright_LorriVik_g316, conceptSource._g317, conceptSource._g338, conceptFlag);
         }
         else
         {
@@ -1660,24 +1660,24 @@ internal sealed class _g2347
 
             // Example: an orphan "Run" in scope "A" adds "Dorbevo Orphaned Method
             // ImplementationRun:A" to the trailing comment.
-            if (_g2507._g2508._g1468 > 0)
+            if (CustomScope._g2508._g1468 > 0)
             {
                 string scope = ":";
-                scope += _g2507._g2508._g1478;
+                scope += CustomScope._g2508._g1478;
                 trailingComment = trailingComment + scope;
             }
         }
 
         if (implementationNotFound)
         {
-            if (Copyright_LorriVik_g31._g40)
+            if (ConversionState._g40)
             {
-                _g1257._g1279(Copyright_LorriVik_g346.MethodImplementationNotFound);
+                ConversionComments._g1279(ConversionIssue.MethodImplementationNotFound);
                 line = _g165.Copyright_LorriVik_g176(line);
             }
             else
             {
-                line = _g165.Copyright_LorriVik_g176(line) + "Dorbevo Method Implementation Not Found" + _g2507._g2508.Copyright_LorriVik_g1481 + "-" + _g2374;
+                line = _g165.Copyright_LorriVik_g176(line) + "Dorbevo Method Implementation Not Found" + CustomScope._g2508.Copyright_LorriVik_g1481 + "-" + _g2374;
             }
 
             commentedOut = true;
@@ -1688,20 +1688,20 @@ internal sealed class _g2347
 
         if (isDeclaration)
         {
-            if (_g1668._g1684(line, 0, Copyright_LorriVik_g956._g1010, true, true))
+            if (_g1668._g1684(line, 0, Keywords._g1010, true, true))
             {
-                line = _g1668._g1703(line, Copyright_LorriVik_g956._g1010 + " ", "", false, true);
+                line = _g1668._g1703(line, Keywords._g1010 + " ", "", false, true);
             }
 
             // A pure virtual "... = 0;" declaration gets the abstract prefix unless it is an
             // interface member, where members carry no such keyword.
             if (Copyright_LorriVik_g1636._g1645(Copyright_LorriVik_g1636._g1640(line), "=0;"))
             {
-                _g187.RemoveZeroInitializations(ref line);
+                MethodHeaderDefinitionSupport.RemoveZeroInitializations(ref line);
 
                 if (!inInterface)
                 {
-                    line = _g1668._g1679(line) + Copyright_LorriVik_g956._g957 + " " + line.Trim();
+                    line = _g1668._g1679(line) + Keywords._g957 + " " + line.Trim();
                 }
 
             }
@@ -1709,7 +1709,7 @@ internal sealed class _g2347
 
         bool isOperatorOverload = false;
 
-        if (statementType == Copyright_LorriVik_g506.DeclspecProperty)
+        if (statementType == LineKind.DeclspecProperty)
         {
             // An accessor that a __declspec(property(get=..., put=...)) names may have any name:
             // it is renamed to the getter or setter prefix plus the property name.
@@ -1726,7 +1726,7 @@ internal sealed class _g2347
 
             if (!isDeclaration)
             {
-                _g2405.ConvertAccessorToProperty(ref line, this, propertyName, lines, lineIndex, className, output);
+                MethodHeaderConverter.ConvertAccessorToProperty(ref line, this, propertyName, lines, lineIndex, className, output);
             }
 
             line = _g1668.Copyright_LorriVik_g1701(line, " " + _g2374, " " + propertyName, false, true);
@@ -1741,13 +1741,13 @@ internal sealed class _g2347
             }
         }
         else
-        if (_g507._g524(line))
+        if (LineClassifier._g524(line))
         {
             isOperatorOverload = true;
 
-            bool returnsReference = Copyright_LorriVik_g1636._g1640(Copyright_LorriVik_g31._g33).Contains("&operator");
+            bool returnsReference = Copyright_LorriVik_g1636._g1640(ConversionState._g33).Contains("&operator");
 
-            _g2405.ConvertIndexerOperator(ref line, lines, lineIndex, isDeclaration, returnsReference);
+            MethodHeaderConverter.ConvertIndexerOperator(ref line, lines, lineIndex, isDeclaration, returnsReference);
         }
 
 
@@ -1757,13 +1757,13 @@ internal sealed class _g2347
 
         if (!isOperatorOverload)
         {
-            isOperator = _g1668._g1684(_g2374, 0, Copyright_LorriVik_g956._g987, false, true);
+            isOperator = _g1668._g1684(_g2374, 0, Keywords._g987, false, true);
 
             string operatorSymbol = "";
             bool cannotOverload = false;
             if (isOperator)
             {
-                operatorSymbol = _g2374.Substring(Copyright_LorriVik_g956._g987.Length).Trim();
+                operatorSymbol = _g2374.Substring(Keywords._g987.Length).Trim();
 
                 // For conversion operators the '*' is removed before the parameter list. They are
                 // marked explicit when the source says explicit, and implicit when the operator
@@ -1777,12 +1777,12 @@ internal sealed class _g2347
                     {
                         trailingComment = trailingComment.Replace("Dorbevo Orphaned Method Implementation", "Dorbevo Orphaned Method Implementationexplicit ");
                         line = _g1668._g1703(line, "explicit ", "", false, true);
-                        line = _g1668.Copyright_LorriVik_g1701(line, Copyright_LorriVik_g956._g987, "explicit " + Copyright_LorriVik_g956._g987, false, true);
+                        line = _g1668.Copyright_LorriVik_g1701(line, Keywords._g987, "explicit " + Keywords._g987, false, true);
                     }
                 }
                 else if ((operatorSymbol.Length > 0 && _g1069._g1072(operatorSymbol[0]) && operatorSymbol != "delete" && operatorSymbol != "delete[]" && operatorSymbol != "new" && operatorSymbol != "new[]"))
                 {
-                    line = _g1668.Copyright_LorriVik_g1701(line, Copyright_LorriVik_g956._g987, "implicit " + Copyright_LorriVik_g956._g987, false, true);
+                    line = _g1668.Copyright_LorriVik_g1701(line, Keywords._g987, "implicit " + Keywords._g987, false, true);
                     line = line.Replace("*(", "(");
                     line = line.Replace("* (", "(");
 
@@ -1794,14 +1794,14 @@ internal sealed class _g2347
 
                 // An operator symbol C# cannot overload is reported, and the operator rewrite
                 // below is skipped.
-                if (!_g844.CanConvertOperator(operatorSymbol))
+                if (!StatementFinisher.CanConvertOperator(operatorSymbol))
                 {
-                    _g1257._g1279(Copyright_LorriVik_g346.OperatorCannotBeOverloaded, operatorSymbol);
+                    ConversionComments._g1279(ConversionIssue.OperatorCannotBeOverloaded, operatorSymbol);
 
                     cannotOverload = true;
                 }
 
-                line = LineNormalizer.SpaceOperatorName(line, operatorSymbol, _g507._g543(line));
+                line = LineNormalizer.SpaceOperatorName(line, operatorSymbol, LineClassifier._g543(line));
             }
 
             if (isOperator && !cannotOverload && line.EndsWith(')') && className.Length > 0)
@@ -1818,7 +1818,7 @@ internal sealed class _g2347
                     {
                         isCallOperator = true;
 
-                        line = _g1668._g1703(line, Copyright_LorriVik_g956._g987 + " ()", _g1415.Copyright_LorriVik_g1416, false, true);
+                        line = _g1668._g1703(line, Keywords._g987 + " ()", _g1415.Copyright_LorriVik_g1416, false, true);
                     }
                     else if (!isStatic)
                     {
@@ -1834,7 +1834,7 @@ internal sealed class _g2347
                             operandCount = 0;
                         }
 
-                        if (_g507._g578(operatorSymbol, operandCount))
+                        if (LineClassifier._g578(operatorSymbol, operandCount))
                         {
                             // Member "->" and unary "*" become the methods dereference and
                             // indirection, because C# cannot overload them.
@@ -1874,23 +1874,23 @@ internal sealed class _g2347
             }
         }
 
-        bool isVirtual = _g1668._g1710(line, Copyright_LorriVik_g956._g1010, 0, true) > -1;
-        bool isSealed = _g1668._g1710(line, Copyright_LorriVik_g956._g997, 0, true) > -1;
+        bool isVirtual = _g1668._g1710(line, Keywords._g1010, 0, true) > -1;
+        bool isSealed = _g1668._g1710(line, Keywords._g997, 0, true) > -1;
 
         // C# does not allow virtual together with sealed, so both keywords are removed. The sealed
         // and override case below may add them back.
         if (isVirtual && isSealed)
         {
-            line = _g1668._g1703(line, Copyright_LorriVik_g956._g1010 + " ", "", false, true);
-            line = _g1668._g1703(line, Copyright_LorriVik_g956._g997 + " ", "", false, true);
+            line = _g1668._g1703(line, Keywords._g1010 + " ", "", false, true);
+            line = _g1668._g1703(line, Keywords._g997 + " ", "", false, true);
         }
 
-        bool isOverride = _g1668._g1710(line, Copyright_LorriVik_g956._g989, 0, true) > -1;
+        bool isOverride = _g1668._g1710(line, Keywords._g989, 0, true) > -1;
 
         // An override cannot also be declared virtual, so virtual is removed.
         if (isVirtual && isOverride)
         {
-            line = _g1668._g1703(line, Copyright_LorriVik_g956._g1010 + " ", "", false, true);
+            line = _g1668._g1703(line, Keywords._g1010 + " ", "", false, true);
             isVirtual = false;
         }
 
@@ -1898,28 +1898,28 @@ internal sealed class _g2347
 
         // A definition that matches a base method gets override, or sealed override, or keeps
         // virtual turned into override. A name that only hides a base member gets new.
-        if (!isDeclaration && !isFunctionPointer && statementType == Copyright_LorriVik_g506.StandardMethodHeader && !isOverride)
+        if (!isDeclaration && !isFunctionPointer && statementType == LineKind.StandardMethodHeader && !isOverride)
         {
-            if (_g2538._g2508._g777(_g2374, _g2507._g2508.Copyright_LorriVik_g1481, _g2507._g2508._g1463, out bool overridesBase, out bool excluded) && !excluded)
+            if (AppData._g2508._g777(_g2374, CustomScope._g2508.Copyright_LorriVik_g1481, CustomScope._g2508._g1463, out bool overridesBase, out bool excluded) && !excluded)
             {
                 if (isVirtual)
                 {
                     if (isSealed)
                     {
-                        line = _g1668._g1679(line) + Copyright_LorriVik_g956._g997 + " " + Copyright_LorriVik_g956._g989 + " " + line.TrimStart();
+                        line = _g1668._g1679(line) + Keywords._g997 + " " + Keywords._g989 + " " + line.TrimStart();
                     }
                     else
                     {
-                        line = _g1668._g1703(line, Copyright_LorriVik_g956._g1010, Copyright_LorriVik_g956._g989, false, true);
+                        line = _g1668._g1703(line, Keywords._g1010, Keywords._g989, false, true);
                     }
                 }
                 else if (overridesBase)
                 {
-                    line = _g1668._g1679(line) + Copyright_LorriVik_g956._g989 + " " + line.TrimStart();
+                    line = _g1668._g1679(line) + Keywords._g989 + " " + line.TrimStart();
                 }
                 else
                 {
-                    line = _g1668._g1679(line) + Copyright_LorriVik_g956._g984 + " " + line.TrimStart();
+                    line = _g1668._g1679(line) + Keywords._g984 + " " + line.TrimStart();
                 }
             }
         }
@@ -1930,9 +1930,9 @@ internal sealed class _g2347
             {
                 // In the static wrapper every member must be static. Conversion operators are
                 // forced static too, as C# requires.
-                if ((_g652._g665(output) && !isOrphan) || (isOperator && !isOperatorOverload && !isIndirection && !isCallOperator))
+                if ((GlobalClassConversion._g665(output) && !isOrphan) || (isOperator && !isOperatorOverload && !isIndirection && !isCallOperator))
                 {
-                    line = _g1668._g1679(line) + Copyright_LorriVik_g956._g328 + " " + line.TrimStart();
+                    line = _g1668._g1679(line) + Keywords._g328 + " " + line.TrimStart();
                 }
             }
 
@@ -1945,26 +1945,26 @@ internal sealed class _g2347
                 // currently in effect.
                 if (isOrphan)
                 {
-                    _g2413.AddAccessModifierIfNeeded(ref line, Copyright_LorriVik_g956._g993, _g2507._g2508._g1493, isFunctionPointer);
+                    ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords._g993, CustomScope._g2508._g1493, isFunctionPointer);
                 }
-                else if (_g652._g665(output))
+                else if (GlobalClassConversion._g665(output))
                 {
                     if (isStatic)
                     {
-                        _g2413.AddAccessModifierIfNeeded(ref line, Copyright_LorriVik_g956._g983, _g2507._g2508._g1493, isFunctionPointer);
+                        ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords._g983, CustomScope._g2508._g1493, isFunctionPointer);
                     }
                     else
                     {
-                        _g2413.AddAccessModifierIfNeeded(ref line, Copyright_LorriVik_g956._g993, _g2507._g2508._g1493, isFunctionPointer);
+                        ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords._g993, CustomScope._g2508._g1493, isFunctionPointer);
                     }
                 }
                 else if (isFunctionPointer && Copyright_LorriVik_g2376)
                 {
-                    _g2413.AddAccessModifierIfNeeded(ref line, Copyright_LorriVik_g956.Copyright_LorriVik_g991, _g2507._g2508._g1493, isFunctionPointer);
+                    ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords.Copyright_LorriVik_g991, CustomScope._g2508._g1493, isFunctionPointer);
                 }
                 else
                 {
-                    _g2413.AddAccessModifierIfNeeded(ref line, defaultAccess, _g2507._g2508._g1493, isFunctionPointer);
+                    ExpressionUtility.AddAccessModifierIfNeeded(ref line, defaultAccess, CustomScope._g2508._g1493, isFunctionPointer);
                 }
             }
         }
@@ -1973,12 +1973,12 @@ internal sealed class _g2347
         // outcome is the same as with '&&'.
         if (pendingLines.Count > 0 & addPendingLines)
         {
-            _g2405.AddOverloadsForDefaultArguments(this, line, pendingLines, output, false, _g1668._g1710(line, Copyright_LorriVik_g956.Copyright_LorriVik_g1011, 0, true) == -1);
+            MethodHeaderConverter.AddOverloadsForDefaultArguments(this, line, pendingLines, output, false, _g1668._g1710(line, Keywords.Copyright_LorriVik_g1011, 0, true) == -1);
         }
 
         // Inside a type the name can be changed by the overload helper, which gets the parameter
         // count taken earlier and whether the method is an instance method.
-        if (_g2507._g2508._g1464 > 0)
+        if (CustomScope._g2508._g1464 > 0)
         {
             methodName = _g2374;
 
@@ -2002,7 +2002,7 @@ internal sealed class _g2347
     /// the prototype cases match ConvertMethodHeader. Constructors are never static and have no
     /// concept information.
     /// </summary>
-    private void ConvertConstructorHeader(ref string line, ref Copyright_LorriVik_g506 statementType, bool isStaticContext, ref StringBuilder output, StringBuilder outerOutput,
+    private void ConvertConstructorHeader(ref string line, ref LineKind statementType, bool isStaticContext, ref StringBuilder output, StringBuilder outerOutput,
         List<string> lines, ref int lineIndex, ref int insertionIndex, string attributes, ref string trailingComment,
         out bool skipRest, out bool commentedOut, List<string> extraLines, out bool needsEndif)
     {
@@ -2011,13 +2011,13 @@ internal sealed class _g2347
         isStaticMethod = false;
         conceptInfo = null;
 
-        _g187.ConvertOldStyleParameterDeclarations(ref line, ref statementType, lines, lineIndex);
+        MethodHeaderDefinitionSupport.ConvertOldStyleParameterDeclarations(ref line, ref statementType, lines, lineIndex);
 
-        bool isOrphan = _g633._g647(statementType, line);
+        bool isOrphan = CodeFixMethods._g647(statementType, line);
 
-        if (isStaticContext && _g2507._g2508._g1464 == 0 && !inInterface && !isOrphan)
+        if (isStaticContext && CustomScope._g2508._g1464 == 0 && !inInterface && !isOrphan)
         {
-            _g652._g664(ref output);
+            GlobalClassConversion._g664(ref output);
         }
         else if (isOrphan)
         {
@@ -2025,14 +2025,14 @@ internal sealed class _g2347
         }
 
 
-        string className = _g2507._g2508._g1472();
+        string className = CustomScope._g2508._g1472();
 
         bool isDeclaration;
         bool implementationNotFound;
         bool alreadyConverted;
         string constructorName;
 
-        _g187.ConvertConstructorDeclaration(ref line, statementType, true, lines, ref lineIndex,
+        MethodHeaderDefinitionSupport.ConvertConstructorDeclaration(ref line, statementType, true, lines, ref lineIndex,
             out isDeclaration, null,
             className, _g1069._g1075(_g2375, -1), attributes, out implementationNotFound,
                 out alreadyConverted, out constructorName, extraLines, out needsEndif, null);
@@ -2041,7 +2041,7 @@ internal sealed class _g2347
 
         if (className.Length == 0)
         {
-            _g1257._g1279(Copyright_LorriVik_g346.ConstructorDeclaredOutsideOfClass);
+            ConversionComments._g1279(ConversionIssue.ConstructorDeclaredOutsideOfClass);
         }
 
         if (extraLines.Count > 0)
@@ -2056,9 +2056,9 @@ internal sealed class _g2347
 
         if (!isDeclaration)
         {
-            _g187.MoveNestedTypeDefinitionsAfterClass(lines, lineIndex);
+            MethodHeaderDefinitionSupport.MoveNestedTypeDefinitionsAfterClass(lines, lineIndex);
 
-            if (_g789.MoveStaticLocalVariables(lines, lineIndex, _g652._g665(output) && !isOrphan, methodLocals, _g2374, defaultAccess))
+            if (AppMemoryVariableConstraintsExtensions.MoveStaticLocalVariables(lines, lineIndex, GlobalClassConversion._g665(output) && !isOrphan, methodLocals, _g2374, defaultAccess))
             {
                 skipRest = true;
                 Copyright_LorriVik_g2376 = false;
@@ -2069,15 +2069,15 @@ internal sealed class _g2347
 
             Copyright_LorriVik_g2376 = true;
 
-            _g2373.Push(new _g2304(_g2303.ConstructorBlock));
+            _g2373.Push(new PreprocessorBlock(BlockType.ConstructorBlock));
         }
 
         List<string> pendingLines = new List<string>();
 
-        _g337 conceptSource;
+        ReturnTypeInfo conceptSource;
         bool addPendingLines;
-        _g2405.ConvertMethodHeader(ref line, lines, ref lineIndex, ref insertionIndex, output, _g2374,
-            out hasVariadicParameters, pendingLines, className, _g2507._g2508.Copyright_LorriVik_g1491, false, false, templateClause, out conceptFlag,
+        MethodHeaderConverter.ConvertMethodHeader(ref line, lines, ref lineIndex, ref insertionIndex, output, _g2374,
+            out hasVariadicParameters, pendingLines, className, CustomScope._g2508.Copyright_LorriVik_g1491, false, false, templateClause, out conceptFlag,
             true, functionInfos, defaultAccess, false, statementType, this, out conceptSource, out addPendingLines, "");
         _g734.CollectByReferenceParameters(line, byReferenceParameters);
         templateClause = "";
@@ -2087,24 +2087,24 @@ internal sealed class _g2347
         {
             trailingComment = trailingComment + "Dorbevo Orphaned Method Implementation" + _g2374;
 
-            if (_g2507._g2508._g1468 > 0)
+            if (CustomScope._g2508._g1468 > 0)
             {
                 string scope = ":";
-                scope += _g2507._g2508._g1478;
+                scope += CustomScope._g2508._g1478;
                 trailingComment = trailingComment + scope;
             }
         }
 
         if (implementationNotFound)
         {
-            if (Copyright_LorriVik_g31._g40)
+            if (ConversionState._g40)
             {
-                _g1257._g1279(Copyright_LorriVik_g346.MethodImplementationNotFound);
+                ConversionComments._g1279(ConversionIssue.MethodImplementationNotFound);
                 line = _g165.Copyright_LorriVik_g176(line);
             }
             else
             {
-                line = _g165.Copyright_LorriVik_g176(line) + "Dorbevo Method Implementation Not Found" + _g2507._g2508.Copyright_LorriVik_g1481 + "-" + _g2374;
+                line = _g165.Copyright_LorriVik_g176(line) + "Dorbevo Method Implementation Not Found" + CustomScope._g2508.Copyright_LorriVik_g1481 + "-" + _g2374;
             }
 
             commentedOut = true;
@@ -2114,31 +2114,31 @@ internal sealed class _g2347
 
         if (!inInterface)
         {
-            if (_g652._g665(output) && !isOrphan)
+            if (GlobalClassConversion._g665(output) && !isOrphan)
             {
-                line = _g1668._g1679(line) + Copyright_LorriVik_g956._g328 + " " + line.TrimStart();
+                line = _g1668._g1679(line) + Keywords._g328 + " " + line.TrimStart();
             }
 
             if (!isDeclaration)
             {
                 if (isOrphan)
                 {
-                    _g2413.AddAccessModifierIfNeeded(ref line, Copyright_LorriVik_g956._g993, _g2507._g2508._g1493, false);
+                    ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords._g993, CustomScope._g2508._g1493, false);
                 }
-                else if (_g652._g665(output))
+                else if (GlobalClassConversion._g665(output))
                 {
-                    _g2413.AddAccessModifierIfNeeded(ref line, Copyright_LorriVik_g956._g993, _g2507._g2508._g1493, false);
+                    ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords._g993, CustomScope._g2508._g1493, false);
                 }
                 else
                 {
-                    _g2413.AddAccessModifierIfNeeded(ref line, defaultAccess, _g2507._g2508._g1493, false);
+                    ExpressionUtility.AddAccessModifierIfNeeded(ref line, defaultAccess, CustomScope._g2508._g1493, false);
                 }
             }
         }
 
         if (pendingLines.Count > 0 & addPendingLines)
         {
-            _g2405.AddOverloadsForDefaultArguments(this, line, pendingLines, output, true, _g1668._g1710(line, Copyright_LorriVik_g956.Copyright_LorriVik_g1011, 0, true) == -1);
+            MethodHeaderConverter.AddOverloadsForDefaultArguments(this, line, pendingLines, output, true, _g1668._g1710(line, Keywords.Copyright_LorriVik_g1011, 0, true) == -1);
         }
 
         if (requiresClause.Length > 0)
@@ -2147,7 +2147,7 @@ internal sealed class _g2347
             requiresClause = "";
         }
 
-        if (_g1082._g1122(_g2374, out string originalName))
+        if (NameConversion._g1122(_g2374, out string originalName))
         {
             line = _g1668._g1703(line, _g2374, originalName, false, true);
         }
@@ -2165,7 +2165,7 @@ internal sealed class _g2347
             string memberIndent = _g1668._g1679(line);
 
             //if extra indents are being added, remove it here
-            if (_g2507._g2508._g1468 > 0 && memberIndent.Length > Copyright_LorriVik_g2216.Copyright_LorriVik_g2231.Length)
+            if (CustomScope._g2508._g1468 > 0 && memberIndent.Length > Copyright_LorriVik_g2216.Copyright_LorriVik_g2231.Length)
             {
                 memberIndent = memberIndent.Substring(Copyright_LorriVik_g2216.Copyright_LorriVik_g2231.Length);
             }
@@ -2173,7 +2173,7 @@ internal sealed class _g2347
             //no constructor initializer
             bool callsOtherConstructor = _g1668._g1710(line, "this(", 0, true) > -1;
 
-            _g2580 typeInfo = _g2538._g2508._g1755;
+            UserCode typeInfo = AppData._g2508._g1755;
             if (callsOtherConstructor == false && typeInfo != null && typeInfo.HasReplacementVariables)
             {
                 insertIndex++;
@@ -2186,7 +2186,7 @@ internal sealed class _g2347
     /// Turns a directive into a line in directiveLines instead of output. When macros are replaced
     /// in code, a #define is reduced to its name, and a conditionally defined macro is reported.
     /// </summary>
-    private void ConvertPreprocessorLine(ref string line, bool inConditional, List<string> directiveLines, _g1527? macroTable, ref string trailingComment)
+    private void ConvertPreprocessorLine(ref string line, bool inConditional, List<string> directiveLines, MixedRealContext? macroTable, ref string trailingComment)
     {
         // An #include has no C# counterpart: the headers that are converted were embedded in
         // its place, and the rest (system headers) have none. The line is not written.
@@ -2208,12 +2208,12 @@ internal sealed class _g2347
                 {
                     if (inConditional && macroTable != null && macroTable._g1540(macroName))
                     {
-                        _g1257._g1279(Copyright_LorriVik_g346.DefineMacroDefinedInConditionalsCanOnlyBeReplacedWithinConditionalScope);
+                        ConversionComments._g1279(ConversionIssue.DefineMacroDefinedInConditionalsCanOnlyBeReplacedWithinConditionalScope);
                     }
 
                     if (Options.Copyright_LorriVik_g691._g713)
                     {
-                        _g1257._g1279(Copyright_LorriVik_g346.MacroReplacedInLine);
+                        ConversionComments._g1279(ConversionIssue.MacroReplacedInLine);
                     }
                 }
 
@@ -2229,10 +2229,10 @@ internal sealed class _g2347
         {
             // Other directives get their C# form (#region, #elif, no 'defined'); those C# lacks
             // (#pragma, #using, value tests in #if) are noted.
-            _g2413.ConvertPreprocessorDirective(ref line);
+            ExpressionUtility.ConvertPreprocessorDirective(ref line);
         }
 
-        _g1257._g1274(directiveLines);
+        ConversionComments._g1274(directiveLines);
 
         // A trailing comment stays attached to the directive it followed.
         if (trailingComment.Length > 0)
@@ -2249,13 +2249,13 @@ internal sealed class _g2347
     /// access: the class default for classes and the other default for structs. It records the type
     /// and its bases for later lookups.
     /// </summary>
-    private void ConvertTypeHeader(ref string line, Copyright_LorriVik_g506 statementType, List<string> lines, int lineIndex, HashSet<string>? duplicateTypes)
+    private void ConvertTypeHeader(ref string line, LineKind statementType, List<string> lines, int lineIndex, HashSet<string>? duplicateTypes)
     {
         // Unions are reported and passed to the helper. If the union ends without ';' and the next
         // line ends with one, that next line holds the declarator and is commented out.
-        if (statementType == Copyright_LorriVik_g506.UnionHeader)
+        if (statementType == LineKind.UnionHeader)
         {
-            _g1257._g1279(Copyright_LorriVik_g346.UnionsNotSupported);
+            ConversionComments._g1279(ConversionIssue.UnionsNotSupported);
 
             int closingIndex = _g904._g910(lines, lineIndex);
 
@@ -2277,30 +2277,30 @@ internal sealed class _g2347
         string typeKeyword;
         string typeName;
 
-        _g507._g552(line, statementType, out modifierFlag, out secondModifierFlag, out typeKeyword, out typeName);
+        LineClassifier._g552(line, statementType, out modifierFlag, out secondModifierFlag, out typeKeyword, out typeName);
 
-        if (statementType != Copyright_LorriVik_g506.UnionHeader)
+        if (statementType != LineKind.UnionHeader)
         {
-            _g2058.Copyright_LorriVik_g2061(ref line, typeKeyword, typeName, out bool hadUnconvertedModifiers);
+            TypeHeaderConverter.Copyright_LorriVik_g2061(ref line, typeKeyword, typeName, out bool hadUnconvertedModifiers);
 
             if (hadUnconvertedModifiers)
             {
-                _g1257._g1279(Copyright_LorriVik_g346.OriginalTypeDeclarationContainedUnconvertedModifiers);
+                ConversionComments._g1279(ConversionIssue.OriginalTypeDeclarationContainedUnconvertedModifiers);
             }
         }
 
         int templateParameterCount = templateParameters?.Count ?? 0;
 
-        _g2058._g2059(ref line, typeName, templateParameterCount,
-            typeKeyword, Copyright_LorriVik_g866.StartsWithAccessModifier(line), defaultAccess, secondModifierFlag);
+        TypeHeaderConverter._g2059(ref line, typeName, templateParameterCount,
+            typeKeyword, CodeHelpers.StartsWithAccessModifier(line), defaultAccess, secondModifierFlag);
 
-        List<_g339> baseTypes = new List<_g339>();
+        List<BaseTypeInfo> baseTypes = new List<BaseTypeInfo>();
 
-        if (statementType == Copyright_LorriVik_g506.ClassHeader || statementType == Copyright_LorriVik_g506.StructureHeader)
+        if (statementType == LineKind.ClassHeader || statementType == LineKind.StructureHeader)
         {
-            _g2058._g2062(ref line, statementType == Copyright_LorriVik_g506.StructureHeader, baseTypes, out Copyright_LorriVik_g761 unusedInfo);
+            TypeHeaderConverter._g2062(ref line, statementType == LineKind.StructureHeader, baseTypes, out InheritanceKind unusedInfo);
 
-            _g507._g572(baseTypes, templateParameters);
+            LineClassifier._g572(baseTypes, templateParameters);
         }
 
         // An anonymous type gets a generated name, and the missing name is reported, because C#
@@ -2308,37 +2308,37 @@ internal sealed class _g2347
         if (typeName.Length == 0)
         {
             typeName = "AnonymousClass";
-            _g2538._g2508._g768(ref typeName);
-            _g1257._g1279(Copyright_LorriVik_g346.ClassesMustBeNamed);
+            AppData._g2508._g768(ref typeName);
+            ConversionComments._g1279(ConversionIssue.ClassesMustBeNamed);
 
             line = _g1668.Copyright_LorriVik_g1701(line, typeKeyword, typeKeyword + " " + typeName, false, true);
         }
 
-        line = _g1668._g1703(line, Copyright_LorriVik_g956._g999, Copyright_LorriVik_g956._g963, false, true);
+        line = _g1668._g1703(line, Keywords._g999, Keywords._g963, false, true);
 
-        string classKeyword = Copyright_LorriVik_g956._g963;
+        string classKeyword = Keywords._g963;
 
-        _g2058._g2060(ref line);
+        TypeHeaderConverter._g2060(ref line);
 
         // The modifier found here is replaced by a sealed-style keyword inserted before the class
         // keyword.
-        if (_g1668._g1707(line, " " + Copyright_LorriVik_g956._g974, 0, true) > -1)
+        if (_g1668._g1707(line, " " + Keywords._g974, 0, true) > -1)
         {
-            line = _g1668.Copyright_LorriVik_g1701(line, " " + Copyright_LorriVik_g956._g974, "", false, true);
+            line = _g1668.Copyright_LorriVik_g1701(line, " " + Keywords._g974, "", false, true);
             int keywordIndex = _g1668._g1710(line, classKeyword, 0, true);
 
-            line = line.Insert(keywordIndex, Copyright_LorriVik_g956._g997 + " ");
+            line = line.Insert(keywordIndex, Keywords._g997 + " ");
         }
 
-        line = _g1668.Copyright_LorriVik_g1701(line, Copyright_LorriVik_g956._g957 + " " + Copyright_LorriVik_g956._g997, Copyright_LorriVik_g956._g328, false, true);
+        line = _g1668.Copyright_LorriVik_g1701(line, Keywords._g957 + " " + Keywords._g997, Keywords._g328, false, true);
 
-        if (statementType == Copyright_LorriVik_g506.ClassHeader)
+        if (statementType == LineKind.ClassHeader)
         {
-            defaultAccess = Copyright_LorriVik_g956.Copyright_LorriVik_g991;
+            defaultAccess = Keywords.Copyright_LorriVik_g991;
         }
         else
         {
-            defaultAccess = Copyright_LorriVik_g956._g993;
+            defaultAccess = Keywords._g993;
         }
 
         // Each open type adds one level. The matching closing brace removes it and restores the
@@ -2349,18 +2349,18 @@ internal sealed class _g2347
         bool isInterface = false;
 
         // A class with pure virtual members is abstract in C#.
-        _g2058.AddAbstractModifier(ref line, typeName, templateParameterCount);
+        TypeHeaderConverter.AddAbstractModifier(ref line, typeName, templateParameterCount);
 
         // A type that carries this keyword and is flagged in type info (nothing but pure virtual
         // methods) becomes an interface. The keyword is removed and the class keyword swapped.
-        if (_g1668._g1710(line, Copyright_LorriVik_g956._g957, 0, true) > -1)
+        if (_g1668._g1710(line, Keywords._g957, 0, true) > -1)
         {
-            _g2580 typeInfo = _g2538._g2508.Copyright_LorriVik_g1756(typeName, templateParameterCount);
+            UserCode typeInfo = AppData._g2508.Copyright_LorriVik_g1756(typeName, templateParameterCount);
             if (!ReferenceEquals(typeInfo, null) && typeInfo._g1593)
             {
-                line = _g1668._g1703(line, Copyright_LorriVik_g956._g957 + " ", "", false, true);
+                line = _g1668._g1703(line, Keywords._g957 + " ", "", false, true);
 
-                line = _g1668._g1703(line, Copyright_LorriVik_g956._g963, Copyright_LorriVik_g956._g982, false, true);
+                line = _g1668._g1703(line, Keywords._g963, Keywords._g982, false, true);
 
                 isInterface = true;
                 inInterface = true;
@@ -2369,11 +2369,11 @@ internal sealed class _g2347
 
         if (isInterface)
         {
-            _g2373.Push(new _g2304(_g2303.InterfaceBlock, typeName));
+            _g2373.Push(new PreprocessorBlock(BlockType.InterfaceBlock, typeName));
         }
         else
         {
-            _g2373.Push(new _g2304(_g2303.ClassBlock, typeName));
+            _g2373.Push(new PreprocessorBlock(BlockType.ClassBlock, typeName));
         }
 
         if (baseTypes.Count > 0)
@@ -2382,9 +2382,9 @@ internal sealed class _g2347
 
             // Counts class bases in order and stops at the first base _g561 accepts. Multiple
             // inheritance is reported once, when a second base is counted.
-            foreach (_g339 baseType in baseTypes)
+            foreach (BaseTypeInfo baseType in baseTypes)
             {
-                if (_g507.Copyright_LorriVik_g561(baseType._g342, baseType._g344))
+                if (LineClassifier.Copyright_LorriVik_g561(baseType._g342, baseType._g344))
                 {
                     break;
                 }
@@ -2393,7 +2393,7 @@ internal sealed class _g2347
 
                 if (classBaseCount > 1)
                 {
-                    _g1257._g1279(Copyright_LorriVik_g346.MultipleInheritance);
+                    ConversionComments._g1279(ConversionIssue.MultipleInheritance);
                     break;
                 }
             }
@@ -2410,7 +2410,7 @@ internal sealed class _g2347
         }
 
 
-        _g2507._g2508._g2512(typeName, templateParameters, _g185.ClassType, baseTypes, modifierFlag, secondModifierFlag);
+        CustomScope._g2508._g2512(typeName, templateParameters, TypeKind.ClassType, baseTypes, modifierFlag, secondModifierFlag);
 
         _g2065._g2077(typeName, _g1042._g1043(templateParameters!));
 
@@ -2420,7 +2420,7 @@ internal sealed class _g2347
         {
             List<string> baseNames = new List<string>();
 
-            foreach (_g339 baseType in baseTypes)
+            foreach (BaseTypeInfo baseType in baseTypes)
             {
                 baseNames.Add(baseType._g342 + baseType._g343);
             }
@@ -2431,8 +2431,8 @@ internal sealed class _g2347
 
         if (duplicateTypes != null)
         {
-            string scopeName = _g2507._g2508._g1478;
-            string fileName = _g2507._g2508._g1473;
+            string scopeName = CustomScope._g2508._g1478;
+            string fileName = CustomScope._g2508._g1473;
             // Example: scope "A" and file "b" give the key "A.b", which is stored as "A.b-2" for a
             // type with two template parameters. A second type with the same key is added to
             // duplicateTypes once.
@@ -2451,7 +2451,7 @@ internal sealed class _g2347
             }
         }
 
-        _g2507._g2508._g1495(baseTypes);
+        CustomScope._g2508._g1495(baseTypes);
 
 
 
@@ -2470,7 +2470,7 @@ internal sealed class _g2347
             line = line + baseTypes[baseIndex].Copyright_LorriVik_g341 + baseTypes[baseIndex]._g343;
         }
 
-        _g2580 currentTypeInfo = _g2538._g2508._g1755;
+        UserCode currentTypeInfo = AppData._g2508._g1755;
 
         if (currentTypeInfo != null)
         {
@@ -2499,7 +2499,7 @@ internal sealed class _g2347
         }
 
 
-        if (_g1082._g1122(typeName, out string originalName))
+        if (NameConversion._g1122(typeName, out string originalName))
         {
             line = _g1668._g1703(line, typeName, originalName, false, true);
         }
@@ -2508,9 +2508,9 @@ internal sealed class _g2347
 
         // Some modified types switch back to the other type keyword after all other rewrites are
         // done.
-        if ((secondModifierFlag || modifierFlag) && _g844.IsListedException(typeName))
+        if ((secondModifierFlag || modifierFlag) && StatementFinisher.IsListedException(typeName))
         {
-            line = _g1668._g1703(line, Copyright_LorriVik_g956._g963, Copyright_LorriVik_g956._g999, false, true);
+            line = _g1668._g1703(line, Keywords._g963, Keywords._g999, false, true);
         }
 
 
@@ -2544,26 +2544,26 @@ internal sealed class _g2347
         bool isCloseBrace = false;
         string trimmedLine = line.TrimEnd(new char[2] { ';', ' ' }).Trim();
 
-        if (!inEnumBlock && trimmedLine == Copyright_LorriVik_g956._g978)
+        if (!inEnumBlock && trimmedLine == Keywords._g978)
         {
             isGet = true;
             isBrace = true;
         }
-        else if (!inEnumBlock && trimmedLine == Copyright_LorriVik_g956._g998)
+        else if (!inEnumBlock && trimmedLine == Keywords._g998)
         {
             isSet = true;
             isBrace = true;
         }
         else
         {
-            _g507._g510(line, inEnumBlock, out isBrace, out isTry, out isElse, out isDo, out bool unusedFlag1, out bool unusedFlag2, out isOpenBrace, out isCloseBrace);
+            LineClassifier._g510(line, inEnumBlock, out isBrace, out isTry, out isElse, out isDo, out bool unusedFlag1, out bool unusedFlag2, out isOpenBrace, out isCloseBrace);
         }
 
         if (isBrace)
         {
             if (isOpenBrace)
             {
-                _g2304 currentBlock;
+                PreprocessorBlock currentBlock;
 
                 if (_g2373.Count > 0)
                 {
@@ -2571,16 +2571,16 @@ internal sealed class _g2347
                 }
                 else
                 {
-                    currentBlock = new _g2304(_g2303.UnknownBlock);
+                    currentBlock = new PreprocessorBlock(BlockType.UnknownBlock);
                 }
 
                 // For an extern or __except block, the opening brace only marks the block as
                 // opened and emits nothing.
-                if (_g2373.Count > 0 && currentBlock.BlockState != _g872.WaitingForClosingBrace && (currentBlock.BlockType == _g2303.ExternBlock || currentBlock.BlockType == _g2303.ExceptBlock))
+                if (_g2373.Count > 0 && currentBlock.BlockState != ParserState.WaitingForClosingBrace && (currentBlock.BlockType == BlockType.ExternBlock || currentBlock.BlockType == BlockType.ExceptBlock))
                 {
                     currentBlock.WaitForClosingBrace();
                     // A linkage block's braces are dropped, its closing one included.
-                    handled = currentBlock.BlockType == _g2303.ExternBlock;
+                    handled = currentBlock.BlockType == BlockType.ExternBlock;
                     return;
                 }
 
@@ -2588,7 +2588,7 @@ internal sealed class _g2347
                 // No block is waiting for a brace. If the next line is something _g570 recognises,
                 // the brace line takes that line's text and the brace moves to the next line.
                 // Otherwise an unknown block is pushed, already waiting for its closing brace.
-                if (_g2373.Count == 0 || currentBlock.BlockState != _g872.HeaderState)
+                if (_g2373.Count == 0 || currentBlock.BlockState != ParserState.HeaderState)
                 {
                     if (JoinFollowingLine(ref line, lines, lineIndex))
                     {
@@ -2596,7 +2596,7 @@ internal sealed class _g2347
                         return;
                     }
 
-                    _g2373.Push(new _g2304(_g2303.UnknownBlock, _g872.WaitingForClosingBrace));
+                    _g2373.Push(new PreprocessorBlock(BlockType.UnknownBlock, ParserState.WaitingForClosingBrace));
                     return;
                 }
 
@@ -2619,9 +2619,9 @@ internal sealed class _g2347
                         {
                             switch (_g2373.Peek().BlockType)
                             {
-                                case _g2303.EnumBlock:
-                                case _g2303.ClassBlock:
-                                case _g2303.InterfaceBlock:
+                                case BlockType.EnumBlock:
+                                case BlockType.ClassBlock:
+                                case BlockType.InterfaceBlock:
                                     // The type or enum name is kept, so a declarator after the
                                     // brace (for example "} x;") can be converted as a field of
                                     // that type.
@@ -2646,7 +2646,7 @@ internal sealed class _g2347
                                         closedBlockName = "";
                                 break;
 
-                                case _g2303.SwitchBlock:
+                                case BlockType.SwitchBlock:
                                     // When a switch closes and the helper says so, a statement
                                     // from _g960 is appended at the indent of the previous line.
                                     if (_g873._g882(line, lines, lineIndex))
@@ -2655,7 +2655,7 @@ internal sealed class _g2347
                                         if (previousIndex > -1)
                                         {
                                             string previousIndent = _g1668._g1679(lines[previousIndex]);
-                                            output.Append("\r\n" + WrapperIndent(output) + previousIndent + Copyright_LorriVik_g956._g960 + ";");
+                                            output.Append("\r\n" + WrapperIndent(output) + previousIndent + Keywords._g960 + ";");
                                         }
                                     }
                                 break;
@@ -2666,7 +2666,7 @@ internal sealed class _g2347
                             }
                         }
 
-                        _g2304? closedBlock = PopBlock(lines, lineIndex, true, out bool closedClass, out bool closedInterface, out bool closedMethod, out bool closedEnum, out bool closedNamespace);
+                        PreprocessorBlock? closedBlock = PopBlock(lines, lineIndex, true, out bool closedClass, out bool closedInterface, out bool closedMethod, out bool closedEnum, out bool closedNamespace);
                         if (closedEnum)
                         {
                             inEnumBlock = false;
@@ -2675,8 +2675,8 @@ internal sealed class _g2347
                         else if (closedNamespace)
                         {
                             output = outerOutput;
-                            _g2507._g2508._g1470();
-                            _g2375 = _g2507._g2508._g1477();
+                            CustomScope._g2508._g1470();
+                            _g2375 = CustomScope._g2508._g1477();
                         }
                         else if (closedMethod)
                         {
@@ -2713,28 +2713,28 @@ internal sealed class _g2347
                         if (closedInterface)
                         {
                             inInterface = false;
-                            _g2507._g2508._g1467();
+                            CustomScope._g2508._g1467();
                         }
                         else if (closedClass)
                         {
                             _g158._g160();
                             Copyright_LorriVik_g2381(output);
-                            _g2507._g2508._g1467();
+                            CustomScope._g2508._g1467();
                             ResetMethodState();
                         }
 
                         if (continuing == false)
                         {
-                            _g1257._g1272(output);
+                            ConversionComments._g1272(output);
                         }
 
                         if (directiveLines.Count > 0)
                         {
-                            Copyright_LorriVik_g461._g479(directiveLines, output, _g652._g665(output), ref outputLineCount);
+                            Copyright_LorriVik_g461._g479(directiveLines, output, GlobalClassConversion._g665(output), ref outputLineCount);
                         }
 
                         // The closing brace of a linkage block has no opening brace in the output.
-                        if (closedBlock != null && closedBlock.BlockType != _g2303.ExternBlock)
+                        if (closedBlock != null && closedBlock.BlockType != BlockType.ExternBlock)
                             closedBlock.AppendStatement(WrapperIndent(output) + line, output, ref trailingComment, Copyright_LorriVik_g2376);
 
                         handled = true;
@@ -2748,7 +2748,7 @@ internal sealed class _g2347
                             {
                                 foreach (string declaration in deferredDeclarations)
                                 {
-                                    if (_g652._g665(output))
+                                    if (GlobalClassConversion._g665(output))
                                         output.Append("\r\n\r\n" + Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + _g1668._g1679(line) + declaration);
                                     else
                                         output.Append("\r\n\r\n" + _g1668._g1679(line) + declaration);
@@ -2761,7 +2761,7 @@ internal sealed class _g2347
 
                     // Receives the depth the closed block had, which is the stack count after the
                     // pop plus one.
-                    _g2538._g2508._g905(_g2373.Count + 1);
+                    AppData._g2508._g905(_g2373.Count + 1);
                     return;
                 }
 
@@ -2773,22 +2773,22 @@ internal sealed class _g2347
                     // pushed here is closed by its own brace and not by the method's.
                     _g904._g919(lines, lineIndex);
 
-                    _g2373.Push(new _g2304(_g2303.ElseBlock));
+                    _g2373.Push(new PreprocessorBlock(BlockType.ElseBlock));
                 }
                 else if (isTry)
                 {
                     Copyright_LorriVik_g2376 = true;
-                    _g2373.Push(new _g2304(_g2303.TryBlock));
+                    _g2373.Push(new PreprocessorBlock(BlockType.TryBlock));
                 }
                 else if (isGet)
                 {
                     Copyright_LorriVik_g2376 = true;
-                    _g2373.Push(new _g2304(_g2303.GetBlock));
+                    _g2373.Push(new PreprocessorBlock(BlockType.GetBlock));
                 }
                 else if (isSet)
                 {
                     Copyright_LorriVik_g2376 = true;
-                    _g2373.Push(new _g2304(_g2303.SetBlock));
+                    _g2373.Push(new PreprocessorBlock(BlockType.SetBlock));
                 }
                 else if (isDo)
                 {
@@ -2796,7 +2796,7 @@ internal sealed class _g2347
 
                     _g904._g919(lines, lineIndex);
 
-                    _g2373.Push(new _g2304(_g2303.DoWhileBlock));
+                    _g2373.Push(new PreprocessorBlock(BlockType.DoWhileBlock));
                 }
             }
         }
@@ -2863,7 +2863,7 @@ internal sealed class _g2347
 
                         if (member.StartsWith('['))
                         {
-                            _g2413.ExtractAttributes(ref member, out memberAttributes);
+                            ExpressionUtility.ExtractAttributes(ref member, out memberAttributes);
                         }
                         else
                         {
@@ -2881,7 +2881,7 @@ internal sealed class _g2347
                             string originalValue = member.Substring(equalsIndex + 1);
                             string value = originalValue;
 
-                            _g358.applyCppFunctionStreamNamespaceChanges(ref value, _g2375, currentEnumName);
+                            extendedCppMethods.applyCppFunctionStreamNamespaceChanges(ref value, _g2375, currentEnumName);
 
                             if (value != originalValue)
                             {
@@ -2891,15 +2891,15 @@ internal sealed class _g2347
 
                         string memberName = _g1069._g1078(member, 0);
 
-                        if (_g1082._g1132(memberName, out string newName))
+                        if (NameConversion._g1132(memberName, out string newName))
                         {
                             member = _g1668._g1703(member, memberName, newName, false, true);
                         }
 
-                        if (_g1082.Copyright_LorriVik_g1116 != Copyright_LorriVik_g1081.None)
+                        if (NameConversion.Copyright_LorriVik_g1116 != NamingConvention.None)
                         {
-                            _g2538._g2508._g2552(ref member, "", false, false);
-                            _g2538._g2508._g2548(ref member, currentEnumName);
+                            AppData._g2508._g2552(ref member, "", false, false);
+                            AppData._g2508._g2548(ref member, currentEnumName);
                         }
 
                         if (memberIndex < members.Count - 1)
@@ -2970,7 +2970,7 @@ internal sealed class _g2347
             forParts = _g1668._g1704(forContent, ';', false);
 
 
-            initStatement = _g2343._g2345(initStatement, true, this, false);
+            initStatement = MainPass._g2345(initStatement, true, this, false);
 
             outerOutput.Append("\r\n" + _g1668._g1679(line) + initStatement);
         }
@@ -3015,7 +3015,7 @@ internal sealed class _g2347
                         {
                             firstElement = _g1668._g1704(initializerList, ',', false)[0].Trim();
 
-                            _g507._g575(firstElement, out string elementType, out string indirection, out string arraysAndOrCallerIDString);
+                            LineClassifier._g575(firstElement, out string elementType, out string indirection, out string arraysAndOrCallerIDString);
                             if (elementType.Length > 0)
                             {
                                 string fullElementType = elementType + indirection + arraysAndOrCallerIDString;
@@ -3049,7 +3049,7 @@ internal sealed class _g2347
                 // Structured bindings ("auto [a, b]") are not sent through declaration conversion.
                 if (!usesAuto || (!Copyright_LorriVik_g1636._g1643(declaration, "auto[") && !Copyright_LorriVik_g1636._g1643(declaration, "auto [")))
                 {
-                    _g2600.ConvertLocalDeclaration(ref declaration, lines, lineIndex, ref insertionIndex, false, _g2373.Count, out declaredType);
+                    CSharpBuilder.ConvertLocalDeclaration(ref declaration, lines, lineIndex, ref insertionIndex, false, _g2373.Count, out declaredType);
                 }
 
                 if (usesAuto)
@@ -3069,7 +3069,7 @@ internal sealed class _g2347
             }
         }
 
-        if (_g507._g584(line, forParts, _g2373.Count, lines, lineIndex, out replaceLoop, out replacementLoop, out _))
+        if (LineClassifier._g584(line, forParts, _g2373.Count, lines, lineIndex, out replaceLoop, out replacementLoop, out _))
         {
             return;
         }
@@ -3113,11 +3113,11 @@ internal sealed class _g2347
 
                         if (variableType.Length > 0)
                         {
-                            if (variableType == Copyright_LorriVik_g956._g958)
+                            if (variableType == Keywords._g958)
                             {
                                 usesAutoType = true;
 
-                                initializers = initializers + Copyright_LorriVik_g956._g1009 + " ";
+                                initializers = initializers + Keywords._g1009 + " ";
                             }
                             else
                             {
@@ -3176,7 +3176,7 @@ internal sealed class _g2347
                     // Free begin(c) and end(c) calls, with or without std:: and the c prefix,
                     // become c.begin() and c.end() in the line, the loop content and the
                     // initialisers, so all three stay consistent.
-                    if (Copyright_LorriVik_g1636._g1643(initialValue, "std::begin(") || Copyright_LorriVik_g1636._g1643(initialValue, "std::cbegin(") || (_g507._g582("begin") && (Copyright_LorriVik_g1636._g1643(initialValue, "begin(") || Copyright_LorriVik_g1636._g1643(initialValue, "cbegin("))))
+                    if (Copyright_LorriVik_g1636._g1643(initialValue, "std::begin(") || Copyright_LorriVik_g1636._g1643(initialValue, "std::cbegin(") || (LineClassifier._g582("begin") && (Copyright_LorriVik_g1636._g1643(initialValue, "begin(") || Copyright_LorriVik_g1636._g1643(initialValue, "cbegin("))))
                     {
                         openParen = initialValue.IndexOf('(');
 
@@ -3227,14 +3227,14 @@ internal sealed class _g2347
 
                     // For an auto iterator, the element type comes from the container. The vector
                     // type name is mapped to its replacement.
-                    if (containerName.Length > 0 && baseType == Copyright_LorriVik_g956._g958 && _g2090._g1772(containerName, out string containerType, out string containerArgument, out string containerSecondArgument, false, false))
+                    if (containerName.Length > 0 && baseType == Keywords._g958 && TypeInference._g1772(containerName, out string containerType, out string containerArgument, out string containerSecondArgument, false, false))
                     {
-                        baseType = (containerType == _g1614._g1629(_g1613.STLVector) ? _g1614._g1630(_g1613.STLVector) : containerType);
+                        baseType = (containerType == CollectionTypes._g1629(StlContainerKind.STLVector) ? CollectionTypes._g1630(StlContainerKind.STLVector) : containerType);
                         firstArgument = containerArgument;
                         secondArgument = containerSecondArgument;
                     }
 
-                    _g2538._g2508._g2543(variableName, baseType, _g2373.Count + 1, isPointer, false, _g2538._g2508._g779(baseType), false, secondArgument, firstArgument, false);
+                    AppData._g2508._g2543(variableName, baseType, _g2373.Count + 1, isPointer, false, AppData._g2508._g779(baseType), false, secondArgument, firstArgument, false);
                 }
             }
         }
@@ -3247,7 +3247,7 @@ internal sealed class _g2347
             {
                 List<string> loopParts = _g1668._g1704(forContent, ';', false);
 
-                line = _g1668._g1679(line) + Copyright_LorriVik_g956.Copyright_LorriVik_g976 + " (" + initializers + "; " + loopParts[1].Trim() + "; " + loopParts[2].Trim() + ")";
+                line = _g1668._g1679(line) + Keywords.Copyright_LorriVik_g976 + " (" + initializers + "; " + loopParts[1].Trim() + "; " + loopParts[2].Trim() + ")";
             }
         }
     }
@@ -3367,15 +3367,15 @@ internal sealed class _g2347
 
                 _g1830._g1873(castType, out string baseType, out string firstArgument, out string secondArgument);
 
-                _g2420 castInfo = new _g2420(baseType, isPointer, isReference, _g505.ClassicUserDefinedType, false, firstArgument, secondArgument);
+                MemberTypeObject castInfo = new MemberTypeObject(baseType, isPointer, isReference, TypeCategory.ClassicUserDefinedType, false, firstArgument, secondArgument);
 
                 // Pointer or reference casts get an extra rewrite before the general one.
                 if (castInfo.IsPointer || castInfo.IsReference)
                 {
-                    _g2420.ConvertAccess(castInfo, ref line, ref castIndex, ref afterCast, false, true);
+                    MemberTypeObject.ConvertAccess(castInfo, ref line, ref castIndex, ref afterCast, false, true);
                 }
 
-                _g2420.ConvertAccess(castInfo, ref line, ref castIndex, ref afterCast, false, false);
+                MemberTypeObject.ConvertAccess(castInfo, ref line, ref castIndex, ref afterCast, false, false);
             }
         }
     }
@@ -3401,7 +3401,7 @@ internal sealed class _g2347
             {
                 string condition = _g132._g134(line, openParen, closeParen);
 
-                if (_g210.ReverseConditionLogic(ref condition, false))
+                if (ExpressionLogic.ReverseConditionLogic(ref condition, false))
                 {
                     line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, openParen + 1, closeParen - openParen - 1, condition);
                 }
@@ -3429,13 +3429,13 @@ internal sealed class _g2347
 
                     // typeid becomes typeof only when its argument is a known type name. Otherwise
                     // it is reported and left as is.
-                    if (_g2507._g2508._g1459(argument) || _g2507._g2508._g1457(argument))
+                    if (CustomScope._g2508._g1459(argument) || CustomScope._g2508._g1457(argument))
                     {
                         line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, typeIdIndex, "typeid".Length, "typeof");
                     }
                     else
                     {
-                        _g1257._g1279(Copyright_LorriVik_g346.ClassicTypeId);
+                        ConversionComments._g1279(ConversionIssue.ClassicTypeId);
                     }
                 }
             }
@@ -3477,7 +3477,7 @@ internal sealed class _g2347
             }
             else if (_g1668._g1723(line, afterKeyword) != '*')
             {
-                string operand = _g1830._g1895(line, afterKeyword, _g1828.None);
+                string operand = _g1830._g1895(line, afterKeyword, ExpressionOptions.None);
 
                 // Operands starting with '.' are not parenthesised, because they continue a member
                 // access.
@@ -3532,7 +3532,7 @@ internal sealed class _g2347
 
                             line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, sizeofIndex, 1 + secondCloseParen - sizeofIndex, lengthExpression);
 
-                            _g1257._g1279(Copyright_LorriVik_g346.SizeOfRatioWasReplaced);
+                            ConversionComments._g1279(ConversionIssue.SizeOfRatioWasReplaced);
                         }
                     }
                 }
@@ -3543,16 +3543,16 @@ internal sealed class _g2347
                 int argumentCloseParen = _g132._g137(line, argumentOpenParen);
                 string argument = _g132._g134(line, argumentOpenParen, argumentCloseParen);
 
-                if (argument == Copyright_LorriVik_g956._g1002)
+                if (argument == Keywords._g1002)
                 {
-                    if (_g2507._g2508._g1472().Length > 0)
+                    if (CustomScope._g2508._g1472().Length > 0)
                     {
-                        line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, argumentOpenParen + 1, argumentCloseParen - argumentOpenParen - 1, _g2507._g2508._g1472());
+                        line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, argumentOpenParen + 1, argumentCloseParen - argumentOpenParen - 1, CustomScope._g2508._g1472());
                     }
                 }
-                else if (_g2090._g2153(argument) == _g2089.ClassType && !_g2538._g2508._g1758(argument))
+                else if (TypeInference._g2153(argument) == _g2089.ClassType && !AppData._g2508._g1758(argument))
                 {
-                    string replacementType = _g2090._g1770(argument, false);
+                    string replacementType = TypeInference._g1770(argument, false);
 
                     if (replacementType.Length > 0)
                     {
@@ -3605,9 +3605,9 @@ internal sealed class _g2347
             bool isDisposable = false;
 
 
-            if (!hasDestructor && _g2090._g1772(target, out string typeName, out _, out _, false, false))
+            if (!hasDestructor && TypeInference._g1772(target, out string typeName, out _, out _, false, false))
             {
-                _g2580 typeInfo = _g2538._g2508.Copyright_LorriVik_g1756(typeName);
+                UserCode typeInfo = AppData._g2508.Copyright_LorriVik_g1756(typeName);
 
                 if (typeInfo != null)
                 {
@@ -3624,7 +3624,7 @@ internal sealed class _g2347
 
                 if (isArray)
                 {
-                    Copyright_LorriVik_g2316.Copyright_LorriVik_g2326(_g2315.ArrayHelper);
+                    HelperClassRegistry.Copyright_LorriVik_g2326(HelperKind.ArrayHelper);
 
                     line = indent + HelperClasses.ArrayHelperClassName + "::" + HelperClasses.DeleteArrayMethodName + "(" + target + ");";
                 }
@@ -3753,14 +3753,14 @@ internal sealed class _g2347
     private void ConvertThrow(ref string line)
     {
         // When _g1691 accepts the thrown value, it is wrapped as "new System.Exception(value)".
-        if (_g1668._g1684(line, 0, Copyright_LorriVik_g956._g1003, true, true))
+        if (_g1668._g1684(line, 0, Keywords._g1003, true, true))
         {
-            int valueIndex = Copyright_LorriVik_g1636._g1647(line, Copyright_LorriVik_g956._g1003) + Copyright_LorriVik_g956._g1003.Length;
+            int valueIndex = Copyright_LorriVik_g1636._g1647(line, Keywords._g1003) + Keywords._g1003.Length;
             string thrownValue = line.Substring(valueIndex).Trim().TrimEnd(new char[2] { ';', ' ' });
 
             if (_g1668.Copyright_LorriVik_g1691(thrownValue))
             {
-                line = _g1668._g1679(line) + Copyright_LorriVik_g956._g1003 + " new System.Exception(" + thrownValue + ");";
+                line = _g1668._g1679(line) + Keywords._g1003 + " new System.Exception(" + thrownValue + ");";
             }
         }
     }
@@ -3773,7 +3773,7 @@ internal sealed class _g2347
     {
         int nextIndex = _g1830.Copyright_LorriVik_g1886(lines, lineIndex + 1, true);
 
-        if (nextIndex > -1 && _g507._g570(lines[nextIndex]))
+        if (nextIndex > -1 && LineClassifier._g570(lines[nextIndex]))
         {
             string indent = _g1668._g1679(line);
 
@@ -3792,7 +3792,7 @@ internal sealed class _g2347
     /// </summary>
     private bool ConvertLock(ref string line, List<string> lines, int lineIndex)
     {
-        if (_g507._g570(line) && Copyright_LorriVik_g1636._g1645(line, ");"))
+        if (LineClassifier._g570(line) && Copyright_LorriVik_g1636._g1645(line, ");"))
         {
             int closeParen = line.LastIndexOf(')');
             int openParen = _g132._g138(line, closeParen);
@@ -3831,10 +3831,10 @@ internal sealed class _g2347
     /// </summary>
     private void ConvertStructuredBinding(ref string line)
     {
-        if (_g1668._g1684(line, 0, Copyright_LorriVik_g956._g958, true, true))
+        if (_g1668._g1684(line, 0, Keywords._g958, true, true))
         {
-            int keywordIndex = Copyright_LorriVik_g1636._g1647(line, Copyright_LorriVik_g956._g958);
-            int afterKeyword = keywordIndex + Copyright_LorriVik_g956._g958.Length;
+            int keywordIndex = Copyright_LorriVik_g1636._g1647(line, Keywords._g958);
+            int afterKeyword = keywordIndex + Keywords._g958.Length;
 
             if (_g1668._g1723(line, afterKeyword) == '[')
             {
@@ -3932,7 +3932,7 @@ internal sealed class _g2347
     /// is empty, or when onlyIfWaiting is set and the popped block was not waiting for its closing
     /// brace.
     /// </summary>
-    private _g2304? PopBlock(List<string> lines, int lineIndex, bool onlyIfWaiting, out bool closedClass,
+    private PreprocessorBlock? PopBlock(List<string> lines, int lineIndex, bool onlyIfWaiting, out bool closedClass,
         out bool closedInterface, out bool closedMethod, out bool closedEnum, out bool closedNamespace)
     {
         closedClass = false;
@@ -3946,70 +3946,70 @@ internal sealed class _g2347
             return null;
         }
 
-        _g2304 block = _g2373.Pop();
+        PreprocessorBlock block = _g2373.Pop();
 
-        if (onlyIfWaiting && block.BlockState != _g872.WaitingForClosingBrace)
+        if (onlyIfWaiting && block.BlockState != ParserState.WaitingForClosingBrace)
         {
             return null;
         }
 
         switch (block.BlockType)
         {
-            case _g2303.UnknownBlock:
+            case BlockType.UnknownBlock:
                 break;
 
-            case _g2303.MethodBlock:
-            case _g2303.ConstructorBlock:
+            case BlockType.MethodBlock:
+            case BlockType.ConstructorBlock:
                 closedMethod = true;
                 break;
 
-            case _g2303.EnumBlock:
+            case BlockType.EnumBlock:
                 closedEnum = true;
                 break;
 
-            case _g2303.InterfaceBlock:
+            case BlockType.InterfaceBlock:
                 closedInterface = true;
                 break;
 
-            case _g2303.ClassBlock:
+            case BlockType.ClassBlock:
                 closedClass = true;
                 break;
 
-            case _g2303.NamespaceBlock:
+            case BlockType.NamespaceBlock:
                 closedNamespace = true;
                 break;
 
-            case _g2303.GetBlock:
+            case BlockType.GetBlock:
                 break;
 
-            case _g2303.SetBlock:
+            case BlockType.SetBlock:
                 break;
 
-            case _g2303.IfBlock:
+            case BlockType.IfBlock:
                 break;
 
-            case _g2303.ElseIfBlock:
+            case BlockType.ElseIfBlock:
                 break;
 
-            case _g2303.ElseBlock:
+            case BlockType.ElseBlock:
                 break;
 
-            case _g2303.SwitchBlock:
+            case BlockType.SwitchBlock:
                 break;
 
-            case _g2303.DoWhileBlock:
+            case BlockType.DoWhileBlock:
                 break;
 
-            case _g2303.WhileBlock:
+            case BlockType.WhileBlock:
                 break;
 
-            case _g2303.ForBlock:
+            case BlockType.ForBlock:
                 break;
 
-            case _g2303.TryBlock:
+            case BlockType.TryBlock:
                 break;
 
-            case _g2303.CatchBlock:
+            case BlockType.CatchBlock:
                 break;
         }
 

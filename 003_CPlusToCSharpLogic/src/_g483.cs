@@ -243,7 +243,7 @@ internal static class _g483
 				break;
 			case "fill":
 				// C# formatting pads with spaces only.
-				_g1257._g1279(Copyright_LorriVik_g346.CoutFillFunction);
+				ConversionComments._g1279(ConversionIssue.CoutFillFunction);
 				line = _g165.Copyright_LorriVik_g176(line);
 				break;
 		}
@@ -311,14 +311,14 @@ internal static class _g483
 				return true;
 			case "oct":
 				numberBase = 8;
-				_g1257._g1279(Copyright_LorriVik_g346.CoutOct);
+				ConversionComments._g1279(ConversionIssue.CoutOct);
 				return true;
 			case "dec":
 				numberBase = 10;
 				return true;
 			case "setbase":
 				numberBase = argument == "16" ? 16 : argument == "8" ? 8 : 10;
-				_g1257._g1279(Copyright_LorriVik_g346.CoutSetBase);
+				ConversionComments._g1279(ConversionIssue.CoutSetBase);
 				return true;
 			case "uppercase":
 				upperCase = true;
@@ -333,43 +333,43 @@ internal static class _g483
 				leftAlign = false;
 				return true;
 			case "internal":
-				_g1257._g1279(Copyright_LorriVik_g346.CoutInternal);
+				ConversionComments._g1279(ConversionIssue.CoutInternal);
 				return true;
 			case "setfill":
-				_g1257._g1279(Copyright_LorriVik_g346.CoutSetFill);
+				ConversionComments._g1279(ConversionIssue.CoutSetFill);
 				return true;
 			case "boolalpha":
-				_g1257._g1279(Copyright_LorriVik_g346.CoutBoolAlpha);
+				ConversionComments._g1279(ConversionIssue.CoutBoolAlpha);
 				return true;
 			case "noboolalpha":
-				_g1257._g1279(Copyright_LorriVik_g346.CoutNoBoolAlpha);
+				ConversionComments._g1279(ConversionIssue.CoutNoBoolAlpha);
 				return true;
 			case "showbase":
-				_g1257._g1279(Copyright_LorriVik_g346.CoutShowBase);
+				ConversionComments._g1279(ConversionIssue.CoutShowBase);
 				return true;
 			case "noshowbase":
-				_g1257._g1279(Copyright_LorriVik_g346.CoutNoShowBase);
+				ConversionComments._g1279(ConversionIssue.CoutNoShowBase);
 				return true;
 			case "showpoint":
-				_g1257._g1279(Copyright_LorriVik_g346.CoutShowPoint);
+				ConversionComments._g1279(ConversionIssue.CoutShowPoint);
 				return true;
 			case "noshowpoint":
-				_g1257._g1279(Copyright_LorriVik_g346.CoutNoShowPoint);
+				ConversionComments._g1279(ConversionIssue.CoutNoShowPoint);
 				return true;
 			case "showpos":
-				_g1257._g1279(Copyright_LorriVik_g346.CoutShowPos);
+				ConversionComments._g1279(ConversionIssue.CoutShowPos);
 				return true;
 			case "noshowpos":
-				_g1257._g1279(Copyright_LorriVik_g346.CoutNoShowPos);
+				ConversionComments._g1279(ConversionIssue.CoutNoShowPos);
 				return true;
 			case "unitbuf":
-				_g1257._g1279(Copyright_LorriVik_g346.CoutUnitBuf);
+				ConversionComments._g1279(ConversionIssue.CoutUnitBuf);
 				return true;
 			case "nounitbuf":
-				_g1257._g1279(Copyright_LorriVik_g346.CoutNoUnitBuf);
+				ConversionComments._g1279(ConversionIssue.CoutNoUnitBuf);
 				return true;
 			case "flush":
-				_g1257._g1279(Copyright_LorriVik_g346.CoutFlush);
+				ConversionComments._g1279(ConversionIssue.CoutFlush);
 				return true;
 			default:
 				return false;

@@ -9,7 +9,7 @@ namespace CPlusToCSharpConsole
     {
         static async Task Main(string[] args)
         {
-            _g1013._g1025("+ Main method");
+            DiagnosticLog._g1025("+ Main method");
                
             // Initialize the console app:
             bool init = await ConsoleCommon.InitializeConsoleApp(args);
@@ -27,7 +27,7 @@ namespace CPlusToCSharpConsole
                 Console.WriteLine("Called without arguments"); // to stdout stream
             }
 
-            _g1013._g1025("- Main method");
+            DiagnosticLog._g1025("- Main method");
 
             // Start the interactive loop if enabled with the options file or no arguments:
             if (Options._g217._g228 == true || args.Length == 0)

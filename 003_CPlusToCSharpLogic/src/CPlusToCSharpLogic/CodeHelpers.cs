@@ -71,45 +71,45 @@ internal static class CodeHelpers
     public static bool IsAccessModifier(string word)
     {
         return word == "public" || word == "private" || word == "internal" || word == "protected" ||
-            (_g78._g79 && word == "private protected") || word == "protected internal" || word == "internal protected";
+            (Target._g79 && word == "private protected") || word == "protected internal" || word == "internal protected";
     }
 
     /// <summary>
     /// Type codes the first check accepts give "0" before the switch runs; anything not handled
     /// falls back to "null".
     /// </summary>
-    public static string GetDefaultValue(_g184 typeCode)
+    public static string GetDefaultValue(PrimitiveType typeCode)
     {
-		if (_g2090._g2144(typeCode))
+		if (TypeInference._g2144(typeCode))
 			return "0";
 
 		switch (typeCode)
 		{
-			case _g184.String:
+			case PrimitiveType.String:
 				return "null";
-			case _g184.Double:
-					if (_g78._g79)
+			case PrimitiveType.Double:
+					if (Target._g79)
 						return "0R";
 					return "0D";
-			case _g184.Float:
+			case PrimitiveType.Float:
 				return "0F";
-			case _g184.Boolean:
+			case PrimitiveType.Boolean:
 				return "false";
-			case _g184.Object:
+			case PrimitiveType.Object:
 				return "null";
-			case _g184.Char:
-					if (_g78._g90)
+			case PrimitiveType.Char:
+					if (Target._g90)
 						return "Microsoft.VisualBasic.ControlChars.NullChar";
 					return "'\\0'";
-			case _g184.Decimal:
+			case PrimitiveType.Decimal:
 					return "0";
-			case _g184.Date:
-					if (_g78._g79)
+			case PrimitiveType.Date:
+					if (Target._g79)
 						return "default(System.DateTime)";
 					return "default(DateTime)";
-			case _g184.IntPtr:
+			case PrimitiveType.IntPtr:
 				return "System.IntPtr.Zero";
-			case _g184.UIntPtr:
+			case PrimitiveType.UIntPtr:
 				return "System.UIntPtr.Zero";
 		}
 
@@ -124,16 +124,16 @@ internal static class CodeHelpers
     {
         if (!skipTypeCode)
         {
-			_g184 initializerTypeCode = _g2090._g2153(typeName);
+			PrimitiveType initializerTypeCode = TypeInference._g2153(typeName);
 
-			if (initializerTypeCode != _g184.None)
+			if (initializerTypeCode != PrimitiveType.None)
 				return GetDefaultValue(initializerTypeCode);
 		}
 
-		if (_g2538._g2508._g1769(typeName))
+		if (AppData._g2508._g1769(typeName))
 			return "0";
 
-		_g1060 info = new _g1060(typeName, context);
+		GenericTypeInfo info = new GenericTypeInfo(typeName, context);
 
 		if (info.pointerIndirectionLevel > -1 || info.Copyright_LorriVik_g1061 > -1)
 			return "default(" + typeName + ")";

@@ -31,33 +31,33 @@ internal static class StatementFinisher
     /// Returns an empty string for any type code not listed, so callers must treat "" as "no parse
     /// method".
     /// </summary>
-    public static string GetParseMethod(_g184 typeCode)
+    public static string GetParseMethod(PrimitiveType typeCode)
     {
         switch (typeCode)
         {
-            case _g184.Boolean:
+            case PrimitiveType.Boolean:
                 return "bool.Parse";
-            case _g184.Byte:
+            case PrimitiveType.Byte:
                 return "byte.Parse";
-            case _g184.Char:
+            case PrimitiveType.Char:
                 return "char.Parse";
-            case _g184.Double:
+            case PrimitiveType.Double:
                 return "double.Parse";
-            case _g184.Float:
+            case PrimitiveType.Float:
                 return "float.Parse";
-            case _g184.Int:
+            case PrimitiveType.Int:
                 return "int.Parse";
-            case _g184.Long:
+            case PrimitiveType.Long:
                 return "long.Parse";
-            case _g184.SByte:
+            case PrimitiveType.SByte:
                 return "sbyte.Parse";
-            case _g184.Short:
+            case PrimitiveType.Short:
                 return "short.Parse";
-            case _g184.UnsignedInt:
+            case PrimitiveType.UnsignedInt:
                 return "uint.Parse";
-            case _g184.UnsignedLong:
+            case PrimitiveType.UnsignedLong:
                 return "ulong.Parse";
-            case _g184.UnsignedShort:
+            case PrimitiveType.UnsignedShort:
                 return "ushort.Parse";
             default:
                 return "";
@@ -77,7 +77,7 @@ internal static class StatementFinisher
 
 			if (name == typeName)
 				return true;
-			else if (name.IndexOf('.') > -1 && _g2090._g2193(typeName, name))
+			else if (name.IndexOf('.') > -1 && TypeInference._g2193(typeName, name))
 				return true;
 		}
 		return false;
@@ -96,12 +96,12 @@ internal static class StatementFinisher
 			string comment;
 			_g165._g174(ref line, out comment);
 
-			if (_g1668._g1707(line, _g507._g532(name), 0, true) > -1 && _g507._g528(line))
+			if (_g1668._g1707(line, LineClassifier._g532(name), 0, true) > -1 && LineClassifier._g528(line))
 			{
 				bool smartPointerDeclaration = _g904._g909(line, lines, j);
 
 				bool ignore;
-				if (_g507._g542(line, "", smartPointerDeclaration, out ignore))
+				if (LineClassifier._g542(line, "", smartPointerDeclaration, out ignore))
 				{
 					if (!smartPointerDeclaration)
 					{
@@ -110,7 +110,7 @@ internal static class StatementFinisher
 
 						// On success the rewritten line is stored and j is decremented, so the
 						// same line is scanned again in its new form.
-						if (_g187.JoinDeclarationWithDefinition(ref temp, lines, j, contextName, output, contextPath, _g507._g532(name), false, false, true, null, out ignoreRef, null))
+						if (MethodHeaderDefinitionSupport.JoinDeclarationWithDefinition(ref temp, lines, j, contextName, output, contextPath, LineClassifier._g532(name), false, false, true, null, out ignoreRef, null))
 						{
 							lines[j] = temp;
 							j--;
@@ -118,8 +118,8 @@ internal static class StatementFinisher
 					}
 					else
 					{
-						var vals = _g507._g557(line);
-						var vars = _g507.Copyright_LorriVik_g546(line);
+						var vals = LineClassifier._g557(line);
+						var vars = LineClassifier.Copyright_LorriVik_g546(line);
 
 						// Only a declaration with exactly one value and one variable, whose value
 						// equals typeName, is moved; anything else is left alone and the scan goes
@@ -137,7 +137,7 @@ internal static class StatementFinisher
 							// k walks forward from the line after lineIndex, so moved lines keep
 							// their relative order ahead of whatever used to follow lineIndex.
 							int k = lineIndex + 1;
-							lines.Insert(k, Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + indent + Copyright_LorriVik_g956._g998);
+							lines.Insert(k, Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + indent + Keywords._g998);
 
 							bool blockEnds = false;
 							_g124 blockTracker = new _g124();
@@ -163,7 +163,7 @@ internal static class StatementFinisher
 								_g165._g174(ref replacementLine, out replacementLineComment);
 
 								replacementLine = _g1668._g1733(replacementLine, indentPlusComment, indent);
-								replacementLine = _g1668.Copyright_LorriVik_g1701(replacementLine, temp2, Copyright_LorriVik_g956._g1008, true, true);
+								replacementLine = _g1668.Copyright_LorriVik_g1701(replacementLine, temp2, Keywords._g1008, true, true);
 
 								lines.RemoveAt(m);
 								k++;
@@ -202,19 +202,19 @@ internal static class StatementFinisher
 			string comment;
 			_g165._g174(ref line, out comment);
 
-			if (_g1668._g1707(line, _g507.Copyright_LorriVik_g531(name), 0, true) > -1 && _g507._g528(line))
+			if (_g1668._g1707(line, LineClassifier.Copyright_LorriVik_g531(name), 0, true) > -1 && LineClassifier._g528(line))
 			{
 				bool smartPointerDeclaration = _g904._g909(line, lines, j);
 
 				bool ignore;
-				if (_g507._g542(line, "", smartPointerDeclaration, out ignore))
+				if (LineClassifier._g542(line, "", smartPointerDeclaration, out ignore))
 				{
 					if (!smartPointerDeclaration)
 					{
 						string temp = line.TrimEnd();
 						bool ignoreRef;
 
-						if (_g187.JoinDeclarationWithDefinition(ref temp, lines, j, contextName, output, contextPath, _g507.Copyright_LorriVik_g531(name), false, false, true, null, out ignoreRef, null))
+						if (MethodHeaderDefinitionSupport.JoinDeclarationWithDefinition(ref temp, lines, j, contextName, output, contextPath, LineClassifier.Copyright_LorriVik_g531(name), false, false, true, null, out ignoreRef, null))
 						{
 							lines[j] = temp;
 							j--;
@@ -224,7 +224,7 @@ internal static class StatementFinisher
 					{
 						// The type is taken from the text that comes before the variable name, so
 						// a declaration like "T x" yields T for the comparison.
-						int nameEnds = Copyright_LorriVik_g1636._g1647(line, _g507.Copyright_LorriVik_g531(name));
+						int nameEnds = Copyright_LorriVik_g1636._g1647(line, LineClassifier.Copyright_LorriVik_g531(name));
 						string type = _g1069._g1075(line.Substring(0, nameEnds), -1);
 
 						if (typeName == type)
@@ -235,7 +235,7 @@ internal static class StatementFinisher
 							lines.RemoveAt(j);
 
 							int k = lineIndex + 1;
-							lines.Insert(k, Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + indent + Copyright_LorriVik_g956._g978);
+							lines.Insert(k, Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + indent + Keywords._g978);
 
 							bool blockEnds = false;
 							_g124 blockTracker = new _g124();
@@ -309,7 +309,7 @@ internal static class StatementFinisher
 				if (n <= -1)
 					break;
 
-				namespaceName = namespaceName + "::" + _g507.Copyright_LorriVik_g526(lines[m]);
+				namespaceName = namespaceName + "::" + LineClassifier.Copyright_LorriVik_g526(lines[m]);
 				line = _g1668._g1679(line) + "namespace " + namespaceName;
 
 				int codeLength = _g1668._g1679(lines[m]).Length;
@@ -379,7 +379,7 @@ internal static class StatementFinisher
 
 						converted = true;
 
-						CodeComment._g1279(Copyright_LorriVik_g346.ContractAttributesConverted);
+						CodeComment._g1279(ConversionIssue.ContractAttributesConverted);
 					}
 				}
 			}
@@ -408,7 +408,7 @@ internal static class StatementFinisher
 
 						converted = true;
 
-						CodeComment._g1279(Copyright_LorriVik_g346.ContractAttributesConverted);
+						CodeComment._g1279(ConversionIssue.ContractAttributesConverted);
 					}
 				}
 			}
@@ -423,7 +423,7 @@ internal static class StatementFinisher
     {
 		if (Copyright_LorriVik_g1636._g1643(operatorName, "\"\""))
 		{
-			CodeComment._g1279(Copyright_LorriVik_g346.NoEquivalentToCPlusUserDefinedLiterals);
+			CodeComment._g1279(ConversionIssue.NoEquivalentToCPlusUserDefinedLiterals);
 			return false;
 		}
 
@@ -470,7 +470,7 @@ internal static class StatementFinisher
     /// accepts. With no namespace the lookup key is "Globals", prefixed when the prefix string is
     /// set.
     /// </summary>
-    public static void QualifyGlobalReferences(ref string line, string qualifier, string namespaceName, bool isStaticContext, IReadOnlyDictionary<string, List<_g2557>> fieldsByClass, IReadOnlyDictionary<string, List<_g2592>> variablesByClass)
+    public static void QualifyGlobalReferences(ref string line, string qualifier, string namespaceName, bool isStaticContext, IReadOnlyDictionary<string, List<Struct>> fieldsByClass, IReadOnlyDictionary<string, List<VariableConversion>> variablesByClass)
     {
         if (fieldsByClass.Count == 0 && variablesByClass.Count == 0)
             return;
@@ -479,8 +479,8 @@ internal static class StatementFinisher
 
         if (namespaceName.Length == 0)
         {
-            if (_g2507._g2508._g1478.Length > 0)
-                key = _g2507._g2508._g1478 + ".Globals";
+            if (CustomScope._g2508._g1478.Length > 0)
+                key = CustomScope._g2508._g1478 + ".Globals";
             else
                 key = "Globals";
                 
@@ -488,15 +488,15 @@ internal static class StatementFinisher
         }
         else
         {
-            key = _g2507._g2508.Copyright_LorriVik_g1481;
+            key = CustomScope._g2508.Copyright_LorriVik_g1481;
             namespaceToCompare = namespaceName;
         }
 
         if (fieldsByClass.ContainsKey(key))
         {
-            List<_g2557> currentFieldsInfo = fieldsByClass[key];
+            List<Struct> currentFieldsInfo = fieldsByClass[key];
 
-            foreach (_g2557 currentFieldInfo in currentFieldsInfo)
+            foreach (Struct currentFieldInfo in currentFieldsInfo)
             {
                 if (!currentFieldInfo.Definition._g328)
                 {
@@ -509,7 +509,7 @@ internal static class StatementFinisher
                         string ignored;
                         int ignorePos, ignorableAssignmentOperatorPos;
                         string classCallPrefix;
-                        if (_g1184.Copyright_LorriVik_g1196(line, currentFieldInfo.Definition._g324, j, CodeMemberType.ClassLevel, currentFieldInfo.InstanceName, currentFieldInfo.NestingLevel, currentFieldInfo.ParentNames, out ignored, out ignorePos, out ignorableAssignmentOperatorPos, out classCallPrefix, false, namespaceToCompare, currentFieldInfo.Definition, isStaticContext, TranslatingState.UserCode, currentFieldInfo.Members, currentFieldInfo.IsResolved, currentFieldInfo.IsDeferred, false, false))
+                        if (DeclarationFinder.Copyright_LorriVik_g1196(line, currentFieldInfo.Definition._g324, j, CodeMemberType.ClassLevel, currentFieldInfo.InstanceName, currentFieldInfo.NestingLevel, currentFieldInfo.ParentNames, out ignored, out ignorePos, out ignorableAssignmentOperatorPos, out classCallPrefix, false, namespaceToCompare, currentFieldInfo.Definition, isStaticContext, TranslatingState.UserCode, currentFieldInfo.Members, currentFieldInfo.IsResolved, currentFieldInfo.IsDeferred, false, false))
                         {
                             line = line.Insert(j, qualifier + ".");
                             // Skips past the inserted prefix so the same match is not found and
@@ -523,13 +523,13 @@ internal static class StatementFinisher
 
         if (variablesByClass.Count > 0)
         {
-            List<_g2592> currentVariablesInfo;
+            List<VariableConversion> currentVariablesInfo;
             if (variablesByClass.ContainsKey(key))
                 currentVariablesInfo = variablesByClass[key];
             else
                 return;
 
-            foreach (_g2592 currentVariableInfo in currentVariablesInfo)
+            foreach (VariableConversion currentVariableInfo in currentVariablesInfo)
             {
                 if (!currentVariableInfo.IsClassMember)
                 {
@@ -541,7 +541,7 @@ internal static class StatementFinisher
                         
                         string ignored;
                         int ignorePos, ignorableAssignmentOperatorPos;
-                        if (_g1184._g1197(line, currentVariableInfo.OriginalName, j, CodeMemberType.ClassLevel, currentVariableInfo.IsClassMember, currentVariableInfo.ScopeName, currentVariableInfo.NestingLevel, currentVariableInfo.EnclosingScopes, out ignored, out ignorePos, out ignorableAssignmentOperatorPos, false, namespaceToCompare, isStaticContext, TranslatingState.UserCode, false))
+                        if (DeclarationFinder._g1197(line, currentVariableInfo.OriginalName, j, CodeMemberType.ClassLevel, currentVariableInfo.IsClassMember, currentVariableInfo.ScopeName, currentVariableInfo.NestingLevel, currentVariableInfo.EnclosingScopes, out ignored, out ignorePos, out ignorableAssignmentOperatorPos, false, namespaceToCompare, isStaticContext, TranslatingState.UserCode, false))
                         {
                             line = line.Insert(j, qualifier + ".");
                             j += qualifier.Length + 1;

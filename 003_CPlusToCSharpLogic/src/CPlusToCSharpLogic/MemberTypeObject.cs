@@ -12,7 +12,7 @@ namespace CPlusToCSharpLogic
     //
     internal sealed class MemberTypeObject
     {
-        private readonly _g2485 scopeAndIndexing;
+        private readonly ValueQualifier scopeAndIndexing;
         private readonly bool isReference;
         private readonly bool isArray;
         private readonly bool isMultiDimensionalArray;
@@ -49,11 +49,11 @@ namespace CPlusToCSharpLogic
         public bool UsesIndirection { get; }
         public bool UsesDereference { get; }
         public bool IsIterator { get; }
-        public _g505 TypeKind { get; }
+        public TypeCategory TypeKind { get; }
         public bool IsCharPointer { get; }
         public bool IsEnum { get; }
 
-        public _g1060 TypeConversion { get; }
+        public GenericTypeInfo TypeConversion { get; }
 
         public string ArrayDimensions { get; } = "";
 
@@ -86,18 +86,18 @@ namespace CPlusToCSharpLogic
         /// <summary>
         /// The type is a fundamental type, which converts by a plain cast.
         /// </summary>
-        public bool Copyright_LorriVik_g2466 => TypeKind == _g505.FundamentalType;
+        public bool Copyright_LorriVik_g2466 => TypeKind == TypeCategory.FundamentalType;
 
         /// <summary>
         /// A type the user code defines (class, struct or enum), as a fully qualified name names it.
         /// </summary>
-        public bool Copyright_LorriVik_g2471 => TypeKind == _g505.ClassicUserDefinedType || TypeKind == _g505.EnumType;
+        public bool Copyright_LorriVik_g2471 => TypeKind == TypeCategory.ClassicUserDefinedType || TypeKind == TypeCategory.EnumType;
 
         /// <summary>
         /// Any type that is not fundamental: a user type, an enum, a function pointer type or a
         /// template type parameter.
         /// </summary>
-        public bool _g2453 => TypeKind != _g505.None && TypeKind != _g505.FundamentalType;
+        public bool _g2453 => TypeKind != TypeCategory.None && TypeKind != TypeCategory.FundamentalType;
 
         /// <summary>
         /// An object whose type has generic arguments or array dimensions.
@@ -107,10 +107,10 @@ namespace CPlusToCSharpLogic
         public static void Apply(MemberTypeObject memberType, ref string code, ref int start, ref int end, bool suppressAssignmentRewrite, bool isIndirection) =>
             ConvertAccess(memberType, ref code, ref start, ref end, suppressAssignmentRewrite, isIndirection);
 
-        public MemberTypeObject(string typeName, bool isPointer, bool isReference, _g505 typeKind, bool isCharPointer, string genericArguments, string arrayDimensions)
+        public MemberTypeObject(string typeName, bool isPointer, bool isReference, TypeCategory typeKind, bool isCharPointer, string genericArguments, string arrayDimensions)
         {
             OriginalText = typeName + genericArguments + arrayDimensions;
-            TypeConversion = new _g1060(typeName, genericArguments);
+            TypeConversion = new GenericTypeInfo(typeName, genericArguments);
 
             TypeName = typeName;
             this.GenericArguments = genericArguments;
@@ -128,10 +128,10 @@ namespace CPlusToCSharpLogic
                 jaggedDimensionCount = _g1668.Copyright_LorriVik_g1721(ArrayDimensions, '[');
             }
 
-            _g2580 typeInfo;
-            bool isKnownType = _g2538._g2508._g1758(TypeName, genericArgumentCount, out typeInfo);
+            UserCode typeInfo;
+            bool isKnownType = AppData._g2508._g1758(TypeName, genericArgumentCount, out typeInfo);
 
-            IReadOnlyList<_g339> templateParameters;
+            IReadOnlyList<BaseTypeInfo> templateParameters;
             if (isKnownType)
             {
                 TypeName = typeInfo.Copyright_LorriVik_g681;
@@ -161,15 +161,15 @@ namespace CPlusToCSharpLogic
 
             // The C++ basic type is only looked up for a bare, non-generic, non-array name that is
             // not already a known type. Everything else counts as None.
-            _g184 cplusType = isKnownType ? _g184.None : this.ArrayDimensions.Length > 0 || this.GenericArguments.Length > 0 ? _g184.None : _g2090._g2153(TypeName);
+            PrimitiveType cplusType = isKnownType ? PrimitiveType.None : this.ArrayDimensions.Length > 0 || this.GenericArguments.Length > 0 ? PrimitiveType.None : TypeInference._g2153(TypeName);
             if (this.ArrayDimensions.Length == 0)
             {
-                if (cplusType != _g184.None)
+                if (cplusType != PrimitiveType.None)
                 {
-                    isNumeric = _g2090._g2144(cplusType);
+                    isNumeric = TypeInference._g2144(cplusType);
                     // These three types are flagged so that AddShiftOperandIntCast casts them when
                     // they appear as a shift count.
-                    if (isNumeric && (cplusType == _g184.Long || cplusType == _g184.UnsignedLong || cplusType == _g184.UnsignedInt))
+                    if (isNumeric && (cplusType == PrimitiveType.Long || cplusType == PrimitiveType.UnsignedLong || cplusType == PrimitiveType.UnsignedInt))
                         needsIntCast = true;
                 }
 
@@ -177,10 +177,10 @@ namespace CPlusToCSharpLogic
                 {
                     switch (cplusType)
                     {
-                        case _g184.Double:
-                        case _g184.Float:
+                        case PrimitiveType.Double:
+                        case PrimitiveType.Float:
                             break;
-                        case _g184.String:
+                        case PrimitiveType.String:
                             isString = true;
                             needsReferenceHandling = true;
                             break;
@@ -191,22 +191,22 @@ namespace CPlusToCSharpLogic
                                 isObject = true;
                             else if (TypeName == "System.Type")
                                 isSystemType = true;
-                            else if (GenericArguments.Length > 0 && _g2090._g2199(TypeName))
+                            else if (GenericArguments.Length > 0 && TypeInference._g2199(TypeName))
                                 isWrappedGenericType = true;
-                            else if (GenericArguments.Length > 0 && _g507._g509(TypeName))
+                            else if (GenericArguments.Length > 0 && LineClassifier._g509(TypeName))
                             {
                                 // The container is treated as holding a value only when its first
                                 // type argument passes this check. defaultTypeArgumentValue is
                                 // then computed from that argument.
-                                if (_g2090._g2155(_g1042._g1057(GenericArguments)))
+                                if (TypeInference._g2155(_g1042._g1057(GenericArguments)))
                                     isGenericValueContainer = true;
                             }
                             else if (!IsCharPointer)
                             {
-                                IsEnum = isKnownType && typeInfo._g1444 == _g185.EnumType;
+                                IsEnum = isKnownType && typeInfo._g1444 == global::TypeKind.EnumType;
                                 if (!IsEnum) //indirection level handled separately
                                 {
-                                    needsReferenceHandling = !_g507._g565(TypeName);
+                                    needsReferenceHandling = !LineClassifier._g565(TypeName);
                                     if (typeInfo != null)
                                     {
                                         UsesIndirection = typeInfo.HasDereferenceOperator;
@@ -218,7 +218,7 @@ namespace CPlusToCSharpLogic
                             if (isWrappedGenericType || isGenericValueContainer)
                             {
                                 string genericArgs = _g1042._g1057(this.GenericArguments);
-                                defaultTypeArgumentValue = Copyright_LorriVik_g866.GetDefaultValue(genericArgs, "", false);
+                                defaultTypeArgumentValue = CodeHelpers.GetDefaultValue(genericArgs, "", false);
                             }
 
                             break;
@@ -227,7 +227,7 @@ namespace CPlusToCSharpLogic
 
                 // Container, iterator, tuple and exception classification applies only to
                 // non-array types that are not basic types, enums or wrapped generics.
-                if (cplusType == _g184.None && !IsEnum && !isWrappedGenericType)
+                if (cplusType == PrimitiveType.None && !IsEnum && !isWrappedGenericType)
                 {
                     if (TypeName == "System.CharEnumerator")
                     {
@@ -240,7 +240,7 @@ namespace CPlusToCSharpLogic
                         CategorizeType(TypeName);
                         if (!isUsingCSharpSystemNamespace && templateParameters != null)
                         {
-                            foreach (_g339 p in templateParameters)
+                            foreach (BaseTypeInfo p in templateParameters)
                             {
                                 this.CategorizeTemplateParameter(p);
                             }
@@ -249,12 +249,12 @@ namespace CPlusToCSharpLogic
 
                     IsIterator = isContainerIterator || isCharEnumerator;
                     if (isCharEnumerator)
-                        elementType = new MemberTypeObject("char", false, false, _g505.FundamentalType, false, "", "");
+                        elementType = new MemberTypeObject("char", false, false, TypeCategory.FundamentalType, false, "", "");
                     else if (isContainerIterator && GenericArguments.Length > 0 && _g1042.Copyright_LorriVik_g1051(GenericArguments) == 1)
                     {
                         string templateArg = _g1042._g1058(GenericArguments);
 
-                        elementType = new MemberTypeObject(templateArg, false, false, _g2538._g2508._g779(templateArg), false, "", "");
+                        elementType = new MemberTypeObject(templateArg, false, false, AppData._g2508._g779(templateArg), false, "", "");
                     }
 
                     if (typeInfo != null)
@@ -269,7 +269,7 @@ namespace CPlusToCSharpLogic
 
             // IntPtr and UIntPtr are treated as pointers. Pointer notation then replaces any
             // custom indirection or dereference.
-            IsPointer = isPointer || cplusType == _g184.IntPtr || cplusType == _g184.UIntPtr;
+            IsPointer = isPointer || cplusType == PrimitiveType.IntPtr || cplusType == PrimitiveType.UIntPtr;
 
             this.isReference = isReference;
 
@@ -279,7 +279,7 @@ namespace CPlusToCSharpLogic
                 UsesDereference = false;
             }
 
-            scopeAndIndexing = new _g2485(TypeName, GenericArguments, ArrayDimensions, IsPointer);
+            scopeAndIndexing = new ValueQualifier(TypeName, GenericArguments, ArrayDimensions, IsPointer);
 
             if (ArrayDimensions.Length > 0)
             {
@@ -298,19 +298,19 @@ namespace CPlusToCSharpLogic
 
         public bool IsClassicUserDefinedValue
         {
-            get { return !IsPointer && ArrayDimensions.Length == 0 && TypeKind == _g505.ClassicUserDefinedType; }
+            get { return !IsPointer && ArrayDimensions.Length == 0 && TypeKind == TypeCategory.ClassicUserDefinedType; }
         }
 
-        void CategorizeTemplateParameter(_g339 templateParameter)
+        void CategorizeTemplateParameter(BaseTypeInfo templateParameter)
         {
             if (templateParameter != null)
             {
                 this.CategorizeType(templateParameter._g342);
 
-                _g2580 nestedTypeInfo;
-                if (!Copyright_LorriVik_g1636._g1643(templateParameter._g342, "System.") && !Copyright_LorriVik_g1636._g1643(templateParameter._g342, "std::") && _g2538._g2508._g1758(templateParameter._g342, templateParameter._g344, out nestedTypeInfo) && nestedTypeInfo._g1489 != null)
+                UserCode nestedTypeInfo;
+                if (!Copyright_LorriVik_g1636._g1643(templateParameter._g342, "System.") && !Copyright_LorriVik_g1636._g1643(templateParameter._g342, "std::") && AppData._g2508._g1758(templateParameter._g342, templateParameter._g344, out nestedTypeInfo) && nestedTypeInfo._g1489 != null)
                 {
-                    foreach (_g339 p in nestedTypeInfo._g1489)
+                    foreach (BaseTypeInfo p in nestedTypeInfo._g1489)
                     {
                         // A parameter that refers back to the same type with the same argument
                         // count is skipped, so the walk does not loop on itself.
@@ -333,51 +333,51 @@ namespace CPlusToCSharpLogic
                 return;
             }
 
-            var stlCategory = _g1614._g1628(typeName);
+            var stlCategory = CollectionTypes._g1628(typeName);
             switch (stlCategory)
             {
-                case _g1613.STLLinkedList:
-                case _g1613.STLDeque:
+                case StlContainerKind.STLLinkedList:
+                case StlContainerKind.STLDeque:
                     isLinkedListOrDeque = true;
                     break;
-                case _g1613.STLMap:
-                case _g1613.STLUnorderedMap:
+                case StlContainerKind.STLMap:
+                case StlContainerKind.STLUnorderedMap:
                     isMap = true;
                     break;
-                case _g1613.STLQueue:
+                case StlContainerKind.STLQueue:
                     isQueue = true;
                     break;
-                case _g1613.STLSet:
-                case _g1613.STLUnorderedSet:
+                case StlContainerKind.STLSet:
+                case StlContainerKind.STLUnorderedSet:
                     isSet = true;
                     break;
-                case _g1613.STLStack:
+                case StlContainerKind.STLStack:
                     isStack = true;
                     break;
-                case _g1613.STLVector:
+                case StlContainerKind.STLVector:
                     isVector = true;
                     break;
-                case _g1613.None:
+                case StlContainerKind.None:
                 {
-                    var iteratorCategory = _g1614._g1632(typeName);
+                    var iteratorCategory = CollectionTypes._g1632(typeName);
 
                     switch (iteratorCategory)
                     {
-                        case _g1613.STLVector:
-                        case _g1613.STLLinkedList:
-                        case _g1613.STLStack:
-                        case _g1613.STLQueue:
-                        case _g1613.STLSet:
-                        case _g1613.STLUnorderedSet:
+                        case StlContainerKind.STLVector:
+                        case StlContainerKind.STLLinkedList:
+                        case StlContainerKind.STLStack:
+                        case StlContainerKind.STLQueue:
+                        case StlContainerKind.STLSet:
+                        case StlContainerKind.STLUnorderedSet:
                             isContainerIterator = true;
                             break;
-                        case _g1613.STLMap:
-                        case _g1613.STLUnorderedMap:
+                        case StlContainerKind.STLMap:
+                        case StlContainerKind.STLUnorderedMap:
                             isContainerIterator = true;
                             isMapIterator = true;
                             break;
-                        case _g1613.None:
-                        case _g1613.STLDeque:
+                        case StlContainerKind.None:
+                        case StlContainerKind.STLDeque:
                             break;
                         default:
                             break;
@@ -446,7 +446,7 @@ namespace CPlusToCSharpLogic
                     string indexerGenericArguments;
                     string indexerArrayDimensions;
                     _g1830._g1873(templateArg, out indexerTypeName, out indexerGenericArguments, out indexerArrayDimensions);
-                    _g505 indexerTypeKind = _g2538._g2508._g779(indexerTypeName);
+                    TypeCategory indexerTypeKind = AppData._g2508._g779(indexerTypeName);
 
                     originalIndexerType = new MemberTypeObject(indexerTypeName, false, false, indexerTypeKind, false, indexerGenericArguments, indexerArrayDimensions);
                     return;
@@ -463,7 +463,7 @@ namespace CPlusToCSharpLogic
                 resolvingTypeArgument = TypeName == standardNameForOuterType || Copyright_LorriVik_g1636._g1645(TypeName, "." + standardNameForOuterType);
                 try
                 {
-                    _g505 typeArgumentKind = _g2538._g2508._g779(standardTypeName);
+                    TypeCategory typeArgumentKind = AppData._g2508._g779(standardTypeName);
                     this.typeArgumentIndexerType = new MemberTypeObject(standardTypeName, false, false, typeArgumentKind, false, standardGenericArguments, standardArrayDimensions);
                 }
                 finally
@@ -481,9 +481,9 @@ namespace CPlusToCSharpLogic
         /// be indexed there, and then position is left unchanged. referenceKind reports which of
         /// the three indexing routes matched.
         /// </summary>
-        private MemberTypeObject GetIndexedElementType(ref string code, ref string accessText, ref int position, out _g179 referenceKind)
+        private MemberTypeObject GetIndexedElementType(ref string code, ref string accessText, ref int position, out IndexedTypeKind referenceKind)
         {
-            referenceKind = _g179.None;
+            referenceKind = IndexedTypeKind.None;
             if (ArrayDimensions.Length > 0)
             {
                 if (position < code.Length && _g1668._g1723(code, position) == '[')
@@ -512,7 +512,7 @@ namespace CPlusToCSharpLogic
 
                                 if (ArrayElementType != null)
                                 {
-                                    referenceKind = _g179.ArrayObjectType;
+                                    referenceKind = IndexedTypeKind.ArrayObjectType;
                                     return ArrayElementType;
                                 }
 
@@ -537,7 +537,7 @@ namespace CPlusToCSharpLogic
                         // the name and '[' is kept in accessText.
                         accessText = accessText + code.Substring(position, 1 + end - position);
                         position = end + 1;
-                        referenceKind = _g179.ListObjectType;
+                        referenceKind = IndexedTypeKind.ListObjectType;
                         return originalIndexerType;
                     }
                 }
@@ -553,7 +553,7 @@ namespace CPlusToCSharpLogic
                         accessText = accessText + code.Substring(position, 1 + end - position);
                         position = end + 1;
 
-                        referenceKind = _g179.NonGenericTypeWithIndexer;
+                        referenceKind = IndexedTypeKind.NonGenericTypeWithIndexer;
                         return this.typeArgumentIndexerType;
                     }
                 }
@@ -619,7 +619,7 @@ namespace CPlusToCSharpLogic
                 {
                     if (!doResolve)
                     {
-                        _g179 referenceKind;
+                        IndexedTypeKind referenceKind;
                         memberType = memberType.GetIndexedElementType(ref code, ref name, ref end, out referenceKind);
                         if (memberType == null)
                         {
@@ -664,7 +664,7 @@ namespace CPlusToCSharpLogic
                             if (end >= code.Length)
                                 continue;
 
-                            if (_g792.ConvertArrayMember(ref code, name, start, end))
+                            if (StandardLibraryConversion.ConvertArrayMember(ref code, name, start, end))
                                 return;
 
                             if (_g1415._g1417(ref code, name, memberType.TypeName, start))
@@ -700,43 +700,43 @@ namespace CPlusToCSharpLogic
                         }
                         else if (memberType.isComplex)
                         {
-                            _g792.ConvertComplexFunction(ref code, name, ref start, ref end);
+                            StandardLibraryConversion.ConvertComplexFunction(ref code, name, ref start, ref end);
                         }
                         else if (memberType.isObject)
                         {
-                            _g792.ConvertTypeidMember(ref code, ref end);
+                            StandardLibraryConversion.ConvertTypeidMember(ref code, ref end);
                         }
                         else if (memberType.isSystemType)
                         {
-                            _g792.ConvertTypeInfoMember(ref code, ref end);
+                            StandardLibraryConversion.ConvertTypeInfoMember(ref code, ref end);
                         }
                         else if (memberType.isVector)
                         {
-                            _g792.ConvertVectorMember(ref code, name, memberType.GenericArguments, ref start, ref end);
+                            StandardLibraryConversion.ConvertVectorMember(ref code, name, memberType.GenericArguments, ref start, ref end);
                         }
                         else if (memberType.isLinkedListOrDeque)
                         {
-                            _g792.ConvertListMember(ref code, name, memberType.GenericArguments, ref start, ref end);
+                            StandardLibraryConversion.ConvertListMember(ref code, name, memberType.GenericArguments, ref start, ref end);
                         }
                         else if (memberType.isQueue)
                         {
-                            _g792.ConvertQueueMember(ref code, memberType.GenericArguments, ref start, ref end);
+                            StandardLibraryConversion.ConvertQueueMember(ref code, memberType.GenericArguments, ref start, ref end);
                         }
                         else if (memberType.isStack)
                         {
-                            _g792.ConvertStackMember(ref code, memberType.GenericArguments, ref start, ref end);
+                            StandardLibraryConversion.ConvertStackMember(ref code, memberType.GenericArguments, ref start, ref end);
                         }
                         else if (memberType.isMap)
                         {
-                            _g792.ConvertMapMember(ref code, name, ref start, ref end);
+                            StandardLibraryConversion.ConvertMapMember(ref code, name, ref start, ref end);
                         }
                         else if (memberType.isSet)
                         {
-                            _g792.ConvertSetMember(ref code, name, ref start, ref end);
+                            StandardLibraryConversion.ConvertSetMember(ref code, name, ref start, ref end);
                         }
                         else if (memberType.isContainerIterator || memberType.isCharEnumerator)
                         {
-                            _g792.ConvertIteratorUsage(ref code, name, memberType.isCharEnumerator, memberType.isMapIterator, ref start, ref end);
+                            StandardLibraryConversion.ConvertIteratorUsage(ref code, name, memberType.isCharEnumerator, memberType.isMapIterator, ref start, ref end);
 
                             if (memberType.elementType != null)
                             {
@@ -755,15 +755,15 @@ namespace CPlusToCSharpLogic
                         }
                         else if (memberType.isException)
                         {
-                            _g792.ConvertExceptionMember(ref code, end);
+                            StandardLibraryConversion.ConvertExceptionMember(ref code, end);
                         }
                         else if (memberType.isTuple)
                         {
-                            _g792.ConvertPairMember(ref code, name, memberType.GenericArguments, ref start, ref end);
+                            StandardLibraryConversion.ConvertPairMember(ref code, name, memberType.GenericArguments, ref start, ref end);
                         }
                         else if (memberType.isGenericValueContainer)
                         {
-                            _g792.ConvertOptionalMember(ref code, name, memberType.defaultTypeArgumentValue, ref start, ref end);
+                            StandardLibraryConversion.ConvertOptionalMember(ref code, name, memberType.defaultTypeArgumentValue, ref start, ref end);
                         }
                         else if (memberType.IsSmartPointer)
                         {
@@ -823,7 +823,7 @@ namespace CPlusToCSharpLogic
                         {
                             _g1415._g1423(ref code, name, memberType.TypeKind, memberType.IsPointer, memberType.TypeName, memberType.GenericArguments, arrayedInitialization);
                         }
-                        else if (code.Substring(0, start).Trim() == Copyright_LorriVik_g956.Copyright_LorriVik_g996 && _g1668._g1723(code, end) == ';')
+                        else if (code.Substring(0, start).Trim() == Keywords.Copyright_LorriVik_g996 && _g1668._g1723(code, end) == ';')
                         {
                             _g1415.Copyright_LorriVik_g1426(ref code, name, memberType, ref start, ref end);
                         }
@@ -846,7 +846,7 @@ namespace CPlusToCSharpLogic
 
             if (isString)
             {
-                _g792.ConvertStringMember(ref code, name, ref start, ref end);
+                StandardLibraryConversion.ConvertStringMember(ref code, name, ref start, ref end);
 
                 if (ConvertStringComparison(ref code, name, start, end))
                     return;
@@ -961,7 +961,7 @@ namespace CPlusToCSharpLogic
                     }
 
                     int spot = Copyright_LorriVik_g1636._g1647(code, comparisonType, end);
-                    string possibleComparisonVariable = _g1830._g1895(code, spot + comparisonType.Length - 1, _g1828.None);
+                    string possibleComparisonVariable = _g1830._g1895(code, spot + comparisonType.Length - 1, ExpressionOptions.None);
 
                     // A comparison with null stays a plain reference comparison.
                     if (possibleComparisonVariable.Trim() != "null")
@@ -1036,7 +1036,7 @@ namespace CPlusToCSharpLogic
             {
                 if (statement.TrimEnd(';') == name + "[0]=0")
                 {
-                    code = _g1668._g1679(code) + name + " = " + _g1140._g1183 + ";";
+                    code = _g1668._g1679(code) + name + " = " + Keywords._g1183 + ";";
                     return;
                 }
                 else
@@ -1082,12 +1082,12 @@ namespace CPlusToCSharpLogic
                     {
                         code = code.Insert(addPosition, " ");
                     }
-                    string stringVariableToAdd = _g1830._g1895(code, addPosition, _g1828.None);
+                    string stringVariableToAdd = _g1830._g1895(code, addPosition, ExpressionOptions.None);
                     // Only an integer literal or a numeric variable counts as an offset. "p + 3"
                     // becomes "p.Substring(3)", and any Convert.ToString wrapper around the result
                     // is removed because it already yields a string.
                     if (_g1333.Copyright_LorriVik_g1336(stringVariableToAdd) ||
-                        (_g1069._g1074(stringVariableToAdd) && _g2090._g2144(_g2090._g1770(stringVariableToAdd, false))))
+                        (_g1069._g1074(stringVariableToAdd) && TypeInference._g2144(TypeInference._g1770(stringVariableToAdd, false))))
                     {
                         int postAdditionPosition = Copyright_LorriVik_g1636._g1647(code, stringVariableToAdd, addPosition) + stringVariableToAdd.Length;
                         string substringStatement = name + ".Substring(" + stringVariableToAdd.Trim() + ")";
@@ -1115,7 +1115,7 @@ namespace CPlusToCSharpLogic
 
                 code = _g1668._g1679(code) + name + " = " + changedText;
 
-                Copyright_LorriVik_g2316.Copyright_LorriVik_g2326(_g2315.StringFunctionsHelper);
+                HelperClassRegistry.Copyright_LorriVik_g2326(HelperKind.StringFunctionsHelper);
             }
         }
 
@@ -1130,7 +1130,7 @@ namespace CPlusToCSharpLogic
             if (end < code.Length)
             {
                 char nextChar = _g1668._g1723(code, end);
-                if (_g507._g508.Contains(nextChar))
+                if (LineClassifier._g508.Contains(nextChar))
                 {
                     int opPos = code.IndexOf(nextChar, end);
                     if (opPos + 1 < code.Length)
@@ -1143,8 +1143,8 @@ namespace CPlusToCSharpLogic
                         {
                             return;
                         }
-                        string outputNextWord = _g1830._g1895(code, opPos, _g1828.None).Trim();
-                        if (_g2538._g2508.Copyright_LorriVik_g1821(outputNextWord))
+                        string outputNextWord = _g1830._g1895(code, opPos, ExpressionOptions.None).Trim();
+                        if (AppData._g2508.Copyright_LorriVik_g1821(outputNextWord))
                         {
                             int nextWordPos = Copyright_LorriVik_g1636._g1647(code, outputNextWord, opPos + 1);
                             if (_g1830.Copyright_LorriVik_g1906(outputNextWord))

@@ -8,42 +8,42 @@ namespace CPlusToCSharpLogic;
 /// </summary>
 internal sealed class Struct
 {
-    internal IReadOnlyList<Copyright_LorriVik_g2501> Members { get; private set; }
+    internal IReadOnlyList<ObjectDeclaration> Members { get; private set; }
     internal bool HasComparator { get; }
     internal bool HasEqualityComparer { get; }
     internal bool HasHashCode { get; }
     public string Context { get; }
     internal List<string> ParentNames { get; private set; } = [];
-    internal _g323 Definition { get; }
+    internal CodeLine Definition { get; }
     internal bool IsResolved { get; private set; }
     internal bool IsDeferred { get; private set; }
     internal bool IsStatic { get; private set; }
     internal bool IsGlobal { get; private set; }
-    internal _g2420 Accessor { get; private set; }
+    internal MemberTypeObject Accessor { get; private set; }
     internal string TypeName { get; private set; }
     internal string InstanceName { get; private set; }
     internal int NestingLevel { get; private set; }
-    internal _g2537 EnumeratorKind { get; private set; }
+    internal NameConflictKind EnumeratorKind { get; private set; }
     internal string EnumeratorBody { get; private set; }
 
     internal Struct(string declaration, string typeName,
         string instanceName, bool isStatic, bool isGlobal, bool isReference, int pointerDepth, int arrayDepth,
-        IReadOnlyList<Copyright_LorriVik_g2501> members, bool modifyAccessor, bool hasAccessor, bool isConst, string macroBody, string macroName,
-        string macroCall, _g505 macroInfo, bool accessorOption1, bool accessorOption2, _g2537 enumeratorKind,
+        IReadOnlyList<ObjectDeclaration> members, bool modifyAccessor, bool hasAccessor, bool isConst, string macroBody, string macroName,
+        string macroCall, TypeCategory macroInfo, bool accessorOption1, bool accessorOption2, NameConflictKind enumeratorKind,
         string enumeratorBody, bool hasComparator, bool hasEqualityComparer, bool hasHashCode)
     {
         Members = members;
-        _g1060 macroBodyTranslation = new(macroBody,
+        GenericTypeInfo macroBodyTranslation = new(macroBody,
             macroName);
 
         Definition = new(declaration, hasAccessor, false, isConst,
             pointerDepth, arrayDepth, false, isReference, macroBodyTranslation.Copyright_LorriVik_g1066);
 
-        Context = Copyright_LorriVik_g31._g34.Trim();
+        Context = ConversionState._g34.Trim();
 
         IsStatic = isStatic;
         IsGlobal = isGlobal;
-        NestingLevel = _g2507._g2508._g1463;
+        NestingLevel = CustomScope._g2508._g1463;
 
         TypeName = typeName;
         InstanceName = instanceName;
@@ -81,10 +81,10 @@ internal sealed class Struct
     internal bool HasAccessor =>
         Accessor is not null;
 
-    internal _g323 Declaration => Definition;
-    internal _g323 _g607 => Definition;
-    internal IReadOnlyList<Copyright_LorriVik_g2501> _g1532 => Members;
-    internal _g2420 _g608 => Accessor;
+    internal CodeLine Declaration => Definition;
+    internal CodeLine _g607 => Definition;
+    internal IReadOnlyList<ObjectDeclaration> _g1532 => Members;
+    internal MemberTypeObject _g608 => Accessor;
     internal bool _g2560 => HasHashCode;
     internal bool _g2563 => IsStatic;
     internal List<string> _g2565 => ParentNames;
@@ -132,14 +132,14 @@ internal sealed class Struct
     /// </summary>
     internal void ClearEnumerator()
     {
-        EnumeratorKind = _g2537.None;
+        EnumeratorKind = NameConflictKind.None;
         EnumeratorBody = "";
     }
 
-    internal void SetEnumerator(_g2537 enumeratorKind, bool includeReference)
+    internal void SetEnumerator(NameConflictKind enumeratorKind, bool includeReference)
     {
         EnumeratorKind = enumeratorKind;
-        EnumeratorBody = Options._g217._g248(Definition._g324, includeReference, Copyright_LorriVik_g186.None);
+        EnumeratorBody = Options._g217._g248(Definition._g324, includeReference, TypeConversionFlags.None);
     }
 
     /// <summary>
@@ -167,9 +167,9 @@ internal sealed class Struct
             if (accessorOnly && !HasAccessorFlags)
                 return false;
 
-            if (_g1184.Copyright_LorriVik_g1196(code, Definition._g324, cursor, _g183.Global,
+            if (DeclarationFinder.Copyright_LorriVik_g1196(code, Definition._g324, cursor, VariableScope.Global,
                 InstanceName, NestingLevel, ParentNames, out string baseReference,
-                out int referenceStart, out int referenceEnd, out string keywords, true, variableName, Definition, checkScope, Copyright_LorriVik_g181.UserCode, Members, IsResolved, IsDeferred, false, false))
+                out int referenceStart, out int referenceEnd, out string keywords, true, variableName, Definition, checkScope, CodeOrigin.UserCode, Members, IsResolved, IsDeferred, false, false))
             {
                 if (Definition._g328)
                 {
@@ -184,7 +184,7 @@ internal sealed class Struct
                 }
             }
 
-            if (ConvertPointerUsage(ref code, variableName, _g183.Global, checkScope,
+            if (ConvertPointerUsage(ref code, variableName, VariableScope.Global, checkScope,
                 ref cursor))
             {
                 return true;
@@ -198,7 +198,7 @@ internal sealed class Struct
     /// The "= &amp;instance.pattern" form has "= &amp;" replaced with "= ", because no address-of
     /// is taken here.
     /// </summary>
-    private bool ConvertPointerUsage(ref string code, string variableName, _g183 scope, bool checkScope,
+    private bool ConvertPointerUsage(ref string code, string variableName, VariableScope scope, bool checkScope,
         ref int cursor)
     {
         if (!Definition._g327)
@@ -211,9 +211,9 @@ internal sealed class Struct
                 code = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(code, baseClassReferenceStart, "= &".Length, "= ");
             }
 
-            if (_g1184._g1197(code, Definition._g324, cursor, scope, Definition._g328,
+            if (DeclarationFinder._g1197(code, Definition._g324, cursor, scope, Definition._g328,
                 InstanceName, NestingLevel, ParentNames, out string baseReference,
-                out int referenceStart, out int referenceEnd, true, variableName, checkScope, Copyright_LorriVik_g181.UserCode, false))
+                out int referenceStart, out int referenceEnd, true, variableName, checkScope, CodeOrigin.UserCode, false))
             {
                 // When the reference sits right after ')' and that ')' itself follows another ')',
                 // the text from the comma index up to and including the inner ')' is removed. The
@@ -254,7 +254,7 @@ internal sealed class Struct
         // the struct is never referenced.
         if (_g1668._g1707(code, Definition._g324, 0, true) > -1)
         {
-            ConvertAll(ref code, Definition._g324, _g183.ClassLevel, variableName,
+            ConvertAll(ref code, Definition._g324, VariableScope.ClassLevel, variableName,
                 checkScope, keywordLocations, accessorOnly);
         }
     }
@@ -271,7 +271,7 @@ internal sealed class Struct
         {
             if (_g1668._g1707(code, Definition._g324, 0, true) > -1)
             {
-                ConvertAll(ref code, Definition._g324, _g183.ClassLevel,
+                ConvertAll(ref code, Definition._g324, VariableScope.ClassLevel,
                     classVariableName, checkScope, keywordLocations, accessorOnly);
             }
 
@@ -282,7 +282,7 @@ internal sealed class Struct
         {
             if (_g1668._g1707(code, Definition._g324, 0, true) > -1)
             {
-                ConvertAll(ref code, Definition._g324, _g183.Global, globalVariableName,
+                ConvertAll(ref code, Definition._g324, VariableScope.Global, globalVariableName,
                     checkScope, keywordLocations, accessorOnly);
             }
         }
@@ -290,7 +290,7 @@ internal sealed class Struct
         {
             if (_g1668._g1707(code, Definition._g324, 0, true) > -1)
             {
-                ConvertAll(ref code, Definition._g324, _g183.Global,
+                ConvertAll(ref code, Definition._g324, VariableScope.Global,
                     globalVariableName, checkScope, keywordLocations, accessorOnly);
             }
         }
@@ -300,7 +300,7 @@ internal sealed class Struct
     /// Converts every match of searchPattern. Each search resumes one past the last match index,
     /// which ConvertReference moves past its own edits, so the loop keeps making progress.
     /// </summary>
-    private void ConvertAll(ref string code, string searchPattern, _g183 scope, string variableName, bool checkScope,
+    private void ConvertAll(ref string code, string searchPattern, VariableScope scope, string variableName, bool checkScope,
         IReadOnlyDictionary<string, List<int>> keywordLocations, bool accessorOnly)
     {
         if (accessorOnly && !HasAccessorFlags)
@@ -315,9 +315,9 @@ internal sealed class Struct
             if (AppCore._g68)
                 return;
 
-            if (_g1184.Copyright_LorriVik_g1196(code, searchPattern, searchStart, scope, InstanceName,
+            if (DeclarationFinder.Copyright_LorriVik_g1196(code, searchPattern, searchStart, scope, InstanceName,
                 NestingLevel, ParentNames, out string baseReference,
-                out int referenceStart, out int referenceEnd, out string keywords, false, variableName, Definition, checkScope, Copyright_LorriVik_g181.UserCode, Members, IsResolved, IsDeferred, false, false))
+                out int referenceStart, out int referenceEnd, out string keywords, false, variableName, Definition, checkScope, CodeOrigin.UserCode, Members, IsResolved, IsDeferred, false, false))
             {
                 ConvertReference(ref code, searchPattern, accessorOnly, baseReference, keywords,
                     keywordLocations, ref referenceStart, ref searchStart, ref referenceEnd);
@@ -328,7 +328,7 @@ internal sealed class Struct
         ConvertPointerReferences(ref code, variableName, scope, checkScope);
     }
 
-    private void ConvertPointerReferences(ref string code, string variableName, _g183 scope, bool checkScope)
+    private void ConvertPointerReferences(ref string code, string variableName, VariableScope scope, bool checkScope)
     {
         if (!Definition._g327)
         {
@@ -347,9 +347,9 @@ internal sealed class Struct
                 if (AppCore._g68)
                     return;
 
-                if (_g1184._g1197(code, Definition._g324, searchStart, scope, Definition._g328,
+                if (DeclarationFinder._g1197(code, Definition._g324, searchStart, scope, Definition._g328,
                     InstanceName, NestingLevel, ParentNames, out string baseReference,
-                    out int referenceStart, out int referenceEnd, false, variableName, checkScope, Copyright_LorriVik_g181.UserCode, false))
+                    out int referenceStart, out int referenceEnd, false, variableName, checkScope, CodeOrigin.UserCode, false))
                 {
                     if (referenceStart - 1 > 0 && _g1668._g1725(code, referenceStart - 1) == ')')
                     {
@@ -377,7 +377,7 @@ internal sealed class Struct
     private bool ConvertReference(ref string code, string searchPattern, bool accessorOnly, string baseReference, string keywords,
         IReadOnlyDictionary<string, List<int>> keywordLocations, ref int referenceStart, ref int instanceIndex, ref int referenceEnd)
     {
-        _g2420? accessor;
+        MemberTypeObject? accessor;
 
         if (Accessor is not null)
         {
@@ -397,7 +397,7 @@ internal sealed class Struct
             if (_g1042.Copyright_LorriVik_g1046(keywords, Accessor.OriginalText, baseReference, ref newClassMacroBodyTranslation, ref newClassTypesEndParentheses,
                 ref newClassControlFunctionPrefix, false))
             {
-                _g505 macroInfo = _g2538._g2508._g779(newClassMacroBodyTranslation);
+                TypeCategory macroInfo = AppData._g2508._g779(newClassMacroBodyTranslation);
                 accessor = new(newClassMacroBodyTranslation, false, false,
                     macroInfo, false, newClassTypesEndParentheses, newClassControlFunctionPrefix);
             }
@@ -419,7 +419,7 @@ internal sealed class Struct
                 // moved by however much the rewrite grows or shrinks the text in front of it.
                 int extraLength = referenceStart;
 
-                _g2420.ConvertAccess(accessor, ref code, ref referenceStart, ref referenceEnd, true, true);
+                MemberTypeObject.ConvertAccess(accessor, ref code, ref referenceStart, ref referenceEnd, true, true);
                 instanceIndex += referenceStart - extraLength;
             }
 
@@ -443,7 +443,7 @@ internal sealed class Struct
             string followingParenthesesArgument = _g132._g134(code, comparisonOperatorIndex, followingParenthesesIndex);
             if (followingParenthesesArgument.Length > 0)
             {
-                string newFollowingParenthesesArgument = _g2413.ConvertToCSharpArrayOrPointerConversions(followingParenthesesArgument, Members, baseReference, keywords,
+                string newFollowingParenthesesArgument = ExpressionUtility.ConvertToCSharpArrayOrPointerConversions(followingParenthesesArgument, Members, baseReference, keywords,
                     keywordLocations, Definition._g324);
                 code = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(code, comparisonOperatorIndex + 1, followingParenthesesIndex - comparisonOperatorIndex - 1,
                     newFollowingParenthesesArgument);
@@ -493,7 +493,7 @@ internal sealed class Struct
         if (accessor is not null && instanceIndex < code.Length && _g1668._g1684(code, instanceIndex, searchPattern, false, true))
         {
             int extraLength = referenceStart;
-            _g2420.ConvertAccess(accessor, ref code, ref referenceStart, ref referenceEnd, true, false);
+            MemberTypeObject.ConvertAccess(accessor, ref code, ref referenceStart, ref referenceEnd, true, false);
             instanceIndex += referenceStart - extraLength;
         }
 
@@ -510,7 +510,7 @@ internal sealed class Struct
             {
                 if (baseReference.Length == 0)
                 {
-                    if (_g2538._g2508._g1778(EnumeratorBody) || _g2538._g2508._g1780(Definition._g324, EnumeratorBody))
+                    if (AppData._g2508._g1778(EnumeratorBody) || AppData._g2508._g1780(Definition._g324, EnumeratorBody))
                     {
                         if (Definition._g328)
                         {
@@ -518,7 +518,7 @@ internal sealed class Struct
                         }
                         else
                         {
-                            newInstance = Copyright_LorriVik_g956._g1002;
+                            newInstance = Keywords._g1002;
                         }
                     }
                 }
@@ -526,7 +526,7 @@ internal sealed class Struct
                 code = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(code, instanceIndex, searchPattern.Length,
                     EnumeratorBody);
             }
-            else if (baseReference.Length == 0 && _g2538._g2508._g1779(Definition._g324))
+            else if (baseReference.Length == 0 && AppData._g2508._g1779(Definition._g324))
             {
                 if (Definition._g328)
                 {
@@ -534,7 +534,7 @@ internal sealed class Struct
                 }
                 else
                 {
-                    newInstance = Copyright_LorriVik_g956._g1002;
+                    newInstance = Keywords._g1002;
                 }
 
             }
@@ -580,7 +580,7 @@ internal sealed class Struct
                 {
                     _g1830._g1873(namesAfter[j], out string? newMacroBodyTranslation, out string? newClassTypesEndParentheses, out string? newClassControlFunctionPrefix);
                     Accessor = new(newMacroBodyTranslation, false, false,
-                        _g2538._g2508._g779(newMacroBodyTranslation), false, newClassTypesEndParentheses, newClassControlFunctionPrefix);
+                        AppData._g2508._g779(newMacroBodyTranslation), false, newClassTypesEndParentheses, newClassControlFunctionPrefix);
 
                     break;
                 }

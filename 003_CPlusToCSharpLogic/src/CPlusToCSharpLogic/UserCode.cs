@@ -6,7 +6,7 @@ namespace CPlusToCSharpLogic;
 /// Records which operators a converted class overloads and which variables a generated reset method
 /// must reinitialise.
 /// </summary>
-internal sealed class UserCode : _g1577
+internal sealed class UserCode : UserTypeInfo
 {
     private readonly HashSet<string> replacementVariables = [];
     internal bool HasNotOperator { get; private set; }
@@ -15,7 +15,7 @@ internal sealed class UserCode : _g1577
     internal bool HasCallOperator { get; private set; }
     internal bool HasAssignmentOperator { get; private set; }
 
-    internal UserCode(string keyword, string name, _g185 kind, _g505 info, List<_g339> templateArguments, IReadOnlyList<string> templates) :
+    internal UserCode(string keyword, string name, TypeKind kind, TypeCategory info, List<BaseTypeInfo> templateArguments, IReadOnlyList<string> templates) :
         base(keyword, name, kind, templates, info, templateArguments)
     {
     }
@@ -70,7 +70,7 @@ internal sealed class UserCode : _g1577
     {
         isArrowCall = false;
 
-        string methodName = _g507._g560(declaration);
+        string methodName = LineClassifier._g560(declaration);
 
         if (methodName == "operator ()")
         {

@@ -15,7 +15,7 @@ internal static class _g1042
 	/// The type arguments at the instance reference; members are the struct's member declarations,
 	/// read by their Name and GenericArguments.
 	/// </summary>
-	public static string _g1045(string code, int start, int end, IReadOnlyList<Copyright_LorriVik_g2501> members) => GenericArgumentHelpers.GetTypeArgumentsAt(code, start, end, members?.Select(m => (m.Name, m.GenericArguments)));
+	public static string _g1045(string code, int start, int end, IReadOnlyList<ObjectDeclaration> members) => GenericArgumentHelpers.GetTypeArgumentsAt(code, start, end, members?.Select(m => (m.Name, m.GenericArguments)));
 
 	public static bool Copyright_LorriVik_g1046(string typeArguments, string originalText, string baseReference, ref string first, ref string second, ref string third, bool caseSensitive) => GenericArgumentHelpers.SubstituteTypeArguments(typeArguments, originalText, baseReference, ref first, ref second, ref third, caseSensitive);
 }

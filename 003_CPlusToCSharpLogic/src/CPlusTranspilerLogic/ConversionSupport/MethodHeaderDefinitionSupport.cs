@@ -38,7 +38,7 @@ internal static class MethodHeaderDefinitionSupport
 		int openParen = _g1668._g1707(line, '(', 0);
 		int closeParen = _g132._g137(line, openParen);
 		string name =
-			_g507.Copyright_LorriVik_g516(line, out int nameIndex);
+			LineClassifier.Copyright_LorriVik_g516(line, out int nameIndex);
 		string initialization = "";
 		if (isTypedef == false && isParameter == false && isTypeDefinition == false)
 		{
@@ -75,7 +75,7 @@ internal static class MethodHeaderDefinitionSupport
 			string delegateName =
 				name + "Delegate";
 			string enclosingTypeName =
-				_g2507._g2508.Copyright_LorriVik_g1481;
+				CustomScope._g2508.Copyright_LorriVik_g1481;
 			string qualifiedDelegateName;
 			string qualifiedName;
 			if (enclosingTypeName.Length > 0)
@@ -92,11 +92,11 @@ internal static class MethodHeaderDefinitionSupport
 				qualifiedName = name;
 			}
 
-			_g2538._g2508.Copyright_LorriVik_g776(delegateName,
-				qualifiedDelegateName, _g505.FunctionPointerType);
+			AppData._g2508.Copyright_LorriVik_g776(delegateName,
+				qualifiedDelegateName, TypeCategory.FunctionPointerType);
 			bool isStatic =
-				_g1668._g1684(line, 0, Copyright_LorriVik_g956._g328, true, true);
-			if (_g78.Copyright_LorriVik_g86 && !isStatic)
+				_g1668._g1684(line, 0, Keywords._g328, true, true);
+			if (Target.Copyright_LorriVik_g86 && !isStatic)
 			{
 				initialization = delegateName + " " +
 					name + arrayPart +
@@ -105,7 +105,7 @@ internal static class MethodHeaderDefinitionSupport
 			else
 			{
 				initialization =
-					(isStatic ? Copyright_LorriVik_g956._g328 + " " : "") +
+					(isStatic ? Keywords._g328 + " " : "") +
 					delegateName + " " + name +
 					arrayPart + ";";
 			}
@@ -116,7 +116,7 @@ internal static class MethodHeaderDefinitionSupport
 			{
 				//remove "static" from member delegate declaration
 				originalDeclaration =
-					_g1668._g1703(originalDeclaration, Copyright_LorriVik_g956._g328 + " ", "",
+					_g1668._g1703(originalDeclaration, Keywords._g328 + " ", "",
 						false, true);
 				//qualify the name with the enclosing type name
 				originalDeclaration =
@@ -140,7 +140,7 @@ internal static class MethodHeaderDefinitionSupport
 			// delegate initialization, it is moved to a separate assignment line instead.
 			if (_g1668._g1723(line, parameterCloseParen + 1) == '=' ||
 			    Copyright_LorriVik_g1636._g1643(Copyright_LorriVik_g1636._g1640(line.Substring(parameterCloseParen + 1)),
-				    Copyright_LorriVik_g956._g964 + "="))
+				    Keywords._g964 + "="))
 			{
 				int equalsIndex = line.IndexOf('=', parameterCloseParen);
 				if (initialization.Length > 0)
@@ -177,15 +177,15 @@ internal static class MethodHeaderDefinitionSupport
 			lines.Insert(lineIndex, _g1668._g1682 + initialization);
 		}
 
-		if (_g1668._g1685(line, line.Length - 1, Copyright_LorriVik_g956._g964 + ";", false, true))
+		if (_g1668._g1685(line, line.Length - 1, Keywords._g964 + ";", false, true))
 		{
-			_g1257._g1279(Copyright_LorriVik_g346.ConstDelegates);
+			ConversionComments._g1279(ConversionIssue.ConstDelegates);
 			line = line.TrimEnd(new char[]
 			{
 				';',
 				' '
 			});
-			line = line.Substring(0, line.Length - Copyright_LorriVik_g956._g964.Length).TrimEnd();
+			line = line.Substring(0, line.Length - Keywords._g964.Length).TrimEnd();
 			line = line + ";";
 		}
 
@@ -210,7 +210,7 @@ internal static class MethodHeaderDefinitionSupport
 				    !modifier.EndsWith('>'))
 				{
 					//a modifier precedes the '*', so give a comment
-					_g1257._g1279(Copyright_LorriVik_g346.FunctionPointerContainedUnconvertedModifier);
+					ConversionComments._g1279(ConversionIssue.FunctionPointerContainedUnconvertedModifier);
 				}
 			}
 
@@ -238,7 +238,7 @@ internal static class MethodHeaderDefinitionSupport
 	/// Handles constructor declarations: removes friend, tries to join with the out-of-class
 	/// definition, and otherwise strips explicit and calling-convention keywords.
 	/// </summary>
-	public static void ConvertConstructorDeclaration(ref string line, Copyright_LorriVik_g506 headerType, bool addComments, List<string> lines, ref int lineIndex, out bool isConstructorDeclaration, StringBuilder otherDefinitions, string originalMethodName, string className, 
+	public static void ConvertConstructorDeclaration(ref string line, LineKind headerType, bool addComments, List<string> lines, ref int lineIndex, out bool isConstructorDeclaration, StringBuilder otherDefinitions, string originalMethodName, string className, 
 		string headerPrefix, out bool notJoined, out bool joined, out string methodName, List<string> movedLines, out bool removedPreprocessor,
 		Stack<string> originNotesStack
 	)
@@ -248,14 +248,14 @@ internal static class MethodHeaderDefinitionSupport
 		isConstructorDeclaration = false;
 		removedPreprocessor = false;
 
-		methodName = _g507._g560(line);
+		methodName = LineClassifier._g560(line);
 
 		bool friend;
 		if (_g1668._g1684(line, 0, "friend ", true, true))
 		{
 			if (addComments)
 			{
-				_g1257._g1279(Copyright_LorriVik_g346.TargetLanguageHasNoConceptOfFriendFunction);
+				ConversionComments._g1279(ConversionIssue.TargetLanguageHasNoConceptOfFriendFunction);
 			}
 
 			line = _g1668.Copyright_LorriVik_g1701(line, "friend ", "", false, true);
@@ -266,7 +266,7 @@ internal static class MethodHeaderDefinitionSupport
 			friend = false;
 		}
 
-		if (headerType == Copyright_LorriVik_g506.ConstructorMethodHeaderDeclaration)
+		if (headerType == LineKind.ConstructorMethodHeaderDeclaration)
 		{
 			isConstructorDeclaration = true;
 			if (JoinDeclarationWithDefinition(ref line, lines, lineIndex, className, otherDefinitions, originalMethodName, methodName, friend, false, false, movedLines,
@@ -302,7 +302,7 @@ internal static class MethodHeaderDefinitionSupport
 	/// return types. When it is a declaration, it then tries to join it with its definition. On a
 	/// successful join, lineIndex goes back one so the merged header is processed again.
 	/// </summary>
-	public static void ConvertMethodHeaderDeclaration(ref string line, ref Copyright_LorriVik_g506 headerType, bool addComments, List<string> lines, ref int lineIndex, StringBuilder otherDefinitions,
+	public static void ConvertMethodHeaderDeclaration(ref string line, ref LineKind headerType, bool addComments, List<string> lines, ref int lineIndex, StringBuilder otherDefinitions,
 		ref int insertionIndex, bool isClassScope, string originalMethodName, string templatePrefix, string headerPrefix, string className, out bool joined, out bool hasNoMethodName,
 		out string joinedMethodName, out bool notJoined, out bool isDeclaration, List<string> movedLines, out bool removedPreprocessor,
 		Stack<string> originNotesStack)
@@ -323,9 +323,9 @@ internal static class MethodHeaderDefinitionSupport
 		int arrowIndex = Copyright_LorriVik_g1636._g1647(line, "->");
 		// A "->" right after ')' that is not inside parentheses is a trailing return type. Any
 		// "->" inside the parameter list is left unchanged.
-		if (arrowIndex > -1 && _g1668._g1725(line, arrowIndex - 1) == ')' && !_g132._g144(line, arrowIndex, _g130.Round))
+		if (arrowIndex > -1 && _g1668._g1725(line, arrowIndex - 1) == ')' && !_g132._g144(line, arrowIndex, BracketKind.Round))
 		{
-			_g1257._g1279(Copyright_LorriVik_g346.NoEquivalentToCPlusSuffixReturnTypeSyntax);
+			ConversionComments._g1279(ConversionIssue.NoEquivalentToCPlusSuffixReturnTypeSyntax);
 			if (line.EndsWith(';'))
 			{
 				line = line.Substring(0, arrowIndex).TrimEnd() + ";";
@@ -336,12 +336,12 @@ internal static class MethodHeaderDefinitionSupport
 			}
 		}
 
-		if (headerType == Copyright_LorriVik_g506.StandardMethodHeaderDeclaration ||
-		    (headerType == Copyright_LorriVik_g506.StandardMethodHeader && _g507._g514(line)))
+		if (headerType == LineKind.StandardMethodHeaderDeclaration ||
+		    (headerType == LineKind.StandardMethodHeader && LineClassifier._g514(line)))
 		{
 			if (SplitMultipleDeclarations(ref line, lines, ref insertionIndex))
 			{
-				headerType = _g507.Copyright_LorriVik_g511(line, isClassScope, originalMethodName, lines, lineIndex, templatePrefix.Length > 0, headerPrefix);
+				headerType = LineClassifier.Copyright_LorriVik_g511(line, isClassScope, originalMethodName, lines, lineIndex, templatePrefix.Length > 0, headerPrefix);
 			}
 		}
 
@@ -350,7 +350,7 @@ internal static class MethodHeaderDefinitionSupport
 		{
 			if (addComments)
 			{
-				_g1257._g1279(Copyright_LorriVik_g346.TargetLanguageHasNoConceptOfFriendFunction);
+				ConversionComments._g1279(ConversionIssue.TargetLanguageHasNoConceptOfFriendFunction);
 			}
 
 			line = _g1668.Copyright_LorriVik_g1701(line, "friend ", "", false, true);
@@ -366,10 +366,10 @@ internal static class MethodHeaderDefinitionSupport
 			line = _g1668.Copyright_LorriVik_g1701(line, "volatile ", "", false, true);
 		}
 
-		if (headerType == Copyright_LorriVik_g506.StandardMethodHeaderDeclaration)
+		if (headerType == LineKind.StandardMethodHeaderDeclaration)
 		{
 			isDeclaration = true;
-			string methodName = _g507._g560(line);
+			string methodName = LineClassifier._g560(line);
 
 			// Stops early when no name can be extracted. The caller handles this case through
 			// hasNoMethodName.
@@ -379,8 +379,8 @@ internal static class MethodHeaderDefinitionSupport
 				return;
 			}
 
-			bool isOperator = _g1668._g1684(methodName, 0, Copyright_LorriVik_g956._g987, false, true);
-			bool isProperty = _g507._g528(line);
+			bool isOperator = _g1668._g1684(methodName, 0, Keywords._g987, false, true);
+			bool isProperty = LineClassifier._g528(line);
 			if (JoinDeclarationWithDefinition(ref line, lines, lineIndex, className, otherDefinitions, originalMethodName, methodName, friend,
 				    isOperator, isProperty,
 				    movedLines, out removedPreprocessor, originNotesStack))
@@ -465,7 +465,7 @@ internal static class MethodHeaderDefinitionSupport
 	/// gets the entry-point form, destructors become Dispose, close or def close, and trailing
 	/// modifiers are handled.
 	/// </summary>
-	public static void ConvertMethodHeader(ref string line, Copyright_LorriVik_g506 headerType, bool addComments, List<string> lines,
+	public static void ConvertMethodHeader(ref string line, LineKind headerType, bool addComments, List<string> lines,
 		int lineIndex, string className, out bool isDestructorConverted, ref string methodName, out bool isDeclaration, bool forceDeclaration, out bool isDuplicateDestructor, out bool isDestructorDeclaration, out bool isDestructor)
 	{
 		isDestructorConverted = false;
@@ -473,31 +473,31 @@ internal static class MethodHeaderDefinitionSupport
 		isDeclaration = false;
 		isDestructorDeclaration = false;
 		isDestructor = false;
-		methodName = _g507._g560(line);
-		if (_g78._g84 && methodName == Copyright_LorriVik_g956._g987 + " =" &&
+		methodName = LineClassifier._g560(line);
+		if (Target._g84 && methodName == Keywords._g987 + " =" &&
 		    _g1668._g1707(line, "&&", 0, true) == -1)
 		{
 			if (addComments)
 			{
-				_g1257._g1279(Copyright_LorriVik_g346.CopyFromMethodConvertedFromCopyAssignmentOperator);
+				ConversionComments._g1279(ConversionIssue.CopyFromMethodConvertedFromCopyAssignmentOperator);
 			}
 
-			line = _g1668.Copyright_LorriVik_g1701(line, Copyright_LorriVik_g956._g987 + " =", _g507._g590, false, true);
-			methodName = _g507._g590;
+			line = _g1668.Copyright_LorriVik_g1701(line, Keywords._g987 + " =", LineClassifier._g590, false, true);
+			methodName = LineClassifier._g590;
 		}
 
 		if (methodName == "main" && className.Length == 0)
 		{
-			if (_g78._g84)
+			if (Target._g84)
 			{
 				line = _g1668.Copyright_LorriVik_g1701(line, "main", "Main", false, true);
 				methodName = "Main";
 			}
 
-			if (!_g78.Copyright_LorriVik_g86 &&
-				_g1668._g1707(line, Copyright_LorriVik_g956._g328, 0, true) == -1)
+			if (!Target.Copyright_LorriVik_g86 &&
+				_g1668._g1707(line, Keywords._g328, 0, true) == -1)
 			{
-				line = _g1668._g1679(line) + Copyright_LorriVik_g956._g328 + " " + line.Trim();
+				line = _g1668._g1679(line) + Keywords._g328 + " " + line.Trim();
 			}
 
 			// The body of main is scanned for argv, argc and return statements. Unless another
@@ -505,10 +505,10 @@ internal static class MethodHeaderDefinitionSupport
 			int bodyEndIndex = _g904._g910(lines, lineIndex);
 			if (bodyEndIndex > -1)
 			{
-				string intTypeName = _g2090._g2157(_g184.Int);
+				string intTypeName = TypeInference._g2157(PrimitiveType.Int);
 
 				bool returnsInt;
-				if (_g78.Copyright_LorriVik_g86)
+				if (Target.Copyright_LorriVik_g86)
 				{
 					returnsInt = _g1668._g1684(line, 0, intTypeName + " ", true, true);
 				}
@@ -523,7 +523,7 @@ internal static class MethodHeaderDefinitionSupport
 				bool argcUsedInBody = false;
 				bool argcUsed = _g1668._g1710(line, "argc", 0, true) > -1;
 				bool argvUsed = _g1668._g1710(line, "argv", 0, true) > -1;
-				if (_g78._g85 && !argvUsed)
+				if (Target._g85 && !argvUsed)
 				{
 					//ensure main has an args parameter
 					int openParen = line.IndexOf('(');
@@ -547,10 +547,10 @@ internal static class MethodHeaderDefinitionSupport
 						bodyLine = _g1668._g1703(bodyLine, "argv", "args", true, true);
 						lines[i] = bodyLine;
 					}
-					if (returnsInt && _g1668._g1684(bodyLine, 0, _g1140._g1178 + " ", true,
+					if (returnsInt && _g1668._g1684(bodyLine, 0, Keywords._g1178 + " ", true,
 						    true))
 					{
-						if (_g1668._g1684(bodyLine, 0, _g1140._g1178 + " 0", true, true))
+						if (_g1668._g1684(bodyLine, 0, Keywords._g1178 + " 0", true, true))
 						{
 							returnZeroIndexes.Add(i);
 						}
@@ -590,11 +590,11 @@ internal static class MethodHeaderDefinitionSupport
 		{
 			isDeclaration = true;
 		}
-		else if (_g507._g514(line))
+		else if (LineClassifier._g514(line))
 		{
 			isDeclaration = true;
 		}
-		else if (headerType == Copyright_LorriVik_g506.APIDeclaration)
+		else if (headerType == LineKind.APIDeclaration)
 		{
 			isDeclaration = true;
 		}
@@ -604,13 +604,13 @@ internal static class MethodHeaderDefinitionSupport
 		}
 
 		RemoveExplicitKeyword(ref line);
-		if (_g1668._g1684(line, 0, '~', true) || _g1668._g1684(line, 0, Copyright_LorriVik_g956._g1010 + " ~", true, true))
+		if (_g1668._g1684(line, 0, '~', true) || _g1668._g1684(line, 0, Keywords._g1010 + " ~", true, true))
 		{
 			isDestructor = true;
 			bool isVirtual =
-				_g1668._g1684(line, 0, Copyright_LorriVik_g956._g1010, true, true);
-			_g2580 currentType =
-				_g2538._g2508._g1755;
+				_g1668._g1684(line, 0, Keywords._g1010, true, true);
+			UserCode currentType =
+				AppData._g2508._g1755;
 			bool hasBaseDestructor =
 				currentType !=
 				null &&
@@ -630,54 +630,54 @@ internal static class MethodHeaderDefinitionSupport
 			}
 
 			isDestructorDeclaration = isDeclaration;
-			if (_g78._g84)
+			if (Target._g84)
 			{
 				if (isDeclaration)
 				{
-					line = _g1668._g1679(line) + Copyright_LorriVik_g956._g993 + " " + Copyright_LorriVik_g956.Copyright_LorriVik_g1011 + " Dispose();";
+					line = _g1668._g1679(line) + Keywords._g993 + " " + Keywords.Copyright_LorriVik_g1011 + " Dispose();";
 				}
 				else if (hasBaseDestructor)
 				{
 					if (isVirtual)
 					{
-						line = _g1668._g1679(line) + Copyright_LorriVik_g956._g993 + " " + Copyright_LorriVik_g956._g989 + " " +
-						      Copyright_LorriVik_g956.Copyright_LorriVik_g1011 + " Dispose()";
+						line = _g1668._g1679(line) + Keywords._g993 + " " + Keywords._g989 + " " +
+						      Keywords.Copyright_LorriVik_g1011 + " Dispose()";
 					}
 					else
 					{
-						line = _g1668._g1679(line) + Copyright_LorriVik_g956._g993 + " " + _g1140._g1177 + " " +
-						      Copyright_LorriVik_g956.Copyright_LorriVik_g1011 + " Dispose()";
+						line = _g1668._g1679(line) + Keywords._g993 + " " + Keywords._g1177 + " " +
+						      Keywords.Copyright_LorriVik_g1011 + " Dispose()";
 					}
 				}
 				else if (isVirtual)
 				{
 					//virtual destructor
-					line = _g1668._g1679(line) + Copyright_LorriVik_g956._g993 + " " + Copyright_LorriVik_g956._g1010 + " " +
-					      Copyright_LorriVik_g956.Copyright_LorriVik_g1011 + " Dispose()";
+					line = _g1668._g1679(line) + Keywords._g993 + " " + Keywords._g1010 + " " +
+					      Keywords.Copyright_LorriVik_g1011 + " Dispose()";
 				}
 				else
 				{
-					line = _g1668._g1679(line) + Copyright_LorriVik_g956._g993 + " " + Copyright_LorriVik_g956.Copyright_LorriVik_g1011 + " Dispose()";
+					line = _g1668._g1679(line) + Keywords._g993 + " " + Keywords.Copyright_LorriVik_g1011 + " Dispose()";
 				}
 			}
-			else if (_g78._g85)
+			else if (Target._g85)
 			{
 				//close() method
 				if (isVirtual)
 				{
-					line = _g1668._g1679(line) + Copyright_LorriVik_g956._g993 + " " + Copyright_LorriVik_g956.Copyright_LorriVik_g1011 + " close()";
+					line = _g1668._g1679(line) + Keywords._g993 + " " + Keywords.Copyright_LorriVik_g1011 + " close()";
 				}
 				else
 				{
-					line = _g1668._g1679(line) + Copyright_LorriVik_g956._g993 + " " + Copyright_LorriVik_g956._g974 + " " +
-					      Copyright_LorriVik_g956.Copyright_LorriVik_g1011 + " close()";
+					line = _g1668._g1679(line) + Keywords._g993 + " " + Keywords._g974 + " " +
+					      Keywords.Copyright_LorriVik_g1011 + " close()";
 				}
 				if (isDeclaration)
 				{
 					line = line + ";";
 				}
 			}
-			else if (_g78.Copyright_LorriVik_g86)
+			else if (Target.Copyright_LorriVik_g86)
 			{
 				line = _g1668._g1679(line) + "def close(self):";
 				if (isDeclaration)
@@ -703,11 +703,11 @@ internal static class MethodHeaderDefinitionSupport
 
 			RemoveCallingConventionModifiers(ref line);
 
-			int explicitObjectIndex = _g1668._g1710(line, Copyright_LorriVik_g956._g1002 + " ", 0, true);
+			int explicitObjectIndex = _g1668._g1710(line, Keywords._g1002 + " ", 0, true);
 			if (explicitObjectIndex > -1)
 			{
-				line = line.Remove(explicitObjectIndex, Copyright_LorriVik_g956._g1002.Length + 1);
-				_g1257._g1279(Copyright_LorriVik_g346.ExplicitObjectParameter);
+				line = line.Remove(explicitObjectIndex, Keywords._g1002.Length + 1);
+				ConversionComments._g1279(ConversionIssue.ExplicitObjectParameter);
 			}
 
 		}
@@ -721,7 +721,7 @@ internal static class MethodHeaderDefinitionSupport
 	{
 		if (_g1668._g1684(line, 0, "explicit", true, true))
 		{
-			if (!_g1668._g1684(line, 0, "explicit " + Copyright_LorriVik_g956._g987, true, true))
+			if (!_g1668._g1684(line, 0, "explicit " + Keywords._g987, true, true))
 			{
 				if (_g1668._g1707(line, "::operator", 0, true) == -1)
 				{
@@ -746,79 +746,79 @@ internal static class MethodHeaderDefinitionSupport
 		if (_g1668._g1710(line, "CALLBACK ", 0, true) > -1)
 		{
 			line = _g1668._g1703(line, "CALLBACK ", "", false, true);
-			_g1257._g1279(Copyright_LorriVik_g346.CallbackNotAvailable);
+			ConversionComments._g1279(ConversionIssue.CallbackNotAvailable);
 		}
 
 		if (_g1668._g1710(line, "WINAPI ", 0, true) > -1)
 		{
 			line = _g1668._g1703(line, "WINAPI ", "", false, true);
-			_g1257._g1279(Copyright_LorriVik_g346.WINAPINotAvailable);
+			ConversionComments._g1279(ConversionIssue.WINAPINotAvailable);
 		}
 
 		if (_g1668._g1710(line, "APIENTRY ", 0, true) > -1)
 		{
 			line = _g1668._g1703(line, "APIENTRY ", "", false, true);
-			_g1257._g1279(Copyright_LorriVik_g346.APIENTRYNotAvailable);
+			ConversionComments._g1279(ConversionIssue.APIENTRYNotAvailable);
 		}
 
 		if (_g1668._g1710(line, "EXPORT ", 0, true) > -1)
 		{
 			line = _g1668._g1703(line, "EXPORT ", "", false, true);
-			_g1257._g1279(Copyright_LorriVik_g346.EXPORTNotAvailable);
+			ConversionComments._g1279(ConversionIssue.EXPORTNotAvailable);
 		}
 
 		if (_g1668._g1710(line, "EXAPI ", 0, true) > -1)
 		{
 			line = _g1668._g1703(line, "EXAPI ", "", false, true);
-			_g1257._g1279(Copyright_LorriVik_g346.EXAPINotAvailable);
+			ConversionComments._g1279(ConversionIssue.EXAPINotAvailable);
 		}
 
 		if (_g1668._g1710(line, "_fastcall ", 0, true) > -1)
 		{
 			line = _g1668._g1703(line, "_fastcall ", "", false, true);
-			_g1257._g1279(Copyright_LorriVik_g346.FastcallNotAvailable);
+			ConversionComments._g1279(ConversionIssue.FastcallNotAvailable);
 		}
 
 		if (_g1668._g1710(line, "__fastcall ", 0, true) > -1)
 		{
 			line = _g1668._g1703(line, "__fastcall ", "", false, true);
-			_g1257._g1279(Copyright_LorriVik_g346.FastcallNotAvailable);
+			ConversionComments._g1279(ConversionIssue.FastcallNotAvailable);
 		}
 
 		if (_g1668._g1710(line, "_saveregs ", 0, true) > -1)
 		{
 			line = _g1668._g1703(line, "_saveregs ", "", false, true);
-			_g1257._g1279(Copyright_LorriVik_g346.SaveregsNotAvailable);
+			ConversionComments._g1279(ConversionIssue.SaveregsNotAvailable);
 		}
 
 		if (_g1668._g1710(line, "__stdcall ", 0, true) > -1)
 		{
 			line = _g1668._g1703(line, "__stdcall ", "", false, true);
-			_g1257._g1279(Copyright_LorriVik_g346.StdcallNotAvailable);
+			ConversionComments._g1279(ConversionIssue.StdcallNotAvailable);
 		}
 
 		if (_g1668._g1710(line, "__checkReturn ", 0, true) > -1)
 		{
 			line = _g1668._g1703(line, "__checkReturn ", "", false,true);
-			_g1257._g1279(Copyright_LorriVik_g346.CheckReturnNotAvailable);
+			ConversionComments._g1279(ConversionIssue.CheckReturnNotAvailable);
 		}
 
 		if (_g1668._g1710(line, "__cdecl ", 0, true) > -1)
 		{
 			line = _g1668._g1703(line, "__cdecl ", "", false, true);
-			_g1257._g1279(Copyright_LorriVik_g346.CDeclNotAvailable);
+			ConversionComments._g1279(ConversionIssue.CDeclNotAvailable);
 		}
 
 		// interrupt and far are left in the line; only a note is added for them.
 		if (_g1668._g1710(line, "interrupt ", 0, true) > -1)
 		{
 			//will not know what's available so just comment
-			_g1257._g1279(Copyright_LorriVik_g346.InterruptModifer);
+			ConversionComments._g1279(ConversionIssue.InterruptModifer);
 		}
 
 		if (_g1668._g1710(line, "far ", 0, true) > -1)
 		{
-			_g1257._g1279(Copyright_LorriVik_g346.FarModifier);
+			ConversionComments._g1279(ConversionIssue.FarModifier);
 		}
 	}
 
@@ -843,7 +843,7 @@ internal static class MethodHeaderDefinitionSupport
 		string RelativeQualifiedName, FullyQualifiedName;
 		if (!IsFriend)
 		{
-			string namespaceName = _g2507._g2508._g1474.Replace(".", "::");
+			string namespaceName = CustomScope._g2508._g1474.Replace(".", "::");
 			string scope = (StructOrClassName.Length > 0 && namespaceName.Length > 0 ? StructOrClassName + "::" : StructOrClassName) + namespaceName;
 			RelativeQualifiedName = scope.Length > 0
 				? scope + "::" + MethodName
@@ -858,7 +858,7 @@ internal static class MethodHeaderDefinitionSupport
 			FullyQualifiedName = MethodName;
 		}
 
-		_g507._g545(MethodHeader, out List<string> parameterTypes, out List<string> parameterNames, out List<string> defaultValues);
+		LineClassifier._g545(MethodHeader, out List<string> parameterTypes, out List<string> parameterNames, out List<string> defaultValues);
 
 		int parameterCount = parameterTypes.Count;
 		int insertIndex = 0;
@@ -957,7 +957,7 @@ internal static class MethodHeaderDefinitionSupport
 				if (_g1668._g1684(line, 0, "namespace ", true, true) && _g904._g909(line,
 					    Lines, i))
 				{
-					currentScope = _g507.Copyright_LorriVik_g526(line);
+					currentScope = LineClassifier.Copyright_LorriVik_g526(line);
 				}
 
 				string matchedName = "";
@@ -989,13 +989,13 @@ internal static class MethodHeaderDefinitionSupport
 				if (isMatch &&
 				    _g904._g909(line, Lines, i))
 				{
-					if (_g507._g542(line, OriginalMethodName, true, out bool _))
+					if (LineClassifier._g542(line, OriginalMethodName, true, out bool _))
 					{
 						//all parameter types must match
-						_g507._g545(line, out List<string> definitionTypes, out List<string> definitionNames,
+						LineClassifier._g545(line, out List<string> definitionTypes, out List<string> definitionNames,
 							out List<string> definitionDefaults);
 
-						if (_g507._g579(parameterTypes, definitionTypes))
+						if (LineClassifier._g579(parameterTypes, definitionTypes))
 						{
 							string arguments = "";
 							int openParen = _g1668._g1707(line, "(", 0, true);
@@ -1057,7 +1057,7 @@ internal static class MethodHeaderDefinitionSupport
 							// OtherDefinitions.
 							for (int j = i - 1; j > -1; j--)
 							{
-								if (_g507._g519(Lines[j]))
+								if (LineClassifier._g519(Lines[j]))
 								{
 									Lines[j] = "ignore";
 								}
@@ -1073,7 +1073,7 @@ internal static class MethodHeaderDefinitionSupport
 									//don't remove original file option comments
 									if (!_g1668._g1684(comment, 0, _g165._g167 + "Dorbevo Original File Option Start", true, true) && !_g1668._g1684(comment, 0, _g165._g167 + "Dorbevo Original File Option End", true, true))
 									{
-										if (!_g1257.Copyright_LorriVik_g1266(comment))
+										if (!ConversionComments.Copyright_LorriVik_g1266(comment))
 										{
 											comment = _g1668._g1733(comment, definitionIndent, headerIndent);
 											comments.Push(comment);
@@ -1240,13 +1240,13 @@ internal static class MethodHeaderDefinitionSupport
 							// Keywords that appear only on the declaration (static, virtual,
 							// override, final) are carried over to the merged header, because
 							// definitions usually leave them out.
-							bool keepStatic = _g1668._g1710(MethodHeader, Copyright_LorriVik_g956._g328, 0, true) > -1 && _g1668._g1710(line, Copyright_LorriVik_g956._g328, 0, true) == -1;
-							bool keepVirtual = _g1668._g1710(MethodHeader, Copyright_LorriVik_g956._g1010, 0, true) > -1 && _g1668._g1710(line, Copyright_LorriVik_g956._g1010, 0, true) == -1;
-							bool keepOverride = _g1668._g1710(MethodHeader, Copyright_LorriVik_g956._g997, 0, true) > -1 && _g1668._g1710(line, Copyright_LorriVik_g956._g997, 0, true) == -1;
-							bool keepFinal = _g1668._g1710(MethodHeader, Copyright_LorriVik_g956._g989, 0, true) > -1 && _g1668._g1710(line, Copyright_LorriVik_g956._g989, 0, true) == -1;
+							bool keepStatic = _g1668._g1710(MethodHeader, Keywords._g328, 0, true) > -1 && _g1668._g1710(line, Keywords._g328, 0, true) == -1;
+							bool keepVirtual = _g1668._g1710(MethodHeader, Keywords._g1010, 0, true) > -1 && _g1668._g1710(line, Keywords._g1010, 0, true) == -1;
+							bool keepOverride = _g1668._g1710(MethodHeader, Keywords._g997, 0, true) > -1 && _g1668._g1710(line, Keywords._g997, 0, true) == -1;
+							bool keepFinal = _g1668._g1710(MethodHeader, Keywords._g989, 0, true) > -1 && _g1668._g1710(line, Keywords._g989, 0, true) == -1;
 							if (IsProperty)
 							{
-								MethodHeader = _g1668._g1679(MethodHeader) + (keepStatic ? Copyright_LorriVik_g956._g328 + " " : "") + (keepVirtual ? Copyright_LorriVik_g956._g1010 + " " : "") + "__property " + line.Trim() + _g165._g167 + trailingComment;
+								MethodHeader = _g1668._g1679(MethodHeader) + (keepStatic ? Keywords._g328 + " " : "") + (keepVirtual ? Keywords._g1010 + " " : "") + "__property " + line.Trim() + _g165._g167 + trailingComment;
 							}
 							else
 							{
@@ -1267,8 +1267,8 @@ internal static class MethodHeaderDefinitionSupport
 									assignmentSuffix = "";
 								}
 
-								MethodHeader = _g1668._g1679(MethodHeader) + (keepStatic ? Copyright_LorriVik_g956._g328 + " " : "") +
-								       (keepVirtual ? Copyright_LorriVik_g956._g1010 + " " : "") + line.Trim() + assignmentSuffix;
+								MethodHeader = _g1668._g1679(MethodHeader) + (keepStatic ? Keywords._g328 + " " : "") +
+								       (keepVirtual ? Keywords._g1010 + " " : "") + line.Trim() + assignmentSuffix;
 								if (Options.Copyright_LorriVik_g691._g707 && originFiles != null && originFiles.Count > 0)
 								{
 									MethodHeader = MethodHeader + " " + _g165._g168 + "Method definition originates from: " +
@@ -1278,12 +1278,12 @@ internal static class MethodHeaderDefinitionSupport
 
 							if (keepOverride)
 							{
-								MethodHeader = MethodHeader + " " + Copyright_LorriVik_g956._g997;
+								MethodHeader = MethodHeader + " " + Keywords._g997;
 							}
 
 							if (keepFinal)
 							{
-								MethodHeader = MethodHeader + " " + Copyright_LorriVik_g956._g989;
+								MethodHeader = MethodHeader + " " + Keywords._g989;
 							}
 
 							return true;
@@ -1341,7 +1341,7 @@ internal static class MethodHeaderDefinitionSupport
 		if (constevalIndex > -1)
 		{
 			line = line.Remove(constevalIndex, "consteval ".Length);
-			_g1257._g1279(Copyright_LorriVik_g346.ConstEvalMethod);
+			ConversionComments._g1279(ConversionIssue.ConstEvalMethod);
 		}
 	}
 
@@ -1396,7 +1396,7 @@ internal static class MethodHeaderDefinitionSupport
 			if (remove)
 			{
 				line = line.Remove(noexceptIndex, 1 + removeEndIndex - noexceptIndex);
-				_g1257._g1279(Copyright_LorriVik_g346.NoEquivalentToNoExcept);
+				ConversionComments._g1279(ConversionIssue.NoEquivalentToNoExcept);
 			}
 		}
 	}
@@ -1442,7 +1442,7 @@ internal static class MethodHeaderDefinitionSupport
 		{
 			if (!suppressComments)
 			{
-				_g1257._g1279(Copyright_LorriVik_g346.ConstVolatileMethodsNotAvailable);
+				ConversionComments._g1279(ConversionIssue.ConstVolatileMethodsNotAvailable);
 			}			
 			// When the combined qualifier was removed, the separate const and volatile checks are
 			// skipped and isConst stays false.
@@ -1452,7 +1452,7 @@ internal static class MethodHeaderDefinitionSupport
 		if (isDeclaration)
 		{
 			//check the end of the line for const
-			if (_g1668._g1685(line, line.Length - 1, Copyright_LorriVik_g956._g964 + ";", false, true))
+			if (_g1668._g1685(line, line.Length - 1, Keywords._g964 + ";", false, true))
 			{
 				isConst = true;
 				line = line.TrimEnd(new char[]
@@ -1460,7 +1460,7 @@ internal static class MethodHeaderDefinitionSupport
 					';',
 					' '
 				});
-				line = line.Substring(0, line.Length - Copyright_LorriVik_g956._g964.Length).TrimEnd() + ";";
+				line = line.Substring(0, line.Length - Keywords._g964.Length).TrimEnd() + ";";
 			}
 			else if (_g1668._g1685(line, line.Length - 1, "constexpr;", false, true))
 			{
@@ -1472,20 +1472,20 @@ internal static class MethodHeaderDefinitionSupport
 				});
 				line = line.Substring(0, line.Length - "constexpr".Length).TrimEnd() + ";";
 			}
-			else if (Copyright_LorriVik_g1636._g1645(Copyright_LorriVik_g1636._g1640(line), Copyright_LorriVik_g956._g964 + "=0;"))
+			else if (Copyright_LorriVik_g1636._g1645(Copyright_LorriVik_g1636._g1640(line), Keywords._g964 + "=0;"))
 			{
 				//pure virtual
 				isConst = true;
-				int qualifierIndex = _g1668._g1713(line, Copyright_LorriVik_g956._g964, -1, true);
-				line = line.Remove(qualifierIndex, Copyright_LorriVik_g956._g964.Length);
+				int qualifierIndex = _g1668._g1713(line, Keywords._g964, -1, true);
+				line = line.Remove(qualifierIndex, Keywords._g964.Length);
 				//remove preceding space
 				_g1668.Copyright_LorriVik_g1711(ref line);
 			}
 		}
-		else if (_g1668._g1685(line, line.Length - 1, Copyright_LorriVik_g956._g964, false, true))
+		else if (_g1668._g1685(line, line.Length - 1, Keywords._g964, false, true))
 		{
 			isConst = true;
-			line = line.Substring(0, line.Length - Copyright_LorriVik_g956._g964.Length).TrimEnd();
+			line = line.Substring(0, line.Length - Keywords._g964.Length).TrimEnd();
 		}
 		else if (_g1668._g1685(line, line.Length - 1, "constexpr", false, true))
 		{
@@ -1495,7 +1495,7 @@ internal static class MethodHeaderDefinitionSupport
 
 		if (isConst && !suppressComments)
 		{
-			_g1257._g1279(Copyright_LorriVik_g346.ConstMethodsNotAvailable);			
+			ConversionComments._g1279(ConversionIssue.ConstMethodsNotAvailable);			
 		}
 
 		bool isVolatile = false;
@@ -1529,7 +1529,7 @@ internal static class MethodHeaderDefinitionSupport
 
 		if (isVolatile && !suppressComments)
 		{
-			_g1257._g1279(Copyright_LorriVik_g346.VolatileMethodsNotAvailable);			
+			ConversionComments._g1279(ConversionIssue.VolatileMethodsNotAvailable);			
 		}
 	}
 
@@ -1540,18 +1540,18 @@ internal static class MethodHeaderDefinitionSupport
 	private static void RemoveExternLinkage(ref string line, string methodName)
 	{
 		//remove extern "C" / extern "c" / extern "C++" / extern "c++"
-		line = _g1668._g1703(line, Copyright_LorriVik_g956._g972 + " \"C\" ", "", false, true);
-		line = _g1668._g1703(line, Copyright_LorriVik_g956._g972 + " \"c\" ", "", false, true);
-		line = _g1668._g1703(line, Copyright_LorriVik_g956._g972 + " \"C++\" ", "", false, true);
-		line = _g1668._g1703(line, Copyright_LorriVik_g956._g972 + " \"c++\" ", "", false, true);
+		line = _g1668._g1703(line, Keywords._g972 + " \"C\" ", "", false, true);
+		line = _g1668._g1703(line, Keywords._g972 + " \"c\" ", "", false, true);
+		line = _g1668._g1703(line, Keywords._g972 + " \"C++\" ", "", false, true);
+		line = _g1668._g1703(line, Keywords._g972 + " \"c++\" ", "", false, true);
 
 		int methodNameIndex = _g1668._g1710(line, methodName, 0, true);
 		if (methodNameIndex > -1)
 		{
-			int externIndex = _g1668._g1710(line, Copyright_LorriVik_g956._g972, 0, true);
+			int externIndex = _g1668._g1710(line, Keywords._g972, 0, true);
 			if (externIndex > -1 && externIndex < methodNameIndex)
 			{
-				line = line.Remove(externIndex, Copyright_LorriVik_g956._g972.Length + 1);
+				line = line.Remove(externIndex, Keywords._g972.Length + 1);
 			}
 		}
 	}
@@ -1562,38 +1562,38 @@ internal static class MethodHeaderDefinitionSupport
 	/// </summary>
 	private static void MoveTrailingModifiersToFront(ref string line, int closeParenIndex)
 	{
-		bool hasTrailingOverride = _g1668._g1707(line, " " + Copyright_LorriVik_g956._g997, 0, true) > closeParenIndex;
-		bool hasTrailingJavaModifier = !hasTrailingOverride && _g1668._g1707(line, " " + Copyright_LorriVik_g956._g974, 0, true) > closeParenIndex;
+		bool hasTrailingOverride = _g1668._g1707(line, " " + Keywords._g997, 0, true) > closeParenIndex;
+		bool hasTrailingJavaModifier = !hasTrailingOverride && _g1668._g1707(line, " " + Keywords._g974, 0, true) > closeParenIndex;
 		if (hasTrailingOverride | hasTrailingJavaModifier)
 		{
 			if (hasTrailingOverride)
 			{
-				line = _g1668.Copyright_LorriVik_g1701(line, " " + Copyright_LorriVik_g956._g997, "", false, true);
+				line = _g1668.Copyright_LorriVik_g1701(line, " " + Keywords._g997, "", false, true);
 			}
 			else if (hasTrailingJavaModifier)
 			{
-				line = _g1668.Copyright_LorriVik_g1701(line, " " + Copyright_LorriVik_g956._g974, "", false, true);
+				line = _g1668.Copyright_LorriVik_g1701(line, " " + Keywords._g974, "", false, true);
 			}
 
-			if (_g78._g84)
+			if (Target._g84)
 			{
-				line = _g1668._g1679(line) + Copyright_LorriVik_g956._g997 + " " + line.Trim();
+				line = _g1668._g1679(line) + Keywords._g997 + " " + line.Trim();
 			}
-			else if (_g78._g85)
+			else if (Target._g85)
 			{
-				line = _g1668._g1679(line) + Copyright_LorriVik_g956._g974 + " " + line.Trim();
+				line = _g1668._g1679(line) + Keywords._g974 + " " + line.Trim();
 			}
 		}
 
-		if (_g1668._g1707(line, " " + Copyright_LorriVik_g956._g989, 0, true) > closeParenIndex)
+		if (_g1668._g1707(line, " " + Keywords._g989, 0, true) > closeParenIndex)
 		{
-			line = _g1668.Copyright_LorriVik_g1701(line, " " + Copyright_LorriVik_g956._g989, "", false, true);
-			if (_g78._g84 || _g78._g85)
+			line = _g1668.Copyright_LorriVik_g1701(line, " " + Keywords._g989, "", false, true);
+			if (Target._g84 || Target._g85)
 			{
-				line = _g1668._g1679(line) + Copyright_LorriVik_g956._g989 + " " + line.Trim();
+				line = _g1668._g1679(line) + Keywords._g989 + " " + line.Trim();
 			}
 
-			line = _g1668._g1703(line, Copyright_LorriVik_g956._g1010 + " ", "", false, true);
+			line = _g1668._g1703(line, Keywords._g1010 + " ", "", false, true);
 		}
 	}
 
@@ -1607,13 +1607,13 @@ internal static class MethodHeaderDefinitionSupport
 		int originalLength = line.Trim().Length;
 		for (int i = 1; i <= 2; i++)
 		{
-			int constIndex = _g1668._g1710(line, Copyright_LorriVik_g956._g964, 0, true);
+			int constIndex = _g1668._g1710(line, Keywords._g964, 0, true);
 			if (constIndex <= -1 || constIndex >= nameIndex)
 			{
 				break;
 			}
 
-			int constLength = Copyright_LorriVik_g956._g964.Length;
+			int constLength = Keywords._g964.Length;
 			line = line.Remove(constIndex, constLength);
 			_g1668.Copyright_LorriVik_g1711(ref line);
 			//addresses potential left over empty whitespace
@@ -1652,7 +1652,7 @@ internal static class MethodHeaderDefinitionSupport
 			if (openAngleIndex > -1)
 			{
 				line = line.Remove(openAngleIndex, 1 + closeAngleIndex - openAngleIndex);
-				_g1257._g1279(Copyright_LorriVik_g346.CPlusTemplateSpecializationIsRemoved);
+				ConversionComments._g1279(ConversionIssue.CPlusTemplateSpecializationIsRemoved);
 				return true;
 			}
 		}
@@ -1686,10 +1686,10 @@ internal static class MethodHeaderDefinitionSupport
 	/// Converts K&amp;R-style headers such as "f(a, b) int a; char *b;" into "f(int a, char *b)".
 	/// The header type becomes a definition only if every parameter name gets a declared type.
 	/// </summary>
-	public static void ConvertOldStyleParameterDeclarations(ref string line, ref Copyright_LorriVik_g506 headerType, List<string> lines, int lineIndex)
+	public static void ConvertOldStyleParameterDeclarations(ref string line, ref LineKind headerType, List<string> lines, int lineIndex)
 	{
-		Copyright_LorriVik_g506 originalHeaderType = headerType;
-		if (headerType != Copyright_LorriVik_g506.StandardMethodHeaderDeclaration && headerType != Copyright_LorriVik_g506.ConstructorMethodHeaderDeclaration && headerType != Copyright_LorriVik_g506.APIDeclaration)
+		LineKind originalHeaderType = headerType;
+		if (headerType != LineKind.StandardMethodHeaderDeclaration && headerType != LineKind.ConstructorMethodHeaderDeclaration && headerType != LineKind.APIDeclaration)
 		{
 			return;
 		}
@@ -1717,12 +1717,12 @@ internal static class MethodHeaderDefinitionSupport
 			';',
 			' '
 		});
-		if (Copyright_LorriVik_g1636._g1645(trimmedLine, Copyright_LorriVik_g956._g997))
+		if (Copyright_LorriVik_g1636._g1645(trimmedLine, Keywords._g997))
 		{
 			return;
 		}
 
-		if (Copyright_LorriVik_g1636._g1645(trimmedLine, Copyright_LorriVik_g956._g989))
+		if (Copyright_LorriVik_g1636._g1645(trimmedLine, Keywords._g989))
 		{
 			return;
 		}
@@ -1871,13 +1871,13 @@ internal static class MethodHeaderDefinitionSupport
 			}
 
 			//properly convert method decl
-			if (originalHeaderType == Copyright_LorriVik_g506.ConstructorMethodHeaderDeclaration)
+			if (originalHeaderType == LineKind.ConstructorMethodHeaderDeclaration)
 			{
-				headerType = Copyright_LorriVik_g506.ConstructorMethodHeader;
+				headerType = LineKind.ConstructorMethodHeader;
 			}
 			else
 			{
-				headerType = Copyright_LorriVik_g506.StandardMethodHeader;
+				headerType = LineKind.StandardMethodHeader;
 			}
 		}
 	}
@@ -1968,7 +1968,7 @@ internal static class MethodHeaderDefinitionSupport
 	{
 		isInitializerList = false;
 		elementType = "";
-		if (_g507._g582("initializer_list"))
+		if (LineClassifier._g582("initializer_list"))
 		{
 			typeName = _g1668._g1703(typeName, "initializer_list", "std::initializer_list", true, true);
 		}
@@ -1978,7 +1978,7 @@ internal static class MethodHeaderDefinitionSupport
 			isInitializerList = true;
 			elementType = _g132._g134(fullTypeName, 0);
 
-			string vectorTypeName = _g1614._g1629(_g1613.STLVector);
+			string vectorTypeName = CollectionTypes._g1629(StlContainerKind.STLVector);
 			line = line.Replace("std::initializer_list", vectorTypeName);
 			typeName = vectorTypeName;
 			return true;
@@ -2024,14 +2024,14 @@ internal static class MethodHeaderDefinitionSupport
 
 			if (_g904._g909(line, lines, i, out int openBraceIndex))
 			{
-				bool isFirstKind = _g507._g538(line);
-				bool isSecondKind = !isFirstKind && _g507._g537(line);
-				bool isThirdKind = !isFirstKind && !isSecondKind && _g507._g513(line);
+				bool isFirstKind = LineClassifier._g538(line);
+				bool isSecondKind = !isFirstKind && LineClassifier._g537(line);
+				bool isThirdKind = !isFirstKind && !isSecondKind && LineClassifier._g513(line);
 				bool isUnion =
 					!isFirstKind &&
 					!isSecondKind &&
 					!isThirdKind &&
-					_g507.Copyright_LorriVik_g541(line);
+					LineClassifier.Copyright_LorriVik_g541(line);
 				if (isFirstKind || isSecondKind || isThirdKind || isUnion)
 				{
 					int endIndex = _g904._g910(lines, openBraceIndex);
@@ -2042,19 +2042,19 @@ internal static class MethodHeaderDefinitionSupport
 							string typeName;
 							if (isFirstKind)
 							{
-								typeName = _g507._g539(line, Copyright_LorriVik_g956._g999);
+								typeName = LineClassifier._g539(line, Keywords._g999);
 							}
 							else if (isSecondKind)
 							{
-								typeName = _g507._g539(line, Copyright_LorriVik_g956._g963);
+								typeName = LineClassifier._g539(line, Keywords._g963);
 							}
 							else if (isThirdKind)
 							{
-								typeName = _g507._g539(line, Copyright_LorriVik_g956._g970);
+								typeName = LineClassifier._g539(line, Keywords._g970);
 							}
 							else if (isUnion)
 							{
-								typeName = _g507._g539(line, "union");
+								typeName = LineClassifier._g539(line, "union");
 							}
 							else
 							{

@@ -30,7 +30,7 @@ public sealed class ConsoleTests : IDisposable
 		Environment.SetEnvironmentVariable("DORBEVO_SETTINGS_DIR", Path.Combine(_folder, "settings"));
 		// What InitializeConsoleApp does after its licence check, before any argument is read.
 		Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
-		_g2630.Copyright_LorriVik_g2636();
+		OptionsFile.LoadDefaults();
 		Console.SetOut(_out);
 	}
 
@@ -40,7 +40,7 @@ public sealed class ConsoleTests : IDisposable
 		typeof(ConsoleCommon).GetProperty(nameof(ConsoleCommon._importedOptions)).SetValue(null, false);
 		Console.SetOut(_originalOut);
 		Console.SetIn(_originalIn);
-		_g2630.Copyright_LorriVik_g2636();
+		OptionsFile.LoadDefaults();
 		Directory.Delete(_folder, true);
 	}
 
@@ -95,22 +95,22 @@ public sealed class ConsoleTests : IDisposable
 		string basePath = Path.GetDirectoryName(source);
 
 		// The calls of Program and SingleFileConversion.ConvertAsync that follow the licence checks.
-		_g2749._g2758(source, out string input);
-		_g158._g3();
-		_g2655._g3();
-		var projectInformation = _g2655._g2675(input, "two.cpp", basePath);
-		ConversionState._g40 = true;
+		TextFiles.Read(source, out string input);
+		SharedState._g3();
+		SingleFileProject._g3();
+		var projectInformation = SingleFileProject.GetProjectInformation(input, "two.cpp", basePath);
+		ConversionState.IsMerging = true;
 		try
 		{
-			_g158._g3();
-			_g2655._g3();
-			var converter = new InputConverter(projectInformation._g2657, false, "two.cpp", projectInformation._g2658);
+			SharedState._g3();
+			SingleFileProject._g3();
+			var converter = new InputConverter(projectInformation.TextToConvert, false, "two.cpp", projectInformation.UseGlobalsClass);
 			converter.Convert();
 			SingleFileConversion.SaveResult(target, converter.Output);
 		}
 		finally
 		{
-			ConversionState._g40 = false;
+			ConversionState.IsMerging = false;
 		}
 
 		string output = File.ReadAllText(target);
@@ -163,7 +163,7 @@ public sealed class ConsoleTests : IDisposable
 		string shapes = File.ReadAllText(Path.Combine(target, "shapes.cs"));
 		Assert.StartsWith(AppCore.TrialHeader + "// Copyright Example Ltd.\r\n", shapes);
 		// Imported options hold for this run only; the settings file keeps its own.
-		Assert.DoesNotContain("Copyright Example", File.ReadAllText(_g2630.SettingsFilePath));
+		Assert.DoesNotContain("Copyright Example", File.ReadAllText(OptionsFile.SettingsFilePath));
 
 		// The options turn the prompt on; a typed source and target convert there too.
 		Assert.True(Options._g217._g228);
@@ -184,7 +184,7 @@ public sealed class ConsoleTests : IDisposable
 		string output = _out.ToString();
 		Assert.Contains("Available commands:", output);
 		Assert.Contains("Convert a folder and all its subfolders", output);
-		Assert.Contains("> " + AppCore._g74 + Environment.NewLine, output);
+		Assert.Contains("> " + AppCore.CurrentVersion + Environment.NewLine, output);
 		Assert.True(File.Exists(Path.Combine(target, "util", "printer.cs")));
 		// Four prompts: help, v, the paths and exit; nothing after exit is read.
 		Assert.Equal(4, output.Split("> ").Length - 1);

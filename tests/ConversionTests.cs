@@ -23,16 +23,16 @@ public sealed class ConversionTests : IDisposable
 	{
 		Directory.CreateDirectory(_folder);
 		Environment.SetEnvironmentVariable("DORBEVO_SETTINGS_DIR", Path.Combine(_folder, "settings"));
-		_g2630.Copyright_LorriVik_g2636();
+		OptionsFile.LoadDefaults();
 		// The per-run reset the program makes before each conversion.
-		_g158._g3();
+		SharedState._g3();
 		Console.SetOut(_out);
 	}
 
 	public void Dispose()
 	{
 		Console.SetOut(_originalOut);
-		_g2630.Copyright_LorriVik_g2636();
+		OptionsFile.LoadDefaults();
 		Directory.Delete(_folder, true);
 	}
 
@@ -41,10 +41,10 @@ public sealed class ConversionTests : IDisposable
 	/// </summary>
 	private static string Convert(string source, string fileName = "sample.cpp")
 	{
-		_g158._g3();
-		_g2655._g3();
-		var projectInformation = _g2655._g2675(source, fileName, Path.GetTempPath());
-		InputConverter converter = new InputConverter(projectInformation._g2657, false, fileName, projectInformation._g2658);
+		SharedState._g3();
+		SingleFileProject._g3();
+		var projectInformation = SingleFileProject.GetProjectInformation(source, fileName, Path.GetTempPath());
+		InputConverter converter = new InputConverter(projectInformation.TextToConvert, false, fileName, projectInformation.UseGlobalsClass);
 		converter.Convert();
 		return converter.Output;
 	}

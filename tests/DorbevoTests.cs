@@ -61,8 +61,8 @@ public class DorbevoTests
 	{
 		string folder = Path.Combine(_tempRoot, Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(folder);
-		Environment.SetEnvironmentVariable(_g2630.SettingsFolderVariable, folder);
-		_g2630.Copyright_LorriVik_g2636();
+		Environment.SetEnvironmentVariable(OptionsFile.SettingsFolderVariable, folder);
+		OptionsFile.LoadDefaults();
 	}
 
 	private static string TempFolder(params string[] files)
@@ -207,7 +207,7 @@ public class DorbevoTests
 		Assert.Equal(PromptResult.OK, dialog.DialogResult);
 
 		// Read back from the settings file, a new dialog shows what was saved.
-		_g2630.Copyright_LorriVik_g2636();
+		OptionsFile.LoadDefaults();
 		Assert.Equal(new[] { "mylib" }, SystemHeaderSettings.AdditionalSystemHeaders);
 		Assert.Equal(new[] { HeaderFileNames.DefaultSystemHeaders[1] }, SystemHeaderSettings.ExcludedDefaultHeaders);
 		winCPlusSourceSystemHeaders reopened = Show(new winCPlusSourceSystemHeaders());
@@ -252,7 +252,7 @@ public class DorbevoTests
 		Click(dialog.cmdOK);
 		Assert.Equal(PromptResult.OK, dialog.DialogResult);
 
-		_g2630.Copyright_LorriVik_g2636();
+		OptionsFile.LoadDefaults();
 		Assert.True(Options.Current.PromptForMissingHeaderFiles);
 		Assert.True(Options.Current.IncludeAllNonSystemHeaderFilesInQuotes);
 		Assert.False(Options.Current.IncludeAllNonSystemHeaderFiles);
@@ -264,7 +264,7 @@ public class DorbevoTests
 		// Cancel saves nothing.
 		reopened.optOmitFromConversion.IsChecked = true;
 		Click(reopened.cmdCancel);
-		_g2630.Copyright_LorriVik_g2636();
+		OptionsFile.LoadDefaults();
 		Assert.True(Options.Current.PromptForMissingHeaderFiles);
 	}
 
@@ -276,8 +276,8 @@ public class DorbevoTests
 		UseTempSettings();
 		ConversionIssue switchedOff = MessageSettings.Messages.Keys.First();
 		MessageSettings.SetMessageActive(switchedOff, false);
-		_g2630.SaveSettings();
-		_g2630.Copyright_LorriVik_g2636();
+		OptionsFile.SaveSettings();
+		OptionsFile.LoadDefaults();
 
 		List<SingleMessage> messages = new MessageActivationViewModel()._messages.ToList();
 		Assert.Equal(MessageSettings.Messages.Count, messages.Count);
@@ -296,7 +296,7 @@ public class DorbevoTests
 		UseTempSettings();
 		ConversionHistory.Add("File", "/src/a.cpp", "/out/a.cs");
 		ConversionHistory.Add("Folder", "/src", "/out");
-		_g2630.Copyright_LorriVik_g2636();
+		OptionsFile.LoadDefaults();
 
 		List<HistoryItem> items = new MainWindowHistoryViewModel()._historyItemList.ToList();
 		Assert.Equal(new[] { "Folder|/src|/out", "File|/src/a.cpp|/out/a.cs" }, items.Select(item => item._kind + "|" + item._source + "|" + item._target));

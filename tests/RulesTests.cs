@@ -24,14 +24,14 @@ public sealed class RulesTests : IDisposable
 	{
 		Directory.CreateDirectory(_folder);
 		Environment.SetEnvironmentVariable("DORBEVO_SETTINGS_DIR", Path.Combine(_folder, "settings"));
-		_g2630.Copyright_LorriVik_g2636();
+		OptionsFile.LoadDefaults();
 		Console.SetOut(new StringWriter());
 	}
 
 	public void Dispose()
 	{
 		Console.SetOut(_originalOut);
-		_g2630.Copyright_LorriVik_g2636();
+		OptionsFile.LoadDefaults();
 		Directory.Delete(_folder, true);
 	}
 
@@ -47,16 +47,16 @@ public sealed class RulesTests : IDisposable
 	/// The single-file path of Program and SingleFileConversion.ConvertAsync after the licence
 	/// check: read, embed the headers, convert.
 	/// </summary>
-	private string ConvertFile(string path, out _g2655._g2656 projectInformation)
+	private string ConvertFile(string path, out SingleFileProject.ProjectInformation projectInformation)
 	{
-		_g2749._g2758(path, out string input);
-		_g158._g3();
-		_g2655._g3();
-		projectInformation = _g2655._g2675(input, Path.GetFileName(path), Path.GetDirectoryName(path));
-		_embedded = _g2655.EmbeddedFiles.Select(file => Path.GetRelativePath(_folder, file)).ToArray();
-		_g158._g3();
-		_g2655._g3();
-		var converter = new InputConverter(projectInformation._g2657, false, Path.GetFileName(path), projectInformation._g2658);
+		TextFiles.Read(path, out string input);
+		SharedState._g3();
+		SingleFileProject._g3();
+		projectInformation = SingleFileProject.GetProjectInformation(input, Path.GetFileName(path), Path.GetDirectoryName(path));
+		_embedded = SingleFileProject.EmbeddedFiles.Select(file => Path.GetRelativePath(_folder, file)).ToArray();
+		SharedState._g3();
+		SingleFileProject._g3();
+		var converter = new InputConverter(projectInformation.TextToConvert, false, Path.GetFileName(path), projectInformation.UseGlobalsClass);
 		converter.Convert();
 		return converter.Output;
 	}
@@ -81,10 +81,10 @@ public sealed class RulesTests : IDisposable
 		// By default only the header with the source file's name.
 		string output = ConvertFile(source, out var information);
 		Assert.Equal(new[] { Path.Combine("src", "widget.h") }, _embedded);
-		Assert.Equal(1, Count(information._g2657, "class Widget"));
-		Assert.DoesNotContain("\"widget.h\"", information._g2657);
-		Assert.Contains("#include \"other.h\"", information._g2657);
-		Assert.False(information._g2658);
+		Assert.Equal(1, Count(information.TextToConvert, "class Widget"));
+		Assert.DoesNotContain("\"widget.h\"", information.TextToConvert);
+		Assert.Contains("#include \"other.h\"", information.TextToConvert);
+		Assert.False(information.UseGlobalsClass);
 		Assert.Contains("public class Widget", output);
 
 		// Quoted headers, found in the source's folder, then in the include folders; each once.
@@ -92,13 +92,13 @@ public sealed class RulesTests : IDisposable
 		Options.Current.IncludeAllNonSystemHeaderFilesInQuotes = true;
 		ConvertFile(source, out information);
 		Assert.Equal(new[] { Path.Combine("src", "widget.h"), Path.Combine("src", "other.h"), Path.Combine("inc", "util.h") }, _embedded);
-		Assert.Equal(1, Count(information._g2657, "class Widget"));
-		Assert.Contains("class Util", information._g2657);
+		Assert.Equal(1, Count(information.TextToConvert, "class Widget"));
+		Assert.Contains("class Util", information.TextToConvert);
 		// other.h declares a free function, so the conversion starts with the Globals class in use.
-		Assert.True(information._g2658);
-		Assert.Contains("#include <angle.h>", information._g2657);
-		Assert.Contains("#include <vector>", information._g2657);
-		Assert.Contains("#include \"vector.h\"", information._g2657);
+		Assert.True(information.UseGlobalsClass);
+		Assert.Contains("#include <angle.h>", information.TextToConvert);
+		Assert.Contains("#include <vector>", information.TextToConvert);
+		Assert.Contains("#include \"vector.h\"", information.TextToConvert);
 
 		// All non-system headers, in angle brackets too; a header the user adds to the system
 		// headers is left alone like the default ones.
@@ -107,14 +107,14 @@ public sealed class RulesTests : IDisposable
 		SystemHeaderSettings.SetAdditionalSystemHeaders(new List<string> { "oth*" });
 		ConvertFile(source, out information);
 		Assert.Equal(new[] { Path.Combine("src", "widget.h"), Path.Combine("src", "angle.h"), Path.Combine("inc", "util.h") }, _embedded);
-		Assert.Contains("class Angle", information._g2657);
-		Assert.DoesNotContain("NotTheStandardVector", information._g2657);
+		Assert.Contains("class Angle", information.TextToConvert);
+		Assert.DoesNotContain("NotTheStandardVector", information.TextToConvert);
 
 		// A default system header the user unticks is treated like any other header.
 		SystemHeaderSettings.SetExcludedDefaultHeaders(new List<string> { "vector" });
 		ConvertFile(source, out information);
-		Assert.Contains("class NotTheStandardVector", information._g2657);
-		Assert.Contains("#include <vector>", information._g2657);
+		Assert.Contains("class NotTheStandardVector", information.TextToConvert);
+		Assert.Contains("#include <vector>", information.TextToConvert);
 	}
 
 	[Fact]
@@ -128,9 +128,9 @@ public sealed class RulesTests : IDisposable
 		string ansi = Path.Combine(_folder, "ansi.cpp");
 		File.WriteAllBytes(ansi, Encoding.Latin1.GetBytes(text));
 
-		_g2749._g2758(utf16, out string fromUtf16, out Encoding utf16Encoding);
-		_g2749._g2758(utf8Bom, out string fromUtf8Bom, out Encoding utf8Encoding);
-		_g2749._g2758(ansi, out string fromAnsi);
+		TextFiles.Read(utf16, out string fromUtf16, out Encoding utf16Encoding);
+		TextFiles.Read(utf8Bom, out string fromUtf8Bom, out Encoding utf8Encoding);
+		TextFiles.Read(ansi, out string fromAnsi);
 		Assert.Equal(text, fromUtf16);
 		Assert.IsType<UnicodeEncoding>(utf16Encoding);
 		Assert.Equal(text, fromUtf8Bom);
@@ -146,7 +146,7 @@ public sealed class RulesTests : IDisposable
 		string target = Path.Combine(_folder, "out", "result.cs");
 		byte[] withoutBom = Saved(target, "\nclass Größe\n{\n}\n");
 		Assert.Equal(Encoding.UTF8.GetBytes("class Größe\r\n{\r\n}"), withoutBom);
-		_g2789.Copyright_LorriVik_g2861 = true;
+		OutputFileSettings.WriteUtf8Bom = true;
 		byte[] withBom = Saved(target, "class A\r\n{\r\n}\r\n");
 		Assert.Equal(new byte[] { 0xEF, 0xBB, 0xBF }, withBom.Take(3).ToArray());
 		Assert.Equal("class A\r\n{\r\n}", Encoding.UTF8.GetString(withBom, 3, withBom.Length - 3));
@@ -163,7 +163,7 @@ public sealed class RulesTests : IDisposable
 
 		// Off (the default): each file carries its own partial Globals class.
 		string separate = Path.Combine(_folder, "separate");
-		await _g2868.Copyright_LorriVik_g2871(source, separate, true, true);
+		await FolderConversion.ConvertFolderAsync(source, separate, true, true);
 		string alpha = File.ReadAllText(Path.Combine(separate, "alpha.cs"));
 		string beta = File.ReadAllText(Path.Combine(separate, "beta.cs"));
 		Assert.False(File.Exists(Path.Combine(separate, "ConversionGlobals.cs")));
@@ -185,7 +185,7 @@ public sealed class RulesTests : IDisposable
 		// On: the globals of every file go into one ConversionGlobals file, and none into the files.
 		Options.OutputOptions.OutputOnlyOneFile = true;
 		string single = Path.Combine(_folder, "single");
-		await _g2868.Copyright_LorriVik_g2871(source, single, true, true);
+		await FolderConversion.ConvertFolderAsync(source, single, true, true);
 		string globals = File.ReadAllText(Path.Combine(single, "ConversionGlobals.cs"));
 		Assert.Equal(1, Count(globals, "class Globals"));
 		Assert.Contains("Add(int value)", globals);
@@ -266,7 +266,7 @@ public sealed class RulesTests : IDisposable
 	public void OrphanedMethodRulesForClassesNotInTheFile()
 	{
 		// As the console's single-file conversion runs, orphaned methods are appended to the file.
-		ConversionState._g40 = true;
+		ConversionState.IsMerging = true;
 		try
 		{
 			// A definition whose class the file does not declare goes into a generated class of that name.
@@ -279,7 +279,7 @@ public sealed class RulesTests : IDisposable
 		}
 		finally
 		{
-			ConversionState._g40 = false;
+			ConversionState.IsMerging = false;
 		}
 	}
 
@@ -438,7 +438,7 @@ public sealed class RulesTests : IDisposable
 		// The include guard of a header embedded into its source goes, as in the header alone.
 		Write("guard/Point.h", "#ifndef POINT_H\n#define POINT_H\nclass Point { public: int x; };\n#endif\n");
 		Write("guard/Point.cpp", "#include \"Point.h\"\n#include <iostream>\nvoid Show(Point p) { std::cout << p.x << std::endl; }\n");
-		await _g2868.Copyright_LorriVik_g2871(Path.Combine(_folder, "guard"), Path.Combine(_folder, "guardOut"), true, true);
+		await FolderConversion.ConvertFolderAsync(Path.Combine(_folder, "guard"), Path.Combine(_folder, "guardOut"), true, true);
 		Assert.DoesNotContain("POINT_H", File.ReadAllText(Path.Combine(_folder, "guardOut", "Point.cs")));
 	}
 
@@ -454,7 +454,7 @@ public sealed class RulesTests : IDisposable
 		Write("enums/Shape.h", "namespace geo { enum class Color { Red, Green }; class Shape { public: Color GetColor() const; private: Color m_color; }; }\n");
 		Write("enums/Shape.cpp", "#include \"Shape.h\"\nnamespace geo { Color Shape::GetColor() const { return m_color; } }\n");
 		Write("enums/main.cpp", "#include \"Shape.h\"\nusing namespace geo;\nvoid Paint(Color c) { }\n");
-		await _g2868.Copyright_LorriVik_g2871(Path.Combine(_folder, "enums"), Path.Combine(_folder, "enumsOut"), true, true);
+		await FolderConversion.ConvertFolderAsync(Path.Combine(_folder, "enums"), Path.Combine(_folder, "enumsOut"), true, true);
 		Assert.Contains("return m_color;", File.ReadAllText(Path.Combine(_folder, "enumsOut", "Shape.cs")));
 	}
 

@@ -17,7 +17,7 @@ namespace Dorbevo
         public override void OnFrameworkInitializationCompleted()
         {
             if (!Avalonia.Controls.Design.IsDesignMode)
-                _g2630.Copyright_LorriVik_g2636();
+                OptionsFile.LoadDefaults();
             base.OnFrameworkInitializationCompleted();
         }
     }

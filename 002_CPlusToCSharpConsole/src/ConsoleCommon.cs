@@ -23,13 +23,13 @@ internal static class ConsoleCommon
 
     public static async Task<bool> InitializeConsoleApp(string[] args)
     {
-        DiagnosticLog._g1025("+ InitializeConsoleApp");
+        DiagnosticLog.Trace("+ InitializeConsoleApp");
 
-        AppCore.Copyright_LorriVik_g51(_g42.ConsoleApp);
-        await _g2269._g2285();
+        AppCore.Initialize(AppKind.ConsoleApp);
+        await StartupTasks.PrepareSettingsFolderAsync();
 
-        await _g2269._g2287();
-        await _g2269._g2288();
+        await StartupTasks.LoadSkippedVersionAsync();
+        await StartupTasks.CheckForUpdateAsync();
 
         // A non-empty expiration date means startup stops with a message.
         _g2608.Copyright_LorriVik_g2621(out string licenseExpirationDate);
@@ -57,7 +57,7 @@ internal static class ConsoleCommon
         // written again.
         Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
 
-        _g2630.Copyright_LorriVik_g2636();
+        OptionsFile.LoadDefaults();
 
         // Only the last argument may define an options file to use
         if (args.Length > 1)
@@ -75,7 +75,7 @@ internal static class ConsoleCommon
 
                 string optionsFilePath = System.IO.Path.GetFullPath(args[args.Length - 1].Trim());
 
-                if (!_g2630._g2639(optionsFilePath))
+                if (!OptionsFile.Load(optionsFilePath))
                 {
                     Console.WriteLine("The file " + optionsFilePath + " was not found."); // to stdout stream
                     return false;
@@ -83,7 +83,7 @@ internal static class ConsoleCommon
             }
         }
 
-        DiagnosticLog._g1025("- InitializeConsoleApp");
+        DiagnosticLog.Trace("- InitializeConsoleApp");
 
         return true;
     }
@@ -110,7 +110,7 @@ internal static class ConsoleCommon
                 Console.WriteLine("  [args]            Perform a new conversion with the specified arguments - examples below");
                 Console.WriteLine();
                 
-                string[] lines = _g1668._g1704(Copyright_LorriVik_g2216.Copyright_LorriVik_g2251.Replace("\n\n", "\n"), '\n', false).ToArray();
+                string[] lines = _g1668._g1704(OutputConstants.CommandLineExamples.Replace("\n\n", "\n"), '\n', false).ToArray();
                 foreach (var line in lines) 
                 {
                     Console.WriteLine(line); 
@@ -118,16 +118,16 @@ internal static class ConsoleCommon
             }
             else if (input == "v" || input == "version")
             {
-                string latestVersion = _g2269._g2295;
-                string currentVersion = AppCore._g74;
+                string latestVersion = StartupTasks.LatestVersion;
+                string currentVersion = AppCore.CurrentVersion;
 
-                if (latestVersion.Length > 0 && latestVersion != currentVersion && latestVersion != _g2269._g2294)
+                if (latestVersion.Length > 0 && latestVersion != currentVersion && latestVersion != StartupTasks.SkippedVersion)
                 {
                     Console.WriteLine(currentVersion + " (latest version: " + latestVersion + ")");
                 }
                 else
                 {
-                    Console.WriteLine(AppCore._g74);
+                    Console.WriteLine(AppCore.CurrentVersion);
                 }
             }
             else if (input.ToLower() == "exit") 

@@ -23,7 +23,7 @@ internal sealed class InputConverter
     }
     public void Convert()
     {
-        ConversionState._g39 = true;
+        ConversionState.IsConverting = true;
 
         try
         {
@@ -34,41 +34,41 @@ internal sealed class InputConverter
                 MixedRealResults instancesWithPointerMembers = new MixedRealResults();
                 MixedRealContext generatedForLoopIndexVariables = new MixedRealContext();
 
-                string modifiedInput = MultiLineStatementLogic.Copyright_LorriVik_g411(_input, true, _isSnippet, _fileName, ref concatenateStringsWithNoKnownType, instancesWithPointerMembers, generatedForLoopIndexVariables);
-                if (AppCore._g68)
+                string modifiedInput = MultiLineStatementLogic.JoinStatements(_input, true, _isSnippet, _fileName, ref concatenateStringsWithNoKnownType, instancesWithPointerMembers, generatedForLoopIndexVariables);
+                if (AppCore.CancelRequested)
                 {
                     return;
                 }
-                modifiedInput = MultiLineStatementLogic._g413(modifiedInput, _fileName);
-                if (AppCore._g68)
+                modifiedInput = MultiLineStatementLogic.ProcessMacros(modifiedInput, _fileName);
+                if (AppCore.CancelRequested)
                 {
                     return;
                 }
                 // Worked out once and passed to every later pass, unlike the project conversion
                 // which always passes false.
-                bool hasMacroOrEnum = AcquireSourceInfo._g9(modifiedInput);
+                bool hasMacroOrEnum = AcquireSourceInfo.IsCodeSnippet(modifiedInput);
                 AcquireSourceInfo._g4(modifiedInput, ConversionPass.OptimizeCode, hasMacroOrEnum, false, _fileName);
-                if (AppCore._g68)
+                if (AppCore.CancelRequested)
                 {
                     return;
                 }
                 AcquireSourceInfo._g4(modifiedInput, ConversionPass.PreferChar, hasMacroOrEnum, false, _fileName);
-                if (AppCore._g68)
+                if (AppCore.CancelRequested)
                 {
                     return;
                 }
                 AcquireSourceInfo._g4(modifiedInput, ConversionPass.PreferStringView, hasMacroOrEnum, concatenateStringsWithNoKnownType, _fileName);
-                if (AppCore._g68)
+                if (AppCore.CancelRequested)
                 {
                     return;
                 }
                 AcquireSourceInfo._g4(modifiedInput, ConversionPass.VbUpgradeComments, hasMacroOrEnum, false, _fileName);
-                if (AppCore._g68)
+                if (AppCore.CancelRequested)
                 {
                     return;
                 }
                 AcquireSourceInfo._g4(modifiedInput, ConversionPass.AddDorbevoCommentToCodeLines, hasMacroOrEnum, false, _fileName);
-                if (AppCore._g68)
+                if (AppCore.CancelRequested)
                 {
                     return;
                 }
@@ -76,22 +76,22 @@ internal sealed class InputConverter
                 // conversions.
                 HashSet<string> staticClassNames = new HashSet<string>();
                 modifiedInput = MainPass._g4(modifiedInput, false, false, hasMacroOrEnum, concatenateStringsWithNoKnownType, _fileName, staticClassNames, instancesWithPointerMembers, generatedForLoopIndexVariables);
-                if (AppCore._g68)
+                if (AppCore.CancelRequested)
                 {
                     return;
                 }
                 // Global definitions are always appended inline here, because one input gives no
                 // separate globals file.
-                if (GlobalClassConversion.Copyright_LorriVik_g666 == true)
+                if (GlobalClassConversion.ContainsClasslessClassScopeDeclarations == true)
                 {
                     string globalDefinitionUsings = "";
-                    foreach (string globalDefinition in GlobalClassConversion._g662)
+                    foreach (string globalDefinition in GlobalClassConversion.GlobalClassNamespaceKeys)
                     {
                         if (globalDefinitionUsings.Length > 0)
                         {
                             globalDefinitionUsings += "\r\n\r\n";
                         }
-                        globalDefinitionUsings += GlobalClassConversion._g668(globalDefinition, false);
+                        globalDefinitionUsings += GlobalClassConversion.GetClasslessGlobalClass(globalDefinition, false);
                     }
 
                     modifiedInput += "\r\n\r\n" + globalDefinitionUsings;
@@ -99,21 +99,21 @@ internal sealed class InputConverter
 
                 // Define constants are appended to the same output rather than written to a
                 // separate file.
-                modifiedInput += _g1514.Copyright_LorriVik_g1526;
+                modifiedInput += DefineConstantsStore.ClassText;
 
                 // The snippet flag is passed through only to this final pass.
                 string definitions = FinalPass._g4(modifiedInput, staticClassNames, _fileName, _isSnippet);
-                if (AppCore._g68)
+                if (AppCore.CancelRequested)
                 {
                     return;
                 }
-                HelperClassRegistry._g2328(ref definitions);
+                HelperClassRegistry.AppendNeededHelperClasses(ref definitions);
                 Output = definitions;
             }
         }
         finally
         {
-            ConversionState._g39 = false;
+            ConversionState.IsConverting = false;
         }
     }
 }

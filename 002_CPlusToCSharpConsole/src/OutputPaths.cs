@@ -42,17 +42,17 @@ internal static class OutputPaths
             {
                 string sInputFile = inputFiles[index];
 
-                if (!_g2643.Copyright_LorriVik_g2646(sInputFile)) // will not load binary data
+                if (!InputFileChecks.IsBinaryFile(sInputFile)) // will not load binary data
                 {
                     // Read the file contents:
                     string FileContent;
-                    _g2749._g2758(sInputFile, out FileContent);
+                    TextFiles.Read(sInputFile, out FileContent);
                     int idx = -1;
                     // Searching resumes one character past the last match, so each #include is
                     // seen once.
                     while ((idx = _g1668._g1710(FileContent, "#include", idx + 1, true)) > -1)
                     {
-                        if (AppCore._g68)
+                        if (AppCore.CancelRequested)
                         {
                             return null;
                         }
@@ -99,7 +99,7 @@ internal static class OutputPaths
                         {
                             // Split the include text into the namespace and class:
                             string testNamespace, testClass;
-                            _g2643._g2647(includeText, out testNamespace, out testClass);
+                            InputFileChecks.SplitFileName(includeText, out testNamespace, out testClass);
 
                             FileInfo fi = new FileInfo(sInputFile);
                             string filenameonly;

@@ -21,7 +21,7 @@ internal sealed class ProjectConversion
 
     private readonly Dictionary<string, string> _globalNamespaces;
 
-    public List<_g2864> OutputFiles { get; } = new List<_g2864>();
+    public List<OutputFile> OutputFiles { get; } = new List<OutputFile>();
 
     /// <summary>
     /// Must be set through SetProgress before ConvertAsync runs, because ConvertAsync reports to it
@@ -46,7 +46,7 @@ internal sealed class ProjectConversion
     {
         // Set for the whole run and always cleared in the finally block, even on cancellation or
         // an exception.
-        ConversionState._g39 = true;
+        ConversionState.IsConverting = true;
         
         HelperClassRegistry._g3();
         
@@ -57,11 +57,11 @@ internal sealed class ProjectConversion
 
         try
         {
-            // Each pass checks AppCore._g68 and returns at once, so a cancelled run keeps only the
+            // Each pass checks AppCore.CancelRequested and returns at once, so a cancelled run keeps only the
             // outputs gathered so far.
             foreach (string sourceFile in _fileContents.Keys) // iterate the dictionary keys that are the complete file paths
             {
-                if (AppCore._g68)
+                if (AppCore.CancelRequested)
                 {
                     return;
                 }
@@ -70,15 +70,15 @@ internal sealed class ProjectConversion
                 // stay responsive.
                 await Task.Delay(5);
                 
-                ConversionState._g35 = sourceFile;
-                _g158._g159();
+                ConversionState.CurrentFile = sourceFile;
+                SharedState.ResetForNewFile();
                 
                 string sourceFileName = Path.GetFileName(sourceFile);
 
                 string inputContent = _fileContents[sourceFile];
                 
                 // need the usings for this particular file
-                string fileOnlyUsings = MultiLineStatementLogic._g460(inputContent, _globalNamespaces);
+                string fileOnlyUsings = MultiLineStatementLogic.GetFileUsings(inputContent, _globalNamespaces);
 
                 // The usings are prepended only when this file needs some, wrapped between start
                 // and end markers built from _g165._g168.
@@ -95,43 +95,43 @@ internal sealed class ProjectConversion
                 MixedRealResults instancesWithPointerMembers = new MixedRealResults();
                 MixedRealContext generatedForLoopIndexVariables = new MixedRealContext();
 
-                string modifiedInput = MultiLineStatementLogic.Copyright_LorriVik_g411(inputContent, false, false, sourceFileName, ref concatenateStringsWithNoKnownType, instancesWithPointerMembers, generatedForLoopIndexVariables);
-                if (AppCore._g68)
+                string modifiedInput = MultiLineStatementLogic.JoinStatements(inputContent, false, false, sourceFileName, ref concatenateStringsWithNoKnownType, instancesWithPointerMembers, generatedForLoopIndexVariables);
+                if (AppCore.CancelRequested)
                 {
                     return;
                 }
-                modifiedInput = MultiLineStatementLogic._g413(modifiedInput, sourceFileName);
-                if (AppCore._g68)
+                modifiedInput = MultiLineStatementLogic.ProcessMacros(modifiedInput, sourceFileName);
+                if (AppCore.CancelRequested)
                 {
                     return;
                 }
                 AcquireSourceInfo._g4(modifiedInput, ConversionPass.OptimizeCode, false, false, sourceFileName);
-                if (AppCore._g68)
+                if (AppCore.CancelRequested)
                 {
                     return;
                 }
                 AcquireSourceInfo._g4(modifiedInput, ConversionPass.PreferChar, false, false, sourceFileName);
-                if (AppCore._g68)
+                if (AppCore.CancelRequested)
                 {
                     return;
                 }
                 AcquireSourceInfo._g4(modifiedInput, ConversionPass.PreferStringView, false, concatenateStringsWithNoKnownType, sourceFileName);
-                if (AppCore._g68)
+                if (AppCore.CancelRequested)
                 {
                     return;
                 }
                 AcquireSourceInfo._g4(modifiedInput, ConversionPass.VbUpgradeComments, false, false, sourceFileName);
-                if (AppCore._g68)
+                if (AppCore.CancelRequested)
                 {
                     return;
                 }
                 AcquireSourceInfo._g4(modifiedInput, ConversionPass.AddDorbevoCommentToCodeLines, false, false, sourceFileName);
-                if (AppCore._g68)
+                if (AppCore.CancelRequested)
                 {
                     return;
                 }
                 modifiedInput = MainPass._g4(modifiedInput, false, false, false, concatenateStringsWithNoKnownType, sourceFileName, staticClassNames, instancesWithPointerMembers, generatedForLoopIndexVariables);
-                if (AppCore._g68)
+                if (AppCore.CancelRequested)
                 {
                     return;
                 }
@@ -141,7 +141,7 @@ internal sealed class ProjectConversion
                 // file after the loop.
                 if (!Options.Copyright_LorriVik_g856._g863)
                 {
-                    modifiedInput = modifiedInput + "\r\n\r\n" + GlobalClassConversion._g663();
+                    modifiedInput = modifiedInput + "\r\n\r\n" + GlobalClassConversion.AddClasslessGlobalClassesToCode();
                     GlobalClassConversion._g3();
                 }
 
@@ -156,19 +156,19 @@ internal sealed class ProjectConversion
                     // the same .cs name.
                     outputFilePaths.Add(outputFilePath);
                     
-                    OutputFiles.Add(new _g2864(modifiedInput, GetFileEncoding(_fileEncodings, sourceFile), outputFilePath));
+                    OutputFiles.Add(new OutputFile(modifiedInput, GetFileEncoding(_fileEncodings, sourceFile), outputFilePath));
                 }
             }
             
             // The contents are gone after this, so ConvertAsync can run only once per instance.
             _fileContents.Clear(); // release memory during long task
             
-            if (Options.Copyright_LorriVik_g856._g863 && GlobalClassConversion.Copyright_LorriVik_g666 == true)
+            if (Options.Copyright_LorriVik_g856._g863 && GlobalClassConversion.ContainsClasslessClassScopeDeclarations == true)
             {
                 string updatedGlobalDefinitions = "";
-                foreach (string globalDefinition in GlobalClassConversion._g662)
+                foreach (string globalDefinition in GlobalClassConversion.GlobalClassNamespaceKeys)
                 {
-                    string updatedDefinition = GlobalClassConversion._g668(globalDefinition, false);
+                    string updatedDefinition = GlobalClassConversion.GetClasslessGlobalClass(globalDefinition, false);
                     updatedDefinition = FinalPass._g4(updatedDefinition, null, "ConversionGlobals", false).TrimStart('\n', '\r');
 
                     // Definitions are separated by one blank line, with no separator before the
@@ -179,14 +179,14 @@ internal sealed class ProjectConversion
                     }
                     updatedGlobalDefinitions += updatedDefinition;
                 }
-                StringBuilder sbGlobalUsings = GlobalClassConversion._g670(updatedGlobalDefinitions);
+                StringBuilder sbGlobalUsings = GlobalClassConversion.AddGlobalClassReferences(updatedGlobalDefinitions);
 
                 string globalFilePath = "ConversionGlobals" + Target._g108;
                 globalFilePath = _targetRootPath + Path.DirectorySeparatorChar + globalFilePath;
-                OutputFiles.Add(new _g2864(sbGlobalUsings.ToString(), new UTF8Encoding(_g2789.Copyright_LorriVik_g2861), globalFilePath));
+                OutputFiles.Add(new OutputFile(sbGlobalUsings.ToString(), new UTF8Encoding(OutputFileSettings.WriteUtf8Bom), globalFilePath));
             }
 
-            string definitions = _g1514.Copyright_LorriVik_g1526;
+            string definitions = DefineConstantsStore.ClassText;
             if (definitions.Length > 0)
             {
                 definitions = FinalPass._g4(definitions, null, "DefineConstants", false).TrimStart('\n', '\r');
@@ -195,14 +195,14 @@ internal sealed class ProjectConversion
                 string definitionsFilePath = "DefineConstants" + Target._g108;
                 definitionsFilePath = _targetRootPath + Path.DirectorySeparatorChar + definitionsFilePath;
 
-                OutputFiles.Add(new _g2864(definitions, new UTF8Encoding(_g2789.Copyright_LorriVik_g2861), definitionsFilePath));
+                OutputFiles.Add(new OutputFile(definitions, new UTF8Encoding(OutputFileSettings.WriteUtf8Bom), definitionsFilePath));
             }
 
             // Each global type name gets its own file; "A.B.C" yields class C inside namespace
             // A.B, and a name with no dot gets no namespace block.
-            foreach (string globalTypeName in CodeFixMethods._g645)
+            foreach (string globalTypeName in CodeFixMethods.MethodImplementationNotFoundKeys)
             {
-                if (AppCore._g68)
+                if (AppCore.CancelRequested)
                 {
                     return;
                 }
@@ -219,7 +219,7 @@ internal sealed class ProjectConversion
                     globalNamespaceName = globalTypeName.Substring(0, sepIndex);
                     namespaceDefinition += "namespace " + globalNamespaceName;
                     namespaceDefinition += "\r\n{";
-                    indent += Copyright_LorriVik_g2216.Copyright_LorriVik_g2231;
+                    indent += OutputConstants.Indent;
                     namespaceDefinition += "\r\n";
                 }
                 else
@@ -229,7 +229,7 @@ internal sealed class ProjectConversion
                 }
                 namespaceDefinition += "\r\n" + indent + "public class " + globalClassName;
                 namespaceDefinition += "\r\n" + indent + "{";
-                CodeFixMethods.Copyright_LorriVik_g646(ref namespaceDefinition, globalTypeName, indent);
+                CodeFixMethods.GetMethodMismatches(ref namespaceDefinition, globalTypeName, indent);
                 namespaceDefinition += "\r\n" + indent + "}";
                 // Closes the namespace brace opened above only when a namespace was written.
                 if (globalNamespaceName.Length > 0)
@@ -243,15 +243,15 @@ internal sealed class ProjectConversion
                 string globalFilePath = OutputPaths.GetOutputFilePath(_sourceRootPath + Path.DirectorySeparatorChar + globalTypeName + Target._g108, _sourceRootPath, _targetRootPath, outputFilePaths);
                 outputFilePaths.Add(globalFilePath);
 
-                OutputFiles.Add(new _g2864(namespaceDefinition, new UTF8Encoding(_g2789.Copyright_LorriVik_g2861), globalFilePath));
+                OutputFiles.Add(new OutputFile(namespaceDefinition, new UTF8Encoding(OutputFileSettings.WriteUtf8Bom), globalFilePath));
             }
             // Runs only after the whole loop; an early return on cancellation skips it.
-            CodeFixMethods._g643();
+            CodeFixMethods.ClearState();
         }
         finally
         {
-            ConversionState._g39 = false;
-            ConversionState._g35 = null;
+            ConversionState.IsConverting = false;
+            ConversionState.CurrentFile = null;
         }
     }
 
@@ -262,7 +262,7 @@ internal sealed class ProjectConversion
     {
         if (!fileEncodings.TryGetValue(sourceFile, out Encoding value))
         {
-            return new UTF8Encoding(_g2789.Copyright_LorriVik_g2861);
+            return new UTF8Encoding(OutputFileSettings.WriteUtf8Bom);
         }
         return value;
     }

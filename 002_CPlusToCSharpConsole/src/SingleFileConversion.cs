@@ -17,11 +17,11 @@ internal static class SingleFileConversion
         // CRLF is written as is, apart from trimming.
         if (content.Contains("\r\n"))
         {
-            _g2749._g2759(targetFile, content.Trim(), new UTF8Encoding(_g2789.Copyright_LorriVik_g2861));
+            TextFiles.Write(targetFile, content.Trim(), new UTF8Encoding(OutputFileSettings.WriteUtf8Bom));
         }
         else
         {
-            _g2749._g2759(targetFile, content.Trim().Replace('\n'.ToString(), "\r\n"), new UTF8Encoding(_g2789.Copyright_LorriVik_g2861));
+            TextFiles.Write(targetFile, content.Trim().Replace('\n'.ToString(), "\r\n"), new UTF8Encoding(OutputFileSettings.WriteUtf8Bom));
         }
     }
 
@@ -33,40 +33,40 @@ internal static class SingleFileConversion
 
         try
         {
-            _g158._g3();
-            _g2655._g3();
+            SharedState._g3();
+            SingleFileProject._g3();
 
-            var projectInformation = _g2655._g2675(input, fileName, basePath);
+            var projectInformation = SingleFileProject.GetProjectInformation(input, fileName, basePath);
             // A cancelled run returns null, yet the finally block still reports the result it had
             // built.
-            if (AppCore._g68)
+            if (AppCore.CancelRequested)
             {
                 return null;
             }
-            input = projectInformation._g2657;
+            input = projectInformation.TextToConvert;
             string cliMarker = null;
             // C++/CLI input ends the run with a message and no output.
-            if (MultiLineStatementLogic._g408(input, ref cliMarker))
+            if (MultiLineStatementLogic.IsCppCliCode(input, ref cliMarker))
             {
                 result.Message = "C++/CLI code is not handled by this converter.";
                 return result;
             }
 
-            ConversionState._g40 = true;
+            ConversionState.IsMerging = true;
             try
             {
-                _g158._g3();
-                _g2655._g3();
+                SharedState._g3();
+                SingleFileProject._g3();
                 if (_g2608._g2617)
                 {
                     result.OutputFileContent = _g1290._g1294();
                     return result;
                 }
 
-                var converter = new InputConverter(input, false, fileName, projectInformation._g2658);
+                var converter = new InputConverter(input, false, fileName, projectInformation.UseGlobalsClass);
                 // Run on the thread pool so the synchronous conversion does not block the caller.
                 await Task.Run(converter.Convert);
-                if (AppCore._g68)
+                if (AppCore.CancelRequested)
                 {
                     return result;
                 }
@@ -74,7 +74,7 @@ internal static class SingleFileConversion
             }
             finally
             {
-                ConversionState._g40 = false;
+                ConversionState.IsMerging = false;
             }
 
             return result;
@@ -99,7 +99,7 @@ internal static class SingleFileConversion
         }
         else
         {
-            Console.WriteLine(ConversionComments._g1287);
+            Console.WriteLine(ConversionComments.Summary);
         }
     }
 

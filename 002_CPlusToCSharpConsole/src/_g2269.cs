@@ -6,28 +6,28 @@ using System.Threading.Tasks;
 /// The tasks run before the licence check at start-up. None of them reaches a network: there is
 /// no update server, so no version newer than the running one is ever known.
 /// </summary>
-internal static class _g2269
+internal static class StartupTasks
 {
     private const string SkippedVersionKey = "Update.SkippedVersion";
 
     /// <summary>
     /// The newest version known; "" until the update check has run, never null.
     /// </summary>
-    public static string _g2295 { get; private set; } = "";
+    public static string LatestVersion { get; private set; } = "";
 
     /// <summary>
     /// A version the user chose not to be told about; "" when none.
     /// </summary>
-    public static string _g2294 { get; private set; } = "";
+    public static string SkippedVersion { get; private set; } = "";
 
     /// <summary>
     /// Prepares the program's settings folder, so the settings file can be written later.
     /// </summary>
-    public static Task _g2285()
+    public static Task PrepareSettingsFolderAsync()
     {
         try
         {
-            Directory.CreateDirectory(_g2630.SettingsFolder);
+            Directory.CreateDirectory(OptionsFile.SettingsFolder);
         }
         catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException || ex is ArgumentException || ex is NotSupportedException)
         {
@@ -39,9 +39,9 @@ internal static class _g2269
     /// <summary>
     /// Reads the version the user chose to skip from the settings file.
     /// </summary>
-    public static Task _g2287()
+    public static Task LoadSkippedVersionAsync()
     {
-        _g2294 = _g2630.ReadStoredValue(SkippedVersionKey);
+        SkippedVersion = OptionsFile.ReadStoredValue(SkippedVersionKey);
         return Task.CompletedTask;
     }
 
@@ -49,9 +49,9 @@ internal static class _g2269
     /// The update check. No update server exists, so the newest known version is the one
     /// running.
     /// </summary>
-    public static Task _g2288()
+    public static Task CheckForUpdateAsync()
     {
-        _g2295 = AppCore._g74 ?? "";
+        LatestVersion = AppCore.CurrentVersion ?? "";
         return Task.CompletedTask;
     }
 }

@@ -4,13 +4,13 @@ using System.Text;
 /// One converted file that is ready to be written: its text, the encoding to write it in (the
 /// source's own, or UTF-8) and its full target path.
 /// </summary>
-internal sealed class _g2864
+internal sealed class OutputFile
 {
     public string Content { get; }
     public Encoding Encoding { get; }
     public string Path { get; }
 
-    public _g2864(string content, Encoding encoding, string path)
+    public OutputFile(string content, Encoding encoding, string path)
     {
         Content = content;
         Encoding = encoding;

@@ -9,7 +9,7 @@ using CPlusToCSharpLogic;
 /// <summary>
 /// Converts a folder of C and C++ files into the same tree of C# files under a target folder.
 /// </summary>
-internal static class _g2868
+internal static class FolderConversion
 {
     private static readonly Regex _token = new Regex("\"\"|[A-Za-z_][A-Za-z0-9_]*|::|[{}();<>=,:]", RegexOptions.CultureInvariant);
 
@@ -19,11 +19,11 @@ internal static class _g2868
     /// result, with the helper classes the conversion needs, under targetPath. With quiet set
     /// nothing but failures is printed; otherwise each pass and a summary go to stdout.
     /// </summary>
-    public static async Task Copyright_LorriVik_g2871(string sourcePath, string targetPath, bool includeSubfolders, bool quiet)
+    public static async Task ConvertFolderAsync(string sourcePath, string targetPath, bool includeSubfolders, bool quiet)
     {
         AppCore.CancelRequested = false;
         // A new run starts from empty shared state, also when the prompt runs several in turn.
-        _g158._g3();
+        SharedState._g3();
         RecentPaths.LastSourceFolder = sourcePath;
         RecentPaths.LastTargetFolder = targetPath;
         PassProgress progress = new PassProgress(quiet);
@@ -56,7 +56,7 @@ internal static class _g2868
         Dictionary<string, Encoding> fileEncodings = new Dictionary<string, Encoding>(StringComparer.Ordinal);
         foreach (string file in files)
         {
-            _g2749._g2758(file, out string content, out Encoding encoding);
+            TextFiles.Read(file, out string content, out Encoding encoding);
             readContents[file] = content;
             // Only files that are not UTF-8 keep their own encoding; the rest are written as UTF-8.
             if (!(encoding is UTF8Encoding))
@@ -68,7 +68,7 @@ internal static class _g2868
         HashSet<string> embeddedFiles = new HashSet<string>(StringComparer.Ordinal);
         foreach (string file in files)
         {
-            if (AppCore._g68)
+            if (AppCore.CancelRequested)
             {
                 ReportCancelled(quiet);
                 return;
@@ -99,7 +99,7 @@ internal static class _g2868
         ProjectConversion conversion = new ProjectConversion(sourcePath, targetPath, fileContents, fileEncodings, globalNamespaces);
         conversion.SetProgress(progress);
         await conversion.ConvertAsync();
-        if (AppCore._g68)
+        if (AppCore.CancelRequested)
         {
             ReportCancelled(quiet);
             return;
@@ -107,7 +107,7 @@ internal static class _g2868
 
         int written = 0;
         HashSet<string> writtenPaths = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-        foreach (_g2864 outputFile in conversion.OutputFiles)
+        foreach (OutputFile outputFile in conversion.OutputFiles)
         {
             if (Write(outputFile.Path, outputFile.Content, outputFile.Encoding))
             {
@@ -123,7 +123,7 @@ internal static class _g2868
             foreach (HelperClassRegistry.HelperClassEntry helperClass in HelperClassRegistry.NeededHelperClasses)
             {
                 string helperPath = Path.Combine(targetPath, helperClass.FileName);
-                if (writtenPaths.Add(helperPath) && Write(helperPath, helperClass.OutputText, new UTF8Encoding(_g2789.Copyright_LorriVik_g2861)))
+                if (writtenPaths.Add(helperPath) && Write(helperPath, helperClass.OutputText, new UTF8Encoding(OutputFileSettings.WriteUtf8Bom)))
                 {
                     written++;
                 }
@@ -152,7 +152,7 @@ internal static class _g2868
         EnumerationOptions options = new EnumerationOptions { RecurseSubdirectories = includeSubfolders, IgnoreInaccessible = true, AttributesToSkip = FileAttributes.Hidden | FileAttributes.System };
         foreach (string file in Directory.EnumerateFiles(sourcePath, "*", options))
         {
-            if (_g2643.IsSourceFile(file) && !_g2643.Copyright_LorriVik_g2646(file))
+            if (InputFileChecks.IsSourceFile(file) && !InputFileChecks.IsBinaryFile(file))
             {
                 files.Add(Path.GetFullPath(file));
             }
@@ -185,7 +185,7 @@ internal static class _g2868
     {
         try
         {
-            _g2749._g2759(path, content, encoding);
+            TextFiles.Write(path, content, encoding);
             return true;
         }
         catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException || ex is ArgumentException || ex is NotSupportedException)

@@ -15,10 +15,8 @@ public static class AcquireSourceInfo
 	    OperatorOverloadFound = false;
     }
 
-    public static bool _g2 => OperatorOverloadFound;
     public static void _g3() => Reset();
     public static void _g4(string source, SourceInfoPass pass, bool startInsideMethod, bool registerGlobals, string fileName) => AcquireSourceInfoPass(source, pass, startInsideMethod, registerGlobals, fileName);
-    public static bool _g9(string source) => IsCodeSnippet(source);
 
     public static void AcquireSourceInfoPass(string source, SourceInfoPass pass, bool startInsideMethod, bool registerGlobals, string fileName)
     {

@@ -26,7 +26,6 @@ public static class AppCore
 		set => _cancelRequested = value;
 	}
 
-	public static bool _g68 { get => CancelRequested; set => CancelRequested = value; }
 	public static bool Cancel { get => CancelRequested; set => CancelRequested = value; }
 	public static bool IsCancelled { get => CancelRequested; set => CancelRequested = value; }
 	public static bool CancellationRequested { get => CancelRequested; set => CancelRequested = value; }
@@ -48,12 +47,12 @@ public static class AppCore
 	/// The host that runs the converter, recorded once at start-up. A console cannot ask the user
 	/// anything, so there a missing header file is always left out.
 	/// </summary>
-	public static _g42 CurrentAppKind { get; private set; } = _g42.DesktopApp;
+	public static AppKind CurrentAppKind { get; private set; } = AppKind.DesktopApp;
 
 	/// <summary>
 	/// Start-up: records the kind of host application, before anything else runs.
 	/// </summary>
-	public static void Copyright_LorriVik_g51(_g42 appKind)
+	public static void Initialize(AppKind appKind)
 	{
 		CurrentAppKind = appKind;
 		CancelRequested = false;
@@ -62,7 +61,7 @@ public static class AppCore
 	/// <summary>
 	/// The program version, for example "1.0.0"; never null.
 	/// </summary>
-	public static string _g74
+	public static string CurrentVersion
 	{
 		get
 		{

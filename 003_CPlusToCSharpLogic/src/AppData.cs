@@ -599,25 +599,6 @@ internal sealed class AppData : AppDataCore
 	public ClassKind GetDataType(string identifier) => GetConditionalAccessConstCase(identifier);
 	public ClassKind GetNameStyle(string identifier) => GetConditionalAccessConstCase(identifier);
 	public ClassKind GetTypeKind(string identifier) => GetConditionalAccessConstCase(identifier);
-	public ClassKind _g779(string identifier) => GetConditionalAccessConstCase(identifier);
 	public bool IsEnumValue(string identifier) => IsEnumIdentifier(identifier);
 
-	public void _g768(ref string identifier) => AppendNameCounter(ref identifier);
-	public void _g769(ref string identifier) => AppendTypeNameCounter(ref identifier);
-	public HashSet<string> _g772 => NamespaceFullNamesContainingEnum;
-	public bool _g777(string methodName, string fullyQualifiedClassName, int templateArity, out bool overridesBase, out bool excluded) => BaseClassReferencesEnum(methodName, fullyQualifiedClassName, templateArity, out overridesBase, out excluded);
-	public void _g905(int arity) => AddMethod(arity);
-	public void _g854(ref string headerCode, string alternateFullyQualifiedClassName, bool includeTemplatePrefix) => AddTemplateMethod(ref headerCode, alternateFullyQualifiedClassName, includeTemplatePrefix);
-	public void _g2539(ref string headerCode, string alternateFullyQualifiedClassName, bool includeTemplatePrefix, bool includeCurrentNamespaceInAlternateClassString, IReadOnlyDictionary<string, List<int>> fullyQualifiedClassNameLocationsAndInheritersLocations, bool updateTemplateMethodsForRefs) => AddTemplateMethods(ref headerCode, alternateFullyQualifiedClassName, includeTemplatePrefix, includeCurrentNamespaceInAlternateClassString, fullyQualifiedClassNameLocationsAndInheritersLocations, updateTemplateMethodsForRefs);
-	public void _g2540(ref string headerCode, string alternateFullyQualifiedClassName, bool includeCurrentNamespaceInAlternateClassString, IReadOnlyDictionary<string, List<int>> fullyQualifiedClassNameLocationsAndInheritersLocations, bool updateTemplateMethodsForRefs) => AddTemplateMethodsForEnclosingType(ref headerCode, alternateFullyQualifiedClassName, includeCurrentNamespaceInAlternateClassString, fullyQualifiedClassNameLocationsAndInheritersLocations, updateTemplateMethodsForRefs);
-	public void Copyright_LorriVik_g2541(ref string code, IReadOnlyList<BaseClassWithModifiers> baseClasses, bool isHeader) => UpdateConstructorCalls(ref code, baseClasses, isHeader);
-	public void _g2542(ref string headerCode, string alternateFullyQualifiedClassName, bool includeCurrentNamespaceInAlternateClassString, IReadOnlyDictionary<string, List<int>> fullyQualifiedClassNameLocationsAndInheritersLocations, bool updateTemplateMethodsForRefs) => UpdateQualifiedTemplateMethodCalls(ref headerCode, alternateFullyQualifiedClassName, includeCurrentNamespaceInAlternateClassString, fullyQualifiedClassNameLocationsAndInheritersLocations, updateTemplateMethodsForRefs);
-	public MemberEntry _g2543(string name, string typeName, int location, bool isConst, bool isArray, ClassKind typeKind, bool isPointer, string initializer, string declaration, bool isExternal) => AddGlobalMember(name, typeName, location, isConst, isArray, typeKind, isPointer, initializer, declaration, isExternal);
-	public void _g2548(ref string code, string nestedTypeName) => UpdateNestedTypeMembers(ref code, nestedTypeName);
-	public void _g2549(ref string code, string alternateFullyQualifiedClassName, bool includeTemplatePrefix, bool includeCurrentNamespaceInAlternateClassString, bool updateForRefs) => UpdateMembers(ref code, alternateFullyQualifiedClassName, includeTemplatePrefix, includeCurrentNamespaceInAlternateClassString, updateForRefs);
-	public void _g2550(ref string code, string alternateFullyQualifiedClassName, bool includeCurrentNamespaceInAlternateClassString, bool updateForRefs) => UpdateMembersForEnclosingType(ref code, alternateFullyQualifiedClassName, includeCurrentNamespaceInAlternateClassString, updateForRefs);
-	public void Copyright_LorriVik_g2551(ref string code, string alternateFullyQualifiedClassName, bool includeCurrentNamespaceInAlternateClassString, bool updateForRefs) => UpdateGlobalMembers(ref code, alternateFullyQualifiedClassName, includeCurrentNamespaceInAlternateClassString, updateForRefs);
-	public void _g2552(ref string code, string alternateFullyQualifiedClassName, bool includeCurrentNamespaceInAlternateClassString, bool updateForRefs) => UpdateQualifiedMemberReferences(ref code, alternateFullyQualifiedClassName, includeCurrentNamespaceInAlternateClassString, updateForRefs);
-	public void _g2553(string name, NameConflict nameConflict) => ReportNameConflict(name, nameConflict);
-	public void _g2554(string fullyQualifiedClassName, out string enclosingTypeFullyQualifiedName, out string enclosingNamespace, out string remainingHeaderNamespace) => SplitFullyQualifiedClassName(fullyQualifiedClassName, out enclosingTypeFullyQualifiedName, out enclosingNamespace, out remainingHeaderNamespace);
 }

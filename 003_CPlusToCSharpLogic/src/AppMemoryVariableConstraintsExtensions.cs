@@ -45,13 +45,13 @@ internal static class AppMemoryVariableConstraintsExtensions
 			}
 			else
 			{
-				LineNormalizer._g2265(ref lvalue);
+				LineNormalizer.NormalizeMethodLine(ref lvalue);
 				bool wrongCase = false, isCase;
 				
 				if (_g1830._g1902(lvalue, out wrongCase, out isCase) && _g1668._g1684(lvalue, 0, ReplaceableTokenCasePreserver._g328 + " ", true, true))
 				{
 					sourceLines[j] = _g165.Copyright_LorriVik_g176(sourceLines[j]);
-					ConversionComments.Copyright_LorriVik_g1281(sourceLines, j, ConversionIssue.StaticLocalVariableMoved);
+					ConversionComments.InsertComment(sourceLines, j, ConversionIssue.StaticLocalVariableMoved);
 					// Skips the marker line just inserted so j stays on the declaration.
 					++j;
 					hasLocalStatics = true;
@@ -77,7 +77,7 @@ internal static class AppMemoryVariableConstraintsExtensions
 						lvalue = multipleVariables[0].TrimEnd() + ";";
 					}
 					
-					string staticVariableName = LineClassifier._g512(lvalue, typeMinusPtr, out _);
+					string staticVariableName = LineClassifier.GetDeclaredVariableName(lvalue, typeMinusPtr, out _);
 					if (cvDefinedIdentifiers != null)
 						cvDefinedIdentifiers.Add(staticVariableName);
 					
@@ -97,9 +97,9 @@ internal static class AppMemoryVariableConstraintsExtensions
 			int n = 0;
 			for (int i = 0; i < transformedStatics.Count; i++)
 			{
-				if (!CustomScope._g2508.Copyright_LorriVik_g1441)
+				if (!CustomScope._g2508.IsCollectingSourceInfo)
 				{
-					ConversionComments.Copyright_LorriVik_g1281(sourceLines, cvLineIndex + n, ConversionIssue.StaticLocalVariable);
+					ConversionComments.InsertComment(sourceLines, cvLineIndex + n, ConversionIssue.StaticLocalVariable);
 					++n;
 				}
 				// Each moved variable gets its own "private:" line ahead of it.

@@ -16,11 +16,11 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 		base.ResetThis();
 	}
 	
-	public override void _g160()
+	public override void ResetTypeState()
 	{
 		_checkedEnumTypesByIdentifier.Clear();
 		_cachedFoldedMembers.Clear();
-		base._g160();
+		base.ResetTypeState();
 	}
 	
 	/// <summary>
@@ -52,7 +52,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 	/// </summary>
 	public void AddEnumTypeDefinedOutsideClass(string cvEnumDefinition)
 	{
-		string enclosingScopeFullName = CustomScope._g2508._g1472();
+		string enclosingScopeFullName = CustomScope._g2508.GetCurrentTypeName();
 		if (enclosingScopeFullName.Length > 0)
 		{
 			// Trailing ';' and spaces are dropped first, so "E;" and "E " record under the same
@@ -99,8 +99,8 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 	{
 		get
 		{
-			if (_enumTypesDefinedOutsideClasses.ContainsKey(CustomScope._g2508._g1473))
-				return _enumTypesDefinedOutsideClasses[CustomScope._g2508._g1473];
+			if (_enumTypesDefinedOutsideClasses.ContainsKey(CustomScope._g2508.CurrentClassPath))
+				return _enumTypesDefinedOutsideClasses[CustomScope._g2508.CurrentClassPath];
 			return null;
 		}
 	}
@@ -108,7 +108,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 	/// <summary>
 	/// Exact, case-sensitive match against the scopes recorded for the current key.
 	/// </summary>
-	protected override bool _g773(string cvIdentifier)
+	protected override bool IsNamespaceContainingEnum(string cvIdentifier)
 	{
 		HashSet<string> enumDefinitionScopeFullNames = NamespaceFullNamesContainingEnum;
 		if (enumDefinitionScopeFullNames != null)
@@ -126,13 +126,13 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 			return true;
 
 		bool isFullyQualified, wrongCaseForPrimitive;
-		Member typeCheckCase_Identifier = Copyright_LorriVik_g1826(cvIdentifier, out isFullyQualified, out wrongCaseForPrimitive);
+		Member typeCheckCase_Identifier = LookupVariable(cvIdentifier, out isFullyQualified, out wrongCaseForPrimitive);
 		// A fully qualified match, or a primitive written in the wrong case, is never treated as
 		// an enum identifier.
 		if (isFullyQualified || wrongCaseForPrimitive)
 			return false;
 		
-		return (typeCheckCase_Identifier != null && typeCheckCase_Identifier._g1519);
+		return (typeCheckCase_Identifier != null && typeCheckCase_Identifier.IsSpecial);
 	}
 	
 	/// <summary>
@@ -142,12 +142,12 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 	{
 		foreach (ClassDefinition definition in definitions)
 		{
-			ClassConversionCase conversionCase = _g1757(definition._g342, definition._g344);
-			// A missing conversion case does not block; only an existing case whose _g1593 is
+			ClassConversionCase conversionCase = GetClassByFullName(definition.QualifiedName, definition.TemplateArity);
+			// A missing conversion case does not block; only an existing case whose IsInterfaceCandidate is
 			// false does.
-			if (conversionCase != null && !conversionCase._g1593)
+			if (conversionCase != null && !conversionCase.IsInterfaceCandidate)
 				return false;
-			if (!LineClassifier.Copyright_LorriVik_g561(definition._g342, definition._g344))
+			if (!LineClassifier.IsInterfaceType(definition.QualifiedName, definition.TemplateArity))
 				return false;
 		}
 		return true;
@@ -165,16 +165,16 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 	{
 		ClassConversionCase classConversionCase;
 		if (cvLocation > -1)
-			classConversionCase = _g1757(cvClassReferenceFullName, cvLocation);
+			classConversionCase = GetClassByFullName(cvClassReferenceFullName, cvLocation);
 		else
-			classConversionCase = _g1757(cvClassReferenceFullName);
+			classConversionCase = GetClassByFullName(cvClassReferenceFullName);
 
 		if (classConversionCase != null)
 		{
 			// An existing case only takes the definitions when it has none yet. Later calls never
 			// replace them.
-			if (classConversionCase._g1489 == null)
-				classConversionCase._g1588(definitions);
+			if (classConversionCase.BaseTypes == null)
+				classConversionCase.SetBaseTypes(definitions);
 		}
 		else
 		{
@@ -185,7 +185,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 			else
 				languageConstruct = LanguageConstruct.ClassType;
 
-			AddClassConversionCase(identifier, new ClassConversionCase(identifier, cvClassReferenceFullName, languageConstruct, cvConditionalAccessCase, definitions, CustomScope._g2508._g1462));
+			AddClassConversionCase(identifier, new ClassConversionCase(identifier, cvClassReferenceFullName, languageConstruct, cvConditionalAccessCase, definitions, CustomScope._g2508.CurrentTemplateParameters));
 		}
 	}
 
@@ -196,39 +196,39 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 	public bool BaseClassReferencesEnum(string cvClassReferenceFullName, string cvBaseClassReferenceFullName, int cvBaseClassDefinitionFile, out bool cvBaseClassHasIncompleteDetection, out bool cvReferencedEnumIsInMemory)
 	{
 		cvBaseClassHasIncompleteDetection = cvReferencedEnumIsInMemory = false;
-		ClassConversionCase baseClassDefinitionCase = _g1757(cvBaseClassReferenceFullName, cvBaseClassDefinitionFile);
+		ClassConversionCase baseClassDefinitionCase = GetClassByFullName(cvBaseClassReferenceFullName, cvBaseClassDefinitionFile);
 		if (baseClassDefinitionCase != null)
 		{
-			IReadOnlyList<ClassDefinition> baseClassDefinitions = baseClassDefinitionCase._g1489;
+			IReadOnlyList<ClassDefinition> baseClassDefinitions = baseClassDefinitionCase.BaseTypes;
 			if (baseClassDefinitions != null)
 			{
 				foreach (ClassDefinition classDefinition in baseClassDefinitions)
 				{
 					// Skips entries that are the base case itself, which keeps the walk from
 					// looping on its own definition.
-					if (classDefinition._g340 == baseClassDefinitionCase._g1443 || classDefinition.Copyright_LorriVik_g341 == baseClassDefinitionCase.Copyright_LorriVik_g681)
+					if (classDefinition.Name == baseClassDefinitionCase.Name || classDefinition.FullName == baseClassDefinitionCase.FullName)
 						continue;
-					ClassConversionCase caseOfClassClassicReferencesEnum = _g1757(classDefinition._g342, classDefinition._g344);
+					ClassConversionCase caseOfClassClassicReferencesEnum = GetClassByFullName(classDefinition.QualifiedName, classDefinition.TemplateArity);
 					if (caseOfClassClassicReferencesEnum != null)
 					{
 						bool baseOfBaseClassHasIncompleteDetection;
-						if (caseOfClassClassicReferencesEnum._g1599(cvClassReferenceFullName, "", out cvBaseClassHasIncompleteDetection, out baseOfBaseClassHasIncompleteDetection) && caseOfClassClassicReferencesEnum._g1599(cvClassReferenceFullName, ConversionState._g33, out _, out _))
+						if (caseOfClassClassicReferencesEnum.HasMethod(cvClassReferenceFullName, "", out cvBaseClassHasIncompleteDetection, out baseOfBaseClassHasIncompleteDetection) && caseOfClassClassicReferencesEnum.HasMethod(cvClassReferenceFullName, ConversionState.CurrentStatement, out _, out _))
 						{
 							// A match that reports incomplete detection further up is rejected
 							// rather than accepted.
 							if (baseOfBaseClassHasIncompleteDetection)
 								return false;
-							cvReferencedEnumIsInMemory = caseOfClassClassicReferencesEnum._g1595;
+							cvReferencedEnumIsInMemory = caseOfClassClassicReferencesEnum.IsInterface;
 							return true;
 						}
 					}
 					else
 						return false;
 					
-					// When AppCore._g68 is set, the walk stops before recursing and returns false.
-					if (AppCore._g68)
+					// When AppCore.CancelRequested is set, the walk stops before recursing and returns false.
+					if (AppCore.CancelRequested)
 						return false;
-					if (BaseClassReferencesEnum(cvClassReferenceFullName, classDefinition._g342, classDefinition._g344, out cvBaseClassHasIncompleteDetection, out cvReferencedEnumIsInMemory))
+					if (BaseClassReferencesEnum(cvClassReferenceFullName, classDefinition.QualifiedName, classDefinition.TemplateArity, out cvBaseClassHasIncompleteDetection, out cvReferencedEnumIsInMemory))
 						return true;
 				}
 			}
@@ -238,28 +238,28 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 	
 	/// <summary>
 	/// Only definitions from cvBaseClassDefinitionFile are considered. The relation is tested both
-	/// ways with _g2193 before following the forward declaration's own case.
+	/// ways with NamesMatch before following the forward declaration's own case.
 	/// </summary>
 	public bool ForwardDeclarationInheritsFrom(ClassConversionCase cvForwardDeclarationCase, string cvClassReferenceFullName, int cvBaseClassDefinitionFile)
 	{
 		if (cvForwardDeclarationCase == null)
 			return false;
-		if (cvForwardDeclarationCase._g1489 != null)
+		if (cvForwardDeclarationCase.BaseTypes != null)
 		{
-			foreach (ClassDefinition classDefinition in cvForwardDeclarationCase._g1489)
+			foreach (ClassDefinition classDefinition in cvForwardDeclarationCase.BaseTypes)
 			{
-				if (AppCore._g68)
+				if (AppCore.CancelRequested)
 					return false;
 
-				if (classDefinition._g344 == cvBaseClassDefinitionFile)
+				if (classDefinition.TemplateArity == cvBaseClassDefinitionFile)
 				{
-					if (TypeInference._g2193(cvClassReferenceFullName, classDefinition._g342) || TypeInference._g2193(classDefinition._g342, cvClassReferenceFullName))
+					if (TypeInference.NamesMatch(cvClassReferenceFullName, classDefinition.QualifiedName) || TypeInference.NamesMatch(classDefinition.QualifiedName, cvClassReferenceFullName))
 						return true;
 
-					if (AppCore._g68)
+					if (AppCore.CancelRequested)
 						return false;
 
-					ClassConversionCase forwardDeclarationInheritedFromBaseClass = _g1757(classDefinition._g342, classDefinition._g344);
+					ClassConversionCase forwardDeclarationInheritedFromBaseClass = GetClassByFullName(classDefinition.QualifiedName, classDefinition.TemplateArity);
 					if (forwardDeclarationInheritedFromBaseClass != null && forwardDeclarationInheritedFromBaseClass != cvForwardDeclarationCase)
 						return ForwardDeclarationInheritsFrom(forwardDeclarationInheritedFromBaseClass, cvClassReferenceFullName, cvBaseClassDefinitionFile);
 				}
@@ -271,18 +271,18 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 	/// <summary>
 	/// Classification is cached per identifier, and the first rule that matches wins. Each rule
 	/// below runs only if the earlier ones did not match. Unmatched identifiers are cached as
-	/// ClassicUserDefinedType too. _g160 clears the cache.
+	/// ClassicUserDefinedType too. ResetTypeState clears the cache.
 	/// </summary>
 	public ConditionalAccessConstCase GetConditionalAccessConstCase(string identifier)
 	{
 		if (_checkedEnumTypesByIdentifier.ContainsKey(identifier))
 			return _checkedEnumTypesByIdentifier[identifier];
-		if (TypeInference._g2153(identifier) != PrimitiveType.None)
+		if (TypeInference.ParseTypeName(identifier) != PrimitiveType.None)
 		{
 			_checkedEnumTypesByIdentifier.TryAdd(identifier, ConditionalAccessConstCase.FundamentalType);
 			return ConditionalAccessConstCase.FundamentalType;
 		}
-		if (CollectionTypes._g1623(identifier) || CollectionTypes.Copyright_LorriVik_g1631(identifier))
+		if (CollectionTypes.IsContainer(identifier) || CollectionTypes.IsOtherStlType(identifier))
 		{
 			_checkedEnumTypesByIdentifier.TryAdd(identifier, ConditionalAccessConstCase.ClassicUserDefinedType);
 			return ConditionalAccessConstCase.ClassicUserDefinedType;
@@ -293,13 +293,13 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 			_checkedEnumTypesByIdentifier.TryAdd(identifier, ConditionalAccessConstCase.ClassicUserDefinedType);
 			return ConditionalAccessConstCase.ClassicUserDefinedType;
 		}
-		ClassConversionCase classCase = Copyright_LorriVik_g1756(identifier);
+		ClassConversionCase classCase = ResolveClass(identifier);
 		if (classCase != null)
 		{
-			_checkedEnumTypesByIdentifier.TryAdd(identifier, classCase._g1582);
-			return classCase._g1582;
+			_checkedEnumTypesByIdentifier.TryAdd(identifier, classCase.Category);
+			return classCase.Category;
 		}
-		if (CustomScope._g2508._g1459(identifier) || CustomScope._g2508._g1457(identifier))
+		if (CustomScope._g2508.IsTypeTemplateParameter(identifier) || CustomScope._g2508.IsMethodTemplateParameter(identifier))
 		{
 			_checkedEnumTypesByIdentifier.TryAdd(identifier, ConditionalAccessConstCase.TemplateTypeParameter);
 			return ConditionalAccessConstCase.TemplateTypeParameter;
@@ -314,15 +314,15 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 		// as key.
 		if (_g1069._g1074(cvIdentifier))
 		{
-			String fileName = CustomScope._g2508.Copyright_LorriVik_g1481;
+			String fileName = CustomScope._g2508.CurrentFullyQualifiedClassName;
 			if (_namespaceBelievedAliasesByNamespace.ContainsKey(fileName))
 			{
 				List<NamespaceAlias> aliases = _namespaceBelievedAliasesByNamespace[fileName];
 				for (int i = 0; i < aliases.Count; ++i)
 				{
-					// Matches only aliases with exactly one entry in _g1532, whose flag _g2502 is
+					// Matches only aliases with exactly one entry in _g1532, whose flag IsStatic is
 					// set, and whose name equals the identifier.
-					if (aliases[i]._g1532 != null && aliases[i]._g1532.Count == 1 && aliases[i]._g1532[0]._g2502 && aliases[i]._g607._g324 == cvIdentifier)
+					if (aliases[i]._g1532 != null && aliases[i]._g1532.Count == 1 && aliases[i]._g1532[0].IsStatic && aliases[i].Declaration._g324 == cvIdentifier)
 						return true;
 				}
 			}
@@ -335,11 +335,11 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
         cvTypeCheckCase = null;
 
         // A fully qualified match never counts, whatever its flags.
-        Member typeCheckCase_Identifier = Copyright_LorriVik_g1826(identifier, out var isFullyQualified, out _);
+        Member typeCheckCase_Identifier = LookupVariable(identifier, out var isFullyQualified, out _);
 		if (isFullyQualified)
 			return false;
 		
-        if (typeCheckCase_Identifier != null && typeCheckCase_Identifier._g608.Copyright_LorriVik_g2466)
+        if (typeCheckCase_Identifier != null && typeCheckCase_Identifier._g608.IsFundamentalType)
         {
             cvTypeCheckCase = typeCheckCase_Identifier;
             return true;
@@ -350,20 +350,20 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
     public bool IsDefinedType(string identifier)
 	{
 		// Fully qualified and unqualified matches are judged by different flags of _g608.
-		Member typeCheckCase_Identifier = Copyright_LorriVik_g1826(identifier, out bool isFullyQualified, out bool wrongCaseForPrimitive);
+		Member typeCheckCase_Identifier = LookupVariable(identifier, out bool isFullyQualified, out bool wrongCaseForPrimitive);
 		
 		if (typeCheckCase_Identifier == null)
 			return false;
 		if (isFullyQualified)
-			return typeCheckCase_Identifier._g608.Copyright_LorriVik_g2471;
-		return typeCheckCase_Identifier._g608._g2453;
+			return typeCheckCase_Identifier._g608.IsClassOrEnumType;
+		return typeCheckCase_Identifier._g608.IsNonFundamentalType;
 	}
 	
 	private List<FoldedMember> GetFoldedMembers(string cvClassDefinitionName, string cvClassName)
 	{
 		string key = cvClassDefinitionName + "-" + cvClassName;
 		List<FoldedMember> foldedMembers;
-		if (!CustomScope._g2508.Copyright_LorriVik_g1441 && _cachedFoldedMembers.TryGetValue(key, out foldedMembers))
+		if (!CustomScope._g2508.IsCollectingSourceInfo && _cachedFoldedMembers.TryGetValue(key, out foldedMembers))
 			return foldedMembers;
 		
 		if (_foldedMembers.Count > 0)
@@ -373,10 +373,10 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 			{
 				List<FoldedMember> namespaceFoldedMembers;
 				// Tries an exact key first, then the first key related to cvClassName through
-				// _g2193.
+				// NamesMatch.
 				if (!_foldedMembers.TryGetValue(cvClassName, out namespaceFoldedMembers))
 					foreach (string name in _foldedMembers.Keys)
-						if (TypeInference._g2193(cvClassName, name))
+						if (TypeInference.NamesMatch(cvClassName, name))
 						{
 							namespaceFoldedMembers = _foldedMembers[name];
 							break;
@@ -384,16 +384,16 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 				if (namespaceFoldedMembers != null)
 				{
 					for (int i = 0; i < namespaceFoldedMembers.Count; ++i)
-						if (namespaceFoldedMembers[i]._g607._g324 == cvClassDefinitionName)
+						if (namespaceFoldedMembers[i].Declaration._g324 == cvClassDefinitionName)
 							members.Add(namespaceFoldedMembers[i]);
 				}
 			}
 
-			if (!CustomScope._g2508.Copyright_LorriVik_g1441)
+			if (!CustomScope._g2508.IsCollectingSourceInfo)
 				_cachedFoldedMembers.TryAdd(key, members);
 			return members;
 		}
-		if (!CustomScope._g2508.Copyright_LorriVik_g1441)
+		if (!CustomScope._g2508.IsCollectingSourceInfo)
 			_cachedFoldedMembers.TryAdd(key, null);
 		return null;
 	}
@@ -403,7 +403,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 		List<FoldedMember> foldedMembers = GetFoldedMembers(cvClassDefinitionName, cvClassName);
 		if (foldedMembers != null)
 			foreach (FoldedMember folded in foldedMembers)
-				if (!folded._g607._g328)
+				if (!folded.Declaration._g328)
 					return true;
 		return false;
 	}
@@ -416,7 +416,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 		List<FoldedMember> foldedMembers = GetFoldedMembers(cvClassDefinitionName, cvClassName);
 		if (foldedMembers != null)
 			foreach (FoldedMember foldedMember in foldedMembers)
-				if (!foldedMember._g607._g328 && cvClassDefinitionLocation >= foldedMember._g607.Copyright_LorriVik_g331 && cvClassDefinitionLocation <= foldedMember._g607._g330)
+				if (!foldedMember.Declaration._g328 && cvClassDefinitionLocation >= foldedMember.Declaration.MinArgumentCount && cvClassDefinitionLocation <= foldedMember.Declaration.MaxArgumentCount)
 					return true;
 		return false;
 	}
@@ -432,7 +432,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 			List<Member> namespaceStaticMembers;
 			if (!_staticMembers.TryGetValue(cvClassName, out namespaceStaticMembers))
 				foreach (string scopeFullName in _staticMembers.Keys)
-					if (TypeInference._g2193(cvClassName, scopeFullName))
+					if (TypeInference.NamesMatch(cvClassName, scopeFullName))
 					{
 						namespaceStaticMembers = _staticMembers[scopeFullName];
 						break;
@@ -441,7 +441,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 			if (namespaceStaticMembers != null)
 				foreach (Member staticMember in namespaceStaticMembers)
 					if (staticMember._g324 == cvClassDefinitionName)
-						return !staticMember._g328 && !staticMember._g1519;
+						return !staticMember._g328 && !staticMember.IsSpecial;
 		}
 		return false;
 	}
@@ -462,12 +462,12 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 			if (typeName.Length == 0) continue;
 			foreach (ClassConversionCase traverser in _shadowedMembersOfType[typeName])
 			{
-				if (traverser._g1582 == ConditionalAccessConstCase.ClassicUserDefinedType)
+				if (traverser.Category == ConditionalAccessConstCase.ClassicUserDefinedType)
 				{
 					int searchStartPosition = -1;
 					while ((searchStartPosition = _g1668._g1707(convertedCode, typeName, searchStartPosition + 1, true)) > -1)
 					{
-						if (AppCore._g68) return;
+						if (AppCore.CancelRequested) return;
 
 						int expressionStartPosition;
 						if (_g1069._g1077(convertedCode, searchStartPosition, out int expressionSourceLocation))
@@ -543,19 +543,19 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 	public bool IsQualifiedObjectExpression(string cvObjectExpression)
 	{
 		bool isFullyQualified, wrongCaseForPrimitive;
-		Member typeCheckCase_cvObjectExpression = Copyright_LorriVik_g1826(cvObjectExpression, out isFullyQualified, out wrongCaseForPrimitive);
+		Member typeCheckCase_cvObjectExpression = LookupVariable(cvObjectExpression, out isFullyQualified, out wrongCaseForPrimitive);
 		if (typeCheckCase_cvObjectExpression != null)
 		{
 			if (isFullyQualified)
-				return typeCheckCase_cvObjectExpression._g608._g2470;
+				return typeCheckCase_cvObjectExpression._g608.HasGenericArgumentsOrArrayDimensions;
 			return typeCheckCase_cvObjectExpression._g608._g338.Length > 0;
 		}
 
-		FoldedMember typeCheckCase_cvObjectExpression2 = _g1825(cvObjectExpression, true, out isFullyQualified, out wrongCaseForPrimitive);
+		FoldedMember typeCheckCase_cvObjectExpression2 = FindFunction(cvObjectExpression, true, out isFullyQualified, out wrongCaseForPrimitive);
 		if (typeCheckCase_cvObjectExpression2 != null && typeCheckCase_cvObjectExpression2._g608 != null)
 		{
 			if (isFullyQualified)
-				return typeCheckCase_cvObjectExpression2._g608._g2470;
+				return typeCheckCase_cvObjectExpression2._g608.HasGenericArgumentsOrArrayDimensions;
 			return typeCheckCase_cvObjectExpression2._g608._g338.Length > 0;
 		}
 		return false;
@@ -564,15 +564,15 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 	/// <summary>
 	/// Copies the base class's members into the current file's lists, cloned under the derived
 	/// class's container name. For file "f", empty container and class "C", that name is "f.C".
-	/// Nothing happens when _g1758 rejects the base class name with this argument count.
+	/// Nothing happens when IsKnownType rejects the base class name with this argument count.
 	/// </summary>
 	public void InheritMembers(string cvBaseClassName, IReadOnlyList<string> templateArgumentList, IReadOnlyList<string> templateParameterList, string cvClassName, int cvClassDefinitionContainerId, string cvClassContainerName, string cvFileName, InheritanceBaseClassAccessCase baseClassInheritanceConstruct)
 	{
 		int templateParameterCount = templateArgumentList == null ? 0 : templateArgumentList.Count;
-		if (!_g1758(cvBaseClassName, templateParameterCount))
+		if (!IsKnownType(cvBaseClassName, templateParameterCount))
 			return;
 
-		string currentFileName = CustomScope._g2508.Copyright_LorriVik_g1481;
+		string currentFileName = CustomScope._g2508.CurrentFullyQualifiedClassName;
 		bool isPrivateInheritance = baseClassInheritanceConstruct == InheritanceBaseClassAccessCase.PrivateInheritance;
 		bool isProtectedInheritance = baseClassInheritanceConstruct == InheritanceBaseClassAccessCase.ProtectedInheritance;
 		List<Member> baseMembers;
@@ -581,7 +581,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 			foreach (Member member in baseMembers)
 			{
 				string memberContainerName = (cvFileName.Length > 0 ? cvFileName + "." : "") + (cvClassContainerName.Length > 0 ? cvClassContainerName + "." : "") + cvClassName;
-				Member clonedMember = Member.Copyright_LorriVik_g2596(member, cvClassName, cvClassDefinitionContainerId, memberContainerName, cvBaseClassName, isPrivateInheritance, isProtectedInheritance);
+				Member clonedMember = Member.CreateNested(member, cvClassName, cvClassDefinitionContainerId, memberContainerName, cvBaseClassName, isPrivateInheritance, isProtectedInheritance);
 				if (member._g2563)
 				{
 					clonedMember._g2579(templateArgumentList, templateParameterList);
@@ -623,7 +623,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 		{
 			foreach (FoldedMember lvalue in potentialFoldedMembers)
 			{
-				if (!lvalue._g607.Copyright_LorriVik_g326 && !lvalue.Copyright_LorriVik_g991 && !lvalue._g2560)
+				if (!lvalue.Declaration.IsExcluded && !lvalue.Copyright_LorriVik_g991 && !lvalue.HasHashCode)
 				{
 					if (existingFoldedMembers != null)
 					{
@@ -633,12 +633,12 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 							// Same static flag, same name and matching parameters mean the member
 							// is already present. Only the base class name is recorded on it,
 							// once.
-							if (folded._g607._g328 == lvalue._g607._g328 && folded._g607._g324 == lvalue._g607._g324 && Copyright_LorriVik_g1766(folded._g1532, lvalue._g1532))
+							if (folded.Declaration._g328 == lvalue.Declaration._g328 && folded.Declaration._g324 == lvalue.Declaration._g324 && ParameterListsMatch(folded._g1532, lvalue._g1532))
 							{
 								matchedParameters = true;
-								if (folded._g2565.Contains(cvBaseClassName))
+								if (folded.ParentNames.Contains(cvBaseClassName))
 									break;
-								folded._g2565.Add(cvBaseClassName);
+								folded.ParentNames.Add(cvBaseClassName);
 								break;
 							}
 						}
@@ -647,21 +647,21 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 					}
 					
 					string memberContainerName = (cvFileName.Length > 0 ? cvFileName + "." : "") + (cvClassContainerName.Length > 0 ? cvClassContainerName + "." : "") + cvClassName;
-					FoldedMember foldedMember = FoldedMember._g2570(lvalue, cvClassName, cvClassDefinitionContainerId, memberContainerName, cvBaseClassName, isPrivateInheritance, isProtectedInheritance);
+					FoldedMember foldedMember = FoldedMember.CreateNested(lvalue, cvClassName, cvClassDefinitionContainerId, memberContainerName, cvBaseClassName, isPrivateInheritance, isProtectedInheritance);
 					if (lvalue._g2563)
 					{
-						if (foldedMember._g2568)
+						if (foldedMember.HasAccessor)
 							foldedMember._g2579(templateArgumentList, templateParameterList);
-						foldedMember._g2578(templateArgumentList, templateParameterList);
+						foldedMember.RenameMembers(templateArgumentList, templateParameterList);
 						_foldedMembers.TryAdd(currentFileName, new List<FoldedMember>());
 						if (!_foldedMembers[currentFileName].Contains(foldedMember))
 							_foldedMembers[currentFileName].Add(foldedMember);
 					}
 					else if (!lvalue.Copyright_LorriVik_g991)
 					{
-						if (foldedMember._g2568)
+						if (foldedMember.HasAccessor)
 							foldedMember._g2579(templateArgumentList, templateParameterList);
-						foldedMember._g2578(templateArgumentList, templateParameterList);
+						foldedMember.RenameMembers(templateArgumentList, templateParameterList);
 						List<FoldedMember> staticMemberList;
 						if (_foldedMembers.TryGetValue(currentFileName, out staticMemberList))
 						{

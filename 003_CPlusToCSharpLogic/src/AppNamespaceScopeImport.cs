@@ -60,7 +60,7 @@ internal abstract class AppNamespaceScopeImport
 	/// Clears what belongs to one type only; called when a type header starts and when a class
 	/// closes.
 	/// </summary>
-	public virtual void _g160()
+	public virtual void ResetTypeState()
 	{
 		_variableKinds.Clear();
 	}
@@ -68,7 +68,7 @@ internal abstract class AppNamespaceScopeImport
 	/// <summary>
 	/// True when the identifier names a scope that holds an enum defined outside its class.
 	/// </summary>
-	protected abstract bool _g773(string identifier);
+	protected abstract bool IsNamespaceContainingEnum(string identifier);
 
 	/// <summary>
 	/// Member variables per class; enum members are kept under the fully qualified enum name.
@@ -124,25 +124,25 @@ internal abstract class AppNamespaceScopeImport
 	/// <summary>
 	/// The type being converted, null outside types.
 	/// </summary>
-	public UserCode _g1755
+	public UserCode CurrentTypeInfo
 	{
 		get
 		{
 			string fullName = CustomScope.Current.CurrentFullyQualifiedClassName;
 			if (fullName.Length == 0)
 				return null;
-			return _g1757(fullName, CustomScope.Current.CurrentTemplateArity) ?? _g1757(fullName);
+			return GetClassByFullName(fullName, CustomScope.Current.CurrentTemplateArity) ?? GetClassByFullName(fullName);
 		}
 	}
 
-	public UserCode CurrentType => _g1755;
-	public UserCode CurrentClass => _g1755;
-	public UserCode GetCurrentType() => _g1755;
+	public UserCode CurrentType => CurrentTypeInfo;
+	public UserCode CurrentClass => CurrentTypeInfo;
+	public UserCode GetCurrentType() => CurrentTypeInfo;
 
 	/// <summary>
 	/// The type with this fully qualified name and template arity, null when none is registered.
 	/// </summary>
-	public UserCode _g1757(string fullName, int templateArity)
+	public UserCode GetClassByFullName(string fullName, int templateArity)
 	{
 		if (string.IsNullOrEmpty(fullName))
 			return null;
@@ -153,12 +153,12 @@ internal abstract class AppNamespaceScopeImport
 	/// <summary>
 	/// Any arity; a non-template type is preferred.
 	/// </summary>
-	public UserCode _g1757(string fullName)
+	public UserCode GetClassByFullName(string fullName)
 	{
 		if (string.IsNullOrEmpty(fullName))
 			return null;
 		string name = Normalize(fullName);
-		UserCode info = _g1757(name, 0);
+		UserCode info = GetClassByFullName(name, 0);
 		if (info != null)
 			return info;
 		foreach (UserCode candidate in _classesByKey.Values)
@@ -167,21 +167,21 @@ internal abstract class AppNamespaceScopeImport
 		return null;
 	}
 
-	public UserCode GetClass(string fullName, int templateArity) => _g1757(fullName, templateArity);
+	public UserCode GetClass(string fullName, int templateArity) => GetClassByFullName(fullName, templateArity);
 
-	public bool ContainsClass(string fullName, int templateArity) => _g1757(fullName, templateArity) != null;
+	public bool ContainsClass(string fullName, int templateArity) => GetClassByFullName(fullName, templateArity) != null;
 
 	/// <summary>
 	/// Resolves a type name as the code wrote it: nested in the current class and its enclosing
 	/// classes, then in the current namespace and its enclosing namespaces, then as written. A
 	/// simple name that matches exactly one registered type is taken as a last resort.
 	/// </summary>
-	public UserCode Copyright_LorriVik_g1756(string name, int templateArity)
+	public UserCode ResolveClass(string name, int templateArity)
 	{
 		return FindClass(name, templateArity, true);
 	}
 
-	public UserCode Copyright_LorriVik_g1756(string name)
+	public UserCode ResolveClass(string name)
 	{
 		return FindClass(name, -1, true);
 	}
@@ -206,7 +206,7 @@ internal abstract class AppNamespaceScopeImport
 
 		foreach (string candidate in CandidateNames(written))
 		{
-			UserCode info = templateArity < 0 ? _g1757(candidate) : _g1757(candidate, templateArity);
+			UserCode info = templateArity < 0 ? GetClassByFullName(candidate) : GetClassByFullName(candidate, templateArity);
 			if (info != null)
 				return info;
 		}
@@ -217,7 +217,7 @@ internal abstract class AppNamespaceScopeImport
 			string simpleName = lastDot > -1 ? written.Substring(lastDot + 1) : written;
 			if (_shadowedMembersOfType.TryGetValue(simpleName, out List<UserCode> sameName))
 			{
-				List<UserCode> matching = sameName.Where(info => (templateArity < 0 || info.TemplateArity == templateArity) && TypeInference._g2193(info.FullName, written)).ToList();
+				List<UserCode> matching = sameName.Where(info => (templateArity < 0 || info.TemplateArity == templateArity) && TypeInference.NamesMatch(info.FullName, written)).ToList();
 				if (matching.Count == 1)
 					return matching[0];
 			}
@@ -244,21 +244,21 @@ internal abstract class AppNamespaceScopeImport
 		yield return written;
 	}
 
-	public UserCode FindClass(string name, int templateArity) => Copyright_LorriVik_g1756(name, templateArity);
-	public UserCode FindClass(string name) => Copyright_LorriVik_g1756(name);
-	public UserCode FindType(string name, int templateArity) => Copyright_LorriVik_g1756(name, templateArity);
-	public UserCode LookupType(string name, int templateArity) => Copyright_LorriVik_g1756(name, templateArity);
+	public UserCode FindClass(string name, int templateArity) => ResolveClass(name, templateArity);
+	public UserCode FindClass(string name) => ResolveClass(name);
+	public UserCode FindType(string name, int templateArity) => ResolveClass(name, templateArity);
+	public UserCode LookupType(string name, int templateArity) => ResolveClass(name, templateArity);
 
-	public bool _g1758(string name, int templateArity) => Copyright_LorriVik_g1756(name, templateArity) != null;
-	public bool _g1758(string name) => Copyright_LorriVik_g1756(name) != null;
+	public bool IsKnownType(string name, int templateArity) => ResolveClass(name, templateArity) != null;
+	public bool IsKnownType(string name) => ResolveClass(name) != null;
 
-	public bool _g1758(string name, int templateArity, out UserCode info)
+	public bool IsKnownType(string name, int templateArity, out UserCode info)
 	{
-		info = Copyright_LorriVik_g1756(name, templateArity);
+		info = ResolveClass(name, templateArity);
 		return info != null;
 	}
 
-	public bool ContainsReferenceType(string name) => _g1758(name);
+	public bool ContainsReferenceType(string name) => IsKnownType(name);
 
 	/// <summary>
 	/// Names of the standard library types that convert to C# reference types (the containers and
@@ -318,7 +318,7 @@ internal abstract class AppNamespaceScopeImport
 
 	public bool IsFriend(string className, string friendName)
 	{
-		return _friends.TryGetValue(className, out List<string> friends) && friends.Any(friend => TypeInference._g2193(friend, Normalize(friendName)) || TypeInference._g2193(Normalize(friendName), friend));
+		return _friends.TryGetValue(className, out List<string> friends) && friends.Any(friend => TypeInference.NamesMatch(friend, Normalize(friendName)) || TypeInference.NamesMatch(Normalize(friendName), friend));
 	}
 
 	/// <summary>
@@ -351,7 +351,7 @@ internal abstract class AppNamespaceScopeImport
 			foreach (string baseName in written)
 				names.Add(ResolveBaseName(fullName, baseName));
 		}
-		UserCode info = _g1757(fullName);
+		UserCode info = GetClassByFullName(fullName);
 		if (info != null && info.BaseTypes != null)
 		{
 			foreach (BaseTypeInfo baseType in info.BaseTypes)
@@ -380,10 +380,10 @@ internal abstract class AppNamespaceScopeImport
 			int lastDot = scope.LastIndexOf('.');
 			scope = lastDot > -1 ? scope.Substring(0, lastDot) : "";
 			string candidate = scope.Length > 0 ? scope + "." + written : written;
-			if (_g1757(candidate) != null)
+			if (GetClassByFullName(candidate) != null)
 				return candidate;
 		}
-		UserCode info = Copyright_LorriVik_g1756(written);
+		UserCode info = ResolveClass(written);
 		return info != null ? info.FullName : written;
 	}
 
@@ -416,7 +416,7 @@ internal abstract class AppNamespaceScopeImport
 		int firstTypePart = parts.Length - 1;
 		for (int i = 0; i < parts.Length; i++)
 		{
-			if (_g1757(string.Join(".", parts, 0, i + 1)) != null)
+			if (GetClassByFullName(string.Join(".", parts, 0, i + 1)) != null)
 			{
 				firstTypePart = i;
 				break;
@@ -527,7 +527,7 @@ internal abstract class AppNamespaceScopeImport
 	/// </summary>
 	public bool IsStaticType(string typeName)
 	{
-		UserCode info = Copyright_LorriVik_g1756(typeName);
+		UserCode info = ResolveClass(typeName);
 		if (info == null || !Functions.TryGetValue(info.FullName, out List<VariableConversion> members) || members.Count == 0)
 			return false;
 		return members.All(member => member.IsClassMember);
@@ -535,7 +535,7 @@ internal abstract class AppNamespaceScopeImport
 
 	public bool IsStaticMemberOfType(string memberName, string typeName)
 	{
-		UserCode info = Copyright_LorriVik_g1756(typeName);
+		UserCode info = ResolveClass(typeName);
 		if (info == null || !Functions.TryGetValue(info.FullName, out List<VariableConversion> members))
 			return false;
 		return members.Any(member => member.OriginalName == memberName && member.IsClassMember);
@@ -563,7 +563,7 @@ internal abstract class AppNamespaceScopeImport
 		if (member == null)
 			return false;
 		string typeName = member.Replacement.TypeName;
-		return typeName.Length > 0 && member.Replacement.ArrayDimensions.Length == 0 && (member.Replacement.IsPointer || TypeInference.ParseTypeName(typeName) != PrimitiveType.None || _g1769(typeName));
+		return typeName.Length > 0 && member.Replacement.ArrayDimensions.Length == 0 && (member.Replacement.IsPointer || TypeInference.ParseTypeName(typeName) != PrimitiveType.None || IsKnownEnumType(typeName));
 	}
 
 	/// <summary>
@@ -662,7 +662,7 @@ internal abstract class AppNamespaceScopeImport
 	/// </summary>
 	private IEnumerable<string> QualifierClassNames(string qualifier)
 	{
-		UserCode info = Copyright_LorriVik_g1756(qualifier);
+		UserCode info = ResolveClass(qualifier);
 		if (info != null)
 		{
 			yield return info.FullName;
@@ -673,7 +673,7 @@ internal abstract class AppNamespaceScopeImport
 		VariableConversion variable = FindVariable(qualifier);
 		if (variable != null && variable.Replacement.TypeName.Length > 0)
 		{
-			UserCode variableType = Copyright_LorriVik_g1756(variable.Replacement.TypeName);
+			UserCode variableType = ResolveClass(variable.Replacement.TypeName);
 			if (variableType != null)
 			{
 				yield return variableType.FullName;
@@ -705,7 +705,7 @@ internal abstract class AppNamespaceScopeImport
 	/// when the identifier carried a qualifier ("A::b", "a.b"); wrongCaseForPrimitive when its
 	/// name equals a primitive type name except for case. Null when nothing is registered.
 	/// </summary>
-	public VariableConversion Copyright_LorriVik_g1826(string identifier, out bool isFullyQualified, out bool wrongCaseForPrimitive)
+	public VariableConversion LookupVariable(string identifier, out bool isFullyQualified, out bool wrongCaseForPrimitive)
 	{
 		isFullyQualified = SplitQualified(identifier ?? "", out string qualifier, out string name);
 		wrongCaseForPrimitive = IsWrongCasePrimitive(name);
@@ -727,7 +727,7 @@ internal abstract class AppNamespaceScopeImport
 	/// The same lookup over the template functions; includeInherited also searches the base
 	/// classes of the current class.
 	/// </summary>
-	public Struct _g1825(string identifier, bool includeInherited, out bool isFullyQualified, out bool wrongCaseForPrimitive)
+	public Struct FindFunction(string identifier, bool includeInherited, out bool isFullyQualified, out bool wrongCaseForPrimitive)
 	{
 		isFullyQualified = SplitQualified(identifier ?? "", out string qualifier, out string name);
 		wrongCaseForPrimitive = IsWrongCasePrimitive(name);
@@ -757,14 +757,14 @@ internal abstract class AppNamespaceScopeImport
 		return null;
 	}
 
-	public bool IsVariable(string identifier) => Copyright_LorriVik_g1826(identifier, out _, out _) != null;
-	public bool IsFunction(string identifier) => _g1825(identifier, true, out _, out _) != null;
+	public bool IsVariable(string identifier) => LookupVariable(identifier, out _, out _) != null;
+	public bool IsFunction(string identifier) => FindFunction(identifier, true, out _, out _) != null;
 
 	/// <summary>
 	/// Same number of parameters with the same types position by position; null equals an empty
 	/// list.
 	/// </summary>
-	public bool Copyright_LorriVik_g1766(IReadOnlyList<ObjectDeclaration> first, IReadOnlyList<ObjectDeclaration> second)
+	public bool ParameterListsMatch(IReadOnlyList<ObjectDeclaration> first, IReadOnlyList<ObjectDeclaration> second)
 	{
 		int firstCount = first?.Count ?? 0;
 		int secondCount = second?.Count ?? 0;
@@ -783,34 +783,34 @@ internal abstract class AppNamespaceScopeImport
 	/// <summary>
 	/// A registered enum type, or a name recorded as holding an enum defined outside a class.
 	/// </summary>
-	public bool _g1769(string typeName)
+	public bool IsKnownEnumType(string typeName)
 	{
-		UserCode info = Copyright_LorriVik_g1756(typeName);
+		UserCode info = ResolveClass(typeName);
 		if (info != null)
 			return info.Kind == TypeKind.EnumType;
-		return _g773(Normalize(typeName));
+		return IsNamespaceContainingEnum(Normalize(typeName));
 	}
 
-	public bool IsEnumType(string typeName) => _g1769(typeName);
+	public bool IsEnumType(string typeName) => IsKnownEnumType(typeName);
 
 	/// <summary>
 	/// A member variable or a nested type of the current class has this name, so a call written
 	/// with it must be qualified with "Type." or "this." to reach the function.
 	/// </summary>
-	public bool _g1778(string name)
+	public bool IsMemberOrNestedTypeName(string name)
 	{
 		if (string.IsNullOrEmpty(name))
 			return false;
 		string className = CustomScope.Current.CurrentFullyQualifiedClassName;
 		if (className.Length == 0)
 			return false;
-		return _g1779(name) || _g1757(className + "." + name) != null;
+		return IsMemberVariableName(name) || GetClassByFullName(className + "." + name) != null;
 	}
 
 	/// <summary>
 	/// A member variable of the current class or of one of its bases has this name.
 	/// </summary>
-	public bool _g1779(string name)
+	public bool IsMemberVariableName(string name)
 	{
 		if (string.IsNullOrEmpty(name))
 			return false;
@@ -824,14 +824,14 @@ internal abstract class AppNamespaceScopeImport
 	/// The current class's function was renamed to a name that a member variable or the class
 	/// itself already uses.
 	/// </summary>
-	public bool _g1780(string functionName, string finalName)
+	public bool IsRenamedToMemberName(string functionName, string finalName)
 	{
 		if (string.IsNullOrEmpty(finalName) || functionName == finalName)
 			return false;
 		string className = CustomScope.Current.CurrentFullyQualifiedClassName;
 		if (className.Length == 0 || !TemplateFunctionsFromHeaders.TryGetValue(className, out List<Struct> functions) || !functions.Any(function => function.Definition.Name == functionName))
 			return false;
-		return _g1779(finalName) || finalName == CustomScope.Current.GetCurrentTypeName();
+		return IsMemberVariableName(finalName) || finalName == CustomScope.Current.GetCurrentTypeName();
 	}
 
 	/// <summary>
@@ -839,7 +839,7 @@ internal abstract class AppNamespaceScopeImport
 	/// when it keeps its name. changeAccessTo is the conflict that caused the change, None when
 	/// the access stays.
 	/// </summary>
-	public bool _g1789(out string newMethodName, out NameConflictKind changeAccessTo)
+	public bool TryGetRenamedMethodName(out string newMethodName, out NameConflictKind changeAccessTo)
 	{
 		newMethodName = "";
 		changeAccessTo = NameConflictKind.None;
@@ -892,15 +892,15 @@ internal abstract class AppNamespaceScopeImport
 	/// The word after an operator needs a cast to the numeric type before it: it is an enum value
 	/// or a variable of an enum type, neither of which C# turns into a number implicitly.
 	/// </summary>
-	public bool Copyright_LorriVik_g1821(string word)
+	public bool IsEnumValueOrVariable(string word)
 	{
 		if (string.IsNullOrEmpty(word))
 			return false;
-		Member member = Copyright_LorriVik_g1826(word, out bool isFullyQualified, out bool wrongCaseForPrimitive);
-		if (member != null && member._g1519 && !wrongCaseForPrimitive)
+		Member member = LookupVariable(word, out bool isFullyQualified, out bool wrongCaseForPrimitive);
+		if (member != null && member.IsSpecial && !wrongCaseForPrimitive)
 			return true;
 		string typeName = _g1770(word, false);
-		return typeName.Length > 0 && _g1769(typeName);
+		return typeName.Length > 0 && IsKnownEnumType(typeName);
 	}
 
 	/// <summary>
@@ -951,7 +951,7 @@ internal abstract class AppNamespaceScopeImport
 		expression = expression.TrimStart('*', '&').Trim();
 		if (expression == "this")
 		{
-			UserCode current = _g1755;
+			UserCode current = CurrentTypeInfo;
 			if (current == null)
 				return false;
 			typeName = current.FullName;
@@ -966,7 +966,7 @@ internal abstract class AppNamespaceScopeImport
 			if (open <= 0)
 				return false;
 			string callee = expression.Substring(0, open).Trim();
-			UserCode createdType = Copyright_LorriVik_g1756(callee);
+			UserCode createdType = ResolveClass(callee);
 			if (createdType != null)
 			{
 				typeName = createdType.FullName;
@@ -975,7 +975,7 @@ internal abstract class AppNamespaceScopeImport
 					typeArguments = callee.Substring(angle);
 				return true;
 			}
-			Struct function = _g1825(callee, true, out _, out _);
+			Struct function = FindFunction(callee, true, out _, out _);
 			if (function == null || function.Accessor == null || function.Accessor.TypeName.Length == 0)
 				return false;
 			typeName = function.Accessor.TypeName;
@@ -992,7 +992,7 @@ internal abstract class AppNamespaceScopeImport
 			indexed = true;
 			expression = expression.Substring(0, expression.IndexOf('[')).Trim();
 		}
-		VariableConversion variable = Copyright_LorriVik_g1826(expression, out _, out _);
+		VariableConversion variable = LookupVariable(expression, out _, out _);
 		if (variable == null || variable.Replacement.TypeName.Length == 0)
 			return false;
 		typeName = variable.Replacement.TypeName;
@@ -1089,12 +1089,12 @@ internal abstract class AppNamespaceScopeImport
 	{
 		if (string.IsNullOrWhiteSpace(name))
 			return null;
-		UserCode info = Copyright_LorriVik_g1756(name, templateArity);
+		UserCode info = ResolveClass(name, templateArity);
 		if (info != null)
 			return ClassSymbol(info);
-		if (_g1825(name, true, out _, out _) != null)
+		if (FindFunction(name, true, out _, out _) != null)
 			return new SymbolInfo(name, false, true, TypeKind.None, "", false);
-		if (Copyright_LorriVik_g1826(name, out _, out _) != null)
+		if (LookupVariable(name, out _, out _) != null)
 			return new SymbolInfo(name, false, false, TypeKind.None, "", false);
 		return null;
 	}
@@ -1112,7 +1112,7 @@ internal abstract class AppNamespaceScopeImport
 	/// </summary>
 	public bool TryGetEnumVariableByType(string typeName, int templateArity, out SymbolInfo symbol)
 	{
-		UserCode info = Copyright_LorriVik_g1756(typeName, templateArity);
+		UserCode info = ResolveClass(typeName, templateArity);
 		symbol = info != null ? ClassSymbol(info) : null;
 		return symbol != null;
 	}
@@ -1152,7 +1152,7 @@ internal abstract class AppNamespaceScopeImport
 	/// </summary>
 	public string GetListConstructorParameterType(string name)
 	{
-		UserCode info = Copyright_LorriVik_g1756(name);
+		UserCode info = ResolveClass(name);
 		if (info == null || !Constructors.TryGetValue(info.FullName, out List<DeclarationQualifier> constructors))
 			return "";
 		string listType = CollectionTypes.CSharpName(StlContainerKind.STLVector);

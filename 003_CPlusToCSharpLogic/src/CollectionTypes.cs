@@ -90,7 +90,7 @@ internal static class CollectionTypes
 			if (name == CppName(kind))
 				return kind;
 		foreach (StlContainerKind kind in _kinds)
-			if (name == CSharpName(kind) && !AppData.Instance._g1758(typeName))
+			if (name == CSharpName(kind) && !AppData.Instance.IsKnownType(typeName))
 				return kind;
 		return StlContainerKind.None;
 	}
@@ -199,7 +199,7 @@ internal static class CollectionTypes
 						if (word == CSharpName(candidate))
 							kind = candidate;
 				// Without "std::" the word may name a user type or variable of the same name.
-				if (kind != StlContainerKind.None && !word.StartsWith("std::") && (AppData.Instance._g1758(name) || AppData.Instance.IsVariable(name)))
+				if (kind != StlContainerKind.None && !word.StartsWith("std::") && (AppData.Instance.IsKnownType(name) || AppData.Instance.IsVariable(name)))
 					kind = StlContainerKind.None;
 				// The collection is written qualified; the using tracker that runs next on the
 				// line takes the namespace off and writes its using directive.
@@ -223,7 +223,7 @@ internal static class CollectionTypes
 		"std::overflow_error" => "System.OverflowException",
 		"std::out_of_range" => "System.IndexOutOfRangeException",
 		"std::pair" => "System.Tuple",
-		_ => _g1927._g2048.Contains(name) ? "System.Exception" : null
+		_ => StandardLibraryNames.ExceptionTypeNames.Contains(name) ? "System.Exception" : null
 	};
 
 	public static string GetTypeName(StlContainerKind kind) => CSharpName(kind);
@@ -253,17 +253,6 @@ internal static class CollectionTypes
 		return false;
 	}
 
-	public static string _g1629(StlContainerKind kind) => CSharpName(kind);
 
-	/// <summary>
-	/// The C++ name of the container: an iterator declared with auto keeps it as its base type.
-	/// </summary>
-	public static string _g1630(StlContainerKind kind) => CppName(kind);
 
-	public static StlContainerKind _g1628(string typeName) => GetCollectionKind(typeName);
-	public static StlContainerKind _g1632(string typeName) => GetIteratorKind(typeName);
-	public static bool _g1623(string typeName) => IsContainer(typeName);
-	public static bool Copyright_LorriVik_g1631(string typeName) => IsOtherStlType(typeName);
-	public static void _g1624(List<string> target) => AddCSharpNames(target);
-	public static void _g1635(ref string line) => ConvertTypeNames(ref line);
 }

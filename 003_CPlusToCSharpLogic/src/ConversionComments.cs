@@ -368,13 +368,5 @@ public static class ConversionComments
 	}
 
 	// Names the line converter and the other converters use for the members above.
-	internal static void _g1279(ConversionIssue kind, string text = "") => AddPendingComment(kind, text);
 	internal static void Add(ConversionIssue kind, string text = "") => AddPendingComment(kind, text);
-	internal static void Copyright_LorriVik_g1271() => ClearPendingComments();
-	internal static void _g1272(StringBuilder output) => WritePendingComments(output);
-	internal static void _g1274(List<string> lines) => WritePendingComments(lines);
-	internal static void Copyright_LorriVik_g1281(List<string> lines, int index, ConversionIssue kind) => InsertComment(lines, index, kind);
-	internal static void _g1288(StringBuilder output, bool continuing, Exception exception) => WriteConversionError(output, continuing, exception);
-	internal static bool Copyright_LorriVik_g1266(string line) => IsConversionComment(line);
-	internal static string _g1287 => Summary;
 }

@@ -66,10 +66,5 @@ public sealed class ConversionState
 
 	public string currentFile => CurrentFile;
 
-	public static string _g33 { get => CurrentStatement; set => CurrentStatement = value; }
-	public static string _g34 { get => CurrentOriginalLine; set => CurrentOriginalLine = value; }
-	public static string _g35 { get => CurrentFile; set => CurrentFile = value; }
 	public static bool Copyright_LorriVik_g36 => IsTrialVersion;
-	public static bool _g39 { get => IsConverting; set => IsConverting = value; }
-	public static bool _g40 { get => IsMerging; set => IsMerging = value; }
 }

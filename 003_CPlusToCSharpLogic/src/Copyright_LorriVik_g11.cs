@@ -3,14 +3,14 @@ using System.Text;
 /// <summary>
 /// The last tidy-up of a converted statement.
 /// </summary>
-internal static class Copyright_LorriVik_g11
+internal static class StatementCleanup
 {
 	/// <summary>
 	/// Removes the spacing and punctuation left over by the rewrites: a space before ';' or ',',
 	/// spaces just inside parentheses, runs of spaces and a doubled ";;" at the end. Literals,
 	/// comments and the indentation are kept; "for (;;)" keeps its semicolons.
 	/// </summary>
-	public static void Copyright_LorriVik_g16(ref string line)
+	public static void TidySpacing(ref string line)
 	{
 		string indent = LineText.Indentation(line);
 		string code = line.Substring(indent.Length);

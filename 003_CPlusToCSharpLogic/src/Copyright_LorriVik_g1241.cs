@@ -6,10 +6,10 @@ using CPlusToCSharpConverter.Models.Replacements;
 /// The custom replacements of a conversion: text replacements applied to each source line before
 /// it is converted, and member replacements applied to calls on objects of a given class.
 /// </summary>
-internal static class Copyright_LorriVik_g1241
+internal static class CustomReplacements
 {
 	private static readonly List<(string Search, string Replacement)> textReplacements = new List<(string, string)>();
-	private static readonly List<_g1215> memberReplacements = new List<_g1215>();
+	private static readonly List<MemberReplacement> memberReplacements = new List<MemberReplacement>();
 
 	/// <summary>
 	/// Forgets all replacements.
@@ -29,15 +29,15 @@ internal static class Copyright_LorriVik_g1241
 			textReplacements.Add((search.Replace("\r\n", "\n"), replacement.Replace("\r\n", "\n")));
 	}
 
-	internal static void AddMemberReplacement(_g1215 replacement) => memberReplacements.Add(replacement);
+	internal static void AddMemberReplacement(MemberReplacement replacement) => memberReplacements.Add(replacement);
 
 	/// <summary>
 	/// The replacement for memberName called with argumentCount arguments on className (with or
 	/// without "std::"), or null when there is none.
 	/// </summary>
-	public static _g1215? Copyright_LorriVik_g1246(string className, int argumentCount, string memberName)
+	public static MemberReplacement? FindMemberReplacement(string className, int argumentCount, string memberName)
 	{
-		foreach (_g1215 replacement in memberReplacements)
+		foreach (MemberReplacement replacement in memberReplacements)
 		{
 			if (replacement.MemberName == memberName && SameClass(replacement.ClassName, className) &&
 				(replacement.ArgumentCount == -1 || replacement.ArgumentCount == argumentCount))
@@ -49,14 +49,14 @@ internal static class Copyright_LorriVik_g1241
 	/// <summary>
 	/// The member replacements registered for a class, or null when there are none.
 	/// </summary>
-	internal static IReadOnlyList<_g1215>? ForClass(string className)
+	internal static IReadOnlyList<MemberReplacement>? ForClass(string className)
 	{
-		List<_g1215>? result = null;
-		foreach (_g1215 replacement in memberReplacements)
+		List<MemberReplacement>? result = null;
+		foreach (MemberReplacement replacement in memberReplacements)
 		{
 			if (SameClass(replacement.ClassName, className))
 			{
-				result ??= new List<_g1215>();
+				result ??= new List<MemberReplacement>();
 				result.Add(replacement);
 			}
 		}
@@ -68,7 +68,7 @@ internal static class Copyright_LorriVik_g1241
 	/// it start with the search text, the whole match is replaced on this line and the other
 	/// lines it covered are marked "ignore".
 	/// </summary>
-	public static void Copyright_LorriVik_g1251(ref string line, List<string> lines, int lineIndex)
+	public static void ApplyMultiLineTextReplacements(ref string line, List<string> lines, int lineIndex)
 	{
 		foreach ((string search, string replacement) in textReplacements)
 		{
@@ -97,7 +97,7 @@ internal static class Copyright_LorriVik_g1241
 	/// <summary>
 	/// Applies the single-line text replacements.
 	/// </summary>
-	public static void _g1250(ref string line)
+	public static void ApplyTextReplacements(ref string line)
 	{
 		foreach ((string search, string replacement) in textReplacements)
 		{
@@ -111,7 +111,7 @@ internal static class Copyright_LorriVik_g1241
 	/// [start, end) ("obj.member(args)" or "obj-&gt;member(args)"). True when the call was rewritten;
 	/// end then points after the rewritten call.
 	/// </summary>
-	public static bool _g1255(ref string code, IReadOnlyList<_g1215> handlers, string name, ref int start, ref int end, out _g1215? matched)
+	public static bool ApplyMemberReplacement(ref string code, IReadOnlyList<MemberReplacement> handlers, string name, ref int start, ref int end, out MemberReplacement? matched)
 	{
 		matched = null;
 		if (handlers == null || handlers.Count == 0 || end >= code.Length)
@@ -139,16 +139,16 @@ internal static class Copyright_LorriVik_g1241
 		string arguments = code.Substring(open + 1, close - open - 1).Trim();
 		int argumentCount = CodeScan.CountArguments(arguments);
 
-		foreach (_g1215 handler in handlers)
+		foreach (MemberReplacement handler in handlers)
 		{
 			if (handler.MemberName != member || (handler.ArgumentCount != -1 && handler.ArgumentCount != argumentCount))
 				continue;
 
 			string objectText = code.Substring(start, end - start);
-			string newArguments = handler.Copyright_LorriVik_g1226.Length == 0 ? arguments : SubstituteArguments(handler.Copyright_LorriVik_g1226, objectText, arguments);
+			string newArguments = handler.ReplacementArguments.Length == 0 ? arguments : SubstituteArguments(handler.ReplacementArguments, objectText, arguments);
 			string call;
-			if (handler._g1224.Length > 0 && !handler.Copyright_LorriVik_g1221)
-				call = handler._g1224.Replace("::", ".") + "." + handler._replacementMember + "(" + (handler.Copyright_LorriVik_g1226.Length == 0 ? objectText + (arguments.Length > 0 ? ", " + arguments : "") : newArguments) + ")";
+			if (handler.TargetClass.Length > 0 && !handler.KeepClass)
+				call = handler.TargetClass.Replace("::", ".") + "." + handler._replacementMember + "(" + (handler.ReplacementArguments.Length == 0 ? objectText + (arguments.Length > 0 ? ", " + arguments : "") : newArguments) + ")";
 			else
 				call = objectText + "." + handler._replacementMember + "(" + newArguments + ")";
 

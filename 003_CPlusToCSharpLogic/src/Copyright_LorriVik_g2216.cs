@@ -1,17 +1,17 @@
 /// <summary>
 /// Output layout names, and the command-line examples the console's help command prints.
 /// </summary>
-public static class Copyright_LorriVik_g2216
+public static class OutputConstants
 {
-	public const string Copyright_LorriVik_g2231 = Layout.OutputLayout.Indent;
-	public const string Copyright_LorriVik_g2236 = Layout.OutputLayout.InitializeMethodName;
-	public const string _g2244 = Layout.OutputLayout.ParamsVariableName;
+	public const string Indent = Layout.OutputLayout.Indent;
+	public const string InitializeMethodName = Layout.OutputLayout.InitializeMethodName;
+	public const string ParamsVariableName = Layout.OutputLayout.ParamsVariableName;
 
 	/// <summary>
 	/// Examples for the console's command line, one per line ("\n"); blank lines are written "\n\n".
 	/// The arguments are a source and a target, and optionally an options file as the last argument.
 	/// </summary>
-	public const string Copyright_LorriVik_g2251 =
+	public const string CommandLineExamples =
 		"Convert one file (the source is an existing file):\n" +
 		"  C:\\MySource\\file.cpp C:\\MyTarget\\file.cs\n\n" +
 		"Convert a folder and all its subfolders (the source is an existing folder):\n" +

@@ -127,7 +127,7 @@ internal static class Copyright_LorriVik_g461
 
 		if (body.StartsWith("enum ", StringComparison.Ordinal))
 		{
-			ConversionComments._g1279(ConversionIssue.UsingEnum);
+			ConversionComments.AddPendingComment(ConversionIssue.UsingEnum);
 			line = _g165.Copyright_LorriVik_g176(line);
 			finishNow = true;
 			return true;
@@ -140,7 +140,7 @@ internal static class Copyright_LorriVik_g461
 			string target = body.Substring(equals + 1).Trim();
 			if (templateClause.Length > 0 || target.Length == 0)
 			{
-				ConversionComments._g1279(ConversionIssue.NoEquivalentToCPlusTemplatesAliases);
+				ConversionComments.AddPendingComment(ConversionIssue.NoEquivalentToCPlusTemplatesAliases);
 				line = _g165.Copyright_LorriVik_g176(line);
 				templateClause = "";
 				finishNow = true;
@@ -189,13 +189,13 @@ internal static class Copyright_LorriVik_g461
 		string s = RemoveSpaces(line.Trim().TrimEnd(';'));
 		if (s.EndsWith("=delete", StringComparison.Ordinal))
 		{
-			ConversionComments._g1279(ConversionIssue.NoEquivalentToEqualsDelete);
+			ConversionComments.AddPendingComment(ConversionIssue.NoEquivalentToEqualsDelete);
 			line = _g165.Copyright_LorriVik_g176(line);
 			return true;
 		}
 		if (s.EndsWith("=default", StringComparison.Ordinal))
 		{
-			ConversionComments._g1279(ConversionIssue.NoEquivalentToEqualsDefault);
+			ConversionComments.AddPendingComment(ConversionIssue.NoEquivalentToEqualsDefault);
 			line = _g165.Copyright_LorriVik_g176(line);
 			return true;
 		}
@@ -393,8 +393,8 @@ internal static class Copyright_LorriVik_g461
 		{
 			foreach (BaseTypeInfo baseType in baseTypes)
 			{
-				if (baseType._g342.Length > 0)
-					qualifiers.Add(baseType._g342 + baseType._g343);
+				if (baseType.QualifiedName.Length > 0)
+					qualifiers.Add(baseType.QualifiedName + baseType.TemplateArguments);
 			}
 		}
 
@@ -487,7 +487,7 @@ internal static class Copyright_LorriVik_g461
 					int closeAngle = CodeScan.FindClosing(line, open);
 					open = closeAngle > -1 ? closeAngle + 1 : -1;
 				}
-				if (qualifiedElsewhere || open == -1 || open >= line.Length || line[open] != '(' || (!function.StartsWith("std::") && !LineClassifier._g582(function)))
+				if (qualifiedElsewhere || open == -1 || open >= line.Length || line[open] != '(' || (!function.StartsWith("std::") && !LineClassifier.IsStdNameImported(function)))
 				{
 					index += function.Length;
 					continue;

@@ -36,23 +36,23 @@ public static class Copyright_LorriVik_g601
             // list, never while _g613 is iterating over it.
             if (followReplacement && _className.Length > 0)
             {
-                _g1215 replacement;
-                replacement = Copyright_LorriVik_g1241.Copyright_LorriVik_g1246(_className, _member._g330, _member._g324);
+                MemberReplacement replacement;
+                replacement = CustomReplacements.FindMemberReplacement(_className, _member.MaxArgumentCount, _member._g324);
                 if (replacement is not null)
                 {
                     int replacementArgCount;
                     // An empty replacement argument list counts as zero arguments. Splitting an
                     // empty string on ',' would otherwise report one argument.
-                    if (replacement.Copyright_LorriVik_g1226.Length == 0)
+                    if (replacement.ReplacementArguments.Length == 0)
                     {
                         replacementArgCount = 0;
                     }
                     else
                     {
-                        replacementArgCount = _g1668._g1704(replacement.Copyright_LorriVik_g1226, ',', false).Count;
+                        replacementArgCount = _g1668._g1704(replacement.ReplacementArguments, ',', false).Count;
                     }
 
-                    if (replacement.Copyright_LorriVik_g1221)
+                    if (replacement.KeepClass)
                     {
                         // The "VelreRaPostfix" suffix is appended to the replacement member name.
                         // The chained rule therefore matches the renamed member and does not match
@@ -61,7 +61,7 @@ public static class Copyright_LorriVik_g601
                     }
                     else
                     {
-                        _stringConversions.Add(new StringMemberConversion(replacement._replacementMember + "VelreRaPostfix", replacement._g1224, true, replacementArgCount, _stringType));
+                        _stringConversions.Add(new StringMemberConversion(replacement._replacementMember + "VelreRaPostfix", replacement.TargetClass, true, replacementArgCount, _stringType));
                     }
                 }
             }
@@ -78,16 +78,16 @@ public static class Copyright_LorriVik_g601
             // a match is left unchanged.
             while ((begin = _g1668._g1707(line, _member._g324, begin + 1, true)) > -1)
             {
-                // _g68 is checked on each pass so a long-running conversion can be abandoned
+                // CancelRequested is checked on each pass so a long-running conversion can be abandoned
                 // part-way. The line keeps any rewrites already made.
-                if (AppCore._g68)
+                if (AppCore.CancelRequested)
                 {
                     return;
                 }
                 string declaration;
                 int start, end;
                 string arguments;
-                if (DeclarationFinder.Copyright_LorriVik_g1196(line, _member._g324, begin, VariableScope.Global, _className, 0, null, out declaration, out start, out end, out arguments, false, primaryListType, _member, option, CodeOrigin.UserCode, null, false, false, false, false))
+                if (DeclarationFinder.FindSuffixedDeclaration(line, _member._g324, begin, VariableScope.Global, _className, 0, null, out declaration, out start, out end, out arguments, false, primaryListType, _member, option, CodeOrigin.UserCode, null, false, false, false, false))
                 {
                     // start and end come from the matcher for this hit. They are used only for
                     // this replacement, and the search resumes from begin, not from end.
@@ -133,8 +133,8 @@ public static class Copyright_LorriVik_g601
     static Copyright_LorriVik_g601()
     {
         AddStringConversions();
-        CollectionTypes._g1624(_listTypes);
-        string value = TypeInference._g2157(PrimitiveType.String);
+        CollectionTypes.AddCSharpNames(_listTypes);
+        string value = TypeInference.ToCSharpName(PrimitiveType.String);
         _listTypes.Add(value);
         // The Java and C# branches add the exception and helper types whose C++ constructor-call
         // form still needs a "new" keyword inserted by _g619. Python adds none.
@@ -170,7 +170,7 @@ public static class Copyright_LorriVik_g601
     private static void AddStringConversions()
     {
         // Every conversion is given the same replacement type, the target-language string type.
-        string argType = TypeInference._g2157(PrimitiveType.String);
+        string argType = TypeInference.ToCSharpName(PrimitiveType.String);
         _stringConversions.Add(new StringMemberConversion("erase", "std::string", false, 2, argType));
         _stringConversions.Add(new StringMemberConversion("insert", "std::string", false, 2, argType));
         _stringConversions.Add(new StringMemberConversion("substr", "std::string", false, 1, argType));
@@ -184,7 +184,7 @@ public static class Copyright_LorriVik_g601
     public static void _g613(ref string line, bool option)
     {
         // The primary list type is read once per line and shared by all conversions.
-        string primaryListType = CustomScope._g2508._g1472();
+        string primaryListType = CustomScope._g2508.GetCurrentTypeName();
         foreach (StringMemberConversion item in _stringConversions)
         {
             item.Apply(ref line, primaryListType, option);
@@ -254,7 +254,7 @@ public static class Copyright_LorriVik_g601
         int percentStart;
         while ((percentStart = args0Inner.IndexOf('%', i)) > -1)
         {
-            if (AppCore._g68)
+            if (AppCore.CancelRequested)
             {
                 return false;
             }
@@ -430,10 +430,10 @@ public static class Copyright_LorriVik_g601
                 else
                 {
                     string value;
-                    value = Copyright_LorriVik_g2216._g2244;
+                    value = OutputConstants.ParamsVariableName;
 
                     string typeName;
-                    typeName = TypeInference._g2157(PrimitiveType.String);
+                    typeName = TypeInference.ToCSharpName(PrimitiveType.String);
                     lineIndex = lineIndex + 1;
                     if (fieldWidth != "-1")
                     {
@@ -453,7 +453,7 @@ public static class Copyright_LorriVik_g601
                     // only body. No other line may be inserted between the two.
                     lines.Insert(lineIndex, indent + "if (" + value + " != " + Keywords._g1183 + ")");
                     PrimitiveType typeEnum;
-                    typeEnum = TypeInference.Copyright_LorriVik_g2161(arg);
+                    typeEnum = TypeInference.InferVariableType(arg);
                     lineIndex = lineIndex + 1;
                     // A char target takes the first character of the read text instead of going
                     // through a conversion method.
@@ -461,11 +461,11 @@ public static class Copyright_LorriVik_g601
                     {
                         if (Target._g85)
                         {
-                            lines.Insert(lineIndex, indent + Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + arg + " = " + value + ".charAt(0);");
+                            lines.Insert(lineIndex, indent + OutputConstants.Indent + arg + " = " + value + ".charAt(0);");
                         }
                         else if (Target._g84)
                         {
-                            lines.Insert(lineIndex, indent + Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + arg + " = " + value + "[0];");
+                            lines.Insert(lineIndex, indent + OutputConstants.Indent + arg + " = " + value + "[0];");
                         }
                     }
                     else
@@ -485,11 +485,11 @@ public static class Copyright_LorriVik_g601
                         }
                         if (convertMethod.Length > 0)
                         {
-                            lines.Insert(lineIndex, indent + Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + arg + " = " + convertMethod + "(" + value + ");");
+                            lines.Insert(lineIndex, indent + OutputConstants.Indent + arg + " = " + convertMethod + "(" + value + ");");
                         }
                         else
                         {
-                            lines.Insert(lineIndex, indent + Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + arg + " = " + value + ";");
+                            lines.Insert(lineIndex, indent + OutputConstants.Indent + arg + " = " + value + ";");
                         }
                     }
                 }
@@ -601,7 +601,7 @@ public static class Copyright_LorriVik_g601
         int begin = -1;
         while ((begin = _g1668._g1710(line, functionName, begin + 1, true)) > -1)
         {
-            if (AppCore._g68)
+            if (AppCore.CancelRequested)
             {
                 return;
             }
@@ -651,7 +651,7 @@ public static class Copyright_LorriVik_g601
     /// </summary>
     public static void _g618(ref string line)
     {
-        bool usageDirective = LineClassifier._g582("");
+        bool usageDirective = LineClassifier.IsStdNameImported("");
 
         if (usageDirective)
         {
@@ -672,9 +672,9 @@ public static class Copyright_LorriVik_g601
         ConvertStrcpy(ref line, "std::_tcscpy_s");
         ConvertStrcpy(ref line, "std::_mbscpy");
         ConvertStrcpy(ref line, "std::_mbscpy_s");
-        // The strncpy and strdup rewrites are skipped when _g503 reports that name as already
+        // The strncpy and strdup rewrites are skipped when IsFunctionDefined reports that name as already
         // handled for "std" with that argument count.
-        if (!UserDefinitions._g503("strncpy", "std", 3))
+        if (!UserDefinitions.IsFunctionDefined("strncpy", "std", 3))
         {
             if (usageDirective)
             {
@@ -682,7 +682,7 @@ public static class Copyright_LorriVik_g601
             }
             ConvertStrncpy(ref line, "std::strncpy");
         }
-        if (!UserDefinitions._g503("strncpy_s", "std", 3))
+        if (!UserDefinitions.IsFunctionDefined("strncpy_s", "std", 3))
         {
             if (usageDirective)
             {
@@ -690,7 +690,7 @@ public static class Copyright_LorriVik_g601
             }
             ConvertStrncpy(ref line, "std::strncpy_s");
         }
-        if (!UserDefinitions._g503("strdup", "std", 1))
+        if (!UserDefinitions.IsFunctionDefined("strdup", "std", 1))
         {
             if (usageDirective)
             {
@@ -729,14 +729,14 @@ public static class Copyright_LorriVik_g601
         {
             return;
         }
-        bool usageDirective = LineClassifier._g582("");
+        bool usageDirective = LineClassifier.IsStdNameImported("");
 
         foreach (string listType in _listTypes)
         {
             int from = -1;
             while ((from = _g1668._g1707(line, listType, from + 1, true)) > -1)
             {
-                if (AppCore._g68)
+                if (AppCore.CancelRequested)
                 {
                     return;
                 }
@@ -804,7 +804,7 @@ public static class Copyright_LorriVik_g601
                             // The vector-specific rewrites apply only when this list type is the
                             // STL vector name. Other types fall through to the plain "new"
                             // insertion.
-                            if (end > -1 && listType == CollectionTypes._g1629(StlContainerKind.STLVector))
+                            if (end > -1 && listType == CollectionTypes.CSharpName(StlContainerKind.STLVector))
                             {
                                 string inner;
                                 inner = _g132._g134(line, fromParen, end);
@@ -820,7 +820,7 @@ public static class Copyright_LorriVik_g601
                                         // A single numeric argument is a size. It has to be a bare
                                         // numeric type with no prefix or suffix, or it is treated
                                         // as something else.
-                                        if (TypeInference._g1772(originalParams[0].Trim(), out lhsTypeName, out prefixData, out suffixData, false, false) && prefixData.Length == 0 && suffixData.Length == 0 && TypeInference._g2148(lhsTypeName))
+                                        if (TypeInference._g1772(originalParams[0].Trim(), out lhsTypeName, out prefixData, out suffixData, false, false) && prefixData.Length == 0 && suffixData.Length == 0 && TypeInference.IsNumeric(lhsTypeName))
                                         {
                                             string arrayType;
                                             arrayType = _g1042._g1057(afterTemplIn);
@@ -857,10 +857,10 @@ public static class Copyright_LorriVik_g601
                                                 }
                                                 else
                                                 {
-                                                    enumVal = TypeInference._g2153(arrayType);
+                                                    enumVal = TypeInference.ParseTypeName(arrayType);
                                                 }
                                                 string initValue;
-                                                if (TypeInference._g2148(enumVal))
+                                                if (TypeInference.IsNumeric(enumVal))
                                                 {
                                                     initValue = "0";
                                                 }
@@ -1184,9 +1184,9 @@ public static class Copyright_LorriVik_g601
                                             string typeParam;
                                             typeParam = originalParams[0].Trim();
                                             // Otherwise this is the (count, value) fill
-                                            // constructor. The first argument must pass _g2138 for
+                                            // constructor. The first argument must pass CanBeCount for
                                             // that.
-                                            if (TypeInference._g2138(typeParam))
+                                            if (TypeInference.CanBeCount(typeParam))
                                             {
                                                 string argType;
 
@@ -1198,7 +1198,7 @@ public static class Copyright_LorriVik_g601
                                                     string primaryListType;
 
                                                     wantColorList = false;
-                                                    primaryListType = CollectionTypes._g1629(StlContainerKind.STLVector);
+                                                    primaryListType = CollectionTypes.CSharpName(StlContainerKind.STLVector);
                                                     // wantColorList is true when the element type is
                                                     // itself the vector type with its own template
                                                     // argument. That is the nested-list case, handled by
@@ -1275,7 +1275,7 @@ public static class Copyright_LorriVik_g601
                                                                                     line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, insertPoint, 1 + end - insertPoint, replacement);
                                                                                     // Records that the vector helper class must be
                                                                                     // generated for this output.
-                                                                                    HelperClassRegistry.Copyright_LorriVik_g2326(HelperKind.VectorHelper);
+                                                                                    HelperClassRegistry.MarkNeeded(HelperKind.VectorHelper);
                                                                                     wantNewKeyword = false;
                                                                                 }
                                                                             }
@@ -1308,7 +1308,7 @@ public static class Copyright_LorriVik_g601
                                                         // "<helper>.InitializedList(n, 7)".
                                                         string replacement = HelperClasses.VectorHelperClassName + ".InitializedList(" + typeParam + ", " + fillValue + ")";
                                                         line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, insertPoint, 1 + end - insertPoint, replacement);
-                                                        HelperClassRegistry.Copyright_LorriVik_g2326(HelperKind.VectorHelper);
+                                                        HelperClassRegistry.MarkNeeded(HelperKind.VectorHelper);
                                                         wantNewKeyword = false;
                                                     }
                                                 }
@@ -1319,7 +1319,7 @@ public static class Copyright_LorriVik_g601
                             }
                         }
                     }
-                    else if (listType == TypeInference._g2157(PrimitiveType.String))
+                    else if (listType == TypeInference.ToCSharpName(PrimitiveType.String))
                     {
                         int startPos = line.IndexOf('(', from);
                         int endPos;
@@ -1337,7 +1337,7 @@ public static class Copyright_LorriVik_g601
                                     // A target string built from (count, char) takes its arguments
                                     // in the opposite order. For example, "(5, 'x')" becomes
                                     // "('x', 5)".
-                                    if (TypeInference._g2144(TypeInference.Copyright_LorriVik_g2161(first)))
+                                    if (TypeInference.IsIntegral(TypeInference.InferVariableType(first)))
                                     {
                                         string second;
                                         second = parameters[1].Trim();
@@ -1525,7 +1525,7 @@ public static class Copyright_LorriVik_g601
         int from = -1;
         while ((from = _g1668._g1710(line, functionName, from + 1, true)) > -1)
         {
-            if (AppCore._g68)
+            if (AppCore.CancelRequested)
             {
                 return;
             }
@@ -1574,9 +1574,9 @@ public static class Copyright_LorriVik_g601
                     System.Collections.Generic.List<string> originalParams = _g1668._g1704(inner, ',', false);
                     if (originalParams.Count == 2)
                     {
-                        // _g503 reports names already handled elsewhere for that argument count.
+                        // IsFunctionDefined reports names already handled elsewhere for that argument count.
                         // Those calls are left unchanged.
-                        if (!UserDefinitions._g503(functionName, 2))
+                        if (!UserDefinitions.IsFunctionDefined(functionName, 2))
                         {
                             line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " += " + originalParams[1].Trim().TrimStart('&', ' '));
                         }
@@ -1585,7 +1585,7 @@ public static class Copyright_LorriVik_g601
                     {
                         if (Copyright_LorriVik_g1636._g1645(functionName, "_s"))
                         {
-                            if (!UserDefinitions._g503(functionName, 3))
+                            if (!UserDefinitions.IsFunctionDefined(functionName, 3))
                             {
                                 line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " += " + originalParams[2].Trim().TrimStart('&', ' '));
                             }
@@ -1615,7 +1615,7 @@ public static class Copyright_LorriVik_g601
                     System.Collections.Generic.List<string> originalParams = _g1668._g1704(inner, ',', false);
                     if (originalParams.Count == 2)
                     {
-                        if (!UserDefinitions._g503(functionName, 2))
+                        if (!UserDefinitions.IsFunctionDefined(functionName, 2))
                         {
                             line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = " + originalParams[1].Trim().TrimStart('&', ' '));
                         }
@@ -1624,7 +1624,7 @@ public static class Copyright_LorriVik_g601
                     {
                         if (Copyright_LorriVik_g1636._g1645(functionName, "_s"))
                         {
-                            if (!UserDefinitions._g503(functionName, 3))
+                            if (!UserDefinitions.IsFunctionDefined(functionName, 3))
                             {
                                 line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = " + originalParams[2].Trim().TrimStart('&', ' '));
                             }
@@ -1738,7 +1738,7 @@ public static class Copyright_LorriVik_g601
             int from = -1;
             while ((from = _g1668._g1710(line, func + '(', from + 1, true)) > -1)
             {
-                if (AppCore._g68)
+                if (AppCore.CancelRequested)
                 {
                     return;
                 }
@@ -1794,7 +1794,7 @@ public static class Copyright_LorriVik_g601
                 arg = _g132._g134(line, start, end);
                 // Only a plain identifier whose type is unknown (PrimitiveType.None) is cleared. For
                 // example, "free(p);" becomes "p = <_g1183>;". Anything else is reported.
-                if (arg.Length > 0 && _g1069._g1074(arg) && TypeInference.Copyright_LorriVik_g2161(arg) == PrimitiveType.None)
+                if (arg.Length > 0 && _g1069._g1074(arg) && TypeInference.InferVariableType(arg) == PrimitiveType.None)
                 {
                     found = true;
                     string assignHead;
@@ -1806,12 +1806,12 @@ public static class Copyright_LorriVik_g601
 
             if (!found)
             {
-                ConversionComments._g1279(ConversionIssue.MemoryMgtFunction, "free");
+                ConversionComments.AddPendingComment(ConversionIssue.MemoryMgtFunction, "free");
             }
         }
         else if (_g1668._g1684(line, 0, "hfree(", true, true))
         {
-            ConversionComments._g1279(ConversionIssue.MemoryMgtFunction, "hfree");
+            ConversionComments.AddPendingComment(ConversionIssue.MemoryMgtFunction, "hfree");
         }
         else
         {
@@ -1822,7 +1822,7 @@ public static class Copyright_LorriVik_g601
                 line = _g1668._g1703(line, "std::" + func2, func2, true, true);
                 if (_g1668._g1710(line, func2 + '(', 0, true) > -1)
                 {
-                    ConversionComments._g1279(ConversionIssue.MemoryMgtFunction, func2);
+                    ConversionComments.AddPendingComment(ConversionIssue.MemoryMgtFunction, func2);
                 }
             }
         }
@@ -1835,7 +1835,7 @@ public static class Copyright_LorriVik_g601
     /// </summary>
     public static void _g630(ref string line)
     {
-        if (LineClassifier._g582(""))
+        if (LineClassifier.IsStdNameImported(""))
         {
             // Under the usage directive, bare "format" is first qualified, so the loop below needs
             // to look for only one spelling.
@@ -1844,7 +1844,7 @@ public static class Copyright_LorriVik_g601
         int from = -1;
         while ((from = _g1668._g1710(line, "std::format", from + 1, true)) > -1)
         {
-            if (AppCore._g68)
+            if (AppCore.CancelRequested)
             {
                 return;
             }
@@ -1908,7 +1908,7 @@ public static class Copyright_LorriVik_g601
                         // afterwards at "from". That order works because the literal comes after
                         // the name.
                         line = _g1668.Copyright_LorriVik_g1701(line, fmt, converted, false, true);
-                        line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, from, "std::format".Length, TypeInference._g2157(PrimitiveType.String) + (Target._g85 ? ".format" : ".Format"));
+                        line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, from, "std::format".Length, TypeInference.ToCSharpName(PrimitiveType.String) + (Target._g85 ? ".format" : ".Format"));
                     }
                 }
             }
@@ -1952,7 +1952,7 @@ public static class Copyright_LorriVik_g601
         curlyBracePos = -1;
         while ((curlyBracePos = fmt.IndexOf('{', curlyBracePos + 1)) > -1)
         {
-            if (AppCore._g68)
+            if (AppCore.CancelRequested)
             {
                 return "";
             }
@@ -2042,7 +2042,7 @@ public static class Copyright_LorriVik_g601
                 }
                 else
                 {
-                    ConversionComments._g1279(ConversionIssue.NoEquivalentToStdFormatFillChar);
+                    ConversionComments.AddPendingComment(ConversionIssue.NoEquivalentToStdFormatFillChar);
                     return "";
                 }
                 if (argInner[1] == '<')
@@ -2057,7 +2057,7 @@ public static class Copyright_LorriVik_g601
             }
             else if (argInner.Length > 1 && argInner[1] == '^') // center-alignment option
             {
-                ConversionComments._g1279(ConversionIssue.NoEquivalentToStdFormatCenterAlignment);
+                ConversionComments.AddPendingComment(ConversionIssue.NoEquivalentToStdFormatCenterAlignment);
                 return "";
             }
 
@@ -2068,13 +2068,13 @@ public static class Copyright_LorriVik_g601
             }
             else if (argInner.StartsWith('+') || argInner.StartsWith(' '))
             {
-                ConversionComments._g1279(ConversionIssue.NoEquivalentToStdFormatSignOption);
+                ConversionComments.AddPendingComment(ConversionIssue.NoEquivalentToStdFormatSignOption);
                 return "";
             }
 
             if (argInner.StartsWith('#')) // Alternate form option.
             {
-                ConversionComments._g1279(ConversionIssue.NoEquivalentToStdFormatAlternateForm);
+                ConversionComments.AddPendingComment(ConversionIssue.NoEquivalentToStdFormatAlternateForm);
                 return "";
             }
 
@@ -2167,7 +2167,7 @@ public static class Copyright_LorriVik_g601
 
                 if (formatType == "b" || formatType == "B")
                 {
-                    ConversionComments._g1279(ConversionIssue.NoEquivalentToStdFormatType);
+                    ConversionComments.AddPendingComment(ConversionIssue.NoEquivalentToStdFormatType);
                     return "";
                 }
                 if (Target._g84)
@@ -2177,7 +2177,7 @@ public static class Copyright_LorriVik_g601
                     case "o":
                     case "a":
                     case "A":
-                        ConversionComments._g1279(ConversionIssue.NoEquivalentToStdFormatType);
+                        ConversionComments.AddPendingComment(ConversionIssue.NoEquivalentToStdFormatType);
                         return "";
                     case "s":
                     case "c":

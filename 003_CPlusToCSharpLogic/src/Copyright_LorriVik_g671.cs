@@ -4,7 +4,7 @@ using System.Text;
 /// <summary>
 /// The first rewrite of every source line: C++ alternative spellings of punctuation.
 /// </summary>
-internal static class Copyright_LorriVik_g671
+internal static class DigraphConversion
 {
 	private static readonly (string Sequence, string Replacement)[] Trigraphs =
 	{
@@ -20,7 +20,7 @@ internal static class Copyright_LorriVik_g671
 	/// Replaces trigraphs ("??=" for '#', ...) and digraphs ("&lt;%" for '{', "&lt;:" for '[', ...)
 	/// outside literals and comments. "&lt;::" is not a digraph ("std::vector&lt;::X&gt;").
 	/// </summary>
-	public static void Copyright_LorriVik_g686(ref string line)
+	public static void ReplaceTrigraphsAndDigraphs(ref string line)
 	{
 		if (line.IndexOf("??", System.StringComparison.Ordinal) == -1 && line.IndexOf('%') == -1 && line.IndexOf("<:", System.StringComparison.Ordinal) == -1 && line.IndexOf(":>", System.StringComparison.Ordinal) == -1)
 			return;

@@ -47,11 +47,6 @@ internal static class DeclarationFinder
 		return true;
 	}
 
-	public static bool _g1197(string code, string name, int position, VariableScope scope, bool isClassMember, string scopeName, int nestingLevel,
-		List<string> enclosingScopes, out string declarationType, out int start, out int beyondEnd, bool allowDeclaration, string context, bool checkScope,
-		CodeOrigin origin, bool allowCalls) =>
-		FindDeclaration(code, name, position, scope, isClassMember, scopeName, nestingLevel, enclosingScopes, out declarationType, out start, out beyondEnd,
-			allowDeclaration, context, checkScope, origin, allowCalls);
 
 	/// <summary>
 	/// True when name at position is used as a member of some object ("obj.name", "p-&gt;name",
@@ -107,7 +102,7 @@ internal static class DeclarationFinder
 		while (after < code.Length && code[after] == ' ')
 			after++;
 
-		if (definition != null && definition._g330 >= 0)
+		if (definition != null && definition.MaxArgumentCount >= 0)
 		{
 			if (after >= code.Length || code[after] != '(')
 				return false;
@@ -119,7 +114,7 @@ internal static class DeclarationFinder
 				return false;
 			keywords = code.Substring(after + 1, close - after - 1).Trim();
 			int count = keywords.Length == 0 ? 0 : CountArguments(keywords);
-			return count >= definition.Copyright_LorriVik_g331 && count <= definition._g330;
+			return count >= definition.MinArgumentCount && count <= definition.MaxArgumentCount;
 		}
 
 		// The member chain after the name: "name.a.b" gives "a.b".
@@ -157,12 +152,6 @@ internal static class DeclarationFinder
 		return true;
 	}
 
-	public static bool Copyright_LorriVik_g1196(string code, string name, int position, VariableScope scope, string scopeName, int nestingLevel,
-		List<string> enclosingScopes, out string baseReference, out int start, out int end, out string keywords, bool allowDeclaration, string context,
-		CodeLine definition, bool checkScope, CodeOrigin origin, IReadOnlyList<ObjectDeclaration>? members, bool isResolved,
-		bool isDeferred, bool allowCalls, bool allowUnsuffixed) =>
-		FindSuffixedDeclaration(code, name, position, scope, scopeName, nestingLevel, enclosingScopes, out baseReference, out start, out end, out keywords,
-			allowDeclaration, context, definition, checkScope, origin, members, isResolved, isDeferred, allowCalls, allowUnsuffixed);
 
 	/// <summary>
 	/// True when the occurrence of a class member's name at location is a use of that member:
@@ -369,7 +358,7 @@ internal static class DeclarationFinder
 	{
 		if (scope != VariableScope.ClassLevel || scopeName.Length == 0)
 			return true;
-		string currentType = CustomScope._g2508._g1472();
+		string currentType = CustomScope._g2508.GetCurrentTypeName();
 		if (currentType.Length == 0 || currentType == scopeName)
 			return true;
 		if (scopeName.EndsWith("." + currentType, StringComparison.Ordinal) || scopeName.EndsWith("::" + currentType, StringComparison.Ordinal))

@@ -55,7 +55,6 @@ public static class DiagnosticLog
 		Write(message);
 	}
 
-	public static void _g1025(string message) => Trace(message);
 
 	private static void Write(string text)
 	{

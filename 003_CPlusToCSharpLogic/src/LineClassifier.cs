@@ -42,18 +42,18 @@ internal static class LineClassifier
 	/// <summary>
 	/// Arithmetic, relational and logical operator characters.
 	/// </summary>
-	public static IReadOnlyCollection<char> _g508 { get; } = new HashSet<char> { '+', '-', '*', '/', '%', '<', '>', '=', '!', '&', '|', '^', '~', '?' };
+	public static IReadOnlyCollection<char> OperatorCharacters { get; } = new HashSet<char> { '+', '-', '*', '/', '%', '<', '>', '=', '!', '&', '|', '^', '~', '?' };
 
 	/// <summary>
 	/// The method name that replaces "operator =" (a copy assignment becomes a CopyFrom method).
 	/// </summary>
-	public const string _g590 = "CopyFrom";
+	public const string CopyAssignmentMethodName = "CopyFrom";
 
 	/// <summary>
 	/// True for a standard container that holds one value of its type argument (optional and the
 	/// smart pointers behave alike here).
 	/// </summary>
-	public static bool _g509(string typeName)
+	public static bool IsSingleValueContainer(string typeName)
 	{
 		string name = StripStd(typeName.Trim());
 		return name == "optional" || name == "atomic" || name == "reference_wrapper";
@@ -155,8 +155,6 @@ internal static class LineClassifier
 		return LineKind.None;
 	}
 
-	public static LineKind Copyright_LorriVik_g511(string line, bool hasBody, string currentTypeName, List<string> lines, int index, bool afterClosedType, string attributes) =>
-		ClassifyLine(line, hasBody, currentTypeName, lines, index, afterClosedType, attributes);
 
 	/// <summary>
 	/// True for lines that produce no output at all: lines marked "ignore" by an earlier step,
@@ -175,7 +173,6 @@ internal static class LineClassifier
 		return s.StartsWith("__pragma(") || s.StartsWith("_Pragma(");
 	}
 
-	public static bool Copyright_LorriVik_g586(string line) => IsIgnorableLine(line);
 
 	/// <summary>
 	/// True for a lone linkage marker ('extern "C"', 'extern "C++"'); before a brace it opens a
@@ -206,7 +203,6 @@ internal static class LineClassifier
 		return rest.Length == 0 || StartsWithWord(rest, "requires");
 	}
 
-	public static bool _g519(string line) => IsTemplateHeader(line);
 
 	/// <summary>
 	/// Splits a template header into the names of its type parameters (non-type parameters are
@@ -257,8 +253,6 @@ internal static class LineClassifier
 			templateClause = "<" + string.Join(", ", typeParameters) + ">";
 	}
 
-	public static void Copyright_LorriVik_g591(string line, out string templateClause, out List<string> typeParameters, out string requiresClause) =>
-		ParseTemplateHeader(line, out templateClause, out typeParameters, out requiresClause);
 
 	/// <summary>
 	/// True for "class X;", "struct X;", "union X;" and "enum class X : int;".
@@ -282,7 +276,6 @@ internal static class LineClassifier
 		return rest.Length == 0 || (keyword == "enum" && rest.StartsWith(':'));
 	}
 
-	public static bool _g540(string line) => IsForwardDeclaration(line);
 
 	/// <summary>
 	/// The name declared after keyword (class, struct, enum or union), "" when there is none. An
@@ -329,12 +322,11 @@ internal static class LineClassifier
 		}
 	}
 
-	public static string _g539(string line, string keyword) => GetForwardDeclaredName(line, keyword);
 
-	public static bool _g538(string line) => GetTypeKeyword(line.Trim()) == "struct" && !line.Contains('(');
-	public static bool _g537(string line) => GetTypeKeyword(line.Trim()) == "class" && !line.Contains('(');
-	public static bool _g513(string line) => GetTypeKeyword(line.Trim()) == "enum";
-	public static bool Copyright_LorriVik_g541(string line) => GetTypeKeyword(line.Trim()) == "union";
+	public static bool IsStructHeader(string line) => GetTypeKeyword(line.Trim()) == "struct" && !line.Contains('(');
+	public static bool IsClassHeader(string line) => GetTypeKeyword(line.Trim()) == "class" && !line.Contains('(');
+	public static bool IsEnumHeader(string line) => GetTypeKeyword(line.Trim()) == "enum";
+	public static bool IsUnionHeader(string line) => GetTypeKeyword(line.Trim()) == "union";
 
 	/// <summary>
 	/// For "public:", "protected:" and "private:" (also with a space before the colon) returns
@@ -355,7 +347,6 @@ internal static class LineClassifier
 		return false;
 	}
 
-	public static bool Copyright_LorriVik_g571(string line, out string access) => IsAccessSpecifier(line, out access);
 
 	/// <summary>
 	/// True when the line declares a function pointer: "int (*name)(int)", with an optional
@@ -363,7 +354,6 @@ internal static class LineClassifier
 	/// </summary>
 	public static bool IsFunctionPointerDeclaration(string line) => FindFunctionPointerGroup(line, out _, out _) > -1;
 
-	public static bool _g517(string line) => IsFunctionPointerDeclaration(line);
 
 	/// <summary>
 	/// The name inside "(*name)" and the index in line just after it; "" and -1 when the line
@@ -385,7 +375,6 @@ internal static class LineClassifier
 		return name;
 	}
 
-	public static string Copyright_LorriVik_g516(string line, out int nameIndex) => GetFunctionPointerName(line, out nameIndex);
 
 	/// <summary>
 	/// For a function that returns a function pointer ("int (*get(int code))(double)") gives the
@@ -413,7 +402,6 @@ internal static class LineClassifier
 		return true;
 	}
 
-	public static bool _g568(string line, out string pointerDeclaration) => TryGetFunctionPointerType(line, out pointerDeclaration);
 
 	/// <summary>
 	/// The unqualified name of the method the header declares, "" when there is none. Operators
@@ -455,7 +443,6 @@ internal static class LineClassifier
 		return name;
 	}
 
-	public static string _g560(string line) => GetMethodName(line);
 
 	/// <summary>
 	/// The name of the enum the header declares, "" for an anonymous enum.
@@ -466,7 +453,6 @@ internal static class LineClassifier
 		return name == "class" || name == "struct" ? "" : name;
 	}
 
-	public static string _g527(string line) => GetEnumName(line);
 
 	/// <summary>
 	/// The (possibly "a::b" nested) name after "namespace", "" for an anonymous namespace.
@@ -480,7 +466,6 @@ internal static class LineClassifier
 		return ReadQualifiedName(line, i);
 	}
 
-	public static string Copyright_LorriVik_g526(string line) => GetNamespaceName(line);
 
 	/// <summary>
 	/// Reads a type header: the type keyword, the type name ("" for an anonymous type), whether
@@ -515,11 +500,9 @@ internal static class LineClassifier
 		if (StartsWithWord(s, "template"))
 			isTemplateType = true;
 
-		isNestedType = typeName.Contains("::") || CustomScope._g2508._g1464 > 0;
+		isNestedType = typeName.Contains("::") || CustomScope._g2508.TypeDepth > 0;
 	}
 
-	public static void _g552(string line, LineKind kind, out bool isTemplateType, out bool isNestedType, out string typeKeyword, out string typeName) =>
-		ParseTypeHeader(line, kind, out isTemplateType, out isNestedType, out typeKeyword, out typeName);
 
 	/// <summary>
 	/// Counts the parameters of a header: max is every parameter, min leaves out the ones with a
@@ -540,7 +523,7 @@ internal static class LineClassifier
 		}
 	}
 
-	public static int _g543(string line)
+	public static int GetParameterCount(string line)
 	{
 		CountParameters(line, out _, out int max);
 		return max;
@@ -607,7 +590,7 @@ internal static class LineClassifier
 	/// <summary>
 	/// True for a method header that ends in ';' (a declaration with no body).
 	/// </summary>
-	public static bool _g514(string line)
+	public static bool IsBodilessMethodHeader(string line)
 	{
 		string s = line.Trim();
 		return s.EndsWith(';') && !s.Contains('{') && GetMethodName(s).Length > 0;
@@ -616,14 +599,14 @@ internal static class LineClassifier
 	/// <summary>
 	/// True for "operator[]" headers, which become indexers.
 	/// </summary>
-	public static bool _g524(string line) => GetMethodName(line).Replace(" ", "") == "operator[]";
+	public static bool IsIndexerOperator(string line) => GetMethodName(line).Replace(" ", "") == "operator[]";
 
 	/// <summary>
 	/// True when the method header declares a property accessor (a method that a declspec
 	/// property of the file names as its get or put accessor) or carries "__property". A method
 	/// that is merely named GetX or SetX is an ordinary method.
 	/// </summary>
-	public static bool _g528(string line)
+	public static bool IsPropertyAccessorHeader(string line)
 	{
 		if (Identifiers.IndexOfWholeWord(line, "__property", 0) > -1)
 			return true;
@@ -633,18 +616,18 @@ internal static class LineClassifier
 	/// <summary>
 	/// The name of the getter method of a property.
 	/// </summary>
-	public static string _g532(string name) => "Get" + name;
+	public static string GetGetterName(string name) => "Get" + name;
 
 	/// <summary>
 	/// The name of the setter method of a property.
 	/// </summary>
-	public static string Copyright_LorriVik_g531(string name) => "Set" + name;
+	public static string GetSetterName(string name) => "Set" + name;
 
 	/// <summary>
 	/// True for header kinds (types, methods, namespaces, access labels); false for lines that
 	/// are statements (MethodLogic, which LineKind.None names too) or field declarations.
 	/// </summary>
-	public static bool _g533(LineKind kind)
+	public static bool IsHeaderKind(LineKind kind)
 	{
 		switch (kind)
 		{
@@ -662,7 +645,7 @@ internal static class LineClassifier
 	/// of a declaration with its definition passes it. isConstructor tells whether the name is
 	/// the class's own ("X::X", or X inside class X).
 	/// </summary>
-	public static bool _g542(string line, string typeName, bool hasBody, out bool isConstructor)
+	public static bool IsMethodHeader(string line, string typeName, bool hasBody, out bool isConstructor)
 	{
 		isConstructor = false;
 		string s = line.Trim();
@@ -693,7 +676,7 @@ internal static class LineClassifier
 	/// Splits the parameter list of a header into the parameter types, names and default values
 	/// (" = value"; "" where a name or default is missing). "void" alone is no parameter.
 	/// </summary>
-	public static void _g545(string line, out List<string> types, out List<string> names, out List<string> defaults)
+	public static void SplitParameters(string line, out List<string> types, out List<string> names, out List<string> defaults)
 	{
 		types = new List<string>();
 		names = new List<string>();
@@ -722,7 +705,7 @@ internal static class LineClassifier
 	/// A definition may name a type with more or fewer scope qualifiers than its declaration
 	/// ("const shapes::Outer&amp;" for "const Outer&amp;"), so types that differ only in those match.
 	/// </summary>
-	public static bool _g579(List<string> first, List<string> second)
+	public static bool ParameterTypesMatch(List<string> first, List<string> second)
 	{
 		if (first.Count != second.Count)
 			return false;
@@ -771,7 +754,7 @@ internal static class LineClassifier
 	/// The initial values of the variables one declaration declares ("int a = 1, b(2);" gives 1
 	/// and 2); variables without one are left out.
 	/// </summary>
-	public static List<string> _g557(string line)
+	public static List<string> GetInitialValues(string line)
 	{
 		List<string> values = new List<string>();
 		foreach (string declarator in GetDeclarators(line))
@@ -798,7 +781,7 @@ internal static class LineClassifier
 	/// <summary>
 	/// The names of the variables one declaration declares.
 	/// </summary>
-	public static List<string> Copyright_LorriVik_g546(string line)
+	public static List<string> GetDeclaredNames(string line)
 	{
 		List<string> names = new List<string>();
 		foreach (string declarator in GetDeclarators(line))
@@ -826,7 +809,7 @@ internal static class LineClassifier
 	/// "__gc"/"__nogc" headers and coroutine headers returning "co_await"able generator types are
 	/// not, but headers of macros that expand to methods ("ALL_CAPS(...)" with no return type) are.
 	/// </summary>
-	public static bool Copyright_LorriVik_g551(string line)
+	public static bool IsMacroMethodHeader(string line)
 	{
 		string s = line.Trim();
 		int open = FindParameterList(s, out string name);
@@ -844,7 +827,7 @@ internal static class LineClassifier
 	/// True for a friend declaration ending in ';' ("friend class X;", "friend void f(A&amp;);"):
 	/// C# has no friends, so the line is commented out with a note.
 	/// </summary>
-	public static bool _g554(string line)
+	public static bool IsFriendDeclaration(string line)
 	{
 		string s = line.Trim();
 		return StartsWithWord(s, "friend") && s.EndsWith(';');
@@ -854,13 +837,13 @@ internal static class LineClassifier
 	/// Reports inline assembly ("__asm", "asm(...)"), which C# cannot hold; true when the
 	/// statement contains some. The statement itself is converted on as usual.
 	/// </summary>
-	public static bool _g555(string line)
+	public static bool ReportInlineAssembly(string line)
 	{
 		string s = line.Trim();
 		if (Identifiers.IndexOfWholeWord(s, "__asm", 0) > -1 || Identifiers.IndexOfWholeWord(s, "_asm", 0) > -1 || Identifiers.IndexOfWholeWord(s, "__asm__", 0) > -1 ||
 			(Identifiers.IndexOfWholeWord(s, "asm", 0) > -1 && s.Substring(Identifiers.IndexOfWholeWord(s, "asm", 0) + 3).TrimStart().StartsWith('(')))
 		{
-			ConversionComments._g1279(ConversionIssue.TargetLanguageDoesNotAllowEmbeddedAssemblyInstructions);
+			ConversionComments.AddPendingComment(ConversionIssue.TargetLanguageDoesNotAllowEmbeddedAssemblyInstructions);
 			return true;
 		}
 		return false;
@@ -872,7 +855,7 @@ internal static class LineClassifier
 	/// class to go to. An orphan of a class that this file does not declare is kept (with its
 	/// note), so none of its code is lost.
 	/// </summary>
-	public static bool _g562(string line, List<string> lines, int lineIndex)
+	public static bool IsTemplateSpecializationImplementation(string line, List<string> lines, int lineIndex)
 	{
 		FindParameterList(line.Trim(), out string qualifiedName);
 		int separator = qualifiedName.LastIndexOf("::", StringComparison.Ordinal);
@@ -887,7 +870,7 @@ internal static class LineClassifier
 	/// the caller splits into one line per statement. A for header and a trailing comment do not
 	/// count.
 	/// </summary>
-	public static bool _g563(string line)
+	public static bool HasMultipleStatements(string line)
 	{
 		string s = line.Trim();
 		if (s.Length == 0 || StartsWithWord(s, "for") || s.StartsWith('#'))
@@ -915,7 +898,7 @@ internal static class LineClassifier
 	/// False when typeName needs reference handling (a class, a pointer or a container); true for
 	/// built-in value types, enums and the standard value-like types.
 	/// </summary>
-	public static bool _g565(string typeName)
+	public static bool IsValueTypeName(string typeName)
 	{
 		string name = typeName.Trim();
 		if (name.EndsWith('*') || name.EndsWith('&'))
@@ -928,7 +911,7 @@ internal static class LineClassifier
 		foreach (string word in name.Split(' ', StringSplitOptions.RemoveEmptyEntries))
 		{
 			if (!FundamentalTypes.Contains(word) && !ValueTypeNames.Contains(word))
-				return AppData._g2508._g1758(name, 0, out UserCode info) && info != null && info._g1444 == TypeKind.EnumType;
+				return AppData._g2508.IsKnownType(name, 0, out UserCode info) && info != null && info.Kind == TypeKind.EnumType;
 		}
 		return true;
 	}
@@ -937,7 +920,7 @@ internal static class LineClassifier
 	/// True for a std::lock_guard / std::unique_lock / std::scoped_lock declaration, which
 	/// becomes a lock statement.
 	/// </summary>
-	public static bool _g570(string line)
+	public static bool IsLockGuardDeclaration(string line)
 	{
 		string s = line.Trim();
 		return s.StartsWith("std::lock_guard") || s.StartsWith("lock_guard") || s.StartsWith("std::scoped_lock") || s.StartsWith("scoped_lock")
@@ -948,11 +931,11 @@ internal static class LineClassifier
 	/// Removes from baseTypes the bases that are template parameters of the type: C# cannot
 	/// derive from a type parameter.
 	/// </summary>
-	public static void _g572(List<BaseTypeInfo> baseTypes, List<string>? templateParameters)
+	public static void RemoveTemplateParameterBases(List<BaseTypeInfo> baseTypes, List<string>? templateParameters)
 	{
 		if (templateParameters == null || templateParameters.Count == 0)
 			return;
-		baseTypes.RemoveAll(baseType => templateParameters.Contains(baseType._g342));
+		baseTypes.RemoveAll(baseType => templateParameters.Contains(baseType.QualifiedName));
 	}
 
 	/// <summary>
@@ -960,7 +943,7 @@ internal static class LineClassifier
 	/// f(); n > 0)" or "while (T* p = next())") onto a line of its own before the statement.
 	/// split is true when lines was changed, so the caller converts the rewritten lines again.
 	/// </summary>
-	public static void _g573(string line, List<string> lines, int index, BlockKind kind, out bool split)
+	public static void SplitConditionDeclaration(string line, List<string> lines, int index, BlockKind kind, out bool split)
 	{
 		split = false;
 		int open = line.IndexOf('(');
@@ -1021,7 +1004,7 @@ internal static class LineClassifier
 	/// "" when it cannot be told; indirection holds trailing '*'; arrayPart holds "[]" for a
 	/// nested brace list.
 	/// </summary>
-	public static void _g575(string expression, out string type, out string indirection, out string arrayPart)
+	public static void InferInitializerType(string expression, out string type, out string indirection, out string arrayPart)
 	{
 		type = "";
 		indirection = "";
@@ -1036,7 +1019,7 @@ internal static class LineClassifier
 			List<string> parts = SplitTopLevel(inner, ',');
 			if (parts.Count > 0)
 			{
-				_g575(parts[0], out type, out indirection, out string innerArray);
+				InferInitializerType(parts[0], out type, out indirection, out string innerArray);
 				arrayPart = "[]" + innerArray;
 			}
 			return;
@@ -1101,7 +1084,7 @@ internal static class LineClassifier
 	/// one. "->" and unary '*' are among them (they become methods); the others become static
 	/// operators.
 	/// </summary>
-	public static bool _g578(string operatorSymbol, int operandCount)
+	public static bool IsConvertibleMemberOperator(string operatorSymbol, int operandCount)
 	{
 		string symbol = operatorSymbol.Trim();
 		switch (operandCount)
@@ -1119,7 +1102,7 @@ internal static class LineClassifier
 	/// True when name can be used without "std::": "using namespace std;" is in effect, or
 	/// "using std::name;" was seen. With name "" only the using directive counts.
 	/// </summary>
-	public static bool _g582(string name) => UsingDeclarations.IsUsing(name);
+	public static bool IsStdNameImported(string name) => UsingDeclarations.IsUsing(name);
 
 	/// <summary>
 	/// Converts the for-loops that have a direct C# form of their own: "for (;;)" becomes
@@ -1127,7 +1110,7 @@ internal static class LineClassifier
 	/// caller that replacementLoop is the loop header to emit. Returns true when the loop was
 	/// handled.
 	/// </summary>
-	public static bool _g584(string line, List<string> forParts, int blockDepth, List<string> lines, int index, out bool replaceLoop, out string replacementLoop, out string declaredType)
+	public static bool TryConvertForToWhile(string line, List<string> forParts, int blockDepth, List<string> lines, int index, out bool replaceLoop, out string replacementLoop, out string declaredType)
 	{
 		replaceLoop = false;
 		replacementLoop = "";
@@ -1146,11 +1129,11 @@ internal static class LineClassifier
 	/// True when baseName names an interface (a type registered as one, or a type whose members
 	/// are all abstract), which a C# class lists after its base class.
 	/// </summary>
-	public static bool Copyright_LorriVik_g561(string baseName, int typeArgumentCount)
+	public static bool IsInterfaceType(string baseName, int typeArgumentCount)
 	{
-		if (!AppData._g2508._g1758(baseName, typeArgumentCount, out UserCode info) || info == null)
+		if (!AppData._g2508.IsKnownType(baseName, typeArgumentCount, out UserCode info) || info == null)
 			return false;
-		return info._g1444 == TypeKind.InterfaceType || info._g1593;
+		return info.Kind == TypeKind.InterfaceType || info.IsInterfaceCandidate;
 	}
 
 	/// <summary>
@@ -1158,7 +1141,7 @@ internal static class LineClassifier
 	/// "}", "try", "else" or "do" (optionally with a brace); isOpenBrace / isCloseBrace tell
 	/// which brace it holds. Inside an enum a closing brace may carry ";" and enum members.
 	/// </summary>
-	public static void _g510(string line, bool inEnum, out bool isBrace, out bool isTry, out bool isElse, out bool isDo,
+	public static void ClassifyBraceLine(string line, bool inEnum, out bool isBrace, out bool isTry, out bool isElse, out bool isDo,
 		out bool isCloseAndOpen, out bool hasTrailingText, out bool isOpenBrace, out bool isCloseBrace)
 	{
 		isBrace = false;
@@ -1221,7 +1204,7 @@ internal static class LineClassifier
 	/// The name of the (first) variable declared by declaration (whose type is typeName). qualifier
 	/// receives a "Class::" prefix the name carried, "" when none.
 	/// </summary>
-	public static string _g512(string declaration, string typeName, out string qualifier)
+	public static string GetDeclaredVariableName(string declaration, string typeName, out string qualifier)
 	{
 		qualifier = "";
 		string s = declaration.Trim().TrimEnd(';').Trim();
@@ -1619,7 +1602,7 @@ internal static class LineClassifier
 				return false;
 			string[] words = p.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
 			bool typeLike = words.Length > 1 || p.Contains('*') || p.Contains('&') || p.Contains('<') || FundamentalTypes.Contains(p) || ValueTypeNames.Contains(p);
-			if (!typeLike && !AppData._g2508._g1758(p))
+			if (!typeLike && !AppData._g2508.IsKnownType(p))
 				return false;
 			if (p.Contains('.') || p.Contains("->") || p.Contains('+') || p.Contains('/'))
 				return false;

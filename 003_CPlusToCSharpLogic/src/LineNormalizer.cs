@@ -112,12 +112,11 @@ internal static class LineNormalizer
 		line = indent + result.ToString().TrimEnd();
 	}
 
-	public static void _g2263(ref string line, bool insideMethod) => Normalize(ref line, insideMethod);
 
 	/// <summary>
 	/// Normalises a line read ahead from a method body, before it is tested for a declaration.
 	/// </summary>
-	public static void _g2265(ref string line) => Normalize(ref line, true);
+	public static void NormalizeMethodLine(ref string line) => Normalize(ref line, true);
 
 	/// <summary>
 	/// Spaces an operator header as C# code is written: a binary operator symbol stands between
@@ -131,7 +130,7 @@ internal static class LineNormalizer
 			return line;
 		foreach (char c in operatorSymbol)
 		{
-			if (!LineClassifier._g508.Contains(c))
+			if (!LineClassifier.OperatorCharacters.Contains(c))
 				return line;
 		}
 		int index = Identifiers.IndexOfWholeWord(line, "operator", 0);

@@ -18,7 +18,7 @@ internal static class LiteralConversion
 			return;
 		line = RemoveLiteralPrefixes(line);
 		line = FinalPassText.EditCode(line, ConvertNumbers);
-		_g483.FillHoles(ref line);
+		CoutConverter.FillHoles(ref line);
 	}
 
 	private static string RemoveLiteralPrefixes(string line)

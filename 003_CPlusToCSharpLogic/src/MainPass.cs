@@ -28,7 +28,6 @@ public static class MainPass
             clarification = null;
         }
     }
-    internal static string _g2345(string str, bool statements2 = true, Clarification _clarification = null, bool TYPETPost = false) => Apply(str, statements2, _clarification, TYPETPost);
     internal static string ConvertStatement(string str, bool statements2 = true, Clarification _clarification = null, bool TYPETPost = false) => Apply(str, statements2, _clarification, TYPETPost);
     internal static string ApplyWithClarification(string str, Clarification _clarification)
     {

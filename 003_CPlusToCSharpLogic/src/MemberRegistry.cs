@@ -18,7 +18,7 @@ internal static class MemberRegistry
 		string className = key.Length > 0 ? key : function.InstanceName;
 		if (!functions.TryGetValue(className, out List<Struct> classFunctions))
 			return;
-		classFunctions.RemoveAll(existing => existing.Definition.Name == function.Definition.Name && existing.Definition.IsStatic == function.Definition.IsStatic && AppData.Instance.Copyright_LorriVik_g1766(existing.Members, function.Members));
+		classFunctions.RemoveAll(existing => existing.Definition.Name == function.Definition.Name && existing.Definition.IsStatic == function.Definition.IsStatic && AppData.Instance.ParameterListsMatch(existing.Members, function.Members));
 	}
 
 	/// <summary>
@@ -28,6 +28,6 @@ internal static class MemberRegistry
 	{
 		if (!constructors.TryGetValue(CustomScope.Current.CurrentFullyQualifiedClassName, out List<DeclarationQualifier> classConstructors))
 			return;
-		classConstructors.RemoveAll(existing => existing.Line.Name == constructor.Line.Name && AppData.Instance.Copyright_LorriVik_g1766(existing.Objs, constructor.Objs));
+		classConstructors.RemoveAll(existing => existing.Line.Name == constructor.Line.Name && AppData.Instance.ParameterListsMatch(existing.Objs, constructor.Objs));
 	}
 }

@@ -25,7 +25,7 @@ public sealed class MixedRealContext
 	/// <summary>
 	/// True when the first pass saw "#define macroName" inside a conditional block.
 	/// </summary>
-	public bool _g1540(string macroName)
+	public bool IsDefinedInConditional(string macroName)
 	{
 		return conditionalMacros.Contains(macroName);
 	}

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 /// <summary>
 /// Tracks the include guards the first pass found (#ifndef NAME / #define NAME ... #endif, or
 /// "#pragma once"), so the main pass can drop those lines: a C# file has no use for them, and a
-/// C# #define may not follow code. The main pass hands every statement line to _g1569, in order,
+/// C# #define may not follow code. The main pass hands every statement line to IsIncludeGuardLine, in order,
 /// so the tracker can follow the #if nesting and recognise the #endif that closes a guard.
 /// </summary>
 public sealed class MixedRealResults
@@ -38,7 +38,7 @@ public sealed class MixedRealResults
 	/// "#pragma once"); keepLine is then false and the caller drops the line. Every other
 	/// directive only updates the #if nesting, and the result is false.
 	/// </summary>
-	public bool _g1569(ref string line, List<string> directiveLines, bool inConditional, out bool keepLine)
+	public bool IsIncludeGuardLine(ref string line, List<string> directiveLines, bool inConditional, out bool keepLine)
 	{
 		keepLine = true;
 

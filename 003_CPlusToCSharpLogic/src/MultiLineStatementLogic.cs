@@ -34,7 +34,6 @@ internal static class MultiLineStatementLogic
 		public string? Comment;
 	}
 
-	internal static string Copyright_LorriVik_g411(string text, bool standalone, bool isSnippet, string fileName, ref bool useGlobalsClass, MixedRealResults tracker, MixedRealContext macros) => JoinStatements(text, standalone, isSnippet, fileName, ref useGlobalsClass, tracker, macros);
 
 	/// <summary>
 	/// Returns the text in the first-pass shape, with CRLF line ends, or "" when cancelled.
@@ -1126,12 +1125,12 @@ internal static class MultiLineStatementLogic
 	/// #define lines stay for the main pass, which writes the note about the replacement. The
 	/// conditional directives are written in their C# form (#ifdef, #ifndef, defined(...)).
 	/// </summary>
-	internal static string _g413(string text, string fileName)
+	internal static string ProcessMacros(string text, string fileName)
 	{
 		List<string> lines = SplitAllLines(text);
 		Dictionary<string, Macro> active = new Dictionary<string, Macro>();
 		// Constants an earlier file of the run defined (a header of a project) are known here too.
-		HashSet<string> constants = new HashSet<string>(_g1514.Names);
+		HashSet<string> constants = new HashSet<string>(DefineConstantsStore.Names);
 		bool expand = Options.Current.ReplaceMacrosInline;
 
 		for (int index = 0; index < lines.Count; index++)
@@ -1154,7 +1153,7 @@ internal static class MultiLineStatementLogic
 					Macro? macro = ParseDefine(trimmed, name);
 					if (macro == null)
 						continue;
-					if (macro.Parameters == null && _g1514.TryAdd(name, macro.Body))
+					if (macro.Parameters == null && DefineConstantsStore.TryAdd(name, macro.Body))
 					{
 						constants.Add(name);
 						// The constant lives in DefineConstants. The directive leaves the file, or
@@ -1374,7 +1373,7 @@ internal static class MultiLineStatementLogic
 
 			if (!member && constants.Contains(name))
 			{
-				result.Append(_g1514.ClassName + "." + name);
+				result.Append(DefineConstantsStore.ClassName + "." + name);
 				index = afterName;
 				changed = true;
 				continue;
@@ -1511,7 +1510,7 @@ internal static class MultiLineStatementLogic
 	/// True when the text is C++/CLI (managed C++), which this converter does not take; marker is
 	/// set to the construct that gave it away.
 	/// </summary>
-	internal static bool _g408(string text, ref string marker)
+	internal static bool IsCppCliCode(string text, ref string marker)
 	{
 		foreach (string line in SplitAllLines(text))
 		{
@@ -1611,7 +1610,7 @@ internal static class MultiLineStatementLogic
 	/// uses (outside literals and comments) that lives in a namespace the file does not open or
 	/// already use adds that namespace. Lines are joined by CRLF; "" when none is needed.
 	/// </summary>
-	internal static string _g460(string content, Dictionary<string, string> globalNamespaces)
+	internal static string GetFileUsings(string content, Dictionary<string, string> globalNamespaces)
 	{
 		if (globalNamespaces == null || globalNamespaces.Count == 0)
 			return "";
@@ -1777,7 +1776,7 @@ internal static class MultiLineStatementLogic
 	/// declaration only the initializer can refer to a global member, so "::" in the type part is
 	/// always dropped.
 	/// </summary>
-	internal static void _g448(ref string line, bool isFieldDeclaration)
+	internal static void ConvertGlobalScopeQualifiers(ref string line, bool isFieldDeclaration)
 	{
 		int index = -1;
 		while ((index = CodeScanner.IndexOfOutsideLiterals(line, "::", index + 1)) > -1)

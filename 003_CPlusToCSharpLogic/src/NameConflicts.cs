@@ -33,7 +33,7 @@ internal static class NameConflicts
 		conflict = NameConflictKind.None;
 		if (finalName == SimpleName(className.Length == 0 ? "Globals" : className))
 			conflict = NameConflictKind.MemberSameNameAsEnclosingType;
-		else if (AppData.Instance._g1757(fullName + "." + finalName) != null)
+		else if (AppData.Instance.GetClassByFullName(fullName + "." + finalName) != null)
 			conflict = NameConflictKind.MemberNamedSameAsNestedType;
 		else if (HasFunction(fullName, finalName))
 			conflict = NameConflictKind.FieldSameNameAsClassMethod;
@@ -53,7 +53,7 @@ internal static class NameConflicts
 		string fullName = className.Length == 0 ? GlobalsClassName() : CustomScope.Current.CurrentFullyQualifiedClassName;
 		if (className.Length > 0 && finalName == SimpleName(className) && name != SimpleName(className))
 			conflict = NameConflictKind.MemberSameNameAsEnclosingType;
-		else if (AppData.Instance._g1757(fullName + "." + finalName) != null)
+		else if (AppData.Instance.GetClassByFullName(fullName + "." + finalName) != null)
 			conflict = NameConflictKind.MemberNamedSameAsNestedType;
 		else if (!keepOriginal && HasFunction(fullName, finalName))
 			conflict = NameConflictKind.MethodSameNameAsChangedMethodName;
@@ -74,7 +74,7 @@ internal static class NameConflicts
 		foreach (string fullName in classNames)
 			if (AppData.Instance.TemplateFunctionsFromHeaders.TryGetValue(fullName, out List<Struct> functions))
 				foreach (Struct function in functions)
-					if (function.Definition.Name == name && !AppData.Instance.Copyright_LorriVik_g1766(function.Members, parameters))
+					if (function.Definition.Name == name && !AppData.Instance.ParameterListsMatch(function.Members, parameters))
 						return true;
 		return false;
 	}

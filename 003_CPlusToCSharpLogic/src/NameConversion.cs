@@ -17,7 +17,6 @@ internal static class NameConversion
 	/// </summary>
 	public static NamingConvention Mode { get; set; } = NamingConvention.None;
 
-	public static NamingConvention Copyright_LorriVik_g1116 => Mode;
 
 	/// <summary>
 	/// Forgets the renames of the previous conversion.
@@ -58,13 +57,12 @@ internal static class NameConversion
 		return newName.Length > 0;
 	}
 
-	public static bool _g1132(string name, out string newName) => ConvertEnumMemberName(name, out newName);
 
 	/// <summary>
 	/// True when a rename was recorded for the type, enum or method name; newName is the name to
 	/// write instead.
 	/// </summary>
-	public static bool _g1122(string name, out string newName)
+	public static bool TryGetNewName(string name, out string newName)
 	{
 		if (name.Length > 0 && renames.TryGetValue(name, out string? renamed))
 		{
@@ -79,7 +77,7 @@ internal static class NameConversion
 	/// Writes the recorded new names into a converted statement: every whole-word use of a renamed
 	/// identifier outside string and character literals.
 	/// </summary>
-	public static void _g1139(ref string line)
+	public static void ApplyRenames(ref string line)
 	{
 		if (renames.Count == 0 || line.Length == 0)
 			return;

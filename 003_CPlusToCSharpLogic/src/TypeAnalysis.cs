@@ -11,7 +11,7 @@ internal static class TypeAnalysis
 	/// </summary>
 	public static string GetDeclaredName(string line, string typeText, out string qualifier)
 	{
-		string name = LineClassifier._g512(line, typeText, out qualifier);
+		string name = LineClassifier.GetDeclaredVariableName(line, typeText, out qualifier);
 		if (qualifier.EndsWith("::"))
 			qualifier = qualifier.Substring(0, qualifier.Length - 2);
 		return name;

@@ -82,8 +82,6 @@ internal static class TypeHeaderConverter
 		line = indent + CollapseSpaces(s);
 	}
 
-	public static void Copyright_LorriVik_g2061(ref string line, string typeKeyword, string typeName, out bool hadUnconvertedModifiers) =>
-		ConvertTypeHeader(ref line, typeKeyword, typeName, out hadUnconvertedModifiers);
 
 	/// <summary>
 	/// Takes the base list (": public A, private B&lt;int&gt;") off the header and adds one entry per
@@ -162,8 +160,6 @@ internal static class TypeHeaderConverter
 		}
 	}
 
-	public static void _g2062(ref string line, bool isStruct, List<BaseTypeInfo> baseTypes, out InheritanceKind inheritance) =>
-		ParseBaseTypes(ref line, isStruct, baseTypes, out inheritance);
 
 	/// <summary>
 	/// Puts the access modifier in front of a header that has none: the access in effect in the
@@ -171,7 +167,7 @@ internal static class TypeHeaderConverter
 	/// specialisation of a template ("class Foo&lt;T*&gt;") the argument list after the name is
 	/// removed, since the generic parameter list is appended later.
 	/// </summary>
-	public static void _g2059(ref string line, string typeName, int templateParameterCount, string typeKeyword, bool hasAccessModifier, string defaultAccess, bool isNestedType)
+	public static void AddTypeAccessModifier(ref string line, string typeName, int templateParameterCount, string typeKeyword, bool hasAccessModifier, string defaultAccess, bool isNestedType)
 	{
 		string indent = line.Substring(0, line.Length - line.TrimStart().Length);
 		string s = line.Trim();
@@ -211,7 +207,7 @@ internal static class TypeHeaderConverter
 	{
 		if (typeName.Length == 0 || Identifiers.IndexOfWholeWord(line, "abstract", 0) > -1)
 			return;
-		UserCode typeInfo = AppData._g2508.Copyright_LorriVik_g1756(typeName, templateParameterCount);
+		UserCode typeInfo = AppData._g2508.ResolveClass(typeName, templateParameterCount);
 		if (typeInfo == null || !typeInfo.HasAbstractMethods)
 			return;
 		int keywordIndex = Identifiers.IndexOfWholeWord(line, "class", 0);
@@ -223,7 +219,7 @@ internal static class TypeHeaderConverter
 	/// Drops the C++/CLI class prefixes: "ref class" and "value class" become "class", and
 	/// "interface class" / "interface struct" become "interface".
 	/// </summary>
-	public static void _g2060(ref string line)
+	public static void RemoveManagedClassPrefix(ref string line)
 	{
 		foreach (string prefix in new[] { "ref", "value" })
 		{
@@ -246,7 +242,7 @@ internal static class TypeHeaderConverter
 	/// A forward declaration ("class X;") has no C# form: the line is dropped, together with a
 	/// blank line right after it, so no gap is left. lineReplaced is true when the line is done.
 	/// </summary>
-	public static void _g2063(ref string line, List<string> lines, int lineIndex, string namespaceName, out bool lineReplaced)
+	public static void RemoveForwardDeclaration(ref string line, List<string> lines, int lineIndex, string namespaceName, out bool lineReplaced)
 	{
 		lineReplaced = false;
 		if (!line.TrimEnd().EndsWith(';'))

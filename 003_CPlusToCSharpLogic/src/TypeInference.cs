@@ -304,7 +304,7 @@ internal static class TypeInference
 		PrimitiveType primitiveType = ParseTypeName(typeName);
 		if (primitiveType != PrimitiveType.None)
 			return primitiveType != PrimitiveType.String && primitiveType != PrimitiveType.Object;
-		return !string.IsNullOrWhiteSpace(typeName) && AppData.Instance._g1769(NormalizeTypeName(typeName).TrimEnd('&'));
+		return !string.IsNullOrWhiteSpace(typeName) && AppData.Instance.IsKnownEnumType(NormalizeTypeName(typeName).TrimEnd('&'));
 	}
 
 	/// <summary>
@@ -381,7 +381,7 @@ internal static class TypeInference
 		PrimitiveType primitiveType = ParseTypeName(typeName);
 		if (primitiveType != PrimitiveType.None)
 			return IsIntegral(primitiveType) || primitiveType == PrimitiveType.Char;
-		return !string.IsNullOrWhiteSpace(typeName) && AppData.Instance._g1769(NormalizeTypeName(typeName).TrimEnd('&'));
+		return !string.IsNullOrWhiteSpace(typeName) && AppData.Instance.IsKnownEnumType(NormalizeTypeName(typeName).TrimEnd('&'));
 	}
 
 	/// <summary>
@@ -394,7 +394,7 @@ internal static class TypeInference
 			return false;
 		// A pointer to a class is a reference, not a class value: its type keeps the '*', so a
 		// condition compares it with null.
-		if (AppData.Instance.Copyright_LorriVik_g1826(section.Trim(), out _, out _)?.Replacement is { IsPointer: true, TypeKind: TypeCategory.ClassicUserDefinedType })
+		if (AppData.Instance.LookupVariable(section.Trim(), out _, out _)?.Replacement is { IsPointer: true, TypeKind: TypeCategory.ClassicUserDefinedType })
 			typeName += "*";
 		return true;
 	}
@@ -410,23 +410,12 @@ internal static class TypeInference
 	/// </summary>
 	public static bool ResolvesTo(string typeName, string className)
 	{
-		CPlusToCSharpLogic.UserCode info = AppData.Instance.Copyright_LorriVik_g1756(typeName);
+		CPlusToCSharpLogic.UserCode info = AppData.Instance.ResolveClass(typeName);
 		if (info != null)
 			return info.FullName == className;
 		return NamesMatch(className, typeName.Replace("::", "."));
 	}
 
-	public static PrimitiveType _g2153(string cppTypeName) => ParseTypeName(cppTypeName);
-	public static PrimitiveType Copyright_LorriVik_g2161(string identifierOrExpression) => InferVariableType(identifierOrExpression);
-	public static string _g2157(PrimitiveType primitiveType) => ToCSharpName(primitiveType);
-	public static bool _g2144(PrimitiveType primitiveType) => IsIntegral(primitiveType);
-	public static bool _g2144(string typeName) => IsIntegral(typeName);
-	public static bool _g2148(PrimitiveType primitiveType) => IsNumeric(primitiveType);
-	public static bool _g2148(string typeName) => IsNumeric(typeName);
-	public static bool _g2138(string argument) => CanBeCount(argument);
-	public static bool _g2155(string typeName) => IsValueType(typeName);
-	public static bool _g2193(string first, string second) => NamesMatch(first, second);
-	public static bool _g2199(string typeName) => IsWrapperType(typeName);
 	public static string _g1770(string name, bool withArguments) => GetVariableType(name, withArguments);
 	public static bool _g1772(string nameOrExpression, out string typeName, out string typeArguments, out string suffix, bool withArguments, bool elementType) => TryGetVariableType(nameOrExpression, out typeName, out typeArguments, out suffix, withArguments, elementType);
 }

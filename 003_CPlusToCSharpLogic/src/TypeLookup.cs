@@ -21,7 +21,7 @@ internal static class TypeLookup
 			string current = CustomScope.Current.CurrentFullyQualifiedClassName;
 			return current.Length > 0 ? new ResolvedType(current) : null;
 		}
-		UserCode type = AppData.Instance.Copyright_LorriVik_g1756(text);
+		UserCode type = AppData.Instance.ResolveClass(text);
 		if (type != null)
 		{
 			isTypeQualifier = true;
@@ -30,7 +30,7 @@ internal static class TypeLookup
 		string typeName = AppData.Instance._g1770(text, false);
 		if (typeName.Length == 0)
 			return null;
-		UserCode variableType = AppData.Instance.Copyright_LorriVik_g1756(typeName);
+		UserCode variableType = AppData.Instance.ResolveClass(typeName);
 		return variableType != null ? new ResolvedType(variableType.FullName) : null;
 	}
 }

@@ -16,7 +16,7 @@ internal static class TypeUtility
 	{
 		if (string.IsNullOrEmpty(className) || string.IsNullOrEmpty(originalType))
 			return false;
-		UserCode info = AppData.Instance.Copyright_LorriVik_g1756(className);
+		UserCode info = AppData.Instance.ResolveClass(className);
 		if (info == null || info.TemplateArity == 0)
 			return false;
 		string typeName = TypeAnalysis.GetTypeName(originalType);

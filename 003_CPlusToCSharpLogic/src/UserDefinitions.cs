@@ -33,9 +33,7 @@ internal static class UserDefinitions
 	public static bool IsFunctionDefined(string name, int argCount) =>
 		GlobalClassConversion.IsFunctionDefined(name, "", argCount);
 
-	public static bool _g503(string name, string ns, int argCount) => IsFunctionDefined(name, ns, argCount);
 
-	public static bool _g503(string name, int argCount) => IsFunctionDefined(name, argCount);
 
 	/// <summary>
 	/// Puts '@' before user identifiers that are C# keywords ("int base = 0;" becomes
@@ -43,7 +41,7 @@ internal static class UserDefinitions
 	/// after "::" are left unchanged. "fixed" is left alone too: with "using namespace std" it is
 	/// the stream manipulator.
 	/// </summary>
-	public static void _g504(ref string line)
+	public static void EscapeKeywordIdentifiers(ref string line)
 	{
 		if (line.Length == 0 || line.TrimStart().StartsWith('#'))
 			return;

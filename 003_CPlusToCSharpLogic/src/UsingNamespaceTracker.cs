@@ -161,6 +161,5 @@ internal sealed class UsingNamespaceTracker
 		return "";
 	}
 
-	public void _g1039(ref string line) => RemoveUnneededUsingStatements(ref line);
 	public UsingNamespaceTracker _g164 => Clone;
 }

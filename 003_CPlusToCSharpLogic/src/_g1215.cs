@@ -2,17 +2,17 @@
 /// One member replacement: calls of MemberName with ArgumentCount arguments on an object of
 /// ClassName become calls of the replacement member, with the replacement argument list.
 /// </summary>
-internal sealed class _g1215
+internal sealed class MemberReplacement
 {
-	public _g1215(string className, string memberName, int argumentCount, string replacementMember, string replacementArguments, string targetClass, bool keepClass)
+	public MemberReplacement(string className, string memberName, int argumentCount, string replacementMember, string replacementArguments, string targetClass, bool keepClass)
 	{
 		ClassName = className;
 		MemberName = memberName;
 		ArgumentCount = argumentCount;
 		_replacementMember = replacementMember;
-		Copyright_LorriVik_g1226 = replacementArguments;
-		_g1224 = targetClass;
-		Copyright_LorriVik_g1221 = keepClass;
+		ReplacementArguments = replacementArguments;
+		TargetClass = targetClass;
+		KeepClass = keepClass;
 	}
 
 	public string ClassName { get; }
@@ -33,15 +33,15 @@ internal sealed class _g1215
 	/// The replacement's argument list; "$1", "$2", ... stand for the original arguments and "$0"
 	/// for the object. "" means the original arguments are passed on unchanged.
 	/// </summary>
-	public string Copyright_LorriVik_g1226 { get; }
+	public string ReplacementArguments { get; }
 
 	/// <summary>
 	/// The class that holds the replacement member; "" when it is a member of the same object.
 	/// </summary>
-	public string _g1224 { get; }
+	public string TargetClass { get; }
 
 	/// <summary>
 	/// True when the replacement is still called on the original object (the class is kept).
 	/// </summary>
-	public bool Copyright_LorriVik_g1221 { get; }
+	public bool KeepClass { get; }
 }

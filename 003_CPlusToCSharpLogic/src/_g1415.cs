@@ -19,11 +19,11 @@ internal static class _g1415
 	/// The member handlers registered for a type, or null when there are none. For a template
 	/// type the handlers of its name without arguments apply.
 	/// </summary>
-	public static IReadOnlyList<_g1215>? Copyright_LorriVik_g1421(string typeName, string genericArguments, IReadOnlyList<BaseTypeInfo>? templateParameters)
+	public static IReadOnlyList<MemberReplacement>? Copyright_LorriVik_g1421(string typeName, string genericArguments, IReadOnlyList<BaseTypeInfo>? templateParameters)
 	{
-		IReadOnlyList<_g1215>? handlers = Copyright_LorriVik_g1241.ForClass(typeName);
+		IReadOnlyList<MemberReplacement>? handlers = CustomReplacements.ForClass(typeName);
 		if (handlers == null && genericArguments.Length > 0)
-			handlers = Copyright_LorriVik_g1241.ForClass(typeName + genericArguments);
+			handlers = CustomReplacements.ForClass(typeName + genericArguments);
 		return handlers;
 	}
 

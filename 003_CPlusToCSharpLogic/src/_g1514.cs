@@ -8,7 +8,7 @@ using System.Text;
 /// written as its own file (a project). The store keeps the constants of every file of a run until
 /// the next run resets it.
 /// </summary>
-internal static class _g1514
+internal static class DefineConstantsStore
 {
 	internal const string ClassName = "DefineConstants";
 
@@ -54,7 +54,7 @@ internal static class _g1514
 	/// "\r\n\r\ninternal static class DefineConstants { public const T NAME = value; ... }", or ""
 	/// when no constant was collected. The text starts with its own separator.
 	/// </summary>
-	internal static string Copyright_LorriVik_g1526
+	internal static string ClassText
 	{
 		get
 		{

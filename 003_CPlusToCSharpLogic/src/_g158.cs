@@ -7,7 +7,7 @@ using CPlusToCSharpLogic.Language.CodeFix;
 /// state, and the per-type, per-method and per-statement state is cleared where the main pass
 /// enters or leaves those scopes.
 /// </summary>
-internal static class _g158
+internal static class SharedState
 {
 	/// <summary>
 	/// A new conversion run: everything, including what a project run keeps across its files
@@ -20,31 +20,31 @@ internal static class _g158
 		CodeFixMethods.ClearState();
 		RectangularArrays.Reset();
 		HelperClassRegistry.Reset();
-		_g1514.Reset();
+		DefineConstantsStore.Reset();
 		extendedCppMethods.clearCppStreamMethods();
 		ConversionComments.Reset();
 		TypeStatistics.Clear();
 		NameConversion.Reset();
-		_g2065.Reset();
+		TypeNameRegistry.Reset();
 		Options.NamespaceOptions.ClearNamespaces();
 		LorriVik_Inc.TranslatedGlobalMethodConstructors.Clear();
-		_g159();
+		ResetForNewFile();
 	}
 
 	/// <summary>
 	/// A new file: the type registry and its per-type caches, the scope, the source-info results,
 	/// the lambda store and the per-file state of the line converter's steps.
 	/// </summary>
-	internal static void _g159()
+	internal static void ResetForNewFile()
 	{
 		AppData.Instance.ResetThis();
-		_g160();
+		ResetTypeState();
 		CustomScope.Current.Initialize(true);
 		AcquireSourceInfo.Reset();
 		LambdaTokenLogic.Clear();
 		PreprocessorBlock.Defines.Reset(false);
-		_g873.Reset();
-		_g483.Reset();
+		ControlStatementParser.Reset();
+		CoutConverter.Reset();
 		Copyright_LorriVik_g461.Reset();
 		LineText.CurrentIndentation = "";
 	}
@@ -52,15 +52,15 @@ internal static class _g158
 	/// <summary>
 	/// A type header opens or a class closes: the per-type caches of the registry.
 	/// </summary>
-	internal static void _g160()
+	internal static void ResetTypeState()
 	{
-		AppData.Instance._g160();
+		AppData.Instance.ResetTypeState();
 	}
 
 	/// <summary>
 	/// A method closes: its template parameters must not reach the next method.
 	/// </summary>
-	internal static void _g162()
+	internal static void ClearMethodState()
 	{
 		CustomScope.Current.ClearTemplateParameters();
 	}
@@ -68,7 +68,7 @@ internal static class _g158
 	/// <summary>
 	/// A new statement: the line an error report names is no longer one of an earlier pass.
 	/// </summary>
-	internal static void Copyright_LorriVik_g161()
+	internal static void ResetForNewStatement()
 	{
 		ConversionState.CurrentLine = "";
 	}

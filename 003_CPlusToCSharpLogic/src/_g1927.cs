@@ -3,12 +3,12 @@ using System.Collections.Generic;
 /// <summary>
 /// Names of the standard library that the converter recognises.
 /// </summary>
-internal static class _g1927
+internal static class StandardLibraryNames
 {
 	/// <summary>
 	/// The standard exception types, written with "::".
 	/// </summary>
-	public static IReadOnlyList<string> _g2048 { get; } = new List<string>
+	public static IReadOnlyList<string> ExceptionTypeNames { get; } = new List<string>
 	{
 		"std::exception", "std::bad_exception", "std::logic_error", "std::runtime_error", "std::invalid_argument",
 		"std::domain_error", "std::length_error", "std::out_of_range", "std::future_error", "std::range_error",

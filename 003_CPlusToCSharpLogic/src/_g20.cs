@@ -3,14 +3,14 @@ using System.Collections.Generic;
 /// <summary>
 /// Attribute lines that stand on their own.
 /// </summary>
-internal static class _g20
+internal static class AttributeLines
 {
 	/// <summary>
 	/// The line held only attributes. They are moved onto the next declaration line, where the
 	/// attribute handling of that line writes them above it; when no declaration follows
 	/// (the next code line is a directive, a brace or missing), they stay on this line.
 	/// </summary>
-	public static void _g22(ref string line, ref string attributes, List<string> lines, int lineIndex)
+	public static void MoveToNextDeclaration(ref string line, ref string attributes, List<string> lines, int lineIndex)
 	{
 		for (int next = lineIndex + 1; next < lines.Count; next++)
 		{

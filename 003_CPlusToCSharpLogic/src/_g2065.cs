@@ -7,7 +7,7 @@ using System.Collections.Generic;
 /// template arguments of an out-of-class member definition ("Foo&lt;T&gt;::f") are not part of
 /// the qualifier.
 /// </summary>
-internal static class _g2065
+internal static class TypeNameRegistry
 {
 	// Type name -> generic parameter list ("<T, U>"), for template types.
 	private static readonly Dictionary<string, string> genericParameters = new Dictionary<string, string>();
@@ -32,7 +32,7 @@ internal static class _g2065
 	/// use of the current class template's name ("Foo&amp; other") becomes "Foo&lt;T&gt;"; its
 	/// constructor and destructor names stay as they are.
 	/// </summary>
-	public static void _g2073(ref string line, bool declarationScan)
+	public static void RewriteTypeNames(ref string line, bool declarationScan)
 	{
 		ReplaceTypedefNames(ref line);
 
@@ -60,7 +60,7 @@ internal static class _g2065
 		if (declarationScan)
 			return;
 
-		string currentType = CustomScope._g2508._g1472();
+		string currentType = CustomScope._g2508.GetCurrentTypeName();
 		if (currentType.Length == 0 || !genericParameters.TryGetValue(currentType, out string? parameters))
 			return;
 
@@ -88,7 +88,7 @@ internal static class _g2065
 	/// Records the generic parameter list ("&lt;T, U&gt;", "" for a type that is no template) of the
 	/// type whose header is being converted.
 	/// </summary>
-	public static void _g2077(string typeName, string genericParameterList)
+	public static void RecordGenericParameters(string typeName, string genericParameterList)
 	{
 		lastTypeName = typeName;
 		string list = genericParameterList?.Trim() ?? "";
@@ -103,7 +103,7 @@ internal static class _g2065
 	/// <summary>
 	/// Records the base type names of the type recorded last.
 	/// </summary>
-	public static void _g2078(List<string> bases)
+	public static void RecordBaseNames(List<string> bases)
 	{
 		if (lastTypeName.Length > 0)
 			baseNames[lastTypeName] = new List<string>(bases);
@@ -115,9 +115,9 @@ internal static class _g2065
 	/// type, and a base name would hide the base's constructor chain), and a parameterless
 	/// instance "Finalize", which is the C# destructor. methodName and the header follow.
 	/// </summary>
-	public static void _g2080(ref string line, ref string methodName, int parameterCount, bool isInstance)
+	public static void RenameClashingMethod(ref string line, ref string methodName, int parameterCount, bool isInstance)
 	{
-		string currentType = CustomScope._g2508._g1472();
+		string currentType = CustomScope._g2508.GetCurrentTypeName();
 		if (methodName.Length == 0 || methodName.StartsWith('~') || methodName.StartsWith("operator", StringComparison.Ordinal))
 			return;
 
@@ -154,7 +154,7 @@ internal static class _g2065
 			}
 			index = CodeScan.IndexOfWord(line, methodName, index + methodName.Length);
 		}
-		ConversionComments._g1279(ConversionIssue.MembersCannotBeNamedSameAsEnclosingType);
+		ConversionComments.AddPendingComment(ConversionIssue.MembersCannotBeNamedSameAsEnclosingType);
 		methodName = newName;
 	}
 

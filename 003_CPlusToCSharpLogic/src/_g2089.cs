@@ -1,7 +1,7 @@
 /// <summary>
 /// The primitive kind the built-in type table gives a class type name: none.
 /// </summary>
-internal static class _g2089
+internal static class BuiltInTypeKinds
 {
 	public const PrimitiveType ClassType = PrimitiveType.None;
 }

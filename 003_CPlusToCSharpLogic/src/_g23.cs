@@ -6,7 +6,7 @@ using System.Text;
 /// macros, functional casts ("int(x)"), static assertions and calling-convention keywords in
 /// casts and pointer types.
 /// </summary>
-internal static class _g23
+internal static class StatementRewrites
 {
 	private static readonly string[] FunctionalCastTypes =
 	{
@@ -22,7 +22,7 @@ internal static class _g23
 	/// <summary>
 	/// The Windows macros TRUE and FALSE become true and false.
 	/// </summary>
-	public static void Copyright_LorriVik_g26(ref string line)
+	public static void ConvertTrueFalseMacros(ref string line)
 	{
 		line = CodeScan.ReplaceWord(line, "TRUE", "true");
 		line = CodeScan.ReplaceWord(line, "FALSE", "false");
@@ -32,7 +32,7 @@ internal static class _g23
 	/// A functional cast to a built-in type ("int(x)", "double(a + b)") becomes a C# cast
 	/// ("(int)(x)"). Declarations such as "int(x);" at statement start are left alone.
 	/// </summary>
-	public static void _g25(ref string line)
+	public static void ConvertFunctionalCasts(ref string line)
 	{
 		foreach (string type in FunctionalCastTypes)
 		{
@@ -74,7 +74,7 @@ internal static class _g23
 	/// Calling-convention keywords ("__stdcall", "__cdecl", ...) are removed from statements;
 	/// they appear in function pointer casts and declarations and mean nothing in C#.
 	/// </summary>
-	public static void _g27(ref string line)
+	public static void RemoveCallingConventions(ref string line)
 	{
 		foreach (string keyword in CallingConventions)
 		{
@@ -93,13 +93,13 @@ internal static class _g23
 	/// A static assertion ("static_assert(...);") is checked by the C++ compiler only; C# has no
 	/// compile-time assertion, so the statement is commented out with a note.
 	/// </summary>
-	public static void _g28(ref string line)
+	public static void CommentOutStaticAssert(ref string line)
 	{
 		string s = line.TrimStart();
 		if ((s.StartsWith("static_assert", StringComparison.Ordinal) || s.StartsWith("_Static_assert", StringComparison.Ordinal)) &&
 			s.Substring(s.IndexOf("assert", StringComparison.Ordinal) + "assert".Length).TrimStart().StartsWith('('))
 		{
-			ConversionComments._g1279(ConversionIssue.StaticAssert);
+			ConversionComments.AddPendingComment(ConversionIssue.StaticAssert);
 			line = _g165.Copyright_LorriVik_g176(line);
 		}
 	}

@@ -100,9 +100,9 @@ internal sealed class _g2347
         // saved source text are reset only at the start of a new statement.
         if (!continuing)
         {
-            ConversionComments.Copyright_LorriVik_g1271();
-            ConversionState._g33 = line;
-            ConversionState._g34 = line;
+            ConversionComments.ClearPendingComments();
+            ConversionState.CurrentStatement = line;
+            ConversionState.CurrentOriginalLine = line;
         }
 
         // Indentation is measured again for a new statement or when forced. Otherwise a
@@ -143,7 +143,7 @@ internal sealed class _g2347
 
             if (!alreadyHandled)
             {
-                _g158.Copyright_LorriVik_g161();
+                SharedState.ResetForNewStatement();
 
                 _g165._g174(ref line, out trailingComment);
 
@@ -174,23 +174,23 @@ internal sealed class _g2347
                     }
                 }
 
-                Copyright_LorriVik_g671.Copyright_LorriVik_g686(ref line);
+                DigraphConversion.ReplaceTrigraphsAndDigraphs(ref line);
 
 
-                Copyright_LorriVik_g1241.Copyright_LorriVik_g1251(ref line, lines, lineIndex);
+                CustomReplacements.ApplyMultiLineTextReplacements(ref line, lines, lineIndex);
 
 
-                Copyright_LorriVik_g1241._g1250(ref line);
+                CustomReplacements.ApplyTextReplacements(ref line);
 
 
-                _g2065._g2073(ref line, false);
+                TypeNameRegistry.RewriteTypeNames(ref line, false);
 
 
-                UserDefinitions._g504(ref line);
+                UserDefinitions.EscapeKeywordIdentifiers(ref line);
 
                 bool keepLine;
 
-                if (conditionalTracker != null && conditionalTracker._g1569(ref line, directiveLines, inConditional, out keepLine))
+                if (conditionalTracker != null && conditionalTracker.IsIncludeGuardLine(ref line, directiveLines, inConditional, out keepLine))
                 {
                     if (!keepLine)
                         return;
@@ -201,7 +201,7 @@ internal sealed class _g2347
                 // flushes them here, because no code line will follow to carry them.
                 if (_g1668._g1684(line, 0, '#', true))
                 {
-                    ConversionState._g33 = line;
+                    ConversionState.CurrentStatement = line;
 
                     ConvertPreprocessorLine(ref line, inConditional, directiveLines, macroTable, ref trailingComment);
 
@@ -209,38 +209,38 @@ internal sealed class _g2347
                     {
                         if (_g1668._g1684(line, 0, "#endif", true, true) || _g1668._g1684(line, 0, "#endregion", true, true))
                         {
-                            Copyright_LorriVik_g461._g479(directiveLines, output, GlobalClassConversion._g665(output), ref outputLineCount);
+                            Copyright_LorriVik_g461._g479(directiveLines, output, GlobalClassConversion.NamespaceAlreadyExists(output), ref outputLineCount);
                         }
                     }
 
                     return;
                 }
 
-                if (LineClassifier._g554(line))
+                if (LineClassifier.IsFriendDeclaration(line))
                 {
-                    ConversionComments._g1279(ConversionIssue.TargetLanguageHasNoConceptOfFriendFunction);
+                    ConversionComments.AddPendingComment(ConversionIssue.TargetLanguageHasNoConceptOfFriendFunction);
                     line = _g165.Copyright_LorriVik_g176(line);
                 }
-                else if (LineClassifier._g519(line))
+                else if (LineClassifier.IsTemplateHeader(line))
                 {
                     // Only a non-specialised template header is parsed into templateClause,
                     // templateParameters and requiresClause. The header line itself produces no
                     // output, and the state it sets is used by the next type or method header.
                     if (!Copyright_LorriVik_g1636._g1643(Copyright_LorriVik_g1636._g1640(line), "template<>"))
                     {
-                        LineClassifier.Copyright_LorriVik_g591(line, out templateClause, out templateParameters, out requiresClause);
+                        LineClassifier.ParseTemplateHeader(line, out templateClause, out templateParameters, out requiresClause);
 
                         if (directiveLines.Count > 0)
-                            Copyright_LorriVik_g461._g479(directiveLines, output, GlobalClassConversion._g665(output), ref outputLineCount);
+                            Copyright_LorriVik_g461._g479(directiveLines, output, GlobalClassConversion.NamespaceAlreadyExists(output), ref outputLineCount);
 
-                        ConversionComments._g1272(output);
+                        ConversionComments.WritePendingComments(output);
                     }
 
                     return;
                 }
-                else if (LineClassifier._g540(line))
+                else if (LineClassifier.IsForwardDeclaration(line))
                 {
-                    TypeHeaderConverter._g2063(ref line, lines, lineIndex, _g2375, out bool lineReplaced);
+                    TypeHeaderConverter.RemoveForwardDeclaration(ref line, lines, lineIndex, _g2375, out bool lineReplaced);
                     if (lineReplaced)
                         return;
                 }
@@ -252,7 +252,7 @@ internal sealed class _g2347
                     // only sees the declaration.
                     if (_g1668._g1684(line, 0, '[', true))
                     {
-                        ConversionState._g33 = line;
+                        ConversionState.CurrentStatement = line;
                         ExpressionUtility.ExtractAttributes(ref line, out attributes);
 
                         // The line holds attributes followed by ';'. Only the attributes are
@@ -265,7 +265,7 @@ internal sealed class _g2347
                         }
                         else if (string.IsNullOrWhiteSpace(line))
                         {
-                            _g20._g22(ref line, ref attributes, lines, lineIndex);
+                            AttributeLines.MoveToNextDeclaration(ref line, ref attributes, lines, lineIndex);
                             goto finishWithSpecialCase;
                         }
                         else
@@ -291,14 +291,14 @@ internal sealed class _g2347
                     // a method, it is tried again below.
                     if (!Copyright_LorriVik_g2376)
                     {
-                        _g873._g893(ref line, out prefixRemoved);
+                        ControlStatementParser.HandleTypedefPrefix(ref line, out prefixRemoved);
                     }
 
 
 
                     if (!continuing)
                     {
-                        ConversionState._g33 = line;
+                        ConversionState.CurrentStatement = line;
                     }
 
 
@@ -310,7 +310,7 @@ internal sealed class _g2347
                             _g2373.Push(new PreprocessorBlock(BlockType.ExternBlock));
                     }
 
-                    if (LineClassifier.Copyright_LorriVik_g586(line))
+                    if (LineClassifier.IsIgnorableLine(line))
                         return;
 
                     // The method flag is captured before brace handling, because a closing brace
@@ -331,7 +331,7 @@ internal sealed class _g2347
                         // gets the prefix removal it skipped earlier.
                         if (wasInMethod && !Copyright_LorriVik_g2376)
                         {
-                            _g873._g893(ref line, out prefixRemoved);
+                            ControlStatementParser.HandleTypedefPrefix(ref line, out prefixRemoved);
                         }
                     }
                     else
@@ -349,7 +349,7 @@ internal sealed class _g2347
                             // An access label such as "public:" replaces the current level on the
                             // stack instead of adding one. The stack therefore always holds one
                             // entry per open type. The label line itself emits nothing.
-                            if (LineClassifier.Copyright_LorriVik_g571(line, out string accessSpecifier))
+                            if (LineClassifier.IsAccessSpecifier(line, out string accessSpecifier))
                             {
                                 defaultAccess = accessSpecifier;
 
@@ -363,7 +363,7 @@ internal sealed class _g2347
                                 if (trailingComment.Trim().Length > 0)
                                 {
                                     int memberIndex = _g1830.Copyright_LorriVik_g1886(lines, lineIndex + 1, true);
-                                    string memberIndent = memberIndex > -1 ? _g1668._g1679(lines[memberIndex]) : _g1668._g1679(line) + Copyright_LorriVik_g2216.Copyright_LorriVik_g2231;
+                                    string memberIndent = memberIndex > -1 ? _g1668._g1679(lines[memberIndex]) : _g1668._g1679(line) + OutputConstants.Indent;
                                     output.Append((output.Length > 0 ? "\r\n" : "") + memberIndent + _g165._g167 + trailingComment);
                                 }
 
@@ -373,7 +373,7 @@ internal sealed class _g2347
                             if (inEnumBlock)
                             {
                                 if (directiveLines.Count > 0)
-                                    Copyright_LorriVik_g461._g479(directiveLines, output, GlobalClassConversion._g665(output), ref outputLineCount);
+                                    Copyright_LorriVik_g461._g479(directiveLines, output, GlobalClassConversion.NamespaceAlreadyExists(output), ref outputLineCount);
 
                                 ConvertEnumMembers(line, output, hasAttributes, attributes, ref trailingComment, out bool enumHandled);
                                 if (enumHandled)
@@ -384,7 +384,7 @@ internal sealed class _g2347
                                 LambdaTokenLogic.ConvertLambdaHeaders(ref line, lines, lineIndex, this, outerOutput, ref insertionIndex);
                                 LambdaTokenLogic.ExtractLambdaBodies(ref line, lines, lineIndex, ref insertionIndex, this, outerOutput);
 
-                                LineNormalizer._g2263(ref line, Copyright_LorriVik_g2376);
+                                LineNormalizer.Normalize(ref line, Copyright_LorriVik_g2376);
 
                                 bool hasBody = _g904._g909(line, lines, lineIndex);
                                 bool isFunctionPointer;
@@ -394,7 +394,7 @@ internal sealed class _g2347
                                 if (hasBody)
                                     isFunctionPointer = false;
                                 else
-                                    isFunctionPointer = LineClassifier._g517(line);
+                                    isFunctionPointer = LineClassifier.IsFunctionPointerDeclaration(line);
 
                                 LineKind statementType;
 
@@ -410,7 +410,7 @@ internal sealed class _g2347
                                     if (isFunctionPointer)
                                         statementType = LineKind.FunctionPointer;
                                     else
-                                        statementType = LineClassifier.Copyright_LorriVik_g511(line, hasBody, CustomScope._g2508._g1472(), lines, lineIndex, closedBlockName.Length > 0, attributes);
+                                        statementType = LineClassifier.ClassifyLine(line, hasBody, CustomScope._g2508.GetCurrentTypeName(), lines, lineIndex, closedBlockName.Length > 0, attributes);
 
                                     // A field may directly follow a closed type or enum (for
                                     // example "} name;"), so closedBlockName survives only for
@@ -437,7 +437,7 @@ internal sealed class _g2347
                                             // a following type header does not reuse them.
                                             if (templateParameters != null)
                                             {
-                                                CustomScope._g2508._g1485(templateParameters);
+                                                CustomScope._g2508.SetTemplateParameters(templateParameters);
                                                 templateParameters = null;
                                             }
 
@@ -490,7 +490,7 @@ internal sealed class _g2347
                                             }
                                             else if (isPrototype)
                                             {
-                                                ConversionComments._g1272(outerOutput);
+                                                ConversionComments.WritePendingComments(outerOutput);
                                                 return; //for a prototype
                                             }
                                             else if (isMacro)
@@ -507,9 +507,9 @@ internal sealed class _g2347
                                                 {
                                                     string declaration = line.TrimStart();
 
-                                                    if (CustomScope._g2508._g1464 == 0 || !CustomScope._g2508._g2515(declaration))
+                                                    if (CustomScope._g2508.TypeDepth == 0 || !CustomScope._g2508.IsProcessed(declaration))
                                                     {
-                                                        CustomScope._g2508.Copyright_LorriVik_g2516(declaration);
+                                                        CustomScope._g2508.MarkProcessed(declaration);
                                                         deferredDeclarations.Add(declaration);
                                                     }
 
@@ -527,7 +527,7 @@ internal sealed class _g2347
                                                 // never into the wrapper used for static members.
                                                 output = outerOutput;
 
-                                                _g158._g160();
+                                                SharedState.ResetTypeState();
                                                 ConvertTypeHeader(ref line, statementType, lines, lineIndex, duplicateTypes);
 
                                                 if (Options.Copyright_LorriVik_g691._g707)
@@ -535,7 +535,7 @@ internal sealed class _g2347
                                                     if (includeStack.Count > 0) { trailingComment = "Type originates from: " + includeStack.Peek(); }
                                                 }
 
-                                                UserCode typeInfo = AppData._g2508._g1755;
+                                                UserCode typeInfo = AppData._g2508.CurrentTypeInfo;
 
                                                 // For a type with this property, a "public:" label,
                                                 // an empty default constructor and a blank line are
@@ -547,24 +547,24 @@ internal sealed class _g2347
                                                     int braceIndex = _g1830._g1884(lines, lineIndex + 1);
                                                     if (braceIndex > -1 && _g1668._g1684(lines[braceIndex], 0, '{', true))
                                                     {
-                                                        string memberIndent = _g1668._g1679(line) + Copyright_LorriVik_g2216.Copyright_LorriVik_g2231;
+                                                        string memberIndent = _g1668._g1679(line) + OutputConstants.Indent;
 
                                                         //if extra indents are being added, remove it here
-                                                        if (CustomScope._g2508._g1468 > 0 && memberIndent.Length > Copyright_LorriVik_g2216.Copyright_LorriVik_g2231.Length)
+                                                        if (CustomScope._g2508.NamespaceDepth > 0 && memberIndent.Length > OutputConstants.Indent.Length)
                                                         {
-                                                            memberIndent = memberIndent.Substring(Copyright_LorriVik_g2216.Copyright_LorriVik_g2231.Length);
+                                                            memberIndent = memberIndent.Substring(OutputConstants.Indent.Length);
                                                         }
 
-                                                        if (!typeInfo._g1583)
+                                                        if (!typeInfo.HasConstructor)
                                                         {
                                                             // braceIndex is incremented before each insert, so
-                                                            // it always points at the last inserted line. _g2590
+                                                            // it always points at the last inserted line. InsertResetMethod
                                                             // continues inserting after it.
                                                             braceIndex++;
                                                             lines.Insert(braceIndex, "public:");
 
                                                             braceIndex++;
-                                                            lines.Insert(braceIndex, memberIndent + CustomScope._g2508._g1472() + "()");
+                                                            lines.Insert(braceIndex, memberIndent + CustomScope._g2508.GetCurrentTypeName() + "()");
 
                                                             braceIndex++;
                                                             lines.Insert(braceIndex, memberIndent + "{");
@@ -597,7 +597,7 @@ internal sealed class _g2347
                                             // A top-level enum with no access keyword gets one
                                             // prepended. A nested enum gets the access level in
                                             // effect for its enclosing type.
-                                            if (CustomScope._g2508._g1464 == 0)
+                                            if (CustomScope._g2508.TypeDepth == 0)
                                             {
                                                 if (!CodeHelpers.StartsWithAccessModifier(line))
                                                 {
@@ -606,7 +606,7 @@ internal sealed class _g2347
                                             }
                                             else
                                             {
-                                                ExpressionUtility.AddAccessModifierIfNeeded(ref line, defaultAccess, CustomScope._g2508._g1493, false);
+                                                ExpressionUtility.AddAccessModifierIfNeeded(ref line, defaultAccess, CustomScope._g2508.IsInsideType, false);
                                             }
 
                                             // "enum class" and "enum struct" are both reduced to
@@ -615,7 +615,7 @@ internal sealed class _g2347
                                             line = _g1668.Copyright_LorriVik_g1701(line, Keywords._g970 + " " + Keywords._g999, Keywords._g970, false, true);
 
 
-                                            currentEnumName = LineClassifier._g527(line);
+                                            currentEnumName = LineClassifier.GetEnumName(line);
 
                                             // An anonymous enum gets a generated name, and the
                                             // missing name is reported, because C# enums must be
@@ -623,8 +623,8 @@ internal sealed class _g2347
                                             if (currentEnumName.Length == 0)
                                             {
                                                 currentEnumName = "AnonymousEnum";
-                                                AppData._g2508._g769(ref currentEnumName);
-                                                ConversionComments._g1279(ConversionIssue.EnumsMustBeNamed);
+                                                AppData._g2508.AppendTypeNameCounter(ref currentEnumName);
+                                                ConversionComments.AddPendingComment(ConversionIssue.EnumsMustBeNamed);
                                                 line = _g1668.Copyright_LorriVik_g1701(line, Keywords._g970, Keywords._g970 + " " + currentEnumName, false, true);
                                             }
 
@@ -642,7 +642,7 @@ internal sealed class _g2347
 
                                             string originalName;
 
-                                            if (NameConversion._g1122(currentEnumName, out originalName))
+                                            if (NameConversion.TryGetNewName(currentEnumName, out originalName))
                                             {
                                                 line = _g1668._g1703(line, currentEnumName, originalName, false, true);
                                             }
@@ -651,7 +651,7 @@ internal sealed class _g2347
 
                                         case LineKind.AccessRedeclaration:
 
-                                            ConversionComments._g1279(ConversionIssue.AccessDeclarations);
+                                            ConversionComments.AddPendingComment(ConversionIssue.AccessDeclarations);
 
                                             line = _g165.Copyright_LorriVik_g176(line);
 
@@ -665,15 +665,15 @@ internal sealed class _g2347
                                             if (templateClause.Length > 0)
                                             {
                                                 templateClause = "";
-                                                ConversionComments._g1279(ConversionIssue.TemplateOnVariable);
+                                                ConversionComments.AddPendingComment(ConversionIssue.TemplateOnVariable);
                                             }
 
 
                                             // At the top level of a file, fields go into the
                                             // static wrapper output instead of the current output.
-                                            if (isStaticContext && CustomScope._g2508._g1464 == 0 && !inInterface)
+                                            if (isStaticContext && CustomScope._g2508.TypeDepth == 0 && !inInterface)
                                             {
-                                                GlobalClassConversion._g664(ref output);
+                                                GlobalClassConversion.GetClassString(ref output);
                                             }
 
 
@@ -682,7 +682,7 @@ internal sealed class _g2347
                                             // commented out, not converted.
                                             if (_g1668._g1707(line, Keywords._g972, 0, true) > -1)
                                             {
-                                                ConversionComments._g1279(ConversionIssue.ExternVariableDeclarations);
+                                                ConversionComments.AddPendingComment(ConversionIssue.ExternVariableDeclarations);
                                                 line = _g165.Copyright_LorriVik_g176(line);
 
                                                 goto finishWithSpecialCase;
@@ -694,13 +694,13 @@ internal sealed class _g2347
 
 
                                             string unusedFieldInfo;
-                                            CSharpBuilder.ConvertMemberDeclaration(ref line, lines, lineIndex, ref insertionIndex, CustomScope._g2508._g1472(), closedBlockName, out declaredType, defaultAccess, ConversionPass.None, out unusedFieldInfo);
+                                            CSharpBuilder.ConvertMemberDeclaration(ref line, lines, lineIndex, ref insertionIndex, CustomScope._g2508.GetCurrentTypeName(), closedBlockName, out declaredType, defaultAccess, ConversionPass.None, out unusedFieldInfo);
 
 
                                             // Inside the static wrapper, a field that is not
                                             // already static and lacks the other modifier checked
                                             // here gets a static prefix.
-                                            if (!isStaticField && _g1668._g1710(line, Keywords._g964, 0, true) == -1 && GlobalClassConversion._g665(output))
+                                            if (!isStaticField && _g1668._g1710(line, Keywords._g964, 0, true) == -1 && GlobalClassConversion.NamespaceAlreadyExists(output))
                                             {
                                                 line = _g1668._g1679(line) + Keywords._g328 + " " + line.TrimStart();
                                             }
@@ -709,20 +709,20 @@ internal sealed class _g2347
                                             // level: one keyword for static fields, another for
                                             // all others. Fields in types use the access currently
                                             // in effect.
-                                            if (GlobalClassConversion._g665(output))
+                                            if (GlobalClassConversion.NamespaceAlreadyExists(output))
                                             {
                                                 if (isStaticField)
                                                 {
-                                                    ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords._g983, CustomScope._g2508._g1493, false);
+                                                    ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords._g983, CustomScope._g2508.IsInsideType, false);
                                                 }
                                                 else
                                                 {
-                                                    ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords._g993, CustomScope._g2508._g1493, false);
+                                                    ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords._g993, CustomScope._g2508.IsInsideType, false);
                                                 }
                                             }
                                             else
                                             {
-                                                ExpressionUtility.AddAccessModifierIfNeeded(ref line, defaultAccess, CustomScope._g2508._g1493, false);
+                                                ExpressionUtility.AddAccessModifierIfNeeded(ref line, defaultAccess, CustomScope._g2508.IsInsideType, false);
                                             }
 
                                             closedBlockName = "";
@@ -750,7 +750,7 @@ internal sealed class _g2347
 
                                             output = outerOutput;
 
-                                            string namespaceName = LineClassifier.Copyright_LorriVik_g526(line);
+                                            string namespaceName = LineClassifier.GetNamespaceName(line);
 
                                             // An anonymous namespace is reported and commented
                                             // out. Its opening brace is marked "ignore" and its
@@ -759,7 +759,7 @@ internal sealed class _g2347
                                             // it.
                                             if (namespaceName.Length == 0)
                                             {
-                                                ConversionComments._g1279(ConversionIssue.AnonymousNamespace);
+                                                ConversionComments.AddPendingComment(ConversionIssue.AnonymousNamespace);
                                                 line = _g165.Copyright_LorriVik_g176(line);
 
                                                 int openBraceIndex = _g1830.Copyright_LorriVik_g1886(lines, lineIndex + 1, true);
@@ -790,7 +790,7 @@ internal sealed class _g2347
 
                                             _g2373.Push(new PreprocessorBlock(BlockType.NamespaceBlock));
 
-                                            CustomScope._g2508._g1469(_g2375);
+                                            CustomScope._g2508.EnterNamespace(_g2375);
                                             goto finishWithSpecialCase;
 
                                         // The declaration was not recognised. If it has a body, it
@@ -801,7 +801,7 @@ internal sealed class _g2347
                                                 // A static_assert is also a declaration, so it may
                                                 // stand among members and at namespace scope.
                                                 string unrecognized = line;
-                                                _g23._g28(ref line);
+                                                StatementRewrites.CommentOutStaticAssert(ref line);
                                                 if (line != unrecognized)
                                                     goto finishWithSpecialCase;
 
@@ -810,11 +810,11 @@ internal sealed class _g2347
                                                     Copyright_LorriVik_g2376 = true;
                                                     BlockType blockType = BlockType.MethodBlock;
                                                     _g2373.Push(new PreprocessorBlock(blockType));
-                                                    ConversionComments._g1279(ConversionIssue.MethodFormatNotRecognized);
+                                                    ConversionComments.AddPendingComment(ConversionIssue.MethodFormatNotRecognized);
                                                     goto finishWithSpecialCase;
                                                 }
 
-                                                ConversionComments._g1279(ConversionIssue.StatementNotRecognized);
+                                                ConversionComments.AddPendingComment(ConversionIssue.StatementNotRecognized);
                                                 goto finishWithSpecialCase;
                                             }
 
@@ -825,7 +825,7 @@ internal sealed class _g2347
                                 {
                                     closedBlockName = "";
 
-                                    if (_g873._g888(line))
+                                    if (ControlStatementParser.IsIfStatement(line))
                                     {
                                         // Statement keywords mark the line as method logic. This
                                         // also covers code that the classifier reached at top
@@ -833,7 +833,7 @@ internal sealed class _g2347
                                         Copyright_LorriVik_g2376 = true;
                                         _g904._g919(lines, lineIndex); //can't combine conditional with declaration, except in for statements
 
-                                        LineClassifier._g573(line, lines, lineIndex, BlockKind.IfBlock, out bool ifSplit);
+                                        LineClassifier.SplitConditionDeclaration(line, lines, lineIndex, BlockKind.IfBlock, out bool ifSplit);
                                         if (ifSplit)
                                         {
                                             // The helper split the line in lines. The index is
@@ -845,12 +845,12 @@ internal sealed class _g2347
 
                                         _g2373.Push(new PreprocessorBlock(BlockType.IfBlock));
                                     }
-                                    else if (_g873._g889(line))
+                                    else if (ControlStatementParser.IsElseIfStatement(line))
                                     {
                                         Copyright_LorriVik_g2376 = true;
                                         _g904._g919(lines, lineIndex); // braces, as for "if"
 
-                                        LineClassifier._g573(line, lines, lineIndex, BlockKind.ElseIfBlock, out bool elseIfSplit);
+                                        LineClassifier.SplitConditionDeclaration(line, lines, lineIndex, BlockKind.ElseIfBlock, out bool elseIfSplit);
                                         if (elseIfSplit)
                                         {
                                             lineIndex = lineIndex - 1;
@@ -860,7 +860,7 @@ internal sealed class _g2347
 
                                         _g2373.Push(new PreprocessorBlock(BlockType.ElseIfBlock));
                                     }
-                                    else if (_g873._g890(line))
+                                    else if (ControlStatementParser.IsForStatement(line))
                                     {
                                         Copyright_LorriVik_g2376 = true;
 
@@ -883,13 +883,13 @@ internal sealed class _g2347
                                         PreprocessorBlock forBlock = new PreprocessorBlock(BlockType.ForBlock);
                                         _g2373.Push(forBlock);
                                     }
-                                    else if (_g873.Copyright_LorriVik_g891(line, out bool isWhile, out bool isDoWhileEnd))
+                                    else if (ControlStatementParser.IsWhileStatement(line, out bool isWhile, out bool isDoWhileEnd))
                                     {
                                         Copyright_LorriVik_g2376 = true;
 
                                         if (isWhile)
                                         {
-                                            LineClassifier._g573(line, lines, lineIndex, BlockKind.WhileBlock, out bool whileSplit);
+                                            LineClassifier.SplitConditionDeclaration(line, lines, lineIndex, BlockKind.WhileBlock, out bool whileSplit);
                                             if (whileSplit)
                                             {
                                                 lineIndex = lineIndex - 1;
@@ -904,7 +904,7 @@ internal sealed class _g2347
                                             // emitted as two lines.
                                             if (line.EndsWith(';'))
                                             {
-                                                lines.Insert(lineIndex + 1, _g1668._g1679(line) + Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + ";");
+                                                lines.Insert(lineIndex + 1, _g1668._g1679(line) + OutputConstants.Indent + ";");
 
                                                 line = line.TrimEnd(';');
                                             }
@@ -960,7 +960,7 @@ internal sealed class _g2347
                                     }
                                     else if (_g1668._g1684(line, 0, "__except", true, true))
                                     {
-                                        ConversionComments._g1279(ConversionIssue.ExceptBlocks);
+                                        ConversionComments.AddPendingComment(ConversionIssue.ExceptBlocks);
                                         _g2373.Push(new PreprocessorBlock(BlockType.ExceptBlock));
                                         goto finishWithSpecialCase;
                                     }
@@ -970,16 +970,16 @@ internal sealed class _g2347
 
                                         // When the helper reports that the label needs it, an
                                         // explicit "goto" to the label is written before it.
-                                        if (_g873._g882(line, lines, lineIndex))
+                                        if (ControlStatementParser.PreviousSectionFallsThrough(line, lines, lineIndex))
                                         {
-                                            outerOutput.Append("\r\n" + _g1668._g1679(line) + Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + "goto " + line.Trim().TrimEnd(new char[2] { ':', ' ' }) + ";");
+                                            outerOutput.Append("\r\n" + _g1668._g1679(line) + OutputConstants.Indent + "goto " + line.Trim().TrimEnd(new char[2] { ':', ' ' }) + ";");
                                         }
                                     }
                                     else if (_g1668._g1684(line, 0, Keywords.Copyright_LorriVik_g1001, true, true)) //switch
                                     {
                                         Copyright_LorriVik_g2376 = true;
 
-                                        LineClassifier._g573(line, lines, lineIndex, BlockKind.SwitchBlock, out bool switchSplit);
+                                        LineClassifier.SplitConditionDeclaration(line, lines, lineIndex, BlockKind.SwitchBlock, out bool switchSplit);
                                         if (switchSplit)
                                         {
                                             lineIndex = lineIndex - 1;
@@ -992,9 +992,9 @@ internal sealed class _g2347
                                     {
                                         Copyright_LorriVik_g2376 = true;
 
-                                        if (_g873._g882(line, lines, lineIndex))
+                                        if (ControlStatementParser.PreviousSectionFallsThrough(line, lines, lineIndex))
                                         {
-                                            outerOutput.Append("\r\n" + _g1668._g1679(line) + Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + "goto " + line.Trim().TrimEnd(new char[2] { ':', ' ' }) + ";");
+                                            outerOutput.Append("\r\n" + _g1668._g1679(line) + OutputConstants.Indent + "goto " + line.Trim().TrimEnd(new char[2] { ':', ' ' }) + ";");
                                         }
 
                                         // A case or default label that directly precedes '}' gets
@@ -1003,10 +1003,10 @@ internal sealed class _g2347
                                         int nextIndex = _g1830._g1884(lines, lineIndex + 1);
                                         if (nextIndex > -1 && lines[nextIndex].Trim().StartsWith('}'))
                                         {
-                                            lines.Insert(nextIndex, _g1668._g1679(line) + Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + "break;");
+                                            lines.Insert(nextIndex, _g1668._g1679(line) + OutputConstants.Indent + "break;");
                                         }
                                     }
-                                    else if (LineClassifier._g563(line))
+                                    else if (LineClassifier.HasMultipleStatements(line))
                                     {
                                         _g904.Copyright_LorriVik_g906(ref line, lines, lineIndex);
                                         return;
@@ -1015,7 +1015,7 @@ internal sealed class _g2347
                                     {
                                         if (_g1668._g1707(line, Keywords._g972, 0, true) > -1)
                                         {
-                                            ConversionComments._g1279(ConversionIssue.ExternVariableDeclarations);
+                                            ConversionComments.AddPendingComment(ConversionIssue.ExternVariableDeclarations);
                                             line = _g165.Copyright_LorriVik_g176(line);
 
                                             goto finishWithSpecialCase;
@@ -1026,7 +1026,7 @@ internal sealed class _g2347
                                         // references are passed through unchanged.
                                         if (isMemberPointer)
                                         {
-                                            ConversionComments._g1279(ConversionIssue.DataMemberPointer);
+                                            ConversionComments.AddPendingComment(ConversionIssue.DataMemberPointer);
                                             line = _g165.Copyright_LorriVik_g176(line);
 
                                             goto finishWithSpecialCase;
@@ -1035,7 +1035,7 @@ internal sealed class _g2347
 
                                         if (isRValueReference)
                                         {
-                                            ConversionComments._g1279(ConversionIssue.RValueReference);
+                                            ConversionComments.AddPendingComment(ConversionIssue.RValueReference);
 
                                             goto finishWithSpecialCase;
                                         }
@@ -1047,8 +1047,8 @@ internal sealed class _g2347
 
                                     // Example: if T is listed, "T()" becomes "default(T)". Both
                                     // lists of type names are applied.
-                                    ConvertDefaultConstructions(ref line, CustomScope._g2508._g1462);
-                                    ConvertDefaultConstructions(ref line, CustomScope._g2508.Copyright_LorriVik_g1451);
+                                    ConvertDefaultConstructions(ref line, CustomScope._g2508.CurrentTemplateParameters);
+                                    ConvertDefaultConstructions(ref line, CustomScope._g2508.MethodTemplateParameters);
 
                                     // A member operator is turned into a static method whose first
                                     // parameter is named impliedObject, so "this" in its body is
@@ -1056,7 +1056,7 @@ internal sealed class _g2347
                                     if (hasOperatorOverload)
                                     {
                                         line = _g1668._g1703(line, "this", ImpliedObjectName, true, true);
-                                        AppData._g2508._g854(ref line, ImpliedObjectName, isLocalDeclaration);
+                                        AppData._g2508.AddTemplateMethod(ref line, ImpliedObjectName, isLocalDeclaration);
                                     }
 
                                     if (ConvertLock(ref line, lines, lineIndex))
@@ -1066,9 +1066,9 @@ internal sealed class _g2347
                                     }
 
                                     StandardLibraryConversion.ConvertDynamicLibraryCalls(ref line, replacements, functionInfos, blockEndComments);
-                                    GlobalClassConversion._g667(ref line, declaredType);
+                                    GlobalClassConversion.QualifyGlobalMemberReferences(ref line, declaredType);
                                     Copyright_LorriVik_g461._g475(ref line, false);
-                                    _g23.Copyright_LorriVik_g26(ref line);
+                                    StatementRewrites.ConvertTrueFalseMacros(ref line);
                                     Copyright_LorriVik_g461.Copyright_LorriVik_g466(ref line);
                                     Copyright_LorriVik_g461._g467(ref line);
 
@@ -1078,7 +1078,7 @@ internal sealed class _g2347
                                     if (handled)
                                         return;
 
-                                    _g483.Copyright_LorriVik_g496(ref line, output, lines, lineIndex, endsDoWhile, out handled);
+                                    CoutConverter.ConvertCout(ref line, output, lines, lineIndex, endsDoWhile, out handled);
                                     if (handled)
                                         return;
 
@@ -1093,9 +1093,9 @@ internal sealed class _g2347
                                     StandardLibraryConversion.ConvertUtilityFunctions(ref line);
                                     StandardLibraryConversion.ConvertStringConversions(ref line);
                                     ConvertCasts(ref line);
-                                    _g23._g25(ref line);
-                                    _g23._g28(ref line);
-                                    LineClassifier._g555(line);
+                                    StatementRewrites.ConvertFunctionalCasts(ref line);
+                                    StatementRewrites.CommentOutStaticAssert(ref line);
+                                    LineClassifier.ReportInlineAssembly(line);
                                     Copyright_LorriVik_g461._g468(ref line);
                                     Copyright_LorriVik_g601._g613(ref line, isLocalDeclaration);
                                     ConvertTypeId(ref line);
@@ -1112,9 +1112,9 @@ internal sealed class _g2347
 
                                 // The first comparison is against false, so the step runs for
                                 // every statement type the helper rejects.
-                                if (LineClassifier._g533(statementType) == false)
+                                if (LineClassifier.IsHeaderKind(statementType) == false)
                                 {
-                                    MultiLineStatementLogic._g448(ref line, isFieldDeclaration);
+                                    MultiLineStatementLogic.ConvertGlobalScopeQualifiers(ref line, isFieldDeclaration);
                                 }
 
                                 switch (statementType)
@@ -1143,20 +1143,20 @@ internal sealed class _g2347
                                     }
                                 }
 
-                                _g23._g27(ref line);
+                                StatementRewrites.RemoveCallingConventions(ref line);
 
-                                _g734.Copyright_LorriVik_g736(ref line, identifierUsage);
-                                _g734._g737(ref line, Keywords._g1002);
+                                PointerArrayConversion.IndexIdentifiers(ref line, identifierUsage);
+                                PointerArrayConversion._g737(ref line, Keywords._g1002);
                                 // "*r" of a parameter passed by reference is its value, "r" in C#.
                                 foreach (string byReferenceParameter in byReferenceParameters)
-                                    _g734._g737(ref line, byReferenceParameter);
+                                    PointerArrayConversion._g737(ref line, byReferenceParameter);
 
                                 if (statementType == LineKind.None || statementType == LineKind.FieldDeclaration)
                                 {
-                                    _g734.Copyright_LorriVik_g741(ref line);
+                                    PointerArrayConversion.SimplifyAddressOf(ref line);
                                     StandardLibraryConversion.ConvertNumericLimits(ref line);
 
-                                    Copyright_LorriVik_g461._g469(ref line, CustomScope._g2508.Copyright_LorriVik_g1491, isStaticMethod, "", isLocalDeclaration || isFieldDeclaration);
+                                    Copyright_LorriVik_g461._g469(ref line, CustomScope._g2508.CurrentBaseTypes, isStaticMethod, "", isLocalDeclaration || isFieldDeclaration);
 
                                     Copyright_LorriVik_g461._g470(ref line, isStaticMethod);
                                 }
@@ -1167,7 +1167,7 @@ internal sealed class _g2347
                                     // passes. The first (firstPass true) runs only when this
                                     // option is set. The second always runs for plain statements
                                     // and fields. Between them, _g471 adjusts the line.
-                                    if (AcquireSourceInfo._g2)
+                                    if (AcquireSourceInfo.OperatorOverloadFound)
                                     {
                                         ConvertMemberReferences(ref line, statementType, isLocalDeclaration, out bool ignoreLine, true);
                                         if (ignoreLine)
@@ -1198,7 +1198,7 @@ internal sealed class _g2347
                                     {
                                         AppData._g2508.WrapConstructorCallsForMemberAccess(ref line, false);
                                         AppData._g2508
-                                            .Copyright_LorriVik_g2541(ref line, CustomScope._g2508.Copyright_LorriVik_g1491,
+                                            .UpdateConstructorCalls(ref line, CustomScope._g2508.CurrentBaseTypes,
                                             isLocalDeclaration || statementType == LineKind.FieldDeclaration);
 
                                         ConvertMemberAccess(ref line, statementType, isLocalDeclaration, false);
@@ -1218,7 +1218,7 @@ internal sealed class _g2347
                                 if (statementType == LineKind.None)
                                 {
                                     ConvertThrow(ref line);
-                                    CollectionTypes._g1635(ref line);
+                                    CollectionTypes.ConvertTypeNames(ref line);
                                     Copyright_LorriVik_g601._g619(ref line);
 
                                     if (StandardLibraryConversion.ConvertTie(ref line, output))
@@ -1236,8 +1236,8 @@ internal sealed class _g2347
                                 }
                             }
 
-                            Copyright_LorriVik_g11.Copyright_LorriVik_g16(ref line);
-                            NameConversion._g1139(ref line);
+                            StatementCleanup.TidySpacing(ref line);
+                            NameConversion.ApplyRenames(ref line);
                         }
                     }
 
@@ -1253,20 +1253,20 @@ internal sealed class _g2347
                 {
                     StandardLibraryConversion.ConvertOptionalType(ref line);
 
-                    CollectionTypes._g1635(ref line);
+                    CollectionTypes.ConvertTypeNames(ref line);
 
                     // The last rewrite is skipped only when all three conditions fail: the flag is
                     // off, the output is the static wrapper, and the option is set.
-                    if (ConversionState._g40 || GlobalClassConversion._g665(output) == false || Options.Copyright_LorriVik_g856._g863 == false)
-                        _g2377._g1039(ref line);
+                    if (ConversionState.IsMerging || GlobalClassConversion.NamespaceAlreadyExists(output) == false || Options.Copyright_LorriVik_g856._g863 == false)
+                        _g2377.RemoveUnneededUsingStatements(ref line);
                 }
 
                 if (directiveLines.Count > 0)
-                    Copyright_LorriVik_g461._g479(directiveLines, output, GlobalClassConversion._g665(output), ref outputLineCount);
+                    Copyright_LorriVik_g461._g479(directiveLines, output, GlobalClassConversion.NamespaceAlreadyExists(output), ref outputLineCount);
 
                 if (continuing == false)
                 {
-                    ConversionComments._g1272(output);
+                    ConversionComments.WritePendingComments(output);
                 }
 
                 if (hasAttributes)
@@ -1275,8 +1275,8 @@ internal sealed class _g2347
                     // statement's indent, plus one unit inside the static wrapper.
                     foreach (string attribute in SplitAttributes(attributes))
                     {
-                        if (GlobalClassConversion._g665(output))
-                            output.Append("\r\n" + Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + _g1668._g1679(line) + attribute);
+                        if (GlobalClassConversion.NamespaceAlreadyExists(output))
+                            output.Append("\r\n" + OutputConstants.Indent + _g1668._g1679(line) + attribute);
                         else
                             output.Append("\r\n" + _g1668._g1679(line) + attribute);
                     }
@@ -1287,9 +1287,9 @@ internal sealed class _g2347
                 {
                     // Lines in the static wrapper are indented one extra unit, because they sit
                     // inside the generated class.
-                    if (GlobalClassConversion._g665(output) && line.Length > 0)
+                    if (GlobalClassConversion.NamespaceAlreadyExists(output) && line.Length > 0)
                     {
-                        output.Append((output.Length > 0 ? "\r\n" : "") + Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + line);
+                        output.Append((output.Length > 0 ? "\r\n" : "") + OutputConstants.Indent + line);
                     }
                     else
                     {
@@ -1316,13 +1316,13 @@ internal sealed class _g2347
                     PopBlock(lines, lineIndex, false,
                         out closedClass, out closedInterface, out closedMethod, out closedEnum, out closedNamespace);
 
-                    AppData._g2508._g905(_g2373.Count + 1);
+                    AppData._g2508.AddMethod(_g2373.Count + 1);
                 }
             }
         }
         catch (Exception exception)
         {
-            ConversionComments._g1288(output, continuing, exception);
+            ConversionComments.WriteConversionError(output, continuing, exception);
         }
     }
 
@@ -1332,7 +1332,7 @@ internal sealed class _g2347
     /// </summary>
     private void ResetMethodState()
     {
-        CustomScope._g2508._g1449();
+        CustomScope._g2508.ClearTemplateParameters();
         Copyright_LorriVik_g2376 = false;
         hasOperatorOverload = false;
         _g2374 = "";
@@ -1345,7 +1345,7 @@ internal sealed class _g2347
         callsBaseDispose = false;
         conceptInfo = null;
         methodLocals.Clear();
-        _g158._g162();
+        SharedState.ClearMethodState();
     }
 
     /// <summary>
@@ -1354,7 +1354,7 @@ internal sealed class _g2347
     /// </summary>
     private static string WrapperIndent(StringBuilder output)
     {
-        return GlobalClassConversion._g665(output) ? Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 : "";
+        return GlobalClassConversion.NamespaceAlreadyExists(output) ? OutputConstants.Indent : "";
     }
 
     /// <summary>
@@ -1383,21 +1383,21 @@ internal sealed class _g2347
     /// </summary>
     private void ConvertMemberAccess(ref string line, LineKind statementType, bool isDeclaration, bool firstPass)
     {
-        AppData._g2508._g2539(ref line, CustomScope._g2508._g1472(), false, isDeclaration || statementType == LineKind.FieldDeclaration, identifierUsage, firstPass);
+        AppData._g2508.AddTemplateMethods(ref line, CustomScope._g2508.GetCurrentTypeName(), false, isDeclaration || statementType == LineKind.FieldDeclaration, identifierUsage, firstPass);
 
-        if (CustomScope._g2508._g1472().Length > 0)
+        if (CustomScope._g2508.GetCurrentTypeName().Length > 0)
         {
-            if (AppData._g2508._g772 != null)
+            if (AppData._g2508.NamespaceFullNamesContainingEnum != null)
             {
-                foreach (string baseClass in AppData._g2508._g772)
+                foreach (string baseClass in AppData._g2508.NamespaceFullNamesContainingEnum)
                 {
-                    AppData._g2508._g2539(ref line, baseClass, true, isDeclaration || statementType == LineKind.FieldDeclaration, identifierUsage, firstPass);
+                    AppData._g2508.AddTemplateMethods(ref line, baseClass, true, isDeclaration || statementType == LineKind.FieldDeclaration, identifierUsage, firstPass);
                 }
             }
         }
 
-        AppData._g2508._g2540(ref line, CustomScope._g2508._g1472(), isDeclaration || statementType == LineKind.FieldDeclaration, identifierUsage, firstPass);
-        AppData._g2508._g2542(ref line, CustomScope._g2508._g1472(), isDeclaration || statementType == LineKind.FieldDeclaration, identifierUsage, firstPass);
+        AppData._g2508.AddTemplateMethodsForEnclosingType(ref line, CustomScope._g2508.GetCurrentTypeName(), isDeclaration || statementType == LineKind.FieldDeclaration, identifierUsage, firstPass);
+        AppData._g2508.UpdateQualifiedTemplateMethodCalls(ref line, CustomScope._g2508.GetCurrentTypeName(), isDeclaration || statementType == LineKind.FieldDeclaration, identifierUsage, firstPass);
     }
 
 
@@ -1407,25 +1407,25 @@ internal sealed class _g2347
     /// </summary>
     private void ConvertMemberReferences(ref string line, LineKind statementType, bool isDeclaration, out bool ignoreLine, bool firstPass)
     {
-        AppData._g2508._g2549(ref line, CustomScope._g2508._g1472(), false, isDeclaration || statementType == LineKind.FieldDeclaration, firstPass);
+        AppData._g2508.UpdateMembers(ref line, CustomScope._g2508.GetCurrentTypeName(), false, isDeclaration || statementType == LineKind.FieldDeclaration, firstPass);
 
-        if (CustomScope._g2508._g1472().Length > 0)
+        if (CustomScope._g2508.GetCurrentTypeName().Length > 0)
         {
-            if (AppData._g2508._g772 != null)
+            if (AppData._g2508.NamespaceFullNamesContainingEnum != null)
             {
-                foreach (string baseClass in AppData._g2508._g772)
+                foreach (string baseClass in AppData._g2508.NamespaceFullNamesContainingEnum)
                 {
-                    AppData._g2508._g2549(ref line, baseClass, true, isDeclaration || statementType == LineKind.FieldDeclaration, firstPass);
+                    AppData._g2508.UpdateMembers(ref line, baseClass, true, isDeclaration || statementType == LineKind.FieldDeclaration, firstPass);
                 }
             }
         }
 
-        AppData._g2508._g2550(ref line, CustomScope._g2508._g1472(), isDeclaration || statementType == LineKind.FieldDeclaration, firstPass);
-        AppData._g2508._g2552(ref line, CustomScope._g2508._g1472(), isDeclaration || statementType == LineKind.FieldDeclaration, firstPass);
+        AppData._g2508.UpdateMembersForEnclosingType(ref line, CustomScope._g2508.GetCurrentTypeName(), isDeclaration || statementType == LineKind.FieldDeclaration, firstPass);
+        AppData._g2508.UpdateQualifiedMemberReferences(ref line, CustomScope._g2508.GetCurrentTypeName(), isDeclaration || statementType == LineKind.FieldDeclaration, firstPass);
 
         if (statementType == LineKind.None)
         {
-            AppData._g2508.Copyright_LorriVik_g2551(ref line, CustomScope._g2508._g1472(), isDeclaration, firstPass);
+            AppData._g2508.UpdateGlobalMembers(ref line, CustomScope._g2508.GetCurrentTypeName(), isDeclaration, firstPass);
         }
 
         if (line == "ignore")
@@ -1450,7 +1450,7 @@ internal sealed class _g2347
         commentedOut = false;
         needsEndif = false;
 
-        if (LineClassifier.Copyright_LorriVik_g551(line))
+        if (LineClassifier.IsMacroMethodHeader(line))
         {
             commentedOut = true;
             line = _g165.Copyright_LorriVik_g176(line);
@@ -1461,16 +1461,16 @@ internal sealed class _g2347
 
         // An orphan is an implementation found outside its class. It is written to the outer
         // output and marked with a trailing comment instead of getting the static wrapper.
-        bool isOrphan = CodeFixMethods._g647(statementType, line);
-        if (isOrphan && LineClassifier._g562(line, lines, lineIndex))
+        bool isOrphan = CodeFixMethods.IsOrphanedMethodHeader(statementType, line);
+        if (isOrphan && LineClassifier.IsTemplateSpecializationImplementation(line, lines, lineIndex))
         {
             skipRest = true;
             return;
         }
 
-        if (isStaticContext && CustomScope._g2508._g1464 == 0 && !inInterface && !isOrphan && !isFunctionPointer)
+        if (isStaticContext && CustomScope._g2508.TypeDepth == 0 && !inInterface && !isOrphan && !isFunctionPointer)
         {
-            GlobalClassConversion._g664(ref output);
+            GlobalClassConversion.GetClassString(ref output);
         }
         else if (isOrphan)
         {
@@ -1478,7 +1478,7 @@ internal sealed class _g2347
         }
 
 
-        string className = CustomScope._g2508._g1472();
+        string className = CustomScope._g2508.GetCurrentTypeName();
 
         bool isDeclaration = false;
         bool marksDisposable = false;
@@ -1502,9 +1502,9 @@ internal sealed class _g2347
                 MethodHeaderDefinitionSupport.ConvertFunctionPointerDeclaration(ref line, lines, ref insertionIndex, Copyright_LorriVik_g2376, false, false, defaultAccess);
             }
 
-            if (LineClassifier._g517(line))
+            if (LineClassifier.IsFunctionPointerDeclaration(line))
             {
-                if (LineClassifier._g568(line, out string pointerDeclaration))
+                if (LineClassifier.TryGetFunctionPointerType(line, out string pointerDeclaration))
                 {
                     MethodHeaderConverter.ConvertFunctionPointerDeclaration(ref line, ref pointerDeclaration, this, lines, lineIndex, ref insertionIndex, output, defaultAccess);
                 }
@@ -1544,7 +1544,7 @@ internal sealed class _g2347
 
             // The helper rewrote lines starting at this header. Leaving the method and moving the
             // index back makes the rewritten header be processed again from the start.
-            if (AppMemoryVariableConstraintsExtensions.MoveStaticLocalVariables(lines, lineIndex, isStatic || (GlobalClassConversion._g665(output) && !isOrphan), methodLocals, _g2374, defaultAccess))
+            if (AppMemoryVariableConstraintsExtensions.MoveStaticLocalVariables(lines, lineIndex, isStatic || (GlobalClassConversion.NamespaceAlreadyExists(output) && !isOrphan), methodLocals, _g2374, defaultAccess))
             {
                 skipRest = true;
                 Copyright_LorriVik_g2376 = false;
@@ -1566,14 +1566,14 @@ internal sealed class _g2347
         {
             if (implementationNotFound)
             {
-                if (ConversionState._g40)
+                if (ConversionState.IsMerging)
                 {
-                    ConversionComments._g1279(ConversionIssue.MethodImplementationNotFound);
+                    ConversionComments.AddPendingComment(ConversionIssue.MethodImplementationNotFound);
                     line = _g165.Copyright_LorriVik_g176(line);
                 }
                 else
                 {
-                    line = _g165.Copyright_LorriVik_g176(line) + "Dorbevo Method Implementation Not Found" + CustomScope._g2508.Copyright_LorriVik_g1481 + "-" + _g2374;
+                    line = _g165.Copyright_LorriVik_g176(line) + "Dorbevo Method Implementation Not Found" + CustomScope._g2508.CurrentFullyQualifiedClassName + "-" + _g2374;
                 }
 
                 commentedOut = true;
@@ -1589,7 +1589,7 @@ internal sealed class _g2347
 
         isStaticMethod = isStatic;
 
-        int parameterCount = LineClassifier._g543(line);
+        int parameterCount = LineClassifier.GetParameterCount(line);
 
         List<string> pendingLines = new List<string>();
 
@@ -1598,23 +1598,23 @@ internal sealed class _g2347
 
         bool addPendingLines;
         MethodHeaderConverter.ConvertMethodHeader(ref line, lines, ref lineIndex, ref insertionIndex, output, _g2374,
-            out hasVariadicParameters, pendingLines, className, CustomScope._g2508.Copyright_LorriVik_g1491, isDeclaration, isStatic, templateClause, out conceptFlag,
+            out hasVariadicParameters, pendingLines, className, CustomScope._g2508.CurrentBaseTypes, isDeclaration, isStatic, templateClause, out conceptFlag,
             false, functionInfos, defaultAccess, false, statementType, this, out conceptSource, out addPendingLines, "");
-        _g734.CollectByReferenceParameters(line, byReferenceParameters);
+        PointerArrayConversion.CollectByReferenceParameters(line, byReferenceParameters);
 
         // A base type can require that this override modifier be removed from the header.
         if (_g1668._g1710(line, Keywords._g989, 0, true) > -1)
         {
-            IReadOnlyList<BaseTypeInfo> baseTypes = CustomScope._g2508.Copyright_LorriVik_g1491;
+            IReadOnlyList<BaseTypeInfo> baseTypes = CustomScope._g2508.CurrentBaseTypes;
             if (baseTypes != null)
             {
                 foreach (BaseTypeInfo baseType in baseTypes)
                 {
-                    if (baseType._g345)
+                    if (baseType.IsUserType)
                     {
-                        UserCode baseTypeInfo = AppData._g2508._g1757(baseType._g342, baseType._g344);
+                        UserCode baseTypeInfo = AppData._g2508.GetClassByFullName(baseType.QualifiedName, baseType.TemplateArity);
 
-                        if (baseTypeInfo != null && baseTypeInfo._g1599(_g2374, ConversionState._g33, out bool removeModifier, out _))
+                        if (baseTypeInfo != null && baseTypeInfo.HasMethod(_g2374, ConversionState.CurrentStatement, out bool removeModifier, out _))
                         {
                             if (removeModifier)
                             {
@@ -1632,12 +1632,12 @@ internal sealed class _g2347
         // Main keeps its name. Other methods can be renamed, and their access changed, when the
         // type-state lookup asks for it. Later steps use the new name.
         if (!_g1668._g1684(line, 0, "static void Main(", true, true) && !_g1668._g1684(line, 0, "static int Main(", true, true)
-            && AppData._g2508._g1789(out string newMethodName,
+            && AppData._g2508.TryGetRenamedMethodName(out string newMethodName,
                 out NameConflictKind changeAccessTo))
         {
             if (changeAccessTo != NameConflictKind.None)
             {
-                AppData._g2508._g2553(_g2374, changeAccessTo);
+                AppData._g2508.ReportNameConflict(_g2374, changeAccessTo);
             }
             line = _g1668._g1703(line, _g2374, newMethodName, false, true);
             _g2374 = newMethodName;
@@ -1645,7 +1645,7 @@ internal sealed class _g2347
 
         if (!ReferenceEquals(conceptSource, null))
         {
-            conceptInfo = new ValueQualifier(conceptSource.Copyright_LorriVik_g316, conceptSource._g317, conceptSource._g338, conceptFlag);
+            conceptInfo = new ValueQualifier(conceptSource.TypeName, conceptSource.TemplateClause, conceptSource._g338, conceptFlag);
         }
         else
         {
@@ -1660,24 +1660,24 @@ internal sealed class _g2347
 
             // Example: an orphan "Run" in scope "A" adds "Dorbevo Orphaned Method
             // ImplementationRun:A" to the trailing comment.
-            if (CustomScope._g2508._g1468 > 0)
+            if (CustomScope._g2508.NamespaceDepth > 0)
             {
                 string scope = ":";
-                scope += CustomScope._g2508._g1478;
+                scope += CustomScope._g2508.CurrentNamespace;
                 trailingComment = trailingComment + scope;
             }
         }
 
         if (implementationNotFound)
         {
-            if (ConversionState._g40)
+            if (ConversionState.IsMerging)
             {
-                ConversionComments._g1279(ConversionIssue.MethodImplementationNotFound);
+                ConversionComments.AddPendingComment(ConversionIssue.MethodImplementationNotFound);
                 line = _g165.Copyright_LorriVik_g176(line);
             }
             else
             {
-                line = _g165.Copyright_LorriVik_g176(line) + "Dorbevo Method Implementation Not Found" + CustomScope._g2508.Copyright_LorriVik_g1481 + "-" + _g2374;
+                line = _g165.Copyright_LorriVik_g176(line) + "Dorbevo Method Implementation Not Found" + CustomScope._g2508.CurrentFullyQualifiedClassName + "-" + _g2374;
             }
 
             commentedOut = true;
@@ -1741,11 +1741,11 @@ internal sealed class _g2347
             }
         }
         else
-        if (LineClassifier._g524(line))
+        if (LineClassifier.IsIndexerOperator(line))
         {
             isOperatorOverload = true;
 
-            bool returnsReference = Copyright_LorriVik_g1636._g1640(ConversionState._g33).Contains("&operator");
+            bool returnsReference = Copyright_LorriVik_g1636._g1640(ConversionState.CurrentStatement).Contains("&operator");
 
             MethodHeaderConverter.ConvertIndexerOperator(ref line, lines, lineIndex, isDeclaration, returnsReference);
         }
@@ -1796,12 +1796,12 @@ internal sealed class _g2347
                 // below is skipped.
                 if (!StatementFinisher.CanConvertOperator(operatorSymbol))
                 {
-                    ConversionComments._g1279(ConversionIssue.OperatorCannotBeOverloaded, operatorSymbol);
+                    ConversionComments.AddPendingComment(ConversionIssue.OperatorCannotBeOverloaded, operatorSymbol);
 
                     cannotOverload = true;
                 }
 
-                line = LineNormalizer.SpaceOperatorName(line, operatorSymbol, LineClassifier._g543(line));
+                line = LineNormalizer.SpaceOperatorName(line, operatorSymbol, LineClassifier.GetParameterCount(line));
             }
 
             if (isOperator && !cannotOverload && line.EndsWith(')') && className.Length > 0)
@@ -1834,7 +1834,7 @@ internal sealed class _g2347
                             operandCount = 0;
                         }
 
-                        if (LineClassifier._g578(operatorSymbol, operandCount))
+                        if (LineClassifier.IsConvertibleMemberOperator(operatorSymbol, operandCount))
                         {
                             // Member "->" and unary "*" become the methods dereference and
                             // indirection, because C# cannot overload them.
@@ -1900,7 +1900,7 @@ internal sealed class _g2347
         // virtual turned into override. A name that only hides a base member gets new.
         if (!isDeclaration && !isFunctionPointer && statementType == LineKind.StandardMethodHeader && !isOverride)
         {
-            if (AppData._g2508._g777(_g2374, CustomScope._g2508.Copyright_LorriVik_g1481, CustomScope._g2508._g1463, out bool overridesBase, out bool excluded) && !excluded)
+            if (AppData._g2508.BaseClassReferencesEnum(_g2374, CustomScope._g2508.CurrentFullyQualifiedClassName, CustomScope._g2508.CurrentTemplateArity, out bool overridesBase, out bool excluded) && !excluded)
             {
                 if (isVirtual)
                 {
@@ -1930,7 +1930,7 @@ internal sealed class _g2347
             {
                 // In the static wrapper every member must be static. Conversion operators are
                 // forced static too, as C# requires.
-                if ((GlobalClassConversion._g665(output) && !isOrphan) || (isOperator && !isOperatorOverload && !isIndirection && !isCallOperator))
+                if ((GlobalClassConversion.NamespaceAlreadyExists(output) && !isOrphan) || (isOperator && !isOperatorOverload && !isIndirection && !isCallOperator))
                 {
                     line = _g1668._g1679(line) + Keywords._g328 + " " + line.TrimStart();
                 }
@@ -1945,26 +1945,26 @@ internal sealed class _g2347
                 // currently in effect.
                 if (isOrphan)
                 {
-                    ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords._g993, CustomScope._g2508._g1493, isFunctionPointer);
+                    ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords._g993, CustomScope._g2508.IsInsideType, isFunctionPointer);
                 }
-                else if (GlobalClassConversion._g665(output))
+                else if (GlobalClassConversion.NamespaceAlreadyExists(output))
                 {
                     if (isStatic)
                     {
-                        ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords._g983, CustomScope._g2508._g1493, isFunctionPointer);
+                        ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords._g983, CustomScope._g2508.IsInsideType, isFunctionPointer);
                     }
                     else
                     {
-                        ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords._g993, CustomScope._g2508._g1493, isFunctionPointer);
+                        ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords._g993, CustomScope._g2508.IsInsideType, isFunctionPointer);
                     }
                 }
                 else if (isFunctionPointer && Copyright_LorriVik_g2376)
                 {
-                    ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords.Copyright_LorriVik_g991, CustomScope._g2508._g1493, isFunctionPointer);
+                    ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords.Copyright_LorriVik_g991, CustomScope._g2508.IsInsideType, isFunctionPointer);
                 }
                 else
                 {
-                    ExpressionUtility.AddAccessModifierIfNeeded(ref line, defaultAccess, CustomScope._g2508._g1493, isFunctionPointer);
+                    ExpressionUtility.AddAccessModifierIfNeeded(ref line, defaultAccess, CustomScope._g2508.IsInsideType, isFunctionPointer);
                 }
             }
         }
@@ -1978,11 +1978,11 @@ internal sealed class _g2347
 
         // Inside a type the name can be changed by the overload helper, which gets the parameter
         // count taken earlier and whether the method is an instance method.
-        if (CustomScope._g2508._g1464 > 0)
+        if (CustomScope._g2508.TypeDepth > 0)
         {
             methodName = _g2374;
 
-            _g2065._g2080(ref line, ref methodName, parameterCount, !isStaticMethod);
+            TypeNameRegistry.RenameClashingMethod(ref line, ref methodName, parameterCount, !isStaticMethod);
 
             _g2374 = methodName;
         }
@@ -2013,11 +2013,11 @@ internal sealed class _g2347
 
         MethodHeaderDefinitionSupport.ConvertOldStyleParameterDeclarations(ref line, ref statementType, lines, lineIndex);
 
-        bool isOrphan = CodeFixMethods._g647(statementType, line);
+        bool isOrphan = CodeFixMethods.IsOrphanedMethodHeader(statementType, line);
 
-        if (isStaticContext && CustomScope._g2508._g1464 == 0 && !inInterface && !isOrphan)
+        if (isStaticContext && CustomScope._g2508.TypeDepth == 0 && !inInterface && !isOrphan)
         {
-            GlobalClassConversion._g664(ref output);
+            GlobalClassConversion.GetClassString(ref output);
         }
         else if (isOrphan)
         {
@@ -2025,7 +2025,7 @@ internal sealed class _g2347
         }
 
 
-        string className = CustomScope._g2508._g1472();
+        string className = CustomScope._g2508.GetCurrentTypeName();
 
         bool isDeclaration;
         bool implementationNotFound;
@@ -2041,7 +2041,7 @@ internal sealed class _g2347
 
         if (className.Length == 0)
         {
-            ConversionComments._g1279(ConversionIssue.ConstructorDeclaredOutsideOfClass);
+            ConversionComments.AddPendingComment(ConversionIssue.ConstructorDeclaredOutsideOfClass);
         }
 
         if (extraLines.Count > 0)
@@ -2058,7 +2058,7 @@ internal sealed class _g2347
         {
             MethodHeaderDefinitionSupport.MoveNestedTypeDefinitionsAfterClass(lines, lineIndex);
 
-            if (AppMemoryVariableConstraintsExtensions.MoveStaticLocalVariables(lines, lineIndex, GlobalClassConversion._g665(output) && !isOrphan, methodLocals, _g2374, defaultAccess))
+            if (AppMemoryVariableConstraintsExtensions.MoveStaticLocalVariables(lines, lineIndex, GlobalClassConversion.NamespaceAlreadyExists(output) && !isOrphan, methodLocals, _g2374, defaultAccess))
             {
                 skipRest = true;
                 Copyright_LorriVik_g2376 = false;
@@ -2077,9 +2077,9 @@ internal sealed class _g2347
         ReturnTypeInfo conceptSource;
         bool addPendingLines;
         MethodHeaderConverter.ConvertMethodHeader(ref line, lines, ref lineIndex, ref insertionIndex, output, _g2374,
-            out hasVariadicParameters, pendingLines, className, CustomScope._g2508.Copyright_LorriVik_g1491, false, false, templateClause, out conceptFlag,
+            out hasVariadicParameters, pendingLines, className, CustomScope._g2508.CurrentBaseTypes, false, false, templateClause, out conceptFlag,
             true, functionInfos, defaultAccess, false, statementType, this, out conceptSource, out addPendingLines, "");
-        _g734.CollectByReferenceParameters(line, byReferenceParameters);
+        PointerArrayConversion.CollectByReferenceParameters(line, byReferenceParameters);
         templateClause = "";
 
 
@@ -2087,24 +2087,24 @@ internal sealed class _g2347
         {
             trailingComment = trailingComment + "Dorbevo Orphaned Method Implementation" + _g2374;
 
-            if (CustomScope._g2508._g1468 > 0)
+            if (CustomScope._g2508.NamespaceDepth > 0)
             {
                 string scope = ":";
-                scope += CustomScope._g2508._g1478;
+                scope += CustomScope._g2508.CurrentNamespace;
                 trailingComment = trailingComment + scope;
             }
         }
 
         if (implementationNotFound)
         {
-            if (ConversionState._g40)
+            if (ConversionState.IsMerging)
             {
-                ConversionComments._g1279(ConversionIssue.MethodImplementationNotFound);
+                ConversionComments.AddPendingComment(ConversionIssue.MethodImplementationNotFound);
                 line = _g165.Copyright_LorriVik_g176(line);
             }
             else
             {
-                line = _g165.Copyright_LorriVik_g176(line) + "Dorbevo Method Implementation Not Found" + CustomScope._g2508.Copyright_LorriVik_g1481 + "-" + _g2374;
+                line = _g165.Copyright_LorriVik_g176(line) + "Dorbevo Method Implementation Not Found" + CustomScope._g2508.CurrentFullyQualifiedClassName + "-" + _g2374;
             }
 
             commentedOut = true;
@@ -2114,7 +2114,7 @@ internal sealed class _g2347
 
         if (!inInterface)
         {
-            if (GlobalClassConversion._g665(output) && !isOrphan)
+            if (GlobalClassConversion.NamespaceAlreadyExists(output) && !isOrphan)
             {
                 line = _g1668._g1679(line) + Keywords._g328 + " " + line.TrimStart();
             }
@@ -2123,15 +2123,15 @@ internal sealed class _g2347
             {
                 if (isOrphan)
                 {
-                    ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords._g993, CustomScope._g2508._g1493, false);
+                    ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords._g993, CustomScope._g2508.IsInsideType, false);
                 }
-                else if (GlobalClassConversion._g665(output))
+                else if (GlobalClassConversion.NamespaceAlreadyExists(output))
                 {
-                    ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords._g993, CustomScope._g2508._g1493, false);
+                    ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords._g993, CustomScope._g2508.IsInsideType, false);
                 }
                 else
                 {
-                    ExpressionUtility.AddAccessModifierIfNeeded(ref line, defaultAccess, CustomScope._g2508._g1493, false);
+                    ExpressionUtility.AddAccessModifierIfNeeded(ref line, defaultAccess, CustomScope._g2508.IsInsideType, false);
                 }
             }
         }
@@ -2147,7 +2147,7 @@ internal sealed class _g2347
             requiresClause = "";
         }
 
-        if (NameConversion._g1122(_g2374, out string originalName))
+        if (NameConversion.TryGetNewName(_g2374, out string originalName))
         {
             line = _g1668._g1703(line, _g2374, originalName, false, true);
         }
@@ -2165,19 +2165,19 @@ internal sealed class _g2347
             string memberIndent = _g1668._g1679(line);
 
             //if extra indents are being added, remove it here
-            if (CustomScope._g2508._g1468 > 0 && memberIndent.Length > Copyright_LorriVik_g2216.Copyright_LorriVik_g2231.Length)
+            if (CustomScope._g2508.NamespaceDepth > 0 && memberIndent.Length > OutputConstants.Indent.Length)
             {
-                memberIndent = memberIndent.Substring(Copyright_LorriVik_g2216.Copyright_LorriVik_g2231.Length);
+                memberIndent = memberIndent.Substring(OutputConstants.Indent.Length);
             }
 
             //no constructor initializer
             bool callsOtherConstructor = _g1668._g1710(line, "this(", 0, true) > -1;
 
-            UserCode typeInfo = AppData._g2508._g1755;
+            UserCode typeInfo = AppData._g2508.CurrentTypeInfo;
             if (callsOtherConstructor == false && typeInfo != null && typeInfo.HasReplacementVariables)
             {
                 insertIndex++;
-                lines.Insert(insertIndex, memberIndent + Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + Copyright_LorriVik_g2216.Copyright_LorriVik_g2236 + "();");
+                lines.Insert(insertIndex, memberIndent + OutputConstants.Indent + OutputConstants.InitializeMethodName + "();");
             }
         }
     }
@@ -2206,14 +2206,14 @@ internal sealed class _g2347
             {
                 if (definition != macroName)
                 {
-                    if (inConditional && macroTable != null && macroTable._g1540(macroName))
+                    if (inConditional && macroTable != null && macroTable.IsDefinedInConditional(macroName))
                     {
-                        ConversionComments._g1279(ConversionIssue.DefineMacroDefinedInConditionalsCanOnlyBeReplacedWithinConditionalScope);
+                        ConversionComments.AddPendingComment(ConversionIssue.DefineMacroDefinedInConditionalsCanOnlyBeReplacedWithinConditionalScope);
                     }
 
                     if (Options.Copyright_LorriVik_g691._g713)
                     {
-                        ConversionComments._g1279(ConversionIssue.MacroReplacedInLine);
+                        ConversionComments.AddPendingComment(ConversionIssue.MacroReplacedInLine);
                     }
                 }
 
@@ -2232,7 +2232,7 @@ internal sealed class _g2347
             ExpressionUtility.ConvertPreprocessorDirective(ref line);
         }
 
-        ConversionComments._g1274(directiveLines);
+        ConversionComments.WritePendingComments(directiveLines);
 
         // A trailing comment stays attached to the directive it followed.
         if (trailingComment.Length > 0)
@@ -2255,7 +2255,7 @@ internal sealed class _g2347
         // line ends with one, that next line holds the declarator and is commented out.
         if (statementType == LineKind.UnionHeader)
         {
-            ConversionComments._g1279(ConversionIssue.UnionsNotSupported);
+            ConversionComments.AddPendingComment(ConversionIssue.UnionsNotSupported);
 
             int closingIndex = _g904._g910(lines, lineIndex);
 
@@ -2277,30 +2277,30 @@ internal sealed class _g2347
         string typeKeyword;
         string typeName;
 
-        LineClassifier._g552(line, statementType, out modifierFlag, out secondModifierFlag, out typeKeyword, out typeName);
+        LineClassifier.ParseTypeHeader(line, statementType, out modifierFlag, out secondModifierFlag, out typeKeyword, out typeName);
 
         if (statementType != LineKind.UnionHeader)
         {
-            TypeHeaderConverter.Copyright_LorriVik_g2061(ref line, typeKeyword, typeName, out bool hadUnconvertedModifiers);
+            TypeHeaderConverter.ConvertTypeHeader(ref line, typeKeyword, typeName, out bool hadUnconvertedModifiers);
 
             if (hadUnconvertedModifiers)
             {
-                ConversionComments._g1279(ConversionIssue.OriginalTypeDeclarationContainedUnconvertedModifiers);
+                ConversionComments.AddPendingComment(ConversionIssue.OriginalTypeDeclarationContainedUnconvertedModifiers);
             }
         }
 
         int templateParameterCount = templateParameters?.Count ?? 0;
 
-        TypeHeaderConverter._g2059(ref line, typeName, templateParameterCount,
+        TypeHeaderConverter.AddTypeAccessModifier(ref line, typeName, templateParameterCount,
             typeKeyword, CodeHelpers.StartsWithAccessModifier(line), defaultAccess, secondModifierFlag);
 
         List<BaseTypeInfo> baseTypes = new List<BaseTypeInfo>();
 
         if (statementType == LineKind.ClassHeader || statementType == LineKind.StructureHeader)
         {
-            TypeHeaderConverter._g2062(ref line, statementType == LineKind.StructureHeader, baseTypes, out InheritanceKind unusedInfo);
+            TypeHeaderConverter.ParseBaseTypes(ref line, statementType == LineKind.StructureHeader, baseTypes, out InheritanceKind unusedInfo);
 
-            LineClassifier._g572(baseTypes, templateParameters);
+            LineClassifier.RemoveTemplateParameterBases(baseTypes, templateParameters);
         }
 
         // An anonymous type gets a generated name, and the missing name is reported, because C#
@@ -2308,8 +2308,8 @@ internal sealed class _g2347
         if (typeName.Length == 0)
         {
             typeName = "AnonymousClass";
-            AppData._g2508._g768(ref typeName);
-            ConversionComments._g1279(ConversionIssue.ClassesMustBeNamed);
+            AppData._g2508.AppendNameCounter(ref typeName);
+            ConversionComments.AddPendingComment(ConversionIssue.ClassesMustBeNamed);
 
             line = _g1668.Copyright_LorriVik_g1701(line, typeKeyword, typeKeyword + " " + typeName, false, true);
         }
@@ -2318,7 +2318,7 @@ internal sealed class _g2347
 
         string classKeyword = Keywords._g963;
 
-        TypeHeaderConverter._g2060(ref line);
+        TypeHeaderConverter.RemoveManagedClassPrefix(ref line);
 
         // The modifier found here is replaced by a sealed-style keyword inserted before the class
         // keyword.
@@ -2355,8 +2355,8 @@ internal sealed class _g2347
         // methods) becomes an interface. The keyword is removed and the class keyword swapped.
         if (_g1668._g1710(line, Keywords._g957, 0, true) > -1)
         {
-            UserCode typeInfo = AppData._g2508.Copyright_LorriVik_g1756(typeName, templateParameterCount);
-            if (!ReferenceEquals(typeInfo, null) && typeInfo._g1593)
+            UserCode typeInfo = AppData._g2508.ResolveClass(typeName, templateParameterCount);
+            if (!ReferenceEquals(typeInfo, null) && typeInfo.IsInterfaceCandidate)
             {
                 line = _g1668._g1703(line, Keywords._g957 + " ", "", false, true);
 
@@ -2384,7 +2384,7 @@ internal sealed class _g2347
             // inheritance is reported once, when a second base is counted.
             foreach (BaseTypeInfo baseType in baseTypes)
             {
-                if (LineClassifier.Copyright_LorriVik_g561(baseType._g342, baseType._g344))
+                if (LineClassifier.IsInterfaceType(baseType.QualifiedName, baseType.TemplateArity))
                 {
                     break;
                 }
@@ -2393,7 +2393,7 @@ internal sealed class _g2347
 
                 if (classBaseCount > 1)
                 {
-                    ConversionComments._g1279(ConversionIssue.MultipleInheritance);
+                    ConversionComments.AddPendingComment(ConversionIssue.MultipleInheritance);
                     break;
                 }
             }
@@ -2410,9 +2410,9 @@ internal sealed class _g2347
         }
 
 
-        CustomScope._g2508._g2512(typeName, templateParameters, TypeKind.ClassType, baseTypes, modifierFlag, secondModifierFlag);
+        CustomScope._g2508.PushFrame(typeName, templateParameters, TypeKind.ClassType, baseTypes, modifierFlag, secondModifierFlag);
 
-        _g2065._g2077(typeName, _g1042._g1043(templateParameters!));
+        TypeNameRegistry.RecordGenericParameters(typeName, _g1042._g1043(templateParameters!));
 
         templateParameters = null;
 
@@ -2422,17 +2422,17 @@ internal sealed class _g2347
 
             foreach (BaseTypeInfo baseType in baseTypes)
             {
-                baseNames.Add(baseType._g342 + baseType._g343);
+                baseNames.Add(baseType.QualifiedName + baseType.TemplateArguments);
             }
 
-            _g2065._g2078(baseNames);
+            TypeNameRegistry.RecordBaseNames(baseNames);
         }
 
 
         if (duplicateTypes != null)
         {
-            string scopeName = CustomScope._g2508._g1478;
-            string fileName = CustomScope._g2508._g1473;
+            string scopeName = CustomScope._g2508.CurrentNamespace;
+            string fileName = CustomScope._g2508.CurrentClassPath;
             // Example: scope "A" and file "b" give the key "A.b", which is stored as "A.b-2" for a
             // type with two template parameters. A second type with the same key is added to
             // duplicateTypes once.
@@ -2451,7 +2451,7 @@ internal sealed class _g2347
             }
         }
 
-        CustomScope._g2508._g1495(baseTypes);
+        CustomScope._g2508.SetBaseTypes(baseTypes);
 
 
 
@@ -2467,26 +2467,26 @@ internal sealed class _g2347
                 line = line + ", ";
             }
 
-            line = line + baseTypes[baseIndex].Copyright_LorriVik_g341 + baseTypes[baseIndex]._g343;
+            line = line + baseTypes[baseIndex].FullName + baseTypes[baseIndex].TemplateArguments;
         }
 
-        UserCode currentTypeInfo = AppData._g2508._g1755;
+        UserCode currentTypeInfo = AppData._g2508.CurrentTypeInfo;
 
         if (currentTypeInfo != null)
         {
             // A type flagged by type info that has no bases derives from System.Exception. One
             // flagged as disposable gets System.IDisposable, which is added as the first base or
             // after the others (System.Exception among them), unless the name is already present.
-            if (baseTypes.Count == 0 && currentTypeInfo._g1584)
+            if (baseTypes.Count == 0 && currentTypeInfo.IsException)
             {
                 line = line + " : System.Exception";
             }
 
-            if (currentTypeInfo._g1585 && currentTypeInfo._g1598 == false)
+            if (currentTypeInfo.IsDisposable && currentTypeInfo.BaseIsDisposable == false)
             {
                 if (Copyright_LorriVik_g1636._g1647(line, "IDisposable") == -1)
                 {
-                    if (baseTypes.Count == 0 && !currentTypeInfo._g1584)
+                    if (baseTypes.Count == 0 && !currentTypeInfo.IsException)
                     {
                         line = line + " : System.IDisposable";
                     }
@@ -2499,7 +2499,7 @@ internal sealed class _g2347
         }
 
 
-        if (NameConversion._g1122(typeName, out string originalName))
+        if (NameConversion.TryGetNewName(typeName, out string originalName))
         {
             line = _g1668._g1703(line, typeName, originalName, false, true);
         }
@@ -2556,7 +2556,7 @@ internal sealed class _g2347
         }
         else
         {
-            LineClassifier._g510(line, inEnumBlock, out isBrace, out isTry, out isElse, out isDo, out bool unusedFlag1, out bool unusedFlag2, out isOpenBrace, out isCloseBrace);
+            LineClassifier.ClassifyBraceLine(line, inEnumBlock, out isBrace, out isTry, out isElse, out isDo, out bool unusedFlag1, out bool unusedFlag2, out isOpenBrace, out isCloseBrace);
         }
 
         if (isBrace)
@@ -2585,7 +2585,7 @@ internal sealed class _g2347
                 }
 
 
-                // No block is waiting for a brace. If the next line is something _g570 recognises,
+                // No block is waiting for a brace. If the next line is something IsLockGuardDeclaration recognises,
                 // the brace line takes that line's text and the brace moves to the next line.
                 // Otherwise an unknown block is pushed, already waiting for its closing brace.
                 if (_g2373.Count == 0 || currentBlock.BlockState != ParserState.HeaderState)
@@ -2649,7 +2649,7 @@ internal sealed class _g2347
                                 case BlockType.SwitchBlock:
                                     // When a switch closes and the helper says so, a statement
                                     // from _g960 is appended at the indent of the previous line.
-                                    if (_g873._g882(line, lines, lineIndex))
+                                    if (ControlStatementParser.PreviousSectionFallsThrough(line, lines, lineIndex))
                                     {
                                         int previousIndex = _g1830._g1887(lines, lineIndex - 1);
                                         if (previousIndex > -1)
@@ -2675,8 +2675,8 @@ internal sealed class _g2347
                         else if (closedNamespace)
                         {
                             output = outerOutput;
-                            CustomScope._g2508._g1470();
-                            _g2375 = CustomScope._g2508._g1477();
+                            CustomScope._g2508.ExitNamespace();
+                            _g2375 = CustomScope._g2508.GetCurrentNamespace();
                         }
                         else if (closedMethod)
                         {
@@ -2684,7 +2684,7 @@ internal sealed class _g2347
                             // before its closing brace.
                             if (callsBaseDispose)
                             {
-                                outerOutput.Append("\r\n" + _g1668._g1679(line) + Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + "base.Dispose();");
+                                outerOutput.Append("\r\n" + _g1668._g1679(line) + OutputConstants.Indent + "base.Dispose();");
                             }
 
                             ResetMethodState();
@@ -2713,24 +2713,24 @@ internal sealed class _g2347
                         if (closedInterface)
                         {
                             inInterface = false;
-                            CustomScope._g2508._g1467();
+                            CustomScope._g2508.ExitType();
                         }
                         else if (closedClass)
                         {
-                            _g158._g160();
+                            SharedState.ResetTypeState();
                             Copyright_LorriVik_g2381(output);
-                            CustomScope._g2508._g1467();
+                            CustomScope._g2508.ExitType();
                             ResetMethodState();
                         }
 
                         if (continuing == false)
                         {
-                            ConversionComments._g1272(output);
+                            ConversionComments.WritePendingComments(output);
                         }
 
                         if (directiveLines.Count > 0)
                         {
-                            Copyright_LorriVik_g461._g479(directiveLines, output, GlobalClassConversion._g665(output), ref outputLineCount);
+                            Copyright_LorriVik_g461._g479(directiveLines, output, GlobalClassConversion.NamespaceAlreadyExists(output), ref outputLineCount);
                         }
 
                         // The closing brace of a linkage block has no opening brace in the output.
@@ -2748,8 +2748,8 @@ internal sealed class _g2347
                             {
                                 foreach (string declaration in deferredDeclarations)
                                 {
-                                    if (GlobalClassConversion._g665(output))
-                                        output.Append("\r\n\r\n" + Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + _g1668._g1679(line) + declaration);
+                                    if (GlobalClassConversion.NamespaceAlreadyExists(output))
+                                        output.Append("\r\n\r\n" + OutputConstants.Indent + _g1668._g1679(line) + declaration);
                                     else
                                         output.Append("\r\n\r\n" + _g1668._g1679(line) + declaration);
                                 }
@@ -2761,7 +2761,7 @@ internal sealed class _g2347
 
                     // Receives the depth the closed block had, which is the stack count after the
                     // pop plus one.
-                    AppData._g2508._g905(_g2373.Count + 1);
+                    AppData._g2508.AddMethod(_g2373.Count + 1);
                     return;
                 }
 
@@ -2814,7 +2814,7 @@ internal sealed class _g2347
 
         for (int closeIndex; (openIndex = attributes.IndexOf('[', openIndex + 1)) > -1; openIndex = closeIndex)
         {
-            if (AppCore._g68)
+            if (AppCore.CancelRequested)
                 return null;
 
             closeIndex = _g132._g137(attributes, openIndex);
@@ -2874,7 +2874,7 @@ internal sealed class _g2347
 
                         if (equalsIndex > -1)
                         {
-                            _g23._g25(ref member);
+                            StatementRewrites.ConvertFunctionalCasts(ref member);
 
                             // Only the value after '=' is rewritten. The member is rebuilt as
                             // "name = value" only when the value changed.
@@ -2891,15 +2891,15 @@ internal sealed class _g2347
 
                         string memberName = _g1069._g1078(member, 0);
 
-                        if (NameConversion._g1132(memberName, out string newName))
+                        if (NameConversion.ConvertEnumMemberName(memberName, out string newName))
                         {
                             member = _g1668._g1703(member, memberName, newName, false, true);
                         }
 
-                        if (NameConversion.Copyright_LorriVik_g1116 != NamingConvention.None)
+                        if (NameConversion.Mode != NamingConvention.None)
                         {
-                            AppData._g2508._g2552(ref member, "", false, false);
-                            AppData._g2508._g2548(ref member, currentEnumName);
+                            AppData._g2508.UpdateQualifiedMemberReferences(ref member, "", false, false);
+                            AppData._g2508.UpdateNestedTypeMembers(ref member, currentEnumName);
                         }
 
                         if (memberIndex < members.Count - 1)
@@ -2936,7 +2936,7 @@ internal sealed class _g2347
 
     /// <summary>
     /// Rewrites a C++ for statement. A range-for becomes foreach. A counted loop keeps its form
-    /// with converted declarations, unless _g584 supplies a full replacement loop. A declared
+    /// with converted declarations, unless TryConvertForToWhile supplies a full replacement loop. A declared
     /// iterator is registered with its element type.
     /// </summary>
     private void ConvertForStatement(ref string line, List<string> lines, int lineIndex, ref int insertionIndex, StringBuilder outerOutput,
@@ -2970,7 +2970,7 @@ internal sealed class _g2347
             forParts = _g1668._g1704(forContent, ';', false);
 
 
-            initStatement = MainPass._g2345(initStatement, true, this, false);
+            initStatement = MainPass.Apply(initStatement, true, this, false);
 
             outerOutput.Append("\r\n" + _g1668._g1679(line) + initStatement);
         }
@@ -3015,7 +3015,7 @@ internal sealed class _g2347
                         {
                             firstElement = _g1668._g1704(initializerList, ',', false)[0].Trim();
 
-                            LineClassifier._g575(firstElement, out string elementType, out string indirection, out string arraysAndOrCallerIDString);
+                            LineClassifier.InferInitializerType(firstElement, out string elementType, out string indirection, out string arraysAndOrCallerIDString);
                             if (elementType.Length > 0)
                             {
                                 string fullElementType = elementType + indirection + arraysAndOrCallerIDString;
@@ -3069,7 +3069,7 @@ internal sealed class _g2347
             }
         }
 
-        if (LineClassifier._g584(line, forParts, _g2373.Count, lines, lineIndex, out replaceLoop, out replacementLoop, out _))
+        if (LineClassifier.TryConvertForToWhile(line, forParts, _g2373.Count, lines, lineIndex, out replaceLoop, out replacementLoop, out _))
         {
             return;
         }
@@ -3090,7 +3090,7 @@ internal sealed class _g2347
                 // Each comma-separated init part is parsed. Later parts without a type reuse the
                 // first part's type. A part with a name but no initial value makes the whole init
                 // list unconvertible.
-                _g873._g884(initParts[partIndex].Trim(), partIndex == 0, partIndex > 0 && firstType.Length > 0, out string variableName, out string variableType, out string initialValue, out bool isPointer, out bool declaresVariable);
+                ControlStatementParser.ParseForInitPart(initParts[partIndex].Trim(), partIndex == 0, partIndex > 0 && firstType.Length > 0, out string variableName, out string variableType, out string initialValue, out bool isPointer, out bool declaresVariable);
 
                 if (variableName.Length == 0)
                 {
@@ -3176,7 +3176,7 @@ internal sealed class _g2347
                     // Free begin(c) and end(c) calls, with or without std:: and the c prefix,
                     // become c.begin() and c.end() in the line, the loop content and the
                     // initialisers, so all three stay consistent.
-                    if (Copyright_LorriVik_g1636._g1643(initialValue, "std::begin(") || Copyright_LorriVik_g1636._g1643(initialValue, "std::cbegin(") || (LineClassifier._g582("begin") && (Copyright_LorriVik_g1636._g1643(initialValue, "begin(") || Copyright_LorriVik_g1636._g1643(initialValue, "cbegin("))))
+                    if (Copyright_LorriVik_g1636._g1643(initialValue, "std::begin(") || Copyright_LorriVik_g1636._g1643(initialValue, "std::cbegin(") || (LineClassifier.IsStdNameImported("begin") && (Copyright_LorriVik_g1636._g1643(initialValue, "begin(") || Copyright_LorriVik_g1636._g1643(initialValue, "cbegin("))))
                     {
                         openParen = initialValue.IndexOf('(');
 
@@ -3229,12 +3229,12 @@ internal sealed class _g2347
                     // type name is mapped to its replacement.
                     if (containerName.Length > 0 && baseType == Keywords._g958 && TypeInference._g1772(containerName, out string containerType, out string containerArgument, out string containerSecondArgument, false, false))
                     {
-                        baseType = (containerType == CollectionTypes._g1629(StlContainerKind.STLVector) ? CollectionTypes._g1630(StlContainerKind.STLVector) : containerType);
+                        baseType = (containerType == CollectionTypes.CSharpName(StlContainerKind.STLVector) ? CollectionTypes.CppName(StlContainerKind.STLVector) : containerType);
                         firstArgument = containerArgument;
                         secondArgument = containerSecondArgument;
                     }
 
-                    AppData._g2508._g2543(variableName, baseType, _g2373.Count + 1, isPointer, false, AppData._g2508._g779(baseType), false, secondArgument, firstArgument, false);
+                    AppData._g2508.AddGlobalMember(variableName, baseType, _g2373.Count + 1, isPointer, false, AppData._g2508.GetConditionalAccessConstCase(baseType), false, secondArgument, firstArgument, false);
                 }
             }
         }
@@ -3271,7 +3271,7 @@ internal sealed class _g2347
 
         while ((staticCastIndex = _g1668._g1707(line, "static_cast<", castIndex + 1, true)) > -1 || (dynamicCastIndex = _g1668._g1707(line, "dynamic_cast<", castIndex + 1, true)) > -1)
         {
-            if (AppCore._g68)
+            if (AppCore.CancelRequested)
             {
                 return;
             }
@@ -3323,7 +3323,7 @@ internal sealed class _g2347
 
         while ((staticCastIndex = _g1668._g1707(line, "(static_cast<", castIndex + 1, true)) > -1 || (dynamicCastIndex = _g1668._g1707(line, "(dynamic_cast<", castIndex + 1, true)) > -1)
         {
-            if (AppCore._g68)
+            if (AppCore.CancelRequested)
                 return;
 
             if (staticCastIndex > -1)
@@ -3417,7 +3417,7 @@ internal sealed class _g2347
 
             while ((typeIdIndex = _g1668._g1710(line, "typeid(", typeIdIndex + 1, true)) > -1)
             {
-                if (AppCore._g68)
+                if (AppCore.CancelRequested)
                     return;
 
                 int openParen = line.IndexOf('(', typeIdIndex);
@@ -3429,13 +3429,13 @@ internal sealed class _g2347
 
                     // typeid becomes typeof only when its argument is a known type name. Otherwise
                     // it is reported and left as is.
-                    if (CustomScope._g2508._g1459(argument) || CustomScope._g2508._g1457(argument))
+                    if (CustomScope._g2508.IsTypeTemplateParameter(argument) || CustomScope._g2508.IsMethodTemplateParameter(argument))
                     {
                         line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, typeIdIndex, "typeid".Length, "typeof");
                     }
                     else
                     {
-                        ConversionComments._g1279(ConversionIssue.ClassicTypeId);
+                        ConversionComments.AddPendingComment(ConversionIssue.ClassicTypeId);
                     }
                 }
             }
@@ -3452,7 +3452,7 @@ internal sealed class _g2347
 
         while ((sizeofIndex = _g1668._g1710(line, "sizeof", sizeofIndex + 1, true)) > -1)
         {
-            if (AppCore._g68)
+            if (AppCore.CancelRequested)
                 return;
 
             int afterKeyword = sizeofIndex + "sizeof".Length;
@@ -3494,7 +3494,7 @@ internal sealed class _g2347
 
         while ((sizeofIndex = _g1668._g1710(line, "sizeof", sizeofIndex + 1, true)) > -1)
         {
-            if (AppCore._g68)
+            if (AppCore.CancelRequested)
                 return;
 
             int openParen = line.IndexOf('(', sizeofIndex);
@@ -3532,7 +3532,7 @@ internal sealed class _g2347
 
                             line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, sizeofIndex, 1 + secondCloseParen - sizeofIndex, lengthExpression);
 
-                            ConversionComments._g1279(ConversionIssue.SizeOfRatioWasReplaced);
+                            ConversionComments.AddPendingComment(ConversionIssue.SizeOfRatioWasReplaced);
                         }
                     }
                 }
@@ -3545,12 +3545,12 @@ internal sealed class _g2347
 
                 if (argument == Keywords._g1002)
                 {
-                    if (CustomScope._g2508._g1472().Length > 0)
+                    if (CustomScope._g2508.GetCurrentTypeName().Length > 0)
                     {
-                        line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, argumentOpenParen + 1, argumentCloseParen - argumentOpenParen - 1, CustomScope._g2508._g1472());
+                        line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, argumentOpenParen + 1, argumentCloseParen - argumentOpenParen - 1, CustomScope._g2508.GetCurrentTypeName());
                     }
                 }
-                else if (TypeInference._g2153(argument) == _g2089.ClassType && !AppData._g2508._g1758(argument))
+                else if (TypeInference.ParseTypeName(argument) == BuiltInTypeKinds.ClassType && !AppData._g2508.IsKnownType(argument))
                 {
                     string replacementType = TypeInference._g1770(argument, false);
 
@@ -3607,11 +3607,11 @@ internal sealed class _g2347
 
             if (!hasDestructor && TypeInference._g1772(target, out string typeName, out _, out _, false, false))
             {
-                UserCode typeInfo = AppData._g2508.Copyright_LorriVik_g1756(typeName);
+                UserCode typeInfo = AppData._g2508.ResolveClass(typeName);
 
                 if (typeInfo != null)
                 {
-                    if (typeInfo._g1585)
+                    if (typeInfo.IsDisposable)
                     {
                         isDisposable = true;
                     }
@@ -3624,7 +3624,7 @@ internal sealed class _g2347
 
                 if (isArray)
                 {
-                    HelperClassRegistry.Copyright_LorriVik_g2326(HelperKind.ArrayHelper);
+                    HelperClassRegistry.MarkNeeded(HelperKind.ArrayHelper);
 
                     line = indent + HelperClasses.ArrayHelperClassName + "::" + HelperClasses.DeleteArrayMethodName + "(" + target + ");";
                 }
@@ -3639,7 +3639,7 @@ internal sealed class _g2347
                         // Example: "delete p;" becomes "if (p != null)", "{", "p.Dispose();", "}"
                         // on separate lines at the same indent, with the call indented one more
                         // unit. "delete this;" becomes "this.Dispose();" without the check.
-                        line = indent + "if (" + target + " != null)\r\n" + indent + "{\r\n" + indent + Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + target + ".Dispose();\r\n" + indent + "}";
+                        line = indent + "if (" + target + " != null)\r\n" + indent + "{\r\n" + indent + OutputConstants.Indent + target + ".Dispose();\r\n" + indent + "}";
                     }
                 }
             }
@@ -3773,7 +3773,7 @@ internal sealed class _g2347
     {
         int nextIndex = _g1830.Copyright_LorriVik_g1886(lines, lineIndex + 1, true);
 
-        if (nextIndex > -1 && LineClassifier._g570(lines[nextIndex]))
+        if (nextIndex > -1 && LineClassifier.IsLockGuardDeclaration(lines[nextIndex]))
         {
             string indent = _g1668._g1679(line);
 
@@ -3787,12 +3787,12 @@ internal sealed class _g2347
     }
 
     /// <summary>
-    /// Turns a statement ending in ");" that _g570 recognises into "lock (target)". Without a
+    /// Turns a statement ending in ");" that IsLockGuardDeclaration recognises into "lock (target)". Without a
     /// following '{', the lines from lineIndex+2 up to the closing line are indented one unit.
     /// </summary>
     private bool ConvertLock(ref string line, List<string> lines, int lineIndex)
     {
-        if (LineClassifier._g570(line) && Copyright_LorriVik_g1636._g1645(line, ");"))
+        if (LineClassifier.IsLockGuardDeclaration(line) && Copyright_LorriVik_g1636._g1645(line, ");"))
         {
             int closeParen = line.LastIndexOf(')');
             int openParen = _g132._g138(line, closeParen);
@@ -3814,7 +3814,7 @@ internal sealed class _g2347
                 {
                     for (int index = lineIndex + 2; index < closingIndex; index++)
                     {
-                        lines[index] = Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + lines[index];
+                        lines[index] = OutputConstants.Indent + lines[index];
                     }
                 }
 
@@ -3898,7 +3898,7 @@ internal sealed class _g2347
 
         while ((antiInfiniteLoop = _g1668._g1707(line, "va_arg", antiInfiniteLoop + 1, true)) > -1)
         {
-            if (AppCore._g68)
+            if (AppCore.CancelRequested)
                 return;
 
             int openParen = _g1668._g1707(line, '(', antiInfiniteLoop);

@@ -5,26 +5,26 @@ using System.Collections.Generic;
 /// embedded as the Header File Options choose, and whether those headers declare file-scope
 /// globals.
 /// </summary>
-internal static class _g2655
+internal static class SingleFileProject
 {
-	internal sealed class _g2656
+	internal sealed class ProjectInformation
 	{
 		/// <summary>
 		/// The text to convert: the input with the embedded headers in place of their #include lines.
 		/// </summary>
-		public string _g2657 = "";
+		public string TextToConvert = "";
 
 		/// <summary>
 		/// True when an embedded header declares functions or variables at file scope, so the
 		/// conversion starts with the Globals class in use.
 		/// </summary>
-		public bool _g2658;
+		public bool UseGlobalsClass;
 	}
 
 	private static readonly List<string> embeddedFiles = new List<string>();
 
 	/// <summary>
-	/// The headers embedded by the last _g2675 call, as full paths.
+	/// The headers embedded by the last GetProjectInformation call, as full paths.
 	/// </summary>
 	internal static IReadOnlyList<string> EmbeddedFiles => embeddedFiles;
 
@@ -37,14 +37,14 @@ internal static class _g2655
 	/// Embeds the headers of input (fileName is the source's name, basePath its folder) and
 	/// returns the result; on cancel the input comes back as it was.
 	/// </summary>
-	internal static _g2656 _g2675(string input, string fileName, string basePath)
+	internal static ProjectInformation GetProjectInformation(string input, string fileName, string basePath)
 	{
 		embeddedFiles.Clear();
-		_g2656 information = new _g2656();
-		information._g2657 = HeaderEmbedding.Embed(input, fileName, basePath, embeddedFiles);
+		ProjectInformation information = new ProjectInformation();
+		information.TextToConvert = HeaderEmbedding.Embed(input, fileName, basePath, embeddedFiles);
 		if (AppCore.CancelRequested)
 		{
-			information._g2657 = input;
+			information.TextToConvert = input;
 			return information;
 		}
 
@@ -52,12 +52,12 @@ internal static class _g2655
 		{
 			if (AppCore.CancelRequested)
 				break;
-			_g2749._g2758(header, out string headerText);
+			TextFiles.Read(header, out string headerText);
 			bool hasGlobals = false;
 			MultiLineStatementLogic.JoinStatements(headerText, true, false, header, ref hasGlobals, null, null);
 			if (hasGlobals)
 			{
-				information._g2658 = true;
+				information.UseGlobalsClass = true;
 				break;
 			}
 		}

@@ -10,7 +10,7 @@ using System.Text;
 /// string ("$\"n={0}\", p->name") while the later line steps convert them; FillHoles then moves
 /// them into the holes.
 /// </summary>
-internal static class _g483
+internal static class CoutConverter
 {
 	private static readonly string[] OutputStreams = { "cout", "wcout", "cerr", "wcerr", "clog", "wclog" };
 
@@ -44,7 +44,7 @@ internal static class _g483
 	/// only changed the stream state and nothing is left to write; the caller then emits nothing.
 	/// keepLine (the end of a do-while is on this line) keeps such a statement as an empty one.
 	/// </summary>
-	public static void Copyright_LorriVik_g496(ref string line, StringBuilder output, List<string> lines, int index, bool keepLine, out bool handled)
+	public static void ConvertCout(ref string line, StringBuilder output, List<string> lines, int index, bool keepLine, out bool handled)
 	{
 		handled = false;
 
@@ -243,7 +243,7 @@ internal static class _g483
 				break;
 			case "fill":
 				// C# formatting pads with spaces only.
-				ConversionComments._g1279(ConversionIssue.CoutFillFunction);
+				ConversionComments.AddPendingComment(ConversionIssue.CoutFillFunction);
 				line = _g165.Copyright_LorriVik_g176(line);
 				break;
 		}
@@ -311,14 +311,14 @@ internal static class _g483
 				return true;
 			case "oct":
 				numberBase = 8;
-				ConversionComments._g1279(ConversionIssue.CoutOct);
+				ConversionComments.AddPendingComment(ConversionIssue.CoutOct);
 				return true;
 			case "dec":
 				numberBase = 10;
 				return true;
 			case "setbase":
 				numberBase = argument == "16" ? 16 : argument == "8" ? 8 : 10;
-				ConversionComments._g1279(ConversionIssue.CoutSetBase);
+				ConversionComments.AddPendingComment(ConversionIssue.CoutSetBase);
 				return true;
 			case "uppercase":
 				upperCase = true;
@@ -333,43 +333,43 @@ internal static class _g483
 				leftAlign = false;
 				return true;
 			case "internal":
-				ConversionComments._g1279(ConversionIssue.CoutInternal);
+				ConversionComments.AddPendingComment(ConversionIssue.CoutInternal);
 				return true;
 			case "setfill":
-				ConversionComments._g1279(ConversionIssue.CoutSetFill);
+				ConversionComments.AddPendingComment(ConversionIssue.CoutSetFill);
 				return true;
 			case "boolalpha":
-				ConversionComments._g1279(ConversionIssue.CoutBoolAlpha);
+				ConversionComments.AddPendingComment(ConversionIssue.CoutBoolAlpha);
 				return true;
 			case "noboolalpha":
-				ConversionComments._g1279(ConversionIssue.CoutNoBoolAlpha);
+				ConversionComments.AddPendingComment(ConversionIssue.CoutNoBoolAlpha);
 				return true;
 			case "showbase":
-				ConversionComments._g1279(ConversionIssue.CoutShowBase);
+				ConversionComments.AddPendingComment(ConversionIssue.CoutShowBase);
 				return true;
 			case "noshowbase":
-				ConversionComments._g1279(ConversionIssue.CoutNoShowBase);
+				ConversionComments.AddPendingComment(ConversionIssue.CoutNoShowBase);
 				return true;
 			case "showpoint":
-				ConversionComments._g1279(ConversionIssue.CoutShowPoint);
+				ConversionComments.AddPendingComment(ConversionIssue.CoutShowPoint);
 				return true;
 			case "noshowpoint":
-				ConversionComments._g1279(ConversionIssue.CoutNoShowPoint);
+				ConversionComments.AddPendingComment(ConversionIssue.CoutNoShowPoint);
 				return true;
 			case "showpos":
-				ConversionComments._g1279(ConversionIssue.CoutShowPos);
+				ConversionComments.AddPendingComment(ConversionIssue.CoutShowPos);
 				return true;
 			case "noshowpos":
-				ConversionComments._g1279(ConversionIssue.CoutNoShowPos);
+				ConversionComments.AddPendingComment(ConversionIssue.CoutNoShowPos);
 				return true;
 			case "unitbuf":
-				ConversionComments._g1279(ConversionIssue.CoutUnitBuf);
+				ConversionComments.AddPendingComment(ConversionIssue.CoutUnitBuf);
 				return true;
 			case "nounitbuf":
-				ConversionComments._g1279(ConversionIssue.CoutNoUnitBuf);
+				ConversionComments.AddPendingComment(ConversionIssue.CoutNoUnitBuf);
 				return true;
 			case "flush":
-				ConversionComments._g1279(ConversionIssue.CoutFlush);
+				ConversionComments.AddPendingComment(ConversionIssue.CoutFlush);
 				return true;
 			default:
 				return false;
@@ -404,7 +404,7 @@ internal static class _g483
 
 	/// <summary>
 	/// Final-pass step: "Write($\"n={0} len={1}\", p.name, s.Length)", written by
-	/// Copyright_LorriVik_g496 and since converted by the line steps, becomes
+	/// ConvertCout and since converted by the line steps, becomes
 	/// "Write($\"n={p.name} len={s.Length}\")".
 	/// </summary>
 	internal static void FillHoles(ref string line)

@@ -7,13 +7,13 @@ using System.Text;
 /// reference-type objects, address-of, and array allocations. It also indexes where each
 /// identifier occurs in the statement, for the member rewrites that follow.
 /// </summary>
-internal static class _g734
+internal static class PointerArrayConversion
 {
 	/// <summary>
 	/// Fills identifierUsage with every identifier of the statement and the indexes where it
 	/// occurs (literals and comments excluded). The previous statement's entries are removed.
 	/// </summary>
-	public static void Copyright_LorriVik_g736(ref string line, Dictionary<string, List<int>> identifierUsage)
+	public static void IndexIdentifiers(ref string line, Dictionary<string, List<int>> identifierUsage)
 	{
 		identifierUsage.Clear();
 		int i = 0;
@@ -139,7 +139,7 @@ internal static class _g734
 	/// Array variable uses through pointer syntax: "*name" is its first element "name[0]" and
 	/// "*(name + i)" its element "name[i]".
 	/// </summary>
-	public static void _g735(ref string code, string name, ref int start, ref int end)
+	public static void ConvertArrayPointerUse(ref string code, string name, ref int start, ref int end)
 	{
 		_g1415._g1428(ref code, name, ref start, ref end);
 	}
@@ -148,7 +148,7 @@ internal static class _g734
 	/// Address-of and dereference of an object C# handles by reference: "&amp;name" and "(*name)"
 	/// become "name". An "&amp;name[i]" keeps its address-of as an element reference is meant.
 	/// </summary>
-	public static void _g743(ref string code, string name, ref int start, ref int end)
+	public static void RemoveAddressOfAndDereference(ref string code, string name, ref int start, ref int end)
 	{
 		if (start < 0 || end > code.Length)
 			return;
@@ -184,7 +184,7 @@ internal static class _g734
 	/// Pointer forms of plain statements and fields that C# writes without pointers: the address
 	/// of an array's first element "&amp;a[0]" is the array "a", and "&amp;*p" is "p".
 	/// </summary>
-	public static void Copyright_LorriVik_g741(ref string line)
+	public static void SimplifyAddressOf(ref string line)
 	{
 		StringBuilder result = null;
 		int copied = 0;

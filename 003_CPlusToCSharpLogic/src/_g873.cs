@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// Tests and small parsers for control statements (if, else if, for, while, switch labels) and
 /// for the typedef prefix of type definitions.
 /// </summary>
-internal static class _g873
+internal static class ControlStatementParser
 {
 	// Brace depth at which each pending "typedef struct ... {" closes, innermost last.
 	private static readonly Stack<int> pendingTypedefDepths = new Stack<int>();
@@ -25,7 +25,7 @@ internal static class _g873
 	/// <summary>
 	/// True for "if (" and "if constexpr (" at the start of the line.
 	/// </summary>
-	public static bool _g888(string line)
+	public static bool IsIfStatement(string line)
 	{
 		string s = line.TrimStart();
 		if (!MultiLineStatementLogic.StartsWithWord(s, "if"))
@@ -41,18 +41,18 @@ internal static class _g873
 	/// <summary>
 	/// True for "else if (" at the start of the line.
 	/// </summary>
-	public static bool _g889(string line)
+	public static bool IsElseIfStatement(string line)
 	{
 		string s = line.TrimStart();
 		if (!MultiLineStatementLogic.StartsWithWord(s, "else"))
 			return false;
-		return _g888(s.Substring(4));
+		return IsIfStatement(s.Substring(4));
 	}
 
 	/// <summary>
 	/// True for "for (" at the start of the line.
 	/// </summary>
-	public static bool _g890(string line)
+	public static bool IsForStatement(string line)
 	{
 		string s = line.TrimStart();
 		return MultiLineStatementLogic.StartsWithWord(s, "for") && s.Substring(3).TrimStart().StartsWith('(');
@@ -62,7 +62,7 @@ internal static class _g873
 	/// True for a line starting with "while (" (or "} while ("). A condition followed only by ';'
 	/// is the end of a do-while (isDoWhileEnd); any other is a while loop (isWhile).
 	/// </summary>
-	public static bool Copyright_LorriVik_g891(string line, out bool isWhile, out bool isDoWhileEnd)
+	public static bool IsWhileStatement(string line, out bool isWhile, out bool isDoWhileEnd)
 	{
 		isWhile = false;
 		isDoWhileEnd = false;
@@ -93,7 +93,7 @@ internal static class _g873
 	/// goto, throw or continue. The first label of a switch and labels stacked on each other
 	/// do not fall through.
 	/// </summary>
-	public static bool _g882(string label, List<string> lines, int index)
+	public static bool PreviousSectionFallsThrough(string label, List<string> lines, int index)
 	{
 		for (int i = index - 1; i >= 0; i--)
 		{
@@ -117,7 +117,7 @@ internal static class _g873
 					return true;
 				string header = StripComment(lines[open]).Trim();
 				if (header == "{" || header.StartsWith("case ") || header.StartsWith("default"))
-					return _g882(label, lines, i);
+					return PreviousSectionFallsThrough(label, lines, i);
 				return true;
 			}
 
@@ -136,7 +136,7 @@ internal static class _g873
 	/// value 0. A later part without a type ("j = 5") gives an empty type; declaresVariable is
 	/// true when the part declares (its own type, or reuseType for a later part).
 	/// </summary>
-	public static void _g884(string part, bool isFirst, bool reuseType, out string name, out string type, out string initialValue, out bool isPointer, out bool declaresVariable)
+	public static void ParseForInitPart(string part, bool isFirst, bool reuseType, out string name, out string type, out string initialValue, out bool isPointer, out bool declaresVariable)
 	{
 		name = "";
 		type = "";
@@ -200,14 +200,14 @@ internal static class _g873
 	/// typedef names ("} X, *PX;" becomes "}"). removed is true when any of this was done, so a
 	/// closing brace is not taken to declare fields.
 	/// </summary>
-	public static void _g893(ref string line, out bool removed)
+	public static void HandleTypedefPrefix(ref string line, out bool removed)
 	{
 		removed = false;
 		string s = line.Trim();
 		string indent = line.Substring(0, line.Length - line.TrimStart().Length);
 
 		// "typedef unsigned int uint32;" names a type; its uses are replaced by the type itself
-		// (_g2065._g2073), so the line writes nothing.
+		// (TypeNameRegistry.RewriteTypeNames), so the line writes nothing.
 		if (MultiLineStatementLogic.StartsWithWord(s, "typedef") && s.EndsWith(';') && s.IndexOf('(') == -1 && s.IndexOf('{') == -1)
 		{
 			if (RecordTypedefs(s.Substring("typedef".Length).Trim().TrimEnd(';').Trim()))
@@ -263,7 +263,7 @@ internal static class _g873
 	/// first and last index of the text between '[' and ']'. False when no non-empty subscript
 	/// follows.
 	/// </summary>
-	public static bool _g898(string code, int start, int end, out int indexStart, out int indexEnd)
+	public static bool FindSubscript(string code, int start, int end, out int indexStart, out int indexEnd)
 	{
 		indexStart = -1;
 		indexEnd = -1;

@@ -19,7 +19,7 @@ namespace Dorbevo
         /// </summary>
         public static void SetCoordinatesWithAvalonia(Window w)
         {
-            string saved = _g2630.GetValue(KeyPrefix + w.GetType().Name);
+            string saved = OptionsFile.GetValue(KeyPrefix + w.GetType().Name);
             if (!TryParse(saved, out int x, out int y, out double width, out double height))
                 return;
 
@@ -63,8 +63,8 @@ namespace Dorbevo
             if (width <= 0 || height <= 0)
                 return;
             string value = string.Join(",", w.Position.X.ToString(CultureInfo.InvariantCulture), w.Position.Y.ToString(CultureInfo.InvariantCulture), width.ToString(CultureInfo.InvariantCulture), height.ToString(CultureInfo.InvariantCulture));
-            _g2630.SetValue(KeyPrefix + w.GetType().Name, value);
-            _g2630.SaveSettings();
+            OptionsFile.SetValue(KeyPrefix + w.GetType().Name, value);
+            OptionsFile.SaveSettings();
         }
 
         private static bool TryParse(string value, out int x, out int y, out double width, out double height)

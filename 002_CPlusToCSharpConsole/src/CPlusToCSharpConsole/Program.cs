@@ -9,7 +9,7 @@ namespace CPlusToCSharpConsole
     {
         static async Task Main(string[] args)
         {
-            DiagnosticLog._g1025("+ Main method");
+            DiagnosticLog.Trace("+ Main method");
                
             // Initialize the console app:
             bool init = await ConsoleCommon.InitializeConsoleApp(args);
@@ -27,7 +27,7 @@ namespace CPlusToCSharpConsole
                 Console.WriteLine("Called without arguments"); // to stdout stream
             }
 
-            DiagnosticLog._g1025("- Main method");
+            DiagnosticLog.Trace("- Main method");
 
             // Start the interactive loop if enabled with the options file or no arguments:
             if (Options._g217._g228 == true || args.Length == 0)
@@ -64,7 +64,7 @@ namespace CPlusToCSharpConsole
                     string targetPath = Path.GetFullPath(args[1].Trim());
 
                     // Start the conversion
-                    await _g2868.Copyright_LorriVik_g2871(sourcePath, targetPath, true, false);
+                    await FolderConversion.ConvertFolderAsync(sourcePath, targetPath, true, false);
                 }
                 else if (File.Exists(args[0].Trim()))
                 {
@@ -74,7 +74,7 @@ namespace CPlusToCSharpConsole
                     string myFinalOutput = Path.GetFullPath(args[1].Trim());
                     string basePath = Path.GetDirectoryName(myOriginalFile);
                     RecentPaths.LastSourceFolder = basePath;
-                    _g2749._g2758(myOriginalFile, out string sourceInput);
+                    TextFiles.Read(myOriginalFile, out string sourceInput);
                     SingleFileConversion.ConversionResult result = await SingleFileConversion.ConvertAsync(sourceInput, Path.GetFileName(myOriginalFile), basePath);
                     // An empty result writes nothing and leaves any existing target file
                     // untouched.

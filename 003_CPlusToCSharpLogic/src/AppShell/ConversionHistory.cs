@@ -28,7 +28,7 @@ public static class ConversionHistory
 		_entries.Insert(0, new[] { when, kind ?? "", sourcePath ?? "", targetPath ?? "" });
 		if (_entries.Count > MaximumEntries)
 			_entries.RemoveRange(MaximumEntries, _entries.Count - MaximumEntries);
-		_g2630.SaveSettings();
+		OptionsFile.SaveSettings();
 	}
 
 	internal static void Reset()
@@ -42,7 +42,7 @@ public static class ConversionHistory
 		{
 			string[] escaped = new string[entry.Length];
 			for (int i = 0; i < entry.Length; i++)
-				escaped[i] = _g2630.Escape(entry[i]);
+				escaped[i] = OptionsFile.Escape(entry[i]);
 			// Each field is escaped first, so the tab that separates fields is never part of one.
 			entries.Add(new KeyValuePair<string, string>(HistoryKey, string.Join("\t", escaped)));
 		}
@@ -60,7 +60,7 @@ public static class ConversionHistory
 			if (fields.Length < 4)
 				continue;
 			for (int i = 0; i < fields.Length; i++)
-				fields[i] = _g2630.Unescape(fields[i]);
+				fields[i] = OptionsFile.Unescape(fields[i]);
 			_entries.Add(fields);
 			if (_entries.Count == MaximumEntries)
 				break;

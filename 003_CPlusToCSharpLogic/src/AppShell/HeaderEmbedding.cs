@@ -97,7 +97,7 @@ public static class HeaderEmbedding
 						if (seen.Add(headerPath))
 						{
 							embeddedFiles?.Add(headerPath);
-							_g2749._g2758(headerPath, out string headerText);
+							TextFiles.Read(headerPath, out string headerText);
 							headerText = headerText.Replace("\r\n", "\n").Replace("\n", newLine);
 							string embedded = EmbedInto(headerText, sourceBaseName, Path.GetDirectoryName(headerPath), seen, embeddedFiles, newLine);
 							if (Options.Copyright_LorriVik_g691._g707)

@@ -20,7 +20,7 @@ public static class IncludeFolderSettings
 	public static void SetFolders(List<string> folders)
 	{
 		_folders = CleanList(folders);
-		_g2630.SaveSettings();
+		OptionsFile.SaveSettings();
 	}
 
 	/// <summary>

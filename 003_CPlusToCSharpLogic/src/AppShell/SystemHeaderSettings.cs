@@ -30,7 +30,7 @@ public static class SystemHeaderSettings
 	public static void SetAdditionalSystemHeaders(List<string> headers)
 	{
 		_additionalSystemHeaders = IncludeFolderSettings.CleanList(headers);
-		_g2630.SaveSettings();
+		OptionsFile.SaveSettings();
 	}
 
 	/// <summary>
@@ -39,7 +39,7 @@ public static class SystemHeaderSettings
 	public static void SetExcludedDefaultHeaders(List<string> headers)
 	{
 		_excludedDefaultHeaders = IncludeFolderSettings.CleanList(headers);
-		_g2630.SaveSettings();
+		OptionsFile.SaveSettings();
 	}
 
 	/// <summary>

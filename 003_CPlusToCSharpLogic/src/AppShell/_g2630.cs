@@ -10,7 +10,7 @@ using System.Text;
 /// share its format, UTF-8 text with one "Key=Value" per line, lists as repeated keys and '#'
 /// comment lines. Values escape '%', CR, LF and TAB as %25, %0D, %0A and %09.
 /// </summary>
-public static class _g2630
+public static class OptionsFile
 {
 	public const string SettingsFileName = "Dorbevo.opt";
 
@@ -54,7 +54,7 @@ public static class _g2630
 	/// program's settings file if there is one. A missing or unreadable file leaves the
 	/// built-in values.
 	/// </summary>
-	public static void Copyright_LorriVik_g2636()
+	public static void LoadDefaults()
 	{
 		lock (_lock)
 		{
@@ -71,7 +71,7 @@ public static class _g2630
 	/// when the file does not exist. The values hold for this run and are not saved into the
 	/// program's settings file.
 	/// </summary>
-	public static bool _g2639(string path)
+	public static bool Load(string path)
 	{
 		if (!File.Exists(path))
 			return false;
@@ -178,7 +178,7 @@ public static class _g2630
 			if (_builtInOptionValues.TryGetValue(member.Key, out string value))
 				member.TrySet(value);
 		}
-		_g2789.Reset();
+		OutputFileSettings.Reset();
 		SystemHeaderSettings.Reset();
 		IncludeFolderSettings.Reset();
 		RecentPaths.Reset();
@@ -193,7 +193,7 @@ public static class _g2630
 		List<KeyValuePair<string, string>> entries = new List<KeyValuePair<string, string>>();
 		foreach (OptionMember member in _optionMembers)
 			entries.Add(new KeyValuePair<string, string>(member.Key, member.Get()));
-		_g2789.WriteTo(entries);
+		OutputFileSettings.WriteTo(entries);
 		SystemHeaderSettings.WriteTo(entries);
 		IncludeFolderSettings.WriteTo(entries);
 		RecentPaths.WriteTo(entries);
@@ -235,7 +235,7 @@ public static class _g2630
 				member.TrySet(values[values.Count - 1]);
 			else if (key == InactiveMessageKey)
 				ReadInactiveMessages(values);
-			else if (_g2789.ReadFrom(key, values) || SystemHeaderSettings.ReadFrom(key, values) || IncludeFolderSettings.ReadFrom(key, values) || RecentPaths.ReadFrom(key, values) || CPlusToCSharpLogic.ConversionHistory.ReadFrom(key, values))
+			else if (OutputFileSettings.ReadFrom(key, values) || SystemHeaderSettings.ReadFrom(key, values) || IncludeFolderSettings.ReadFrom(key, values) || RecentPaths.ReadFrom(key, values) || CPlusToCSharpLogic.ConversionHistory.ReadFrom(key, values))
 				continue;
 			else if (key.StartsWith("Window.", StringComparison.Ordinal) || key.StartsWith("Update.", StringComparison.Ordinal))
 				_values[key] = values[values.Count - 1];
@@ -357,7 +357,7 @@ public static class _g2630
 	private static List<OptionMember> FindOptionMembers()
 	{
 		List<OptionMember> members = new List<OptionMember>();
-		foreach (Type type in typeof(_g2630).Assembly.GetTypes())
+		foreach (Type type in typeof(OptionsFile).Assembly.GetTypes())
 		{
 			bool isOptionGroup = type.Namespace == "Options" || (type.DeclaringType != null && type.DeclaringType.Name == "Options");
 			if (!isOptionGroup || !type.IsAbstract || !type.IsSealed || IsObfuscated(type.Name))

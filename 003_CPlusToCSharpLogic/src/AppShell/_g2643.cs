@@ -4,7 +4,7 @@ using System.IO;
 /// <summary>
 /// Checks on input file names and contents.
 /// </summary>
-public static class _g2643
+public static class InputFileChecks
 {
 	private const int SampleLength = 8192;
 
@@ -28,7 +28,7 @@ public static class _g2643
 	/// True when the file is not to be loaded as source text: it cannot be read, or its first
 	/// 8 KB hold a NUL byte and it has no UTF-16 or UTF-32 byte order mark.
 	/// </summary>
-	public static bool Copyright_LorriVik_g2646(string path)
+	public static bool IsBinaryFile(string path)
 	{
 		byte[] sample = new byte[SampleLength];
 		int length = 0;
@@ -56,5 +56,5 @@ public static class _g2643
 	/// <summary>
 	/// Splits a file name at its last '.'.
 	/// </summary>
-	public static void _g2647(string name, out string baseName, out string extension) => HeaderFileNames.SplitFileName(name, out baseName, out extension);
+	public static void SplitFileName(string name, out string baseName, out string extension) => HeaderFileNames.SplitFileName(name, out baseName, out extension);
 }

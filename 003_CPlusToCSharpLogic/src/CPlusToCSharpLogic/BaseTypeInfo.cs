@@ -57,14 +57,8 @@ internal sealed class BaseTypeInfo
     /// <summary>
     /// The base is a type of the converted code, so the registry knows its members.
     /// </summary>
-    public bool IsUserType => _isUserType ?? AppData.Instance._g1758(QualifiedName, TemplateArity);
+    public bool IsUserType => _isUserType ?? AppData.Instance.IsKnownType(QualifiedName, TemplateArity);
 
     public string FullyQualifiedClassName => FullName;
 
-    public string _g340 => Name;
-    public string Copyright_LorriVik_g341 => FullName;
-    public string _g342 => QualifiedName;
-    public string _g343 => TemplateArguments;
-    public int _g344 => TemplateArity;
-    public bool _g345 => IsUserType;
 }

@@ -80,7 +80,7 @@ internal static class CodeHelpers
     /// </summary>
     public static string GetDefaultValue(PrimitiveType typeCode)
     {
-		if (TypeInference._g2144(typeCode))
+		if (TypeInference.IsIntegral(typeCode))
 			return "0";
 
 		switch (typeCode)
@@ -124,18 +124,18 @@ internal static class CodeHelpers
     {
         if (!skipTypeCode)
         {
-			PrimitiveType initializerTypeCode = TypeInference._g2153(typeName);
+			PrimitiveType initializerTypeCode = TypeInference.ParseTypeName(typeName);
 
 			if (initializerTypeCode != PrimitiveType.None)
 				return GetDefaultValue(initializerTypeCode);
 		}
 
-		if (AppData._g2508._g1769(typeName))
+		if (AppData._g2508.IsKnownEnumType(typeName))
 			return "0";
 
 		GenericTypeInfo info = new GenericTypeInfo(typeName, context);
 
-		if (info.pointerIndirectionLevel > -1 || info.Copyright_LorriVik_g1061 > -1)
+		if (info.pointerIndirectionLevel > -1 || info.ReferencePosition > -1)
 			return "default(" + typeName + ")";
 
 		return "null";

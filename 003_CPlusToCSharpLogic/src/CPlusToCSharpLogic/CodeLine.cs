@@ -48,10 +48,5 @@ internal sealed class CodeLine
     public int MaxArgumentCount { get; }
 
     public string _g324 => Name;
-    public bool _g325 => FixProcedure;
-    public bool Copyright_LorriVik_g326 => IsExcluded;
-    public bool _g327 => FixObjectReference;
     public bool _g328 => IsStatic;
-    public int _g330 => MaxArgumentCount;
-    public int Copyright_LorriVik_g331 => MinArgumentCount;
 }

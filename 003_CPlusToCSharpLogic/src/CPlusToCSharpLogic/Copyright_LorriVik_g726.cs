@@ -3,12 +3,12 @@ namespace CPlusToCSharpLogic;
 /// <summary>
 /// One operator[] of a user type: the type text of the element it returns.
 /// </summary>
-internal sealed class Copyright_LorriVik_g726
+internal sealed class IndexerInfo
 {
-    public Copyright_LorriVik_g726(string elementType)
+    public IndexerInfo(string elementType)
     {
-        _g727 = elementType;
+        ElementType = elementType;
     }
 
-    public string _g727 { get; }
+    public string ElementType { get; }
 }

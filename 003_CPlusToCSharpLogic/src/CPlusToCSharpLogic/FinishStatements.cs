@@ -71,13 +71,13 @@ internal static class StatementFinisher
     /// </summary>
     public static bool IsListedException(string typeName)
     {
-		foreach (string unusedExceptionName in _g1927._g2048)
+		foreach (string unusedExceptionName in StandardLibraryNames.ExceptionTypeNames)
 		{
 			string name = unusedExceptionName.Replace("::", ".");
 
 			if (name == typeName)
 				return true;
-			else if (name.IndexOf('.') > -1 && TypeInference._g2193(typeName, name))
+			else if (name.IndexOf('.') > -1 && TypeInference.NamesMatch(typeName, name))
 				return true;
 		}
 		return false;
@@ -96,12 +96,12 @@ internal static class StatementFinisher
 			string comment;
 			_g165._g174(ref line, out comment);
 
-			if (_g1668._g1707(line, LineClassifier._g532(name), 0, true) > -1 && LineClassifier._g528(line))
+			if (_g1668._g1707(line, LineClassifier.GetGetterName(name), 0, true) > -1 && LineClassifier.IsPropertyAccessorHeader(line))
 			{
 				bool smartPointerDeclaration = _g904._g909(line, lines, j);
 
 				bool ignore;
-				if (LineClassifier._g542(line, "", smartPointerDeclaration, out ignore))
+				if (LineClassifier.IsMethodHeader(line, "", smartPointerDeclaration, out ignore))
 				{
 					if (!smartPointerDeclaration)
 					{
@@ -110,7 +110,7 @@ internal static class StatementFinisher
 
 						// On success the rewritten line is stored and j is decremented, so the
 						// same line is scanned again in its new form.
-						if (MethodHeaderDefinitionSupport.JoinDeclarationWithDefinition(ref temp, lines, j, contextName, output, contextPath, LineClassifier._g532(name), false, false, true, null, out ignoreRef, null))
+						if (MethodHeaderDefinitionSupport.JoinDeclarationWithDefinition(ref temp, lines, j, contextName, output, contextPath, LineClassifier.GetGetterName(name), false, false, true, null, out ignoreRef, null))
 						{
 							lines[j] = temp;
 							j--;
@@ -118,8 +118,8 @@ internal static class StatementFinisher
 					}
 					else
 					{
-						var vals = LineClassifier._g557(line);
-						var vars = LineClassifier.Copyright_LorriVik_g546(line);
+						var vals = LineClassifier.GetInitialValues(line);
+						var vars = LineClassifier.GetDeclaredNames(line);
 
 						// Only a declaration with exactly one value and one variable, whose value
 						// equals typeName, is moved; anything else is left alone and the scan goes
@@ -137,7 +137,7 @@ internal static class StatementFinisher
 							// k walks forward from the line after lineIndex, so moved lines keep
 							// their relative order ahead of whatever used to follow lineIndex.
 							int k = lineIndex + 1;
-							lines.Insert(k, Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + indent + Keywords._g998);
+							lines.Insert(k, OutputConstants.Indent + indent + Keywords._g998);
 
 							bool blockEnds = false;
 							_g124 blockTracker = new _g124();
@@ -146,7 +146,7 @@ internal static class StatementFinisher
 							{
                                 // Stopping here returns false even though lines have already been
                                 // removed and inserted, so the list is left part-way rewritten.
-                                if (AppCore._g68)
+                                if (AppCore.CancelRequested)
                                     return false;
 								
 								// Each pass removes line m and inserts it at k, which is never
@@ -171,9 +171,9 @@ internal static class StatementFinisher
 								// The trailing comment is split off before re-indenting and
 								// appended again after the rewritten code.
 								if (replacementLineComment.Length > 0)
-									lines.Insert(k, Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + replacementLine + " " + _g165._g167 + replacementLineComment);
+									lines.Insert(k, OutputConstants.Indent + replacementLine + " " + _g165._g167 + replacementLineComment);
 								else
-									lines.Insert(k, Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + replacementLine);
+									lines.Insert(k, OutputConstants.Indent + replacementLine);
 
 								// The copy stops at the line where the tracker reports the block
 								// closes; that line is itself moved.
@@ -202,19 +202,19 @@ internal static class StatementFinisher
 			string comment;
 			_g165._g174(ref line, out comment);
 
-			if (_g1668._g1707(line, LineClassifier.Copyright_LorriVik_g531(name), 0, true) > -1 && LineClassifier._g528(line))
+			if (_g1668._g1707(line, LineClassifier.GetSetterName(name), 0, true) > -1 && LineClassifier.IsPropertyAccessorHeader(line))
 			{
 				bool smartPointerDeclaration = _g904._g909(line, lines, j);
 
 				bool ignore;
-				if (LineClassifier._g542(line, "", smartPointerDeclaration, out ignore))
+				if (LineClassifier.IsMethodHeader(line, "", smartPointerDeclaration, out ignore))
 				{
 					if (!smartPointerDeclaration)
 					{
 						string temp = line.TrimEnd();
 						bool ignoreRef;
 
-						if (MethodHeaderDefinitionSupport.JoinDeclarationWithDefinition(ref temp, lines, j, contextName, output, contextPath, LineClassifier.Copyright_LorriVik_g531(name), false, false, true, null, out ignoreRef, null))
+						if (MethodHeaderDefinitionSupport.JoinDeclarationWithDefinition(ref temp, lines, j, contextName, output, contextPath, LineClassifier.GetSetterName(name), false, false, true, null, out ignoreRef, null))
 						{
 							lines[j] = temp;
 							j--;
@@ -224,7 +224,7 @@ internal static class StatementFinisher
 					{
 						// The type is taken from the text that comes before the variable name, so
 						// a declaration like "T x" yields T for the comparison.
-						int nameEnds = Copyright_LorriVik_g1636._g1647(line, LineClassifier.Copyright_LorriVik_g531(name));
+						int nameEnds = Copyright_LorriVik_g1636._g1647(line, LineClassifier.GetSetterName(name));
 						string type = _g1069._g1075(line.Substring(0, nameEnds), -1);
 
 						if (typeName == type)
@@ -235,14 +235,14 @@ internal static class StatementFinisher
 							lines.RemoveAt(j);
 
 							int k = lineIndex + 1;
-							lines.Insert(k, Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + indent + Keywords._g978);
+							lines.Insert(k, OutputConstants.Indent + indent + Keywords._g978);
 
 							bool blockEnds = false;
 							_g124 blockTracker = new _g124();
 							int m = j;
 							while (true)
 							{
-                                if (AppCore._g68)
+                                if (AppCore.CancelRequested)
                                     return false;
 								
 								m++;
@@ -260,9 +260,9 @@ internal static class StatementFinisher
 								k++;
 
 								if (replacementLineComment.Length > 0)
-									lines.Insert(k, Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + replacementLine + " " + _g165._g167 + replacementLineComment);
+									lines.Insert(k, OutputConstants.Indent + replacementLine + " " + _g165._g167 + replacementLineComment);
 								else
-									lines.Insert(k, Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + replacementLine);
+									lines.Insert(k, OutputConstants.Indent + replacementLine);
 
 								if (blockTracker._g128(replacementLine.Trim(), out blockEnds) && blockEnds)
 									break;
@@ -289,7 +289,7 @@ internal static class StatementFinisher
 			int k = lineIndex + 1;
 			while (true)
 			{
-                if (AppCore._g68)
+                if (AppCore.CancelRequested)
                     return;
 				
 				int j = _g1830.Copyright_LorriVik_g1886(lines, k, true);
@@ -309,19 +309,19 @@ internal static class StatementFinisher
 				if (n <= -1)
 					break;
 
-				namespaceName = namespaceName + "::" + LineClassifier.Copyright_LorriVik_g526(lines[m]);
+				namespaceName = namespaceName + "::" + LineClassifier.GetNamespaceName(lines[m]);
 				line = _g1668._g1679(line) + "namespace " + namespaceName;
 
 				int codeLength = _g1668._g1679(lines[m]).Length;
 
 				// The body is de-indented by one indent width only when the inner namespace is
 				// indented more than the outer line.
-				if (codeLength > _g1668._g1679(line).Length && codeLength >= Copyright_LorriVik_g2216.Copyright_LorriVik_g2231.Length)
+				if (codeLength > _g1668._g1679(line).Length && codeLength >= OutputConstants.Indent.Length)
 				{
 					for (int l = j + 1; l < n; l++)
 					{
 						string temp = lines[l];
-						temp = _g1668._g1735(temp, Copyright_LorriVik_g2216.Copyright_LorriVik_g2231.Length);
+						temp = _g1668._g1735(temp, OutputConstants.Indent.Length);
 
 						lines[l] = temp;
 					}
@@ -367,7 +367,7 @@ internal static class StatementFinisher
 
 						line = line.Remove(expectCommentPos, 1 + expectCommentEnds - expectCommentPos);
 
-						string replacementLine = _g1668._g1679(line) + Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + 
+						string replacementLine = _g1668._g1679(line) + OutputConstants.Indent + 
                             "System.Diagnostics.Contracts.Contract.Requires(" + requiresCondition + ");";
 
 						// Both calls are inserted at bracePos + 1, so an Ensures call ends up
@@ -379,7 +379,7 @@ internal static class StatementFinisher
 
 						converted = true;
 
-						CodeComment._g1279(ConversionIssue.ContractAttributesConverted);
+						CodeComment.AddPendingComment(ConversionIssue.ContractAttributesConverted);
 					}
 				}
 			}
@@ -400,7 +400,7 @@ internal static class StatementFinisher
 
 						line = line.Remove(ensuresCommentPos, 1 + ensuresCommentEnds - ensuresCommentPos);
 
-						string replacementLine = _g1668._g1679(line) + Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + "System.Diagnostics.Contracts.Contract.Ensures(" + ensuresCondition + ");";
+						string replacementLine = _g1668._g1679(line) + OutputConstants.Indent + "System.Diagnostics.Contracts.Contract.Ensures(" + ensuresCondition + ");";
 
 						lines.Insert(bracePos + 1, replacementLine);
 						if (!converted)
@@ -408,7 +408,7 @@ internal static class StatementFinisher
 
 						converted = true;
 
-						CodeComment._g1279(ConversionIssue.ContractAttributesConverted);
+						CodeComment.AddPendingComment(ConversionIssue.ContractAttributesConverted);
 					}
 				}
 			}
@@ -423,7 +423,7 @@ internal static class StatementFinisher
     {
 		if (Copyright_LorriVik_g1636._g1643(operatorName, "\"\""))
 		{
-			CodeComment._g1279(ConversionIssue.NoEquivalentToCPlusUserDefinedLiterals);
+			CodeComment.AddPendingComment(ConversionIssue.NoEquivalentToCPlusUserDefinedLiterals);
 			return false;
 		}
 
@@ -479,8 +479,8 @@ internal static class StatementFinisher
 
         if (namespaceName.Length == 0)
         {
-            if (CustomScope._g2508._g1478.Length > 0)
-                key = CustomScope._g2508._g1478 + ".Globals";
+            if (CustomScope._g2508.CurrentNamespace.Length > 0)
+                key = CustomScope._g2508.CurrentNamespace + ".Globals";
             else
                 key = "Globals";
                 
@@ -488,7 +488,7 @@ internal static class StatementFinisher
         }
         else
         {
-            key = CustomScope._g2508.Copyright_LorriVik_g1481;
+            key = CustomScope._g2508.CurrentFullyQualifiedClassName;
             namespaceToCompare = namespaceName;
         }
 
@@ -503,13 +503,13 @@ internal static class StatementFinisher
                     int j = -1;
                     while ((j = _g1668._g1710(line, currentFieldInfo.Definition._g324, j + 1, true)) > -1)
                     {
-                        if (AppCore._g68)
+                        if (AppCore.CancelRequested)
                             return;
                         
                         string ignored;
                         int ignorePos, ignorableAssignmentOperatorPos;
                         string classCallPrefix;
-                        if (DeclarationFinder.Copyright_LorriVik_g1196(line, currentFieldInfo.Definition._g324, j, CodeMemberType.ClassLevel, currentFieldInfo.InstanceName, currentFieldInfo.NestingLevel, currentFieldInfo.ParentNames, out ignored, out ignorePos, out ignorableAssignmentOperatorPos, out classCallPrefix, false, namespaceToCompare, currentFieldInfo.Definition, isStaticContext, TranslatingState.UserCode, currentFieldInfo.Members, currentFieldInfo.IsResolved, currentFieldInfo.IsDeferred, false, false))
+                        if (DeclarationFinder.FindSuffixedDeclaration(line, currentFieldInfo.Definition._g324, j, CodeMemberType.ClassLevel, currentFieldInfo.InstanceName, currentFieldInfo.NestingLevel, currentFieldInfo.ParentNames, out ignored, out ignorePos, out ignorableAssignmentOperatorPos, out classCallPrefix, false, namespaceToCompare, currentFieldInfo.Definition, isStaticContext, TranslatingState.UserCode, currentFieldInfo.Members, currentFieldInfo.IsResolved, currentFieldInfo.IsDeferred, false, false))
                         {
                             line = line.Insert(j, qualifier + ".");
                             // Skips past the inserted prefix so the same match is not found and
@@ -536,12 +536,12 @@ internal static class StatementFinisher
                     int j = -1;
                     while ((j = _g1668._g1710(line, currentVariableInfo.OriginalName, j + 1, true)) > -1)
                     {
-                        if (AppCore._g68)
+                        if (AppCore.CancelRequested)
                             return;
                         
                         string ignored;
                         int ignorePos, ignorableAssignmentOperatorPos;
-                        if (DeclarationFinder._g1197(line, currentVariableInfo.OriginalName, j, CodeMemberType.ClassLevel, currentVariableInfo.IsClassMember, currentVariableInfo.ScopeName, currentVariableInfo.NestingLevel, currentVariableInfo.EnclosingScopes, out ignored, out ignorePos, out ignorableAssignmentOperatorPos, false, namespaceToCompare, isStaticContext, TranslatingState.UserCode, false))
+                        if (DeclarationFinder.FindDeclaration(line, currentVariableInfo.OriginalName, j, CodeMemberType.ClassLevel, currentVariableInfo.IsClassMember, currentVariableInfo.ScopeName, currentVariableInfo.NestingLevel, currentVariableInfo.EnclosingScopes, out ignored, out ignorePos, out ignorableAssignmentOperatorPos, false, namespaceToCompare, isStaticContext, TranslatingState.UserCode, false))
                         {
                             line = line.Insert(j, qualifier + ".");
                             j += qualifier.Length + 1;

@@ -28,8 +28,6 @@ internal sealed class GenericTypeInfo
 
     public bool HasGenericArguments { get; private set; }
 
-    public int Copyright_LorriVik_g1061 => ReferencePosition;
-    public bool Copyright_LorriVik_g1066 => HasGenericArguments;
 
     public GenericTypeInfo Clone => (GenericTypeInfo)MemberwiseClone();
     public GenericTypeInfo _g164 => Clone;

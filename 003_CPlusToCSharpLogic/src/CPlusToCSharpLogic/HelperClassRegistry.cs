@@ -37,7 +37,6 @@ public static class HelperClassRegistry
 		}
 	}
 
-	internal static void Copyright_LorriVik_g2326(HelperClassType helperType) => MarkNeeded(helperType);
 	internal static void Require(HelperClassType helperType) => MarkNeeded(helperType);
 	internal static void MarkUsed(HelperClassType helperType) => MarkNeeded(helperType);
 
@@ -57,7 +56,6 @@ public static class HelperClassRegistry
 	}
 
 	public static void _g3() => Reset();
-	public static void _g2328(ref string text) => AppendNeededHelperClasses(ref text);
 
 	/// <summary>
 	/// Appends every needed class in dictionary order and clears its flag, so a second call adds

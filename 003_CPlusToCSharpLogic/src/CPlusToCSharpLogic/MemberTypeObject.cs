@@ -16,7 +16,7 @@ namespace CPlusToCSharpLogic
         private readonly bool isReference;
         private readonly bool isArray;
         private readonly bool isMultiDimensionalArray;
-        private readonly IReadOnlyList<_g1215> typeHandlers;
+        private readonly IReadOnlyList<MemberReplacement> typeHandlers;
         private readonly bool isWrappedGenericType;
         private readonly bool isGenericValueContainer;
         private readonly string defaultTypeArgumentValue;
@@ -30,7 +30,7 @@ namespace CPlusToCSharpLogic
         private readonly bool isString;
         private readonly bool isComplex;
         private readonly bool needsReferenceHandling;
-        private readonly IReadOnlyList<Copyright_LorriVik_g726> typeArgumentInfos;
+        private readonly IReadOnlyList<IndexerInfo> typeArgumentInfos;
         private readonly int jaggedDimensionCount;
         private readonly int genericArgumentCount;
         private bool isVector;
@@ -86,23 +86,23 @@ namespace CPlusToCSharpLogic
         /// <summary>
         /// The type is a fundamental type, which converts by a plain cast.
         /// </summary>
-        public bool Copyright_LorriVik_g2466 => TypeKind == TypeCategory.FundamentalType;
+        public bool IsFundamentalType => TypeKind == TypeCategory.FundamentalType;
 
         /// <summary>
         /// A type the user code defines (class, struct or enum), as a fully qualified name names it.
         /// </summary>
-        public bool Copyright_LorriVik_g2471 => TypeKind == TypeCategory.ClassicUserDefinedType || TypeKind == TypeCategory.EnumType;
+        public bool IsClassOrEnumType => TypeKind == TypeCategory.ClassicUserDefinedType || TypeKind == TypeCategory.EnumType;
 
         /// <summary>
         /// Any type that is not fundamental: a user type, an enum, a function pointer type or a
         /// template type parameter.
         /// </summary>
-        public bool _g2453 => TypeKind != TypeCategory.None && TypeKind != TypeCategory.FundamentalType;
+        public bool IsNonFundamentalType => TypeKind != TypeCategory.None && TypeKind != TypeCategory.FundamentalType;
 
         /// <summary>
         /// An object whose type has generic arguments or array dimensions.
         /// </summary>
-        public bool _g2470 => GenericArguments.Length > 0 || ArrayDimensions.Length > 0;
+        public bool HasGenericArgumentsOrArrayDimensions => GenericArguments.Length > 0 || ArrayDimensions.Length > 0;
 
         public static void Apply(MemberTypeObject memberType, ref string code, ref int start, ref int end, bool suppressAssignmentRewrite, bool isIndirection) =>
             ConvertAccess(memberType, ref code, ref start, ref end, suppressAssignmentRewrite, isIndirection);
@@ -129,14 +129,14 @@ namespace CPlusToCSharpLogic
             }
 
             UserCode typeInfo;
-            bool isKnownType = AppData._g2508._g1758(TypeName, genericArgumentCount, out typeInfo);
+            bool isKnownType = AppData._g2508.IsKnownType(TypeName, genericArgumentCount, out typeInfo);
 
             IReadOnlyList<BaseTypeInfo> templateParameters;
             if (isKnownType)
             {
-                TypeName = typeInfo.Copyright_LorriVik_g681;
+                TypeName = typeInfo.FullName;
                 IsSmartPointer = typeInfo.HasCallOperator;
-                templateParameters = typeInfo._g1489;
+                templateParameters = typeInfo.BaseTypes;
             }
             else
                 templateParameters = null;
@@ -161,12 +161,12 @@ namespace CPlusToCSharpLogic
 
             // The C++ basic type is only looked up for a bare, non-generic, non-array name that is
             // not already a known type. Everything else counts as None.
-            PrimitiveType cplusType = isKnownType ? PrimitiveType.None : this.ArrayDimensions.Length > 0 || this.GenericArguments.Length > 0 ? PrimitiveType.None : TypeInference._g2153(TypeName);
+            PrimitiveType cplusType = isKnownType ? PrimitiveType.None : this.ArrayDimensions.Length > 0 || this.GenericArguments.Length > 0 ? PrimitiveType.None : TypeInference.ParseTypeName(TypeName);
             if (this.ArrayDimensions.Length == 0)
             {
                 if (cplusType != PrimitiveType.None)
                 {
-                    isNumeric = TypeInference._g2144(cplusType);
+                    isNumeric = TypeInference.IsIntegral(cplusType);
                     // These three types are flagged so that AddShiftOperandIntCast casts them when
                     // they appear as a shift count.
                     if (isNumeric && (cplusType == PrimitiveType.Long || cplusType == PrimitiveType.UnsignedLong || cplusType == PrimitiveType.UnsignedInt))
@@ -191,22 +191,22 @@ namespace CPlusToCSharpLogic
                                 isObject = true;
                             else if (TypeName == "System.Type")
                                 isSystemType = true;
-                            else if (GenericArguments.Length > 0 && TypeInference._g2199(TypeName))
+                            else if (GenericArguments.Length > 0 && TypeInference.IsWrapperType(TypeName))
                                 isWrappedGenericType = true;
-                            else if (GenericArguments.Length > 0 && LineClassifier._g509(TypeName))
+                            else if (GenericArguments.Length > 0 && LineClassifier.IsSingleValueContainer(TypeName))
                             {
                                 // The container is treated as holding a value only when its first
                                 // type argument passes this check. defaultTypeArgumentValue is
                                 // then computed from that argument.
-                                if (TypeInference._g2155(_g1042._g1057(GenericArguments)))
+                                if (TypeInference.IsValueType(_g1042._g1057(GenericArguments)))
                                     isGenericValueContainer = true;
                             }
                             else if (!IsCharPointer)
                             {
-                                IsEnum = isKnownType && typeInfo._g1444 == global::TypeKind.EnumType;
+                                IsEnum = isKnownType && typeInfo.Kind == global::TypeKind.EnumType;
                                 if (!IsEnum) //indirection level handled separately
                                 {
-                                    needsReferenceHandling = !LineClassifier._g565(TypeName);
+                                    needsReferenceHandling = !LineClassifier.IsValueTypeName(TypeName);
                                     if (typeInfo != null)
                                     {
                                         UsesIndirection = typeInfo.HasDereferenceOperator;
@@ -254,11 +254,11 @@ namespace CPlusToCSharpLogic
                     {
                         string templateArg = _g1042._g1058(GenericArguments);
 
-                        elementType = new MemberTypeObject(templateArg, false, false, AppData._g2508._g779(templateArg), false, "", "");
+                        elementType = new MemberTypeObject(templateArg, false, false, AppData._g2508.GetConditionalAccessConstCase(templateArg), false, "", "");
                     }
 
                     if (typeInfo != null)
-                        typeArgumentInfos = typeInfo._g1592;
+                        typeArgumentInfos = typeInfo.Indexers;
                     else
                         typeArgumentInfos = null;
 
@@ -305,18 +305,18 @@ namespace CPlusToCSharpLogic
         {
             if (templateParameter != null)
             {
-                this.CategorizeType(templateParameter._g342);
+                this.CategorizeType(templateParameter.QualifiedName);
 
                 UserCode nestedTypeInfo;
-                if (!Copyright_LorriVik_g1636._g1643(templateParameter._g342, "System.") && !Copyright_LorriVik_g1636._g1643(templateParameter._g342, "std::") && AppData._g2508._g1758(templateParameter._g342, templateParameter._g344, out nestedTypeInfo) && nestedTypeInfo._g1489 != null)
+                if (!Copyright_LorriVik_g1636._g1643(templateParameter.QualifiedName, "System.") && !Copyright_LorriVik_g1636._g1643(templateParameter.QualifiedName, "std::") && AppData._g2508.IsKnownType(templateParameter.QualifiedName, templateParameter.TemplateArity, out nestedTypeInfo) && nestedTypeInfo.BaseTypes != null)
                 {
-                    foreach (BaseTypeInfo p in nestedTypeInfo._g1489)
+                    foreach (BaseTypeInfo p in nestedTypeInfo.BaseTypes)
                     {
                         // A parameter that refers back to the same type with the same argument
                         // count is skipped, so the walk does not loop on itself.
-                        if (nestedTypeInfo._g1443 != p._g340 || nestedTypeInfo._g344 != p._g344)
+                        if (nestedTypeInfo.Name != p.Name || nestedTypeInfo.TemplateArity != p.TemplateArity)
                         {
-                            if (AppCore._g68) // recursive/cyclical structure
+                            if (AppCore.CancelRequested) // recursive/cyclical structure
                                 return;
                             CategorizeTemplateParameter(p);
                         }
@@ -333,7 +333,7 @@ namespace CPlusToCSharpLogic
                 return;
             }
 
-            var stlCategory = CollectionTypes._g1628(typeName);
+            var stlCategory = CollectionTypes.GetCollectionKind(typeName);
             switch (stlCategory)
             {
                 case StlContainerKind.STLLinkedList:
@@ -359,7 +359,7 @@ namespace CPlusToCSharpLogic
                     break;
                 case StlContainerKind.None:
                 {
-                    var iteratorCategory = CollectionTypes._g1632(typeName);
+                    var iteratorCategory = CollectionTypes.GetIteratorKind(typeName);
 
                     switch (iteratorCategory)
                     {
@@ -446,7 +446,7 @@ namespace CPlusToCSharpLogic
                     string indexerGenericArguments;
                     string indexerArrayDimensions;
                     _g1830._g1873(templateArg, out indexerTypeName, out indexerGenericArguments, out indexerArrayDimensions);
-                    TypeCategory indexerTypeKind = AppData._g2508._g779(indexerTypeName);
+                    TypeCategory indexerTypeKind = AppData._g2508.GetConditionalAccessConstCase(indexerTypeName);
 
                     originalIndexerType = new MemberTypeObject(indexerTypeName, false, false, indexerTypeKind, false, indexerGenericArguments, indexerArrayDimensions);
                     return;
@@ -455,7 +455,7 @@ namespace CPlusToCSharpLogic
             else if (HasTypeArguments && !resolvingTypeArgument && typeArgumentInfos != null)
             {
                 string standardTypeName, standardGenericArguments, standardArrayDimensions;
-                _g1830._g1873(typeArgumentInfos[0]._g727, out standardTypeName, out standardGenericArguments, out standardArrayDimensions);
+                _g1830._g1873(typeArgumentInfos[0].ElementType, out standardTypeName, out standardGenericArguments, out standardArrayDimensions);
 
                 string standardNameForOuterType = _g1830._g1880(standardTypeName);
                 // For example, TypeName "Ns.Node" with a standard outer name of "Node" matches
@@ -463,7 +463,7 @@ namespace CPlusToCSharpLogic
                 resolvingTypeArgument = TypeName == standardNameForOuterType || Copyright_LorriVik_g1636._g1645(TypeName, "." + standardNameForOuterType);
                 try
                 {
-                    TypeCategory typeArgumentKind = AppData._g2508._g779(standardTypeName);
+                    TypeCategory typeArgumentKind = AppData._g2508.GetConditionalAccessConstCase(standardTypeName);
                     this.typeArgumentIndexerType = new MemberTypeObject(standardTypeName, false, false, typeArgumentKind, false, standardGenericArguments, standardArrayDimensions);
                 }
                 finally
@@ -581,14 +581,14 @@ namespace CPlusToCSharpLogic
 
                 if (!isIndirection)
                 {
-                    if (AppCore._g68)
+                    if (AppCore.CancelRequested)
                         return;
 
                     int indexStart, indexEnd;
                     // The expression inside this name's subscript is converted first. If that
                     // rewrite moved the name, the offsets are stale and the method stops, after
                     // pointing start and end at the name's new position when it can be found.
-                    if (_g873._g898(code, start, end, out indexStart, out indexEnd))
+                    if (ControlStatementParser.FindSubscript(code, start, end, out indexStart, out indexEnd))
                     {
                         int afterIndexEnd = indexEnd + 1;
                         ConvertAccess(memberType, ref code, ref indexStart, ref afterIndexEnd, false, false);
@@ -675,10 +675,10 @@ namespace CPlusToCSharpLogic
                             continue;
                         }
 
-                        _g1215 matchedHandler;
+                        MemberReplacement matchedHandler;
                         // When a registered type handler matches, it owns the rewrite and none of
                         // the category conversions below run.
-                        if (memberType.typeHandlers != null && Copyright_LorriVik_g1241._g1255(ref code, memberType.typeHandlers, name, ref start, ref end, out matchedHandler))
+                        if (memberType.typeHandlers != null && CustomReplacements.ApplyMemberReplacement(ref code, memberType.typeHandlers, name, ref start, ref end, out matchedHandler))
                             return;
 
                         // The category checks are exclusive apart from the numeric or enum casts,
@@ -794,7 +794,7 @@ namespace CPlusToCSharpLogic
             }
             if (memberType.isArray)
             {
-                _g734._g735(ref code, name, ref start, ref end);
+                PointerArrayConversion.ConvertArrayPointerUse(ref code, name, ref start, ref end);
             }
 
             bool arrayedInitialization = false;
@@ -802,11 +802,11 @@ namespace CPlusToCSharpLogic
             // array.
             if (memberType.IsPointer || memberType.isString || memberType.isArray)
             {
-                arrayedInitialization = _g734._g737(ref code, name, memberType.isString || memberType.isArray, ref start, ref end);
+                arrayedInitialization = PointerArrayConversion._g737(ref code, name, memberType.isString || memberType.isArray, ref start, ref end);
             }
             if (memberType.isArray)
             {
-                _g734._g743(ref code, name, ref start, ref end);
+                PointerArrayConversion.RemoveAddressOfAndDereference(ref code, name, ref start, ref end);
             }
 
             if (!memberType.isString && !memberType.isArray && !memberType.isReference && !memberType.IsCharPointer)
@@ -833,7 +833,7 @@ namespace CPlusToCSharpLogic
 
             if (memberType.needsReferenceHandling)
             {
-                _g734._g743(ref code, name, ref start, ref end);
+                PointerArrayConversion.RemoveAddressOfAndDereference(ref code, name, ref start, ref end);
             }
         }
 
@@ -1087,7 +1087,7 @@ namespace CPlusToCSharpLogic
                     // becomes "p.Substring(3)", and any Convert.ToString wrapper around the result
                     // is removed because it already yields a string.
                     if (_g1333.Copyright_LorriVik_g1336(stringVariableToAdd) ||
-                        (_g1069._g1074(stringVariableToAdd) && TypeInference._g2144(TypeInference._g1770(stringVariableToAdd, false))))
+                        (_g1069._g1074(stringVariableToAdd) && TypeInference.IsIntegral(TypeInference._g1770(stringVariableToAdd, false))))
                     {
                         int postAdditionPosition = Copyright_LorriVik_g1636._g1647(code, stringVariableToAdd, addPosition) + stringVariableToAdd.Length;
                         string substringStatement = name + ".Substring(" + stringVariableToAdd.Trim() + ")";
@@ -1115,7 +1115,7 @@ namespace CPlusToCSharpLogic
 
                 code = _g1668._g1679(code) + name + " = " + changedText;
 
-                HelperClassRegistry.Copyright_LorriVik_g2326(HelperKind.StringFunctionsHelper);
+                HelperClassRegistry.MarkNeeded(HelperKind.StringFunctionsHelper);
             }
         }
 
@@ -1130,7 +1130,7 @@ namespace CPlusToCSharpLogic
             if (end < code.Length)
             {
                 char nextChar = _g1668._g1723(code, end);
-                if (LineClassifier._g508.Contains(nextChar))
+                if (LineClassifier.OperatorCharacters.Contains(nextChar))
                 {
                     int opPos = code.IndexOf(nextChar, end);
                     if (opPos + 1 < code.Length)
@@ -1144,7 +1144,7 @@ namespace CPlusToCSharpLogic
                             return;
                         }
                         string outputNextWord = _g1830._g1895(code, opPos, ExpressionOptions.None).Trim();
-                        if (AppData._g2508.Copyright_LorriVik_g1821(outputNextWord))
+                        if (AppData._g2508.IsEnumValueOrVariable(outputNextWord))
                         {
                             int nextWordPos = Copyright_LorriVik_g1636._g1647(code, outputNextWord, opPos + 1);
                             if (_g1830.Copyright_LorriVik_g1906(outputNextWord))

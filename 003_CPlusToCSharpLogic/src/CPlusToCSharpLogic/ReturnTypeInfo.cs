@@ -16,7 +16,5 @@ internal sealed class ReturnTypeInfo
     public string TemplateClause { get; }
     public string ArrayClause { get; }
 
-    public string Copyright_LorriVik_g316 => TypeName;
-    public string _g317 => TemplateClause;
     public string _g338 => ArrayClause;
 }

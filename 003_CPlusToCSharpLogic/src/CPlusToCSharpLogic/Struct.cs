@@ -37,13 +37,13 @@ internal sealed class Struct
             macroName);
 
         Definition = new(declaration, hasAccessor, false, isConst,
-            pointerDepth, arrayDepth, false, isReference, macroBodyTranslation.Copyright_LorriVik_g1066);
+            pointerDepth, arrayDepth, false, isReference, macroBodyTranslation.HasGenericArguments);
 
-        Context = ConversionState._g34.Trim();
+        Context = ConversionState.CurrentOriginalLine.Trim();
 
         IsStatic = isStatic;
         IsGlobal = isGlobal;
-        NestingLevel = CustomScope._g2508._g1463;
+        NestingLevel = CustomScope._g2508.CurrentTemplateArity;
 
         TypeName = typeName;
         InstanceName = instanceName;
@@ -57,7 +57,7 @@ internal sealed class Struct
         // An accessor is built when one is requested, or when the definition flag is set and a
         // macro body exists; with an empty macro body and no request, Accessor stays null and
         // HasAccessor is false.
-        if (hasAccessor || Definition._g327 && macroBody.Length > 0)
+        if (hasAccessor || Definition.FixObjectReference && macroBody.Length > 0)
         {
             Accessor = new(macroBody, accessorOption1, accessorOption2,
                 macroInfo, modifyAccessor, macroName, macroCall);
@@ -82,16 +82,10 @@ internal sealed class Struct
         Accessor is not null;
 
     internal CodeLine Declaration => Definition;
-    internal CodeLine _g607 => Definition;
     internal IReadOnlyList<ObjectDeclaration> _g1532 => Members;
     internal MemberTypeObject _g608 => Accessor;
-    internal bool _g2560 => HasHashCode;
     internal bool _g2563 => IsStatic;
-    internal List<string> _g2565 => ParentNames;
-    internal bool _g2568 => HasAccessor;
     internal bool Copyright_LorriVik_g991 => IsGlobal;
-    internal static Struct _g2570(Struct parent, string typeName, int nestingLevel, string instanceName, string parentName, bool isStatic, bool isGlobal) => CreateNested(parent, typeName, nestingLevel, instanceName, parentName, isStatic, isGlobal);
-    internal void _g2578(IReadOnlyList<string> namesBefore, IReadOnlyList<string> namesAfter) => RenameMembers(namesBefore, namesAfter);
     internal void _g2579(IReadOnlyList<string> namesBefore, IReadOnlyList<string> namesAfter) => RenameAccessor(namesBefore, namesAfter);
     internal void AddTemplateMethods(ref string code, string variableName, bool checkScope, IReadOnlyDictionary<string, List<int>> keywordLocations, bool accessorOnly) => ConvertClassLevel(ref code, variableName, checkScope, keywordLocations, accessorOnly);
     internal void AddTemplateMethodsForEnclosingType(ref string code, string classVariableName, string globalVariableName, bool checkScope, IReadOnlyDictionary<string, List<int>> keywordLocations, bool accessorOnly) => ConvertScoped(ref code, classVariableName, globalVariableName, checkScope, keywordLocations, accessorOnly);
@@ -157,7 +151,7 @@ internal sealed class Struct
         string variableName, bool checkScope,
         IReadOnlyDictionary<string, List<int>> keywordLocations, bool accessorOnly)
     {
-        if (Definition.Copyright_LorriVik_g326)
+        if (Definition.IsExcluded)
             return false;
 
         if (TypeName.Length > 0)
@@ -167,7 +161,7 @@ internal sealed class Struct
             if (accessorOnly && !HasAccessorFlags)
                 return false;
 
-            if (DeclarationFinder.Copyright_LorriVik_g1196(code, Definition._g324, cursor, VariableScope.Global,
+            if (DeclarationFinder.FindSuffixedDeclaration(code, Definition._g324, cursor, VariableScope.Global,
                 InstanceName, NestingLevel, ParentNames, out string baseReference,
                 out int referenceStart, out int referenceEnd, out string keywords, true, variableName, Definition, checkScope, CodeOrigin.UserCode, Members, IsResolved, IsDeferred, false, false))
             {
@@ -201,7 +195,7 @@ internal sealed class Struct
     private bool ConvertPointerUsage(ref string code, string variableName, VariableScope scope, bool checkScope,
         ref int cursor)
     {
-        if (!Definition._g327)
+        if (!Definition.FixObjectReference)
         {
             // check for a pointer to the struct instance/variable
             int baseClassReferenceStart = _g1668._g1707(code, "= &" + InstanceName + "." +
@@ -211,7 +205,7 @@ internal sealed class Struct
                 code = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(code, baseClassReferenceStart, "= &".Length, "= ");
             }
 
-            if (DeclarationFinder._g1197(code, Definition._g324, cursor, scope, Definition._g328,
+            if (DeclarationFinder.FindDeclaration(code, Definition._g324, cursor, scope, Definition._g328,
                 InstanceName, NestingLevel, ParentNames, out string baseReference,
                 out int referenceStart, out int referenceEnd, true, variableName, checkScope, CodeOrigin.UserCode, false))
             {
@@ -247,7 +241,7 @@ internal sealed class Struct
     internal void ConvertClassLevel(ref string code, string variableName, bool checkScope,
         IReadOnlyDictionary<string, List<int>> keywordLocations, bool accessorOnly)
     {
-        if (Definition.Copyright_LorriVik_g326)
+        if (Definition.IsExcluded)
             return;
 
         // A quick search for the pattern anywhere in the code skips the whole conversion loop when
@@ -262,7 +256,7 @@ internal sealed class Struct
     internal void ConvertScoped(ref string code, string classVariableName, string globalVariableName, bool checkScope,
         IReadOnlyDictionary<string, List<int>> keywordLocations, bool accessorOnly)
     {
-        if (Definition.Copyright_LorriVik_g326)
+        if (Definition.IsExcluded)
             return;
 
         // This definition flag takes priority over the static and global flags: it always converts
@@ -312,10 +306,10 @@ internal sealed class Struct
         {
             // Checked on each match so that a long loop can stop early while the code is only
             // partly converted.
-            if (AppCore._g68)
+            if (AppCore.CancelRequested)
                 return;
 
-            if (DeclarationFinder.Copyright_LorriVik_g1196(code, searchPattern, searchStart, scope, InstanceName,
+            if (DeclarationFinder.FindSuffixedDeclaration(code, searchPattern, searchStart, scope, InstanceName,
                 NestingLevel, ParentNames, out string baseReference,
                 out int referenceStart, out int referenceEnd, out string keywords, false, variableName, Definition, checkScope, CodeOrigin.UserCode, Members, IsResolved, IsDeferred, false, false))
             {
@@ -330,7 +324,7 @@ internal sealed class Struct
 
     private void ConvertPointerReferences(ref string code, string variableName, VariableScope scope, bool checkScope)
     {
-        if (!Definition._g327)
+        if (!Definition.FixObjectReference)
         {
             // check for a pointer to the struct instance/variable
             int nestingLevelReferenceStart = _g1668._g1707(code, "= &" + InstanceName + "." +
@@ -344,10 +338,10 @@ internal sealed class Struct
 
             while ((searchStart = _g1668._g1707(code, Definition._g324, searchStart + 1, true)) > -1)
             {
-                if (AppCore._g68)
+                if (AppCore.CancelRequested)
                     return;
 
-                if (DeclarationFinder._g1197(code, Definition._g324, searchStart, scope, Definition._g328,
+                if (DeclarationFinder.FindDeclaration(code, Definition._g324, searchStart, scope, Definition._g328,
                     InstanceName, NestingLevel, ParentNames, out string baseReference,
                     out int referenceStart, out int referenceEnd, false, variableName, checkScope, CodeOrigin.UserCode, false))
                 {
@@ -383,7 +377,7 @@ internal sealed class Struct
         {
             // The keywords are computed here only when none were passed in and the members hold
             // something to match against.
-            if (Definition._g325 && keywords.Length == 0 && Definition._g330 > 0)
+            if (Definition.FixProcedure && keywords.Length == 0 && Definition.MaxArgumentCount > 0)
             {
                 keywords = _g1042._g1045(code, instanceIndex, referenceEnd, Members);
             }
@@ -397,7 +391,7 @@ internal sealed class Struct
             if (_g1042.Copyright_LorriVik_g1046(keywords, Accessor.OriginalText, baseReference, ref newClassMacroBodyTranslation, ref newClassTypesEndParentheses,
                 ref newClassControlFunctionPrefix, false))
             {
-                TypeCategory macroInfo = AppData._g2508._g779(newClassMacroBodyTranslation);
+                TypeCategory macroInfo = AppData._g2508.GetConditionalAccessConstCase(newClassMacroBodyTranslation);
                 accessor = new(newClassMacroBodyTranslation, false, false,
                     macroInfo, false, newClassTypesEndParentheses, newClassControlFunctionPrefix);
             }
@@ -428,7 +422,7 @@ internal sealed class Struct
             return true;
         }
 
-        if (!Definition._g327)
+        if (!Definition.FixObjectReference)
         {
             int comparisonOperatorIndex = _g1830.Copyright_LorriVik_g1871(code, instanceIndex, searchPattern, out keywords);
             // Without a comparison operator followed by a parenthesised argument, the use is left
@@ -510,7 +504,7 @@ internal sealed class Struct
             {
                 if (baseReference.Length == 0)
                 {
-                    if (AppData._g2508._g1778(EnumeratorBody) || AppData._g2508._g1780(Definition._g324, EnumeratorBody))
+                    if (AppData._g2508.IsMemberOrNestedTypeName(EnumeratorBody) || AppData._g2508.IsRenamedToMemberName(Definition._g324, EnumeratorBody))
                     {
                         if (Definition._g328)
                         {
@@ -526,7 +520,7 @@ internal sealed class Struct
                 code = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(code, instanceIndex, searchPattern.Length,
                     EnumeratorBody);
             }
-            else if (baseReference.Length == 0 && AppData._g2508._g1779(Definition._g324))
+            else if (baseReference.Length == 0 && AppData._g2508.IsMemberVariableName(Definition._g324))
             {
                 if (Definition._g328)
                 {
@@ -563,7 +557,7 @@ internal sealed class Struct
         {
             for (int j = 0; j < Members.Count; j++)
             {
-                Members[j]._g2505(namesBefore, namesAfter);
+                Members[j].ReplaceTemplateTypes(namesBefore, namesAfter);
             }
         }
     }
@@ -580,7 +574,7 @@ internal sealed class Struct
                 {
                     _g1830._g1873(namesAfter[j], out string? newMacroBodyTranslation, out string? newClassTypesEndParentheses, out string? newClassControlFunctionPrefix);
                     Accessor = new(newMacroBodyTranslation, false, false,
-                        AppData._g2508._g779(newMacroBodyTranslation), false, newClassTypesEndParentheses, newClassControlFunctionPrefix);
+                        AppData._g2508.GetConditionalAccessConstCase(newMacroBodyTranslation), false, newClassTypesEndParentheses, newClassControlFunctionPrefix);
 
                     break;
                 }

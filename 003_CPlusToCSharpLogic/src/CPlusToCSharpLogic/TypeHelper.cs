@@ -26,7 +26,7 @@ internal static class TypeHelper
     /// </summary>
     public static string ExtractVariableName(string statement, string typeName, out string remainder)
     {
-        string name = LineClassifier._g512(statement, typeName, out string qualifier);
+        string name = LineClassifier.GetDeclaredVariableName(statement, typeName, out string qualifier);
         remainder = "";
         if (name.Length == 0)
             return "";
@@ -125,7 +125,7 @@ internal static class TypeHelper
             value = CodeHelpers.GetDefaultValue(primitiveType);
             return includeValueTypes && value.Length > 0;
         }
-        if (AppData.Instance._g1769(typeName))
+        if (AppData.Instance.IsKnownEnumType(typeName))
         {
             value = "0";
             return includeValueTypes;
@@ -156,7 +156,7 @@ internal static class TypeHelper
         if (AppData.Current.IsTypeAlias(typeName) || AppData.Current.FindClass(typeName)?.Category == TypeCategory.FunctionPointerType)
             return false;
         Custom.Scope.CustomScope scope = Custom.Scope.CustomScope.Current;
-        if (scope != null && (scope._g1462 != null && scope._g1462.Contains(baseName) || scope.Copyright_LorriVik_g1451 != null && scope.Copyright_LorriVik_g1451.Contains(baseName)))
+        if (scope != null && (scope.CurrentTemplateParameters != null && scope.CurrentTemplateParameters.Contains(baseName) || scope.MethodTemplateParameters != null && scope.MethodTemplateParameters.Contains(baseName)))
             return false;
         return true;
     }

@@ -23,11 +23,6 @@ internal sealed class UserCode : UserTypeInfo
     internal bool HasReplacementVariables =>
         replacementVariables.Count > 0;
 
-    internal bool _g2583 => HasDereferenceOperator;
-    internal bool _g2584 => HasArrowOperator;
-    internal bool _g2585 => HasCallOperator;
-    internal bool _g2587 => HasReplacementVariables;
-    internal void _g2590(List<string> body, int leftParenthesesIndex, string indent) => InsertResetMethod(body, leftParenthesesIndex, indent);
 
     internal override void AddOperator(string declaration, out bool isArrowCall) => CheckOperator(declaration, out isArrowCall);
 
@@ -50,14 +45,14 @@ internal sealed class UserCode : UserTypeInfo
     {
         int index = leftParenthesesIndex;
         index++;
-        body.Insert(index, indent + "private void " + Copyright_LorriVik_g2216.Copyright_LorriVik_g2236 + "()");
+        body.Insert(index, indent + "private void " + OutputConstants.InitializeMethodName + "()");
         index++;
         body.Insert(index, indent + "{");
 
         foreach (string replacementVariableName in replacementVariables)
         {
             index++;
-            body.Insert(index, indent + Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + replacementVariableName);
+            body.Insert(index, indent + OutputConstants.Indent + replacementVariableName);
         }
 
         index++;
@@ -70,7 +65,7 @@ internal sealed class UserCode : UserTypeInfo
     {
         isArrowCall = false;
 
-        string methodName = LineClassifier._g560(declaration);
+        string methodName = LineClassifier.GetMethodName(declaration);
 
         if (methodName == "operator ()")
         {

@@ -10,7 +10,7 @@ internal abstract class UserTypeInfo
     private readonly Dictionary<string, List<MethodInfo>> _methods = new();
     private readonly Dictionary<string, MemberInfo> _members = new();
     private readonly List<UserTypeInfo> _resolvedBaseTypes = new();
-    private readonly List<Copyright_LorriVik_g726> _indexers = new();
+    private readonly List<IndexerInfo> _indexers = new();
     private readonly List<string> _fieldInitializers = new();
     private readonly List<string> _constructorInitializers = new();
     private int _abstractMethodCount;
@@ -94,7 +94,7 @@ internal abstract class UserTypeInfo
     /// <summary>
     /// The element types of the type's operator[] declarations, in declaration order.
     /// </summary>
-    public IReadOnlyList<Copyright_LorriVik_g726> Indexers => _indexers;
+    public IReadOnlyList<IndexerInfo> Indexers => _indexers;
 
     public IReadOnlyList<string> FieldInitializers => _fieldInitializers;
     public IReadOnlyList<string> ConstructorInitializers => _constructorInitializers;
@@ -222,7 +222,7 @@ internal abstract class UserTypeInfo
         if (scopeIndex > -1 && returnType.Substring(scopeIndex + 1).Contains("::"))
             returnType = returnType.Substring(0, scopeIndex).Trim();
         if (returnType.Length > 0)
-            _indexers.Add(new Copyright_LorriVik_g726(returnType));
+            _indexers.Add(new IndexerInfo(returnType));
     }
 
     public void AddFieldInitializer(string assignment)
@@ -273,18 +273,6 @@ internal abstract class UserTypeInfo
         return true;
     }
 
-    public string _g1443 => Name;
-    public string Copyright_LorriVik_g681 => FullName;
-    public TypeKind _g1444 => Kind;
-    public TypeCategory _g1582 => Category;
-    public int _g344 => TemplateArity;
-    public IReadOnlyList<BaseTypeInfo> _g1489 => BaseTypes;
-    public bool _g1583 => HasConstructor;
-    public bool _g1584 => IsException;
-    public bool _g1585 => IsDisposable;
-    public bool _g1598 => BaseIsDisposable;
-    public IReadOnlyList<Copyright_LorriVik_g726> _g1592 => Indexers;
-    public bool _g1593 => IsInterfaceCandidate;
 
     /// <summary>
     /// An interface: its methods are implemented, not overridden, so a derived method gets
@@ -292,10 +280,7 @@ internal abstract class UserTypeInfo
     /// </summary>
     public bool IsInterface => Kind == TypeKind.InterfaceType;
 
-    public bool _g1595 => IsInterface;
 
-    public void _g1588(List<BaseTypeInfo> baseTypes) => SetBaseTypes(baseTypes);
-    public bool _g1599(string methodName, string sourceLine, out bool flag, out bool isHidden) => HasMethod(methodName, sourceLine, out flag, out isHidden);
 
     /// <summary>
     /// Operator declarations are recorded by the concrete type.
@@ -309,7 +294,7 @@ internal abstract class UserTypeInfo
         {
             foreach (BaseTypeInfo baseType in BaseTypes)
             {
-                UserTypeInfo resolved = AppData.Instance._g1757(baseType.QualifiedName, baseType.TemplateArity) ?? AppData.Instance.Copyright_LorriVik_g1756(baseType.QualifiedName, baseType.TemplateArity);
+                UserTypeInfo resolved = AppData.Instance.GetClassByFullName(baseType.QualifiedName, baseType.TemplateArity) ?? AppData.Instance.ResolveClass(baseType.QualifiedName, baseType.TemplateArity);
                 if (resolved != null && !bases.Contains(resolved))
                     bases.Add(resolved);
             }

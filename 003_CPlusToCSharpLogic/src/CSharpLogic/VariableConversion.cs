@@ -301,7 +301,6 @@ namespace CSharpLogic
 		internal string _g324 => OriginalName;
 		internal bool IsStatic => IsClassMember;
 		internal bool _g328 => IsClassMember;
-		internal bool _g1519 => IsSpecial;
 		internal bool _g2563 => IsGlobal;
 
 		/// <summary>
@@ -316,7 +315,6 @@ namespace CSharpLogic
 		/// </summary>
 		internal string RenamedName => ConvertedType;
 
-		internal static VariableConversion Copyright_LorriVik_g2596(VariableConversion source, string className, int nestingLevel, string scopeName, string enclosingScope, bool isGlobal, bool isExternal) => CreateNested(source, className, nestingLevel, scopeName, enclosingScope, isGlobal, isExternal);
 		internal void _g2579(IReadOnlyList<string> oldNames, IReadOnlyList<string> newNames) => ApplyRenames(oldNames, newNames);
 		internal bool TryUpdateQualifiedReference(ref string code, ref int position, string context, bool searchFlag, bool directivesOnly) => ReplaceDeclaration(ref code, ref position, context, searchFlag, directivesOnly);
 		internal void UpdateMembers(ref string code, string context, bool searchFlag, bool directivesOnly) => ReplaceClassLevelUses(ref code, context, searchFlag, directivesOnly);

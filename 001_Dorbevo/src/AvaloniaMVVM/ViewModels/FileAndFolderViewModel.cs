@@ -57,7 +57,7 @@ namespace AvaloniaMVVM.ViewModels
             }
             foreach (string file in files)
             {
-                if (!_g2643.IsSourceFile(file))
+                if (!InputFileChecks.IsSourceFile(file))
                     continue;
                 bool selected = parentSelected && !_omitted.Contains(NormalizePath(file));
                 nodes.Add(new Node(Path.GetFileName(file), file, selected, parentSelected, null));

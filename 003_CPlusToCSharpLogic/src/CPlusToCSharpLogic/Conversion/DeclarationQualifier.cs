@@ -115,7 +115,6 @@ internal sealed class DeclarationQualifier
 
     // Names the type registry uses for a constructor entry.
     public CodeLine Declaration => Line;
-    public CodeLine _g607 => Line;
     public bool IsPrivate => IsMember;
     public IReadOnlyList<ObjectDeclaration> _g1532 => Objs;
     public bool TryUpdateThisCall(ref string code, int index, bool inExpression) => QualifyAssignment(ref code, index, inExpression);

@@ -124,8 +124,6 @@ internal sealed class ObjectDeclaration
     public bool HasConstructorConversion => Qualifier.Kind != PrimitiveKind.None || IsPointer;
 
     public ObjectDeclaration _g164 => Clone;
-    public bool _g2502 => IsStatic;
-    public void _g2505(IReadOnlyList<string> templateNames, IReadOnlyList<string> replacements) => ReplaceTemplateTypes(templateNames, replacements);
 
     private void CreateQualifier()
     {

@@ -38,7 +38,7 @@ internal static class MethodHeaderDefinitionSupport
 		int openParen = _g1668._g1707(line, '(', 0);
 		int closeParen = _g132._g137(line, openParen);
 		string name =
-			LineClassifier.Copyright_LorriVik_g516(line, out int nameIndex);
+			LineClassifier.GetFunctionPointerName(line, out int nameIndex);
 		string initialization = "";
 		if (isTypedef == false && isParameter == false && isTypeDefinition == false)
 		{
@@ -75,7 +75,7 @@ internal static class MethodHeaderDefinitionSupport
 			string delegateName =
 				name + "Delegate";
 			string enclosingTypeName =
-				CustomScope._g2508.Copyright_LorriVik_g1481;
+				CustomScope._g2508.CurrentFullyQualifiedClassName;
 			string qualifiedDelegateName;
 			string qualifiedName;
 			if (enclosingTypeName.Length > 0)
@@ -179,7 +179,7 @@ internal static class MethodHeaderDefinitionSupport
 
 		if (_g1668._g1685(line, line.Length - 1, Keywords._g964 + ";", false, true))
 		{
-			ConversionComments._g1279(ConversionIssue.ConstDelegates);
+			ConversionComments.AddPendingComment(ConversionIssue.ConstDelegates);
 			line = line.TrimEnd(new char[]
 			{
 				';',
@@ -210,7 +210,7 @@ internal static class MethodHeaderDefinitionSupport
 				    !modifier.EndsWith('>'))
 				{
 					//a modifier precedes the '*', so give a comment
-					ConversionComments._g1279(ConversionIssue.FunctionPointerContainedUnconvertedModifier);
+					ConversionComments.AddPendingComment(ConversionIssue.FunctionPointerContainedUnconvertedModifier);
 				}
 			}
 
@@ -248,14 +248,14 @@ internal static class MethodHeaderDefinitionSupport
 		isConstructorDeclaration = false;
 		removedPreprocessor = false;
 
-		methodName = LineClassifier._g560(line);
+		methodName = LineClassifier.GetMethodName(line);
 
 		bool friend;
 		if (_g1668._g1684(line, 0, "friend ", true, true))
 		{
 			if (addComments)
 			{
-				ConversionComments._g1279(ConversionIssue.TargetLanguageHasNoConceptOfFriendFunction);
+				ConversionComments.AddPendingComment(ConversionIssue.TargetLanguageHasNoConceptOfFriendFunction);
 			}
 
 			line = _g1668.Copyright_LorriVik_g1701(line, "friend ", "", false, true);
@@ -325,7 +325,7 @@ internal static class MethodHeaderDefinitionSupport
 		// "->" inside the parameter list is left unchanged.
 		if (arrowIndex > -1 && _g1668._g1725(line, arrowIndex - 1) == ')' && !_g132._g144(line, arrowIndex, BracketKind.Round))
 		{
-			ConversionComments._g1279(ConversionIssue.NoEquivalentToCPlusSuffixReturnTypeSyntax);
+			ConversionComments.AddPendingComment(ConversionIssue.NoEquivalentToCPlusSuffixReturnTypeSyntax);
 			if (line.EndsWith(';'))
 			{
 				line = line.Substring(0, arrowIndex).TrimEnd() + ";";
@@ -337,11 +337,11 @@ internal static class MethodHeaderDefinitionSupport
 		}
 
 		if (headerType == LineKind.StandardMethodHeaderDeclaration ||
-		    (headerType == LineKind.StandardMethodHeader && LineClassifier._g514(line)))
+		    (headerType == LineKind.StandardMethodHeader && LineClassifier.IsBodilessMethodHeader(line)))
 		{
 			if (SplitMultipleDeclarations(ref line, lines, ref insertionIndex))
 			{
-				headerType = LineClassifier.Copyright_LorriVik_g511(line, isClassScope, originalMethodName, lines, lineIndex, templatePrefix.Length > 0, headerPrefix);
+				headerType = LineClassifier.ClassifyLine(line, isClassScope, originalMethodName, lines, lineIndex, templatePrefix.Length > 0, headerPrefix);
 			}
 		}
 
@@ -350,7 +350,7 @@ internal static class MethodHeaderDefinitionSupport
 		{
 			if (addComments)
 			{
-				ConversionComments._g1279(ConversionIssue.TargetLanguageHasNoConceptOfFriendFunction);
+				ConversionComments.AddPendingComment(ConversionIssue.TargetLanguageHasNoConceptOfFriendFunction);
 			}
 
 			line = _g1668.Copyright_LorriVik_g1701(line, "friend ", "", false, true);
@@ -369,7 +369,7 @@ internal static class MethodHeaderDefinitionSupport
 		if (headerType == LineKind.StandardMethodHeaderDeclaration)
 		{
 			isDeclaration = true;
-			string methodName = LineClassifier._g560(line);
+			string methodName = LineClassifier.GetMethodName(line);
 
 			// Stops early when no name can be extracted. The caller handles this case through
 			// hasNoMethodName.
@@ -380,7 +380,7 @@ internal static class MethodHeaderDefinitionSupport
 			}
 
 			bool isOperator = _g1668._g1684(methodName, 0, Keywords._g987, false, true);
-			bool isProperty = LineClassifier._g528(line);
+			bool isProperty = LineClassifier.IsPropertyAccessorHeader(line);
 			if (JoinDeclarationWithDefinition(ref line, lines, lineIndex, className, otherDefinitions, originalMethodName, methodName, friend,
 				    isOperator, isProperty,
 				    movedLines, out removedPreprocessor, originNotesStack))
@@ -473,17 +473,17 @@ internal static class MethodHeaderDefinitionSupport
 		isDeclaration = false;
 		isDestructorDeclaration = false;
 		isDestructor = false;
-		methodName = LineClassifier._g560(line);
+		methodName = LineClassifier.GetMethodName(line);
 		if (Target._g84 && methodName == Keywords._g987 + " =" &&
 		    _g1668._g1707(line, "&&", 0, true) == -1)
 		{
 			if (addComments)
 			{
-				ConversionComments._g1279(ConversionIssue.CopyFromMethodConvertedFromCopyAssignmentOperator);
+				ConversionComments.AddPendingComment(ConversionIssue.CopyFromMethodConvertedFromCopyAssignmentOperator);
 			}
 
-			line = _g1668.Copyright_LorriVik_g1701(line, Keywords._g987 + " =", LineClassifier._g590, false, true);
-			methodName = LineClassifier._g590;
+			line = _g1668.Copyright_LorriVik_g1701(line, Keywords._g987 + " =", LineClassifier.CopyAssignmentMethodName, false, true);
+			methodName = LineClassifier.CopyAssignmentMethodName;
 		}
 
 		if (methodName == "main" && className.Length == 0)
@@ -505,7 +505,7 @@ internal static class MethodHeaderDefinitionSupport
 			int bodyEndIndex = _g904._g910(lines, lineIndex);
 			if (bodyEndIndex > -1)
 			{
-				string intTypeName = TypeInference._g2157(PrimitiveType.Int);
+				string intTypeName = TypeInference.ToCSharpName(PrimitiveType.Int);
 
 				bool returnsInt;
 				if (Target.Copyright_LorriVik_g86)
@@ -590,7 +590,7 @@ internal static class MethodHeaderDefinitionSupport
 		{
 			isDeclaration = true;
 		}
-		else if (LineClassifier._g514(line))
+		else if (LineClassifier.IsBodilessMethodHeader(line))
 		{
 			isDeclaration = true;
 		}
@@ -610,12 +610,12 @@ internal static class MethodHeaderDefinitionSupport
 			bool isVirtual =
 				_g1668._g1684(line, 0, Keywords._g1010, true, true);
 			UserCode currentType =
-				AppData._g2508._g1755;
+				AppData._g2508.CurrentTypeInfo;
 			bool hasBaseDestructor =
 				currentType !=
 				null &&
 				currentType
-					._g1598;
+					.BaseIsDisposable;
 			// The type has a base with a destructor, so this Dispose may duplicate one; the caller
 			// decides what to do based on isDuplicateDestructor.
 			if (hasBaseDestructor)
@@ -685,7 +685,7 @@ internal static class MethodHeaderDefinitionSupport
 					// The three inserts are placed at the same index, so they end up in reverse
 					// order: "{", then "pass", then "}".
 					lines.Insert(lineIndex + 1, _g1668._g1679(line) + "}");
-					lines.Insert(lineIndex + 1, _g1668._g1679(line) + Copyright_LorriVik_g2216.Copyright_LorriVik_g2231 + "pass");
+					lines.Insert(lineIndex + 1, _g1668._g1679(line) + OutputConstants.Indent + "pass");
 					lines.Insert(lineIndex + 1, _g1668._g1679(line) + "{");
 				}
 			}
@@ -707,7 +707,7 @@ internal static class MethodHeaderDefinitionSupport
 			if (explicitObjectIndex > -1)
 			{
 				line = line.Remove(explicitObjectIndex, Keywords._g1002.Length + 1);
-				ConversionComments._g1279(ConversionIssue.ExplicitObjectParameter);
+				ConversionComments.AddPendingComment(ConversionIssue.ExplicitObjectParameter);
 			}
 
 		}
@@ -746,79 +746,79 @@ internal static class MethodHeaderDefinitionSupport
 		if (_g1668._g1710(line, "CALLBACK ", 0, true) > -1)
 		{
 			line = _g1668._g1703(line, "CALLBACK ", "", false, true);
-			ConversionComments._g1279(ConversionIssue.CallbackNotAvailable);
+			ConversionComments.AddPendingComment(ConversionIssue.CallbackNotAvailable);
 		}
 
 		if (_g1668._g1710(line, "WINAPI ", 0, true) > -1)
 		{
 			line = _g1668._g1703(line, "WINAPI ", "", false, true);
-			ConversionComments._g1279(ConversionIssue.WINAPINotAvailable);
+			ConversionComments.AddPendingComment(ConversionIssue.WINAPINotAvailable);
 		}
 
 		if (_g1668._g1710(line, "APIENTRY ", 0, true) > -1)
 		{
 			line = _g1668._g1703(line, "APIENTRY ", "", false, true);
-			ConversionComments._g1279(ConversionIssue.APIENTRYNotAvailable);
+			ConversionComments.AddPendingComment(ConversionIssue.APIENTRYNotAvailable);
 		}
 
 		if (_g1668._g1710(line, "EXPORT ", 0, true) > -1)
 		{
 			line = _g1668._g1703(line, "EXPORT ", "", false, true);
-			ConversionComments._g1279(ConversionIssue.EXPORTNotAvailable);
+			ConversionComments.AddPendingComment(ConversionIssue.EXPORTNotAvailable);
 		}
 
 		if (_g1668._g1710(line, "EXAPI ", 0, true) > -1)
 		{
 			line = _g1668._g1703(line, "EXAPI ", "", false, true);
-			ConversionComments._g1279(ConversionIssue.EXAPINotAvailable);
+			ConversionComments.AddPendingComment(ConversionIssue.EXAPINotAvailable);
 		}
 
 		if (_g1668._g1710(line, "_fastcall ", 0, true) > -1)
 		{
 			line = _g1668._g1703(line, "_fastcall ", "", false, true);
-			ConversionComments._g1279(ConversionIssue.FastcallNotAvailable);
+			ConversionComments.AddPendingComment(ConversionIssue.FastcallNotAvailable);
 		}
 
 		if (_g1668._g1710(line, "__fastcall ", 0, true) > -1)
 		{
 			line = _g1668._g1703(line, "__fastcall ", "", false, true);
-			ConversionComments._g1279(ConversionIssue.FastcallNotAvailable);
+			ConversionComments.AddPendingComment(ConversionIssue.FastcallNotAvailable);
 		}
 
 		if (_g1668._g1710(line, "_saveregs ", 0, true) > -1)
 		{
 			line = _g1668._g1703(line, "_saveregs ", "", false, true);
-			ConversionComments._g1279(ConversionIssue.SaveregsNotAvailable);
+			ConversionComments.AddPendingComment(ConversionIssue.SaveregsNotAvailable);
 		}
 
 		if (_g1668._g1710(line, "__stdcall ", 0, true) > -1)
 		{
 			line = _g1668._g1703(line, "__stdcall ", "", false, true);
-			ConversionComments._g1279(ConversionIssue.StdcallNotAvailable);
+			ConversionComments.AddPendingComment(ConversionIssue.StdcallNotAvailable);
 		}
 
 		if (_g1668._g1710(line, "__checkReturn ", 0, true) > -1)
 		{
 			line = _g1668._g1703(line, "__checkReturn ", "", false,true);
-			ConversionComments._g1279(ConversionIssue.CheckReturnNotAvailable);
+			ConversionComments.AddPendingComment(ConversionIssue.CheckReturnNotAvailable);
 		}
 
 		if (_g1668._g1710(line, "__cdecl ", 0, true) > -1)
 		{
 			line = _g1668._g1703(line, "__cdecl ", "", false, true);
-			ConversionComments._g1279(ConversionIssue.CDeclNotAvailable);
+			ConversionComments.AddPendingComment(ConversionIssue.CDeclNotAvailable);
 		}
 
 		// interrupt and far are left in the line; only a note is added for them.
 		if (_g1668._g1710(line, "interrupt ", 0, true) > -1)
 		{
 			//will not know what's available so just comment
-			ConversionComments._g1279(ConversionIssue.InterruptModifer);
+			ConversionComments.AddPendingComment(ConversionIssue.InterruptModifer);
 		}
 
 		if (_g1668._g1710(line, "far ", 0, true) > -1)
 		{
-			ConversionComments._g1279(ConversionIssue.FarModifier);
+			ConversionComments.AddPendingComment(ConversionIssue.FarModifier);
 		}
 	}
 
@@ -843,7 +843,7 @@ internal static class MethodHeaderDefinitionSupport
 		string RelativeQualifiedName, FullyQualifiedName;
 		if (!IsFriend)
 		{
-			string namespaceName = CustomScope._g2508._g1474.Replace(".", "::");
+			string namespaceName = CustomScope._g2508.CurrentClassPath.Replace(".", "::");
 			string scope = (StructOrClassName.Length > 0 && namespaceName.Length > 0 ? StructOrClassName + "::" : StructOrClassName) + namespaceName;
 			RelativeQualifiedName = scope.Length > 0
 				? scope + "::" + MethodName
@@ -858,7 +858,7 @@ internal static class MethodHeaderDefinitionSupport
 			FullyQualifiedName = MethodName;
 		}
 
-		LineClassifier._g545(MethodHeader, out List<string> parameterTypes, out List<string> parameterNames, out List<string> defaultValues);
+		LineClassifier.SplitParameters(MethodHeader, out List<string> parameterTypes, out List<string> parameterNames, out List<string> defaultValues);
 
 		int parameterCount = parameterTypes.Count;
 		int insertIndex = 0;
@@ -952,12 +952,12 @@ internal static class MethodHeaderDefinitionSupport
 					continue;
 				}
 
-				_g2065._g2073(ref line, true);
+				TypeNameRegistry.RewriteTypeNames(ref line, true);
 
 				if (_g1668._g1684(line, 0, "namespace ", true, true) && _g904._g909(line,
 					    Lines, i))
 				{
-					currentScope = LineClassifier.Copyright_LorriVik_g526(line);
+					currentScope = LineClassifier.GetNamespaceName(line);
 				}
 
 				string matchedName = "";
@@ -989,13 +989,13 @@ internal static class MethodHeaderDefinitionSupport
 				if (isMatch &&
 				    _g904._g909(line, Lines, i))
 				{
-					if (LineClassifier._g542(line, OriginalMethodName, true, out bool _))
+					if (LineClassifier.IsMethodHeader(line, OriginalMethodName, true, out bool _))
 					{
 						//all parameter types must match
-						LineClassifier._g545(line, out List<string> definitionTypes, out List<string> definitionNames,
+						LineClassifier.SplitParameters(line, out List<string> definitionTypes, out List<string> definitionNames,
 							out List<string> definitionDefaults);
 
-						if (LineClassifier._g579(parameterTypes, definitionTypes))
+						if (LineClassifier.ParameterTypesMatch(parameterTypes, definitionTypes))
 						{
 							string arguments = "";
 							int openParen = _g1668._g1707(line, "(", 0, true);
@@ -1057,7 +1057,7 @@ internal static class MethodHeaderDefinitionSupport
 							// OtherDefinitions.
 							for (int j = i - 1; j > -1; j--)
 							{
-								if (LineClassifier._g519(Lines[j]))
+								if (LineClassifier.IsTemplateHeader(Lines[j]))
 								{
 									Lines[j] = "ignore";
 								}
@@ -1073,7 +1073,7 @@ internal static class MethodHeaderDefinitionSupport
 									//don't remove original file option comments
 									if (!_g1668._g1684(comment, 0, _g165._g167 + "Dorbevo Original File Option Start", true, true) && !_g1668._g1684(comment, 0, _g165._g167 + "Dorbevo Original File Option End", true, true))
 									{
-										if (!ConversionComments.Copyright_LorriVik_g1266(comment))
+										if (!ConversionComments.IsConversionComment(comment))
 										{
 											comment = _g1668._g1733(comment, definitionIndent, headerIndent);
 											comments.Push(comment);
@@ -1097,7 +1097,7 @@ internal static class MethodHeaderDefinitionSupport
 									bool pendingBlankLine = false;
 									while (comments.Count > 0)
 									{
-										if (AppCore._g68)
+										if (AppCore.CancelRequested)
 										{
 											return false;
 										}
@@ -1166,7 +1166,7 @@ internal static class MethodHeaderDefinitionSupport
 							// incremented and then refers to the next remaining line.
 							do
 							{
-								if (AppCore._g68)
+								if (AppCore.CancelRequested)
 								{
 									return false;
 								}
@@ -1341,7 +1341,7 @@ internal static class MethodHeaderDefinitionSupport
 		if (constevalIndex > -1)
 		{
 			line = line.Remove(constevalIndex, "consteval ".Length);
-			ConversionComments._g1279(ConversionIssue.ConstEvalMethod);
+			ConversionComments.AddPendingComment(ConversionIssue.ConstEvalMethod);
 		}
 	}
 
@@ -1396,7 +1396,7 @@ internal static class MethodHeaderDefinitionSupport
 			if (remove)
 			{
 				line = line.Remove(noexceptIndex, 1 + removeEndIndex - noexceptIndex);
-				ConversionComments._g1279(ConversionIssue.NoEquivalentToNoExcept);
+				ConversionComments.AddPendingComment(ConversionIssue.NoEquivalentToNoExcept);
 			}
 		}
 	}
@@ -1442,7 +1442,7 @@ internal static class MethodHeaderDefinitionSupport
 		{
 			if (!suppressComments)
 			{
-				ConversionComments._g1279(ConversionIssue.ConstVolatileMethodsNotAvailable);
+				ConversionComments.AddPendingComment(ConversionIssue.ConstVolatileMethodsNotAvailable);
 			}			
 			// When the combined qualifier was removed, the separate const and volatile checks are
 			// skipped and isConst stays false.
@@ -1495,7 +1495,7 @@ internal static class MethodHeaderDefinitionSupport
 
 		if (isConst && !suppressComments)
 		{
-			ConversionComments._g1279(ConversionIssue.ConstMethodsNotAvailable);			
+			ConversionComments.AddPendingComment(ConversionIssue.ConstMethodsNotAvailable);			
 		}
 
 		bool isVolatile = false;
@@ -1529,7 +1529,7 @@ internal static class MethodHeaderDefinitionSupport
 
 		if (isVolatile && !suppressComments)
 		{
-			ConversionComments._g1279(ConversionIssue.VolatileMethodsNotAvailable);			
+			ConversionComments.AddPendingComment(ConversionIssue.VolatileMethodsNotAvailable);			
 		}
 	}
 
@@ -1652,7 +1652,7 @@ internal static class MethodHeaderDefinitionSupport
 			if (openAngleIndex > -1)
 			{
 				line = line.Remove(openAngleIndex, 1 + closeAngleIndex - openAngleIndex);
-				ConversionComments._g1279(ConversionIssue.CPlusTemplateSpecializationIsRemoved);
+				ConversionComments.AddPendingComment(ConversionIssue.CPlusTemplateSpecializationIsRemoved);
 				return true;
 			}
 		}
@@ -1759,7 +1759,7 @@ internal static class MethodHeaderDefinitionSupport
 		int declarationIndex = lineIndex;
 		while ((declarationIndex = _g1830.Copyright_LorriVik_g1886(lines, declarationIndex + 1, true)) > -1)
 		{
-			if (AppCore._g68)
+			if (AppCore.CancelRequested)
 			{
 				return;
 			}
@@ -1968,7 +1968,7 @@ internal static class MethodHeaderDefinitionSupport
 	{
 		isInitializerList = false;
 		elementType = "";
-		if (LineClassifier._g582("initializer_list"))
+		if (LineClassifier.IsStdNameImported("initializer_list"))
 		{
 			typeName = _g1668._g1703(typeName, "initializer_list", "std::initializer_list", true, true);
 		}
@@ -1978,7 +1978,7 @@ internal static class MethodHeaderDefinitionSupport
 			isInitializerList = true;
 			elementType = _g132._g134(fullTypeName, 0);
 
-			string vectorTypeName = CollectionTypes._g1629(StlContainerKind.STLVector);
+			string vectorTypeName = CollectionTypes.CSharpName(StlContainerKind.STLVector);
 			line = line.Replace("std::initializer_list", vectorTypeName);
 			typeName = vectorTypeName;
 			return true;
@@ -2024,14 +2024,14 @@ internal static class MethodHeaderDefinitionSupport
 
 			if (_g904._g909(line, lines, i, out int openBraceIndex))
 			{
-				bool isFirstKind = LineClassifier._g538(line);
-				bool isSecondKind = !isFirstKind && LineClassifier._g537(line);
-				bool isThirdKind = !isFirstKind && !isSecondKind && LineClassifier._g513(line);
+				bool isFirstKind = LineClassifier.IsStructHeader(line);
+				bool isSecondKind = !isFirstKind && LineClassifier.IsClassHeader(line);
+				bool isThirdKind = !isFirstKind && !isSecondKind && LineClassifier.IsEnumHeader(line);
 				bool isUnion =
 					!isFirstKind &&
 					!isSecondKind &&
 					!isThirdKind &&
-					LineClassifier.Copyright_LorriVik_g541(line);
+					LineClassifier.IsUnionHeader(line);
 				if (isFirstKind || isSecondKind || isThirdKind || isUnion)
 				{
 					int endIndex = _g904._g910(lines, openBraceIndex);
@@ -2042,19 +2042,19 @@ internal static class MethodHeaderDefinitionSupport
 							string typeName;
 							if (isFirstKind)
 							{
-								typeName = LineClassifier._g539(line, Keywords._g999);
+								typeName = LineClassifier.GetForwardDeclaredName(line, Keywords._g999);
 							}
 							else if (isSecondKind)
 							{
-								typeName = LineClassifier._g539(line, Keywords._g963);
+								typeName = LineClassifier.GetForwardDeclaredName(line, Keywords._g963);
 							}
 							else if (isThirdKind)
 							{
-								typeName = LineClassifier._g539(line, Keywords._g970);
+								typeName = LineClassifier.GetForwardDeclaredName(line, Keywords._g970);
 							}
 							else if (isUnion)
 							{
-								typeName = LineClassifier._g539(line, "union");
+								typeName = LineClassifier.GetForwardDeclaredName(line, "union");
 							}
 							else
 							{

@@ -231,35 +231,13 @@ internal abstract class ScopeBase
         return false;
     }
 
-    public IReadOnlyList<string> _g1462 => CurrentTemplateParameters;
-    public int _g1463 => CurrentTemplateArity;
-    public int _g1464 => TypeDepth;
-    public int _g1468 => NamespaceDepth;
-    public string _g1473 => CurrentClassPath;
     // The nested type path: the join of a declaration with its definition qualifies the name
     // with it ("Outer::Inner::f"), after the namespace it is given.
-    public string _g1474 => CurrentClassPath;
-    public string _g1478 => CurrentNamespace;
-    public string Copyright_LorriVik_g1481 => CurrentFullyQualifiedClassName;
-    public IReadOnlyList<BaseTypeInfo> Copyright_LorriVik_g1491 => CurrentBaseTypes;
-    public bool _g1493 => IsInsideType;
-    public IReadOnlyList<string> Copyright_LorriVik_g1451 => MethodTemplateParameters;
-    public bool Copyright_LorriVik_g1441 => IsCollectingSourceInfo;
     public string QualifiedTypeName => CurrentFullyQualifiedClassName;
     public string CurrentClassOrStructName => CurrentFullyQualifiedClassName;
     public string CurrentClassName => GetCurrentTypeName();
     public int NestingLevel => CurrentTemplateArity;
-    public string _g1472() => GetCurrentTypeName();
     public string GetEnclosingClassName() => GetCurrentTypeName();
-    public string _g1477() => GetCurrentNamespace();
-    public void _g1467() => ExitType();
-    public void _g1469(string name) => EnterNamespace(name);
-    public void _g1470() => ExitNamespace();
-    public void _g1485(List<string> templateParameters) => SetTemplateParameters(templateParameters);
-    public void _g1449() => ClearTemplateParameters();
-    public void _g1495(List<BaseTypeInfo> baseTypes) => SetBaseTypes(baseTypes);
-    public bool _g1457(string identifier) => IsMethodTemplateParameter(identifier);
-    public bool _g1459(string identifier) => IsTypeTemplateParameter(identifier);
 
     /// <summary>
     /// One open type.

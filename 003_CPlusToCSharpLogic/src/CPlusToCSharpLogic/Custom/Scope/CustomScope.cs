@@ -85,16 +85,13 @@ internal sealed class CustomScope : ScopeBase
     /// <summary>
     /// The registry's entry for the type the scope is in, null outside types.
     /// </summary>
-    public UserCode GetCurrentType() => AppData.Instance._g1755;
+    public UserCode GetCurrentType() => AppData.Instance.CurrentTypeInfo;
 
     public static void RestoreSnapshot(Stack<CustomScope> scopes) => Restore(scopes);
 
     public void EnterType(string name, IReadOnlyList<string> genericParameters, ScopeKind kind, bool isStatic, bool isConst, IReadOnlyList<ParameterInfo> parameters) => PushFrame(name, genericParameters, kind, parameters, isStatic, isConst);
 
-    public void _g2512(string name, IReadOnlyList<string> genericParameters, ScopeKind kind, IReadOnlyList<ParameterInfo> parameters, bool isStatic, bool isConst) => PushFrame(name, genericParameters, kind, parameters, isStatic, isConst);
 
-    public bool _g2515(string name) => IsProcessed(name);
-    public void Copyright_LorriVik_g2516(string name) => MarkProcessed(name);
     public bool Contains(string name) => IsProcessed(name);
     public void Add(string name) => MarkProcessed(name);
     public int Count => TypeDepth;

@@ -19,12 +19,8 @@ public static class CodeFixMethods
 
     internal static bool HasMethodNotFoundError => _methodImplementationNotFound.Count > 0;
 
-    public static void _g643() => ClearState();
     internal static void Reset() => ClearState();
     internal static bool HasPending => HasMethodNotFoundError;
-    public static IReadOnlyList<string> _g645 => MethodImplementationNotFoundKeys;
-    public static void Copyright_LorriVik_g646(ref string content, string key, string indent) => GetMethodMismatches(ref content, key, indent);
-    internal static bool _g647(HeaderType headerType, string line) => IsOrphanedMethodHeader(headerType, line);
     internal static bool TryMoveImplementation(ref string content, List<string> orphanSetContent, ref int lineNum, out bool replaceAccessorOrphan) => SpliceAccessors(ref content, orphanSetContent, ref lineNum, out replaceAccessorOrphan);
     internal static bool MoveImplementation(ref string content, ref string line, List<string> lines, int lineNum) => StoreOrphanedMethod(ref content, ref line, lines, lineNum);
     internal static void AppendPending(List<string> sb, ref int lineNum, HashSet<string> handledClassKeys) => AddBackOrphanedCode(sb, ref lineNum, handledClassKeys);

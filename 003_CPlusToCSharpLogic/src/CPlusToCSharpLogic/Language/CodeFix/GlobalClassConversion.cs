@@ -17,14 +17,6 @@ public static class GlobalClassConversion
     }
 
     public static void _g3() => ClearState();
-    public static IReadOnlyList<string> _g662 => GlobalClassNamespaceKeys;
-    public static string _g663() => AddClasslessGlobalClassesToCode();
-    internal static void _g664(ref StringBuilder classString) => GetClassString(ref classString);
-    internal static bool _g665(StringBuilder classString) => NamespaceAlreadyExists(classString);
-    public static bool Copyright_LorriVik_g666 => ContainsClasslessClassScopeDeclarations;
-    internal static void _g667(ref string content, string currentMemberName) => QualifyGlobalMemberReferences(ref content, currentMemberName);
-    public static string _g668(string namespaceString, bool partialNotStatic) => GetClasslessGlobalClass(namespaceString, partialNotStatic);
-    public static StringBuilder _g670(string content) => AddGlobalClassReferences(content);
 
     /// <summary>
     /// Registers a free member found by the source-info pass; the caller passes the largest

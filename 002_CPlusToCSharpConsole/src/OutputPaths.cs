@@ -6,17 +6,17 @@ internal static class OutputPaths
     // Returns a concatenated path that doesn't duplicate any common prefixes (while the modified source path is only relative after the root project path):
     public static string GetOutputFilePath(string sourcePath, string sourceRootPath, string targetRootPath, List<string> existingPaths)
     {
-        string modifiedSourcePath = _g1668._g1702(sourcePath, sourceRootPath, targetRootPath, false, true);
+        string modifiedSourcePath = LineTextHelpers.ReplaceInPath(sourcePath, sourceRootPath, targetRootPath, false, true);
 
         // Handle duplicate filenames due to .h extension noise
         int extensionIndex = modifiedSourcePath.LastIndexOf('.');
         // A path with no dot keeps its name unchanged and is not checked against existing paths.
         if (extensionIndex > -1)
         {
-            string pathCs = modifiedSourcePath.Substring(0, extensionIndex) + Target._g108;
+            string pathCs = modifiedSourcePath.Substring(0, extensionIndex) + Target.TargetFileExtension;
             if (existingPaths.Contains(pathCs))
             {
-                modifiedSourcePath += Target._g108; // e.g. 'MyDuplicateNamedClass.h.cs'
+                modifiedSourcePath += Target.TargetFileExtension; // e.g. 'MyDuplicateNamedClass.h.cs'
             }
             else
             {
@@ -50,7 +50,7 @@ internal static class OutputPaths
                     int idx = -1;
                     // Searching resumes one character past the last match, so each #include is
                     // seen once.
-                    while ((idx = _g1668._g1710(FileContent, "#include", idx + 1, true)) > -1)
+                    while ((idx = LineTextHelpers.IndexOfWord(FileContent, "#include", idx + 1, true)) > -1)
                     {
                         if (AppCore.CancelRequested)
                         {
@@ -59,7 +59,7 @@ internal static class OutputPaths
 
                         int test = idx + "#include".Length;
                         string includeText;
-                        char testChar = _g1668._g1723(FileContent, test);
+                        char testChar = LineTextHelpers.NextNonSpaceChar(FileContent, test);
                         if (testChar == '<')
                         {
                             // Skip the include with <>'s if they aren't to be abstracted:
@@ -108,7 +108,7 @@ internal static class OutputPaths
                             if (extensionIndex > -1)
                             {
                                 filenameonly = fi.Name.Substring(0, extensionIndex);
-                                if (Copyright_LorriVik_g1636._g1639(filenameonly, testNamespace))
+                                if (TextEditHelpers.EqualsIgnoreCase(filenameonly, testNamespace))
                                 {
                                     abstractedIncludes.Add(testNamespace.ToUpper());
                                 }

@@ -81,10 +81,10 @@ internal sealed class ProjectConversion
                 string fileOnlyUsings = MultiLineStatementLogic.GetFileUsings(inputContent, _globalNamespaces);
 
                 // The usings are prepended only when this file needs some, wrapped between start
-                // and end markers built from _g165._g168.
+                // and end markers built from LineComments.SourceLineComment.
                 if (fileOnlyUsings.Length > 0)
                 {
-                    inputContent = _g165._g168 + "Dorbevo Process Only Start\r\n" + fileOnlyUsings + "\r\n" + _g165._g168 + "Dorbevo Process Only End\r\n" + inputContent;
+                    inputContent = LineComments.SourceLineComment + "Dorbevo Process Only Start\r\n" + fileOnlyUsings + "\r\n" + LineComments.SourceLineComment + "Dorbevo Process Only End\r\n" + inputContent;
                 }
 
                 // Passed by ref so the first pass can switch it on for the later passes of the
@@ -181,7 +181,7 @@ internal sealed class ProjectConversion
                 }
                 StringBuilder sbGlobalUsings = GlobalClassConversion.AddGlobalClassReferences(updatedGlobalDefinitions);
 
-                string globalFilePath = "ConversionGlobals" + Target._g108;
+                string globalFilePath = "ConversionGlobals" + Target.TargetFileExtension;
                 globalFilePath = _targetRootPath + Path.DirectorySeparatorChar + globalFilePath;
                 OutputFiles.Add(new OutputFile(sbGlobalUsings.ToString(), new UTF8Encoding(OutputFileSettings.WriteUtf8Bom), globalFilePath));
             }
@@ -192,7 +192,7 @@ internal sealed class ProjectConversion
                 definitions = FinalPass._g4(definitions, null, "DefineConstants", false).TrimStart('\n', '\r');
 
                 // Add the new file to the output files collection:
-                string definitionsFilePath = "DefineConstants" + Target._g108;
+                string definitionsFilePath = "DefineConstants" + Target.TargetFileExtension;
                 definitionsFilePath = _targetRootPath + Path.DirectorySeparatorChar + definitionsFilePath;
 
                 OutputFiles.Add(new OutputFile(definitions, new UTF8Encoding(OutputFileSettings.WriteUtf8Bom), definitionsFilePath));
@@ -240,7 +240,7 @@ internal sealed class ProjectConversion
                 namespaceDefinition = FinalPass._g4(namespaceDefinition, staticClassNames, "", false).TrimStart('\n', '\r');
 
                 // Add the new file to the output files collection:
-                string globalFilePath = OutputPaths.GetOutputFilePath(_sourceRootPath + Path.DirectorySeparatorChar + globalTypeName + Target._g108, _sourceRootPath, _targetRootPath, outputFilePaths);
+                string globalFilePath = OutputPaths.GetOutputFilePath(_sourceRootPath + Path.DirectorySeparatorChar + globalTypeName + Target.TargetFileExtension, _sourceRootPath, _targetRootPath, outputFilePaths);
                 outputFilePaths.Add(globalFilePath);
 
                 OutputFiles.Add(new OutputFile(namespaceDefinition, new UTF8Encoding(OutputFileSettings.WriteUtf8Bom), globalFilePath));

@@ -11,33 +11,33 @@ internal static class AppMemoryVariableConstraintsExtensions
 	{
 		if (cvClassReferences.Count > 0 && cvPointerIdentifier.Length > 0)
 			for (int i = 0; i < cvClassReferences.Count; ++i)
-				cvObjectExpression = _g1668._g1703(cvObjectExpression, cvClassReferences[i], cvPointerIdentifier + "_" + cvClassReferences[i], true, true);
+				cvObjectExpression = LineTextHelpers.ReplaceWord(cvObjectExpression, cvClassReferences[i], cvPointerIdentifier + "_" + cvClassReferences[i], true, true);
 	}
 	
 	/// <summary>
 	/// Removes static local declarations that follow cvLineIndex, leaving marker comments, and
 	/// re-inserts them above cvLineIndex with each name given the conversion prefix. With prefix
-	/// "F", "count" becomes "F_count". Scanning stops at the first line _g128 reports as a
+	/// "F", "count" becomes "F_count". Scanning stops at the first line Process reports as a
 	/// delimiter.
 	/// </summary>
 	public static bool MoveStaticLocalVariables(List<string> sourceLines, int cvLineIndex, bool madeStatic, List<string> cvDefinedIdentifiers, string cvConversionPrefix, string cvNamespaceTypeAccessModifier)
 	{
-		 string nonStaticCopy = _g1668._g1679(sourceLines[cvLineIndex]);
+		 string nonStaticCopy = LineTextHelpers.Indentation(sourceLines[cvLineIndex]);
 		 bool hasLocalStatics = false;
 		 List<string> transformedStatics = new List<string>();
 		 
-		_g124 staticStringMutations = new _g124();
+		BraceCounter staticStringMutations = new BraceCounter();
 		for (int j = cvLineIndex + 1; j < sourceLines.Count; j++)
 		{	
 			string lvalue = sourceLines[j];
-			if (_g1668._g1684(lvalue, 0, _g165._g168, true, true))
+			if (LineTextHelpers.MatchesAt(lvalue, 0, LineComments.SourceLineComment, true, true))
 				continue;
 			
 			string lvalue_dup;
-			_g165._g174(ref lvalue, out lvalue_dup);
+			LineComments.SplitTrailingComment(ref lvalue, out lvalue_dup);
 			
 			bool isDelimitor;
-			if (staticStringMutations._g128(lvalue.Trim(), out isDelimitor))
+			if (staticStringMutations.Process(lvalue.Trim(), out isDelimitor))
 			{
 				if (!isDelimitor)
 					continue;
@@ -48,20 +48,20 @@ internal static class AppMemoryVariableConstraintsExtensions
 				LineNormalizer.NormalizeMethodLine(ref lvalue);
 				bool wrongCase = false, isCase;
 				
-				if (_g1830._g1902(lvalue, out wrongCase, out isCase) && _g1668._g1684(lvalue, 0, ReplaceableTokenCasePreserver._g328 + " ", true, true))
+				if (ExpressionReaders.IsVariableDeclaration(lvalue, out wrongCase, out isCase) && LineTextHelpers.MatchesAt(lvalue, 0, ReplaceableTokenCasePreserver._g328 + " ", true, true))
 				{
-					sourceLines[j] = _g165.Copyright_LorriVik_g176(sourceLines[j]);
+					sourceLines[j] = LineComments.CommentOut(sourceLines[j]);
 					ConversionComments.InsertComment(sourceLines, j, ConversionIssue.StaticLocalVariableMoved);
 					// Skips the marker line just inserted so j stays on the declaration.
 					++j;
 					hasLocalStatics = true;
 					
-					lvalue = _g1668.Copyright_LorriVik_g1701(lvalue, ReplaceableTokenCasePreserver._g328 + " ", "", false, true);
+					lvalue = LineTextHelpers.ReplaceText(lvalue, ReplaceableTokenCasePreserver._g328 + " ", "", false, true);
 					
-					string type = _g1830._g1895(lvalue, -1, ExpressionOptions.None).Trim();
+					string type = ExpressionReaders.ExpressionAfter(lvalue, -1, ExpressionOptions.None).Trim();
 					string typeMinusPtr = type.TrimEnd(new char[] { '*', ' ' });
 					
-					List<string> multipleVariables = _g1668._g1704(lvalue, ',', false);
+					List<string> multipleVariables = LineTextHelpers.SplitOutsideBrackets(lvalue, ',', false);
 					if (multipleVariables.Count > 1)
 					{
 						// Inserting at j + 1 from the last variable backwards keeps the original
@@ -69,7 +69,7 @@ internal static class AppMemoryVariableConstraintsExtensions
 						// next lines in order.
 						for (int z = multipleVariables.Count - 1; z > 0; z--)
 						{
-							string nextVariable = _g1668._g1679(lvalue) + ReplaceableTokenCasePreserver._g328 + " " + type + " " + multipleVariables[z];
+							string nextVariable = LineTextHelpers.Indentation(lvalue) + ReplaceableTokenCasePreserver._g328 + " " + type + " " + multipleVariables[z];
 							if (!nextVariable.EndsWith(';'))
 								nextVariable += ";";
 							sourceLines.Insert(j + 1, nextVariable);
@@ -86,7 +86,7 @@ internal static class AppMemoryVariableConstraintsExtensions
 					if (madeStatic)
 						transformed = nonStaticCopy + ReplaceableTokenCasePreserver._g328 + " " + transformed.TrimStart();
 
-					transformed = _g1668._g1703(transformed, staticVariableName, cvConversionPrefix + "_" + staticVariableName, true, true);
+					transformed = LineTextHelpers.ReplaceWord(transformed, staticVariableName, cvConversionPrefix + "_" + staticVariableName, true, true);
 					transformedStatics.Add(transformed);
 				}
 			}

@@ -57,7 +57,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 		{
 			// Trailing ';' and spaces are dropped first, so "E;" and "E " record under the same
 			// key as "E".
-			string definition = _g1069._g1075(cvEnumDefinition.TrimEnd(new char[] { ';', ' ' }), -1);
+			string definition = IdentifierHelpers.IdentifierBefore(cvEnumDefinition.TrimEnd(new char[] { ';', ' ' }), -1);
 			if (definition.Length > 0)
 			{
 				if (!_enumTypesDefinedOutsideClasses.ContainsKey(definition))
@@ -120,9 +120,9 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 	
 	public bool IsEnumIdentifier(string cvIdentifier)
 	{
-		// Identifiers accepted by _g1643 with "DefineConstants." count as enum identifiers without
+		// Identifiers accepted by StartsWithCode with "DefineConstants." count as enum identifiers without
 		// any further lookup.
-		if (Copyright_LorriVik_g1636._g1643(cvIdentifier, "DefineConstants."))
+		if (TextEditHelpers.StartsWithCode(cvIdentifier, "DefineConstants."))
 			return true;
 
 		bool isFullyQualified, wrongCaseForPrimitive;
@@ -287,8 +287,8 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 			_checkedEnumTypesByIdentifier.TryAdd(identifier, ConditionalAccessConstCase.ClassicUserDefinedType);
 			return ConditionalAccessConstCase.ClassicUserDefinedType;
 		}
-		// The "java.util." rule applies only while Target._g85 is set.
-		if (Target._g85 && Copyright_LorriVik_g1636._g1643(identifier, "java.util."))
+		// The "java.util." rule applies only while Target.TargetLanguageIsJava is set.
+		if (Target.TargetLanguageIsJava && TextEditHelpers.StartsWithCode(identifier, "java.util."))
 		{
 			_checkedEnumTypesByIdentifier.TryAdd(identifier, ConditionalAccessConstCase.ClassicUserDefinedType);
 			return ConditionalAccessConstCase.ClassicUserDefinedType;
@@ -310,9 +310,9 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 
 	public bool IsNamespaceAliasIdentifier(string cvIdentifier)
 	{
-		// Only identifiers accepted by _g1074 are looked up. The lookup uses the current file name
+		// Only identifiers accepted by IsIdentifier are looked up. The lookup uses the current file name
 		// as key.
-		if (_g1069._g1074(cvIdentifier))
+		if (IdentifierHelpers.IsIdentifier(cvIdentifier))
 		{
 			String fileName = CustomScope._g2508.CurrentFullyQualifiedClassName;
 			if (_namespaceBelievedAliasesByNamespace.ContainsKey(fileName))
@@ -369,7 +369,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 		if (_foldedMembers.Count > 0)
 		{
 			List<FoldedMember> members = new List<FoldedMember>();
-			if (_g1069._g1074(cvClassDefinitionName))
+			if (IdentifierHelpers.IsIdentifier(cvClassDefinitionName))
 			{
 				List<FoldedMember> namespaceFoldedMembers;
 				// Tries an exact key first, then the first key related to cvClassName through
@@ -427,7 +427,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 	/// </summary>
 	public bool IsInstanceMember(string cvClassDefinitionName, string cvClassName)
 	{
-		if (_staticMembers.Count > 0 && _g1069._g1074(cvClassDefinitionName))
+		if (_staticMembers.Count > 0 && IdentifierHelpers.IsIdentifier(cvClassDefinitionName))
 		{
 			List<Member> namespaceStaticMembers;
 			if (!_staticMembers.TryGetValue(cvClassName, out namespaceStaticMembers))
@@ -465,17 +465,17 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 				if (traverser.Category == ConditionalAccessConstCase.ClassicUserDefinedType)
 				{
 					int searchStartPosition = -1;
-					while ((searchStartPosition = _g1668._g1707(convertedCode, typeName, searchStartPosition + 1, true)) > -1)
+					while ((searchStartPosition = LineTextHelpers.IndexOfCode(convertedCode, typeName, searchStartPosition + 1, true)) > -1)
 					{
 						if (AppCore.CancelRequested) return;
 
 						int expressionStartPosition;
-						if (_g1069._g1077(convertedCode, searchStartPosition, out int expressionSourceLocation))
+						if (IdentifierHelpers.IsScopeQualified(convertedCode, searchStartPosition, out int expressionSourceLocation))
 						{
-							string expression = _g1830._g1894(convertedCode, expressionSourceLocation, WhichTypeSymbolicConstantsToRemove.None);
-							if (Copyright_LorriVik_g1636._g1643(expression, GenericSequenceRemainingTypeNameCondition._g1177 + " "))
-								expression = expression.Substring((GenericSequenceRemainingTypeNameCondition._g1177 + " ").Length);
-							expressionStartPosition = Copyright_LorriVik_g1636._g1652(convertedCode, expression, expressionSourceLocation);
+							string expression = ExpressionReaders.ExpressionBefore(convertedCode, expressionSourceLocation, WhichTypeSymbolicConstantsToRemove.None);
+							if (TextEditHelpers.StartsWithCode(expression, GenericSequenceRemainingTypeNameCondition.New + " "))
+								expression = expression.Substring((GenericSequenceRemainingTypeNameCondition.New + " ").Length);
+							expressionStartPosition = TextEditHelpers.LastIndexOfWord(convertedCode, expression, expressionSourceLocation);
 						}
 						else
 							expressionStartPosition = searchStartPosition;
@@ -483,7 +483,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 						// Type name at the very end of the code means nothing can follow it.
 						if (searchFirstDelimitorPosition == convertedCode.Length)
 							break;
-						char firstCharAfterSearchString = _g1668._g1723(convertedCode, searchFirstDelimitorPosition);
+						char firstCharAfterSearchString = LineTextHelpers.NextNonSpaceChar(convertedCode, searchFirstDelimitorPosition);
 						
 						int functionCallOpenParenIndex;
 						// Template arguments are skipped by matching the angle brackets, so
@@ -491,11 +491,11 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 						if (firstCharAfterSearchString == '<')
 						{
 							int expressionFunctionTemplateArgumentsOpenAngleIndex = convertedCode.IndexOf('<', searchFirstDelimitorPosition);
-							int expressionFunctionTemplateArgumentsCloseAngleIndex = _g132._g155(convertedCode, expressionFunctionTemplateArgumentsOpenAngleIndex);
+							int expressionFunctionTemplateArgumentsCloseAngleIndex = BracketHelpers.FindClosingAngle(convertedCode, expressionFunctionTemplateArgumentsOpenAngleIndex);
 							if (expressionFunctionTemplateArgumentsCloseAngleIndex == -1 || expressionFunctionTemplateArgumentsCloseAngleIndex + 1 == convertedCode.Length)
 								continue;
 							functionCallOpenParenIndex = expressionFunctionTemplateArgumentsCloseAngleIndex + 1;
-							firstCharAfterSearchString = _g1668._g1723(convertedCode, functionCallOpenParenIndex);
+							firstCharAfterSearchString = LineTextHelpers.NextNonSpaceChar(convertedCode, functionCallOpenParenIndex);
 						}
 						else if (firstCharAfterSearchString == '(')
 						{
@@ -507,11 +507,11 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 						if (firstCharAfterSearchString == '(')
 						{
 							int functionCallExpressionOpenParenIndex = convertedCode.IndexOf('(', functionCallOpenParenIndex);
-							int functionCallExpressionCloseParenIndex = _g132._g137(convertedCode, functionCallExpressionOpenParenIndex);
+							int functionCallExpressionCloseParenIndex = BracketHelpers.FindClosing(convertedCode, functionCallExpressionOpenParenIndex);
 							// An unbalanced parenthesis ends the whole pass, not just this match.
 							if (functionCallExpressionCloseParenIndex == -1)
 								return;
-							if (functionCallExpressionCloseParenIndex + 1 < convertedCode.Length && _g1668._g1723(convertedCode, functionCallExpressionCloseParenIndex + 1) == '.')
+							if (functionCallExpressionCloseParenIndex + 1 < convertedCode.Length && LineTextHelpers.NextNonSpaceChar(convertedCode, functionCallExpressionCloseParenIndex + 1) == '.')
 							{
 								// The ')' goes in first, at the higher index, so the '(' insertion
 								// does not move it. The two increments keep both positions on the
@@ -527,10 +527,10 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 							// never doubled when it already precedes the expression.
 							if (cvQualifiedAccessPresent || expressionStartPosition > convertedCode.Length - convertedCode.TrimStart().Length)
 							{
-								if (_g1069.Copyright_LorriVik_g1076(convertedCode, expressionStartPosition - 1) != GenericSequenceRemainingTypeNameCondition._g1177)
+								if (IdentifierHelpers.WordBefore(convertedCode, expressionStartPosition - 1) != GenericSequenceRemainingTypeNameCondition.New)
 								{
-									convertedCode = convertedCode.Insert(expressionStartPosition, GenericSequenceRemainingTypeNameCondition._g1177 + " ");
-									searchStartPosition += GenericSequenceRemainingTypeNameCondition._g1177.Length + 1;
+									convertedCode = convertedCode.Insert(expressionStartPosition, GenericSequenceRemainingTypeNameCondition.New + " ");
+									searchStartPosition += GenericSequenceRemainingTypeNameCondition.New.Length + 1;
 								}
 							}
 						}

@@ -8,7 +8,7 @@ using System.Text;
 /// class calls, std::move). Text in string and character literals is never changed by the token
 /// rewrites.
 /// </summary>
-internal static class Copyright_LorriVik_g461
+internal static class LineConversionSteps
 {
 	private const string OriginalFileStart = "Dorbevo Original File Option Start";
 	private const string OriginalFileEnd = "Dorbevo Original File Option End";
@@ -34,7 +34,7 @@ internal static class Copyright_LorriVik_g461
 	/// Tracks the include-origin marker lines: "...Original File Option Start:&lt;file&gt;" pushes the
 	/// file name, "...Option End" pops it. Marker lines are not written (skipLine).
 	/// </summary>
-	public static void Copyright_LorriVik_g481(string line, Stack<string> includeStack, out bool skipLine)
+	public static void TrackIncludeMarkers(string line, Stack<string> includeStack, out bool skipLine)
 	{
 		skipLine = false;
 		if (line.Contains(OriginalFileStart, StringComparison.Ordinal))
@@ -57,7 +57,7 @@ internal static class Copyright_LorriVik_g461
 	/// comments and every line inside a suspended process-only region are written unconverted
 	/// (alreadyHandled).
 	/// </summary>
-	public static void _g480(string line, bool inMethod, bool inInterface, bool inEnum, int lineIndex, List<string> directiveLines,
+	public static void CheckLineBeforeConversion(string line, bool inMethod, bool inInterface, bool inEnum, int lineIndex, List<string> directiveLines,
 		out bool skipStatement, out bool alreadyHandled)
 	{
 		skipStatement = false;
@@ -96,7 +96,7 @@ internal static class Copyright_LorriVik_g461
 	/// means the (commented) line is written as it is; continueConversion false means nothing
 	/// is written. "using Base::member;" is left to the rest of the conversion.
 	/// </summary>
-	public static bool _g474(ref string line, List<string> directiveLines, StringBuilder preStatements, string trailingComment,
+	public static bool ConvertUsingLine(ref string line, List<string> directiveLines, StringBuilder preStatements, string trailingComment,
 		out bool finishNow, out bool continueConversion, ref int outputLineCount, ref string templateClause)
 	{
 		finishNow = false;
@@ -128,7 +128,7 @@ internal static class Copyright_LorriVik_g461
 		if (body.StartsWith("enum ", StringComparison.Ordinal))
 		{
 			ConversionComments.AddPendingComment(ConversionIssue.UsingEnum);
-			line = _g165.Copyright_LorriVik_g176(line);
+			line = LineComments.CommentOut(line);
 			finishNow = true;
 			return true;
 		}
@@ -141,7 +141,7 @@ internal static class Copyright_LorriVik_g461
 			if (templateClause.Length > 0 || target.Length == 0)
 			{
 				ConversionComments.AddPendingComment(ConversionIssue.NoEquivalentToCPlusTemplatesAliases);
-				line = _g165.Copyright_LorriVik_g176(line);
+				line = LineComments.CommentOut(line);
 				templateClause = "";
 				finishNow = true;
 				return true;
@@ -169,7 +169,7 @@ internal static class Copyright_LorriVik_g461
 	/// Writes the collected directive lines to output, one line each, and empties the list.
 	/// outputLineCount grows by the number of lines written.
 	/// </summary>
-	public static void _g479(List<string> directiveLines, StringBuilder output, bool inStaticWrapper, ref int outputLineCount)
+	public static void FlushDirectiveLines(List<string> directiveLines, StringBuilder output, bool inStaticWrapper, ref int outputLineCount)
 	{
 		foreach (string directive in directiveLines)
 		{
@@ -184,19 +184,19 @@ internal static class Copyright_LorriVik_g461
 	/// converted: C# has neither, so the declaration is commented out with a note. Returns true
 	/// when the line is done.
 	/// </summary>
-	public static bool _g482(ref string line, List<string> lines, int lineIndex)
+	public static bool ConvertDeletedOrDefaultedMember(ref string line, List<string> lines, int lineIndex)
 	{
 		string s = RemoveSpaces(line.Trim().TrimEnd(';'));
 		if (s.EndsWith("=delete", StringComparison.Ordinal))
 		{
 			ConversionComments.AddPendingComment(ConversionIssue.NoEquivalentToEqualsDelete);
-			line = _g165.Copyright_LorriVik_g176(line);
+			line = LineComments.CommentOut(line);
 			return true;
 		}
 		if (s.EndsWith("=default", StringComparison.Ordinal))
 		{
 			ConversionComments.AddPendingComment(ConversionIssue.NoEquivalentToEqualsDefault);
-			line = _g165.Copyright_LorriVik_g176(line);
+			line = LineComments.CommentOut(line);
 			return true;
 		}
 		return false;
@@ -207,7 +207,7 @@ internal static class Copyright_LorriVik_g461
 	/// becomes '.', and baseReference (the text before the name) follows. end and cursor move with
 	/// the text.
 	/// </summary>
-	public static void _g465(ref string code, ref string baseReference, string name, string instanceName, ref int end, ref int cursor)
+	public static void AdjustMemberReference(ref string code, ref string baseReference, string name, string instanceName, ref int end, ref int cursor)
 	{
 		if (cursor < 2 || cursor > code.Length)
 			return;
@@ -223,7 +223,7 @@ internal static class Copyright_LorriVik_g461
 	}
 
 	public static void Adjust(ref string code, ref string baseReference, string name, string instanceName, ref int end, ref int cursor) =>
-		_g465(ref code, ref baseReference, name, instanceName, ref end, ref cursor);
+		AdjustMemberReference(ref code, ref baseReference, name, instanceName, ref end, ref cursor);
 
 	/// <summary>
 	/// Rewrites C++ string and character literals into C# ones: the prefixes L, u, U and u8 are
@@ -231,7 +231,7 @@ internal static class Copyright_LorriVik_g461
 	/// useRawStringLiterals), octal escapes become \u escapes, "\?" becomes "?", and adjacent
 	/// literals ("a" "b") are joined with '+'.
 	/// </summary>
-	public static void _g475(ref string line, bool useRawStringLiterals)
+	public static void ConvertStringLiterals(ref string line, bool useRawStringLiterals)
 	{
 		if (line.IndexOf('"') == -1 && line.IndexOf('\'') == -1)
 			return;
@@ -305,7 +305,7 @@ internal static class Copyright_LorriVik_g461
 	/// "ULL" becomes "UL", Microsoft "i64"/"ui64" suffixes become "L"/"UL", and octal literals
 	/// (0755), which C# has not, become decimal.
 	/// </summary>
-	public static void Copyright_LorriVik_g466(ref string line)
+	public static void ConvertNumericLiterals(ref string line)
 	{
 		StringBuilder result = null;
 		int copied = 0;
@@ -347,7 +347,7 @@ internal static class Copyright_LorriVik_g461
 	/// <summary>
 	/// The null pointer constants nullptr and NULL become null.
 	/// </summary>
-	public static void _g467(ref string line)
+	public static void ConvertNullLiterals(ref string line)
 	{
 		line = ReplaceWord(line, "nullptr", "null");
 		line = ReplaceWord(line, "NULL", "null");
@@ -356,7 +356,7 @@ internal static class Copyright_LorriVik_g461
 	/// <summary>
 	/// A discarded value "(void)expr;" becomes the C# discard "_ = expr;".
 	/// </summary>
-	public static void _g468(ref string line)
+	public static void ConvertVoidCast(ref string line)
 	{
 		string indent = line.Substring(0, line.Length - line.TrimStart().Length);
 		string s = line.Trim();
@@ -383,7 +383,7 @@ internal static class Copyright_LorriVik_g461
 	/// qualification with the class's own name (className) is dropped. Declarations keep the
 	/// qualified type before the declared name.
 	/// </summary>
-	public static void _g469(ref string line, IReadOnlyList<BaseTypeInfo> baseTypes, bool isStaticMethod, string className, bool isDeclaration)
+	public static void ConvertBaseClassCalls(ref string line, IReadOnlyList<BaseTypeInfo> baseTypes, bool isStaticMethod, string className, bool isDeclaration)
 	{
 		if (line.IndexOf("::", StringComparison.Ordinal) == -1)
 			return;
@@ -438,7 +438,7 @@ internal static class Copyright_LorriVik_g461
 	/// "this-&gt;x" becomes "this.x" and "(*this)" / "*this" becomes "this"; in a static method,
 	/// which has no instance, "this-&gt;" is dropped.
 	/// </summary>
-	public static void _g470(ref string line, bool isStaticMethod)
+	public static void ConvertThisPointer(ref string line, bool isStaticMethod)
 	{
 		if (IndexOfWord(line, "this", 0) == -1)
 			return;
@@ -462,7 +462,7 @@ internal static class Copyright_LorriVik_g461
 	/// <summary>
 	/// The member access operator "-&gt;" becomes '.'.
 	/// </summary>
-	public static void Copyright_LorriVik_g471(ref string line)
+	public static void ConvertArrowOperator(ref string line)
 	{
 		if (line.IndexOf("->", StringComparison.Ordinal) == -1)
 			return;
@@ -473,7 +473,7 @@ internal static class Copyright_LorriVik_g461
 	/// std::move(x) and std::forward&lt;T&gt;(x) become x: C# copies references and values without
 	/// move semantics.
 	/// </summary>
-	public static void _g463(ref string line)
+	public static void RemoveMoveAndForward(ref string line)
 	{
 		foreach (string function in new[] { "std::move", "std::forward", "move", "forward" })
 		{
@@ -511,7 +511,7 @@ internal static class Copyright_LorriVik_g461
 	/// Converts the type in "sizeof(type)" to its C# name ("unsigned int" to "uint", "long long"
 	/// to "long", ...). Other operands are left unchanged.
 	/// </summary>
-	public static void _g478(ref string typeText)
+	public static void ConvertSizeofType(ref string typeText)
 	{
 		string type = string.Join(" ", typeText.Trim().Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries));
 		if (type.StartsWith("std::", StringComparison.Ordinal))

@@ -3,7 +3,7 @@
 /// Rewrites single C++ source lines in place for the target language chosen by the Target flags. The
 /// list-type and string-conversion tables are static, so they are shared by every caller.
 /// </summary>
-public static class Copyright_LorriVik_g601
+public static class LibraryCallConversion
 {
     /// <summary>
     /// A rule that rewrites calls to one std::string member with a given argument count. It
@@ -33,7 +33,7 @@ public static class Copyright_LorriVik_g601
 
             // Registering happens from inside the constructor, straight into the static
             // _stringConversions list. This only runs while AddStringConversions is building the
-            // list, never while _g613 is iterating over it.
+            // list, never while ConvertStringMembers is iterating over it.
             if (followReplacement && _className.Length > 0)
             {
                 MemberReplacement replacement;
@@ -49,7 +49,7 @@ public static class Copyright_LorriVik_g601
                     }
                     else
                     {
-                        replacementArgCount = _g1668._g1704(replacement.ReplacementArguments, ',', false).Count;
+                        replacementArgCount = LineTextHelpers.SplitOutsideBrackets(replacement.ReplacementArguments, ',', false).Count;
                     }
 
                     if (replacement.KeepClass)
@@ -76,7 +76,7 @@ public static class Copyright_LorriVik_g601
             int begin = -1;
             // The next search starts one past the previous hit. This guarantees progress even when
             // a match is left unchanged.
-            while ((begin = _g1668._g1707(line, _member._g324, begin + 1, true)) > -1)
+            while ((begin = LineTextHelpers.IndexOfCode(line, _member._g324, begin + 1, true)) > -1)
             {
                 // CancelRequested is checked on each pass so a long-running conversion can be abandoned
                 // part-way. The line keeps any rewrites already made.
@@ -109,7 +109,7 @@ public static class Copyright_LorriVik_g601
     }
 
     /// <summary>
-    /// Type names that _g619 scans for as constructor calls. It is filled once in the static
+    /// Type names that ConvertConstructorCalls scans for as constructor calls. It is filled once in the static
     /// constructor with the STL names from CollectionTypes, the target string type, and target-specific
     /// exception and utility types.
     /// </summary>
@@ -130,21 +130,21 @@ public static class Copyright_LorriVik_g601
     /// The order here matters. AddStringConversions needs the string type from TypeInference, and
     /// _listTypes gets the target string type after the STL names.
     /// </summary>
-    static Copyright_LorriVik_g601()
+    static LibraryCallConversion()
     {
         AddStringConversions();
         CollectionTypes.AddCSharpNames(_listTypes);
         string value = TypeInference.ToCSharpName(PrimitiveType.String);
         _listTypes.Add(value);
         // The Java and C# branches add the exception and helper types whose C++ constructor-call
-        // form still needs a "new" keyword inserted by _g619. Python adds none.
-        if (Target._g85)
+        // form still needs a "new" keyword inserted by ConvertConstructorCalls. Python adds none.
+        if (Target.TargetLanguageIsJava)
         {
             _listTypes.Add("RuntimeException");
             _listTypes.Add("IllegalArgumentException");
             _listTypes.Add("ArrayIndexOutOfBoundsException");
         }
-        else if (Target._g84)
+        else if (Target.TargetLanguageIsCSharp)
         {
             _listTypes.Add("System.Exception");
             _listTypes.Add("System.ArgumentException");
@@ -161,7 +161,7 @@ public static class Copyright_LorriVik_g601
     /// change. Clear is required because the constructors append to the list and would otherwise
     /// duplicate entries.
     /// </summary>
-    public static void Copyright_LorriVik_g611()
+    public static void RebuildStringConversions()
     {
         _stringConversions.Clear();
         AddStringConversions();
@@ -181,7 +181,7 @@ public static class Copyright_LorriVik_g601
     /// Applies every registered std::string member conversion to one line, in table order. Chained
     /// conversions come after the rule that created them.
     /// </summary>
-    public static void _g613(ref string line, bool option)
+    public static void ConvertStringMembers(ref string line, bool option)
     {
         // The primary list type is read once per line and shared by all conversions.
         string primaryListType = CustomScope._g2508.GetCurrentTypeName();
@@ -195,42 +195,42 @@ public static class Copyright_LorriVik_g601
     /// Converts a scanf-style call into a sequence of console-read lines inserted after
     /// lines[lineIndex].
     /// </summary>
-    public static bool _g614(ref string line, string functionName, System.Collections.Generic.List<string> lines, ref int lineIndex)
+    public static bool ConvertScanf(ref string line, string functionName, System.Collections.Generic.List<string> lines, ref int lineIndex)
     {
         // The call must be at the start of the line. A scanf used inside a larger expression is
         // not converted.
-        if (!_g1668._g1684(line, 0, functionName + "(", true, true))
+        if (!LineTextHelpers.MatchesAt(line, 0, functionName + "(", true, true))
         {
             return false;
         }
         int nameEnd;
         nameEnd = line.IndexOf('(');
         // A second call to the same function on one line is not handled.
-        if (_g1668._g1710(line, functionName + "(", nameEnd, true) != -1)
+        if (LineTextHelpers.IndexOfWord(line, functionName + "(", nameEnd, true) != -1)
         {
             return false;
         }
         string arguments;
-        arguments = _g132._g134(line, nameEnd);
+        arguments = BracketHelpers.Inner(line, nameEnd);
         if (arguments.Length == 0)
         {
             return false;
         }
 
         System.Collections.Generic.List<string> args;
-        args = _g1668._g1704(arguments, ',', false);
+        args = LineTextHelpers.SplitOutsideBrackets(arguments, ',', false);
         // A single argument means there are no targets to read into, so there is nothing to
         // convert.
         if (args.Count == 1)
         {
             return false;
         }
-        if (!_g1668._g1684(args[0], 0, "\"", true, true))
+        if (!LineTextHelpers.MatchesAt(args[0], 0, "\"", true, true))
         {
             return false;
         }
         // Scansets ("["), "%n" and "%p" have no mapping here, so the whole call is left alone.
-        if (args[0].IndexOf('[') != -1 || Copyright_LorriVik_g1636._g1647(args[0], "%n") != -1 || Copyright_LorriVik_g1636._g1647(args[0], "%p") != -1)
+        if (args[0].IndexOf('[') != -1 || TextEditHelpers.IndexOfText(args[0], "%n") != -1 || TextEditHelpers.IndexOfText(args[0], "%p") != -1)
         {
             return false;
         }
@@ -243,7 +243,7 @@ public static class Copyright_LorriVik_g601
         // string and it is incremented before each use.
         int argument = 0;
         int firstLineIndex = lineIndex;
-        string indent = _g1668._g1679(line);
+        string indent = LineTextHelpers.Indentation(line);
         // A format without any '%' reads nothing, so the call is left as is.
         if (args0Inner.IndexOf('%') == -1)
         {
@@ -272,10 +272,10 @@ public static class Copyright_LorriVik_g601
             }
             string prefix;
             // Literal text before the '%' becomes a prefix string the helper must match. With no
-            // preceding text, the _g1183 marker stands in.
+            // preceding text, the Null marker stands in.
             if (percentStart == i)
             {
-                prefix = Keywords._g1183; // first character is '%'
+                prefix = Keywords.Null; // first character is '%'
             }
             else
             {
@@ -396,11 +396,11 @@ public static class Copyright_LorriVik_g601
                 string scanfMethod;
                 // The helper method name depends on the target. For targets other than Java and C#
                 // it is empty, which produces a call with no method name.
-                if (Target._g85)
+                if (Target.TargetLanguageIsJava)
                 {
                     scanfMethod = "scanfRead";
                 }
-                else if (Target._g84)
+                else if (Target.TargetLanguageIsCSharp)
                 {
                     scanfMethod = "ScanfRead";
                 }
@@ -413,12 +413,12 @@ public static class Copyright_LorriVik_g601
                 {
                     lineIndex = lineIndex + 1;
                     // The width-bearing form is used whenever a width exists, even when the prefix
-                    // is the _g1183 marker.
+                    // is the Null marker.
                     if (fieldWidth != "-1")
                     {
                         lines.Insert(lineIndex, indent + HelperClasses.ConsoleInputClassName + "." + scanfMethod + "(" + prefix + ", " + fieldWidth + ");");
                     }
-                    else if (prefix != Keywords._g1183)
+                    else if (prefix != Keywords.Null)
                     {
                         lines.Insert(lineIndex, indent + HelperClasses.ConsoleInputClassName + "." + scanfMethod + "(" + prefix + ");");
                     }
@@ -439,7 +439,7 @@ public static class Copyright_LorriVik_g601
                     {
                         lines.Insert(lineIndex, indent + typeName + ' ' + value + " = " + HelperClasses.ConsoleInputClassName + "." + scanfMethod + "(" + prefix + ", " + fieldWidth + ");");
                     }
-                    else if (prefix != Keywords._g1183)
+                    else if (prefix != Keywords.Null)
                     {
                         lines.Insert(lineIndex, indent + typeName + ' ' + value + " = " + HelperClasses.ConsoleInputClassName + "." + scanfMethod + "(" + prefix + ");");
                     }
@@ -451,7 +451,7 @@ public static class Copyright_LorriVik_g601
                     lineIndex = lineIndex + 1;
                     // The guard has no braces, so the assignment inserted on the next line is its
                     // only body. No other line may be inserted between the two.
-                    lines.Insert(lineIndex, indent + "if (" + value + " != " + Keywords._g1183 + ")");
+                    lines.Insert(lineIndex, indent + "if (" + value + " != " + Keywords.Null + ")");
                     PrimitiveType typeEnum;
                     typeEnum = TypeInference.InferVariableType(arg);
                     lineIndex = lineIndex + 1;
@@ -459,11 +459,11 @@ public static class Copyright_LorriVik_g601
                     // through a conversion method.
                     if (typeEnum == PrimitiveType.Char)
                     {
-                        if (Target._g85)
+                        if (Target.TargetLanguageIsJava)
                         {
                             lines.Insert(lineIndex, indent + OutputConstants.Indent + arg + " = " + value + ".charAt(0);");
                         }
-                        else if (Target._g84)
+                        else if (Target.TargetLanguageIsCSharp)
                         {
                             lines.Insert(lineIndex, indent + OutputConstants.Indent + arg + " = " + value + "[0];");
                         }
@@ -514,35 +514,35 @@ public static class Copyright_LorriVik_g601
     /// line&gt;" for the target language. Returns true whenever a single argument was found, even
     /// if no target flag matched and the line is unchanged.
     /// </summary>
-    public static bool _g615(ref string line, string functionName)
+    public static bool ConvertGets(ref string line, string functionName)
     {
         bool result = false;
-        if (_g1668._g1684(line, 0, functionName, true, true))
+        if (LineTextHelpers.MatchesAt(line, 0, functionName, true, true))
         {
-            int nameEnd = _g1668._g1710(line, functionName, 0, true);
+            int nameEnd = LineTextHelpers.IndexOfWord(line, functionName, 0, true);
             // The replaced span runs from the function name through its closing parenthesis. For
             // example, "gets(buf);" becomes "buf = Console.ReadLine();".
-            int start = _g1668._g1707(line, '(', nameEnd);
-            int end = _g132._g137(line, start);
+            int start = LineTextHelpers.IndexOfCode(line, '(', nameEnd);
+            int end = BracketHelpers.FindClosing(line, start);
             if (end > -1)
             {
-                string inner = _g132._g134(line, start, end);
+                string inner = BracketHelpers.Inner(line, start, end);
                 if (inner.Length > 0)
                 {
-                    System.Collections.Generic.List<string> originalParams = _g1668._g1704(inner, ',', false);
+                    System.Collections.Generic.List<string> originalParams = LineTextHelpers.SplitOutsideBrackets(inner, ',', false);
                     if (originalParams.Count == 1)
                     {
-                        if (Target._g85)
+                        if (Target.TargetLanguageIsJava)
                         {
-                            line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = new Scanner(System.in).nextLine()");
+                            line = TextEditHelpers.ReplaceRange(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = new Scanner(System.in).nextLine()");
                         }
-                        else if (Target._g84)
+                        else if (Target.TargetLanguageIsCSharp)
                         {
-                            line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = Console.ReadLine()");
+                            line = TextEditHelpers.ReplaceRange(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = Console.ReadLine()");
                         }
-                        else if (Target.Copyright_LorriVik_g86)
+                        else if (Target.TargetLanguageIsPython)
                         {
-                            line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = input()");
+                            line = TextEditHelpers.ReplaceRange(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = input()");
                         }
                         result = true;
                     }
@@ -553,35 +553,35 @@ public static class Copyright_LorriVik_g601
     }
 
     /// <summary>
-    /// Same rewrite as _g615, applied to a different function name supplied by the caller.
+    /// Same rewrite as ConvertGets, applied to a different function name supplied by the caller.
     /// </summary>
-    public static bool Copyright_LorriVik_g616(ref string line, string functionName)
+    public static bool ConvertCgets(ref string line, string functionName)
     {
         bool result = false;
-        if (_g1668._g1684(line, 0, functionName, true, true))
+        if (LineTextHelpers.MatchesAt(line, 0, functionName, true, true))
         {
-            int nameEnd = _g1668._g1710(line, functionName, 0, true);
-            int start = _g1668._g1707(line, '(', nameEnd);
-            int end = _g132._g137(line, start);
+            int nameEnd = LineTextHelpers.IndexOfWord(line, functionName, 0, true);
+            int start = LineTextHelpers.IndexOfCode(line, '(', nameEnd);
+            int end = BracketHelpers.FindClosing(line, start);
             if (end > -1)
             {
-                string inner = _g132._g134(line, start, end);
+                string inner = BracketHelpers.Inner(line, start, end);
                 if (inner.Length > 0)
                 {
-                    System.Collections.Generic.List<string> originalParams = _g1668._g1704(inner, ',', false);
+                    System.Collections.Generic.List<string> originalParams = LineTextHelpers.SplitOutsideBrackets(inner, ',', false);
                     if (originalParams.Count == 1)
                     {
-                        if (Target._g85)
+                        if (Target.TargetLanguageIsJava)
                         {
-                            line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = new Scanner(System.in).nextLine()");
+                            line = TextEditHelpers.ReplaceRange(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = new Scanner(System.in).nextLine()");
                         }
-                        else if (Target._g84)
+                        else if (Target.TargetLanguageIsCSharp)
                         {
-                            line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = Console.ReadLine()");
+                            line = TextEditHelpers.ReplaceRange(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = Console.ReadLine()");
                         }
-                        else if (Target.Copyright_LorriVik_g86)
+                        else if (Target.TargetLanguageIsPython)
                         {
-                            line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = input()");
+                            line = TextEditHelpers.ReplaceRange(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = input()");
                         }
                         result = true;
                     }
@@ -596,10 +596,10 @@ public static class Copyright_LorriVik_g601
     /// arguments. For example, "f(a, b, c)" becomes "f(a, b)". Calls with any other argument count
     /// are left alone.
     /// </summary>
-    public static void _g617(ref string line, string functionName)
+    public static void RemoveContextArgument(ref string line, string functionName)
     {
         int begin = -1;
-        while ((begin = _g1668._g1710(line, functionName, begin + 1, true)) > -1)
+        while ((begin = LineTextHelpers.IndexOfWord(line, functionName, begin + 1, true)) > -1)
         {
             if (AppCore.CancelRequested)
             {
@@ -607,18 +607,18 @@ public static class Copyright_LorriVik_g601
             }
             // The name must be immediately followed by '('. A longer identifier or a non-call use
             // does not match.
-            if (_g1668._g1723(line, begin + functionName.Length) == '(')
+            if (LineTextHelpers.NextNonSpaceChar(line, begin + functionName.Length) == '(')
             {
-                // The '(' searched from begin is the one checked above, because _g1723 found it
+                // The '(' searched from begin is the one checked above, because NextNonSpaceChar found it
                 // right after the name.
                 int parenPos = line.IndexOf('(', begin);
-                int end = _g132._g137(line, parenPos);
+                int end = BracketHelpers.FindClosing(line, parenPos);
                 if (end > -1)
                 {
-                    string inner = _g132._g134(line, parenPos, end);
+                    string inner = BracketHelpers.Inner(line, parenPos, end);
                     if (inner.Length > 0)
                     {
-                        System.Collections.Generic.List<string> originalParams = _g1668._g1704(inner, ',', false);
+                        System.Collections.Generic.List<string> originalParams = LineTextHelpers.SplitOutsideBrackets(inner, ',', false);
                         if (originalParams.Count == 3)
                         {
                             // The result is rebuilt from the trimmed arguments, so spacing inside
@@ -636,7 +636,7 @@ public static class Copyright_LorriVik_g601
                             }
                             result += ")";
 
-                            line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, parenPos, 1 + end - parenPos, result);
+                            line = TextEditHelpers.ReplaceRange(line, parenPos, 1 + end - parenPos, result);
                         }
                     }
                 }
@@ -649,7 +649,7 @@ public static class Copyright_LorriVik_g601
     /// names are only touched when the usage directive is in effect, while the "std::" forms are
     /// always tried.
     /// </summary>
-    public static void _g618(ref string line)
+    public static void ConvertCStringFunctions(ref string line)
     {
         bool usageDirective = LineClassifier.IsStdNameImported("");
 
@@ -721,7 +721,7 @@ public static class Copyright_LorriVik_g601
     /// the target's "new" keyword where needed, and turns iterator-range, sized and filled vector
     /// constructions into slices, sublists or helper calls.
     /// </summary>
-    public static void _g619(ref string line)
+    public static void ConvertConstructorCalls(ref string line)
     {
         // Without '(' or '<' no type on the line can be a constructor call, so the scan is
         // skipped.
@@ -734,7 +734,7 @@ public static class Copyright_LorriVik_g601
         foreach (string listType in _listTypes)
         {
             int from = -1;
-            while ((from = _g1668._g1707(line, listType, from + 1, true)) > -1)
+            while ((from = LineTextHelpers.IndexOfCode(line, listType, from + 1, true)) > -1)
             {
                 if (AppCore.CancelRequested)
                 {
@@ -744,11 +744,11 @@ public static class Copyright_LorriVik_g601
                 // When the type is qualified, typeStart is moved back to the start of the
                 // qualifier. Both the "new" insertion and the helper replacements then cover the
                 // whole name.
-                if (_g1069._g1077(line, from, out typeStart))
+                if (IdentifierHelpers.IsScopeQualified(line, from, out typeStart))
                 {
                     string before;
-                    before = _g1069.Copyright_LorriVik_g1076(line, typeStart - 1);
-                    typeStart = Copyright_LorriVik_g1636._g1652(line, before, typeStart);
+                    before = IdentifierHelpers.WordBefore(line, typeStart - 1);
+                    typeStart = TextEditHelpers.LastIndexOfWord(line, before, typeStart);
                 }
                 else
                 {
@@ -765,13 +765,13 @@ public static class Copyright_LorriVik_g601
                 }
 
                 // A type used as a template argument (directly after '<') is not a construction.
-                if (typeStart > 0 && _g1668._g1725(line, typeStart - 1) == '<')
+                if (typeStart > 0 && LineTextHelpers.PreviousNonSpaceChar(line, typeStart - 1) == '<')
                 {
                     continue;
                 }
 
                 char charAfter;
-                charAfter = _g1668._g1723(line, afterIndex);
+                charAfter = LineTextHelpers.NextNonSpaceChar(line, afterIndex);
                 // Only "Type(...)" or "Type<...>(...)" counts as a construction. Anything else is
                 // left alone.
                 if (charAfter == '(' || charAfter == '<')
@@ -787,31 +787,31 @@ public static class Copyright_LorriVik_g601
                         int fromTemplIn;
                         fromTemplIn = line.IndexOf('<', afterIndex);
                         int templInEnd;
-                        templInEnd = _g132._g155(line, fromTemplIn);
+                        templInEnd = BracketHelpers.FindClosingAngle(line, fromTemplIn);
                         // The template argument list must be closed and directly followed by '('.
-                        if (templInEnd == -1 || templInEnd + 1 == line.Length || _g1668._g1723(line, templInEnd + 1) != '(')
+                        if (templInEnd == -1 || templInEnd + 1 == line.Length || LineTextHelpers.NextNonSpaceChar(line, templInEnd + 1) != '(')
                         {
                             continue;
                         }
                         string afterTemplIn;
                         afterTemplIn = line.Substring(fromTemplIn, 1 + templInEnd - fromTemplIn);
-                        if (_g1668._g1723(line, templInEnd + 1) == '(')
+                        if (LineTextHelpers.NextNonSpaceChar(line, templInEnd + 1) == '(')
                         {
                             int fromParen;
                             fromParen = line.IndexOf('(', templInEnd + 1);
                             int end;
-                            end = _g132._g137(line, fromParen);
+                            end = BracketHelpers.FindClosing(line, fromParen);
                             // The vector-specific rewrites apply only when this list type is the
                             // STL vector name. Other types fall through to the plain "new"
                             // insertion.
                             if (end > -1 && listType == CollectionTypes.CSharpName(StlContainerKind.STLVector))
                             {
                                 string inner;
-                                inner = _g132._g134(line, fromParen, end);
+                                inner = BracketHelpers.Inner(line, fromParen, end);
                                 if (inner.Length > 0)
                                 {
                                     System.Collections.Generic.List<string> originalParams;
-                                    originalParams = _g1668._g1704(inner, ',', false);
+                                    originalParams = LineTextHelpers.SplitOutsideBrackets(inner, ',', false);
                                     if (originalParams.Count == 1)
                                     {
                                         string lhsTypeName;
@@ -823,11 +823,11 @@ public static class Copyright_LorriVik_g601
                                         if (TypeInference._g1772(originalParams[0].Trim(), out lhsTypeName, out prefixData, out suffixData, false, false) && prefixData.Length == 0 && suffixData.Length == 0 && TypeInference.IsNumeric(lhsTypeName))
                                         {
                                             string arrayType;
-                                            arrayType = _g1042._g1057(afterTemplIn);
+                                            arrayType = TypeArgumentHelpers.GetFirstArgument(afterTemplIn);
 
                                             string listSize;
                                             listSize = originalParams[0].Trim();
-                                            if (Target._g84)
+                                            if (Target.TargetLanguageIsCSharp)
                                             {
                                                 string result;
                                                 result = "new " + arrayType + "[" + listSize + "]";
@@ -835,15 +835,15 @@ public static class Copyright_LorriVik_g601
                                                 // the text between the parentheses. Python replaces
                                                 // from the type name through ")" because it has no
                                                 // constructor call.
-                                                line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, fromParen + 1, end - fromParen - 1, result);
+                                                line = TextEditHelpers.ReplaceRange(line, fromParen + 1, end - fromParen - 1, result);
                                             }
-                                            else if (Target._g85)
+                                            else if (Target.TargetLanguageIsJava)
                                             {
                                                 string result;
                                                 result = "Arrays.asList(new " + arrayType + "[" + listSize + "])";
-                                                line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, fromParen + 1, end - fromParen - 1, result);
+                                                line = TextEditHelpers.ReplaceRange(line, fromParen + 1, end - fromParen - 1, result);
                                             }
-                                            else if (Target.Copyright_LorriVik_g86)
+                                            else if (Target.TargetLanguageIsPython)
                                             {
                                                 // In Python every replacement below covers the type
                                                 // name itself, so no "new" keyword may be inserted.
@@ -880,14 +880,14 @@ public static class Copyright_LorriVik_g601
                                                 // For example, "vector<int>(3)" becomes "[0 for _ in
                                                 // range(3)]".
                                                 result = '[' + initValue + " for _ in range(" + listSize + ")]";
-                                                line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, from, 1 + end - from, result);
+                                                line = TextEditHelpers.ReplaceRange(line, from, 1 + end - from, result);
                                                 // A "new" keyword left from an earlier pass before
                                                 // the replaced text is removed, because the result
                                                 // is now a Python list expression.
-                                                if (_g1668._g1685(line, from - 1, "new ", false, true))
+                                                if (LineTextHelpers.MatchesBefore(line, from - 1, "new ", false, true))
                                                 {
                                                     int keywordStart;
-                                                    keywordStart = Copyright_LorriVik_g1636._g1652(line, "new ", from);
+                                                    keywordStart = TextEditHelpers.LastIndexOfWord(line, "new ", from);
                                                     line = line.Remove(keywordStart, "new ".Length);
                                                 }
                                             }
@@ -901,13 +901,13 @@ public static class Copyright_LorriVik_g601
                                         secondParam = originalParams[1].Trim();
                                         // A two-argument form starting with "x.begin()" or
                                         // "x.cbegin()" is an iterator-range copy from container x.
-                                        if (Copyright_LorriVik_g1636._g1645(firstParam, ".begin()") || Copyright_LorriVik_g1636._g1645(firstParam, ".cbegin()")) // is list
+                                        if (TextEditHelpers.EndsWithCode(firstParam, ".begin()") || TextEditHelpers.EndsWithCode(firstParam, ".cbegin()")) // is list
                                         {
                                             int iDot;
                                             iDot = firstParam.LastIndexOf('.');
                                             string list;
                                             list = firstParam.Substring(0, iDot);
-                                            if (Copyright_LorriVik_g1636._g1645(secondParam, ".end()") || Copyright_LorriVik_g1636._g1645(secondParam, ".cend()")) // copy whole list
+                                            if (TextEditHelpers.EndsWithCode(secondParam, ".end()") || TextEditHelpers.EndsWithCode(secondParam, ".cend()")) // copy whole list
                                             {
                                                 int iDot2;
                                                 iDot2 = secondParam.LastIndexOf('.');
@@ -918,18 +918,18 @@ public static class Copyright_LorriVik_g601
                                                 // "(v.begin(), v.end())" copies v.
                                                 if (list == list2) 
                                                 {
-                                                    if (Target.Copyright_LorriVik_g86) // copy whole list
+                                                    if (Target.TargetLanguageIsPython) // copy whole list
                                                     {
                                                         wantNewKeyword = false;
-                                                        line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, from, 1 + end - from, list + "[:]");
+                                                        line = TextEditHelpers.ReplaceRange(line, from, 1 + end - from, list + "[:]");
                                                     }
                                                     else
                                                     {
-                                                        line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, fromParen + 1, end - fromParen - 1, list);
+                                                        line = TextEditHelpers.ReplaceRange(line, fromParen + 1, end - fromParen - 1, list);
                                                     }
                                                 }
                                             }
-                                            else if (Copyright_LorriVik_g1636._g1643(secondParam, list + ".begin()") || Copyright_LorriVik_g1636._g1643(secondParam, list + ".cbegin()")) // iterator-range (partial-list) constructor
+                                            else if (TextEditHelpers.StartsWithCode(secondParam, list + ".begin()") || TextEditHelpers.StartsWithCode(secondParam, list + ".cbegin()")) // iterator-range (partial-list) constructor
                                             {
                                                 // Handles "(v.begin(), v.begin() + n)", which copies
                                                 // the first n elements.
@@ -946,29 +946,29 @@ public static class Copyright_LorriVik_g601
                                                     {
                                                         string endPos;
                                                         endPos = afterDot.TrimStart('+', ' ');
-                                                        if (Target._g85)
+                                                        if (Target.TargetLanguageIsJava)
                                                         {
-                                                            line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, fromParen + 1, end - fromParen - 1, list + ".subList(0, " + endPos + ")");
+                                                            line = TextEditHelpers.ReplaceRange(line, fromParen + 1, end - fromParen - 1, list + ".subList(0, " + endPos + ")");
                                                         }
-                                                        else if (Target._g84)
+                                                        else if (Target.TargetLanguageIsCSharp)
                                                         {
-                                                            line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, fromParen + 1, end - fromParen - 1, list + ".GetRange(0, " + endPos + ")");
+                                                            line = TextEditHelpers.ReplaceRange(line, fromParen + 1, end - fromParen - 1, list + ".GetRange(0, " + endPos + ")");
                                                         }
-                                                        else if (Target.Copyright_LorriVik_g86)
+                                                        else if (Target.TargetLanguageIsPython)
                                                         {
                                                             wantNewKeyword = false;
-                                                            line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, from, 1 + end - from, list + "[:" + endPos + "]");
+                                                            line = TextEditHelpers.ReplaceRange(line, from, 1 + end - from, list + "[:" + endPos + "]");
                                                         }
                                                     }
                                                 }
                                             }
                                         }
-                                        else if (_g1668._g1707(firstParam, ".begin() + ", 0, true) != -1 || _g1668._g1707(firstParam, ".cbegin() + ", 0, true) != -1)
+                                        else if (LineTextHelpers.IndexOfCode(firstParam, ".begin() + ", 0, true) != -1 || LineTextHelpers.IndexOfCode(firstParam, ".cbegin() + ", 0, true) != -1)
                                         {
-                                            int iDot = _g1668._g1707(firstParam, ".begin() + ", 0, true);
+                                            int iDot = LineTextHelpers.IndexOfCode(firstParam, ".begin() + ", 0, true);
                                             if (iDot == -1)
                                             {
-                                                iDot = _g1668._g1707(firstParam, ".cbegin() + ", 0, true);
+                                                iDot = LineTextHelpers.IndexOfCode(firstParam, ".cbegin() + ", 0, true);
                                             }
                                             string list;
                                             list = firstParam.Substring(0, iDot);
@@ -981,96 +981,96 @@ public static class Copyright_LorriVik_g601
 
                                             if (secondParam == list + ".end()" || secondParam == list + ".cend()")
                                             {
-                                                if (Target._g85)
+                                                if (Target.TargetLanguageIsJava)
                                                 {
-                                                    line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, fromParen + 1, end - fromParen - 1, list + ".subList(" + startPos + ", " + list + ".size())");
+                                                    line = TextEditHelpers.ReplaceRange(line, fromParen + 1, end - fromParen - 1, list + ".subList(" + startPos + ", " + list + ".size())");
                                                 }
-                                                else if (Target._g84)
+                                                else if (Target.TargetLanguageIsCSharp)
                                                 {
                                                     // C# GetRange takes a count, not an end index.
                                                     // "(v.begin() + 2, v.end())" becomes "v.GetRange(2,
                                                     // v.Count - 2)".
-                                                    line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, fromParen + 1, end - fromParen - 1, list + ".GetRange(" + startPos + ", " + list + ".Count - " + startPos + ")");
+                                                    line = TextEditHelpers.ReplaceRange(line, fromParen + 1, end - fromParen - 1, list + ".GetRange(" + startPos + ", " + list + ".Count - " + startPos + ")");
                                                 }
-                                                else if (Target.Copyright_LorriVik_g86)
+                                                else if (Target.TargetLanguageIsPython)
                                                 {
                                                     wantNewKeyword = false;
-                                                    line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, from, 1 + end - from, list + "[" + startPos + ":]");
+                                                    line = TextEditHelpers.ReplaceRange(line, from, 1 + end - from, list + "[" + startPos + ":]");
                                                 }
                                             }
-                                            else if (Copyright_LorriVik_g1636._g1643(secondParam, list + ".begin() + ") || Copyright_LorriVik_g1636._g1643(secondParam, list + ".cbegin() + "))
+                                            else if (TextEditHelpers.StartsWithCode(secondParam, list + ".begin() + ") || TextEditHelpers.StartsWithCode(secondParam, list + ".cbegin() + "))
                                             {
-                                                iDot = _g1668._g1707(secondParam, ".begin() + ", 0, true);
+                                                iDot = LineTextHelpers.IndexOfCode(secondParam, ".begin() + ", 0, true);
                                                 if (iDot == -1)
                                                 {
-                                                    iDot = _g1668._g1707(secondParam, ".cbegin() + ", 0, true);
+                                                    iDot = LineTextHelpers.IndexOfCode(secondParam, ".cbegin() + ", 0, true);
                                                 }
                                                 iPlus = secondParam.IndexOf('+', iDot);
                                                 string endPos;
                                                 endPos = secondParam.Substring(iPlus + 1).TrimStart();
-                                                if (Target._g85)
+                                                if (Target.TargetLanguageIsJava)
                                                 {
-                                                    line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, fromParen + 1, end - fromParen - 1, list + ".subList(" + startPos + ", " + endPos + ")");
+                                                    line = TextEditHelpers.ReplaceRange(line, fromParen + 1, end - fromParen - 1, list + ".subList(" + startPos + ", " + endPos + ")");
                                                 }
-                                                else if (Target._g84)
+                                                else if (Target.TargetLanguageIsCSharp)
                                                 {
                                                     // When both offsets are numeric literals, the count
                                                     // is computed now. Offsets 2 and 5 give "GetRange(2,
                                                     // 3)". Otherwise the subtraction is emitted as text.
-                                                    if (_g1333._g1338(startPos) && _g1333._g1338(endPos))
+                                                    if (IntegerHelpers.IsInteger(startPos) && IntegerHelpers.IsInteger(endPos))
                                                     {
                                                         int length;
-                                                        length = _g1333._g1360(endPos) - _g1333._g1360(startPos);
-                                                        line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, fromParen + 1, end - fromParen - 1, list + ".GetRange(" + startPos + ", " + length.ToString() + ")");
+                                                        length = IntegerHelpers.ToInteger(endPos) - IntegerHelpers.ToInteger(startPos);
+                                                        line = TextEditHelpers.ReplaceRange(line, fromParen + 1, end - fromParen - 1, list + ".GetRange(" + startPos + ", " + length.ToString() + ")");
                                                     }
                                                     else
                                                     {
-                                                        line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, fromParen + 1, end - fromParen - 1, list + ".GetRange(" + startPos + ", " + endPos + " - " + startPos + ")");
+                                                        line = TextEditHelpers.ReplaceRange(line, fromParen + 1, end - fromParen - 1, list + ".GetRange(" + startPos + ", " + endPos + " - " + startPos + ")");
                                                     }
                                                 }
-                                                else if (Target.Copyright_LorriVik_g86)
+                                                else if (Target.TargetLanguageIsPython)
                                                 {
                                                     wantNewKeyword = false;
-                                                    line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, from, 1 + end - from, list + "[" + startPos + ":" + endPos + "]");
+                                                    line = TextEditHelpers.ReplaceRange(line, from, 1 + end - from, list + "[" + startPos + ":" + endPos + "]");
                                                 }
                                             }
                                         }
-                                        else if (Copyright_LorriVik_g1636._g1643(firstParam, "std::begin(") || Copyright_LorriVik_g1636._g1643(firstParam, "std::cbegin(") || (usageDirective && Copyright_LorriVik_g1636._g1643(firstParam, "begin(")) || (usageDirective && Copyright_LorriVik_g1636._g1643(firstParam, "cbegin(")))
+                                        else if (TextEditHelpers.StartsWithCode(firstParam, "std::begin(") || TextEditHelpers.StartsWithCode(firstParam, "std::cbegin(") || (usageDirective && TextEditHelpers.StartsWithCode(firstParam, "begin(")) || (usageDirective && TextEditHelpers.StartsWithCode(firstParam, "cbegin(")))
                                         {
                                             int parenPos;
                                             parenPos = firstParam.IndexOf('(');
                                             int paramEnd;
-                                            paramEnd = _g132._g137(firstParam, parenPos);
+                                            paramEnd = BracketHelpers.FindClosing(firstParam, parenPos);
                                             if (paramEnd > -1)
                                             {
                                                 string param;
-                                                param = _g132._g134(firstParam, parenPos, paramEnd);
-                                                if (Copyright_LorriVik_g1636._g1643(secondParam, "std::end(") || Copyright_LorriVik_g1636._g1643(secondParam, "std::cend(") || (usageDirective && Copyright_LorriVik_g1636._g1643(secondParam, "end(")) || (usageDirective && Copyright_LorriVik_g1636._g1643(secondParam, "cend(")))
+                                                param = BracketHelpers.Inner(firstParam, parenPos, paramEnd);
+                                                if (TextEditHelpers.StartsWithCode(secondParam, "std::end(") || TextEditHelpers.StartsWithCode(secondParam, "std::cend(") || (usageDirective && TextEditHelpers.StartsWithCode(secondParam, "end(")) || (usageDirective && TextEditHelpers.StartsWithCode(secondParam, "cend(")))
                                                 {
                                                     int parenPos2;
                                                     parenPos2 = secondParam.IndexOf('(');
                                                     int end2;
-                                                    end2 = _g132._g137(secondParam, parenPos2);
+                                                    end2 = BracketHelpers.FindClosing(secondParam, parenPos2);
                                                     // The end call must end the argument exactly. A
                                                     // trailing "+ n" on std::end is not converted.
                                                     if (end2 == secondParam.Length - 1)
                                                     {
                                                         string param2;
-                                                        param2 = _g132._g134(secondParam, parenPos2, end2);
+                                                        param2 = BracketHelpers.Inner(secondParam, parenPos2, end2);
                                                         if (param == param2)
                                                         {
                                                             // No offset after the begin call means the whole
                                                             // array is copied.
                                                             if (paramEnd == firstParam.Length - 1) // copy whole array
                                                             {
-                                                                if (Target.Copyright_LorriVik_g86)
+                                                                if (Target.TargetLanguageIsPython)
                                                                 {
                                                                     wantNewKeyword = false;
-                                                                    line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, from, 1 + end - from, param + "[:]");
+                                                                    line = TextEditHelpers.ReplaceRange(line, from, 1 + end - from, param + "[:]");
                                                                 }
                                                                 else
                                                                 {
-                                                                    line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, fromParen + 1, end - fromParen - 1, param);
+                                                                    line = TextEditHelpers.ReplaceRange(line, fromParen + 1, end - fromParen - 1, param);
                                                                 }
                                                             }
                                                             else
@@ -1081,36 +1081,36 @@ public static class Copyright_LorriVik_g601
                                                                 {
                                                                     string arrayCount;
                                                                     arrayCount = afterParen.TrimStart('+', ' ');
-                                                                    if (Target._g85)
+                                                                    if (Target.TargetLanguageIsJava)
                                                                     {
-                                                                        line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, fromParen + 1, end - fromParen - 1, param + ".subList(" + arrayCount + ", " + param + ".size())");
+                                                                        line = TextEditHelpers.ReplaceRange(line, fromParen + 1, end - fromParen - 1, param + ".subList(" + arrayCount + ", " + param + ".size())");
                                                                     }
-                                                                    else if (Target._g84)
+                                                                    else if (Target.TargetLanguageIsCSharp)
                                                                     {
-                                                                        line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, fromParen + 1, end - fromParen - 1, param + ".GetRange(" + arrayCount + ", " + param + ".Count - " + arrayCount + ")");
+                                                                        line = TextEditHelpers.ReplaceRange(line, fromParen + 1, end - fromParen - 1, param + ".GetRange(" + arrayCount + ", " + param + ".Count - " + arrayCount + ")");
                                                                     }
-                                                                    else if (Target.Copyright_LorriVik_g86)
+                                                                    else if (Target.TargetLanguageIsPython)
                                                                     {
                                                                         wantNewKeyword = false;
-                                                                        line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, from, 1 + end - from, param + '[' + arrayCount + ":]");
+                                                                        line = TextEditHelpers.ReplaceRange(line, from, 1 + end - from, param + '[' + arrayCount + ":]");
                                                                     }
                                                                 }
                                                             }
                                                         }
                                                     }
                                                 }
-                                                else if (Copyright_LorriVik_g1636._g1643(secondParam, "std::begin(") || Copyright_LorriVik_g1636._g1643(secondParam, "std::cbegin(") || (usageDirective && Copyright_LorriVik_g1636._g1643(secondParam, "begin(")) || (usageDirective && Copyright_LorriVik_g1636._g1643(secondParam, "cbegin(")))
+                                                else if (TextEditHelpers.StartsWithCode(secondParam, "std::begin(") || TextEditHelpers.StartsWithCode(secondParam, "std::cbegin(") || (usageDirective && TextEditHelpers.StartsWithCode(secondParam, "begin(")) || (usageDirective && TextEditHelpers.StartsWithCode(secondParam, "cbegin(")))
                                                 {
                                                     int parenPos2;
                                                     parenPos2 = secondParam.IndexOf('(');
                                                     int end2;
-                                                    end2 = _g132._g137(secondParam, parenPos2);
+                                                    end2 = BracketHelpers.FindClosing(secondParam, parenPos2);
                                                     // Here the second argument is "begin(a) + n", so it
                                                     // must have text after its ')'.
                                                     if (end2 < secondParam.Length - 1)
                                                     {
                                                         string param2;
-                                                        param2 = _g132._g134(secondParam, parenPos2, end2);
+                                                        param2 = BracketHelpers.Inner(secondParam, parenPos2, end2);
                                                         if (param == param2)
                                                         {
                                                             string afterParen;
@@ -1125,18 +1125,18 @@ public static class Copyright_LorriVik_g601
                                                                 // std::begin(a) + 4)" takes the first 4 elements.
                                                                 if (paramEnd == firstParam.Length - 1)
                                                                 {
-                                                                    if (Target._g85)
+                                                                    if (Target.TargetLanguageIsJava)
                                                                     {
-                                                                        line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, fromParen + 1, end - fromParen - 1, param + ".subList(0, " + arrayCount + ")");
+                                                                        line = TextEditHelpers.ReplaceRange(line, fromParen + 1, end - fromParen - 1, param + ".subList(0, " + arrayCount + ")");
                                                                     }
-                                                                    else if (Target._g84)
+                                                                    else if (Target.TargetLanguageIsCSharp)
                                                                     {
-                                                                        line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, fromParen + 1, end - fromParen - 1, param + ".GetRange(0, " + arrayCount + ")");
+                                                                        line = TextEditHelpers.ReplaceRange(line, fromParen + 1, end - fromParen - 1, param + ".GetRange(0, " + arrayCount + ")");
                                                                     }
-                                                                    else if (Target.Copyright_LorriVik_g86)
+                                                                    else if (Target.TargetLanguageIsPython)
                                                                     {
                                                                         wantNewKeyword = false;
-                                                                        line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, from, 1 + end - from, param + "[:" + arrayCount + "]");
+                                                                        line = TextEditHelpers.ReplaceRange(line, from, 1 + end - from, param + "[:" + arrayCount + "]");
                                                                     }
                                                                 }
                                                                 else
@@ -1147,29 +1147,29 @@ public static class Copyright_LorriVik_g601
                                                                     {
                                                                         string startPos;
                                                                         startPos = afterParen3.TrimStart('+', ' ');
-                                                                        if (Target._g85)
+                                                                        if (Target.TargetLanguageIsJava)
                                                                         {
-                                                                            line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, fromParen + 1, end - fromParen - 1, param + ".subList(" + startPos + ", " + arrayCount + ")");
+                                                                            line = TextEditHelpers.ReplaceRange(line, fromParen + 1, end - fromParen - 1, param + ".subList(" + startPos + ", " + arrayCount + ")");
                                                                         }
-                                                                        else if (Target._g84)
+                                                                        else if (Target.TargetLanguageIsCSharp)
                                                                         {
                                                                             // As above, literal offsets are turned into a count.
                                                                             // Start 1 and end 4 give "GetRange(1, 3)".
-                                                                            if (_g1333._g1338(startPos) && _g1333._g1338(arrayCount))
+                                                                            if (IntegerHelpers.IsInteger(startPos) && IntegerHelpers.IsInteger(arrayCount))
                                                                             {
                                                                                 int length;
-                                                                                length = _g1333._g1360(arrayCount) - _g1333._g1360(startPos);
-                                                                                line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, fromParen + 1, end - fromParen - 1, param + ".GetRange(" + startPos + ", " + length.ToString() + ")");
+                                                                                length = IntegerHelpers.ToInteger(arrayCount) - IntegerHelpers.ToInteger(startPos);
+                                                                                line = TextEditHelpers.ReplaceRange(line, fromParen + 1, end - fromParen - 1, param + ".GetRange(" + startPos + ", " + length.ToString() + ")");
                                                                             }
                                                                             else
                                                                             {
-                                                                                line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, fromParen + 1, end - fromParen - 1, param + ".GetRange(" + startPos + ", " + arrayCount + " - " + startPos + ")");
+                                                                                line = TextEditHelpers.ReplaceRange(line, fromParen + 1, end - fromParen - 1, param + ".GetRange(" + startPos + ", " + arrayCount + " - " + startPos + ")");
                                                                             }
                                                                         }
-                                                                        else if (Target.Copyright_LorriVik_g86)
+                                                                        else if (Target.TargetLanguageIsPython)
                                                                         {
                                                                             wantNewKeyword = false;
-                                                                            line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, from, 1 + end - from, param + "[" + startPos + ":" + arrayCount + "]");
+                                                                            line = TextEditHelpers.ReplaceRange(line, from, 1 + end - from, param + "[" + startPos + ":" + arrayCount + "]");
                                                                         }
                                                                     }
                                                                 }
@@ -1190,7 +1190,7 @@ public static class Copyright_LorriVik_g601
                                             {
                                                 string argType;
 
-                                                argType = _g1042._g1057(afterTemplIn);
+                                                argType = TypeArgumentHelpers.GetFirstArgument(afterTemplIn);
                                                 if (argType.Length > 0)
                                                 {
                                                     bool wantColorList;
@@ -1203,23 +1203,23 @@ public static class Copyright_LorriVik_g601
                                                     // itself the vector type with its own template
                                                     // argument. That is the nested-list case, handled by
                                                     // the helper's NestedList.
-                                                    if (Copyright_LorriVik_g1636._g1643(argType, primaryListType))
+                                                    if (TextEditHelpers.StartsWithCode(argType, primaryListType))
                                                     {
-                                                        wantColorList = _g1668._g1684(argType, primaryListType.Length, '<', true);
+                                                        wantColorList = LineTextHelpers.MatchesAt(argType, primaryListType.Length, '<', true);
                                                         if (wantColorList)
                                                         {
                                                             int intAppendPos;
                                                             intAppendPos = argType.IndexOf('<');
                                                             int intAppendEnd;
-                                                            intAppendEnd = _g132._g155(argType, intAppendPos);
+                                                            intAppendEnd = BracketHelpers.FindClosingAngle(argType, intAppendPos);
                                                             if (intAppendEnd == argType.Length - 1)
                                                             {
                                                                 string setTypeArg;
-                                                                setTypeArg = _g1042._g1057(argType.Substring(intAppendPos, 1 + intAppendEnd - intAppendPos));
+                                                                setTypeArg = TypeArgumentHelpers.GetFirstArgument(argType.Substring(intAppendPos, 1 + intAppendEnd - intAppendPos));
                                                                 // Only one level of nesting is supported. A deeper
                                                                 // vector inside the element type is left to the
                                                                 // plain fill path below.
-                                                                if (Copyright_LorriVik_g1636._g1647(setTypeArg, primaryListType) == -1) // if no nested list
+                                                                if (TextEditHelpers.IndexOfText(setTypeArg, primaryListType) == -1) // if no nested list
                                                                 {
                                                                     // The inner value must be a constructor call such as
                                                                     // "vector<int>(m)" or "vector<int>(m, x)". Its one
@@ -1230,15 +1230,15 @@ public static class Copyright_LorriVik_g601
                                                                         int fromCtor;
                                                                         fromCtor = secondParam.Length - 1;
                                                                         int ctorStart;
-                                                                        ctorStart = _g132._g138(secondParam, fromCtor);
+                                                                        ctorStart = BracketHelpers.FindOpening(secondParam, fromCtor);
                                                                         if (ctorStart > -1)
                                                                         {
                                                                             string ctorInner;
-                                                                            ctorInner = _g132._g134(secondParam, ctorStart, fromCtor);
+                                                                            ctorInner = BracketHelpers.Inner(secondParam, ctorStart, fromCtor);
                                                                             if (ctorInner.Length > 0)
                                                                             {
                                                                                 System.Collections.Generic.List<string> ctorParams;
-                                                                                ctorParams = _g1668._g1704(ctorInner, ',', false);
+                                                                                ctorParams = LineTextHelpers.SplitOutsideBrackets(ctorInner, ',', false);
                                                                                 if (ctorParams.Count == 1 || ctorParams.Count == 2)
                                                                                 {
                                                                                     string second;
@@ -1257,9 +1257,9 @@ public static class Copyright_LorriVik_g601
                                                                                     // A "new" already present before the type is
                                                                                     // included in the replaced span, so the helper call
                                                                                     // is not preceded by "new".
-                                                                                    if (_g1069.Copyright_LorriVik_g1076(line, typeStart - 1) == Keywords._g1177)
+                                                                                    if (IdentifierHelpers.WordBefore(line, typeStart - 1) == Keywords.New)
                                                                                     {
-                                                                                        insertPoint = Copyright_LorriVik_g1636._g1652(line, Keywords._g1177, typeStart);
+                                                                                        insertPoint = TextEditHelpers.LastIndexOfWord(line, Keywords.New, typeStart);
                                                                                     }
                                                                                     else
                                                                                     {
@@ -1272,7 +1272,7 @@ public static class Copyright_LorriVik_g601
                                                                                     // m)" and "(n, vector<int>(m, 0))" becomes
                                                                                     // "...NestedList(n, m, 0)".
                                                                                     string replacement = HelperClasses.VectorHelperClassName + ".NestedList" + (third.Length == 0 ? "<" + setTypeArg + ">" : "") + "(" + typeParam + ", " + second + (third.Length > 0 ? ", " + third : "") + ")";
-                                                                                    line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, insertPoint, 1 + end - insertPoint, replacement);
+                                                                                    line = TextEditHelpers.ReplaceRange(line, insertPoint, 1 + end - insertPoint, replacement);
                                                                                     // Records that the vector helper class must be
                                                                                     // generated for this output.
                                                                                     HelperClassRegistry.MarkNeeded(HelperKind.VectorHelper);
@@ -1295,9 +1295,9 @@ public static class Copyright_LorriVik_g601
                                                         fillValue = originalParams[1].Trim();
 
                                                         int insertPoint;
-                                                        if (_g1069.Copyright_LorriVik_g1076(line, typeStart - 1) == Keywords._g1177)
+                                                        if (IdentifierHelpers.WordBefore(line, typeStart - 1) == Keywords.New)
                                                         {
-                                                            insertPoint = Copyright_LorriVik_g1636._g1652(line, Keywords._g1177, typeStart);
+                                                            insertPoint = TextEditHelpers.LastIndexOfWord(line, Keywords.New, typeStart);
                                                         }
                                                         else
                                                         {
@@ -1307,7 +1307,7 @@ public static class Copyright_LorriVik_g601
                                                         // For example, "vector<int>(n, 7)" becomes
                                                         // "<helper>.InitializedList(n, 7)".
                                                         string replacement = HelperClasses.VectorHelperClassName + ".InitializedList(" + typeParam + ", " + fillValue + ")";
-                                                        line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, insertPoint, 1 + end - insertPoint, replacement);
+                                                        line = TextEditHelpers.ReplaceRange(line, insertPoint, 1 + end - insertPoint, replacement);
                                                         HelperClassRegistry.MarkNeeded(HelperKind.VectorHelper);
                                                         wantNewKeyword = false;
                                                     }
@@ -1323,13 +1323,13 @@ public static class Copyright_LorriVik_g601
                     {
                         int startPos = line.IndexOf('(', from);
                         int endPos;
-                        endPos = _g132._g137(line, startPos);
+                        endPos = BracketHelpers.FindClosing(line, startPos);
                         if (endPos > -1)
                         {
-                            string parameter = _g132._g134(line, startPos, endPos);
+                            string parameter = BracketHelpers.Inner(line, startPos, endPos);
                             if (parameter.Length > 0)
                             {
-                                System.Collections.Generic.List<string> parameters = _g1668._g1704(parameter, ',', false);
+                                System.Collections.Generic.List<string> parameters = LineTextHelpers.SplitOutsideBrackets(parameter, ',', false);
                                 if (parameters.Count == 2)
                                 {
                                     string first;
@@ -1342,7 +1342,7 @@ public static class Copyright_LorriVik_g601
                                         string second;
                                         second = parameters[1].Trim();
 
-                                        line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, startPos + 1, endPos - startPos - 1, second + ", " + first);
+                                        line = TextEditHelpers.ReplaceRange(line, startPos + 1, endPos - startPos - 1, second + ", " + first);
                                         // The string is already a valid construction after the
                                         // swap, so the "new" insertion below is skipped for this
                                         // match.
@@ -1358,12 +1358,12 @@ public static class Copyright_LorriVik_g601
                         // the line and is not already preceded by the keyword. At line start this
                         // is taken to be a declaration.
                         if (typeStart > line.Length - line.TrimStart().Length &&
-                            _g1069.Copyright_LorriVik_g1076(line, typeStart - 1) != Keywords._g1177)
+                            IdentifierHelpers.WordBefore(line, typeStart - 1) != Keywords.New)
                         {
-                            line = line.Insert(typeStart, Keywords._g1177 + ' ');
+                            line = line.Insert(typeStart, Keywords.New + ' ');
                             // Advances past the inserted "new " so the next search does not find
                             // the same type again at a shifted index.
-                            from += Keywords._g1177.Length + 1;
+                            from += Keywords.New.Length + 1;
                         }
                     }
                 }
@@ -1376,22 +1376,22 @@ public static class Copyright_LorriVik_g601
     /// is, a descending sort. listName must sit directly inside the call's '(' and be followed by
     /// ".rbegin()" at end.
     /// </summary>
-    public static void _g620(ref string line, string listName, int start, int end)
+    public static void ConvertReverseSort(ref string line, string listName, int start, int end)
     {
-        if (end >= line.Length || !_g1668._g1684(line, end, ".rbegin()", false, true))
+        if (end >= line.Length || !LineTextHelpers.MatchesAt(line, end, ".rbegin()", false, true))
         {
             return;
         }
         // start must be past position 1 and preceded by '('. This rules out a list name at the
         // very start of the line.
-        if (start - 1 <= 0 || _g1668._g1725(line, start - 1) != '(')
+        if (start - 1 <= 0 || LineTextHelpers.PreviousNonSpaceChar(line, start - 1) != '(')
         {
             return;
         }
         int firstParen;
         firstParen = line.LastIndexOf('(', start);
         int secondParen;
-        secondParen = _g132._g137(line, firstParen);
+        secondParen = BracketHelpers.FindClosing(line, firstParen);
         if (secondParen == -1)
         {
             return;
@@ -1399,21 +1399,21 @@ public static class Copyright_LorriVik_g601
         string funcName = line.Substring(0, firstParen).Trim();
         // Both the text before '(' and the line start must be sort or std::sort. A sort call
         // nested in another expression is ignored.
-        if (funcName != "std::sort" && funcName != "sort" || !_g1668._g1684(line, 0, "std::sort", true, true) && !_g1668._g1684(line, 0, "sort", true, true))
+        if (funcName != "std::sort" && funcName != "sort" || !LineTextHelpers.MatchesAt(line, 0, "std::sort", true, true) && !LineTextHelpers.MatchesAt(line, 0, "sort", true, true))
         {
             return;
         }
         string parameter;
-        parameter = _g132._g134(line, firstParen, secondParen);
+        parameter = BracketHelpers.Inner(line, firstParen, secondParen);
         if (parameter.Length == 0)
         {
             return;
         }
-        System.Collections.Generic.List<string> parameters = _g1668._g1704(parameter, ',', false);
+        System.Collections.Generic.List<string> parameters = LineTextHelpers.SplitOutsideBrackets(parameter, ',', false);
         // The comparator is always std::greater<int>, whatever the element type.
         if (parameters.Count == 2 && parameters[0].Trim() == listName + ".rbegin()" && parameters[1].Trim() == listName + ".rend()")
         {
-            line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, firstParen + 1, secondParen - firstParen - 1, listName + ".begin(), " + listName + ".end(), std::greater<int>()");
+            line = TextEditHelpers.ReplaceRange(line, firstParen + 1, secondParen - firstParen - 1, listName + ".begin(), " + listName + ".end(), std::greater<int>()");
         }
     }
 
@@ -1422,94 +1422,94 @@ public static class Copyright_LorriVik_g601
     /// at [start, end), into "x.begin()" or "x.end()". start and end are then updated to the name's
     /// position in the rewritten line.
     /// </summary>
-    public static void Copyright_LorriVik_g621(ref string line, string listName, ref int start, ref int end)
+    public static void ConvertIteratorMembers(ref string line, string listName, ref int start, ref int end)
     {
         // end must point at the ')' closing the call, or nothing is rewritten.
-        if (start <= 0 || end >= line.Length || _g1668._g1723(line, end) != ')')
+        if (start <= 0 || end >= line.Length || LineTextHelpers.NextNonSpaceChar(line, end) != ')')
         {
             return;
         }
         // The qualified forms are tested before the bare ones. The bare "begin(" and "end(" texts
         // also end the qualified calls.
-        if (_g1668._g1685(line, start - 1, "std::begin(", false, true))
+        if (LineTextHelpers.MatchesBefore(line, start - 1, "std::begin(", false, true))
         {
             int pos2;
-            pos2 = Copyright_LorriVik_g1636._g1652(line, "std::begin", start);
+            pos2 = TextEditHelpers.LastIndexOfWord(line, "std::begin", start);
             int end0pos2;
             end0pos2 = line.IndexOf(')', end);
-            line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, pos2, 1 + end0pos2 - pos2, listName + ".begin()");
+            line = TextEditHelpers.ReplaceRange(line, pos2, 1 + end0pos2 - pos2, listName + ".begin()");
             start = pos2;
             end = start + listName.Length;
         }
-        else if (_g1668._g1685(line, start - 1, "std::cbegin(", false, true))
+        else if (LineTextHelpers.MatchesBefore(line, start - 1, "std::cbegin(", false, true))
         {
             int pos2;
-            pos2 = Copyright_LorriVik_g1636._g1652(line, "std::cbegin", start);
+            pos2 = TextEditHelpers.LastIndexOfWord(line, "std::cbegin", start);
             int end0Pos2;
             end0Pos2 = line.IndexOf(')', end);
             // cbegin and cend become begin and end. The target containers have no separate const
             // iterators.
-            line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, pos2, 1 + end0Pos2 - pos2, listName + ".begin()");
+            line = TextEditHelpers.ReplaceRange(line, pos2, 1 + end0Pos2 - pos2, listName + ".begin()");
             start = pos2;
             end = start + listName.Length;
         }
-        else if (_g1668._g1685(line, start - 1, "begin(", false, true))
+        else if (LineTextHelpers.MatchesBefore(line, start - 1, "begin(", false, true))
         {
             int pos2;
-            pos2 = Copyright_LorriVik_g1636._g1652(line, "begin", start);
+            pos2 = TextEditHelpers.LastIndexOfWord(line, "begin", start);
             int end0pos2;
             end0pos2 = line.IndexOf(')', end);
-            line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, pos2, 1 + end0pos2 - pos2, listName + ".begin()");
+            line = TextEditHelpers.ReplaceRange(line, pos2, 1 + end0pos2 - pos2, listName + ".begin()");
             start = pos2;
             end = start + listName.Length;
         }
-        else if (_g1668._g1685(line, start - 1, "cbegin(", false, true))
+        else if (LineTextHelpers.MatchesBefore(line, start - 1, "cbegin(", false, true))
         {
             int pos2;
-            pos2 = Copyright_LorriVik_g1636._g1652(line, "cbegin", start);
+            pos2 = TextEditHelpers.LastIndexOfWord(line, "cbegin", start);
             int end0pos2;
             end0pos2 = line.IndexOf(')', end);
-            line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, pos2, 1 + end0pos2 - pos2, listName + ".begin()");
+            line = TextEditHelpers.ReplaceRange(line, pos2, 1 + end0pos2 - pos2, listName + ".begin()");
             start = pos2;
             end = start + listName.Length;
         }
-        else if (_g1668._g1685(line, start - 1, "std::end(", false, true))
+        else if (LineTextHelpers.MatchesBefore(line, start - 1, "std::end(", false, true))
         {
             int pos2;
-            pos2 = Copyright_LorriVik_g1636._g1652(line, "std::end", start);
+            pos2 = TextEditHelpers.LastIndexOfWord(line, "std::end", start);
             int end0pos2;
             end0pos2 = line.IndexOf(')', end);
-            line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, pos2, 1 + end0pos2 - pos2, listName + ".end()");
+            line = TextEditHelpers.ReplaceRange(line, pos2, 1 + end0pos2 - pos2, listName + ".end()");
             start = pos2;
             end = start + listName.Length;
         }
-        else if (_g1668._g1685(line, start - 1, "std::cend(", false, true))
+        else if (LineTextHelpers.MatchesBefore(line, start - 1, "std::cend(", false, true))
         {
             int pos2;
-            pos2 = Copyright_LorriVik_g1636._g1652(line, "std::cend", start);
+            pos2 = TextEditHelpers.LastIndexOfWord(line, "std::cend", start);
             int end0Pos2;
             end0Pos2 = line.IndexOf(')', end);
-            line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, pos2, 1 + end0Pos2 - pos2, listName + ".end()");
+            line = TextEditHelpers.ReplaceRange(line, pos2, 1 + end0Pos2 - pos2, listName + ".end()");
             start = pos2;
             end = start + listName.Length;
         }
-        else if (_g1668._g1685(line, start - 1, "end(", false, true))
+        else if (LineTextHelpers.MatchesBefore(line, start - 1, "end(", false, true))
         {
             int pos2;
-            pos2 = Copyright_LorriVik_g1636._g1652(line, "end", start);
+            pos2 = TextEditHelpers.LastIndexOfWord(line, "end", start);
             int end0pos2;
             end0pos2 = line.IndexOf(')', end);
-            line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, pos2, 1 + end0pos2 - pos2, listName + ".end()");
+            line = TextEditHelpers.ReplaceRange(line, pos2, 1 + end0pos2 - pos2, listName + ".end()");
             start = pos2;
             end = start + listName.Length;
         }
-        else if (_g1668._g1685(line, start - 1, "cend(", false, true))
+        else if (LineTextHelpers.MatchesBefore(line, start - 1, "cend(", false, true))
         {
             int pos2;
-            pos2 = Copyright_LorriVik_g1636._g1652(line, "cend", start);
+            pos2 = TextEditHelpers.LastIndexOfWord(line, "cend", start);
             int end0pos2;
             end0pos2 = line.IndexOf(')', end);
-            line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, pos2, 1 + end0pos2 - pos2, listName + ".end()");
+            line = TextEditHelpers.ReplaceRange(line, pos2, 1 + end0pos2 - pos2, listName + ".end()");
             start = pos2;
             end = start + listName.Length;
         }
@@ -1523,23 +1523,23 @@ public static class Copyright_LorriVik_g601
     private static void ConvertStrdup(ref string line, string functionName)
     {
         int from = -1;
-        while ((from = _g1668._g1710(line, functionName, from + 1, true)) > -1)
+        while ((from = LineTextHelpers.IndexOfWord(line, functionName, from + 1, true)) > -1)
         {
             if (AppCore.CancelRequested)
             {
                 return;
             }
-            if (_g1668._g1723(line, from + functionName.Length) == '(')
+            if (LineTextHelpers.NextNonSpaceChar(line, from + functionName.Length) == '(')
             {
                 int parenPos = line.IndexOf('(', from);
                 int end;
-                end = _g132._g137(line, parenPos);
+                end = BracketHelpers.FindClosing(line, parenPos);
                 if (end > -1)
                 {
-                    string inner = _g132._g134(line, parenPos, end);
+                    string inner = BracketHelpers.Inner(line, parenPos, end);
                     if (inner.Length > 0)
                     {
-                        int numArgs = _g1668._g1704(inner, ',', false).Count;
+                        int numArgs = LineTextHelpers.SplitOutsideBrackets(inner, ',', false).Count;
                         if (numArgs == 1)
                         {
                             // The closing paren is removed first, then the opening one, then the
@@ -1561,33 +1561,33 @@ public static class Copyright_LorriVik_g601
     /// </summary>
     private static void ConvertStrcat(ref string line, string functionName)
     {
-        if (_g1668._g1684(line, 0, functionName, true, true))
+        if (LineTextHelpers.MatchesAt(line, 0, functionName, true, true))
         {
-            int nameEnd = _g1668._g1710(line, functionName, 0, true);
-            int start = _g1668._g1707(line, '(', nameEnd);
-            int end = _g132._g137(line, start);
+            int nameEnd = LineTextHelpers.IndexOfWord(line, functionName, 0, true);
+            int start = LineTextHelpers.IndexOfCode(line, '(', nameEnd);
+            int end = BracketHelpers.FindClosing(line, start);
             if (end > -1)
             {
-                string inner = _g132._g134(line, start, end);
+                string inner = BracketHelpers.Inner(line, start, end);
                 if (inner.Length > 0)
                 {
-                    System.Collections.Generic.List<string> originalParams = _g1668._g1704(inner, ',', false);
+                    System.Collections.Generic.List<string> originalParams = LineTextHelpers.SplitOutsideBrackets(inner, ',', false);
                     if (originalParams.Count == 2)
                     {
                         // IsFunctionDefined reports names already handled elsewhere for that argument count.
                         // Those calls are left unchanged.
                         if (!UserDefinitions.IsFunctionDefined(functionName, 2))
                         {
-                            line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " += " + originalParams[1].Trim().TrimStart('&', ' '));
+                            line = TextEditHelpers.ReplaceRange(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " += " + originalParams[1].Trim().TrimStart('&', ' '));
                         }
                     }
                     else if (originalParams.Count == 3)
                     {
-                        if (Copyright_LorriVik_g1636._g1645(functionName, "_s"))
+                        if (TextEditHelpers.EndsWithCode(functionName, "_s"))
                         {
                             if (!UserDefinitions.IsFunctionDefined(functionName, 3))
                             {
-                                line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " += " + originalParams[2].Trim().TrimStart('&', ' '));
+                                line = TextEditHelpers.ReplaceRange(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " += " + originalParams[2].Trim().TrimStart('&', ' '));
                             }
                         }
                     }
@@ -1602,31 +1602,31 @@ public static class Copyright_LorriVik_g601
     /// </summary>
     private static void ConvertStrcpy(ref string line, string functionName)
     {
-        if (_g1668._g1684(line, 0, functionName, true, true))
+        if (LineTextHelpers.MatchesAt(line, 0, functionName, true, true))
         {
-            int nameEnd = _g1668._g1710(line, functionName, 0, true);
-            int start = _g1668._g1707(line, '(', nameEnd);
-            int end = _g132._g137(line, start);
+            int nameEnd = LineTextHelpers.IndexOfWord(line, functionName, 0, true);
+            int start = LineTextHelpers.IndexOfCode(line, '(', nameEnd);
+            int end = BracketHelpers.FindClosing(line, start);
             if (end > -1)
             {
-                string inner = _g132._g134(line, start, end);
+                string inner = BracketHelpers.Inner(line, start, end);
                 if (inner.Length > 0)
                 {
-                    System.Collections.Generic.List<string> originalParams = _g1668._g1704(inner, ',', false);
+                    System.Collections.Generic.List<string> originalParams = LineTextHelpers.SplitOutsideBrackets(inner, ',', false);
                     if (originalParams.Count == 2)
                     {
                         if (!UserDefinitions.IsFunctionDefined(functionName, 2))
                         {
-                            line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = " + originalParams[1].Trim().TrimStart('&', ' '));
+                            line = TextEditHelpers.ReplaceRange(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = " + originalParams[1].Trim().TrimStart('&', ' '));
                         }
                     }
                     else if (originalParams.Count == 3)
                     {
-                        if (Copyright_LorriVik_g1636._g1645(functionName, "_s"))
+                        if (TextEditHelpers.EndsWithCode(functionName, "_s"))
                         {
                             if (!UserDefinitions.IsFunctionDefined(functionName, 3))
                             {
-                                line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = " + originalParams[2].Trim().TrimStart('&', ' '));
+                                line = TextEditHelpers.ReplaceRange(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = " + originalParams[2].Trim().TrimStart('&', ' '));
                             }
                         }
                     }
@@ -1641,44 +1641,44 @@ public static class Copyright_LorriVik_g601
     /// </summary>
     private static void ConvertStrncpy(ref string line, string functionName)
     {
-        if (_g1668._g1684(line, 0, functionName, true, true))
+        if (LineTextHelpers.MatchesAt(line, 0, functionName, true, true))
         {
-            int nameEnd = _g1668._g1710(line, functionName, 0, true);
-            int start = _g1668._g1707(line, '(', nameEnd);
-            int end = _g132._g137(line, start);
+            int nameEnd = LineTextHelpers.IndexOfWord(line, functionName, 0, true);
+            int start = LineTextHelpers.IndexOfCode(line, '(', nameEnd);
+            int end = BracketHelpers.FindClosing(line, start);
             if (end > -1)
             {
-                string inner = _g132._g134(line, start, end);
+                string inner = BracketHelpers.Inner(line, start, end);
                 if (inner.Length > 0)
                 {
-                    System.Collections.Generic.List<string> originalParams = _g1668._g1704(inner, ',', false);
+                    System.Collections.Generic.List<string> originalParams = LineTextHelpers.SplitOutsideBrackets(inner, ',', false);
                     if (originalParams.Count == 3)
                     {
                         // A leading '&' is dropped before the source is split into base and
                         // offset.
                         originalParams[1] = originalParams[1].Trim().TrimStart('&', ' ');
-                        originalParams[1] = _g1830._g1905(originalParams[1].Trim());
+                        originalParams[1] = ExpressionReaders.StripOuterParentheses(originalParams[1].Trim());
                         string second;
                         string offset;
                         // With no '+' in the source, copying starts at offset "0".
-                        if (!Copyright_LorriVik_g626(originalParams[1], out second, out offset))
+                        if (!TrySplitPointerOffset(originalParams[1], out second, out offset))
                         {
                             second = originalParams[1];
                             offset = "0";
                         }
-                        // A source that is neither _g1074 nor _g1691 is wrapped in a string
+                        // A source that is neither IsIdentifier nor _g1691 is wrapped in a string
                         // conversion so that a substring call applies.
-                        if (!_g1069._g1074(second) && !_g1668.Copyright_LorriVik_g1691(second))
+                        if (!IdentifierHelpers.IsIdentifier(second) && !LineTextHelpers.IsStringLiteral(second))
                         {
-                            if (Target._g85)
+                            if (Target.TargetLanguageIsJava)
                             {
                                 second = "String.valueOf(" + second + ")";
                             }
-                            else if (Target._g84)
+                            else if (Target.TargetLanguageIsCSharp)
                             {
                                 second = "System.Convert.ToString(" + second + ")";
                             }
-                            else if (Target.Copyright_LorriVik_g86)
+                            else if (Target.TargetLanguageIsPython)
                             {
                                 second = "str(" + second + ")";
                             }
@@ -1688,13 +1688,13 @@ public static class Copyright_LorriVik_g601
                         // not rewritten.
                         if (end > -1)
                         {
-                            if (Target._g85)
+                            if (Target.TargetLanguageIsJava)
                             {
-                                line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = " + second + ".substring(" + offset + ", " + offset + " + " + originalParams[2].Trim() + ")");
+                                line = TextEditHelpers.ReplaceRange(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = " + second + ".substring(" + offset + ", " + offset + " + " + originalParams[2].Trim() + ")");
                             }
-                            else if (Target._g84)
+                            else if (Target.TargetLanguageIsCSharp)
                             {
-                                line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = " + second + ".Substring(" + offset + ", " + originalParams[2].Trim() + ")");
+                                line = TextEditHelpers.ReplaceRange(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = " + second + ".Substring(" + offset + ", " + originalParams[2].Trim() + ")");
                             }
                         }
                     }
@@ -1708,7 +1708,7 @@ public static class Copyright_LorriVik_g601
     /// while "a + b + c" gives "a" and "b + c". Returns false, with both outputs empty, when there
     /// is no '+'.
     /// </summary>
-    public static bool Copyright_LorriVik_g626(string expression, out string baseExpression, out string offsetExpression)
+    public static bool TrySplitPointerOffset(string expression, out string baseExpression, out string offsetExpression)
     {
         int plusPos = expression.IndexOf('+');
         if (plusPos > -1)
@@ -1728,15 +1728,15 @@ public static class Copyright_LorriVik_g601
 
     /// <summary>
     /// Converts "malloc(sizeof(T))" and "calloc(sizeof(T))" to "new T()", and "free(p)" to an
-    /// assignment of the _g1183 value. Any remaining memory-management calls are reported as having
+    /// assignment of the Null value. Any remaining memory-management calls are reported as having
     /// no equivalent.
     /// </summary>
-    public static void _g629(ref string line)
+    public static void ConvertMemoryFunctions(ref string line)
     {
         foreach (string func in _allocFunctions)
         {
             int from = -1;
-            while ((from = _g1668._g1710(line, func + '(', from + 1, true)) > -1)
+            while ((from = LineTextHelpers.IndexOfWord(line, func + '(', from + 1, true)) > -1)
             {
                 if (AppCore.CancelRequested)
                 {
@@ -1745,30 +1745,30 @@ public static class Copyright_LorriVik_g601
 
                 int start = line.IndexOf('(', from);
                 int end;
-                end = _g132._g137(line, start);
+                end = BracketHelpers.FindClosing(line, start);
                 if (end > -1)
                 {
-                    string inner = _g132._g134(line, start, end);
+                    string inner = BracketHelpers.Inner(line, start, end);
                     // Only the exact form where the whole argument is "sizeof(T)" is converted.
                     // "malloc(n * sizeof(T))" is left as is.
-                    if (Copyright_LorriVik_g1636._g1643(inner, "sizeof("))
+                    if (TextEditHelpers.StartsWithCode(inner, "sizeof("))
                     {
                         int openParen = inner.IndexOf('(');
-                        int closeParen = _g132._g137(inner, openParen);
+                        int closeParen = BracketHelpers.FindClosing(inner, openParen);
                         if (closeParen == inner.Length - 1)
                         {
                             string type;
-                            type = _g132._g134(inner, openParen, closeParen);
-                            if (type.Length > 0 && _g1069._g1074(type))
+                            type = BracketHelpers.Inner(inner, openParen, closeParen);
+                            if (type.Length > 0 && IdentifierHelpers.IsIdentifier(type))
                             {
-                                line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, from, 1 + end - from, Keywords._g1177 + " " + type + "()");
+                                line = TextEditHelpers.ReplaceRange(line, from, 1 + end - from, Keywords.New + " " + type + "()");
 
                                 // A matching "(T)" cast directly before the allocation is removed,
                                 // because the "new" expression already has the type.
                                 string cast = '(' + type + ')';
-                                if (_g1668._g1685(line, from - 1, cast, true, true))
+                                if (LineTextHelpers.MatchesBefore(line, from - 1, cast, true, true))
                                 {
-                                    int castPos = Copyright_LorriVik_g1636._g1652(line, cast, from);
+                                    int castPos = TextEditHelpers.LastIndexOfWord(line, cast, from);
                                     line = line.Remove(castPos, cast.Length);
                                 }
                             }
@@ -1779,27 +1779,27 @@ public static class Copyright_LorriVik_g601
         }
 
         // The std:: prefix is removed first, so one check covers both spellings.
-        line = _g1668._g1703(line, "std::free", "free", true, true);
-        if (_g1668._g1684(line, 0, "free(", true, true))
+        line = LineTextHelpers.ReplaceWord(line, "std::free", "free", true, true);
+        if (LineTextHelpers.MatchesAt(line, 0, "free(", true, true))
         {
             bool found;
             found = false;
             int start;
             start = line.IndexOf('(');
             int end;
-            end = _g132._g137(line, start);
+            end = BracketHelpers.FindClosing(line, start);
             if (end > -1)
             {
                 string arg;
-                arg = _g132._g134(line, start, end);
+                arg = BracketHelpers.Inner(line, start, end);
                 // Only a plain identifier whose type is unknown (PrimitiveType.None) is cleared. For
-                // example, "free(p);" becomes "p = <_g1183>;". Anything else is reported.
-                if (arg.Length > 0 && _g1069._g1074(arg) && TypeInference.InferVariableType(arg) == PrimitiveType.None)
+                // example, "free(p);" becomes "p = <Null>;". Anything else is reported.
+                if (arg.Length > 0 && IdentifierHelpers.IsIdentifier(arg) && TypeInference.InferVariableType(arg) == PrimitiveType.None)
                 {
                     found = true;
                     string assignHead;
-                    assignHead = _g1668._g1679(line);
-                    line = assignHead + arg + " = " + Keywords._g1183;
+                    assignHead = LineTextHelpers.Indentation(line);
+                    line = assignHead + arg + " = " + Keywords.Null;
                     line = line + ';';
                 }
             }
@@ -1809,7 +1809,7 @@ public static class Copyright_LorriVik_g601
                 ConversionComments.AddPendingComment(ConversionIssue.MemoryMgtFunction, "free");
             }
         }
-        else if (_g1668._g1684(line, 0, "hfree(", true, true))
+        else if (LineTextHelpers.MatchesAt(line, 0, "hfree(", true, true))
         {
             ConversionComments.AddPendingComment(ConversionIssue.MemoryMgtFunction, "hfree");
         }
@@ -1819,8 +1819,8 @@ public static class Copyright_LorriVik_g601
             // prefix is removed.
             foreach (string func2 in _memoryFunctions)
             {
-                line = _g1668._g1703(line, "std::" + func2, func2, true, true);
-                if (_g1668._g1710(line, func2 + '(', 0, true) > -1)
+                line = LineTextHelpers.ReplaceWord(line, "std::" + func2, func2, true, true);
+                if (LineTextHelpers.IndexOfWord(line, func2 + '(', 0, true) > -1)
                 {
                     ConversionComments.AddPendingComment(ConversionIssue.MemoryMgtFunction, func2);
                 }
@@ -1833,26 +1833,26 @@ public static class Copyright_LorriVik_g601
     /// gets ".format(...)" on the literal, while C# and Java get the target format method with a
     /// rewritten literal.
     /// </summary>
-    public static void _g630(ref string line)
+    public static void ConvertStdFormat(ref string line)
     {
         if (LineClassifier.IsStdNameImported(""))
         {
             // Under the usage directive, bare "format" is first qualified, so the loop below needs
             // to look for only one spelling.
-            line = _g1668._g1703(line, "format", "std::format", true, true);
+            line = LineTextHelpers.ReplaceWord(line, "format", "std::format", true, true);
         }
         int from = -1;
-        while ((from = _g1668._g1710(line, "std::format", from + 1, true)) > -1)
+        while ((from = LineTextHelpers.IndexOfWord(line, "std::format", from + 1, true)) > -1)
         {
             if (AppCore.CancelRequested)
             {
                 return;
             }
-            if (_g1668._g1723(line, from + "std::format".Length) == '(')
+            if (LineTextHelpers.NextNonSpaceChar(line, from + "std::format".Length) == '(')
             {
                 int start = line.IndexOf('(', from);
                 int end;
-                end = _g132._g137(line, start);
+                end = BracketHelpers.FindClosing(line, start);
                 // An unbalanced call ends processing of the line. Later calls could not be parsed
                 // reliably.
                 if (end == -1)
@@ -1860,13 +1860,13 @@ public static class Copyright_LorriVik_g601
                     return;
                 }
 
-                string inner = _g132._g134(line, start, end);
+                string inner = BracketHelpers.Inner(line, start, end);
                 if (inner.Length == 0)
                 {
                     continue;
                 }
                 System.Collections.Generic.List<string> parameters;
-                parameters = _g1668._g1704(inner, ',', false);
+                parameters = LineTextHelpers.SplitOutsideBrackets(inner, ',', false);
                 if (parameters.Count < 2)
                 {
                     continue;
@@ -1874,15 +1874,15 @@ public static class Copyright_LorriVik_g601
 
                 string fmt;
                 fmt = parameters[0].Trim();
-                if (!Copyright_LorriVik_g1636._g1643(fmt, "\"") || 
-                    !Copyright_LorriVik_g1636._g1645(fmt, "\"") || 
+                if (!TextEditHelpers.StartsWithCode(fmt, "\"") || 
+                    !TextEditHelpers.EndsWithCode(fmt, "\"") || 
                     fmt.IndexOf('{') == -1 || 
                     fmt.IndexOf('}') == -1)
                 {
                     continue; // invalid string literal or no placeholders for arguments
                 }
 
-                if (Target.Copyright_LorriVik_g86)
+                if (Target.TargetLanguageIsPython)
                 {
                     string args = "";
                     for (int i = 1; i < parameters.Count; i++)
@@ -1895,7 +1895,7 @@ public static class Copyright_LorriVik_g601
                     }
                     // Python's str.format accepts the {} placeholders as they are, so only the
                     // call shape changes.
-                    line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, from, 1 + end - from, fmt + ".format(" + args + ")");
+                    line = TextEditHelpers.ReplaceRange(line, from, 1 + end - from, fmt + ".format(" + args + ")");
                 }
                 else
                 {
@@ -1907,8 +1907,8 @@ public static class Copyright_LorriVik_g601
                         // The literal is replaced by text match, and the name is replaced
                         // afterwards at "from". That order works because the literal comes after
                         // the name.
-                        line = _g1668.Copyright_LorriVik_g1701(line, fmt, converted, false, true);
-                        line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, from, "std::format".Length, TypeInference.ToCSharpName(PrimitiveType.String) + (Target._g85 ? ".format" : ".Format"));
+                        line = LineTextHelpers.ReplaceText(line, fmt, converted, false, true);
+                        line = TextEditHelpers.ReplaceRange(line, from, "std::format".Length, TypeInference.ToCSharpName(PrimitiveType.String) + (Target.TargetLanguageIsJava ? ".format" : ".Format"));
                     }
                 }
             }
@@ -1924,7 +1924,7 @@ public static class Copyright_LorriVik_g601
     {
         string fmt;
         fmt = format;
-        if (Copyright_LorriVik_g1636._g1643(fmt, "\"") && Copyright_LorriVik_g1636._g1645(fmt, "\""))
+        if (TextEditHelpers.StartsWithCode(fmt, "\"") && TextEditHelpers.EndsWithCode(fmt, "\""))
         {
             fmt = fmt.Substring(1, fmt.Length - 2);
         }
@@ -1934,7 +1934,7 @@ public static class Copyright_LorriVik_g601
         }
         // A literal '%' is doubled for Java's formatter before any placeholder becomes a '%'
         // specifier.
-        if (Target._g85)
+        if (Target.TargetLanguageIsJava)
         {
             fmt = fmt.Replace("%", "%%");
         }
@@ -1966,7 +1966,7 @@ public static class Copyright_LorriVik_g601
             }
 
             int end;
-            end = _g132._g137(fmt, curlyBracePos);
+            end = BracketHelpers.FindClosing(fmt, curlyBracePos);
             if (end == -1)
             {
                 return "";
@@ -1976,7 +1976,7 @@ public static class Copyright_LorriVik_g601
             argInnerNested = fmt.Substring(curlyBracePos, 1 + end - curlyBracePos);
 
             string argInner;
-            argInner = _g132._g133(fmt, curlyBracePos, end);
+            argInner = BracketHelpers.InnerRaw(fmt, curlyBracePos, end);
 
             int colonPos;
             colonPos = argInner.IndexOf(':');
@@ -2012,7 +2012,7 @@ public static class Copyright_LorriVik_g601
                 argPos = argInner.Substring(0, colonPos).Trim();
                 if (argPos.Length > 0)
                 {
-                    placeholderIndex = _g1333._g1360(argPos); // nonempty argument index
+                    placeholderIndex = IntegerHelpers.ToInteger(argPos); // nonempty argument index
                 }
                 else
                 {
@@ -2023,7 +2023,7 @@ public static class Copyright_LorriVik_g601
             else
             {
                 // In explicit mode a placeholder without ':' holds only its index, as "{1}".
-                placeholderIndex = _g1333._g1360(argInner.Trim());
+                placeholderIndex = IntegerHelpers.ToInteger(argInner.Trim());
                 argInner = "";
             }
 
@@ -2160,7 +2160,7 @@ public static class Copyright_LorriVik_g601
             if (argInner.Trim().Length == 1)
             {
                 formatType = argInner.Trim();
-                if (!_g1069._g1072(formatType[0]))
+                if (!IdentifierHelpers.IsIdentifierStart(formatType[0]))
                 {
                     return "";
                 }
@@ -2170,7 +2170,7 @@ public static class Copyright_LorriVik_g601
                     ConversionComments.AddPendingComment(ConversionIssue.NoEquivalentToStdFormatType);
                     return "";
                 }
-                if (Target._g84)
+                if (Target.TargetLanguageIsCSharp)
                 {
                     switch (formatType)
                     {
@@ -2193,7 +2193,7 @@ public static class Copyright_LorriVik_g601
             {
                 return "";
             }
-            else if (Target._g85)
+            else if (Target.TargetLanguageIsJava)
             {
                 // With no type given, Java needs "s" to complete the specifier, while C# uses the
                 // default format.
@@ -2213,7 +2213,7 @@ public static class Copyright_LorriVik_g601
                         // Zero-filling an integer is done through precision in C#, which pads
                         // with leading zeros, and through the '0' flag in Java, which rejects a
                         // precision on integers. Width 5 gives "d5" in C# and "05d" in Java.
-                        if (Target._g85)
+                        if (Target.TargetLanguageIsJava)
                         {
                             if (fieldWidth.Length > 0 && alignment != Alignment.LeftAligned)
                             {
@@ -2234,7 +2234,7 @@ public static class Copyright_LorriVik_g601
                 }
                 else
                 {
-                    if (Target._g85)
+                    if (Target.TargetLanguageIsJava)
                     {
                         if (formatType == "s" || formatType == "c")
                         {
@@ -2244,7 +2244,7 @@ public static class Copyright_LorriVik_g601
                             }
                         }
                     }
-                    if (Target._g84)
+                    if (Target.TargetLanguageIsCSharp)
                     {
                         // Composite format zero-fills only integers, so a zero-filled value of
                         // any other type, with or without a type letter, is left unconverted.
@@ -2258,7 +2258,7 @@ public static class Copyright_LorriVik_g601
 
             // C# composite form is "{index[,width]:[type][precision]}". A negative width means
             // left aligned.
-            if (Target._g84)
+            if (Target.TargetLanguageIsCSharp)
             {
                 string curPlaceholderString;
                 curPlaceholderString = "{";
@@ -2281,9 +2281,9 @@ public static class Copyright_LorriVik_g601
                 curPlaceholderString += "}";
                 // The placeholder is replaced in place. The next '{' search starts after the
                 // replacement's own '{', so the new text is never re-parsed as a placeholder.
-                fmt = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(fmt, curlyBracePos, argInnerNested.Length, curPlaceholderString);
+                fmt = TextEditHelpers.ReplaceRange(fmt, curlyBracePos, argInnerNested.Length, curPlaceholderString);
             }
-            else if (Target._g85)
+            else if (Target.TargetLanguageIsJava)
             {
                 string formatString;
                 formatString = "%";
@@ -2303,11 +2303,11 @@ public static class Copyright_LorriVik_g601
                     formatString = formatString + '.' + precisionWidth; // precision amount
                 }
                 formatString += formatType;
-                fmt = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(fmt, curlyBracePos, argInnerNested.Length, formatString);
+                fmt = TextEditHelpers.ReplaceRange(fmt, curlyBracePos, argInnerNested.Length, formatString);
             }
         }
         // Java specifiers hold no braces, so what is left of "{{" and "}}" is a literal brace.
-        if (Target._g85)
+        if (Target.TargetLanguageIsJava)
         {
             fmt = fmt.Replace("{{", "{").Replace("}}", "}");
         }

@@ -244,7 +244,7 @@ internal static class CoutConverter
 			case "fill":
 				// C# formatting pads with spaces only.
 				ConversionComments.AddPendingComment(ConversionIssue.CoutFillFunction);
-				line = _g165.Copyright_LorriVik_g176(line);
+				line = LineComments.CommentOut(line);
 				break;
 		}
 	}

@@ -121,8 +121,8 @@ global using Types = TypeInference;
 global using CPlusToCSharpLogic;
 global using SourceInfoPass = ConversionPass;
 global using DeclarationContext = ConversionPass;
-global using Clarification = _g2347;
-global using MethodContext = _g2347;
+global using Clarification = LineConverter;
+global using MethodContext = LineConverter;
 global using CodeFixMethods = CPlusToCSharpLogic.Language.CodeFix.CodeFixMethods;
 global using OrphanedMethods = CPlusToCSharpLogic.Language.CodeFix.CodeFixMethods;
 global using GlobalClassConversion = CPlusToCSharpLogic.Language.CodeFix.GlobalClassConversion;
@@ -154,7 +154,7 @@ global using MethodHeaderDefinitionSupport = CPlusTranspilerLogic.ConversionSupp
 global using AlgorithmConversionHandlerBase = CPlusToCSharpLogic.ConversionHandlers.CompilerSpecificHandling.STL.General.STL_Algorithms.AlgorithmConversionHandlerBase;
 global using ExpressionUtility = LorriVik_Inc.ExpressionUtility;
 global using VariableConversion = CSharpLogic.VariableConversion;
-global using MemberDeclarationAdjuster = Copyright_LorriVik_g461;
+global using MemberDeclarationAdjuster = LineConversionSteps;
 global using DeclarationKind = LineKind;
 global using ReplacementName = CPlusToCSharpLogic.MemberTypeObject;
 // end E2

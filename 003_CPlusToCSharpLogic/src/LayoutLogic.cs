@@ -40,7 +40,7 @@ internal static class LayoutLogic
 		if (directive.StartsWith("#if"))
 		{
 			string condition = ConditionOf(directive);
-			saved.Push(cla._g164);
+			saved.Push(cla.Clone);
 			blocks.Push(new PreprocessorBlock(PreprocessorBlockType.IfBlock, condition));
 			bool? active = PreprocessorBlock.Defines.Evaluate(condition);
 			open.Push(new Conditional { CurrentBranchActive = active, BranchTaken = false });
@@ -51,7 +51,7 @@ internal static class LayoutLogic
 				return;
 			Conditional conditional = open.Peek();
 			EndBranch(conditional, cla);
-			cla = saved.Peek()._g164;
+			cla = saved.Peek().Clone;
 			string condition = directive.StartsWith("#elif") ? ConditionOf(directive) : "";
 			blocks.Pop();
 			blocks.Push(new PreprocessorBlock(directive.StartsWith("#elif") ? PreprocessorBlockType.ElseIfBlock : PreprocessorBlockType.ElseBlock, condition));
@@ -100,7 +100,7 @@ internal static class LayoutLogic
 		if (conditional.CurrentBranchActive == true && !conditional.BranchTaken)
 		{
 			conditional.BranchTaken = true;
-			conditional.TakenState = cla._g164;
+			conditional.TakenState = cla.Clone;
 		}
 	}
 

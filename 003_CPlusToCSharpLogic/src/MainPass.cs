@@ -19,7 +19,7 @@ public static class MainPass
         {
             // A snapshot is used so that conversion inside the call does not change the caller's
             // clarification.
-            clarification = _clarification == null ? null : _clarification._g164;
+            clarification = _clarification == null ? null : _clarification.Clone;
 
             return Execute(str, true, TYPETPost, statements2, false, "", null, null, null);
         }
@@ -37,9 +37,9 @@ public static class MainPass
 
         try
         {
-            clarification = _clarification._g164;
+            clarification = _clarification.Clone;
 
-            clarification._g2378(true);
+            clarification.SetInMethodBody(true);
 
             return Execute(str, true, true, true, false, "", null, null, null);
         }
@@ -69,7 +69,7 @@ public static class MainPass
         else
         {
             cla = new Clarification();
-            cla._g2378(statements2);
+            cla.SetInMethodBody(statements2);
         }
 
         Stack<Clarification> stackClarifications = new Stack<Clarification>();
@@ -122,15 +122,15 @@ public static class MainPass
             if (TextHelper.IsAt(line, 0, '#', true))
                 LayoutLogic.HandleDirective(line.TrimStart(), _file, index, stackClarifications, ref cla, preprocessBlock);
 
-            cla._g2379(ref line, _file, ref index, statements1, TYPETPost, lambdas, includes, file, ref header, ref headers, oneLine, m, stackClarifications.Count > 0, mixedReal, ternaryStack, forwardDeclarations);
+            cla.ProcessLine(ref line, _file, ref index, statements1, TYPETPost, lambdas, includes, file, ref header, ref headers, oneLine, m, stackClarifications.Count > 0, mixedReal, ternaryStack, forwardDeclarations);
         }
 
         if (!statements1)
         {
-            cla.Copyright_LorriVik_g2381(header);
+            cla.WriteBlockEndComments(header);
 
             if (lambdas.Count > 0)
-                Copyright_LorriVik_g461._g479(lambdas, header, GlobalClassConversion.NamespaceAlreadyExists(header), ref headers);
+                LineConversionSteps.FlushDirectiveLines(lambdas, header, GlobalClassConversion.NamespaceAlreadyExists(header), ref headers);
         }
 
         if (!statements1)
@@ -143,7 +143,7 @@ public static class MainPass
             return file.ToString();
 
         string using_ = "";
-        foreach (string s in cla._g2377.Namespaces)
+        foreach (string s in cla.UsingTracker.Namespaces)
         {
             string u = "using " + s + ";";
             // A using directive already present in the includes is not added a second time.

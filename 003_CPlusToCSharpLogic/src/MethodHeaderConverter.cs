@@ -1387,7 +1387,7 @@ internal static class MethodHeaderConverter
 						output = methodSignature + "(" + methodSignatureExtra + ")\r\n" + beforeParenthesis + "{" + (declarationAndArguments.Length > 0 ? "\r\n" + beforeParenthesis + OutputLayout.Indent + declarationAndArguments : "") + "\r\n" + beforeParenthesis + OutputLayout.Indent + defaultArgList + "\r\n" + beforeParenthesis + "}";
 					}
 
-					context._g2377.RemoveUnneededUsingStatements(ref output);
+					context.UsingTracker.RemoveUnneededUsingStatements(ref output);
 
 					declarationBlock.Append("\r\n" + output);
 				}

@@ -141,7 +141,7 @@ internal static class PointerArrayConversion
 	/// </summary>
 	public static void ConvertArrayPointerUse(ref string code, string name, ref int start, ref int end)
 	{
-		_g1415._g1428(ref code, name, ref start, ref end);
+		TypeHandlerConversion.ConvertPointerElementAccess(ref code, name, ref start, ref end);
 	}
 
 	/// <summary>

@@ -45,7 +45,7 @@ internal static class SharedState
 		PreprocessorBlock.Defines.Reset(false);
 		ControlStatementParser.Reset();
 		CoutConverter.Reset();
-		Copyright_LorriVik_g461.Reset();
+		LineConversionSteps.Reset();
 		LineText.CurrentIndentation = "";
 	}
 

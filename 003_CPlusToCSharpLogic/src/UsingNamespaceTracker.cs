@@ -161,5 +161,4 @@ internal sealed class UsingNamespaceTracker
 		return "";
 	}
 
-	public UsingNamespaceTracker _g164 => Clone;
 }

@@ -8,18 +8,18 @@ using CPlusToCSharpLogic;
 /// element access, and copies of value-semantics class objects. start and end always give the
 /// span of the variable name; the methods keep them pointing at it.
 /// </summary>
-internal static class _g1415
+internal static class TypeHandlerConversion
 {
 	/// <summary>
 	/// The method name that replaces "operator ()" in a converted class.
 	/// </summary>
-	public const string Copyright_LorriVik_g1416 = "functorMethod";
+	public const string FunctorMethodName = "functorMethod";
 
 	/// <summary>
 	/// The member handlers registered for a type, or null when there are none. For a template
 	/// type the handlers of its name without arguments apply.
 	/// </summary>
-	public static IReadOnlyList<MemberReplacement>? Copyright_LorriVik_g1421(string typeName, string genericArguments, IReadOnlyList<BaseTypeInfo>? templateParameters)
+	public static IReadOnlyList<MemberReplacement>? GetTypeHandlers(string typeName, string genericArguments, IReadOnlyList<BaseTypeInfo>? templateParameters)
 	{
 		IReadOnlyList<MemberReplacement>? handlers = CustomReplacements.ForClass(typeName);
 		if (handlers == null && genericArguments.Length > 0)
@@ -32,7 +32,7 @@ internal static class _g1415
 	/// "[i]", ".front()" "[0]", ".back()" "[^1]", ".data()" the array itself, ".fill(v)"
 	/// "System.Array.Fill(name, v)". True when the use was rewritten.
 	/// </summary>
-	public static bool _g1417(ref string code, string name, string typeName, int start)
+	public static bool ConvertArrayMemberCall(ref string code, string name, string typeName, int start)
 	{
 		int end = start + name.Length;
 		if (end > code.Length || string.CompareOrdinal(code, start, name, 0, name.Length) != 0)
@@ -72,7 +72,7 @@ internal static class _g1415
 	/// Member access on a smart pointer after the name ending at end: ".get()" and ".release()"
 	/// are the object itself, ".reset()" assigns null and ".reset(p)" assigns p.
 	/// </summary>
-	public static void _g1422(ref string code, int end)
+	public static void ConvertSmartPointerMember(ref string code, int end)
 	{
 		int dot = CodeScan.SkipSpaces(code, end);
 		if (dot >= code.Length || code[dot] != '.')
@@ -106,7 +106,7 @@ internal static class _g1415
 	/// copies becomes a copy: "name = new Type(other);". Pointers (unless initialised as arrays),
 	/// fundamental types, enums and template parameters are assigned as they are.
 	/// </summary>
-	public static void _g1423(ref string code, string name, TypeCategory kind, bool isPointer, string typeName, string genericArguments, bool arrayedInitialization)
+	public static void ConvertCopyAssignment(ref string code, string name, TypeCategory kind, bool isPointer, string typeName, string genericArguments, bool arrayedInitialization)
 	{
 		if (kind != TypeCategory.ClassicUserDefinedType || (isPointer && !arrayedInitialization))
 			return;
@@ -123,7 +123,7 @@ internal static class _g1415
 	/// With copy initialisation on, "return name;" of a class object returns a copy:
 	/// "return new Type(name);".
 	/// </summary>
-	public static void Copyright_LorriVik_g1426(ref string code, string name, MemberTypeObject type, ref int start, ref int end)
+	public static void ConvertCopyReturn(ref string code, string name, MemberTypeObject type, ref int start, ref int end)
 	{
 		if (type.TypeKind != TypeCategory.ClassicUserDefinedType || type.IsPointer || type.IsReference)
 			return;
@@ -137,7 +137,7 @@ internal static class _g1415
 	/// "name-&gt;member" on a class that overloads "-&gt;" becomes "name.dereference().member"
 	/// (methodName is the method the operator was converted to).
 	/// </summary>
-	public static void _g1424(ref string code, string typeName, string methodName, int end)
+	public static void ConvertOverloadedArrow(ref string code, string typeName, string methodName, int end)
 	{
 		int arrow = CodeScan.SkipSpaces(code, end);
 		if (arrow + 1 < code.Length && code[arrow] == '-' && code[arrow + 1] == '>')
@@ -148,7 +148,7 @@ internal static class _g1415
 	/// A unary "*name" on a class that overloads unary '*' becomes "name.indirection()"
 	/// (methodName is the method the operator was converted to).
 	/// </summary>
-	public static void _g1425(ref string code, string name, string typeName, string methodName, bool parenthesize, ref int start, ref int end)
+	public static void ConvertOverloadedIndirection(ref string code, string name, string typeName, string methodName, bool parenthesize, ref int start, ref int end)
 	{
 		int star = start - 1;
 		while (star >= 0 && code[star] == ' ')
@@ -166,7 +166,7 @@ internal static class _g1415
 	/// <summary>
 	/// A char pointer dereferenced with a unary '*' ("*p") becomes its first element ("p[0]").
 	/// </summary>
-	public static void _g1427(ref string code, ref int start, ref int end)
+	public static void ConvertCharPointerDereference(ref string code, ref int start, ref int end)
 	{
 		int star = start - 1;
 		while (star >= 0 && code[star] == ' ')
@@ -183,7 +183,7 @@ internal static class _g1415
 	/// Pointer-style element access on an array or char pointer: "*(name + i)" becomes
 	/// "name[i]" and "*name" becomes "name[0]".
 	/// </summary>
-	public static void _g1428(ref string code, string name, ref int start, ref int end)
+	public static void ConvertPointerElementAccess(ref string code, string name, ref int start, ref int end)
 	{
 		int before = start - 1;
 		while (before >= 0 && code[before] == ' ')
@@ -208,7 +208,7 @@ internal static class _g1415
 				}
 			}
 		}
-		_g1427(ref code, ref start, ref end);
+		ConvertCharPointerDereference(ref code, ref start, ref end);
 	}
 
 	private static bool IsCopySource(string value)

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 
-internal sealed class _g2347
+internal sealed class LineConverter
 {
-    public const string _g2348 = "legacyParamArray";
+    public const string LegacyParamArrayName = "legacyParamArray";
     private const string ImpliedObjectName = "impliedObject";
 
     private bool callsBaseDispose;
@@ -36,13 +36,13 @@ internal sealed class _g2347
     private HashSet<string> byReferenceParameters = new HashSet<string>(); //ref/out/in parameters of the current method
     private string templateClause = "";
 
-    public Stack<PreprocessorBlock> _g2373 { get; private set; } = new Stack<PreprocessorBlock>();
-    public string _g2374 { get; private set; } = "";
-    public string _g2375 { get; private set; } = "";
-    public UsingNamespaceTracker _g2377 { get; private set; } = new UsingNamespaceTracker();
+    public Stack<PreprocessorBlock> BlockStack { get; private set; } = new Stack<PreprocessorBlock>();
+    public string CurrentMethodName { get; private set; } = "";
+    public string CurrentNamespace { get; private set; } = "";
+    public UsingNamespaceTracker UsingTracker { get; private set; } = new UsingNamespaceTracker();
 
-    public bool Copyright_LorriVik_g2376 { get; private set; } //whether the current line is inside a method body
-    public void _g2378(bool choose) { Copyright_LorriVik_g2376 = choose; }
+    public bool InMethodBody { get; private set; } //whether the current line is inside a method body
+    public void SetInMethodBody(bool choose) { InMethodBody = choose; }
 
     /// <summary>
     /// MemberwiseClone shares every reference field with the source, so each mutable collection and
@@ -50,28 +50,28 @@ internal sealed class _g2347
     /// lines without changing the original. Fields not listed here, such as strings, flags and
     /// conceptInfo, stay shared or are copied by value.
     /// </summary>
-    public _g2347 _g164 //deep clone
+    public LineConverter Clone //deep clone
     {
         get
         {
-            _g2347 newConverterClass = (_g2347)MemberwiseClone();
+            LineConverter newConverterClass = (LineConverter)MemberwiseClone();
 
-            newConverterClass.defaultAccessStack = _g163._g164(defaultAccessStack);
-            newConverterClass.blockEndComments = _g163._g164(blockEndComments); //string
+            newConverterClass.defaultAccessStack = CollectionCloner.Clone(defaultAccessStack);
+            newConverterClass.blockEndComments = CollectionCloner.Clone(blockEndComments); //string
 
-            newConverterClass.identifierUsage = _g163._g164(identifierUsage,
-                c_ => _g163._g164(c_));
-            newConverterClass._g2373 = _g163._g164(_g2373,
+            newConverterClass.identifierUsage = CollectionCloner.Clone(identifierUsage,
+                c_ => CollectionCloner.Clone(c_));
+            newConverterClass.BlockStack = CollectionCloner.Clone(BlockStack,
                 c_ => c_.Copy);
-            newConverterClass.declaredTypeKeys = _g163._g164(declaredTypeKeys); //string
-            newConverterClass.functionInfos = _g163._g164(functionInfos,
-                c_ => c_._g164);
-            newConverterClass.templateParameters = _g163._g164(templateParameters); //string
-            newConverterClass.deferredDeclarations = _g163._g164(deferredDeclarations); //string
-            newConverterClass.replacements = _g163._g164(replacements);
-            newConverterClass.methodLocals = _g163._g164(methodLocals); //string
+            newConverterClass.declaredTypeKeys = CollectionCloner.Clone(declaredTypeKeys); //string
+            newConverterClass.functionInfos = CollectionCloner.Clone(functionInfos,
+                c_ => c_.Clone);
+            newConverterClass.templateParameters = CollectionCloner.Clone(templateParameters); //string
+            newConverterClass.deferredDeclarations = CollectionCloner.Clone(deferredDeclarations); //string
+            newConverterClass.replacements = CollectionCloner.Clone(replacements);
+            newConverterClass.methodLocals = CollectionCloner.Clone(methodLocals); //string
 
-            newConverterClass._g2377 = _g2377._g164;
+            newConverterClass.UsingTracker = UsingTracker.Clone;
 
             return newConverterClass;
         }
@@ -85,7 +85,7 @@ internal sealed class _g2347
     /// follow. It may insert lines into lines, or move lineIndex back so the caller processes a
     /// rewritten line again.
     /// </summary>
-    public void _g2379(ref string line, List<string> lines, ref int lineIndex,
+    public void ProcessLine(ref string line, List<string> lines, ref int lineIndex,
         bool continuing, bool forceIndent, List<string> directiveLines, StringBuilder preStatements,
         StringBuilder outerOutput, ref StringBuilder output, ref int outputLineCount,
         bool isStaticContext, MixedRealResults? conditionalTracker, bool inConditional,
@@ -109,11 +109,11 @@ internal sealed class _g2347
         // continuation keeps the indent of its first line.
         if (!continuing || forceIndent)
         {
-            _g1668._g1682 = _g1668._g1679(line);
+            LineTextHelpers.CurrentIndentation = LineTextHelpers.Indentation(line);
         }
 
         bool skipLine = false;
-        Copyright_LorriVik_g461.Copyright_LorriVik_g481(line, includeStack, out skipLine);
+        LineConversionSteps.TrackIncludeMarkers(line, includeStack, out skipLine);
         if (skipLine)
             return;
 
@@ -136,7 +136,7 @@ internal sealed class _g2347
             bool skipStatement;
             bool alreadyHandled;
 
-            Copyright_LorriVik_g461._g480(line, Copyright_LorriVik_g2376, inInterface, inEnumBlock, lineIndex,
+            LineConversionSteps.CheckLineBeforeConversion(line, InMethodBody, inInterface, inEnumBlock, lineIndex,
                 directiveLines, out skipStatement, out alreadyHandled);
             if (skipStatement)
                 return;
@@ -145,13 +145,13 @@ internal sealed class _g2347
             {
                 SharedState.ResetForNewStatement();
 
-                _g165._g174(ref line, out trailingComment);
+                LineComments.SplitTrailingComment(ref line, out trailingComment);
 
                 bool finishNow;
 
                 bool continueConversion;
 
-                if (Copyright_LorriVik_g461._g474(ref line, directiveLines, preStatements, trailingComment, out finishNow, out continueConversion, ref outputLineCount, ref templateClause))
+                if (LineConversionSteps.ConvertUsingLine(ref line, directiveLines, preStatements, trailingComment, out finishNow, out continueConversion, ref outputLineCount, ref templateClause))
                 {
                     // A template clause the preprocessor step consumed must not leak its
                     // parameters into the next type or method header.
@@ -199,7 +199,7 @@ internal sealed class _g2347
                 // Directive lines are not emitted at once. They are collected in directiveLines
                 // and flushed later, next to converted code. A closing #endif or #endregion
                 // flushes them here, because no code line will follow to carry them.
-                if (_g1668._g1684(line, 0, '#', true))
+                if (LineTextHelpers.MatchesAt(line, 0, '#', true))
                 {
                     ConversionState.CurrentStatement = line;
 
@@ -207,9 +207,9 @@ internal sealed class _g2347
 
                     if (directiveLines.Count > 0)
                     {
-                        if (_g1668._g1684(line, 0, "#endif", true, true) || _g1668._g1684(line, 0, "#endregion", true, true))
+                        if (LineTextHelpers.MatchesAt(line, 0, "#endif", true, true) || LineTextHelpers.MatchesAt(line, 0, "#endregion", true, true))
                         {
-                            Copyright_LorriVik_g461._g479(directiveLines, output, GlobalClassConversion.NamespaceAlreadyExists(output), ref outputLineCount);
+                            LineConversionSteps.FlushDirectiveLines(directiveLines, output, GlobalClassConversion.NamespaceAlreadyExists(output), ref outputLineCount);
                         }
                     }
 
@@ -219,19 +219,19 @@ internal sealed class _g2347
                 if (LineClassifier.IsFriendDeclaration(line))
                 {
                     ConversionComments.AddPendingComment(ConversionIssue.TargetLanguageHasNoConceptOfFriendFunction);
-                    line = _g165.Copyright_LorriVik_g176(line);
+                    line = LineComments.CommentOut(line);
                 }
                 else if (LineClassifier.IsTemplateHeader(line))
                 {
                     // Only a non-specialised template header is parsed into templateClause,
                     // templateParameters and requiresClause. The header line itself produces no
                     // output, and the state it sets is used by the next type or method header.
-                    if (!Copyright_LorriVik_g1636._g1643(Copyright_LorriVik_g1636._g1640(line), "template<>"))
+                    if (!TextEditHelpers.StartsWithCode(TextEditHelpers.RemoveWhitespace(line), "template<>"))
                     {
                         LineClassifier.ParseTemplateHeader(line, out templateClause, out templateParameters, out requiresClause);
 
                         if (directiveLines.Count > 0)
-                            Copyright_LorriVik_g461._g479(directiveLines, output, GlobalClassConversion.NamespaceAlreadyExists(output), ref outputLineCount);
+                            LineConversionSteps.FlushDirectiveLines(directiveLines, output, GlobalClassConversion.NamespaceAlreadyExists(output), ref outputLineCount);
 
                         ConversionComments.WritePendingComments(output);
                     }
@@ -240,7 +240,7 @@ internal sealed class _g2347
                 }
                 else if (LineClassifier.IsForwardDeclaration(line))
                 {
-                    TypeHeaderConverter.RemoveForwardDeclaration(ref line, lines, lineIndex, _g2375, out bool lineReplaced);
+                    TypeHeaderConverter.RemoveForwardDeclaration(ref line, lines, lineIndex, CurrentNamespace, out bool lineReplaced);
                     if (lineReplaced)
                         return;
                 }
@@ -250,7 +250,7 @@ internal sealed class _g2347
 
                     // Leading attributes are split off first, so that statement classification
                     // only sees the declaration.
-                    if (_g1668._g1684(line, 0, '[', true))
+                    if (LineTextHelpers.MatchesAt(line, 0, '[', true))
                     {
                         ConversionState.CurrentStatement = line;
                         ExpressionUtility.ExtractAttributes(ref line, out attributes);
@@ -272,7 +272,7 @@ internal sealed class _g2347
                         {
                             // Attributes containing event_source or event_receiver are dropped
                             // instead of being copied to the C# output.
-                            if (Copyright_LorriVik_g1636._g1647(attributes, "event_source") > -1 || Copyright_LorriVik_g1636._g1647(attributes, "event_receiver") > -1)
+                            if (TextEditHelpers.IndexOfText(attributes, "event_source") > -1 || TextEditHelpers.IndexOfText(attributes, "event_receiver") > -1)
                             {
                                 attributes = "";
                             }
@@ -289,7 +289,7 @@ internal sealed class _g2347
                     prefixRemoved = false;
                     // The prefix is only removed outside method bodies. After a closing brace ends
                     // a method, it is tried again below.
-                    if (!Copyright_LorriVik_g2376)
+                    if (!InMethodBody)
                     {
                         ControlStatementParser.HandleTypedefPrefix(ref line, out prefixRemoved);
                     }
@@ -305,9 +305,9 @@ internal sealed class _g2347
                     // 'extern "C"' before a brace opens a linkage block, whose braces give no output.
                     if (LineClassifier.IsLinkageSpecification(line))
                     {
-                        int braceIndex = _g1830.Copyright_LorriVik_g1886(lines, lineIndex + 1, true);
+                        int braceIndex = ExpressionReaders.NextCodeLine(lines, lineIndex + 1, true);
                         if (braceIndex > -1 && lines[braceIndex].Trim() == "{")
-                            _g2373.Push(new PreprocessorBlock(BlockType.ExternBlock));
+                            BlockStack.Push(new PreprocessorBlock(BlockType.ExternBlock));
                     }
 
                     if (LineClassifier.IsIgnorableLine(line))
@@ -315,7 +315,7 @@ internal sealed class _g2347
 
                     // The method flag is captured before brace handling, because a closing brace
                     // can clear it.
-                    bool wasInMethod = Copyright_LorriVik_g2376;
+                    bool wasInMethod = InMethodBody;
 
                     HandleBraces(ref line, out bool isBrace, out bool braceHandled, continuing, ref output, outerOutput, lines, lineIndex,
                         ref trailingComment, prefixRemoved, directiveLines, ref outputLineCount);
@@ -329,7 +329,7 @@ internal sealed class _g2347
                     {
                         // This brace just closed a method, so the line is now at type level and
                         // gets the prefix removal it skipped earlier.
-                        if (wasInMethod && !Copyright_LorriVik_g2376)
+                        if (wasInMethod && !InMethodBody)
                         {
                             ControlStatementParser.HandleTypedefPrefix(ref line, out prefixRemoved);
                         }
@@ -340,7 +340,7 @@ internal sealed class _g2347
                         // namespace level it is dropped.
                         if (line.EndsWith(';') && line.Trim() == ";")
                         {
-                            if (!Copyright_LorriVik_g2376)
+                            if (!InMethodBody)
                                 line = "";
                         }
                         else
@@ -362,9 +362,9 @@ internal sealed class _g2347
                                 // of its own at member indentation.
                                 if (trailingComment.Trim().Length > 0)
                                 {
-                                    int memberIndex = _g1830.Copyright_LorriVik_g1886(lines, lineIndex + 1, true);
-                                    string memberIndent = memberIndex > -1 ? _g1668._g1679(lines[memberIndex]) : _g1668._g1679(line) + OutputConstants.Indent;
-                                    output.Append((output.Length > 0 ? "\r\n" : "") + memberIndent + _g165._g167 + trailingComment);
+                                    int memberIndex = ExpressionReaders.NextCodeLine(lines, lineIndex + 1, true);
+                                    string memberIndent = memberIndex > -1 ? LineTextHelpers.Indentation(lines[memberIndex]) : LineTextHelpers.Indentation(line) + OutputConstants.Indent;
+                                    output.Append((output.Length > 0 ? "\r\n" : "") + memberIndent + LineComments.LineCommentStart + trailingComment);
                                 }
 
                                 return;
@@ -373,7 +373,7 @@ internal sealed class _g2347
                             if (inEnumBlock)
                             {
                                 if (directiveLines.Count > 0)
-                                    Copyright_LorriVik_g461._g479(directiveLines, output, GlobalClassConversion.NamespaceAlreadyExists(output), ref outputLineCount);
+                                    LineConversionSteps.FlushDirectiveLines(directiveLines, output, GlobalClassConversion.NamespaceAlreadyExists(output), ref outputLineCount);
 
                                 ConvertEnumMembers(line, output, hasAttributes, attributes, ref trailingComment, out bool enumHandled);
                                 if (enumHandled)
@@ -384,9 +384,9 @@ internal sealed class _g2347
                                 LambdaTokenLogic.ConvertLambdaHeaders(ref line, lines, lineIndex, this, outerOutput, ref insertionIndex);
                                 LambdaTokenLogic.ExtractLambdaBodies(ref line, lines, lineIndex, ref insertionIndex, this, outerOutput);
 
-                                LineNormalizer.Normalize(ref line, Copyright_LorriVik_g2376);
+                                LineNormalizer.Normalize(ref line, InMethodBody);
 
-                                bool hasBody = _g904._g909(line, lines, lineIndex);
+                                bool hasBody = BlockSearch.HasBody(line, lines, lineIndex);
                                 bool isFunctionPointer;
 
                                 // A line that has a body cannot be a function pointer declaration,
@@ -401,7 +401,7 @@ internal sealed class _g2347
                                 // Inside a method body every line is method logic. Declarations
                                 // are only classified outside methods, except for function
                                 // pointers.
-                                if (Copyright_LorriVik_g2376 && !isFunctionPointer)
+                                if (InMethodBody && !isFunctionPointer)
                                 {
                                     statementType = LineKind.MethodLogic;
                                 }
@@ -428,7 +428,7 @@ internal sealed class _g2347
                                         case LineKind.ConstructorMethodHeader:
                                         case LineKind.ConstructorMethodHeaderDeclaration:
 
-                                            if (Copyright_LorriVik_g461._g482(ref line, lines, lineIndex))
+                                            if (LineConversionSteps.ConvertDeletedOrDefaultedMember(ref line, lines, lineIndex))
                                                 goto finishWithSpecialCase;
 
 
@@ -481,7 +481,7 @@ internal sealed class _g2347
                                                 // positions.
                                                 if (needsEndif)
                                                 {
-                                                    int closingIndex = _g904._g910(lines, lineIndex + 1);
+                                                    int closingIndex = BlockSearch.FindBlockEnd(lines, lineIndex + 1);
                                                     if (closingIndex > -1)
                                                         lines.Insert(closingIndex + 1, "#endif");
                                                 }
@@ -503,7 +503,7 @@ internal sealed class _g2347
                                                 // moved out of the method. It is queued only once
                                                 // per declaration text, or always when not nested in
                                                 // a type, and is written after the method closes.
-                                                if (isFunctionPointer && Copyright_LorriVik_g2376)
+                                                if (isFunctionPointer && InMethodBody)
                                                 {
                                                     string declaration = line.TrimStart();
 
@@ -544,10 +544,10 @@ internal sealed class _g2347
                                                 // and are converted normally later.
                                                 if (typeInfo != null && typeInfo.HasReplacementVariables)
                                                 {
-                                                    int braceIndex = _g1830._g1884(lines, lineIndex + 1);
-                                                    if (braceIndex > -1 && _g1668._g1684(lines[braceIndex], 0, '{', true))
+                                                    int braceIndex = ExpressionReaders.NextCodeLine(lines, lineIndex + 1);
+                                                    if (braceIndex > -1 && LineTextHelpers.MatchesAt(lines[braceIndex], 0, '{', true))
                                                     {
-                                                        string memberIndent = _g1668._g1679(line) + OutputConstants.Indent;
+                                                        string memberIndent = LineTextHelpers.Indentation(line) + OutputConstants.Indent;
 
                                                         //if extra indents are being added, remove it here
                                                         if (CustomScope._g2508.NamespaceDepth > 0 && memberIndent.Length > OutputConstants.Indent.Length)
@@ -589,9 +589,9 @@ internal sealed class _g2347
 
                                             inEnumBlock = true;
 
-                                            if (_g1668._g1684(line, 0, "export ", true, true))
+                                            if (LineTextHelpers.MatchesAt(line, 0, "export ", true, true))
                                             {
-                                                line = _g1668._g1703(line, "export ", "", false, true);
+                                                line = LineTextHelpers.ReplaceWord(line, "export ", "", false, true);
                                             }
 
                                             // A top-level enum with no access keyword gets one
@@ -601,7 +601,7 @@ internal sealed class _g2347
                                             {
                                                 if (!CodeHelpers.StartsWithAccessModifier(line))
                                                 {
-                                                    line = _g1668._g1679(line) + Keywords._g993 + " " + line.Trim();
+                                                    line = LineTextHelpers.Indentation(line) + Keywords.Public + " " + line.Trim();
                                                 }
                                             }
                                             else
@@ -611,8 +611,8 @@ internal sealed class _g2347
 
                                             // "enum class" and "enum struct" are both reduced to
                                             // the plain enum keyword.
-                                            line = _g1668.Copyright_LorriVik_g1701(line, Keywords._g970 + " " + Keywords._g963, Keywords._g970, false, true);
-                                            line = _g1668.Copyright_LorriVik_g1701(line, Keywords._g970 + " " + Keywords._g999, Keywords._g970, false, true);
+                                            line = LineTextHelpers.ReplaceText(line, Keywords.Enum + " " + Keywords.Class, Keywords.Enum, false, true);
+                                            line = LineTextHelpers.ReplaceText(line, Keywords.Enum + " " + Keywords.Struct, Keywords.Enum, false, true);
 
 
                                             currentEnumName = LineClassifier.GetEnumName(line);
@@ -625,13 +625,13 @@ internal sealed class _g2347
                                                 currentEnumName = "AnonymousEnum";
                                                 AppData._g2508.AppendTypeNameCounter(ref currentEnumName);
                                                 ConversionComments.AddPendingComment(ConversionIssue.EnumsMustBeNamed);
-                                                line = _g1668.Copyright_LorriVik_g1701(line, Keywords._g970, Keywords._g970 + " " + currentEnumName, false, true);
+                                                line = LineTextHelpers.ReplaceText(line, Keywords.Enum, Keywords.Enum + " " + currentEnumName, false, true);
                                             }
 
 
                                             // The enum block is pushed here. The matching closing
                                             // brace clears inEnumBlock and currentEnumName.
-                                            _g2373.Push(new PreprocessorBlock(BlockType.EnumBlock, currentEnumName));
+                                            BlockStack.Push(new PreprocessorBlock(BlockType.EnumBlock, currentEnumName));
 
 
                                             if (Options.Copyright_LorriVik_g691._g707)
@@ -644,7 +644,7 @@ internal sealed class _g2347
 
                                             if (NameConversion.TryGetNewName(currentEnumName, out originalName))
                                             {
-                                                line = _g1668._g1703(line, currentEnumName, originalName, false, true);
+                                                line = LineTextHelpers.ReplaceWord(line, currentEnumName, originalName, false, true);
                                             }
 
                                             break;
@@ -653,7 +653,7 @@ internal sealed class _g2347
 
                                             ConversionComments.AddPendingComment(ConversionIssue.AccessDeclarations);
 
-                                            line = _g165.Copyright_LorriVik_g176(line);
+                                            line = LineComments.CommentOut(line);
 
                                             goto finishWithSpecialCase;
 
@@ -680,16 +680,16 @@ internal sealed class _g2347
 
                                             // Extern variable declarations are reported and
                                             // commented out, not converted.
-                                            if (_g1668._g1707(line, Keywords._g972, 0, true) > -1)
+                                            if (LineTextHelpers.IndexOfCode(line, Keywords.Extern, 0, true) > -1)
                                             {
                                                 ConversionComments.AddPendingComment(ConversionIssue.ExternVariableDeclarations);
-                                                line = _g165.Copyright_LorriVik_g176(line);
+                                                line = LineComments.CommentOut(line);
 
                                                 goto finishWithSpecialCase;
                                             }
 
 
-                                            bool isStaticField = _g1668._g1710(line, Keywords._g328, 0, true) > -1;
+                                            bool isStaticField = LineTextHelpers.IndexOfWord(line, Keywords._g328, 0, true) > -1;
                                             isFieldDeclaration = true;
 
 
@@ -700,9 +700,9 @@ internal sealed class _g2347
                                             // Inside the static wrapper, a field that is not
                                             // already static and lacks the other modifier checked
                                             // here gets a static prefix.
-                                            if (!isStaticField && _g1668._g1710(line, Keywords._g964, 0, true) == -1 && GlobalClassConversion.NamespaceAlreadyExists(output))
+                                            if (!isStaticField && LineTextHelpers.IndexOfWord(line, Keywords.Const, 0, true) == -1 && GlobalClassConversion.NamespaceAlreadyExists(output))
                                             {
-                                                line = _g1668._g1679(line) + Keywords._g328 + " " + line.TrimStart();
+                                                line = LineTextHelpers.Indentation(line) + Keywords._g328 + " " + line.TrimStart();
                                             }
 
                                             // Fields in the static wrapper get a fixed access
@@ -713,11 +713,11 @@ internal sealed class _g2347
                                             {
                                                 if (isStaticField)
                                                 {
-                                                    ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords._g983, CustomScope._g2508.IsInsideType, false);
+                                                    ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords.Internal, CustomScope._g2508.IsInsideType, false);
                                                 }
                                                 else
                                                 {
-                                                    ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords._g993, CustomScope._g2508.IsInsideType, false);
+                                                    ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords.Public, CustomScope._g2508.IsInsideType, false);
                                                 }
                                             }
                                             else
@@ -739,7 +739,7 @@ internal sealed class _g2347
                                             if (aliasParts.Length == 2)
                                                 TypedefLogic.AddNamespaceAlias(aliasParts[0].Trim(), aliasParts[1].Trim());
 
-                                            line = _g1668.Copyright_LorriVik_g1701(line, "namespace", "using", false, true);
+                                            line = LineTextHelpers.ReplaceText(line, "namespace", "using", false, true);
 
                                             line = line.Replace("::", ".");
 
@@ -760,17 +760,17 @@ internal sealed class _g2347
                                             if (namespaceName.Length == 0)
                                             {
                                                 ConversionComments.AddPendingComment(ConversionIssue.AnonymousNamespace);
-                                                line = _g165.Copyright_LorriVik_g176(line);
+                                                line = LineComments.CommentOut(line);
 
-                                                int openBraceIndex = _g1830.Copyright_LorriVik_g1886(lines, lineIndex + 1, true);
-                                                if (openBraceIndex > -1 && _g1668._g1684(lines[openBraceIndex], 0, '{', true))
+                                                int openBraceIndex = ExpressionReaders.NextCodeLine(lines, lineIndex + 1, true);
+                                                if (openBraceIndex > -1 && LineTextHelpers.MatchesAt(lines[openBraceIndex], 0, '{', true))
                                                 {
-                                                    int closeBraceIndex = _g904._g910(lines, openBraceIndex);
+                                                    int closeBraceIndex = BlockSearch.FindBlockEnd(lines, openBraceIndex);
 
                                                     if (closeBraceIndex > -1)
                                                     {
                                                         lines[openBraceIndex] = "ignore";
-                                                        lines[closeBraceIndex] = _g165._g167 + "Dorbevo Anonymous Namespace End";
+                                                        lines[closeBraceIndex] = LineComments.LineCommentStart + "Dorbevo Anonymous Namespace End";
                                                     }
                                                 }
 
@@ -782,15 +782,15 @@ internal sealed class _g2347
 
                                             }
 
-                                            _g2375 = namespaceName;
+                                            CurrentNamespace = namespaceName;
 
                                             // Example: "namespace a::b" becomes "namespace a.b".
                                             if (namespaceName.Contains("::"))
                                                 line = line.Replace("::", ".");
 
-                                            _g2373.Push(new PreprocessorBlock(BlockType.NamespaceBlock));
+                                            BlockStack.Push(new PreprocessorBlock(BlockType.NamespaceBlock));
 
-                                            CustomScope._g2508.EnterNamespace(_g2375);
+                                            CustomScope._g2508.EnterNamespace(CurrentNamespace);
                                             goto finishWithSpecialCase;
 
                                         // The declaration was not recognised. If it has a body, it
@@ -805,11 +805,11 @@ internal sealed class _g2347
                                                 if (line != unrecognized)
                                                     goto finishWithSpecialCase;
 
-                                                if (_g904._g909(line, lines, lineIndex))
+                                                if (BlockSearch.HasBody(line, lines, lineIndex))
                                                 {
-                                                    Copyright_LorriVik_g2376 = true;
+                                                    InMethodBody = true;
                                                     BlockType blockType = BlockType.MethodBlock;
-                                                    _g2373.Push(new PreprocessorBlock(blockType));
+                                                    BlockStack.Push(new PreprocessorBlock(blockType));
                                                     ConversionComments.AddPendingComment(ConversionIssue.MethodFormatNotRecognized);
                                                     goto finishWithSpecialCase;
                                                 }
@@ -830,8 +830,8 @@ internal sealed class _g2347
                                         // Statement keywords mark the line as method logic. This
                                         // also covers code that the classifier reached at top
                                         // level.
-                                        Copyright_LorriVik_g2376 = true;
-                                        _g904._g919(lines, lineIndex); //can't combine conditional with declaration, except in for statements
+                                        InMethodBody = true;
+                                        BlockSearch.EnsureBracedBody(lines, lineIndex); //can't combine conditional with declaration, except in for statements
 
                                         LineClassifier.SplitConditionDeclaration(line, lines, lineIndex, BlockKind.IfBlock, out bool ifSplit);
                                         if (ifSplit)
@@ -843,12 +843,12 @@ internal sealed class _g2347
                                             return;
                                         }
 
-                                        _g2373.Push(new PreprocessorBlock(BlockType.IfBlock));
+                                        BlockStack.Push(new PreprocessorBlock(BlockType.IfBlock));
                                     }
                                     else if (ControlStatementParser.IsElseIfStatement(line))
                                     {
-                                        Copyright_LorriVik_g2376 = true;
-                                        _g904._g919(lines, lineIndex); // braces, as for "if"
+                                        InMethodBody = true;
+                                        BlockSearch.EnsureBracedBody(lines, lineIndex); // braces, as for "if"
 
                                         LineClassifier.SplitConditionDeclaration(line, lines, lineIndex, BlockKind.ElseIfBlock, out bool elseIfSplit);
                                         if (elseIfSplit)
@@ -858,13 +858,13 @@ internal sealed class _g2347
                                         }
 
 
-                                        _g2373.Push(new PreprocessorBlock(BlockType.ElseIfBlock));
+                                        BlockStack.Push(new PreprocessorBlock(BlockType.ElseIfBlock));
                                     }
                                     else if (ControlStatementParser.IsForStatement(line))
                                     {
-                                        Copyright_LorriVik_g2376 = true;
+                                        InMethodBody = true;
 
-                                        _g904._g919(lines, lineIndex); //can't combine conditional with declaration, except in for statements
+                                        BlockSearch.EnsureBracedBody(lines, lineIndex); //can't combine conditional with declaration, except in for statements
 
                                         // ConvertForStatement may emit the init-statement to
                                         // outerOutput ahead of the loop, and may hand back a
@@ -881,11 +881,11 @@ internal sealed class _g2347
                                         }
 
                                         PreprocessorBlock forBlock = new PreprocessorBlock(BlockType.ForBlock);
-                                        _g2373.Push(forBlock);
+                                        BlockStack.Push(forBlock);
                                     }
                                     else if (ControlStatementParser.IsWhileStatement(line, out bool isWhile, out bool isDoWhileEnd))
                                     {
-                                        Copyright_LorriVik_g2376 = true;
+                                        InMethodBody = true;
 
                                         if (isWhile)
                                         {
@@ -904,80 +904,80 @@ internal sealed class _g2347
                                             // emitted as two lines.
                                             if (line.EndsWith(';'))
                                             {
-                                                lines.Insert(lineIndex + 1, _g1668._g1679(line) + OutputConstants.Indent + ";");
+                                                lines.Insert(lineIndex + 1, LineTextHelpers.Indentation(line) + OutputConstants.Indent + ";");
 
                                                 line = line.TrimEnd(';');
                                             }
 
-                                            _g904._g919(lines, lineIndex); //can't combine conditional with declaration, except in for statements
+                                            BlockSearch.EnsureBracedBody(lines, lineIndex); //can't combine conditional with declaration, except in for statements
 
-                                            _g2373.Push(new PreprocessorBlock(BlockType.WhileBlock));
+                                            BlockStack.Push(new PreprocessorBlock(BlockType.WhileBlock));
                                         }
                                         else
                                         {
                                             // The "while" that ends a do-while only counts as the
                                             // end when the innermost open block is a do-while. The
                                             // block is popped after the line is written.
-                                            if (isDoWhileEnd && _g2373.Count > 0 && _g2373.Peek().BlockType == BlockType.DoWhileBlock)
+                                            if (isDoWhileEnd && BlockStack.Count > 0 && BlockStack.Peek().BlockType == BlockType.DoWhileBlock)
                                             {
                                                 endsDoWhile = true;
                                             }
                                         }
                                     }
-                                    else if (_g1668._g1684(line, 0, Keywords._g962, true, true)) //catch block
+                                    else if (LineTextHelpers.MatchesAt(line, 0, Keywords.Catch, true, true)) //catch block
                                     {
                                         // "catch (...)" becomes a bare catch.
-                                        if (Copyright_LorriVik_g1636._g1640(line) == Keywords._g962 + "(...)")
+                                        if (TextEditHelpers.RemoveWhitespace(line) == Keywords.Catch + "(...)")
                                         {
-                                            line = _g1668._g1679(line) + Keywords._g962;
+                                            line = LineTextHelpers.Indentation(line) + Keywords.Catch;
                                         }
                                         else
                                         {
                                             int openParen = line.IndexOf('(');
                                             if (openParen > -1)
                                             {
-                                                int closeParen = _g132._g137(line, openParen);
+                                                int closeParen = BracketHelpers.FindClosing(line, openParen);
                                                 // Trailing '&', '*' and spaces are removed from the
                                                 // caught type. Example: "const E& e" gives "const
                                                 // E". A declaration that still contains a space is
                                                 // converted like a local variable. A single name is
                                                 // kept as is.
-                                                string exceptionDeclaration = _g132._g134(line, openParen).TrimEnd(new char[3] { '&', '*', ' ' });
+                                                string exceptionDeclaration = BracketHelpers.Inner(line, openParen).TrimEnd(new char[3] { '&', '*', ' ' });
                                                 if (exceptionDeclaration.IndexOf(' ') > -1)
                                                 {
                                                     string declarationStatement = exceptionDeclaration + ";";
-                                                    CSharpBuilder.ConvertLocalDeclaration(ref declarationStatement, lines, lineIndex, ref insertionIndex, false, _g2373.Count, out declaredType);
-                                                    line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, openParen + 1, closeParen - openParen - 1, declarationStatement.TrimEnd(';'));
+                                                    CSharpBuilder.ConvertLocalDeclaration(ref declarationStatement, lines, lineIndex, ref insertionIndex, false, BlockStack.Count, out declaredType);
+                                                    line = TextEditHelpers.ReplaceRange(line, openParen + 1, closeParen - openParen - 1, declarationStatement.TrimEnd(';'));
                                                 }
                                                 else
                                                 {
-                                                    line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, openParen + 1, closeParen - openParen - 1, exceptionDeclaration);
+                                                    line = TextEditHelpers.ReplaceRange(line, openParen + 1, closeParen - openParen - 1, exceptionDeclaration);
                                                 }
                                             }
                                         }
 
-                                        _g2373.Push(new PreprocessorBlock(BlockType.CatchBlock));
+                                        BlockStack.Push(new PreprocessorBlock(BlockType.CatchBlock));
                                     }
-                                    else if (_g1668._g1684(line, 0, "__except", true, true))
+                                    else if (LineTextHelpers.MatchesAt(line, 0, "__except", true, true))
                                     {
                                         ConversionComments.AddPendingComment(ConversionIssue.ExceptBlocks);
-                                        _g2373.Push(new PreprocessorBlock(BlockType.ExceptBlock));
+                                        BlockStack.Push(new PreprocessorBlock(BlockType.ExceptBlock));
                                         goto finishWithSpecialCase;
                                     }
-                                    else if (_g1668._g1684(line, 0, Keywords.Copyright_LorriVik_g961, true, true))
+                                    else if (LineTextHelpers.MatchesAt(line, 0, Keywords.Case, true, true))
                                     {
-                                        Copyright_LorriVik_g2376 = true;
+                                        InMethodBody = true;
 
                                         // When the helper reports that the label needs it, an
                                         // explicit "goto" to the label is written before it.
                                         if (ControlStatementParser.PreviousSectionFallsThrough(line, lines, lineIndex))
                                         {
-                                            outerOutput.Append("\r\n" + _g1668._g1679(line) + OutputConstants.Indent + "goto " + line.Trim().TrimEnd(new char[2] { ':', ' ' }) + ";");
+                                            outerOutput.Append("\r\n" + LineTextHelpers.Indentation(line) + OutputConstants.Indent + "goto " + line.Trim().TrimEnd(new char[2] { ':', ' ' }) + ";");
                                         }
                                     }
-                                    else if (_g1668._g1684(line, 0, Keywords.Copyright_LorriVik_g1001, true, true)) //switch
+                                    else if (LineTextHelpers.MatchesAt(line, 0, Keywords.Switch, true, true)) //switch
                                     {
-                                        Copyright_LorriVik_g2376 = true;
+                                        InMethodBody = true;
 
                                         LineClassifier.SplitConditionDeclaration(line, lines, lineIndex, BlockKind.SwitchBlock, out bool switchSplit);
                                         if (switchSplit)
@@ -986,37 +986,37 @@ internal sealed class _g2347
                                             return;
                                         }
 
-                                        _g2373.Push(new PreprocessorBlock(BlockType.SwitchBlock));
+                                        BlockStack.Push(new PreprocessorBlock(BlockType.SwitchBlock));
                                     }
-                                    else if (Copyright_LorriVik_g1636._g1640(line) == Keywords.Copyright_LorriVik_g966 + ":")
+                                    else if (TextEditHelpers.RemoveWhitespace(line) == Keywords.Default + ":")
                                     {
-                                        Copyright_LorriVik_g2376 = true;
+                                        InMethodBody = true;
 
                                         if (ControlStatementParser.PreviousSectionFallsThrough(line, lines, lineIndex))
                                         {
-                                            outerOutput.Append("\r\n" + _g1668._g1679(line) + OutputConstants.Indent + "goto " + line.Trim().TrimEnd(new char[2] { ':', ' ' }) + ";");
+                                            outerOutput.Append("\r\n" + LineTextHelpers.Indentation(line) + OutputConstants.Indent + "goto " + line.Trim().TrimEnd(new char[2] { ':', ' ' }) + ";");
                                         }
 
                                         // A case or default label that directly precedes '}' gets
                                         // a "break;" inserted, so the final section has a
                                         // terminating statement.
-                                        int nextIndex = _g1830._g1884(lines, lineIndex + 1);
+                                        int nextIndex = ExpressionReaders.NextCodeLine(lines, lineIndex + 1);
                                         if (nextIndex > -1 && lines[nextIndex].Trim().StartsWith('}'))
                                         {
-                                            lines.Insert(nextIndex, _g1668._g1679(line) + OutputConstants.Indent + "break;");
+                                            lines.Insert(nextIndex, LineTextHelpers.Indentation(line) + OutputConstants.Indent + "break;");
                                         }
                                     }
                                     else if (LineClassifier.HasMultipleStatements(line))
                                     {
-                                        _g904.Copyright_LorriVik_g906(ref line, lines, lineIndex);
+                                        BlockSearch.ConvertMultiStatementLine(ref line, lines, lineIndex);
                                         return;
                                     }
-                                    else if (Copyright_LorriVik_g2376 && _g1830._g1902(line, out bool isMemberPointer, out bool isRValueReference))
+                                    else if (InMethodBody && ExpressionReaders.IsVariableDeclaration(line, out bool isMemberPointer, out bool isRValueReference))
                                     {
-                                        if (_g1668._g1707(line, Keywords._g972, 0, true) > -1)
+                                        if (LineTextHelpers.IndexOfCode(line, Keywords.Extern, 0, true) > -1)
                                         {
                                             ConversionComments.AddPendingComment(ConversionIssue.ExternVariableDeclarations);
-                                            line = _g165.Copyright_LorriVik_g176(line);
+                                            line = LineComments.CommentOut(line);
 
                                             goto finishWithSpecialCase;
                                         }
@@ -1027,7 +1027,7 @@ internal sealed class _g2347
                                         if (isMemberPointer)
                                         {
                                             ConversionComments.AddPendingComment(ConversionIssue.DataMemberPointer);
-                                            line = _g165.Copyright_LorriVik_g176(line);
+                                            line = LineComments.CommentOut(line);
 
                                             goto finishWithSpecialCase;
                                         }
@@ -1041,7 +1041,7 @@ internal sealed class _g2347
                                         }
 
 
-                                        CSharpBuilder.ConvertLocalDeclaration(ref line, lines, lineIndex, ref insertionIndex, true, _g2373.Count, out declaredType);
+                                        CSharpBuilder.ConvertLocalDeclaration(ref line, lines, lineIndex, ref insertionIndex, true, BlockStack.Count, out declaredType);
                                         isLocalDeclaration = true;
                                     }
 
@@ -1055,22 +1055,22 @@ internal sealed class _g2347
                                     // renamed to match.
                                     if (hasOperatorOverload)
                                     {
-                                        line = _g1668._g1703(line, "this", ImpliedObjectName, true, true);
+                                        line = LineTextHelpers.ReplaceWord(line, "this", ImpliedObjectName, true, true);
                                         AppData._g2508.AddTemplateMethod(ref line, ImpliedObjectName, isLocalDeclaration);
                                     }
 
                                     if (ConvertLock(ref line, lines, lineIndex))
                                     {
-                                        _g2373.Push(new PreprocessorBlock(BlockType.ConvertedLockBlock));
+                                        BlockStack.Push(new PreprocessorBlock(BlockType.ConvertedLockBlock));
                                         goto finishWithSpecialCase;
                                     }
 
                                     StandardLibraryConversion.ConvertDynamicLibraryCalls(ref line, replacements, functionInfos, blockEndComments);
                                     GlobalClassConversion.QualifyGlobalMemberReferences(ref line, declaredType);
-                                    Copyright_LorriVik_g461._g475(ref line, false);
+                                    LineConversionSteps.ConvertStringLiterals(ref line, false);
                                     StatementRewrites.ConvertTrueFalseMacros(ref line);
-                                    Copyright_LorriVik_g461.Copyright_LorriVik_g466(ref line);
-                                    Copyright_LorriVik_g461._g467(ref line);
+                                    LineConversionSteps.ConvertNumericLiterals(ref line);
+                                    LineConversionSteps.ConvertNullLiterals(ref line);
 
                                     // Each of these helpers may write the line itself. If one
                                     // does, nothing is left to emit here.
@@ -1086,8 +1086,8 @@ internal sealed class _g2347
                                     if (handled)
                                         return;
 
-                                    Copyright_LorriVik_g601._g618(ref line);
-                                    Copyright_LorriVik_g601._g619(ref line);
+                                    LibraryCallConversion.ConvertCStringFunctions(ref line);
+                                    LibraryCallConversion.ConvertConstructorCalls(ref line);
                                     StandardLibraryConversion.ConvertLimitConstants(ref line);
                                     StandardLibraryConversion.ConvertMathFunctions(ref line);
                                     StandardLibraryConversion.ConvertUtilityFunctions(ref line);
@@ -1096,8 +1096,8 @@ internal sealed class _g2347
                                     StatementRewrites.ConvertFunctionalCasts(ref line);
                                     StatementRewrites.CommentOutStaticAssert(ref line);
                                     LineClassifier.ReportInlineAssembly(line);
-                                    Copyright_LorriVik_g461._g468(ref line);
-                                    Copyright_LorriVik_g601._g613(ref line, isLocalDeclaration);
+                                    LineConversionSteps.ConvertVoidCast(ref line);
+                                    LibraryCallConversion.ConvertStringMembers(ref line, isLocalDeclaration);
                                     ConvertTypeId(ref line);
 
                                     // va_list, va_start, va_end and va_arg are only rewritten in
@@ -1123,22 +1123,22 @@ internal sealed class _g2347
                                     case LineKind.StandardMethodHeader:
                                     case LineKind.ConstructorMethodHeader:
                                     case LineKind.FieldDeclaration:
-                                        extendedCppMethods.applyCppFunctionStreamNamespaceChanges(ref line, _g2375, "");
+                                        extendedCppMethods.applyCppFunctionStreamNamespaceChanges(ref line, CurrentNamespace, "");
 
                                         break;
                                 }
 
                                 // Inside a method that has concept information, the expression
                                 // after this keyword is rewritten when the helper can do it.
-                                if (statementType == LineKind.None && _g1668._g1684(line, 0, Keywords.Copyright_LorriVik_g996, true, true) && !object.ReferenceEquals(conceptInfo, null))
+                                if (statementType == LineKind.None && LineTextHelpers.MatchesAt(line, 0, Keywords.Return, true, true) && !object.ReferenceEquals(conceptInfo, null))
                                 {
-                                    int keywordIndex = Copyright_LorriVik_g1636._g1647(line, Keywords.Copyright_LorriVik_g996);
+                                    int keywordIndex = TextEditHelpers.IndexOfText(line, Keywords.Return);
                                     if (keywordIndex > -1)
                                     {
-                                        string expression = line.Substring(keywordIndex + Keywords.Copyright_LorriVik_g996.Length).TrimStart().TrimEnd(new char[2] { ';', ' ' });
+                                        string expression = line.Substring(keywordIndex + Keywords.Return.Length).TrimStart().TrimEnd(new char[2] { ';', ' ' });
                                         if (conceptInfo.QualifyValue(ref expression, false))
                                         {
-                                            line = _g1668._g1679(line) + Keywords.Copyright_LorriVik_g996 + " " + expression + ";";
+                                            line = LineTextHelpers.Indentation(line) + Keywords.Return + " " + expression + ";";
                                         }
                                     }
                                 }
@@ -1146,7 +1146,7 @@ internal sealed class _g2347
                                 StatementRewrites.RemoveCallingConventions(ref line);
 
                                 PointerArrayConversion.IndexIdentifiers(ref line, identifierUsage);
-                                PointerArrayConversion._g737(ref line, Keywords._g1002);
+                                PointerArrayConversion._g737(ref line, Keywords.This);
                                 // "*r" of a parameter passed by reference is its value, "r" in C#.
                                 foreach (string byReferenceParameter in byReferenceParameters)
                                     PointerArrayConversion._g737(ref line, byReferenceParameter);
@@ -1156,9 +1156,9 @@ internal sealed class _g2347
                                     PointerArrayConversion.SimplifyAddressOf(ref line);
                                     StandardLibraryConversion.ConvertNumericLimits(ref line);
 
-                                    Copyright_LorriVik_g461._g469(ref line, CustomScope._g2508.CurrentBaseTypes, isStaticMethod, "", isLocalDeclaration || isFieldDeclaration);
+                                    LineConversionSteps.ConvertBaseClassCalls(ref line, CustomScope._g2508.CurrentBaseTypes, isStaticMethod, "", isLocalDeclaration || isFieldDeclaration);
 
-                                    Copyright_LorriVik_g461._g470(ref line, isStaticMethod);
+                                    LineConversionSteps.ConvertThisPointer(ref line, isStaticMethod);
                                 }
 
                                 if (statementType == LineKind.None || statementType == LineKind.FieldDeclaration)
@@ -1180,12 +1180,12 @@ internal sealed class _g2347
                                     }
                                 }
 
-                                Copyright_LorriVik_g461.Copyright_LorriVik_g471(ref line);
+                                LineConversionSteps.ConvertArrowOperator(ref line);
 
 
                                 if (statementType == LineKind.None || statementType == LineKind.FieldDeclaration)
                                 {
-                                    AppMemoryVariableConstraintsExtensions.PrefixClassReferences(ref line, _g2374, methodLocals);
+                                    AppMemoryVariableConstraintsExtensions.PrefixClassReferences(ref line, CurrentMethodName, methodLocals);
 
                                     ConvertMemberReferences(ref line, statementType, isLocalDeclaration, out bool secondIgnore, false);
                                     // A line set to "ignore" means the whole line was consumed, so
@@ -1205,21 +1205,21 @@ internal sealed class _g2347
                                     }
 
                                     ConvertConditions(ref line);
-                                    Copyright_LorriVik_g461._g463(ref line);
+                                    LineConversionSteps.RemoveMoveAndForward(ref line);
                                     ConvertSizeOf(ref line);
                                     StandardLibraryConversion.ConvertTupleConstruction(ref line);
                                     StandardLibraryConversion.ConvertIsEnum(ref line);
-                                    Copyright_LorriVik_g601._g630(ref line);
+                                    LibraryCallConversion.ConvertStdFormat(ref line);
                                 }
 
                                 ConvertDelete(ref line);
-                                Copyright_LorriVik_g601._g629(ref line);
+                                LibraryCallConversion.ConvertMemoryFunctions(ref line);
 
                                 if (statementType == LineKind.None)
                                 {
                                     ConvertThrow(ref line);
                                     CollectionTypes.ConvertTypeNames(ref line);
-                                    Copyright_LorriVik_g601._g619(ref line);
+                                    LibraryCallConversion.ConvertConstructorCalls(ref line);
 
                                     if (StandardLibraryConversion.ConvertTie(ref line, output))
                                     {
@@ -1249,7 +1249,7 @@ internal sealed class _g2347
             {
 
                 // Lines that are already comments skip the final rewrites.
-                if (line.Length > 0 && !_g1668._g1684(line, 0, _g165._g167, true, true))
+                if (line.Length > 0 && !LineTextHelpers.MatchesAt(line, 0, LineComments.LineCommentStart, true, true))
                 {
                     StandardLibraryConversion.ConvertOptionalType(ref line);
 
@@ -1258,11 +1258,11 @@ internal sealed class _g2347
                     // The last rewrite is skipped only when all three conditions fail: the flag is
                     // off, the output is the static wrapper, and the option is set.
                     if (ConversionState.IsMerging || GlobalClassConversion.NamespaceAlreadyExists(output) == false || Options.Copyright_LorriVik_g856._g863 == false)
-                        _g2377.RemoveUnneededUsingStatements(ref line);
+                        UsingTracker.RemoveUnneededUsingStatements(ref line);
                 }
 
                 if (directiveLines.Count > 0)
-                    Copyright_LorriVik_g461._g479(directiveLines, output, GlobalClassConversion.NamespaceAlreadyExists(output), ref outputLineCount);
+                    LineConversionSteps.FlushDirectiveLines(directiveLines, output, GlobalClassConversion.NamespaceAlreadyExists(output), ref outputLineCount);
 
                 if (continuing == false)
                 {
@@ -1276,9 +1276,9 @@ internal sealed class _g2347
                     foreach (string attribute in SplitAttributes(attributes))
                     {
                         if (GlobalClassConversion.NamespaceAlreadyExists(output))
-                            output.Append("\r\n" + OutputConstants.Indent + _g1668._g1679(line) + attribute);
+                            output.Append("\r\n" + OutputConstants.Indent + LineTextHelpers.Indentation(line) + attribute);
                         else
-                            output.Append("\r\n" + _g1668._g1679(line) + attribute);
+                            output.Append("\r\n" + LineTextHelpers.Indentation(line) + attribute);
                     }
                 }
 
@@ -1299,14 +1299,14 @@ internal sealed class _g2347
 
                 if (trailingComment.Length > 0)
                 {
-                    output.Append(" " + _g165._g167 + trailingComment);
+                    output.Append(" " + LineComments.LineCommentStart + trailingComment);
                 }
 
 
                 // The do-while block is popped after its "while" line has been written.
                 // Notification uses the depth before the pop, so that depth + 1 matches the
                 // closing-brace path.
-                if (endsDoWhile && _g2373.Count > 0)
+                if (endsDoWhile && BlockStack.Count > 0)
                 {
                     bool closedClass;
                     bool closedInterface;
@@ -1316,7 +1316,7 @@ internal sealed class _g2347
                     PopBlock(lines, lineIndex, false,
                         out closedClass, out closedInterface, out closedMethod, out closedEnum, out closedNamespace);
 
-                    AppData._g2508.AddMethod(_g2373.Count + 1);
+                    AppData._g2508.AddMethod(BlockStack.Count + 1);
                 }
             }
         }
@@ -1333,9 +1333,9 @@ internal sealed class _g2347
     private void ResetMethodState()
     {
         CustomScope._g2508.ClearTemplateParameters();
-        Copyright_LorriVik_g2376 = false;
+        InMethodBody = false;
         hasOperatorOverload = false;
-        _g2374 = "";
+        CurrentMethodName = "";
         hasDestructor = false;
         conceptFlag = false;
         isStaticMethod = false;
@@ -1361,7 +1361,7 @@ internal sealed class _g2347
     /// Comments collected while converting a type are written once, after a blank line, when the
     /// type closes. The set is then cleared, so each comment appears once.
     /// </summary>
-    internal void Copyright_LorriVik_g2381(StringBuilder output) //attach documentation at end of block
+    internal void WriteBlockEndComments(StringBuilder output) //attach documentation at end of block
     {
         if (blockEndComments.Count > 0)
         {
@@ -1453,7 +1453,7 @@ internal sealed class _g2347
         if (LineClassifier.IsMacroMethodHeader(line))
         {
             commentedOut = true;
-            line = _g165.Copyright_LorriVik_g176(line);
+            line = LineComments.CommentOut(line);
             trailingComment = "";
             return;
         }
@@ -1488,18 +1488,18 @@ internal sealed class _g2347
         bool implementationNotFound;
         bool skipAccessModifier;
         MethodHeaderDefinitionSupport.ConvertMethodHeaderDeclaration(ref line, ref statementType, true, lines, ref lineIndex,
-            output, ref insertionIndex, hasBody, className, closedBlockName, attributes, _g1069._g1075(_g2375, -1),
+            output, ref insertionIndex, hasBody, className, closedBlockName, attributes, IdentifierHelpers.IdentifierBefore(CurrentNamespace, -1),
                 out alreadyConverted, out isPrototype, out methodName,
                 out implementationNotFound, out skipAccessModifier, extraLines, out needsEndif, null);
 
-        _g2374 = methodName;
-        // Prototypes and headers that are already converted skip parameter conversion, but _g2374
+        CurrentMethodName = methodName;
+        // Prototypes and headers that are already converted skip parameter conversion, but CurrentMethodName
         // still keeps the method name.
         if (!alreadyConverted && !isPrototype)
         {
             if (isFunctionPointer)
             {
-                MethodHeaderDefinitionSupport.ConvertFunctionPointerDeclaration(ref line, lines, ref insertionIndex, Copyright_LorriVik_g2376, false, false, defaultAccess);
+                MethodHeaderDefinitionSupport.ConvertFunctionPointerDeclaration(ref line, lines, ref insertionIndex, InMethodBody, false, false, defaultAccess);
             }
 
             if (LineClassifier.IsFunctionPointerDeclaration(line))
@@ -1516,7 +1516,7 @@ internal sealed class _g2347
                 className, out isPrototype, ref methodName, out isDeclaration, implementationNotFound,
                 out callsBaseDispose, out defaultCase, out marksDisposable);
 
-            _g2374 = methodName;
+            CurrentMethodName = methodName;
         }
 
         if (marksDisposable)
@@ -1536,7 +1536,7 @@ internal sealed class _g2347
             return;
         }
 
-        bool isStatic = _g1668._g1707(line, Keywords._g328, 0, true) > -1;
+        bool isStatic = LineTextHelpers.IndexOfCode(line, Keywords._g328, 0, true) > -1;
 
         if (!isFunctionPointer && !isDeclaration && !skipAccessModifier)
         {
@@ -1544,10 +1544,10 @@ internal sealed class _g2347
 
             // The helper rewrote lines starting at this header. Leaving the method and moving the
             // index back makes the rewritten header be processed again from the start.
-            if (AppMemoryVariableConstraintsExtensions.MoveStaticLocalVariables(lines, lineIndex, isStatic || (GlobalClassConversion.NamespaceAlreadyExists(output) && !isOrphan), methodLocals, _g2374, defaultAccess))
+            if (AppMemoryVariableConstraintsExtensions.MoveStaticLocalVariables(lines, lineIndex, isStatic || (GlobalClassConversion.NamespaceAlreadyExists(output) && !isOrphan), methodLocals, CurrentMethodName, defaultAccess))
             {
                 skipRest = true;
-                Copyright_LorriVik_g2376 = false;
+                InMethodBody = false;
                 lineIndex -= 1;
 
                 return;
@@ -1558,8 +1558,8 @@ internal sealed class _g2347
         // body to close.
         if (!isDeclaration && !isFunctionPointer && !skipAccessModifier)
         {
-            Copyright_LorriVik_g2376 = true;
-            _g2373.Push(new PreprocessorBlock(BlockType.MethodBlock));
+            InMethodBody = true;
+            BlockStack.Push(new PreprocessorBlock(BlockType.MethodBlock));
         }
 
         if (isPrototype)
@@ -1569,11 +1569,11 @@ internal sealed class _g2347
                 if (ConversionState.IsMerging)
                 {
                     ConversionComments.AddPendingComment(ConversionIssue.MethodImplementationNotFound);
-                    line = _g165.Copyright_LorriVik_g176(line);
+                    line = LineComments.CommentOut(line);
                 }
                 else
                 {
-                    line = _g165.Copyright_LorriVik_g176(line) + "Dorbevo Method Implementation Not Found" + CustomScope._g2508.CurrentFullyQualifiedClassName + "-" + _g2374;
+                    line = LineComments.CommentOut(line) + "Dorbevo Method Implementation Not Found" + CustomScope._g2508.CurrentFullyQualifiedClassName + "-" + CurrentMethodName;
                 }
 
                 commentedOut = true;
@@ -1583,7 +1583,7 @@ internal sealed class _g2347
         }
         else if (isStatic && isFunctionPointer)
         {
-            line = _g1668._g1703(line, Keywords._g328 + " ", "", false, true);
+            line = LineTextHelpers.ReplaceWord(line, Keywords._g328 + " ", "", false, true);
             isStatic = false;
         }
 
@@ -1597,13 +1597,13 @@ internal sealed class _g2347
 
 
         bool addPendingLines;
-        MethodHeaderConverter.ConvertMethodHeader(ref line, lines, ref lineIndex, ref insertionIndex, output, _g2374,
+        MethodHeaderConverter.ConvertMethodHeader(ref line, lines, ref lineIndex, ref insertionIndex, output, CurrentMethodName,
             out hasVariadicParameters, pendingLines, className, CustomScope._g2508.CurrentBaseTypes, isDeclaration, isStatic, templateClause, out conceptFlag,
             false, functionInfos, defaultAccess, false, statementType, this, out conceptSource, out addPendingLines, "");
         PointerArrayConversion.CollectByReferenceParameters(line, byReferenceParameters);
 
         // A base type can require that this override modifier be removed from the header.
-        if (_g1668._g1710(line, Keywords._g989, 0, true) > -1)
+        if (LineTextHelpers.IndexOfWord(line, Keywords.Override, 0, true) > -1)
         {
             IReadOnlyList<BaseTypeInfo> baseTypes = CustomScope._g2508.CurrentBaseTypes;
             if (baseTypes != null)
@@ -1614,11 +1614,11 @@ internal sealed class _g2347
                     {
                         UserCode baseTypeInfo = AppData._g2508.GetClassByFullName(baseType.QualifiedName, baseType.TemplateArity);
 
-                        if (baseTypeInfo != null && baseTypeInfo.HasMethod(_g2374, ConversionState.CurrentStatement, out bool removeModifier, out _))
+                        if (baseTypeInfo != null && baseTypeInfo.HasMethod(CurrentMethodName, ConversionState.CurrentStatement, out bool removeModifier, out _))
                         {
                             if (removeModifier)
                             {
-                                line = _g1668._g1703(line, Keywords._g989 + " ", "", false, true);
+                                line = LineTextHelpers.ReplaceWord(line, Keywords.Override + " ", "", false, true);
                             }
                         }
                     }
@@ -1631,16 +1631,16 @@ internal sealed class _g2347
 
         // Main keeps its name. Other methods can be renamed, and their access changed, when the
         // type-state lookup asks for it. Later steps use the new name.
-        if (!_g1668._g1684(line, 0, "static void Main(", true, true) && !_g1668._g1684(line, 0, "static int Main(", true, true)
+        if (!LineTextHelpers.MatchesAt(line, 0, "static void Main(", true, true) && !LineTextHelpers.MatchesAt(line, 0, "static int Main(", true, true)
             && AppData._g2508.TryGetRenamedMethodName(out string newMethodName,
                 out NameConflictKind changeAccessTo))
         {
             if (changeAccessTo != NameConflictKind.None)
             {
-                AppData._g2508.ReportNameConflict(_g2374, changeAccessTo);
+                AppData._g2508.ReportNameConflict(CurrentMethodName, changeAccessTo);
             }
-            line = _g1668._g1703(line, _g2374, newMethodName, false, true);
-            _g2374 = newMethodName;
+            line = LineTextHelpers.ReplaceWord(line, CurrentMethodName, newMethodName, false, true);
+            CurrentMethodName = newMethodName;
         }
 
         if (!ReferenceEquals(conceptSource, null))
@@ -1656,7 +1656,7 @@ internal sealed class _g2347
 
         if (isOrphan)
         {
-            trailingComment = trailingComment + "Dorbevo Orphaned Method Implementation" + _g2374;
+            trailingComment = trailingComment + "Dorbevo Orphaned Method Implementation" + CurrentMethodName;
 
             // Example: an orphan "Run" in scope "A" adds "Dorbevo Orphaned Method
             // ImplementationRun:A" to the trailing comment.
@@ -1673,11 +1673,11 @@ internal sealed class _g2347
             if (ConversionState.IsMerging)
             {
                 ConversionComments.AddPendingComment(ConversionIssue.MethodImplementationNotFound);
-                line = _g165.Copyright_LorriVik_g176(line);
+                line = LineComments.CommentOut(line);
             }
             else
             {
-                line = _g165.Copyright_LorriVik_g176(line) + "Dorbevo Method Implementation Not Found" + CustomScope._g2508.CurrentFullyQualifiedClassName + "-" + _g2374;
+                line = LineComments.CommentOut(line) + "Dorbevo Method Implementation Not Found" + CustomScope._g2508.CurrentFullyQualifiedClassName + "-" + CurrentMethodName;
             }
 
             commentedOut = true;
@@ -1688,20 +1688,20 @@ internal sealed class _g2347
 
         if (isDeclaration)
         {
-            if (_g1668._g1684(line, 0, Keywords._g1010, true, true))
+            if (LineTextHelpers.MatchesAt(line, 0, Keywords.Virtual, true, true))
             {
-                line = _g1668._g1703(line, Keywords._g1010 + " ", "", false, true);
+                line = LineTextHelpers.ReplaceWord(line, Keywords.Virtual + " ", "", false, true);
             }
 
             // A pure virtual "... = 0;" declaration gets the abstract prefix unless it is an
             // interface member, where members carry no such keyword.
-            if (Copyright_LorriVik_g1636._g1645(Copyright_LorriVik_g1636._g1640(line), "=0;"))
+            if (TextEditHelpers.EndsWithCode(TextEditHelpers.RemoveWhitespace(line), "=0;"))
             {
                 MethodHeaderDefinitionSupport.RemoveZeroInitializations(ref line);
 
                 if (!inInterface)
                 {
-                    line = _g1668._g1679(line) + Keywords._g957 + " " + line.Trim();
+                    line = LineTextHelpers.Indentation(line) + Keywords.Abstract + " " + line.Trim();
                 }
 
             }
@@ -1713,25 +1713,25 @@ internal sealed class _g2347
         {
             // An accessor that a __declspec(property(get=..., put=...)) names may have any name:
             // it is renamed to the getter or setter prefix plus the property name.
-            if (SourcePreScanner.IsPropertyAccessor(_g2374, out string declspecPropertyName, out bool isGetAccessor))
+            if (SourcePreScanner.IsPropertyAccessor(CurrentMethodName, out string declspecPropertyName, out bool isGetAccessor))
             {
                 string accessorName = (isGetAccessor ? DeclarationParser.GetterPrefix : DeclarationParser.SetterPrefix) + declspecPropertyName;
-                line = _g1668.Copyright_LorriVik_g1701(line, " " + _g2374, " " + accessorName, false, true);
-                _g2374 = accessorName;
+                line = LineTextHelpers.ReplaceText(line, " " + CurrentMethodName, " " + accessorName, false, true);
+                CurrentMethodName = accessorName;
             }
 
             // The declspec property name is the method name without its first three characters, so
             // the method name must have at least three characters.
-            string propertyName = _g2374.Substring(3);
+            string propertyName = CurrentMethodName.Substring(3);
 
             if (!isDeclaration)
             {
                 MethodHeaderConverter.ConvertAccessorToProperty(ref line, this, propertyName, lines, lineIndex, className, output);
             }
 
-            line = _g1668.Copyright_LorriVik_g1701(line, " " + _g2374, " " + propertyName, false, true);
+            line = LineTextHelpers.ReplaceText(line, " " + CurrentMethodName, " " + propertyName, false, true);
 
-            int propertyIndex = _g1668._g1710(line, "__property ", 0, true);
+            int propertyIndex = LineTextHelpers.IndexOfWord(line, "__property ", 0, true);
             // When a trailing comment exists, the comment is dropped and "__property " is removed
             // from the line.
             if (propertyIndex > -1 && trailingComment.Length > 0)
@@ -1745,7 +1745,7 @@ internal sealed class _g2347
         {
             isOperatorOverload = true;
 
-            bool returnsReference = Copyright_LorriVik_g1636._g1640(ConversionState.CurrentStatement).Contains("&operator");
+            bool returnsReference = TextEditHelpers.RemoveWhitespace(ConversionState.CurrentStatement).Contains("&operator");
 
             MethodHeaderConverter.ConvertIndexerOperator(ref line, lines, lineIndex, isDeclaration, returnsReference);
         }
@@ -1757,18 +1757,18 @@ internal sealed class _g2347
 
         if (!isOperatorOverload)
         {
-            isOperator = _g1668._g1684(_g2374, 0, Keywords._g987, false, true);
+            isOperator = LineTextHelpers.MatchesAt(CurrentMethodName, 0, Keywords.Operator, false, true);
 
             string operatorSymbol = "";
             bool cannotOverload = false;
             if (isOperator)
             {
-                operatorSymbol = _g2374.Substring(Keywords._g987.Length).Trim();
+                operatorSymbol = CurrentMethodName.Substring(Keywords.Operator.Length).Trim();
 
                 // For conversion operators the '*' is removed before the parameter list. They are
                 // marked explicit when the source says explicit, and implicit when the operator
-                // symbol starts with a character _g1072 accepts, except for new and delete.
-                if (_g1668._g1710(line, "explicit", 0, true) > -1)
+                // symbol starts with a character IsIdentifierStart accepts, except for new and delete.
+                if (LineTextHelpers.IndexOfWord(line, "explicit", 0, true) > -1)
                 {
                     line = line.Replace("*(", "(");
                     line = line.Replace("* (", "(");
@@ -1776,13 +1776,13 @@ internal sealed class _g2347
                     if (isOrphan)
                     {
                         trailingComment = trailingComment.Replace("Dorbevo Orphaned Method Implementation", "Dorbevo Orphaned Method Implementationexplicit ");
-                        line = _g1668._g1703(line, "explicit ", "", false, true);
-                        line = _g1668.Copyright_LorriVik_g1701(line, Keywords._g987, "explicit " + Keywords._g987, false, true);
+                        line = LineTextHelpers.ReplaceWord(line, "explicit ", "", false, true);
+                        line = LineTextHelpers.ReplaceText(line, Keywords.Operator, "explicit " + Keywords.Operator, false, true);
                     }
                 }
-                else if ((operatorSymbol.Length > 0 && _g1069._g1072(operatorSymbol[0]) && operatorSymbol != "delete" && operatorSymbol != "delete[]" && operatorSymbol != "new" && operatorSymbol != "new[]"))
+                else if ((operatorSymbol.Length > 0 && IdentifierHelpers.IsIdentifierStart(operatorSymbol[0]) && operatorSymbol != "delete" && operatorSymbol != "delete[]" && operatorSymbol != "new" && operatorSymbol != "new[]"))
                 {
-                    line = _g1668.Copyright_LorriVik_g1701(line, Keywords._g987, "implicit " + Keywords._g987, false, true);
+                    line = LineTextHelpers.ReplaceText(line, Keywords.Operator, "implicit " + Keywords.Operator, false, true);
                     line = line.Replace("*(", "(");
                     line = line.Replace("* (", "(");
 
@@ -1808,7 +1808,7 @@ internal sealed class _g2347
             {
                 // The header must end with ')'. openParen is the match of that final parenthesis,
                 // so the parameter list is the text between them.
-                int openParen = _g132._g138(line, line.Length - 1);
+                int openParen = BracketHelpers.FindOpening(line, line.Length - 1);
 
                 if (openParen > -1)
                 {
@@ -1818,16 +1818,16 @@ internal sealed class _g2347
                     {
                         isCallOperator = true;
 
-                        line = _g1668._g1703(line, Keywords._g987 + " ()", _g1415.Copyright_LorriVik_g1416, false, true);
+                        line = LineTextHelpers.ReplaceWord(line, Keywords.Operator + " ()", TypeHandlerConversion.FunctorMethodName, false, true);
                     }
                     else if (!isStatic)
                     {
-                        string parameters = _g132._g133(line, openParen);
+                        string parameters = BracketHelpers.InnerRaw(line, openParen);
                         int operandCount;
                         if (parameters.Length > 0)
                         {
                             // Operands are counted by top-level commas. An empty list counts as 0.
-                            operandCount = _g1668._g1704(parameters, ',', false).Count;
+                            operandCount = LineTextHelpers.SplitOutsideBrackets(parameters, ',', false).Count;
                         }
                         else
                         {
@@ -1866,7 +1866,7 @@ internal sealed class _g2347
                                     newParameters = className + " " + ImpliedObjectName;
                                 }
 
-                                line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, openParen + 1, line.Length - openParen - 2, newParameters);
+                                line = TextEditHelpers.ReplaceRange(line, openParen + 1, line.Length - openParen - 2, newParameters);
                             }
                         }
                     }
@@ -1874,23 +1874,23 @@ internal sealed class _g2347
             }
         }
 
-        bool isVirtual = _g1668._g1710(line, Keywords._g1010, 0, true) > -1;
-        bool isSealed = _g1668._g1710(line, Keywords._g997, 0, true) > -1;
+        bool isVirtual = LineTextHelpers.IndexOfWord(line, Keywords.Virtual, 0, true) > -1;
+        bool isSealed = LineTextHelpers.IndexOfWord(line, Keywords.Sealed, 0, true) > -1;
 
         // C# does not allow virtual together with sealed, so both keywords are removed. The sealed
         // and override case below may add them back.
         if (isVirtual && isSealed)
         {
-            line = _g1668._g1703(line, Keywords._g1010 + " ", "", false, true);
-            line = _g1668._g1703(line, Keywords._g997 + " ", "", false, true);
+            line = LineTextHelpers.ReplaceWord(line, Keywords.Virtual + " ", "", false, true);
+            line = LineTextHelpers.ReplaceWord(line, Keywords.Sealed + " ", "", false, true);
         }
 
-        bool isOverride = _g1668._g1710(line, Keywords._g989, 0, true) > -1;
+        bool isOverride = LineTextHelpers.IndexOfWord(line, Keywords.Override, 0, true) > -1;
 
         // An override cannot also be declared virtual, so virtual is removed.
         if (isVirtual && isOverride)
         {
-            line = _g1668._g1703(line, Keywords._g1010 + " ", "", false, true);
+            line = LineTextHelpers.ReplaceWord(line, Keywords.Virtual + " ", "", false, true);
             isVirtual = false;
         }
 
@@ -1900,26 +1900,26 @@ internal sealed class _g2347
         // virtual turned into override. A name that only hides a base member gets new.
         if (!isDeclaration && !isFunctionPointer && statementType == LineKind.StandardMethodHeader && !isOverride)
         {
-            if (AppData._g2508.BaseClassReferencesEnum(_g2374, CustomScope._g2508.CurrentFullyQualifiedClassName, CustomScope._g2508.CurrentTemplateArity, out bool overridesBase, out bool excluded) && !excluded)
+            if (AppData._g2508.BaseClassReferencesEnum(CurrentMethodName, CustomScope._g2508.CurrentFullyQualifiedClassName, CustomScope._g2508.CurrentTemplateArity, out bool overridesBase, out bool excluded) && !excluded)
             {
                 if (isVirtual)
                 {
                     if (isSealed)
                     {
-                        line = _g1668._g1679(line) + Keywords._g997 + " " + Keywords._g989 + " " + line.TrimStart();
+                        line = LineTextHelpers.Indentation(line) + Keywords.Sealed + " " + Keywords.Override + " " + line.TrimStart();
                     }
                     else
                     {
-                        line = _g1668._g1703(line, Keywords._g1010, Keywords._g989, false, true);
+                        line = LineTextHelpers.ReplaceWord(line, Keywords.Virtual, Keywords.Override, false, true);
                     }
                 }
                 else if (overridesBase)
                 {
-                    line = _g1668._g1679(line) + Keywords._g989 + " " + line.TrimStart();
+                    line = LineTextHelpers.Indentation(line) + Keywords.Override + " " + line.TrimStart();
                 }
                 else
                 {
-                    line = _g1668._g1679(line) + Keywords._g984 + " " + line.TrimStart();
+                    line = LineTextHelpers.Indentation(line) + Keywords.New + " " + line.TrimStart();
                 }
             }
         }
@@ -1932,7 +1932,7 @@ internal sealed class _g2347
                 // forced static too, as C# requires.
                 if ((GlobalClassConversion.NamespaceAlreadyExists(output) && !isOrphan) || (isOperator && !isOperatorOverload && !isIndirection && !isCallOperator))
                 {
-                    line = _g1668._g1679(line) + Keywords._g328 + " " + line.TrimStart();
+                    line = LineTextHelpers.Indentation(line) + Keywords._g328 + " " + line.TrimStart();
                 }
             }
 
@@ -1945,20 +1945,20 @@ internal sealed class _g2347
                 // currently in effect.
                 if (isOrphan)
                 {
-                    ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords._g993, CustomScope._g2508.IsInsideType, isFunctionPointer);
+                    ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords.Public, CustomScope._g2508.IsInsideType, isFunctionPointer);
                 }
                 else if (GlobalClassConversion.NamespaceAlreadyExists(output))
                 {
                     if (isStatic)
                     {
-                        ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords._g983, CustomScope._g2508.IsInsideType, isFunctionPointer);
+                        ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords.Internal, CustomScope._g2508.IsInsideType, isFunctionPointer);
                     }
                     else
                     {
-                        ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords._g993, CustomScope._g2508.IsInsideType, isFunctionPointer);
+                        ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords.Public, CustomScope._g2508.IsInsideType, isFunctionPointer);
                     }
                 }
-                else if (isFunctionPointer && Copyright_LorriVik_g2376)
+                else if (isFunctionPointer && InMethodBody)
                 {
                     ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords.Copyright_LorriVik_g991, CustomScope._g2508.IsInsideType, isFunctionPointer);
                 }
@@ -1973,18 +1973,18 @@ internal sealed class _g2347
         // outcome is the same as with '&&'.
         if (pendingLines.Count > 0 & addPendingLines)
         {
-            MethodHeaderConverter.AddOverloadsForDefaultArguments(this, line, pendingLines, output, false, _g1668._g1710(line, Keywords.Copyright_LorriVik_g1011, 0, true) == -1);
+            MethodHeaderConverter.AddOverloadsForDefaultArguments(this, line, pendingLines, output, false, LineTextHelpers.IndexOfWord(line, Keywords.Void, 0, true) == -1);
         }
 
         // Inside a type the name can be changed by the overload helper, which gets the parameter
         // count taken earlier and whether the method is an instance method.
         if (CustomScope._g2508.TypeDepth > 0)
         {
-            methodName = _g2374;
+            methodName = CurrentMethodName;
 
             TypeNameRegistry.RenameClashingMethod(ref line, ref methodName, parameterCount, !isStaticMethod);
 
-            _g2374 = methodName;
+            CurrentMethodName = methodName;
         }
 
         // A pending requires clause is emitted as where constraints on this header and then
@@ -2034,10 +2034,10 @@ internal sealed class _g2347
 
         MethodHeaderDefinitionSupport.ConvertConstructorDeclaration(ref line, statementType, true, lines, ref lineIndex,
             out isDeclaration, null,
-            className, _g1069._g1075(_g2375, -1), attributes, out implementationNotFound,
+            className, IdentifierHelpers.IdentifierBefore(CurrentNamespace, -1), attributes, out implementationNotFound,
                 out alreadyConverted, out constructorName, extraLines, out needsEndif, null);
 
-        _g2374 = constructorName;
+        CurrentMethodName = constructorName;
 
         if (className.Length == 0)
         {
@@ -2058,25 +2058,25 @@ internal sealed class _g2347
         {
             MethodHeaderDefinitionSupport.MoveNestedTypeDefinitionsAfterClass(lines, lineIndex);
 
-            if (AppMemoryVariableConstraintsExtensions.MoveStaticLocalVariables(lines, lineIndex, GlobalClassConversion.NamespaceAlreadyExists(output) && !isOrphan, methodLocals, _g2374, defaultAccess))
+            if (AppMemoryVariableConstraintsExtensions.MoveStaticLocalVariables(lines, lineIndex, GlobalClassConversion.NamespaceAlreadyExists(output) && !isOrphan, methodLocals, CurrentMethodName, defaultAccess))
             {
                 skipRest = true;
-                Copyright_LorriVik_g2376 = false;
+                InMethodBody = false;
                 lineIndex -= 1;
 
                 return;
             }
 
-            Copyright_LorriVik_g2376 = true;
+            InMethodBody = true;
 
-            _g2373.Push(new PreprocessorBlock(BlockType.ConstructorBlock));
+            BlockStack.Push(new PreprocessorBlock(BlockType.ConstructorBlock));
         }
 
         List<string> pendingLines = new List<string>();
 
         ReturnTypeInfo conceptSource;
         bool addPendingLines;
-        MethodHeaderConverter.ConvertMethodHeader(ref line, lines, ref lineIndex, ref insertionIndex, output, _g2374,
+        MethodHeaderConverter.ConvertMethodHeader(ref line, lines, ref lineIndex, ref insertionIndex, output, CurrentMethodName,
             out hasVariadicParameters, pendingLines, className, CustomScope._g2508.CurrentBaseTypes, false, false, templateClause, out conceptFlag,
             true, functionInfos, defaultAccess, false, statementType, this, out conceptSource, out addPendingLines, "");
         PointerArrayConversion.CollectByReferenceParameters(line, byReferenceParameters);
@@ -2085,7 +2085,7 @@ internal sealed class _g2347
 
         if (isOrphan)
         {
-            trailingComment = trailingComment + "Dorbevo Orphaned Method Implementation" + _g2374;
+            trailingComment = trailingComment + "Dorbevo Orphaned Method Implementation" + CurrentMethodName;
 
             if (CustomScope._g2508.NamespaceDepth > 0)
             {
@@ -2100,11 +2100,11 @@ internal sealed class _g2347
             if (ConversionState.IsMerging)
             {
                 ConversionComments.AddPendingComment(ConversionIssue.MethodImplementationNotFound);
-                line = _g165.Copyright_LorriVik_g176(line);
+                line = LineComments.CommentOut(line);
             }
             else
             {
-                line = _g165.Copyright_LorriVik_g176(line) + "Dorbevo Method Implementation Not Found" + CustomScope._g2508.CurrentFullyQualifiedClassName + "-" + _g2374;
+                line = LineComments.CommentOut(line) + "Dorbevo Method Implementation Not Found" + CustomScope._g2508.CurrentFullyQualifiedClassName + "-" + CurrentMethodName;
             }
 
             commentedOut = true;
@@ -2116,18 +2116,18 @@ internal sealed class _g2347
         {
             if (GlobalClassConversion.NamespaceAlreadyExists(output) && !isOrphan)
             {
-                line = _g1668._g1679(line) + Keywords._g328 + " " + line.TrimStart();
+                line = LineTextHelpers.Indentation(line) + Keywords._g328 + " " + line.TrimStart();
             }
 
             if (!isDeclaration)
             {
                 if (isOrphan)
                 {
-                    ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords._g993, CustomScope._g2508.IsInsideType, false);
+                    ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords.Public, CustomScope._g2508.IsInsideType, false);
                 }
                 else if (GlobalClassConversion.NamespaceAlreadyExists(output))
                 {
-                    ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords._g993, CustomScope._g2508.IsInsideType, false);
+                    ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords.Public, CustomScope._g2508.IsInsideType, false);
                 }
                 else
                 {
@@ -2138,7 +2138,7 @@ internal sealed class _g2347
 
         if (pendingLines.Count > 0 & addPendingLines)
         {
-            MethodHeaderConverter.AddOverloadsForDefaultArguments(this, line, pendingLines, output, true, _g1668._g1710(line, Keywords.Copyright_LorriVik_g1011, 0, true) == -1);
+            MethodHeaderConverter.AddOverloadsForDefaultArguments(this, line, pendingLines, output, true, LineTextHelpers.IndexOfWord(line, Keywords.Void, 0, true) == -1);
         }
 
         if (requiresClause.Length > 0)
@@ -2147,22 +2147,22 @@ internal sealed class _g2347
             requiresClause = "";
         }
 
-        if (NameConversion.TryGetNewName(_g2374, out string originalName))
+        if (NameConversion.TryGetNewName(CurrentMethodName, out string originalName))
         {
-            line = _g1668._g1703(line, _g2374, originalName, false, true);
+            line = LineTextHelpers.ReplaceWord(line, CurrentMethodName, originalName, false, true);
         }
 
 
 
-        int braceIndex = _g1830._g1884(lines, lineIndex + 1);
+        int braceIndex = ExpressionReaders.NextCodeLine(lines, lineIndex + 1);
 
         // If the constructor does not already call another constructor with "this(", a call line
         // is inserted right after its opening brace, for types with this property.
-        if (braceIndex > -1 && _g1668._g1684(lines[braceIndex], 0, '{', true))
+        if (braceIndex > -1 && LineTextHelpers.MatchesAt(lines[braceIndex], 0, '{', true))
         {
             int insertIndex = braceIndex;
 
-            string memberIndent = _g1668._g1679(line);
+            string memberIndent = LineTextHelpers.Indentation(line);
 
             //if extra indents are being added, remove it here
             if (CustomScope._g2508.NamespaceDepth > 0 && memberIndent.Length > OutputConstants.Indent.Length)
@@ -2171,7 +2171,7 @@ internal sealed class _g2347
             }
 
             //no constructor initializer
-            bool callsOtherConstructor = _g1668._g1710(line, "this(", 0, true) > -1;
+            bool callsOtherConstructor = LineTextHelpers.IndexOfWord(line, "this(", 0, true) > -1;
 
             UserCode typeInfo = AppData._g2508.CurrentTypeInfo;
             if (callsOtherConstructor == false && typeInfo != null && typeInfo.HasReplacementVariables)
@@ -2196,11 +2196,11 @@ internal sealed class _g2347
             return;
         }
 
-        if (_g1668._g1684(line, 0, "#define ", true, true))
+        if (LineTextHelpers.MatchesAt(line, 0, "#define ", true, true))
         {
-            int defineIndex = Copyright_LorriVik_g1636._g1647(line, "#define ");
+            int defineIndex = TextEditHelpers.IndexOfText(line, "#define ");
             string definition = line.Substring(defineIndex + "#define ".Length).Trim();
-            string macroName = _g1069._g1078(definition, 0);
+            string macroName = IdentifierHelpers.ReadIdentifier(definition, 0);
 
             if (Options.Copyright_LorriVik_g691.Copyright_LorriVik_g711)
             {
@@ -2217,7 +2217,7 @@ internal sealed class _g2347
                     }
                 }
 
-                line = _g1668._g1679(line) + "#define " + macroName;
+                line = LineTextHelpers.Indentation(line) + "#define " + macroName;
             }
             else if (!Options.Copyright_LorriVik_g691._g713)
             {
@@ -2237,7 +2237,7 @@ internal sealed class _g2347
         // A trailing comment stays attached to the directive it followed.
         if (trailingComment.Length > 0)
         {
-            line = line + " " + _g165._g167 + trailingComment;
+            line = line + " " + LineComments.LineCommentStart + trailingComment;
             trailingComment = "";
         }
 
@@ -2257,15 +2257,15 @@ internal sealed class _g2347
         {
             ConversionComments.AddPendingComment(ConversionIssue.UnionsNotSupported);
 
-            int closingIndex = _g904._g910(lines, lineIndex);
+            int closingIndex = BlockSearch.FindBlockEnd(lines, lineIndex);
 
             if (closingIndex > -1)
             {
-                _g904._g907(ref line, lines, lineIndex);
+                BlockSearch.ConvertUnion(ref line, lines, lineIndex);
 
                 if (!lines[closingIndex].EndsWith(';') && closingIndex + 1 < lines.Count && lines[closingIndex + 1].EndsWith(';'))
                 {
-                    lines[closingIndex + 1] = _g165.Copyright_LorriVik_g176(lines[closingIndex + 1]);
+                    lines[closingIndex + 1] = LineComments.CommentOut(lines[closingIndex + 1]);
                 }
             }
 
@@ -2311,26 +2311,26 @@ internal sealed class _g2347
             AppData._g2508.AppendNameCounter(ref typeName);
             ConversionComments.AddPendingComment(ConversionIssue.ClassesMustBeNamed);
 
-            line = _g1668.Copyright_LorriVik_g1701(line, typeKeyword, typeKeyword + " " + typeName, false, true);
+            line = LineTextHelpers.ReplaceText(line, typeKeyword, typeKeyword + " " + typeName, false, true);
         }
 
-        line = _g1668._g1703(line, Keywords._g999, Keywords._g963, false, true);
+        line = LineTextHelpers.ReplaceWord(line, Keywords.Struct, Keywords.Class, false, true);
 
-        string classKeyword = Keywords._g963;
+        string classKeyword = Keywords.Class;
 
         TypeHeaderConverter.RemoveManagedClassPrefix(ref line);
 
         // The modifier found here is replaced by a sealed-style keyword inserted before the class
         // keyword.
-        if (_g1668._g1707(line, " " + Keywords._g974, 0, true) > -1)
+        if (LineTextHelpers.IndexOfCode(line, " " + Keywords.Final, 0, true) > -1)
         {
-            line = _g1668.Copyright_LorriVik_g1701(line, " " + Keywords._g974, "", false, true);
-            int keywordIndex = _g1668._g1710(line, classKeyword, 0, true);
+            line = LineTextHelpers.ReplaceText(line, " " + Keywords.Final, "", false, true);
+            int keywordIndex = LineTextHelpers.IndexOfWord(line, classKeyword, 0, true);
 
-            line = line.Insert(keywordIndex, Keywords._g997 + " ");
+            line = line.Insert(keywordIndex, Keywords.Sealed + " ");
         }
 
-        line = _g1668.Copyright_LorriVik_g1701(line, Keywords._g957 + " " + Keywords._g997, Keywords._g328, false, true);
+        line = LineTextHelpers.ReplaceText(line, Keywords.Abstract + " " + Keywords.Sealed, Keywords._g328, false, true);
 
         if (statementType == LineKind.ClassHeader)
         {
@@ -2338,7 +2338,7 @@ internal sealed class _g2347
         }
         else
         {
-            defaultAccess = Keywords._g993;
+            defaultAccess = Keywords.Public;
         }
 
         // Each open type adds one level. The matching closing brace removes it and restores the
@@ -2353,14 +2353,14 @@ internal sealed class _g2347
 
         // A type that carries this keyword and is flagged in type info (nothing but pure virtual
         // methods) becomes an interface. The keyword is removed and the class keyword swapped.
-        if (_g1668._g1710(line, Keywords._g957, 0, true) > -1)
+        if (LineTextHelpers.IndexOfWord(line, Keywords.Abstract, 0, true) > -1)
         {
             UserCode typeInfo = AppData._g2508.ResolveClass(typeName, templateParameterCount);
             if (!ReferenceEquals(typeInfo, null) && typeInfo.IsInterfaceCandidate)
             {
-                line = _g1668._g1703(line, Keywords._g957 + " ", "", false, true);
+                line = LineTextHelpers.ReplaceWord(line, Keywords.Abstract + " ", "", false, true);
 
-                line = _g1668._g1703(line, Keywords._g963, Keywords._g982, false, true);
+                line = LineTextHelpers.ReplaceWord(line, Keywords.Class, Keywords.Interface, false, true);
 
                 isInterface = true;
                 inInterface = true;
@@ -2369,11 +2369,11 @@ internal sealed class _g2347
 
         if (isInterface)
         {
-            _g2373.Push(new PreprocessorBlock(BlockType.InterfaceBlock, typeName));
+            BlockStack.Push(new PreprocessorBlock(BlockType.InterfaceBlock, typeName));
         }
         else
         {
-            _g2373.Push(new PreprocessorBlock(BlockType.ClassBlock, typeName));
+            BlockStack.Push(new PreprocessorBlock(BlockType.ClassBlock, typeName));
         }
 
         if (baseTypes.Count > 0)
@@ -2404,7 +2404,7 @@ internal sealed class _g2347
         if (templateClause.Length > 0)
         {
             line = line + " " + templateClause;
-            _g1668.Copyright_LorriVik_g1711(ref line);
+            LineTextHelpers.CollapseSpaces(ref line);
 
             templateClause = "";
         }
@@ -2412,7 +2412,7 @@ internal sealed class _g2347
 
         CustomScope._g2508.PushFrame(typeName, templateParameters, TypeKind.ClassType, baseTypes, modifierFlag, secondModifierFlag);
 
-        TypeNameRegistry.RecordGenericParameters(typeName, _g1042._g1043(templateParameters!));
+        TypeNameRegistry.RecordGenericParameters(typeName, TypeArgumentHelpers.JoinTypeParameters(templateParameters!));
 
         templateParameters = null;
 
@@ -2484,7 +2484,7 @@ internal sealed class _g2347
 
             if (currentTypeInfo.IsDisposable && currentTypeInfo.BaseIsDisposable == false)
             {
-                if (Copyright_LorriVik_g1636._g1647(line, "IDisposable") == -1)
+                if (TextEditHelpers.IndexOfText(line, "IDisposable") == -1)
                 {
                     if (baseTypes.Count == 0 && !currentTypeInfo.IsException)
                     {
@@ -2501,7 +2501,7 @@ internal sealed class _g2347
 
         if (NameConversion.TryGetNewName(typeName, out string originalName))
         {
-            line = _g1668._g1703(line, typeName, originalName, false, true);
+            line = LineTextHelpers.ReplaceWord(line, typeName, originalName, false, true);
         }
 
 
@@ -2510,7 +2510,7 @@ internal sealed class _g2347
         // done.
         if ((secondModifierFlag || modifierFlag) && StatementFinisher.IsListedException(typeName))
         {
-            line = _g1668._g1703(line, Keywords._g963, Keywords._g999, false, true);
+            line = LineTextHelpers.ReplaceWord(line, Keywords.Class, Keywords.Struct, false, true);
         }
 
 
@@ -2544,12 +2544,12 @@ internal sealed class _g2347
         bool isCloseBrace = false;
         string trimmedLine = line.TrimEnd(new char[2] { ';', ' ' }).Trim();
 
-        if (!inEnumBlock && trimmedLine == Keywords._g978)
+        if (!inEnumBlock && trimmedLine == Keywords.GetAccessor)
         {
             isGet = true;
             isBrace = true;
         }
-        else if (!inEnumBlock && trimmedLine == Keywords._g998)
+        else if (!inEnumBlock && trimmedLine == Keywords.SetAccessor)
         {
             isSet = true;
             isBrace = true;
@@ -2565,9 +2565,9 @@ internal sealed class _g2347
             {
                 PreprocessorBlock currentBlock;
 
-                if (_g2373.Count > 0)
+                if (BlockStack.Count > 0)
                 {
-                    currentBlock = _g2373.Peek();
+                    currentBlock = BlockStack.Peek();
                 }
                 else
                 {
@@ -2576,7 +2576,7 @@ internal sealed class _g2347
 
                 // For an extern or __except block, the opening brace only marks the block as
                 // opened and emits nothing.
-                if (_g2373.Count > 0 && currentBlock.BlockState != ParserState.WaitingForClosingBrace && (currentBlock.BlockType == BlockType.ExternBlock || currentBlock.BlockType == BlockType.ExceptBlock))
+                if (BlockStack.Count > 0 && currentBlock.BlockState != ParserState.WaitingForClosingBrace && (currentBlock.BlockType == BlockType.ExternBlock || currentBlock.BlockType == BlockType.ExceptBlock))
                 {
                     currentBlock.WaitForClosingBrace();
                     // A linkage block's braces are dropped, its closing one included.
@@ -2588,7 +2588,7 @@ internal sealed class _g2347
                 // No block is waiting for a brace. If the next line is something IsLockGuardDeclaration recognises,
                 // the brace line takes that line's text and the brace moves to the next line.
                 // Otherwise an unknown block is pushed, already waiting for its closing brace.
-                if (_g2373.Count == 0 || currentBlock.BlockState != ParserState.HeaderState)
+                if (BlockStack.Count == 0 || currentBlock.BlockState != ParserState.HeaderState)
                 {
                     if (JoinFollowingLine(ref line, lines, lineIndex))
                     {
@@ -2596,7 +2596,7 @@ internal sealed class _g2347
                         return;
                     }
 
-                    _g2373.Push(new PreprocessorBlock(BlockType.UnknownBlock, ParserState.WaitingForClosingBrace));
+                    BlockStack.Push(new PreprocessorBlock(BlockType.UnknownBlock, ParserState.WaitingForClosingBrace));
                     return;
                 }
 
@@ -2607,7 +2607,7 @@ internal sealed class _g2347
             {
                 if (isCloseBrace)
                 {
-                    if (_g2373.Count > 0)
+                    if (BlockStack.Count > 0)
                     {
                         // After the prefix was removed, the closing brace cannot name a following
                         // field declaration.
@@ -2617,7 +2617,7 @@ internal sealed class _g2347
                         }
                         else
                         {
-                            switch (_g2373.Peek().BlockType)
+                            switch (BlockStack.Peek().BlockType)
                             {
                                 case BlockType.EnumBlock:
                                 case BlockType.ClassBlock:
@@ -2625,7 +2625,7 @@ internal sealed class _g2347
                                     // The type or enum name is kept, so a declarator after the
                                     // brace (for example "} x;") can be converted as a field of
                                     // that type.
-                                    closedBlockName = _g2373.Peek().Condition;
+                                    closedBlockName = BlockStack.Peek().Condition;
                                     // A brace line ending in ';' ("};", "} x;") ends the
                                     // declaration, so no later line declares that type.
                                     string closeCode = line;
@@ -2633,12 +2633,12 @@ internal sealed class _g2347
                                     if (closeComment > -1)
                                         closeCode = closeCode.Substring(0, closeComment);
                                     string declarators = closeCode.Trim().Substring(1).Trim();
-                                    if (declarators.Length > 1 && declarators.EndsWith(';') && !_g1668._g1684(declarators, 0, "else", true, true))
+                                    if (declarators.Length > 1 && declarators.EndsWith(';') && !LineTextHelpers.MatchesAt(declarators, 0, "else", true, true))
                                     {
                                         // "} x, y;": the brace closes the type here and the
                                         // declarators follow as a line of their own, which is
                                         // then converted as fields of the closed type.
-                                        string braceIndent = _g1668._g1679(line);
+                                        string braceIndent = LineTextHelpers.Indentation(line);
                                         lines.Insert(lineIndex + 1, braceIndent + declarators + line.Substring(closeCode.Length));
                                         line = braceIndent + "}";
                                     }
@@ -2648,14 +2648,14 @@ internal sealed class _g2347
 
                                 case BlockType.SwitchBlock:
                                     // When a switch closes and the helper says so, a statement
-                                    // from _g960 is appended at the indent of the previous line.
+                                    // from Break is appended at the indent of the previous line.
                                     if (ControlStatementParser.PreviousSectionFallsThrough(line, lines, lineIndex))
                                     {
-                                        int previousIndex = _g1830._g1887(lines, lineIndex - 1);
+                                        int previousIndex = ExpressionReaders.PreviousCodeLine(lines, lineIndex - 1);
                                         if (previousIndex > -1)
                                         {
-                                            string previousIndent = _g1668._g1679(lines[previousIndex]);
-                                            output.Append("\r\n" + WrapperIndent(output) + previousIndent + Keywords._g960 + ";");
+                                            string previousIndent = LineTextHelpers.Indentation(lines[previousIndex]);
+                                            output.Append("\r\n" + WrapperIndent(output) + previousIndent + Keywords.Break + ";");
                                         }
                                     }
                                 break;
@@ -2676,7 +2676,7 @@ internal sealed class _g2347
                         {
                             output = outerOutput;
                             CustomScope._g2508.ExitNamespace();
-                            _g2375 = CustomScope._g2508.GetCurrentNamespace();
+                            CurrentNamespace = CustomScope._g2508.GetCurrentNamespace();
                         }
                         else if (closedMethod)
                         {
@@ -2684,7 +2684,7 @@ internal sealed class _g2347
                             // before its closing brace.
                             if (callsBaseDispose)
                             {
-                                outerOutput.Append("\r\n" + _g1668._g1679(line) + OutputConstants.Indent + "base.Dispose();");
+                                outerOutput.Append("\r\n" + LineTextHelpers.Indentation(line) + OutputConstants.Indent + "base.Dispose();");
                             }
 
                             ResetMethodState();
@@ -2718,7 +2718,7 @@ internal sealed class _g2347
                         else if (closedClass)
                         {
                             SharedState.ResetTypeState();
-                            Copyright_LorriVik_g2381(output);
+                            WriteBlockEndComments(output);
                             CustomScope._g2508.ExitType();
                             ResetMethodState();
                         }
@@ -2730,28 +2730,28 @@ internal sealed class _g2347
 
                         if (directiveLines.Count > 0)
                         {
-                            Copyright_LorriVik_g461._g479(directiveLines, output, GlobalClassConversion.NamespaceAlreadyExists(output), ref outputLineCount);
+                            LineConversionSteps.FlushDirectiveLines(directiveLines, output, GlobalClassConversion.NamespaceAlreadyExists(output), ref outputLineCount);
                         }
 
                         // The closing brace of a linkage block has no opening brace in the output.
                         if (closedBlock != null && closedBlock.BlockType != BlockType.ExternBlock)
-                            closedBlock.AppendStatement(WrapperIndent(output) + line, output, ref trailingComment, Copyright_LorriVik_g2376);
+                            closedBlock.AppendStatement(WrapperIndent(output) + line, output, ref trailingComment, InMethodBody);
 
                         handled = true;
 
                         // Function-pointer declarations deferred from the method body are written
                         // after the method, each preceded by a blank line. They are written only
                         // once the method is fully closed.
-                        if (closedMethod && !Copyright_LorriVik_g2376)
+                        if (closedMethod && !InMethodBody)
                         {
                             if (deferredDeclarations.Count > 0)
                             {
                                 foreach (string declaration in deferredDeclarations)
                                 {
                                     if (GlobalClassConversion.NamespaceAlreadyExists(output))
-                                        output.Append("\r\n\r\n" + OutputConstants.Indent + _g1668._g1679(line) + declaration);
+                                        output.Append("\r\n\r\n" + OutputConstants.Indent + LineTextHelpers.Indentation(line) + declaration);
                                     else
-                                        output.Append("\r\n\r\n" + _g1668._g1679(line) + declaration);
+                                        output.Append("\r\n\r\n" + LineTextHelpers.Indentation(line) + declaration);
                                 }
 
                                 deferredDeclarations.Clear();
@@ -2761,42 +2761,42 @@ internal sealed class _g2347
 
                     // Receives the depth the closed block had, which is the stack count after the
                     // pop plus one.
-                    AppData._g2508.AddMethod(_g2373.Count + 1);
+                    AppData._g2508.AddMethod(BlockStack.Count + 1);
                     return;
                 }
 
                 if (isElse)
                 {
-                    Copyright_LorriVik_g2376 = true;
+                    InMethodBody = true;
 
                     // Like "do", an "else" whose statement has no braces gets them, so the block
                     // pushed here is closed by its own brace and not by the method's.
-                    _g904._g919(lines, lineIndex);
+                    BlockSearch.EnsureBracedBody(lines, lineIndex);
 
-                    _g2373.Push(new PreprocessorBlock(BlockType.ElseBlock));
+                    BlockStack.Push(new PreprocessorBlock(BlockType.ElseBlock));
                 }
                 else if (isTry)
                 {
-                    Copyright_LorriVik_g2376 = true;
-                    _g2373.Push(new PreprocessorBlock(BlockType.TryBlock));
+                    InMethodBody = true;
+                    BlockStack.Push(new PreprocessorBlock(BlockType.TryBlock));
                 }
                 else if (isGet)
                 {
-                    Copyright_LorriVik_g2376 = true;
-                    _g2373.Push(new PreprocessorBlock(BlockType.GetBlock));
+                    InMethodBody = true;
+                    BlockStack.Push(new PreprocessorBlock(BlockType.GetBlock));
                 }
                 else if (isSet)
                 {
-                    Copyright_LorriVik_g2376 = true;
-                    _g2373.Push(new PreprocessorBlock(BlockType.SetBlock));
+                    InMethodBody = true;
+                    BlockStack.Push(new PreprocessorBlock(BlockType.SetBlock));
                 }
                 else if (isDo)
                 {
-                    Copyright_LorriVik_g2376 = true;
+                    InMethodBody = true;
 
-                    _g904._g919(lines, lineIndex);
+                    BlockSearch.EnsureBracedBody(lines, lineIndex);
 
-                    _g2373.Push(new PreprocessorBlock(BlockType.DoWhileBlock));
+                    BlockStack.Push(new PreprocessorBlock(BlockType.DoWhileBlock));
                 }
             }
         }
@@ -2817,14 +2817,14 @@ internal sealed class _g2347
             if (AppCore.CancelRequested)
                 return null;
 
-            closeIndex = _g132._g137(attributes, openIndex);
+            closeIndex = BracketHelpers.FindClosing(attributes, openIndex);
 
             if (closeIndex == -1)
                 return null;
 
             attributeList.Add(attributes.Substring(openIndex, 1 + closeIndex - openIndex));
 
-            if (closeIndex + 1 == attributes.Length || _g1668._g1723(attributes, closeIndex + 1) != '[')
+            if (closeIndex + 1 == attributes.Length || LineTextHelpers.NextNonSpaceChar(attributes, closeIndex + 1) != '[')
                 break;
         }
 
@@ -2844,14 +2844,14 @@ internal sealed class _g2347
         {
             if (line.Trim() != "{" && line.Trim() != "};")
             {
-                string indent = _g1668._g1679(line);
+                string indent = LineTextHelpers.Indentation(line);
 
                 if (hasAttributes)
                 {
                     output.Append("\r\n" + indent + attributes);
                 }
 
-                List<string> members = _g1668._g1704(line, ',', false);
+                List<string> members = LineTextHelpers.SplitOutsideBrackets(line, ',', false);
 
                 for (int memberIndex = 0; memberIndex < members.Count; memberIndex++)
                 {
@@ -2881,7 +2881,7 @@ internal sealed class _g2347
                             string originalValue = member.Substring(equalsIndex + 1);
                             string value = originalValue;
 
-                            extendedCppMethods.applyCppFunctionStreamNamespaceChanges(ref value, _g2375, currentEnumName);
+                            extendedCppMethods.applyCppFunctionStreamNamespaceChanges(ref value, CurrentNamespace, currentEnumName);
 
                             if (value != originalValue)
                             {
@@ -2889,11 +2889,11 @@ internal sealed class _g2347
                             }
                         }
 
-                        string memberName = _g1069._g1078(member, 0);
+                        string memberName = IdentifierHelpers.ReadIdentifier(member, 0);
 
                         if (NameConversion.ConvertEnumMemberName(memberName, out string newName))
                         {
-                            member = _g1668._g1703(member, memberName, newName, false, true);
+                            member = LineTextHelpers.ReplaceWord(member, memberName, newName, false, true);
                         }
 
                         if (NameConversion.Mode != NamingConvention.None)
@@ -2925,7 +2925,7 @@ internal sealed class _g2347
 
                 if (trailingComment.Length > 0)
                 {
-                    output.Append(" " + _g165._g167 + trailingComment);
+                    output.Append(" " + LineComments.LineCommentStart + trailingComment);
                     trailingComment = "";
                 }
 
@@ -2947,19 +2947,19 @@ internal sealed class _g2347
         replacementLoop = "";
 
         int openParen = line.IndexOf('(');
-        string forContent = _g132._g134(line, openParen);
+        string forContent = BracketHelpers.Inner(line, openParen);
 
         if (forContent.Length == 0)
         {
             return;
         }
 
-        if (Copyright_LorriVik_g1636._g1643(forContent, "const "))
+        if (TextEditHelpers.StartsWithCode(forContent, "const "))
         {
             forContent = forContent.Substring("const ".Length);
         }
 
-        List<string> forParts = _g1668._g1704(forContent, ';', false);
+        List<string> forParts = LineTextHelpers.SplitOutsideBrackets(forContent, ';', false);
 
         // A range-for with an init statement ("for (init; x : v)") has its init statement written
         // before the loop, and what remains is parsed as a range-for.
@@ -2967,12 +2967,12 @@ internal sealed class _g2347
         {
             string initStatement = forParts[0].Trim() + ";";
             forContent = forParts[1].Trim();
-            forParts = _g1668._g1704(forContent, ';', false);
+            forParts = LineTextHelpers.SplitOutsideBrackets(forContent, ';', false);
 
 
             initStatement = MainPass.Apply(initStatement, true, this, false);
 
-            outerOutput.Append("\r\n" + _g1668._g1679(line) + initStatement);
+            outerOutput.Append("\r\n" + LineTextHelpers.Indentation(line) + initStatement);
         }
 
         if (forParts.Count == 1)
@@ -2995,9 +2995,9 @@ internal sealed class _g2347
             {
                 string loopVariable = forContent.Substring(0, colonIndex).Trim();
                 loopVariable = loopVariable.Replace("&", " ");
-                _g1668.Copyright_LorriVik_g1711(ref loopVariable);
+                LineTextHelpers.CollapseSpaces(ref loopVariable);
 
-                bool usesAuto = _g1668._g1684(loopVariable, 0, "auto", false, true);
+                bool usesAuto = LineTextHelpers.MatchesAt(loopVariable, 0, "auto", false, true);
                 string rangeExpression = forContent.Substring(colonIndex + 1).Trim();
                 string firstElement = "";
 
@@ -3010,10 +3010,10 @@ internal sealed class _g2347
                 {
                     if (usesAuto)
                     {
-                        string initializerList = _g132._g134(rangeExpression, 0);
+                        string initializerList = BracketHelpers.Inner(rangeExpression, 0);
                         if (initializerList.Length > 0)
                         {
-                            firstElement = _g1668._g1704(initializerList, ',', false)[0].Trim();
+                            firstElement = LineTextHelpers.SplitOutsideBrackets(initializerList, ',', false)[0].Trim();
 
                             LineClassifier.InferInitializerType(firstElement, out string elementType, out string indirection, out string arraysAndOrCallerIDString);
                             if (elementType.Length > 0)
@@ -3047,9 +3047,9 @@ internal sealed class _g2347
                 }
 
                 // Structured bindings ("auto [a, b]") are not sent through declaration conversion.
-                if (!usesAuto || (!Copyright_LorriVik_g1636._g1643(declaration, "auto[") && !Copyright_LorriVik_g1636._g1643(declaration, "auto [")))
+                if (!usesAuto || (!TextEditHelpers.StartsWithCode(declaration, "auto[") && !TextEditHelpers.StartsWithCode(declaration, "auto [")))
                 {
-                    CSharpBuilder.ConvertLocalDeclaration(ref declaration, lines, lineIndex, ref insertionIndex, false, _g2373.Count, out declaredType);
+                    CSharpBuilder.ConvertLocalDeclaration(ref declaration, lines, lineIndex, ref insertionIndex, false, BlockStack.Count, out declaredType);
                 }
 
                 if (usesAuto)
@@ -3063,13 +3063,13 @@ internal sealed class _g2347
                 }
 
                 // Example: "for (int x : v)" becomes "foreach (int x in v)".
-                line = _g1668._g1679(line) + "foreach (" + declaration + " in " + rangeExpression + ")";
+                line = LineTextHelpers.Indentation(line) + "foreach (" + declaration + " in " + rangeExpression + ")";
 
                 return;
             }
         }
 
-        if (LineClassifier.TryConvertForToWhile(line, forParts, _g2373.Count, lines, lineIndex, out replaceLoop, out replacementLoop, out _))
+        if (LineClassifier.TryConvertForToWhile(line, forParts, BlockStack.Count, lines, lineIndex, out replaceLoop, out replacementLoop, out _))
         {
             return;
         }
@@ -3081,7 +3081,7 @@ internal sealed class _g2347
 
         if (!string.IsNullOrWhiteSpace(forParts[0]))
         {
-            List<string> initParts = _g1668._g1704(forParts[0], ',', false);
+            List<string> initParts = LineTextHelpers.SplitOutsideBrackets(forParts[0], ',', false);
 
             string firstType = "";
 
@@ -3113,11 +3113,11 @@ internal sealed class _g2347
 
                         if (variableType.Length > 0)
                         {
-                            if (variableType == Keywords._g958)
+                            if (variableType == Keywords.Auto)
                             {
                                 usesAutoType = true;
 
-                                initializers = initializers + Keywords._g1009 + " ";
+                                initializers = initializers + Keywords.Var + " ";
                             }
                             else
                             {
@@ -3142,14 +3142,14 @@ internal sealed class _g2347
                 // match.
                 if (variableType.EndsWith('>'))
                 {
-                    int openAngle = _g132._g138(variableType, variableType.Length - 1);
+                    int openAngle = BracketHelpers.FindOpening(variableType, variableType.Length - 1);
 
                     if (openAngle > -1)
                     {
-                        string typeArguments = _g132._g134(variableType, openAngle, variableType.Length - 1);
+                        string typeArguments = BracketHelpers.Inner(variableType, openAngle, variableType.Length - 1);
                         typeArguments = typeArguments.Replace("*", "");
 
-                        _g1668.Copyright_LorriVik_g1711(ref typeArguments);
+                        LineTextHelpers.CollapseSpaces(ref typeArguments);
 
                         {
                             string cleanedType = variableType.Substring(0, openAngle) + "<" + typeArguments + ">";
@@ -3170,71 +3170,71 @@ internal sealed class _g2347
 
                 if (firstType.Length > 0)
                 {
-                    _g1830._g1873(firstType, out string baseType, out string firstArgument, out string secondArgument);
+                    ExpressionReaders.SplitTypeName(firstType, out string baseType, out string firstArgument, out string secondArgument);
                     string containerName = "";
 
                     // Free begin(c) and end(c) calls, with or without std:: and the c prefix,
                     // become c.begin() and c.end() in the line, the loop content and the
                     // initialisers, so all three stay consistent.
-                    if (Copyright_LorriVik_g1636._g1643(initialValue, "std::begin(") || Copyright_LorriVik_g1636._g1643(initialValue, "std::cbegin(") || (LineClassifier.IsStdNameImported("begin") && (Copyright_LorriVik_g1636._g1643(initialValue, "begin(") || Copyright_LorriVik_g1636._g1643(initialValue, "cbegin("))))
+                    if (TextEditHelpers.StartsWithCode(initialValue, "std::begin(") || TextEditHelpers.StartsWithCode(initialValue, "std::cbegin(") || (LineClassifier.IsStdNameImported("begin") && (TextEditHelpers.StartsWithCode(initialValue, "begin(") || TextEditHelpers.StartsWithCode(initialValue, "cbegin("))))
                     {
                         openParen = initialValue.IndexOf('(');
 
-                        int closeParen = _g132._g137(initialValue, openParen);
+                        int closeParen = BracketHelpers.FindClosing(initialValue, openParen);
 
                         if (closeParen > -1)
                         {
-                            containerName = _g132._g134(initialValue, openParen, closeParen);
+                            containerName = BracketHelpers.Inner(initialValue, openParen, closeParen);
 
-                            line = _g1668._g1703(line, "std::begin(" + containerName + ")", containerName + ".begin()", false, true);
-                            line = _g1668._g1703(line, "std::cbegin(" + containerName + ")", containerName + ".begin()", false, true);
-                            line = _g1668._g1703(line, "std::end(" + containerName + ")", containerName + ".end()", false, true);
-                            line = _g1668._g1703(line, "std::cend(" + containerName + ")", containerName + ".end()", false, true);
-                            line = _g1668._g1703(line, "begin(" + containerName + ")", containerName + ".begin()", false, true);
-                            line = _g1668._g1703(line, "cbegin(" + containerName + ")", containerName + ".begin()", false, true);
-                            line = _g1668._g1703(line, "end(" + containerName + ")", containerName + ".end()", false, true);
-                            line = _g1668._g1703(line, "cend(" + containerName + ")", containerName + ".end()", false, true);
-                            forContent = _g1668._g1703(forContent, "std::begin(" + containerName + ")", containerName + ".begin()", false, true);
-                            forContent = _g1668._g1703(forContent, "std::cbegin(" + containerName + ")", containerName + ".begin()", false, true);
-                            forContent = _g1668._g1703(forContent, "std::end(" + containerName + ")", containerName + ".end()", false, true);
-                            forContent = _g1668._g1703(forContent, "std::cend(" + containerName + ")", containerName + ".end()", false, true);
-                            forContent = _g1668._g1703(forContent, "begin(" + containerName + ")", containerName + ".begin()", false, true);
-                            forContent = _g1668._g1703(forContent, "cbegin(" + containerName + ")", containerName + ".begin()", false, true);
-                            forContent = _g1668._g1703(forContent, "end(" + containerName + ")", containerName + ".end()", false, true);
-                            forContent = _g1668._g1703(forContent, "cend(" + containerName + ")", containerName + ".end()", false, true);
+                            line = LineTextHelpers.ReplaceWord(line, "std::begin(" + containerName + ")", containerName + ".begin()", false, true);
+                            line = LineTextHelpers.ReplaceWord(line, "std::cbegin(" + containerName + ")", containerName + ".begin()", false, true);
+                            line = LineTextHelpers.ReplaceWord(line, "std::end(" + containerName + ")", containerName + ".end()", false, true);
+                            line = LineTextHelpers.ReplaceWord(line, "std::cend(" + containerName + ")", containerName + ".end()", false, true);
+                            line = LineTextHelpers.ReplaceWord(line, "begin(" + containerName + ")", containerName + ".begin()", false, true);
+                            line = LineTextHelpers.ReplaceWord(line, "cbegin(" + containerName + ")", containerName + ".begin()", false, true);
+                            line = LineTextHelpers.ReplaceWord(line, "end(" + containerName + ")", containerName + ".end()", false, true);
+                            line = LineTextHelpers.ReplaceWord(line, "cend(" + containerName + ")", containerName + ".end()", false, true);
+                            forContent = LineTextHelpers.ReplaceWord(forContent, "std::begin(" + containerName + ")", containerName + ".begin()", false, true);
+                            forContent = LineTextHelpers.ReplaceWord(forContent, "std::cbegin(" + containerName + ")", containerName + ".begin()", false, true);
+                            forContent = LineTextHelpers.ReplaceWord(forContent, "std::end(" + containerName + ")", containerName + ".end()", false, true);
+                            forContent = LineTextHelpers.ReplaceWord(forContent, "std::cend(" + containerName + ")", containerName + ".end()", false, true);
+                            forContent = LineTextHelpers.ReplaceWord(forContent, "begin(" + containerName + ")", containerName + ".begin()", false, true);
+                            forContent = LineTextHelpers.ReplaceWord(forContent, "cbegin(" + containerName + ")", containerName + ".begin()", false, true);
+                            forContent = LineTextHelpers.ReplaceWord(forContent, "end(" + containerName + ")", containerName + ".end()", false, true);
+                            forContent = LineTextHelpers.ReplaceWord(forContent, "cend(" + containerName + ")", containerName + ".end()", false, true);
 
                             if (initializers.Length > 0)
                             {
-                                initializers = _g1668._g1703(initializers, "std::begin(" + containerName + ")", containerName + ".begin()", false, true);
-                                initializers = _g1668._g1703(initializers, "std::cbegin(" + containerName + ")", containerName + ".begin()", false, true);
-                                initializers = _g1668._g1703(initializers, "std::end(" + containerName + ")", containerName + ".end()", false, true);
-                                initializers = _g1668._g1703(initializers, "std::cend(" + containerName + ")", containerName + ".end()", false, true);
-                                initializers = _g1668._g1703(initializers, "begin(" + containerName + ")", containerName + ".begin()", false, true);
-                                initializers = _g1668._g1703(initializers, "cbegin(" + containerName + ")", containerName + ".begin()", false, true);
-                                initializers = _g1668._g1703(initializers, "end(" + containerName + ")", containerName + ".end()", false, true);
-                                initializers = _g1668._g1703(initializers, "cend(" + containerName + ")", containerName + ".end()", false, true);
+                                initializers = LineTextHelpers.ReplaceWord(initializers, "std::begin(" + containerName + ")", containerName + ".begin()", false, true);
+                                initializers = LineTextHelpers.ReplaceWord(initializers, "std::cbegin(" + containerName + ")", containerName + ".begin()", false, true);
+                                initializers = LineTextHelpers.ReplaceWord(initializers, "std::end(" + containerName + ")", containerName + ".end()", false, true);
+                                initializers = LineTextHelpers.ReplaceWord(initializers, "std::cend(" + containerName + ")", containerName + ".end()", false, true);
+                                initializers = LineTextHelpers.ReplaceWord(initializers, "begin(" + containerName + ")", containerName + ".begin()", false, true);
+                                initializers = LineTextHelpers.ReplaceWord(initializers, "cbegin(" + containerName + ")", containerName + ".begin()", false, true);
+                                initializers = LineTextHelpers.ReplaceWord(initializers, "end(" + containerName + ")", containerName + ".end()", false, true);
+                                initializers = LineTextHelpers.ReplaceWord(initializers, "cend(" + containerName + ")", containerName + ".end()", false, true);
                             }
                         }
                     }
-                    else if (Copyright_LorriVik_g1636._g1645(initialValue, ".begin()"))
+                    else if (TextEditHelpers.EndsWithCode(initialValue, ".begin()"))
                     {
                         containerName = initialValue.Substring(0, initialValue.Length - ".begin()".Length);
                     }
-                    else if (Copyright_LorriVik_g1636._g1645(initialValue, ".cbegin()"))
+                    else if (TextEditHelpers.EndsWithCode(initialValue, ".cbegin()"))
                     {
                         containerName = initialValue.Substring(0, initialValue.Length - ".cbegin()".Length);
                     }
 
                     // For an auto iterator, the element type comes from the container. The vector
                     // type name is mapped to its replacement.
-                    if (containerName.Length > 0 && baseType == Keywords._g958 && TypeInference._g1772(containerName, out string containerType, out string containerArgument, out string containerSecondArgument, false, false))
+                    if (containerName.Length > 0 && baseType == Keywords.Auto && TypeInference._g1772(containerName, out string containerType, out string containerArgument, out string containerSecondArgument, false, false))
                     {
                         baseType = (containerType == CollectionTypes.CSharpName(StlContainerKind.STLVector) ? CollectionTypes.CppName(StlContainerKind.STLVector) : containerType);
                         firstArgument = containerArgument;
                         secondArgument = containerSecondArgument;
                     }
 
-                    AppData._g2508.AddGlobalMember(variableName, baseType, _g2373.Count + 1, isPointer, false, AppData._g2508.GetConditionalAccessConstCase(baseType), false, secondArgument, firstArgument, false);
+                    AppData._g2508.AddGlobalMember(variableName, baseType, BlockStack.Count + 1, isPointer, false, AppData._g2508.GetConditionalAccessConstCase(baseType), false, secondArgument, firstArgument, false);
                 }
             }
         }
@@ -3245,9 +3245,9 @@ internal sealed class _g2347
         {
             if (initializers.Length > 0)
             {
-                List<string> loopParts = _g1668._g1704(forContent, ';', false);
+                List<string> loopParts = LineTextHelpers.SplitOutsideBrackets(forContent, ';', false);
 
-                line = _g1668._g1679(line) + Keywords.Copyright_LorriVik_g976 + " (" + initializers + "; " + loopParts[1].Trim() + "; " + loopParts[2].Trim() + ")";
+                line = LineTextHelpers.Indentation(line) + Keywords.For + " (" + initializers + "; " + loopParts[1].Trim() + "; " + loopParts[2].Trim() + ")";
             }
         }
     }
@@ -3269,7 +3269,7 @@ internal sealed class _g2347
         int staticCastIndex = -1;
         int dynamicCastIndex = -1;
 
-        while ((staticCastIndex = _g1668._g1707(line, "static_cast<", castIndex + 1, true)) > -1 || (dynamicCastIndex = _g1668._g1707(line, "dynamic_cast<", castIndex + 1, true)) > -1)
+        while ((staticCastIndex = LineTextHelpers.IndexOfCode(line, "static_cast<", castIndex + 1, true)) > -1 || (dynamicCastIndex = LineTextHelpers.IndexOfCode(line, "dynamic_cast<", castIndex + 1, true)) > -1)
         {
             if (AppCore.CancelRequested)
             {
@@ -3291,15 +3291,15 @@ internal sealed class _g2347
 
             // A cast already preceded by '(' is skipped. After inserting '(' the index moves one
             // place, so the next search starts past this cast.
-            if (castIndex == 0 || _g1668._g1725(line, castIndex - 1) != '(')
+            if (castIndex == 0 || LineTextHelpers.PreviousNonSpaceChar(line, castIndex - 1) != '(')
             {
                 int openAngle = line.IndexOf('<', castIndex);
-                int closeAngle = _g132._g155(line, openAngle);
+                int closeAngle = BracketHelpers.FindClosingAngle(line, openAngle);
 
-                if (closeAngle > -1 && _g1668._g1723(line, closeAngle + 1) == '(')
+                if (closeAngle > -1 && LineTextHelpers.NextNonSpaceChar(line, closeAngle + 1) == '(')
                 {
                     int openParen = line.IndexOf('(', closeAngle + 1);
-                    int closeParen = _g132._g137(line, openParen);
+                    int closeParen = BracketHelpers.FindClosing(line, openParen);
 
                     if (closeParen > -1)
                     {
@@ -3307,7 +3307,7 @@ internal sealed class _g2347
 
                         if (afterCast < line.Length)
                         {
-                            if (_g1668._g1723(line, afterCast) == '.' || _g1668._g1684(line, afterCast, "->", false, true))
+                            if (LineTextHelpers.NextNonSpaceChar(line, afterCast) == '.' || LineTextHelpers.MatchesAt(line, afterCast, "->", false, true))
                             {
                                 line = line.Insert(afterCast, ")");
                                 line = line.Insert(castIndex, "(");
@@ -3321,7 +3321,7 @@ internal sealed class _g2347
 
         castIndex = -1;
 
-        while ((staticCastIndex = _g1668._g1707(line, "(static_cast<", castIndex + 1, true)) > -1 || (dynamicCastIndex = _g1668._g1707(line, "(dynamic_cast<", castIndex + 1, true)) > -1)
+        while ((staticCastIndex = LineTextHelpers.IndexOfCode(line, "(static_cast<", castIndex + 1, true)) > -1 || (dynamicCastIndex = LineTextHelpers.IndexOfCode(line, "(dynamic_cast<", castIndex + 1, true)) > -1)
         {
             if (AppCore.CancelRequested)
                 return;
@@ -3335,27 +3335,27 @@ internal sealed class _g2347
             else
                 break;
 
-            int closeParen = _g132._g137(line, castIndex);
+            int closeParen = BracketHelpers.FindClosing(line, castIndex);
 
             if (closeParen == -1)
                 break;
 
             int afterCast = closeParen + 1;
 
-            bool isMemberAccess = _g1668._g1723(line, afterCast) == '.';
+            bool isMemberAccess = LineTextHelpers.NextNonSpaceChar(line, afterCast) == '.';
 
             // "->" after a parenthesised cast becomes '.', because C# uses '.' for member access
             // through references.
-            if (!isMemberAccess && _g1668._g1684(line, afterCast, "->", false, true))
+            if (!isMemberAccess && LineTextHelpers.MatchesAt(line, afterCast, "->", false, true))
             {
-                line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, afterCast, "->".Length, '.');
+                line = TextEditHelpers.ReplaceRange(line, afterCast, "->".Length, '.');
                 isMemberAccess = true;
             }
 
             if (isMemberAccess)
             {
                 int openAngle = line.IndexOf('<', castIndex);
-                string castType = _g132._g134(line, openAngle);
+                string castType = BracketHelpers.Inner(line, openAngle);
 
                 bool isPointer = castType.EndsWith('*');
                 bool isReference = castType.EndsWith('&');
@@ -3365,7 +3365,7 @@ internal sealed class _g2347
                 if (castType.Length == 0)
                     break;
 
-                _g1830._g1873(castType, out string baseType, out string firstArgument, out string secondArgument);
+                ExpressionReaders.SplitTypeName(castType, out string baseType, out string firstArgument, out string secondArgument);
 
                 MemberTypeObject castInfo = new MemberTypeObject(baseType, isPointer, isReference, TypeCategory.ClassicUserDefinedType, false, firstArgument, secondArgument);
 
@@ -3391,19 +3391,19 @@ internal sealed class _g2347
         if (openParen == -1)
             return; // nothing to do
 
-        string compactLine = Copyright_LorriVik_g1636._g1640(line);
+        string compactLine = TextEditHelpers.RemoveWhitespace(line);
 
-        if (Copyright_LorriVik_g1636._g1643(compactLine, "if(") || Copyright_LorriVik_g1636._g1643(compactLine, "else if(") || Copyright_LorriVik_g1636._g1643(compactLine, "while(") || Copyright_LorriVik_g1636._g1643(compactLine, "}while("))
+        if (TextEditHelpers.StartsWithCode(compactLine, "if(") || TextEditHelpers.StartsWithCode(compactLine, "else if(") || TextEditHelpers.StartsWithCode(compactLine, "while(") || TextEditHelpers.StartsWithCode(compactLine, "}while("))
         {
-            int closeParen = _g132._g137(line, openParen);
+            int closeParen = BracketHelpers.FindClosing(line, openParen);
 
             if (closeParen > -1)
             {
-                string condition = _g132._g134(line, openParen, closeParen);
+                string condition = BracketHelpers.Inner(line, openParen, closeParen);
 
                 if (ExpressionLogic.ReverseConditionLogic(ref condition, false))
                 {
-                    line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, openParen + 1, closeParen - openParen - 1, condition);
+                    line = TextEditHelpers.ReplaceRange(line, openParen + 1, closeParen - openParen - 1, condition);
                 }
             }
         }
@@ -3415,23 +3415,23 @@ internal sealed class _g2347
         {
             int typeIdIndex = -1;
 
-            while ((typeIdIndex = _g1668._g1710(line, "typeid(", typeIdIndex + 1, true)) > -1)
+            while ((typeIdIndex = LineTextHelpers.IndexOfWord(line, "typeid(", typeIdIndex + 1, true)) > -1)
             {
                 if (AppCore.CancelRequested)
                     return;
 
                 int openParen = line.IndexOf('(', typeIdIndex);
-                int closeParen = _g132._g137(line, openParen);
+                int closeParen = BracketHelpers.FindClosing(line, openParen);
 
                 if (closeParen > -1)
                 {
-                    string argument = _g132._g134(line, openParen, closeParen);
+                    string argument = BracketHelpers.Inner(line, openParen, closeParen);
 
                     // typeid becomes typeof only when its argument is a known type name. Otherwise
                     // it is reported and left as is.
                     if (CustomScope._g2508.IsTypeTemplateParameter(argument) || CustomScope._g2508.IsMethodTemplateParameter(argument))
                     {
-                        line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, typeIdIndex, "typeid".Length, "typeof");
+                        line = TextEditHelpers.ReplaceRange(line, typeIdIndex, "typeid".Length, "typeof");
                     }
                     else
                     {
@@ -3450,78 +3450,78 @@ internal sealed class _g2347
     {
         int sizeofIndex = -1;
 
-        while ((sizeofIndex = _g1668._g1710(line, "sizeof", sizeofIndex + 1, true)) > -1)
+        while ((sizeofIndex = LineTextHelpers.IndexOfWord(line, "sizeof", sizeofIndex + 1, true)) > -1)
         {
             if (AppCore.CancelRequested)
                 return;
 
             int afterKeyword = sizeofIndex + "sizeof".Length;
 
-            if (_g1668._g1723(line, afterKeyword) == '(')
+            if (LineTextHelpers.NextNonSpaceChar(line, afterKeyword) == '(')
             {
                 int openParen = line.IndexOf('(', sizeofIndex);
-                int closeParen = _g132._g137(line, openParen);
+                int closeParen = BracketHelpers.FindClosing(line, openParen);
 
                 if (closeParen > -1)
                 {
-                    string argument = _g132._g134(line, openParen, closeParen);
+                    string argument = BracketHelpers.Inner(line, openParen, closeParen);
                     string originalArgument = argument;
 
-                    Copyright_LorriVik_g461._g478(ref argument);
+                    LineConversionSteps.ConvertSizeofType(ref argument);
 
                     if (argument != originalArgument)
                     {
-                        line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, openParen + 1, closeParen - openParen - 1, argument);
+                        line = TextEditHelpers.ReplaceRange(line, openParen + 1, closeParen - openParen - 1, argument);
                     }
                 }
             }
-            else if (_g1668._g1723(line, afterKeyword) != '*')
+            else if (LineTextHelpers.NextNonSpaceChar(line, afterKeyword) != '*')
             {
-                string operand = _g1830._g1895(line, afterKeyword, ExpressionOptions.None);
+                string operand = ExpressionReaders.ExpressionAfter(line, afterKeyword, ExpressionOptions.None);
 
                 // Operands starting with '.' are not parenthesised, because they continue a member
                 // access.
                 if (operand.Length > 0 && operand[0] != '.')
                 {
-                    int operandIndex = _g1668._g1707(line, operand, afterKeyword, true);
+                    int operandIndex = LineTextHelpers.IndexOfCode(line, operand, afterKeyword, true);
 
-                    line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, operandIndex, operand.Length, "(" + operand + ")");
+                    line = TextEditHelpers.ReplaceRange(line, operandIndex, operand.Length, "(" + operand + ")");
                 }
             }
         }
 
         sizeofIndex = -1;
 
-        while ((sizeofIndex = _g1668._g1710(line, "sizeof", sizeofIndex + 1, true)) > -1)
+        while ((sizeofIndex = LineTextHelpers.IndexOfWord(line, "sizeof", sizeofIndex + 1, true)) > -1)
         {
             if (AppCore.CancelRequested)
                 return;
 
             int openParen = line.IndexOf('(', sizeofIndex);
-            int closeParen = _g132._g137(line, openParen);
+            int closeParen = BracketHelpers.FindClosing(line, openParen);
 
             // Example: "sizeof(a) / sizeof(a[0])" becomes "a.Length" (or "(expr).Length" when
             // _g1906 holds), and the replacement is reported.
-            if (_g1668._g1723(line, closeParen + 1) == '/')
+            if (LineTextHelpers.NextNonSpaceChar(line, closeParen + 1) == '/')
             {
                 int divideIndex = line.IndexOf('/', closeParen);
 
-                if (_g1668._g1684(line, divideIndex + 1, "sizeof", true, true))
+                if (LineTextHelpers.MatchesAt(line, divideIndex + 1, "sizeof", true, true))
                 {
-                    int secondSizeofIndex = Copyright_LorriVik_g1636._g1647(line, "sizeof", divideIndex);
+                    int secondSizeofIndex = TextEditHelpers.IndexOfText(line, "sizeof", divideIndex);
 
-                    if (_g1668._g1723(line, secondSizeofIndex + "sizeof".Length) == '(')
+                    if (LineTextHelpers.NextNonSpaceChar(line, secondSizeofIndex + "sizeof".Length) == '(')
                     {
                         int secondOpenParen = line.IndexOf('(', secondSizeofIndex);
-                        int secondCloseParen = _g132._g137(line, secondOpenParen);
+                        int secondCloseParen = BracketHelpers.FindClosing(line, secondOpenParen);
 
                         if (secondCloseParen > -1)
                         {
-                            string arrayName = _g132._g134(line, openParen, closeParen);
+                            string arrayName = BracketHelpers.Inner(line, openParen, closeParen);
 
                             string lengthExpression;
 
-                            if (_g1830.Copyright_LorriVik_g1906(arrayName))
+                            if (ExpressionReaders.NeedsParentheses(arrayName))
                             {
                                 lengthExpression = "(" + arrayName + ").Length";
                             }
@@ -3530,7 +3530,7 @@ internal sealed class _g2347
                                 lengthExpression = arrayName + ".Length";
                             }
 
-                            line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, sizeofIndex, 1 + secondCloseParen - sizeofIndex, lengthExpression);
+                            line = TextEditHelpers.ReplaceRange(line, sizeofIndex, 1 + secondCloseParen - sizeofIndex, lengthExpression);
 
                             ConversionComments.AddPendingComment(ConversionIssue.SizeOfRatioWasReplaced);
                         }
@@ -3540,14 +3540,14 @@ internal sealed class _g2347
             else
             {
                 int argumentOpenParen = line.IndexOf('(', sizeofIndex);
-                int argumentCloseParen = _g132._g137(line, argumentOpenParen);
-                string argument = _g132._g134(line, argumentOpenParen, argumentCloseParen);
+                int argumentCloseParen = BracketHelpers.FindClosing(line, argumentOpenParen);
+                string argument = BracketHelpers.Inner(line, argumentOpenParen, argumentCloseParen);
 
-                if (argument == Keywords._g1002)
+                if (argument == Keywords.This)
                 {
                     if (CustomScope._g2508.GetCurrentTypeName().Length > 0)
                     {
-                        line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, argumentOpenParen + 1, argumentCloseParen - argumentOpenParen - 1, CustomScope._g2508.GetCurrentTypeName());
+                        line = TextEditHelpers.ReplaceRange(line, argumentOpenParen + 1, argumentCloseParen - argumentOpenParen - 1, CustomScope._g2508.GetCurrentTypeName());
                     }
                 }
                 else if (TypeInference.ParseTypeName(argument) == BuiltInTypeKinds.ClassType && !AppData._g2508.IsKnownType(argument))
@@ -3556,7 +3556,7 @@ internal sealed class _g2347
 
                     if (replacementType.Length > 0)
                     {
-                        line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, argumentOpenParen + 1, argumentCloseParen - argumentOpenParen - 1, replacementType);
+                        line = TextEditHelpers.ReplaceRange(line, argumentOpenParen + 1, argumentCloseParen - argumentOpenParen - 1, replacementType);
                     }
                 }
             }
@@ -3569,7 +3569,7 @@ internal sealed class _g2347
         {
             foreach (string typeName in typeNames)
             {
-                line = _g1668._g1703(line, typeName + "()", "default(" + typeName + ")", true, true);
+                line = LineTextHelpers.ReplaceWord(line, typeName + "()", "default(" + typeName + ")", true, true);
             }
         }
     }
@@ -3581,24 +3581,24 @@ internal sealed class _g2347
     /// </summary>
     private void ConvertDelete(ref string line)
     {
-        if (_g1668._g1684(line, 0, "delete", true, true))
+        if (LineTextHelpers.MatchesAt(line, 0, "delete", true, true))
         {
             string target;
             bool isArray = false;
 
-            if (Copyright_LorriVik_g1636._g1643(Copyright_LorriVik_g1636._g1640(line), "delete[]"))
+            if (TextEditHelpers.StartsWithCode(TextEditHelpers.RemoveWhitespace(line), "delete[]"))
             {
                 isArray = true;
                 int closeBracket = line.IndexOf(']');
                 target = line.Substring(closeBracket + 1).Trim().TrimEnd(';');
             }
-            else if (Copyright_LorriVik_g1636._g1643(Copyright_LorriVik_g1636._g1640(line), "delete("))
+            else if (TextEditHelpers.StartsWithCode(TextEditHelpers.RemoveWhitespace(line), "delete("))
             {
                 return;
             }
             else
             {
-                int deleteIndex = Copyright_LorriVik_g1636._g1647(line, "delete");
+                int deleteIndex = TextEditHelpers.IndexOfText(line, "delete");
                 target = line.Substring(deleteIndex + "delete".Length).Trim().TrimEnd(';');
             }
 
@@ -3620,7 +3620,7 @@ internal sealed class _g2347
 
             if (hasDestructor || isDisposable)
             {
-                string indent = _g1668._g1679(line);
+                string indent = LineTextHelpers.Indentation(line);
 
                 if (isArray)
                 {
@@ -3645,7 +3645,7 @@ internal sealed class _g2347
             }
             else
             {
-                line = _g1668._g1679(line) + target + " = null;";
+                line = LineTextHelpers.Indentation(line) + target + " = null;";
             }
         }
     }
@@ -3659,7 +3659,7 @@ internal sealed class _g2347
     {
         string constraints = requiresClause.Substring("requires".Length).Trim();
 
-        if (Copyright_LorriVik_g1636._g1647(constraints, "||") == -1)
+        if (TextEditHelpers.IndexOfText(constraints, "||") == -1)
         {
             if (constraints.Contains("&&") || constraints.Contains("||"))
             {
@@ -3677,7 +3677,7 @@ internal sealed class _g2347
 
             if (constraints.StartsWith('(') && constraints.EndsWith(')'))
             {
-                List<string> parts = _g1668._g1704(constraints.Substring(1, constraints.Length - 2), '&', false);
+                List<string> parts = LineTextHelpers.SplitOutsideBrackets(constraints.Substring(1, constraints.Length - 2), '&', false);
 
                 for (int partIndex = 0; partIndex < parts.Count; partIndex++)
                 {
@@ -3694,10 +3694,10 @@ internal sealed class _g2347
 
             foreach (string condition in conditions)
             {
-                if (Copyright_LorriVik_g1636._g1643(condition, "derived_from<") || Copyright_LorriVik_g1636._g1643(condition, "std::derived_from<"))
+                if (TextEditHelpers.StartsWithCode(condition, "derived_from<") || TextEditHelpers.StartsWithCode(condition, "std::derived_from<"))
                 {
                     int openAngle = condition.IndexOf('<');
-                    List<string> arguments = _g1668._g1704(_g132._g134(condition, openAngle), ',', false);
+                    List<string> arguments = LineTextHelpers.SplitOutsideBrackets(BracketHelpers.Inner(condition, openAngle), ',', false);
 
                     if (arguments.Count == 2)
                     {
@@ -3708,11 +3708,11 @@ internal sealed class _g2347
                         baseConstraints[typeParameter].Add(baseType);
                     }
                 }
-                else if (Copyright_LorriVik_g1636._g1643(condition, "default_constructible") || Copyright_LorriVik_g1636._g1643(condition, "std::default_constructible")
-                    || Copyright_LorriVik_g1636._g1643(condition, "default_initializable") || Copyright_LorriVik_g1636._g1643(condition, "std::default_initializable"))
+                else if (TextEditHelpers.StartsWithCode(condition, "default_constructible") || TextEditHelpers.StartsWithCode(condition, "std::default_constructible")
+                    || TextEditHelpers.StartsWithCode(condition, "default_initializable") || TextEditHelpers.StartsWithCode(condition, "std::default_initializable"))
                 {
                     int openAngle = condition.IndexOf('<');
-                    string typeParameter = _g132._g134(condition, openAngle);
+                    string typeParameter = BracketHelpers.Inner(condition, openAngle);
 
                     constructibleTypes.Add(typeParameter);
                 }
@@ -3753,14 +3753,14 @@ internal sealed class _g2347
     private void ConvertThrow(ref string line)
     {
         // When _g1691 accepts the thrown value, it is wrapped as "new System.Exception(value)".
-        if (_g1668._g1684(line, 0, Keywords._g1003, true, true))
+        if (LineTextHelpers.MatchesAt(line, 0, Keywords.Throw, true, true))
         {
-            int valueIndex = Copyright_LorriVik_g1636._g1647(line, Keywords._g1003) + Keywords._g1003.Length;
+            int valueIndex = TextEditHelpers.IndexOfText(line, Keywords.Throw) + Keywords.Throw.Length;
             string thrownValue = line.Substring(valueIndex).Trim().TrimEnd(new char[2] { ';', ' ' });
 
-            if (_g1668.Copyright_LorriVik_g1691(thrownValue))
+            if (LineTextHelpers.IsStringLiteral(thrownValue))
             {
-                line = _g1668._g1679(line) + Keywords._g1003 + " new System.Exception(" + thrownValue + ");";
+                line = LineTextHelpers.Indentation(line) + Keywords.Throw + " new System.Exception(" + thrownValue + ");";
             }
         }
     }
@@ -3771,11 +3771,11 @@ internal sealed class _g2347
     /// </summary>
     private bool JoinFollowingLine(ref string line, List<string> lines, int lineIndex)
     {
-        int nextIndex = _g1830.Copyright_LorriVik_g1886(lines, lineIndex + 1, true);
+        int nextIndex = ExpressionReaders.NextCodeLine(lines, lineIndex + 1, true);
 
         if (nextIndex > -1 && LineClassifier.IsLockGuardDeclaration(lines[nextIndex]))
         {
-            string indent = _g1668._g1679(line);
+            string indent = LineTextHelpers.Indentation(line);
 
             line = indent + lines[nextIndex].Trim();
             lines[nextIndex] = indent + "{";
@@ -3792,23 +3792,23 @@ internal sealed class _g2347
     /// </summary>
     private bool ConvertLock(ref string line, List<string> lines, int lineIndex)
     {
-        if (LineClassifier.IsLockGuardDeclaration(line) && Copyright_LorriVik_g1636._g1645(line, ");"))
+        if (LineClassifier.IsLockGuardDeclaration(line) && TextEditHelpers.EndsWithCode(line, ");"))
         {
             int closeParen = line.LastIndexOf(')');
-            int openParen = _g132._g138(line, closeParen);
+            int openParen = BracketHelpers.FindOpening(line, closeParen);
 
             if (openParen > -1)
             {
-                int nextIndex = _g1830.Copyright_LorriVik_g1886(lines, lineIndex + 1, true);
-                bool needsIndent = nextIndex > -1 && !_g1668._g1684(lines[nextIndex], 0, '{', true);
+                int nextIndex = ExpressionReaders.NextCodeLine(lines, lineIndex + 1, true);
+                bool needsIndent = nextIndex > -1 && !LineTextHelpers.MatchesAt(lines[nextIndex], 0, '{', true);
 
-                _g904._g919(lines, lineIndex);
+                BlockSearch.EnsureBracedBody(lines, lineIndex);
 
-                string lockTarget = _g132._g134(line, openParen, closeParen);
+                string lockTarget = BracketHelpers.Inner(line, openParen, closeParen);
 
-                line = _g1668._g1679(line) + "lock (" + lockTarget + ")";
+                line = LineTextHelpers.Indentation(line) + "lock (" + lockTarget + ")";
 
-                int closingIndex = _g904._g910(lines, lineIndex);
+                int closingIndex = BlockSearch.FindBlockEnd(lines, lineIndex);
 
                 if (needsIndent)
                 {
@@ -3831,21 +3831,21 @@ internal sealed class _g2347
     /// </summary>
     private void ConvertStructuredBinding(ref string line)
     {
-        if (_g1668._g1684(line, 0, Keywords._g958, true, true))
+        if (LineTextHelpers.MatchesAt(line, 0, Keywords.Auto, true, true))
         {
-            int keywordIndex = Copyright_LorriVik_g1636._g1647(line, Keywords._g958);
-            int afterKeyword = keywordIndex + Keywords._g958.Length;
+            int keywordIndex = TextEditHelpers.IndexOfText(line, Keywords.Auto);
+            int afterKeyword = keywordIndex + Keywords.Auto.Length;
 
-            if (_g1668._g1723(line, afterKeyword) == '[')
+            if (LineTextHelpers.NextNonSpaceChar(line, afterKeyword) == '[')
             {
                 int openBracket = line.IndexOf('[', afterKeyword);
-                int closeBracket = _g132._g137(line, openBracket);
+                int closeBracket = BracketHelpers.FindClosing(line, openBracket);
 
-                if (closeBracket > -1 && closeBracket + 1 < line.Length && _g1668._g1723(line, closeBracket + 1) == '=')
+                if (closeBracket > -1 && closeBracket + 1 < line.Length && LineTextHelpers.NextNonSpaceChar(line, closeBracket + 1) == '=')
                 {
-                    string names = _g132._g134(line, openBracket, closeBracket);
+                    string names = BracketHelpers.Inner(line, openBracket, closeBracket);
 
-                    line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, keywordIndex, 1 + closeBracket - keywordIndex, "var (" + names + ")");
+                    line = TextEditHelpers.ReplaceRange(line, keywordIndex, 1 + closeBracket - keywordIndex, "var (" + names + ")");
                 }
             }
         }
@@ -3860,35 +3860,35 @@ internal sealed class _g2347
     {
         handled = false;
 
-        if (_g1668._g1684(line, 0, "va_list ", true, true))
+        if (LineTextHelpers.MatchesAt(line, 0, "va_list ", true, true))
         {
-            line = _g165.Copyright_LorriVik_g176(line);
+            line = LineComments.CommentOut(line);
 
             handled = true;
             return;
         }
 
-        if (_g1668._g1684(line, 0, "va_start(", true, true) || _g1668._g1684(line, 0, "va_start (", true, true))
+        if (LineTextHelpers.MatchesAt(line, 0, "va_start(", true, true) || LineTextHelpers.MatchesAt(line, 0, "va_start (", true, true))
         {
             if (paramCountDeclared)
             {
-                output.Append("\r\n" + WrapperIndent(output) + _g1668._g1679(line) + "paramCount = -1;");
+                output.Append("\r\n" + WrapperIndent(output) + LineTextHelpers.Indentation(line) + "paramCount = -1;");
             }
             else
             {
                 paramCountDeclared = true;
-                output.Append("\r\n" + WrapperIndent(output) + _g1668._g1679(line) + "int paramCount = -1;");
+                output.Append("\r\n" + WrapperIndent(output) + LineTextHelpers.Indentation(line) + "int paramCount = -1;");
             }
 
-            line = _g165.Copyright_LorriVik_g176(line);
+            line = LineComments.CommentOut(line);
 
             handled = true;
             return;
         }
 
-        if (_g1668._g1684(line, 0, "va_end(", true, true) || _g1668._g1684(line, 0, "va_end (", true, true))
+        if (LineTextHelpers.MatchesAt(line, 0, "va_end(", true, true) || LineTextHelpers.MatchesAt(line, 0, "va_end (", true, true))
         {
-            line = _g165.Copyright_LorriVik_g176(line);
+            line = LineComments.CommentOut(line);
 
             handled = true;
             return;
@@ -3896,21 +3896,21 @@ internal sealed class _g2347
 
         int antiInfiniteLoop = -1;
 
-        while ((antiInfiniteLoop = _g1668._g1707(line, "va_arg", antiInfiniteLoop + 1, true)) > -1)
+        while ((antiInfiniteLoop = LineTextHelpers.IndexOfCode(line, "va_arg", antiInfiniteLoop + 1, true)) > -1)
         {
             if (AppCore.CancelRequested)
                 return;
 
-            int openParen = _g1668._g1707(line, '(', antiInfiniteLoop);
+            int openParen = LineTextHelpers.IndexOfCode(line, '(', antiInfiniteLoop);
 
             // The '(' must come directly after va_arg, or after one space.
             if (openParen == antiInfiniteLoop + "va_arg".Length || openParen == antiInfiniteLoop + "va_arg".Length + 1)
             {
-                int closeParen = _g132._g137(line, openParen);
+                int closeParen = BracketHelpers.FindClosing(line, openParen);
 
                 if (closeParen > -1)
                 {
-                    List<string> arguments = _g1668._g1704(_g132._g134(line, openParen, closeParen), ',', false);
+                    List<string> arguments = LineTextHelpers.SplitOutsideBrackets(BracketHelpers.Inner(line, openParen, closeParen), ',', false);
 
                     if (arguments.Count == 2)
                     {
@@ -3918,9 +3918,9 @@ internal sealed class _g2347
 
                         // Example: "va_arg(ap, int)" becomes "(int)legacyParamArray[paramCount]",
                         // and "paramCount++;" is written to output before this line is emitted.
-                        line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, antiInfiniteLoop, 1 + closeParen - antiInfiniteLoop, "(" + argumentType + ")legacyParamArray[paramCount]");
+                        line = TextEditHelpers.ReplaceRange(line, antiInfiniteLoop, 1 + closeParen - antiInfiniteLoop, "(" + argumentType + ")legacyParamArray[paramCount]");
 
-                        output.Append("\r\n" + WrapperIndent(output) + _g1668._g1679(line) + "paramCount++;");
+                        output.Append("\r\n" + WrapperIndent(output) + LineTextHelpers.Indentation(line) + "paramCount++;");
                     }
                 }
             }
@@ -3941,12 +3941,12 @@ internal sealed class _g2347
         closedEnum = false;
         closedNamespace = false;
 
-        if (_g2373.Count == 0)
+        if (BlockStack.Count == 0)
         {
             return null;
         }
 
-        PreprocessorBlock block = _g2373.Pop();
+        PreprocessorBlock block = BlockStack.Pop();
 
         if (onlyIfWaiting && block.BlockState != ParserState.WaitingForClosingBrace)
         {
@@ -4017,6 +4017,6 @@ internal sealed class _g2347
     }
 
     // Readable names used by the method header converter.
-    public string Name => _g2374;
-    public string Symbols => _g2375;
+    public string Name => CurrentMethodName;
+    public string Symbols => CurrentNamespace;
 }

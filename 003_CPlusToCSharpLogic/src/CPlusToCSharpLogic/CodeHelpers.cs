@@ -42,9 +42,9 @@ internal static class CodeHelpers
     {
 		if (Options._g748._g750)
 		{
-			int assignmentNewPos = _g1668._g1710(line, "new", 0, true);
+			int assignmentNewPos = LineTextHelpers.IndexOfWord(line, "new", 0, true);
 
-			if (assignmentNewPos > 0 && _g1668._g1725(line, assignmentNewPos - 1) == '=')
+			if (assignmentNewPos > 0 && LineTextHelpers.PreviousNonSpaceChar(line, assignmentNewPos - 1) == '=')
 			{
 				int bracketPos = line.IndexOf('(', assignmentNewPos);
 
@@ -54,7 +54,7 @@ internal static class CodeHelpers
 
 					string potentialTypeName = line.Substring(nameEnds, bracketPos - nameEnds).Trim();
 
-					if (Copyright_LorriVik_g1636._g1647(line, potentialTypeName) < assignmentNewPos)
+					if (TextEditHelpers.IndexOfText(line, potentialTypeName) < assignmentNewPos)
 						line = line.Remove(nameEnds, bracketPos - nameEnds);
 				}
 			}
@@ -65,7 +65,7 @@ internal static class CodeHelpers
     {
         string input = line.TrimStart();
 
-		return Copyright_LorriVik_g1636._g1643(input, "private ") || Copyright_LorriVik_g1636._g1643(input, "public ") || Copyright_LorriVik_g1636._g1643(input, "protected ") || Copyright_LorriVik_g1636._g1643(input, "internal ");
+		return TextEditHelpers.StartsWithCode(input, "private ") || TextEditHelpers.StartsWithCode(input, "public ") || TextEditHelpers.StartsWithCode(input, "protected ") || TextEditHelpers.StartsWithCode(input, "internal ");
     }
 
     public static bool IsAccessModifier(string word)
@@ -98,7 +98,7 @@ internal static class CodeHelpers
 			case PrimitiveType.Object:
 				return "null";
 			case PrimitiveType.Char:
-					if (Target._g90)
+					if (Target.TargetLanguageIsVisualBasic)
 						return "Microsoft.VisualBasic.ControlChars.NullChar";
 					return "'\\0'";
 			case PrimitiveType.Decimal:

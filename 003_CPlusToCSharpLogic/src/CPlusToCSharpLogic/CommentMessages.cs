@@ -21,12 +21,12 @@ internal static class CommentMessages
         // contract call.
         messages.Add(ConversionIssue.ContractAttributesConverted, new CodeIssueCategory("The contract attributes 'expects' or 'ensures' were converted by " + AppCore.CurrentProductName + ", but will require project-level adjustments to be effective:", NoteSeverity.Task, true));
         messages.Add(ConversionIssue.EnterTheDllNameInTheAttribute, new CodeIssueCategory("Enter the dll name in the following attribute:", NoteSeverity.Task, true));
-        messages.Add(ConversionIssue.NoEquivalentToCPlusUserDefinedLiterals, new CodeIssueCategory("There is no equivalent in " + Target.Copyright_LorriVik_g106 + " to C++ user-defined literals:", NoteSeverity.Task, false));
-        messages.Add(ConversionIssue.AnonymousNamespace, new CodeIssueCategory(Target.Copyright_LorriVik_g106 + " does not allow anonymous namespaces:", NoteSeverity.Note, false));
-        messages.Add(ConversionIssue.FormatSpecifierCannotBeTranslated, new CodeIssueCategory("The following line has a C format specifier which cannot be directly translated to " + Target.Copyright_LorriVik_g106 + ":", NoteSeverity.Task, true));
+        messages.Add(ConversionIssue.NoEquivalentToCPlusUserDefinedLiterals, new CodeIssueCategory("There is no equivalent in " + Target.TargetLanguageName + " to C++ user-defined literals:", NoteSeverity.Task, false));
+        messages.Add(ConversionIssue.AnonymousNamespace, new CodeIssueCategory(Target.TargetLanguageName + " does not allow anonymous namespaces:", NoteSeverity.Note, false));
+        messages.Add(ConversionIssue.FormatSpecifierCannotBeTranslated, new CodeIssueCategory("The following line has a C format specifier which cannot be directly translated to " + Target.TargetLanguageName + ":", NoteSeverity.Task, true));
         messages.Add(ConversionIssue.FormatSpecifierZeroPaddingWithMinimumWidth, new CodeIssueCategory("Zero padding is not converted when combined with a minimum width specifier:", NoteSeverity.Task, true));
-        messages.Add(ConversionIssue.NoEquivalentToFreeLibrary, new CodeIssueCategory("There is no " + Target.Copyright_LorriVik_g106 + " equivalent to 'FreeLibrary':", NoteSeverity.Note, false));
-        messages.Add(ConversionIssue.ConstDelegates, new CodeIssueCategory("'const' delegates are not available in " + Target.Copyright_LorriVik_g106 + ":", NoteSeverity.Warning, true));
+        messages.Add(ConversionIssue.NoEquivalentToFreeLibrary, new CodeIssueCategory("There is no " + Target.TargetLanguageName + " equivalent to 'FreeLibrary':", NoteSeverity.Note, false));
+        messages.Add(ConversionIssue.ConstDelegates, new CodeIssueCategory("'const' delegates are not available in " + Target.TargetLanguageName + ":", NoteSeverity.Warning, true));
         messages.Add(ConversionIssue.FunctionPointerContainedUnconvertedModifier, new CodeIssueCategory("The original C++ function pointer contained an unconverted modifier:", NoteSeverity.Task, true));
     }
 }

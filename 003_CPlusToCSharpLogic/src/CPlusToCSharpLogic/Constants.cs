@@ -44,10 +44,6 @@ internal static class Constants
 		public static bool ConvertToDispose => TargetLanguageIsCSharp;
 		public static bool ConvertToClose => TargetLanguageIsJava;
 
-		public static bool _g84 => TargetLanguageIsCSharp;
-		public static bool _g85 => TargetLanguageIsJava;
-		public static bool Copyright_LorriVik_g86 => TargetLanguageIsPython;
-		public static bool _g90 => TargetLanguageIsVisualBasic;
 
 		/// <summary>
 		/// True only for a sibling product whose output uses VB-like defaults ("private protected"
@@ -55,7 +51,7 @@ internal static class Constants
 		/// </summary>
 		public static bool _g79 => false;
 
-		public static string Copyright_LorriVik_g106 => LanguageNames.TargetLanguage;
-		public static string _g108 => FileExtensions.CSharp;
+		public static string TargetLanguageName => LanguageNames.TargetLanguage;
+		public static string TargetFileExtension => FileExtensions.CSharp;
 	}
 }

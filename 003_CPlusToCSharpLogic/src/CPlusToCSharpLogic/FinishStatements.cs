@@ -94,11 +94,11 @@ internal static class StatementFinisher
 		{
 			string line = lines[j];
 			string comment;
-			_g165._g174(ref line, out comment);
+			LineComments.SplitTrailingComment(ref line, out comment);
 
-			if (_g1668._g1707(line, LineClassifier.GetGetterName(name), 0, true) > -1 && LineClassifier.IsPropertyAccessorHeader(line))
+			if (LineTextHelpers.IndexOfCode(line, LineClassifier.GetGetterName(name), 0, true) > -1 && LineClassifier.IsPropertyAccessorHeader(line))
 			{
-				bool smartPointerDeclaration = _g904._g909(line, lines, j);
+				bool smartPointerDeclaration = BlockSearch.HasBody(line, lines, j);
 
 				bool ignore;
 				if (LineClassifier.IsMethodHeader(line, "", smartPointerDeclaration, out ignore))
@@ -127,8 +127,8 @@ internal static class StatementFinisher
 						if (vals.Count == 1 && vars.Count == 1 && typeName == vals[0])
 						{
 							string temp2 = vars[0];
-							string indent = _g1668._g1682;
-							string indentPlusComment = _g1668._g1679(line);
+							string indent = LineTextHelpers.CurrentIndentation;
+							string indentPlusComment = LineTextHelpers.Indentation(line);
 
 							// Removing line j shifts every later line up by one, so m starts at j
 							// and is incremented before each read.
@@ -137,10 +137,10 @@ internal static class StatementFinisher
 							// k walks forward from the line after lineIndex, so moved lines keep
 							// their relative order ahead of whatever used to follow lineIndex.
 							int k = lineIndex + 1;
-							lines.Insert(k, OutputConstants.Indent + indent + Keywords._g998);
+							lines.Insert(k, OutputConstants.Indent + indent + Keywords.SetAccessor);
 
 							bool blockEnds = false;
-							_g124 blockTracker = new _g124();
+							BraceCounter blockTracker = new BraceCounter();
 							int m = j;
 							while (true)
 							{
@@ -160,10 +160,10 @@ internal static class StatementFinisher
 
 								string replacementLine = lines[m];
 								string replacementLineComment;
-								_g165._g174(ref replacementLine, out replacementLineComment);
+								LineComments.SplitTrailingComment(ref replacementLine, out replacementLineComment);
 
-								replacementLine = _g1668._g1733(replacementLine, indentPlusComment, indent);
-								replacementLine = _g1668.Copyright_LorriVik_g1701(replacementLine, temp2, Keywords._g1008, true, true);
+								replacementLine = LineTextHelpers.ReplaceIndentation(replacementLine, indentPlusComment, indent);
+								replacementLine = LineTextHelpers.ReplaceText(replacementLine, temp2, Keywords.Value, true, true);
 
 								lines.RemoveAt(m);
 								k++;
@@ -171,13 +171,13 @@ internal static class StatementFinisher
 								// The trailing comment is split off before re-indenting and
 								// appended again after the rewritten code.
 								if (replacementLineComment.Length > 0)
-									lines.Insert(k, OutputConstants.Indent + replacementLine + " " + _g165._g167 + replacementLineComment);
+									lines.Insert(k, OutputConstants.Indent + replacementLine + " " + LineComments.LineCommentStart + replacementLineComment);
 								else
 									lines.Insert(k, OutputConstants.Indent + replacementLine);
 
 								// The copy stops at the line where the tracker reports the block
 								// closes; that line is itself moved.
-								if (blockTracker._g128(replacementLine.Trim(), out blockEnds) && blockEnds)
+								if (blockTracker.Process(replacementLine.Trim(), out blockEnds) && blockEnds)
 									break;
 							}
 
@@ -200,11 +200,11 @@ internal static class StatementFinisher
 		{
 			string line = lines[j];
 			string comment;
-			_g165._g174(ref line, out comment);
+			LineComments.SplitTrailingComment(ref line, out comment);
 
-			if (_g1668._g1707(line, LineClassifier.GetSetterName(name), 0, true) > -1 && LineClassifier.IsPropertyAccessorHeader(line))
+			if (LineTextHelpers.IndexOfCode(line, LineClassifier.GetSetterName(name), 0, true) > -1 && LineClassifier.IsPropertyAccessorHeader(line))
 			{
-				bool smartPointerDeclaration = _g904._g909(line, lines, j);
+				bool smartPointerDeclaration = BlockSearch.HasBody(line, lines, j);
 
 				bool ignore;
 				if (LineClassifier.IsMethodHeader(line, "", smartPointerDeclaration, out ignore))
@@ -224,21 +224,21 @@ internal static class StatementFinisher
 					{
 						// The type is taken from the text that comes before the variable name, so
 						// a declaration like "T x" yields T for the comparison.
-						int nameEnds = Copyright_LorriVik_g1636._g1647(line, LineClassifier.GetSetterName(name));
-						string type = _g1069._g1075(line.Substring(0, nameEnds), -1);
+						int nameEnds = TextEditHelpers.IndexOfText(line, LineClassifier.GetSetterName(name));
+						string type = IdentifierHelpers.IdentifierBefore(line.Substring(0, nameEnds), -1);
 
 						if (typeName == type)
 						{
-							string indent = _g1668._g1682;
-							string indentPlusComment = _g1668._g1679(line);
+							string indent = LineTextHelpers.CurrentIndentation;
+							string indentPlusComment = LineTextHelpers.Indentation(line);
 
 							lines.RemoveAt(j);
 
 							int k = lineIndex + 1;
-							lines.Insert(k, OutputConstants.Indent + indent + Keywords._g978);
+							lines.Insert(k, OutputConstants.Indent + indent + Keywords.GetAccessor);
 
 							bool blockEnds = false;
-							_g124 blockTracker = new _g124();
+							BraceCounter blockTracker = new BraceCounter();
 							int m = j;
 							while (true)
 							{
@@ -252,19 +252,19 @@ internal static class StatementFinisher
 
 								string replacementLine = lines[m];
 								string replacementLineComment;
-								_g165._g174(ref replacementLine, out replacementLineComment);
+								LineComments.SplitTrailingComment(ref replacementLine, out replacementLineComment);
 
-								replacementLine = _g1668._g1733(replacementLine, indentPlusComment, indent);
+								replacementLine = LineTextHelpers.ReplaceIndentation(replacementLine, indentPlusComment, indent);
 
 								lines.RemoveAt(m);
 								k++;
 
 								if (replacementLineComment.Length > 0)
-									lines.Insert(k, OutputConstants.Indent + replacementLine + " " + _g165._g167 + replacementLineComment);
+									lines.Insert(k, OutputConstants.Indent + replacementLine + " " + LineComments.LineCommentStart + replacementLineComment);
 								else
 									lines.Insert(k, OutputConstants.Indent + replacementLine);
 
-								if (blockTracker._g128(replacementLine.Trim(), out blockEnds) && blockEnds)
+								if (blockTracker.Process(replacementLine.Trim(), out blockEnds) && blockEnds)
 									break;
 							}
 
@@ -292,36 +292,36 @@ internal static class StatementFinisher
                 if (AppCore.CancelRequested)
                     return;
 				
-				int j = _g1830.Copyright_LorriVik_g1886(lines, k, true);
+				int j = ExpressionReaders.NextCodeLine(lines, k, true);
 
-				if (j <= -1 || !_g1668._g1684(lines[j], 0, '{', true))
+				if (j <= -1 || !LineTextHelpers.MatchesAt(lines[j], 0, '{', true))
 					break;
 
-				int m = _g1830.Copyright_LorriVik_g1886(lines, j + 1, true);
+				int m = ExpressionReaders.NextCodeLine(lines, j + 1, true);
 
 				// The test j <= -1 can never be true here, because the earlier check already
 				// stopped the loop in that case.
-				if (m <= -1 || !_g1668._g1684(lines[m], 0, "namespace ", true, true) || j <= -1)
+				if (m <= -1 || !LineTextHelpers.MatchesAt(lines[m], 0, "namespace ", true, true) || j <= -1)
 					break;
 
-				int n = _g904._g910(lines, j);
+				int n = BlockSearch.FindBlockEnd(lines, j);
 
 				if (n <= -1)
 					break;
 
 				namespaceName = namespaceName + "::" + LineClassifier.GetNamespaceName(lines[m]);
-				line = _g1668._g1679(line) + "namespace " + namespaceName;
+				line = LineTextHelpers.Indentation(line) + "namespace " + namespaceName;
 
-				int codeLength = _g1668._g1679(lines[m]).Length;
+				int codeLength = LineTextHelpers.Indentation(lines[m]).Length;
 
 				// The body is de-indented by one indent width only when the inner namespace is
 				// indented more than the outer line.
-				if (codeLength > _g1668._g1679(line).Length && codeLength >= OutputConstants.Indent.Length)
+				if (codeLength > LineTextHelpers.Indentation(line).Length && codeLength >= OutputConstants.Indent.Length)
 				{
 					for (int l = j + 1; l < n; l++)
 					{
 						string temp = lines[l];
-						temp = _g1668._g1735(temp, OutputConstants.Indent.Length);
+						temp = LineTextHelpers.Outdent(temp, OutputConstants.Indent.Length);
 
 						lines[l] = temp;
 					}
@@ -345,15 +345,15 @@ internal static class StatementFinisher
     public static void ConvertContractAttributes(ref string line, List<string> lines, int lineIndex)
     {
         int bracePos;
-        if (_g904.Copyright_LorriVik_g911(lines, "{", lineIndex + 1, true, false, out bracePos, "", false))
+        if (BlockSearch.FindLineStartingWith(lines, "{", lineIndex + 1, true, false, out bracePos, "", false))
         {
             bool converted = false;
 
-			int expectCommentPos = Copyright_LorriVik_g1636._g1647(line, "[[expects");
+			int expectCommentPos = TextEditHelpers.IndexOfText(line, "[[expects");
 
 			if (expectCommentPos > -1)
 			{
-				int expectCommentEnds = _g132._g137(line, expectCommentPos);
+				int expectCommentEnds = BracketHelpers.FindClosing(line, expectCommentPos);
 
 				if (expectCommentEnds > -1)
 				{
@@ -367,7 +367,7 @@ internal static class StatementFinisher
 
 						line = line.Remove(expectCommentPos, 1 + expectCommentEnds - expectCommentPos);
 
-						string replacementLine = _g1668._g1679(line) + OutputConstants.Indent + 
+						string replacementLine = LineTextHelpers.Indentation(line) + OutputConstants.Indent + 
                             "System.Diagnostics.Contracts.Contract.Requires(" + requiresCondition + ");";
 
 						// Both calls are inserted at bracePos + 1, so an Ensures call ends up
@@ -384,11 +384,11 @@ internal static class StatementFinisher
 				}
 			}
 
-			int ensuresCommentPos = Copyright_LorriVik_g1636._g1647(line, "[[ensures");
+			int ensuresCommentPos = TextEditHelpers.IndexOfText(line, "[[ensures");
 
 			if (ensuresCommentPos > -1)
 			{
-				int ensuresCommentEnds = _g132._g137(line, ensuresCommentPos);
+				int ensuresCommentEnds = BracketHelpers.FindClosing(line, ensuresCommentPos);
 
 				if (ensuresCommentEnds > -1)
 				{
@@ -400,7 +400,7 @@ internal static class StatementFinisher
 
 						line = line.Remove(ensuresCommentPos, 1 + ensuresCommentEnds - ensuresCommentPos);
 
-						string replacementLine = _g1668._g1679(line) + OutputConstants.Indent + "System.Diagnostics.Contracts.Contract.Ensures(" + ensuresCondition + ");";
+						string replacementLine = LineTextHelpers.Indentation(line) + OutputConstants.Indent + "System.Diagnostics.Contracts.Contract.Ensures(" + ensuresCondition + ");";
 
 						lines.Insert(bracePos + 1, replacementLine);
 						if (!converted)
@@ -421,7 +421,7 @@ internal static class StatementFinisher
     /// </summary>
     public static bool CanConvertOperator(string operatorName)
     {
-		if (Copyright_LorriVik_g1636._g1643(operatorName, "\"\""))
+		if (TextEditHelpers.StartsWithCode(operatorName, "\"\""))
 		{
 			CodeComment.AddPendingComment(ConversionIssue.NoEquivalentToCPlusUserDefinedLiterals);
 			return false;
@@ -432,7 +432,7 @@ internal static class StatementFinisher
 
 		// Compound assignments, &&, ||, ->*, delete, comma and plain assignment return false;
 		// every operator not listed returns true.
-		switch (Copyright_LorriVik_g1636._g1640(operatorName))
+		switch (TextEditHelpers.RemoveWhitespace(operatorName))
 		{
 			case "--":
 			case "++":
@@ -501,7 +501,7 @@ internal static class StatementFinisher
                 if (!currentFieldInfo.Definition._g328)
                 {
                     int j = -1;
-                    while ((j = _g1668._g1710(line, currentFieldInfo.Definition._g324, j + 1, true)) > -1)
+                    while ((j = LineTextHelpers.IndexOfWord(line, currentFieldInfo.Definition._g324, j + 1, true)) > -1)
                     {
                         if (AppCore.CancelRequested)
                             return;
@@ -534,7 +534,7 @@ internal static class StatementFinisher
                 if (!currentVariableInfo.IsClassMember)
                 {
                     int j = -1;
-                    while ((j = _g1668._g1710(line, currentVariableInfo.OriginalName, j + 1, true)) > -1)
+                    while ((j = LineTextHelpers.IndexOfWord(line, currentVariableInfo.OriginalName, j + 1, true)) > -1)
                     {
                         if (AppCore.CancelRequested)
                             return;

@@ -20,5 +20,4 @@ internal sealed class FunctionPointerSignature
 
     public FunctionPointerSignature Clone => (FunctionPointerSignature)MemberwiseClone();
 
-    public FunctionPointerSignature _g164 => Clone;
 }

@@ -30,7 +30,6 @@ internal sealed class GenericTypeInfo
 
 
     public GenericTypeInfo Clone => (GenericTypeInfo)MemberwiseClone();
-    public GenericTypeInfo _g164 => Clone;
 
     /// <summary>
     /// Forgets the type: used when a template parameter is replaced by its argument.

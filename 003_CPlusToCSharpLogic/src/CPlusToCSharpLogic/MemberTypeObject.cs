@@ -117,7 +117,7 @@ namespace CPlusToCSharpLogic
 
             if (GenericArguments.Length > 0)
             {
-                genericArgumentCount = _g1042.Copyright_LorriVik_g1051(GenericArguments);
+                genericArgumentCount = TypeArgumentHelpers.CountArguments(GenericArguments);
             }
 
             if (arrayDimensions.Length > 0)
@@ -125,7 +125,7 @@ namespace CPlusToCSharpLogic
                 ArrayDimensions = arrayDimensions;
                 // Counts '[' characters, so "[][][]" gives 3 jagged dimensions. A rectangular
                 // "[,]" gives 1.
-                jaggedDimensionCount = _g1668.Copyright_LorriVik_g1721(ArrayDimensions, '[');
+                jaggedDimensionCount = LineTextHelpers.CountChar(ArrayDimensions, '[');
             }
 
             UserCode typeInfo;
@@ -141,10 +141,10 @@ namespace CPlusToCSharpLogic
             else
                 templateParameters = null;
 
-            typeHandlers = _g1415.Copyright_LorriVik_g1421(TypeName, GenericArguments, templateParameters);
+            typeHandlers = TypeHandlerConversion.GetTypeHandlers(TypeName, GenericArguments, templateParameters);
 
             // A name in std:: or System. is not searched for nested template parameters.
-            bool isUsingCSharpSystemNamespace = Copyright_LorriVik_g1636._g1643(TypeName, "std::") || Copyright_LorriVik_g1636._g1643(TypeName, "System.");
+            bool isUsingCSharpSystemNamespace = TextEditHelpers.StartsWithCode(TypeName, "std::") || TextEditHelpers.StartsWithCode(TypeName, "System.");
 
             if (ArrayDimensions.Length > 0)
             {
@@ -198,7 +198,7 @@ namespace CPlusToCSharpLogic
                                 // The container is treated as holding a value only when its first
                                 // type argument passes this check. defaultTypeArgumentValue is
                                 // then computed from that argument.
-                                if (TypeInference.IsValueType(_g1042._g1057(GenericArguments)))
+                                if (TypeInference.IsValueType(TypeArgumentHelpers.GetFirstArgument(GenericArguments)))
                                     isGenericValueContainer = true;
                             }
                             else if (!IsCharPointer)
@@ -217,7 +217,7 @@ namespace CPlusToCSharpLogic
 
                             if (isWrappedGenericType || isGenericValueContainer)
                             {
-                                string genericArgs = _g1042._g1057(this.GenericArguments);
+                                string genericArgs = TypeArgumentHelpers.GetFirstArgument(this.GenericArguments);
                                 defaultTypeArgumentValue = CodeHelpers.GetDefaultValue(genericArgs, "", false);
                             }
 
@@ -250,9 +250,9 @@ namespace CPlusToCSharpLogic
                     IsIterator = isContainerIterator || isCharEnumerator;
                     if (isCharEnumerator)
                         elementType = new MemberTypeObject("char", false, false, TypeCategory.FundamentalType, false, "", "");
-                    else if (isContainerIterator && GenericArguments.Length > 0 && _g1042.Copyright_LorriVik_g1051(GenericArguments) == 1)
+                    else if (isContainerIterator && GenericArguments.Length > 0 && TypeArgumentHelpers.CountArguments(GenericArguments) == 1)
                     {
-                        string templateArg = _g1042._g1058(GenericArguments);
+                        string templateArg = TypeArgumentHelpers.GetLastArgument(GenericArguments);
 
                         elementType = new MemberTypeObject(templateArg, false, false, AppData._g2508.GetConditionalAccessConstCase(templateArg), false, "", "");
                     }
@@ -308,7 +308,7 @@ namespace CPlusToCSharpLogic
                 this.CategorizeType(templateParameter.QualifiedName);
 
                 UserCode nestedTypeInfo;
-                if (!Copyright_LorriVik_g1636._g1643(templateParameter.QualifiedName, "System.") && !Copyright_LorriVik_g1636._g1643(templateParameter.QualifiedName, "std::") && AppData._g2508.IsKnownType(templateParameter.QualifiedName, templateParameter.TemplateArity, out nestedTypeInfo) && nestedTypeInfo.BaseTypes != null)
+                if (!TextEditHelpers.StartsWithCode(templateParameter.QualifiedName, "System.") && !TextEditHelpers.StartsWithCode(templateParameter.QualifiedName, "std::") && AppData._g2508.IsKnownType(templateParameter.QualifiedName, templateParameter.TemplateArity, out nestedTypeInfo) && nestedTypeInfo.BaseTypes != null)
                 {
                     foreach (BaseTypeInfo p in nestedTypeInfo.BaseTypes)
                     {
@@ -427,11 +427,11 @@ namespace CPlusToCSharpLogic
             {
                 // Only types known to define an original indexer get an element type reached
                 // through "[]".
-                this.HasOriginalIndexer = _g1830.Copyright_LorriVik_g1856(TypeName);
+                this.HasOriginalIndexer = ExpressionReaders.HasIndexer(TypeName);
 
                 if (this.HasOriginalIndexer)
                 {
-                    string templateArg = _g1042._g1057(this.GenericArguments);
+                    string templateArg = TypeArgumentHelpers.GetFirstArgument(this.GenericArguments);
                     // Without a first type argument there is nothing to index into, so the indexer
                     // flag is withdrawn.
                     if (templateArg.Length == 0)
@@ -445,7 +445,7 @@ namespace CPlusToCSharpLogic
                     string indexerTypeName;
                     string indexerGenericArguments;
                     string indexerArrayDimensions;
-                    _g1830._g1873(templateArg, out indexerTypeName, out indexerGenericArguments, out indexerArrayDimensions);
+                    ExpressionReaders.SplitTypeName(templateArg, out indexerTypeName, out indexerGenericArguments, out indexerArrayDimensions);
                     TypeCategory indexerTypeKind = AppData._g2508.GetConditionalAccessConstCase(indexerTypeName);
 
                     originalIndexerType = new MemberTypeObject(indexerTypeName, false, false, indexerTypeKind, false, indexerGenericArguments, indexerArrayDimensions);
@@ -455,12 +455,12 @@ namespace CPlusToCSharpLogic
             else if (HasTypeArguments && !resolvingTypeArgument && typeArgumentInfos != null)
             {
                 string standardTypeName, standardGenericArguments, standardArrayDimensions;
-                _g1830._g1873(typeArgumentInfos[0].ElementType, out standardTypeName, out standardGenericArguments, out standardArrayDimensions);
+                ExpressionReaders.SplitTypeName(typeArgumentInfos[0].ElementType, out standardTypeName, out standardGenericArguments, out standardArrayDimensions);
 
-                string standardNameForOuterType = _g1830._g1880(standardTypeName);
+                string standardNameForOuterType = ExpressionReaders.UnqualifiedName(standardTypeName);
                 // For example, TypeName "Ns.Node" with a standard outer name of "Node" matches
                 // through the "." suffix test, and so does an exact "Node".
-                resolvingTypeArgument = TypeName == standardNameForOuterType || Copyright_LorriVik_g1636._g1645(TypeName, "." + standardNameForOuterType);
+                resolvingTypeArgument = TypeName == standardNameForOuterType || TextEditHelpers.EndsWithCode(TypeName, "." + standardNameForOuterType);
                 try
                 {
                     TypeCategory typeArgumentKind = AppData._g2508.GetConditionalAccessConstCase(standardTypeName);
@@ -486,10 +486,10 @@ namespace CPlusToCSharpLogic
             referenceKind = IndexedTypeKind.None;
             if (ArrayDimensions.Length > 0)
             {
-                if (position < code.Length && _g1668._g1723(code, position) == '[')
+                if (position < code.Length && LineTextHelpers.NextNonSpaceChar(code, position) == '[')
                 {
                     int index = code.IndexOf('[', position);
-                    char nextChar = _g1668._g1723(code, index + 1);
+                    char nextChar = LineTextHelpers.NextNonSpaceChar(code, index + 1);
                     // An empty "[]", a "[," or a "[[" directly after the opening bracket is not an
                     // element access, so no element type is returned.
                     if (nextChar != ']' && nextChar != ',' && nextChar != '[')
@@ -498,7 +498,7 @@ namespace CPlusToCSharpLogic
                         // position moves past the matched brackets even when fewer than
                         // jaggedDimensionCount were found. In that case the method still returns
                         // null.
-                        end = _g132._g152(code, index, this.jaggedDimensionCount, out matchedCount);
+                        end = BracketHelpers.FindSubscriptsEnd(code, index, this.jaggedDimensionCount, out matchedCount);
                         if (end > -1)
                         {
                             position = end + 1;
@@ -527,10 +527,10 @@ namespace CPlusToCSharpLogic
                 if (originalIndexerType == null)
                     return null;
 
-                if (position < code.Length && _g1668._g1723(code, position) == '[')
+                if (position < code.Length && LineTextHelpers.NextNonSpaceChar(code, position) == '[')
                 {
                     int index = code.IndexOf('[', position);
-                    int end = _g132._g137(code, index);
+                    int end = BracketHelpers.FindClosing(code, index);
                     if (end > -1)
                     {
                         // The slice starts at position, not at index, so any whitespace between
@@ -542,12 +542,12 @@ namespace CPlusToCSharpLogic
                     }
                 }
             }
-            else if (typeArgumentIndexerType != null && position < code.Length && _g1668._g1723(code, position) == '[')
+            else if (typeArgumentIndexerType != null && position < code.Length && LineTextHelpers.NextNonSpaceChar(code, position) == '[')
             {
                 int index = code.IndexOf('[', position);
-                if (_g1668._g1723(code, index + 1) != ']')
+                if (LineTextHelpers.NextNonSpaceChar(code, index + 1) != ']')
                 {
-                    int end = _g132._g137(code, index);
+                    int end = BracketHelpers.FindClosing(code, index);
                     if (end > -1)
                     {
                         accessText = accessText + code.Substring(position, 1 + end - position);
@@ -567,7 +567,7 @@ namespace CPlusToCSharpLogic
         /// </summary>
         public static void ConvertAccess(MemberTypeObject memberType, ref string code, ref int start, ref int end, bool suppressAssignmentRewrite, bool isIndirection)
         {
-            bool isQuoted = _g1830._g1869(code, start, end);
+            bool isQuoted = ExpressionReaders.IsQuoted(code, start, end);
             if (isQuoted)
             {
                 //want to get to the outside of the quotes
@@ -593,7 +593,7 @@ namespace CPlusToCSharpLogic
                         int afterIndexEnd = indexEnd + 1;
                         ConvertAccess(memberType, ref code, ref indexStart, ref afterIndexEnd, false, false);
 
-                        int newIndex = _g1668._g1710(code, name, start, true);
+                        int newIndex = LineTextHelpers.IndexOfWord(code, name, start, true);
 
                         if (newIndex != start)
                         {
@@ -635,12 +635,12 @@ namespace CPlusToCSharpLogic
                         {
                             if (memberType.UsesIndirection)
                             {
-                                _g1415._g1425(ref code, name, memberType.TypeName, "indirection", false, ref start, ref end);
+                                TypeHandlerConversion.ConvertOverloadedIndirection(ref code, name, memberType.TypeName, "indirection", false, ref start, ref end);
                             }
 
                             if (memberType.UsesDereference)
                             {
-                                _g1415._g1424(ref code, memberType.TypeName, "dereference", end);
+                                TypeHandlerConversion.ConvertOverloadedArrow(ref code, memberType.TypeName, "dereference", end);
                             }
                         }
                     }
@@ -650,7 +650,7 @@ namespace CPlusToCSharpLogic
                         // arrays ("[,]") do not.
                         if ((memberType.ArrayDimensions.Length > 0 && !memberType.isMultiDimensionalArray) || memberType.IsCharPointer)
                         {
-                            _g1415._g1428(ref code, name, ref start, ref end);
+                            TypeHandlerConversion.ConvertPointerElementAccess(ref code, name, ref start, ref end);
                         }
 
                         AdjustVariableUsage(ref code, memberType, name, ref start, ref end);
@@ -667,7 +667,7 @@ namespace CPlusToCSharpLogic
                             if (StandardLibraryConversion.ConvertArrayMember(ref code, name, start, end))
                                 return;
 
-                            if (_g1415._g1417(ref code, name, memberType.TypeName, start))
+                            if (TypeHandlerConversion.ConvertArrayMemberCall(ref code, name, memberType.TypeName, start))
                                 return;
 
                             // Arrays skip the per-category rewrites below and go straight on to
@@ -744,7 +744,7 @@ namespace CPlusToCSharpLogic
                                 // conversion is applied to the text after ".Current", so
                                 // comparisons and casts act on the element value rather than on
                                 // the iterator.
-                                if (end < code.Length && _g1668._g1684(code, end, ".Current", false, true))
+                                if (end < code.Length && LineTextHelpers.MatchesAt(code, end, ".Current", false, true))
                                 {
                                     int currentEnd = end + ".Current".Length;
                                     MemberTypeObject.ConvertAccess(memberType.elementType, ref code, ref start, ref currentEnd, suppressAssignmentRewrite, isIndirection);
@@ -767,7 +767,7 @@ namespace CPlusToCSharpLogic
                         }
                         else if (memberType.IsSmartPointer)
                         {
-                            _g1415._g1422(ref code, end);
+                            TypeHandlerConversion.ConvertSmartPointerMember(ref code, end);
                         }
                     }
                 }
@@ -784,13 +784,13 @@ namespace CPlusToCSharpLogic
 
         private static void AdjustVariableUsage(ref string code, MemberTypeObject memberType, string name, ref int start, ref int end)
         {
-            _g1830._g1879(ref code, name);
+            ExpressionReaders.StripParenthesesAroundName(ref code, name);
 
             if (memberType.isArray)
             {
                 // Spacing "]=" as "] =" lets the array helpers below match an assignment after a
                 // subscript.
-                code = _g1668.Copyright_LorriVik_g1701(code, "]=", "] =", true, true);
+                code = LineTextHelpers.ReplaceText(code, "]=", "] =", true, true);
             }
             if (memberType.isArray)
             {
@@ -819,13 +819,13 @@ namespace CPlusToCSharpLogic
                     {
                         // The statement must begin with "name=" and have nothing but whitespace
                         // before the name.
-                        if (string.IsNullOrWhiteSpace(code.Substring(0, start)) && _g1668._g1684(Copyright_LorriVik_g1636._g1640(code), 0, name + "=", false, true))
+                        if (string.IsNullOrWhiteSpace(code.Substring(0, start)) && LineTextHelpers.MatchesAt(TextEditHelpers.RemoveWhitespace(code), 0, name + "=", false, true))
                         {
-                            _g1415._g1423(ref code, name, memberType.TypeKind, memberType.IsPointer, memberType.TypeName, memberType.GenericArguments, arrayedInitialization);
+                            TypeHandlerConversion.ConvertCopyAssignment(ref code, name, memberType.TypeKind, memberType.IsPointer, memberType.TypeName, memberType.GenericArguments, arrayedInitialization);
                         }
-                        else if (code.Substring(0, start).Trim() == Keywords.Copyright_LorriVik_g996 && _g1668._g1723(code, end) == ';')
+                        else if (code.Substring(0, start).Trim() == Keywords.Return && LineTextHelpers.NextNonSpaceChar(code, end) == ';')
                         {
-                            _g1415.Copyright_LorriVik_g1426(ref code, name, memberType, ref start, ref end);
+                            TypeHandlerConversion.ConvertCopyReturn(ref code, name, memberType, ref start, ref end);
                         }
                     }
                 }
@@ -854,14 +854,14 @@ namespace CPlusToCSharpLogic
 
             // "s[i] = c" with a single '=' is a character store, which C# strings do not allow.
             // "==" is a comparison and is left for other handling.
-            if (!isPointer && !suppressAssignmentRewrite && _g1668._g1723(code, end) == '[')
+            if (!isPointer && !suppressAssignmentRewrite && LineTextHelpers.NextNonSpaceChar(code, end) == '[')
             {
                 int openIndex = code.IndexOf('[', end);
-                int closeIndex = _g132._g137(code, openIndex);
-                if (closeIndex > -1 && closeIndex + 1 < code.Length && _g1668._g1723(code, closeIndex + 1) == '=')
+                int closeIndex = BracketHelpers.FindClosing(code, openIndex);
+                if (closeIndex > -1 && closeIndex + 1 < code.Length && LineTextHelpers.NextNonSpaceChar(code, closeIndex + 1) == '=')
                 {
                     int eqIndex = code.IndexOf('=', closeIndex + 1);
-                    if (eqIndex + 1 < code.Length && _g1668._g1723(code, eqIndex + 1) != '=')
+                    if (eqIndex + 1 < code.Length && LineTextHelpers.NextNonSpaceChar(code, eqIndex + 1) != '=')
                     {
                         ConvertCharacterAssignment(ref code, name, openIndex, closeIndex);
                         return;
@@ -873,7 +873,7 @@ namespace CPlusToCSharpLogic
             // already returned.
             if (isCharPointer)
             {
-                _g1415._g1427(ref code, ref start, ref end);
+                TypeHandlerConversion.ConvertCharPointerDereference(ref code, ref start, ref end);
             }
         }
 
@@ -892,16 +892,16 @@ namespace CPlusToCSharpLogic
                     return false;
                 }
                 string comparisonType = "";
-                char currentChar = _g1668._g1723(code, end);
+                char currentChar = LineTextHelpers.NextNonSpaceChar(code, end);
                 if (currentChar == '<')
                 {
                     // "<<" and ">>" are shift or stream operators, not comparisons.
-                    if (_g1668._g1684(code, end, "<<", true, true))
+                    if (LineTextHelpers.MatchesAt(code, end, "<<", true, true))
                     {
                         return false;
                     }
-                    code = _g1668.Copyright_LorriVik_g1701(code, name + "<", name + " <", false, true);
-                    if (end < code.Length && _g1668._g1684(code, end, "<=", true, true))
+                    code = LineTextHelpers.ReplaceText(code, name + "<", name + " <", false, true);
+                    if (end < code.Length && LineTextHelpers.MatchesAt(code, end, "<=", true, true))
                     {
                         comparisonType = "<=";
                     }
@@ -912,14 +912,14 @@ namespace CPlusToCSharpLogic
                 }
                 else if (currentChar == '>')
                 {
-                    if (_g1668._g1684(code, end, ">>", true, true))
+                    if (LineTextHelpers.MatchesAt(code, end, ">>", true, true))
                     {
                         return false;
                     }
                     char beforeChar;
                     if (start > 0)
                     {
-                        beforeChar = _g1668._g1725(code, start - 1);
+                        beforeChar = LineTextHelpers.PreviousNonSpaceChar(code, start - 1);
                     }
                     else
                     {
@@ -928,8 +928,8 @@ namespace CPlusToCSharpLogic
                     // A '>' after '<' or ',' closes a generic argument list rather than comparing.
                     if (beforeChar != '<' && beforeChar != ',')
                     {
-                        code = _g1668.Copyright_LorriVik_g1701(code, name + ">", name + " >", false, true);
-                        if (end < code.Length && _g1668._g1684(code, end, ">=", true, true))
+                        code = LineTextHelpers.ReplaceText(code, name + ">", name + " >", false, true);
+                        if (end < code.Length && LineTextHelpers.MatchesAt(code, end, ">=", true, true))
                         {
                             comparisonType = ">=";
                         }
@@ -943,7 +943,7 @@ namespace CPlusToCSharpLogic
                 {
                     if (start > 0)
                     {
-                        char charToCheck = _g1668._g1725(code, start - 1);
+                        char charToCheck = LineTextHelpers.PreviousNonSpaceChar(code, start - 1);
                         // When a unary or arithmetic operator comes right before the name, the
                         // string is only part of a larger operand, so wrapping it alone would
                         // change the meaning.
@@ -960,14 +960,14 @@ namespace CPlusToCSharpLogic
                         code = code.Insert(afterComparisonTypeSpot, " ");
                     }
 
-                    int spot = Copyright_LorriVik_g1636._g1647(code, comparisonType, end);
-                    string possibleComparisonVariable = _g1830._g1895(code, spot + comparisonType.Length - 1, ExpressionOptions.None);
+                    int spot = TextEditHelpers.IndexOfText(code, comparisonType, end);
+                    string possibleComparisonVariable = ExpressionReaders.ExpressionAfter(code, spot + comparisonType.Length - 1, ExpressionOptions.None);
 
                     // A comparison with null stays a plain reference comparison.
                     if (possibleComparisonVariable.Trim() != "null")
                     {
-                        int endOfVariablePos = Copyright_LorriVik_g1636._g1647(code, possibleComparisonVariable, spot) + possibleComparisonVariable.Length;
-                        code = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(code, start, endOfVariablePos - start, "string.CompareOrdinal(" + name + ", " + possibleComparisonVariable.Trim() + ") " + comparisonType + " 0");
+                        int endOfVariablePos = TextEditHelpers.IndexOfText(code, possibleComparisonVariable, spot) + possibleComparisonVariable.Length;
+                        code = TextEditHelpers.ReplaceRange(code, start, endOfVariablePos - start, "string.CompareOrdinal(" + name + ", " + possibleComparisonVariable.Trim() + ") " + comparisonType + " 0");
                     }
                     return true;
                 }
@@ -985,11 +985,11 @@ namespace CPlusToCSharpLogic
             bool result = false;
             if (start > 0)
             {
-                if (_g1668._g1725(code, start - 1) == '[')
+                if (LineTextHelpers.PreviousNonSpaceChar(code, start - 1) == '[')
                 {
                     result = true;
                 }
-                else if (_g1668._g1725(code, start - 1) == ',' && end < code.Length && _g1668._g1723(code, end) == ']')
+                else if (LineTextHelpers.PreviousNonSpaceChar(code, start - 1) == ',' && end < code.Length && LineTextHelpers.NextNonSpaceChar(code, end) == ']')
                 {
                     result = true;
                 }
@@ -1000,7 +1000,7 @@ namespace CPlusToCSharpLogic
                 code = code.Insert(start, "(int)");
                 // The name is looked up again after the insert, because it shifted by five
                 // characters.
-                start = _g1668._g1710(code, name, start, true);
+                start = LineTextHelpers.IndexOfWord(code, name, start, true);
                 end = start + name.Length;
             }
         }
@@ -1015,7 +1015,7 @@ namespace CPlusToCSharpLogic
             string ss = code.Substring(0, start).TrimEnd();
             // C# needs an int shift count, so long, unsigned long and unsigned int variables used
             // after "<<" or ">>" get an (int) cast. For example, "x << n" becomes "x << (int)n".
-            if (Copyright_LorriVik_g1636._g1645(ss, "<<") || Copyright_LorriVik_g1636._g1645(ss, ">>"))
+            if (TextEditHelpers.EndsWithCode(ss, "<<") || TextEditHelpers.EndsWithCode(ss, ">>"))
             {
                 code = code.Insert(start, "(int)");
                 start = start + "(int)".Length;
@@ -1028,51 +1028,51 @@ namespace CPlusToCSharpLogic
         /// </summary>
         private static void ConvertCharPointerArithmetic(ref string code, string name, int start, int end)
         {
-            string statement = Copyright_LorriVik_g1636._g1640(code);
+            string statement = TextEditHelpers.RemoveWhitespace(code);
 
             // Writing 0 at index 0 sets the string to a constant. Writing 0 at index n truncates
             // it, so "p[n]=0;" becomes "p = p.Substring(0, n);".
-            if (Copyright_LorriVik_g1636._g1645(statement.TrimEnd(';'), "]=0"))
+            if (TextEditHelpers.EndsWithCode(statement.TrimEnd(';'), "]=0"))
             {
                 if (statement.TrimEnd(';') == name + "[0]=0")
                 {
-                    code = _g1668._g1679(code) + name + " = " + Keywords._g1183 + ";";
+                    code = LineTextHelpers.Indentation(code) + name + " = " + Keywords.Null + ";";
                     return;
                 }
                 else
                 {
                     int lastClosingBracketLoc = code.LastIndexOf(']');
-                    int OpeningBracketLoc = _g132._g138(code, lastClosingBracketLoc);
-                    if (OpeningBracketLoc > -1 && statement == name + Copyright_LorriVik_g1636._g1640(code.Substring(OpeningBracketLoc)))
+                    int OpeningBracketLoc = BracketHelpers.FindOpening(code, lastClosingBracketLoc);
+                    if (OpeningBracketLoc > -1 && statement == name + TextEditHelpers.RemoveWhitespace(code.Substring(OpeningBracketLoc)))
                     {
-                        string arraySubscriptString = _g132._g134(code, OpeningBracketLoc, lastClosingBracketLoc);
+                        string arraySubscriptString = BracketHelpers.Inner(code, OpeningBracketLoc, lastClosingBracketLoc);
 
-                        code = _g1668._g1679(code) + name + " = " + name + ".Substring(0, " + arraySubscriptString + ");";
+                        code = LineTextHelpers.Indentation(code) + name + " = " + name + ".Substring(0, " + arraySubscriptString + ");";
                         return;
                     }
                 }
             }
 
-            code = _g1668._g1703(code, name + "+", name + " +", true, true);
+            code = LineTextHelpers.ReplaceWord(code, name + "+", name + " +", true, true);
 
             // "p++;" and "++p;" both become "p = p + 1;", which the pointer-addition step below
             // can turn into a Substring call.
-            if (Copyright_LorriVik_g1636._g1640(code) == name + "++;")
+            if (TextEditHelpers.RemoveWhitespace(code) == name + "++;")
             {
-                code = _g1668._g1679(code) + name + " = " + name + " + 1;";
+                code = LineTextHelpers.Indentation(code) + name + " = " + name + " + 1;";
             }
-            else if (Copyright_LorriVik_g1636._g1640(code) == "++" + name + ";")
+            else if (TextEditHelpers.RemoveWhitespace(code) == "++" + name + ";")
             {
-                code = _g1668._g1679(code) + name + " = " + name + " + 1;";
+                code = LineTextHelpers.Indentation(code) + name + " = " + name + " + 1;";
             }
 
-            if (Copyright_LorriVik_g1636._g1643(Copyright_LorriVik_g1636._g1640(code), name + "+="))
+            if (TextEditHelpers.StartsWithCode(TextEditHelpers.RemoveWhitespace(code), name + "+="))
             {
-                code = _g1668.Copyright_LorriVik_g1701(code, "+=", "= " + name + " +", false, true);
+                code = LineTextHelpers.ReplaceText(code, "+=", "= " + name + " +", false, true);
             }
 
             //Just in case it is a pointer we need to deal with like an array, add a substring instead:
-            if (end < code.Length && _g1668._g1723(code, end) == '+')
+            if (end < code.Length && LineTextHelpers.NextNonSpaceChar(code, end) == '+')
             {
                 int addPosition = code.IndexOf('+', end) + 1;
                 // "++" and "+=" are not pointer additions.
@@ -1082,18 +1082,18 @@ namespace CPlusToCSharpLogic
                     {
                         code = code.Insert(addPosition, " ");
                     }
-                    string stringVariableToAdd = _g1830._g1895(code, addPosition, ExpressionOptions.None);
+                    string stringVariableToAdd = ExpressionReaders.ExpressionAfter(code, addPosition, ExpressionOptions.None);
                     // Only an integer literal or a numeric variable counts as an offset. "p + 3"
                     // becomes "p.Substring(3)", and any Convert.ToString wrapper around the result
                     // is removed because it already yields a string.
-                    if (_g1333.Copyright_LorriVik_g1336(stringVariableToAdd) ||
-                        (_g1069._g1074(stringVariableToAdd) && TypeInference.IsIntegral(TypeInference._g1770(stringVariableToAdd, false))))
+                    if (IntegerHelpers.IsIntegerLiteral(stringVariableToAdd) ||
+                        (IdentifierHelpers.IsIdentifier(stringVariableToAdd) && TypeInference.IsIntegral(TypeInference._g1770(stringVariableToAdd, false))))
                     {
-                        int postAdditionPosition = Copyright_LorriVik_g1636._g1647(code, stringVariableToAdd, addPosition) + stringVariableToAdd.Length;
+                        int postAdditionPosition = TextEditHelpers.IndexOfText(code, stringVariableToAdd, addPosition) + stringVariableToAdd.Length;
                         string substringStatement = name + ".Substring(" + stringVariableToAdd.Trim() + ")";
-                        code = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(code, start, postAdditionPosition - start, substringStatement);
-                        code = _g1668._g1703(code, "Convert.ToString(" + substringStatement + ")", substringStatement, true, true);
-                        code = _g1668._g1703(code, "System.Convert.ToString(" + substringStatement + ")", substringStatement, true, true);
+                        code = TextEditHelpers.ReplaceRange(code, start, postAdditionPosition - start, substringStatement);
+                        code = LineTextHelpers.ReplaceWord(code, "Convert.ToString(" + substringStatement + ")", substringStatement, true, true);
+                        code = LineTextHelpers.ReplaceWord(code, "System.Convert.ToString(" + substringStatement + ")", substringStatement, true, true);
                     }
                 }
             }
@@ -1106,14 +1106,14 @@ namespace CPlusToCSharpLogic
         /// </summary>
         private static void ConvertCharacterAssignment(ref string code, string name, int openIndex, int closeIndex)
         {
-            if (_g1668._g1684(code, 0, name + "[", true, true))
+            if (LineTextHelpers.MatchesAt(code, 0, name + "[", true, true))
             {
                 int eqIndex = code.IndexOf('=', closeIndex);
                 string rightSideOfAssignment = code.Substring(eqIndex + 1).Trim().TrimEnd(';');
-                string firstIndex = _g132._g133(code, openIndex);
+                string firstIndex = BracketHelpers.InnerRaw(code, openIndex);
                 string changedText = HelperClasses.StringFunctionsClassName + "." + "ChangeCharacter" + "(" + name + ", " + firstIndex + ", " + rightSideOfAssignment + ");";
 
-                code = _g1668._g1679(code) + name + " = " + changedText;
+                code = LineTextHelpers.Indentation(code) + name + " = " + changedText;
 
                 HelperClassRegistry.MarkNeeded(HelperKind.StringFunctionsHelper);
             }
@@ -1129,7 +1129,7 @@ namespace CPlusToCSharpLogic
         {
             if (end < code.Length)
             {
-                char nextChar = _g1668._g1723(code, end);
+                char nextChar = LineTextHelpers.NextNonSpaceChar(code, end);
                 if (LineClassifier.OperatorCharacters.Contains(nextChar))
                 {
                     int opPos = code.IndexOf(nextChar, end);
@@ -1143,11 +1143,11 @@ namespace CPlusToCSharpLogic
                         {
                             return;
                         }
-                        string outputNextWord = _g1830._g1895(code, opPos, ExpressionOptions.None).Trim();
+                        string outputNextWord = ExpressionReaders.ExpressionAfter(code, opPos, ExpressionOptions.None).Trim();
                         if (AppData._g2508.IsEnumValueOrVariable(outputNextWord))
                         {
-                            int nextWordPos = Copyright_LorriVik_g1636._g1647(code, outputNextWord, opPos + 1);
-                            if (_g1830.Copyright_LorriVik_g1906(outputNextWord))
+                            int nextWordPos = TextEditHelpers.IndexOfText(code, outputNextWord, opPos + 1);
+                            if (ExpressionReaders.NeedsParentheses(outputNextWord))
                             {
                                 code = code.Insert(nextWordPos + outputNextWord.Length, ")");
                                 code = code.Insert(nextWordPos, "(" + typeName + ")(");

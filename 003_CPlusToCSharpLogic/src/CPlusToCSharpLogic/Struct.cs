@@ -72,8 +72,8 @@ internal sealed class Struct
             // lists, so a parent name added to a nested clone would also show up on the parent;
             // both lists are rebuilt here.
             Struct lClass = (Struct)MemberwiseClone();
-            lClass.Members = _g163._g164(Members, c => c._g164);
-            lClass.ParentNames = _g163._g164(ParentNames, null);
+            lClass.Members = CollectionCloner.Clone(Members, c => c.Clone);
+            lClass.ParentNames = CollectionCloner.Clone(ParentNames, null);
             return lClass;
         }
     }
@@ -167,7 +167,7 @@ internal sealed class Struct
             {
                 if (Definition._g328)
                 {
-                    Copyright_LorriVik_g461._g465(ref code, ref baseReference,
+                    LineConversionSteps.AdjustMemberReference(ref code, ref baseReference,
                         Definition._g324, InstanceName, ref referenceEnd, ref cursor);
                 }
 
@@ -198,11 +198,11 @@ internal sealed class Struct
         if (!Definition.FixObjectReference)
         {
             // check for a pointer to the struct instance/variable
-            int baseClassReferenceStart = _g1668._g1707(code, "= &" + InstanceName + "." +
+            int baseClassReferenceStart = LineTextHelpers.IndexOfCode(code, "= &" + InstanceName + "." +
                 Definition._g324, 0, true);
             if (baseClassReferenceStart > -1)
             {
-                code = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(code, baseClassReferenceStart, "= &".Length, "= ");
+                code = TextEditHelpers.ReplaceRange(code, baseClassReferenceStart, "= &".Length, "= ");
             }
 
             if (DeclarationFinder.FindDeclaration(code, Definition._g324, cursor, scope, Definition._g328,
@@ -213,13 +213,13 @@ internal sealed class Struct
                 // the text from the comma index up to and including the inner ')' is removed. The
                 // cursor is moved back by the same length so it still points at the same
                 // character.
-                if (referenceStart - 1 > 0 && _g1668._g1725(code, referenceStart - 1) == ')')
+                if (referenceStart - 1 > 0 && LineTextHelpers.PreviousNonSpaceChar(code, referenceStart - 1) == ')')
                 {
                     int doubleParenthesesIndex = code.LastIndexOf(')', cursor - 1);
 
-                    if (doubleParenthesesIndex - 1 > 0 && _g1668._g1725(code, doubleParenthesesIndex - 1) == ')')
+                    if (doubleParenthesesIndex - 1 > 0 && LineTextHelpers.PreviousNonSpaceChar(code, doubleParenthesesIndex - 1) == ')')
                     {
-                        int commaIndex = _g132._g138(code, doubleParenthesesIndex);
+                        int commaIndex = BracketHelpers.FindOpening(code, doubleParenthesesIndex);
                         if (commaIndex > -1)
                         {
                             // The count includes both ends. For example, a comma at 10 and ')' at
@@ -246,7 +246,7 @@ internal sealed class Struct
 
         // A quick search for the pattern anywhere in the code skips the whole conversion loop when
         // the struct is never referenced.
-        if (_g1668._g1707(code, Definition._g324, 0, true) > -1)
+        if (LineTextHelpers.IndexOfCode(code, Definition._g324, 0, true) > -1)
         {
             ConvertAll(ref code, Definition._g324, VariableScope.ClassLevel, variableName,
                 checkScope, keywordLocations, accessorOnly);
@@ -263,7 +263,7 @@ internal sealed class Struct
         // at class level with the class variable name, and never reaches the global branches.
         if (Definition._g328)
         {
-            if (_g1668._g1707(code, Definition._g324, 0, true) > -1)
+            if (LineTextHelpers.IndexOfCode(code, Definition._g324, 0, true) > -1)
             {
                 ConvertAll(ref code, Definition._g324, VariableScope.ClassLevel,
                     classVariableName, checkScope, keywordLocations, accessorOnly);
@@ -274,7 +274,7 @@ internal sealed class Struct
 
         if (IsStatic)
         {
-            if (_g1668._g1707(code, Definition._g324, 0, true) > -1)
+            if (LineTextHelpers.IndexOfCode(code, Definition._g324, 0, true) > -1)
             {
                 ConvertAll(ref code, Definition._g324, VariableScope.Global, globalVariableName,
                     checkScope, keywordLocations, accessorOnly);
@@ -282,7 +282,7 @@ internal sealed class Struct
         }
         else if (IsGlobal)
         {
-            if (_g1668._g1707(code, Definition._g324, 0, true) > -1)
+            if (LineTextHelpers.IndexOfCode(code, Definition._g324, 0, true) > -1)
             {
                 ConvertAll(ref code, Definition._g324, VariableScope.Global,
                     globalVariableName, checkScope, keywordLocations, accessorOnly);
@@ -302,7 +302,7 @@ internal sealed class Struct
 
         int searchStart = -1;
 
-        while ((searchStart = _g1668._g1707(code, searchPattern, searchStart + 1, true)) > -1)
+        while ((searchStart = LineTextHelpers.IndexOfCode(code, searchPattern, searchStart + 1, true)) > -1)
         {
             // Checked on each match so that a long loop can stop early while the code is only
             // partly converted.
@@ -327,16 +327,16 @@ internal sealed class Struct
         if (!Definition.FixObjectReference)
         {
             // check for a pointer to the struct instance/variable
-            int nestingLevelReferenceStart = _g1668._g1707(code, "= &" + InstanceName + "." +
+            int nestingLevelReferenceStart = LineTextHelpers.IndexOfCode(code, "= &" + InstanceName + "." +
                 Definition._g324, 0, true);
             if (nestingLevelReferenceStart > -1)
             {
-                code = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(code, nestingLevelReferenceStart, "= &".Length, "= ");
+                code = TextEditHelpers.ReplaceRange(code, nestingLevelReferenceStart, "= &".Length, "= ");
             }
 
             int searchStart = -1;
 
-            while ((searchStart = _g1668._g1707(code, Definition._g324, searchStart + 1, true)) > -1)
+            while ((searchStart = LineTextHelpers.IndexOfCode(code, Definition._g324, searchStart + 1, true)) > -1)
             {
                 if (AppCore.CancelRequested)
                     return;
@@ -345,13 +345,13 @@ internal sealed class Struct
                     InstanceName, NestingLevel, ParentNames, out string baseReference,
                     out int referenceStart, out int referenceEnd, false, variableName, checkScope, CodeOrigin.UserCode, false))
                 {
-                    if (referenceStart - 1 > 0 && _g1668._g1725(code, referenceStart - 1) == ')')
+                    if (referenceStart - 1 > 0 && LineTextHelpers.PreviousNonSpaceChar(code, referenceStart - 1) == ')')
                     {
                         int doubleParenthesesIndex = code.LastIndexOf(')', searchStart - 1);
 
-                        if (doubleParenthesesIndex - 1 > 0 && _g1668._g1725(code, doubleParenthesesIndex - 1) == ')')
+                        if (doubleParenthesesIndex - 1 > 0 && LineTextHelpers.PreviousNonSpaceChar(code, doubleParenthesesIndex - 1) == ')')
                         {
-                            int commaIndex = _g132._g138(code, doubleParenthesesIndex);
+                            int commaIndex = BracketHelpers.FindOpening(code, doubleParenthesesIndex);
                             if (commaIndex > -1)
                             {
                                 int commaRemoveLength = 1 + doubleParenthesesIndex - commaIndex;
@@ -379,7 +379,7 @@ internal sealed class Struct
             // something to match against.
             if (Definition.FixProcedure && keywords.Length == 0 && Definition.MaxArgumentCount > 0)
             {
-                keywords = _g1042._g1045(code, instanceIndex, referenceEnd, Members);
+                keywords = TypeArgumentHelpers.GetTypeArgumentsAt(code, instanceIndex, referenceEnd, Members);
             }
 
             string newClassMacroBodyTranslation = Accessor.TypeName;
@@ -388,7 +388,7 @@ internal sealed class Struct
 
             // When the keywords change the accessor parts, a new accessor is built for this use
             // only, and the struct's own Accessor stays unchanged.
-            if (_g1042.Copyright_LorriVik_g1046(keywords, Accessor.OriginalText, baseReference, ref newClassMacroBodyTranslation, ref newClassTypesEndParentheses,
+            if (TypeArgumentHelpers.SubstituteTypeArguments(keywords, Accessor.OriginalText, baseReference, ref newClassMacroBodyTranslation, ref newClassTypesEndParentheses,
                 ref newClassControlFunctionPrefix, false))
             {
                 TypeCategory macroInfo = AppData._g2508.GetConditionalAccessConstCase(newClassMacroBodyTranslation);
@@ -424,29 +424,29 @@ internal sealed class Struct
 
         if (!Definition.FixObjectReference)
         {
-            int comparisonOperatorIndex = _g1830.Copyright_LorriVik_g1871(code, instanceIndex, searchPattern, out keywords);
+            int comparisonOperatorIndex = ExpressionReaders.FindComparisonOperator(code, instanceIndex, searchPattern, out keywords);
             // Without a comparison operator followed by a parenthesised argument, the use is left
             // unchanged and reported as not converted.
             if (comparisonOperatorIndex == -1)
                 return false;
 
-            int followingParenthesesIndex = _g132._g137(code, comparisonOperatorIndex);
+            int followingParenthesesIndex = BracketHelpers.FindClosing(code, comparisonOperatorIndex);
             if (followingParenthesesIndex == -1)
                 return false;
 
-            string followingParenthesesArgument = _g132._g134(code, comparisonOperatorIndex, followingParenthesesIndex);
+            string followingParenthesesArgument = BracketHelpers.Inner(code, comparisonOperatorIndex, followingParenthesesIndex);
             if (followingParenthesesArgument.Length > 0)
             {
                 string newFollowingParenthesesArgument = ExpressionUtility.ConvertToCSharpArrayOrPointerConversions(followingParenthesesArgument, Members, baseReference, keywords,
                     keywordLocations, Definition._g324);
-                code = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(code, comparisonOperatorIndex + 1, followingParenthesesIndex - comparisonOperatorIndex - 1,
+                code = TextEditHelpers.ReplaceRange(code, comparisonOperatorIndex + 1, followingParenthesesIndex - comparisonOperatorIndex - 1,
                     newFollowingParenthesesArgument);
 
                 // The argument is rewritten in place, which moves its closing parenthesis.
                 // referenceEnd is shifted by the same distance so it still marks the end of the
                 // reference.
                 int followingParenthesesIndexBackup = followingParenthesesIndex;
-                followingParenthesesIndex = _g132._g137(code, comparisonOperatorIndex);
+                followingParenthesesIndex = BracketHelpers.FindClosing(code, comparisonOperatorIndex);
 
                 if (followingParenthesesIndex < followingParenthesesIndexBackup)
                 {
@@ -461,12 +461,12 @@ internal sealed class Struct
 
         // remove any double parentheses
 
-        if (referenceStart > 0 && referenceEnd < code.Length && _g1668._g1685(code, referenceStart - 1, "((", true, true))
+        if (referenceStart > 0 && referenceEnd < code.Length && LineTextHelpers.MatchesBefore(code, referenceStart - 1, "((", true, true))
         {
             // Both "((" just before the start and "))" at the end must match; only then is one
             // parenthesis removed on each side. The later one is removed first so the earlier
             // index stays valid.
-            if (_g1668._g1684(code, referenceEnd, "))", true, true))
+            if (LineTextHelpers.MatchesAt(code, referenceEnd, "))", true, true))
             {
                 int extraParenthesesIndex = code.IndexOf(')', referenceEnd);
                 code = code.Remove(extraParenthesesIndex, 1);
@@ -484,14 +484,14 @@ internal sealed class Struct
 
         // The accessor is applied only while the pattern is still at instanceIndex, because the
         // earlier edits may have moved it.
-        if (accessor is not null && instanceIndex < code.Length && _g1668._g1684(code, instanceIndex, searchPattern, false, true))
+        if (accessor is not null && instanceIndex < code.Length && LineTextHelpers.MatchesAt(code, instanceIndex, searchPattern, false, true))
         {
             int extraLength = referenceStart;
             MemberTypeObject.ConvertAccess(accessor, ref code, ref referenceStart, ref referenceEnd, true, false);
             instanceIndex += referenceStart - extraLength;
         }
 
-        if (instanceIndex < code.Length && _g1668._g1684(code, instanceIndex, searchPattern, false, true))
+        if (instanceIndex < code.Length && LineTextHelpers.MatchesAt(code, instanceIndex, searchPattern, false, true))
         {
             // get new instance name
 
@@ -512,12 +512,12 @@ internal sealed class Struct
                         }
                         else
                         {
-                            newInstance = Keywords._g1002;
+                            newInstance = Keywords.This;
                         }
                     }
                 }
 
-                code = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(code, instanceIndex, searchPattern.Length,
+                code = TextEditHelpers.ReplaceRange(code, instanceIndex, searchPattern.Length,
                     EnumeratorBody);
             }
             else if (baseReference.Length == 0 && AppData._g2508.IsMemberVariableName(Definition._g324))
@@ -528,7 +528,7 @@ internal sealed class Struct
                 }
                 else
                 {
-                    newInstance = Keywords._g1002;
+                    newInstance = Keywords.This;
                 }
 
             }
@@ -572,7 +572,7 @@ internal sealed class Struct
                 // the options and flags of the old one.
                 if (Accessor.TypeName == namesBefore[j])
                 {
-                    _g1830._g1873(namesAfter[j], out string? newMacroBodyTranslation, out string? newClassTypesEndParentheses, out string? newClassControlFunctionPrefix);
+                    ExpressionReaders.SplitTypeName(namesAfter[j], out string? newMacroBodyTranslation, out string? newClassTypesEndParentheses, out string? newClassControlFunctionPrefix);
                     Accessor = new(newMacroBodyTranslation, false, false,
                         AppData._g2508.GetConditionalAccessConstCase(newMacroBodyTranslation), false, newClassTypesEndParentheses, newClassControlFunctionPrefix);
 

@@ -88,11 +88,11 @@ internal sealed class UserCode : UserTypeInfo
         }
         else if (methodName == "operator *")
         {
-            int operatorIndex = Copyright_LorriVik_g1636._g1647(declaration, "operator *");
+            int operatorIndex = TextEditHelpers.IndexOfText(declaration, "operator *");
             int leftParenthesesIndex = declaration.IndexOf('(', operatorIndex);
             // Only an empty argument list counts as dereference, so a binary multiplication
             // "operator *" is not mistaken for one.
-            if (leftParenthesesIndex > -1 && _g132._g134(declaration, leftParenthesesIndex).Length == 0)
+            if (leftParenthesesIndex > -1 && BracketHelpers.Inner(declaration, leftParenthesesIndex).Length == 0)
             {
                 HasDereferenceOperator = true;
                 isArrowCall = true;

@@ -123,7 +123,6 @@ internal sealed class ObjectDeclaration
     /// </summary>
     public bool HasConstructorConversion => Qualifier.Kind != PrimitiveKind.None || IsPointer;
 
-    public ObjectDeclaration _g164 => Clone;
 
     private void CreateQualifier()
     {

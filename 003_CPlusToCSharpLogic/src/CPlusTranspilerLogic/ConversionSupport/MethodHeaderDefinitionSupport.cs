@@ -8,9 +8,9 @@ internal static class MethodHeaderDefinitionSupport
 {
 	public static void RemoveZeroInitializations(ref string line)
 	{
-		line = _g1668.Copyright_LorriVik_g1701(line, "=0;", ";", false, true);
-		line = _g1668.Copyright_LorriVik_g1701(line, "= 0;", ";", false, true);
-		line = _g1668.Copyright_LorriVik_g1701(line, " ;", ";", false, true);
+		line = LineTextHelpers.ReplaceText(line, "=0;", ";", false, true);
+		line = LineTextHelpers.ReplaceText(line, "= 0;", ";", false, true);
+		line = LineTextHelpers.ReplaceText(line, " ;", ";", false, true);
 	}
 
 	/// <summary>
@@ -21,33 +21,33 @@ internal static class MethodHeaderDefinitionSupport
 	public static void ConvertFunctionPointerDeclaration(ref string line, List<string> lines, ref int lineIndex, bool isInsideMethod, bool isParameter, bool isTypeDefinition,
 		string className)
 	{
-		if (Copyright_LorriVik_g1636._g1645(line, "=null;") || Copyright_LorriVik_g1636._g1645(line, "= null;"))
+		if (TextEditHelpers.EndsWithCode(line, "=null;") || TextEditHelpers.EndsWithCode(line, "= null;"))
 		{
 			//remove initialization to null
 			int equalsIndex = line.LastIndexOf('=');
 			line = line.Substring(0, equalsIndex).TrimEnd() + ";";
 		}
 
-		bool isTypedef = _g1668._g1684(line, 0, "typedef", true, true);
+		bool isTypedef = LineTextHelpers.MatchesAt(line, 0, "typedef", true, true);
 		if (isTypedef)
 		{
-			line = _g1668.Copyright_LorriVik_g1701(line, "typedef ", "", false, true);
+			line = LineTextHelpers.ReplaceText(line, "typedef ", "", false, true);
 		}
 		// closeParen marks the end of the "(*name)" group. Every later edit made before this
 		// position must adjust closeParen to keep it in step.
-		int openParen = _g1668._g1707(line, '(', 0);
-		int closeParen = _g132._g137(line, openParen);
+		int openParen = LineTextHelpers.IndexOfCode(line, '(', 0);
+		int closeParen = BracketHelpers.FindClosing(line, openParen);
 		string name =
 			LineClassifier.GetFunctionPointerName(line, out int nameIndex);
 		string initialization = "";
 		if (isTypedef == false && isParameter == false && isTypeDefinition == false)
 		{
 			string arrayPart;
-			if (_g1668._g1723(line, nameIndex) == '[')
+			if (LineTextHelpers.NextNonSpaceChar(line, nameIndex) == '[')
 			{
 				//array of function pointers
 				int openBracket = line.IndexOf('[', nameIndex);
-				int closeBracket = _g132._g153(line, openBracket);
+				int closeBracket = BracketHelpers.FindClosingBracket(line, openBracket);
 				arrayPart = line.Substring(openBracket, 1 + closeBracket - openBracket);
 				line = line.Remove(openBracket, arrayPart.Length);
 				// The array suffix is taken out of the signature and added back only in the
@@ -95,8 +95,8 @@ internal static class MethodHeaderDefinitionSupport
 			AppData._g2508.Copyright_LorriVik_g776(delegateName,
 				qualifiedDelegateName, TypeCategory.FunctionPointerType);
 			bool isStatic =
-				_g1668._g1684(line, 0, Keywords._g328, true, true);
-			if (Target.Copyright_LorriVik_g86 && !isStatic)
+				LineTextHelpers.MatchesAt(line, 0, Keywords._g328, true, true);
+			if (Target.TargetLanguageIsPython && !isStatic)
 			{
 				initialization = delegateName + " " +
 					name + arrayPart +
@@ -112,17 +112,17 @@ internal static class MethodHeaderDefinitionSupport
 
 			// For a static member, the matching out-of-class "T (*Cls::name)(...)" definition is
 			// turned into "ignore" here, because the initialization line replaces it.
-			if (isStatic && Copyright_LorriVik_g1636._g1647(qualifiedName, "::") > -1)
+			if (isStatic && TextEditHelpers.IndexOfText(qualifiedName, "::") > -1)
 			{
 				//remove "static" from member delegate declaration
 				originalDeclaration =
-					_g1668._g1703(originalDeclaration, Keywords._g328 + " ", "",
+					LineTextHelpers.ReplaceWord(originalDeclaration, Keywords._g328 + " ", "",
 						false, true);
 				//qualify the name with the enclosing type name
 				originalDeclaration =
-					_g1668._g1703(originalDeclaration,
+					LineTextHelpers.ReplaceWord(originalDeclaration,
 						name, qualifiedName, false, true);
-				if (_g904.Copyright_LorriVik_g911(lines,
+				if (BlockSearch.FindLineStartingWith(lines,
 					    originalDeclaration, lineIndex, false, true, out int definitionIndex))
 				{
 					//drop the out-of-class definition
@@ -132,15 +132,15 @@ internal static class MethodHeaderDefinitionSupport
 		}
 
 		int parameterOpenParen = line.IndexOf('(', closeParen);
-		int parameterCloseParen = _g132._g137(line, parameterOpenParen);
+		int parameterCloseParen = BracketHelpers.FindClosing(line, parameterOpenParen);
 		if (line.Length > parameterCloseParen + 1)
 		{
 			// An initializer that follows the parameter list, whether "= f" or "const = f", is
 			// moved into the delegate initialization with any leading '&' removed. If there is no
 			// delegate initialization, it is moved to a separate assignment line instead.
-			if (_g1668._g1723(line, parameterCloseParen + 1) == '=' ||
-			    Copyright_LorriVik_g1636._g1643(Copyright_LorriVik_g1636._g1640(line.Substring(parameterCloseParen + 1)),
-				    Keywords._g964 + "="))
+			if (LineTextHelpers.NextNonSpaceChar(line, parameterCloseParen + 1) == '=' ||
+			    TextEditHelpers.StartsWithCode(TextEditHelpers.RemoveWhitespace(line.Substring(parameterCloseParen + 1)),
+				    Keywords.Const + "="))
 			{
 				int equalsIndex = line.IndexOf('=', parameterCloseParen);
 				if (initialization.Length > 0)
@@ -161,7 +161,7 @@ internal static class MethodHeaderDefinitionSupport
 					// lineIndex is moved forward to each inserted line, so the caller continues
 					// after everything this method added.
 					lineIndex = lineIndex + 1;
-					lines.Insert(lineIndex, _g1668._g1682 + name + " " +
+					lines.Insert(lineIndex, LineTextHelpers.CurrentIndentation + name + " " +
 					               line.Substring(equalsIndex));
 				}
 
@@ -174,10 +174,10 @@ internal static class MethodHeaderDefinitionSupport
 		{
 			//insert initialization after declaration
 			lineIndex = lineIndex + 1;
-			lines.Insert(lineIndex, _g1668._g1682 + initialization);
+			lines.Insert(lineIndex, LineTextHelpers.CurrentIndentation + initialization);
 		}
 
-		if (_g1668._g1685(line, line.Length - 1, Keywords._g964 + ";", false, true))
+		if (LineTextHelpers.MatchesBefore(line, line.Length - 1, Keywords.Const + ";", false, true))
 		{
 			ConversionComments.AddPendingComment(ConversionIssue.ConstDelegates);
 			line = line.TrimEnd(new char[]
@@ -185,7 +185,7 @@ internal static class MethodHeaderDefinitionSupport
 				';',
 				' '
 			});
-			line = line.Substring(0, line.Length - Keywords._g964.Length).TrimEnd();
+			line = line.Substring(0, line.Length - Keywords.Const.Length).TrimEnd();
 			line = line + ";";
 		}
 
@@ -251,14 +251,14 @@ internal static class MethodHeaderDefinitionSupport
 		methodName = LineClassifier.GetMethodName(line);
 
 		bool friend;
-		if (_g1668._g1684(line, 0, "friend ", true, true))
+		if (LineTextHelpers.MatchesAt(line, 0, "friend ", true, true))
 		{
 			if (addComments)
 			{
 				ConversionComments.AddPendingComment(ConversionIssue.TargetLanguageHasNoConceptOfFriendFunction);
 			}
 
-			line = _g1668.Copyright_LorriVik_g1701(line, "friend ", "", false, true);
+			line = LineTextHelpers.ReplaceText(line, "friend ", "", false, true);
 			friend = true;
 		}
 		else
@@ -275,7 +275,7 @@ internal static class MethodHeaderDefinitionSupport
 				if (headerPrefix.Length > 0)
 				{
 					//this allows partial join to method implementation
-					lines[lineIndex] = _g1668._g1679(line) + headerPrefix + " " + line.TrimStart();
+					lines[lineIndex] = LineTextHelpers.Indentation(line) + headerPrefix + " " + line.TrimStart();
 				}
 				else
 				{
@@ -314,16 +314,16 @@ internal static class MethodHeaderDefinitionSupport
 		isDeclaration = false;
 		removedPreprocessor = false;
 
-		if (_g1668._g1684(line, 0, "export ", true, true))
+		if (LineTextHelpers.MatchesAt(line, 0, "export ", true, true))
 		{
-			line = _g1668._g1703(line, "export ", "", false, true);
+			line = LineTextHelpers.ReplaceWord(line, "export ", "", false, true);
 		}
 
 		//check for suffix return type.  Do this check before checking for standard header declaration
-		int arrowIndex = Copyright_LorriVik_g1636._g1647(line, "->");
+		int arrowIndex = TextEditHelpers.IndexOfText(line, "->");
 		// A "->" right after ')' that is not inside parentheses is a trailing return type. Any
 		// "->" inside the parameter list is left unchanged.
-		if (arrowIndex > -1 && _g1668._g1725(line, arrowIndex - 1) == ')' && !_g132._g144(line, arrowIndex, BracketKind.Round))
+		if (arrowIndex > -1 && LineTextHelpers.PreviousNonSpaceChar(line, arrowIndex - 1) == ')' && !BracketHelpers.IsInside(line, arrowIndex, BracketKind.Round))
 		{
 			ConversionComments.AddPendingComment(ConversionIssue.NoEquivalentToCPlusSuffixReturnTypeSyntax);
 			if (line.EndsWith(';'))
@@ -346,14 +346,14 @@ internal static class MethodHeaderDefinitionSupport
 		}
 
 		bool friend;
-		if (_g1668._g1684(line, 0, "friend ", true, true))
+		if (LineTextHelpers.MatchesAt(line, 0, "friend ", true, true))
 		{
 			if (addComments)
 			{
 				ConversionComments.AddPendingComment(ConversionIssue.TargetLanguageHasNoConceptOfFriendFunction);
 			}
 
-			line = _g1668.Copyright_LorriVik_g1701(line, "friend ", "", false, true);
+			line = LineTextHelpers.ReplaceText(line, "friend ", "", false, true);
 			friend = true;
 		}
 		else
@@ -361,9 +361,9 @@ internal static class MethodHeaderDefinitionSupport
 			friend = false;
 		}
 
-		if (_g1668._g1684(line, 0, "volatile ", true, true))
+		if (LineTextHelpers.MatchesAt(line, 0, "volatile ", true, true))
 		{
-			line = _g1668.Copyright_LorriVik_g1701(line, "volatile ", "", false, true);
+			line = LineTextHelpers.ReplaceText(line, "volatile ", "", false, true);
 		}
 
 		if (headerType == LineKind.StandardMethodHeaderDeclaration)
@@ -379,7 +379,7 @@ internal static class MethodHeaderDefinitionSupport
 				return;
 			}
 
-			bool isOperator = _g1668._g1684(methodName, 0, Keywords._g987, false, true);
+			bool isOperator = LineTextHelpers.MatchesAt(methodName, 0, Keywords.Operator, false, true);
 			bool isProperty = LineClassifier.IsPropertyAccessorHeader(line);
 			if (JoinDeclarationWithDefinition(ref line, lines, lineIndex, className, otherDefinitions, originalMethodName, methodName, friend,
 				    isOperator, isProperty,
@@ -388,7 +388,7 @@ internal static class MethodHeaderDefinitionSupport
 				if (headerPrefix.Length > 0)
 				{
 					//this allows partial join to method implementation
-					lines[lineIndex] = _g1668._g1679(line) + headerPrefix + " " + line.TrimStart();
+					lines[lineIndex] = LineTextHelpers.Indentation(line) + headerPrefix + " " + line.TrimStart();
 				}
 				else
 				{
@@ -415,33 +415,33 @@ internal static class MethodHeaderDefinitionSupport
 	private static bool SplitMultipleDeclarations(ref string line,
 		List<string> lines, ref int insertionIndex)
 	{
-		if (!_g1668._g1685(line, line.Length - 1, ';', true))
+		if (!LineTextHelpers.MatchesBefore(line, line.Length - 1, ';', true))
 		{
 			return false;
 		}
 
 		//confirm line includes a parameter list
-		int openParen = _g1668._g1707(line, '(', 0);
+		int openParen = LineTextHelpers.IndexOfCode(line, '(', 0);
 		if (-1 < openParen)
 		{
-			int closeParen = _g132._g137(line, openParen);
+			int closeParen = BracketHelpers.FindClosing(line, openParen);
 			if (closeParen > -1 &&
 			    closeParen < line.Length - 2)
 			{
 				//see if there's another pair of parens after the first parameter list
-				int nextOpenParen = _g1668._g1707(line, '(', closeParen + 1);
+				int nextOpenParen = LineTextHelpers.IndexOfCode(line, '(', closeParen + 1);
 				if (nextOpenParen > -1)
 				{
 					//now verify that the char after the parameter list is , or =0,
-					if (_g1668._g1723(line, closeParen + 1) == ',' ||
-					    Copyright_LorriVik_g1636._g1643(Copyright_LorriVik_g1636._g1640(line.Substring(closeParen + 1)), "=0,"))
+					if (LineTextHelpers.NextNonSpaceChar(line, closeParen + 1) == ',' ||
+					    TextEditHelpers.StartsWithCode(TextEditHelpers.RemoveWhitespace(line.Substring(closeParen + 1)), "=0,"))
 					{
 						// The comma that separates the declarations is the last one before the
 						// next parameter list.
 						int commaIndex = line.LastIndexOf(',', nextOpenParen);
 						//this is possible collection of multiple method decl
-						string firstName = _g1069.Copyright_LorriVik_g1076(line, openParen - 1);
-						int firstNameIndex = Copyright_LorriVik_g1636._g1652(line, firstName, openParen);
+						string firstName = IdentifierHelpers.WordBefore(line, openParen - 1);
+						int firstNameIndex = TextEditHelpers.LastIndexOfWord(line, firstName, openParen);
 						string nextDeclaration = line.Substring(0, firstNameIndex) + line.Substring(commaIndex + 1).TrimStart(new char[]
 						{
 							'*',
@@ -474,69 +474,69 @@ internal static class MethodHeaderDefinitionSupport
 		isDestructorDeclaration = false;
 		isDestructor = false;
 		methodName = LineClassifier.GetMethodName(line);
-		if (Target._g84 && methodName == Keywords._g987 + " =" &&
-		    _g1668._g1707(line, "&&", 0, true) == -1)
+		if (Target.TargetLanguageIsCSharp && methodName == Keywords.Operator + " =" &&
+		    LineTextHelpers.IndexOfCode(line, "&&", 0, true) == -1)
 		{
 			if (addComments)
 			{
 				ConversionComments.AddPendingComment(ConversionIssue.CopyFromMethodConvertedFromCopyAssignmentOperator);
 			}
 
-			line = _g1668.Copyright_LorriVik_g1701(line, Keywords._g987 + " =", LineClassifier.CopyAssignmentMethodName, false, true);
+			line = LineTextHelpers.ReplaceText(line, Keywords.Operator + " =", LineClassifier.CopyAssignmentMethodName, false, true);
 			methodName = LineClassifier.CopyAssignmentMethodName;
 		}
 
 		if (methodName == "main" && className.Length == 0)
 		{
-			if (Target._g84)
+			if (Target.TargetLanguageIsCSharp)
 			{
-				line = _g1668.Copyright_LorriVik_g1701(line, "main", "Main", false, true);
+				line = LineTextHelpers.ReplaceText(line, "main", "Main", false, true);
 				methodName = "Main";
 			}
 
-			if (!Target.Copyright_LorriVik_g86 &&
-				_g1668._g1707(line, Keywords._g328, 0, true) == -1)
+			if (!Target.TargetLanguageIsPython &&
+				LineTextHelpers.IndexOfCode(line, Keywords._g328, 0, true) == -1)
 			{
-				line = _g1668._g1679(line) + Keywords._g328 + " " + line.Trim();
+				line = LineTextHelpers.Indentation(line) + Keywords._g328 + " " + line.Trim();
 			}
 
 			// The body of main is scanned for argv, argc and return statements. Unless another
 			// return value is found, an int Main becomes void and its "return 0" lines are dropped.
-			int bodyEndIndex = _g904._g910(lines, lineIndex);
+			int bodyEndIndex = BlockSearch.FindBlockEnd(lines, lineIndex);
 			if (bodyEndIndex > -1)
 			{
 				string intTypeName = TypeInference.ToCSharpName(PrimitiveType.Int);
 
 				bool returnsInt;
-				if (Target.Copyright_LorriVik_g86)
+				if (Target.TargetLanguageIsPython)
 				{
-					returnsInt = _g1668._g1684(line, 0, intTypeName + " ", true, true);
+					returnsInt = LineTextHelpers.MatchesAt(line, 0, intTypeName + " ", true, true);
 				}
 				else
 				{
-					returnsInt = _g1668._g1684(line, 0, "static " + intTypeName + " ", true, true);
+					returnsInt = LineTextHelpers.MatchesAt(line, 0, "static " + intTypeName + " ", true, true);
 				}
 
 				//if this is set then main returns something other than 0, so then don't make main void
 				bool returnsValue = false;
 				List<int> returnZeroIndexes = new List<int>();
 				bool argcUsedInBody = false;
-				bool argcUsed = _g1668._g1710(line, "argc", 0, true) > -1;
-				bool argvUsed = _g1668._g1710(line, "argv", 0, true) > -1;
-				if (Target._g85 && !argvUsed)
+				bool argcUsed = LineTextHelpers.IndexOfWord(line, "argc", 0, true) > -1;
+				bool argvUsed = LineTextHelpers.IndexOfWord(line, "argv", 0, true) > -1;
+				if (Target.TargetLanguageIsJava && !argvUsed)
 				{
 					//ensure main has an args parameter
 					int openParen = line.IndexOf('(');
 					// Adds an args parameter only when the parameter list is empty, that is, when
 					// the next non-space character after '(' is ')'.
-					if (_g1668._g1723(line, openParen + 1) == ')')
+					if (LineTextHelpers.NextNonSpaceChar(line, openParen + 1) == ')')
 					{
 						line = line.Insert(openParen + 1, "char** args");
 					}
 				}
 				if (argvUsed)
 				{
-					line = _g1668._g1703(line, "argv", "args", true, true);
+					line = LineTextHelpers.ReplaceWord(line, "argv", "args", true, true);
 				}
 
 				for (int i = lineIndex + 1; i < bodyEndIndex; i++)
@@ -544,13 +544,13 @@ internal static class MethodHeaderDefinitionSupport
 					string bodyLine = lines[i];
 					if (argvUsed)
 					{
-						bodyLine = _g1668._g1703(bodyLine, "argv", "args", true, true);
+						bodyLine = LineTextHelpers.ReplaceWord(bodyLine, "argv", "args", true, true);
 						lines[i] = bodyLine;
 					}
-					if (returnsInt && _g1668._g1684(bodyLine, 0, Keywords._g1178 + " ", true,
+					if (returnsInt && LineTextHelpers.MatchesAt(bodyLine, 0, Keywords.Return + " ", true,
 						    true))
 					{
-						if (_g1668._g1684(bodyLine, 0, Keywords._g1178 + " 0", true, true))
+						if (LineTextHelpers.MatchesAt(bodyLine, 0, Keywords.Return + " 0", true, true))
 						{
 							returnZeroIndexes.Add(i);
 						}
@@ -560,7 +560,7 @@ internal static class MethodHeaderDefinitionSupport
 						}
 					}
 
-					if (argcUsed && _g1668._g1710(bodyLine, "argc", 0, true) > -1)
+					if (argcUsed && LineTextHelpers.IndexOfWord(bodyLine, "argc", 0, true) > -1)
 					{
 						argcUsedInBody = true;
 					}
@@ -568,7 +568,7 @@ internal static class MethodHeaderDefinitionSupport
 
 				if (returnsInt && !returnsValue)
 				{
-					line = _g1668._g1703(line, intTypeName, "void", false, true);
+					line = LineTextHelpers.ReplaceWord(line, intTypeName, "void", false, true);
 					foreach (int returnZeroIndex in returnZeroIndexes)
 					{
 						lines[returnZeroIndex] = "ignore";
@@ -604,11 +604,11 @@ internal static class MethodHeaderDefinitionSupport
 		}
 
 		RemoveExplicitKeyword(ref line);
-		if (_g1668._g1684(line, 0, '~', true) || _g1668._g1684(line, 0, Keywords._g1010 + " ~", true, true))
+		if (LineTextHelpers.MatchesAt(line, 0, '~', true) || LineTextHelpers.MatchesAt(line, 0, Keywords.Virtual + " ~", true, true))
 		{
 			isDestructor = true;
 			bool isVirtual =
-				_g1668._g1684(line, 0, Keywords._g1010, true, true);
+				LineTextHelpers.MatchesAt(line, 0, Keywords.Virtual, true, true);
 			UserCode currentType =
 				AppData._g2508.CurrentTypeInfo;
 			bool hasBaseDestructor =
@@ -630,63 +630,63 @@ internal static class MethodHeaderDefinitionSupport
 			}
 
 			isDestructorDeclaration = isDeclaration;
-			if (Target._g84)
+			if (Target.TargetLanguageIsCSharp)
 			{
 				if (isDeclaration)
 				{
-					line = _g1668._g1679(line) + Keywords._g993 + " " + Keywords.Copyright_LorriVik_g1011 + " Dispose();";
+					line = LineTextHelpers.Indentation(line) + Keywords.Public + " " + Keywords.Void + " Dispose();";
 				}
 				else if (hasBaseDestructor)
 				{
 					if (isVirtual)
 					{
-						line = _g1668._g1679(line) + Keywords._g993 + " " + Keywords._g989 + " " +
-						      Keywords.Copyright_LorriVik_g1011 + " Dispose()";
+						line = LineTextHelpers.Indentation(line) + Keywords.Public + " " + Keywords.Override + " " +
+						      Keywords.Void + " Dispose()";
 					}
 					else
 					{
-						line = _g1668._g1679(line) + Keywords._g993 + " " + Keywords._g1177 + " " +
-						      Keywords.Copyright_LorriVik_g1011 + " Dispose()";
+						line = LineTextHelpers.Indentation(line) + Keywords.Public + " " + Keywords.New + " " +
+						      Keywords.Void + " Dispose()";
 					}
 				}
 				else if (isVirtual)
 				{
 					//virtual destructor
-					line = _g1668._g1679(line) + Keywords._g993 + " " + Keywords._g1010 + " " +
-					      Keywords.Copyright_LorriVik_g1011 + " Dispose()";
+					line = LineTextHelpers.Indentation(line) + Keywords.Public + " " + Keywords.Virtual + " " +
+					      Keywords.Void + " Dispose()";
 				}
 				else
 				{
-					line = _g1668._g1679(line) + Keywords._g993 + " " + Keywords.Copyright_LorriVik_g1011 + " Dispose()";
+					line = LineTextHelpers.Indentation(line) + Keywords.Public + " " + Keywords.Void + " Dispose()";
 				}
 			}
-			else if (Target._g85)
+			else if (Target.TargetLanguageIsJava)
 			{
 				//close() method
 				if (isVirtual)
 				{
-					line = _g1668._g1679(line) + Keywords._g993 + " " + Keywords.Copyright_LorriVik_g1011 + " close()";
+					line = LineTextHelpers.Indentation(line) + Keywords.Public + " " + Keywords.Void + " close()";
 				}
 				else
 				{
-					line = _g1668._g1679(line) + Keywords._g993 + " " + Keywords._g974 + " " +
-					      Keywords.Copyright_LorriVik_g1011 + " close()";
+					line = LineTextHelpers.Indentation(line) + Keywords.Public + " " + Keywords.Final + " " +
+					      Keywords.Void + " close()";
 				}
 				if (isDeclaration)
 				{
 					line = line + ";";
 				}
 			}
-			else if (Target.Copyright_LorriVik_g86)
+			else if (Target.TargetLanguageIsPython)
 			{
-				line = _g1668._g1679(line) + "def close(self):";
+				line = LineTextHelpers.Indentation(line) + "def close(self):";
 				if (isDeclaration)
 				{
 					// The three inserts are placed at the same index, so they end up in reverse
 					// order: "{", then "pass", then "}".
-					lines.Insert(lineIndex + 1, _g1668._g1679(line) + "}");
-					lines.Insert(lineIndex + 1, _g1668._g1679(line) + OutputConstants.Indent + "pass");
-					lines.Insert(lineIndex + 1, _g1668._g1679(line) + "{");
+					lines.Insert(lineIndex + 1, LineTextHelpers.Indentation(line) + "}");
+					lines.Insert(lineIndex + 1, LineTextHelpers.Indentation(line) + OutputConstants.Indent + "pass");
+					lines.Insert(lineIndex + 1, LineTextHelpers.Indentation(line) + "{");
 				}
 			}
 
@@ -703,10 +703,10 @@ internal static class MethodHeaderDefinitionSupport
 
 			RemoveCallingConventionModifiers(ref line);
 
-			int explicitObjectIndex = _g1668._g1710(line, Keywords._g1002 + " ", 0, true);
+			int explicitObjectIndex = LineTextHelpers.IndexOfWord(line, Keywords.This + " ", 0, true);
 			if (explicitObjectIndex > -1)
 			{
-				line = line.Remove(explicitObjectIndex, Keywords._g1002.Length + 1);
+				line = line.Remove(explicitObjectIndex, Keywords.This.Length + 1);
 				ConversionComments.AddPendingComment(ConversionIssue.ExplicitObjectParameter);
 			}
 
@@ -719,13 +719,13 @@ internal static class MethodHeaderDefinitionSupport
 	/// </summary>
 	private static void RemoveExplicitKeyword(ref string line)
 	{
-		if (_g1668._g1684(line, 0, "explicit", true, true))
+		if (LineTextHelpers.MatchesAt(line, 0, "explicit", true, true))
 		{
-			if (!_g1668._g1684(line, 0, "explicit " + Keywords._g987, true, true))
+			if (!LineTextHelpers.MatchesAt(line, 0, "explicit " + Keywords.Operator, true, true))
 			{
-				if (_g1668._g1707(line, "::operator", 0, true) == -1)
+				if (LineTextHelpers.IndexOfCode(line, "::operator", 0, true) == -1)
 				{
-					line = _g1668.Copyright_LorriVik_g1701(line, "explicit ", "", false, true);
+					line = LineTextHelpers.ReplaceText(line, "explicit ", "", false, true);
 				}
 			}
 		}
@@ -734,89 +734,89 @@ internal static class MethodHeaderDefinitionSupport
 	private static void RemoveCallingConventionModifiers(ref string line)
 	{
 		// Only one of inline and forceinline is removed per call.
-		if (_g1668._g1710(line, "inline ", 0, true) > -1)
+		if (LineTextHelpers.IndexOfWord(line, "inline ", 0, true) > -1)
 		{
-			line = _g1668._g1703(line, "inline ", "", false, true);
+			line = LineTextHelpers.ReplaceWord(line, "inline ", "", false, true);
 		}
-		else if (_g1668._g1710(line, "forceinline ", 0, true) > -1)
+		else if (LineTextHelpers.IndexOfWord(line, "forceinline ", 0, true) > -1)
 		{
-			line = _g1668._g1703(line, "forceinline ", "", false, true);
+			line = LineTextHelpers.ReplaceWord(line, "forceinline ", "", false, true);
 		}
 
-		if (_g1668._g1710(line, "CALLBACK ", 0, true) > -1)
+		if (LineTextHelpers.IndexOfWord(line, "CALLBACK ", 0, true) > -1)
 		{
-			line = _g1668._g1703(line, "CALLBACK ", "", false, true);
+			line = LineTextHelpers.ReplaceWord(line, "CALLBACK ", "", false, true);
 			ConversionComments.AddPendingComment(ConversionIssue.CallbackNotAvailable);
 		}
 
-		if (_g1668._g1710(line, "WINAPI ", 0, true) > -1)
+		if (LineTextHelpers.IndexOfWord(line, "WINAPI ", 0, true) > -1)
 		{
-			line = _g1668._g1703(line, "WINAPI ", "", false, true);
+			line = LineTextHelpers.ReplaceWord(line, "WINAPI ", "", false, true);
 			ConversionComments.AddPendingComment(ConversionIssue.WINAPINotAvailable);
 		}
 
-		if (_g1668._g1710(line, "APIENTRY ", 0, true) > -1)
+		if (LineTextHelpers.IndexOfWord(line, "APIENTRY ", 0, true) > -1)
 		{
-			line = _g1668._g1703(line, "APIENTRY ", "", false, true);
+			line = LineTextHelpers.ReplaceWord(line, "APIENTRY ", "", false, true);
 			ConversionComments.AddPendingComment(ConversionIssue.APIENTRYNotAvailable);
 		}
 
-		if (_g1668._g1710(line, "EXPORT ", 0, true) > -1)
+		if (LineTextHelpers.IndexOfWord(line, "EXPORT ", 0, true) > -1)
 		{
-			line = _g1668._g1703(line, "EXPORT ", "", false, true);
+			line = LineTextHelpers.ReplaceWord(line, "EXPORT ", "", false, true);
 			ConversionComments.AddPendingComment(ConversionIssue.EXPORTNotAvailable);
 		}
 
-		if (_g1668._g1710(line, "EXAPI ", 0, true) > -1)
+		if (LineTextHelpers.IndexOfWord(line, "EXAPI ", 0, true) > -1)
 		{
-			line = _g1668._g1703(line, "EXAPI ", "", false, true);
+			line = LineTextHelpers.ReplaceWord(line, "EXAPI ", "", false, true);
 			ConversionComments.AddPendingComment(ConversionIssue.EXAPINotAvailable);
 		}
 
-		if (_g1668._g1710(line, "_fastcall ", 0, true) > -1)
+		if (LineTextHelpers.IndexOfWord(line, "_fastcall ", 0, true) > -1)
 		{
-			line = _g1668._g1703(line, "_fastcall ", "", false, true);
+			line = LineTextHelpers.ReplaceWord(line, "_fastcall ", "", false, true);
 			ConversionComments.AddPendingComment(ConversionIssue.FastcallNotAvailable);
 		}
 
-		if (_g1668._g1710(line, "__fastcall ", 0, true) > -1)
+		if (LineTextHelpers.IndexOfWord(line, "__fastcall ", 0, true) > -1)
 		{
-			line = _g1668._g1703(line, "__fastcall ", "", false, true);
+			line = LineTextHelpers.ReplaceWord(line, "__fastcall ", "", false, true);
 			ConversionComments.AddPendingComment(ConversionIssue.FastcallNotAvailable);
 		}
 
-		if (_g1668._g1710(line, "_saveregs ", 0, true) > -1)
+		if (LineTextHelpers.IndexOfWord(line, "_saveregs ", 0, true) > -1)
 		{
-			line = _g1668._g1703(line, "_saveregs ", "", false, true);
+			line = LineTextHelpers.ReplaceWord(line, "_saveregs ", "", false, true);
 			ConversionComments.AddPendingComment(ConversionIssue.SaveregsNotAvailable);
 		}
 
-		if (_g1668._g1710(line, "__stdcall ", 0, true) > -1)
+		if (LineTextHelpers.IndexOfWord(line, "__stdcall ", 0, true) > -1)
 		{
-			line = _g1668._g1703(line, "__stdcall ", "", false, true);
+			line = LineTextHelpers.ReplaceWord(line, "__stdcall ", "", false, true);
 			ConversionComments.AddPendingComment(ConversionIssue.StdcallNotAvailable);
 		}
 
-		if (_g1668._g1710(line, "__checkReturn ", 0, true) > -1)
+		if (LineTextHelpers.IndexOfWord(line, "__checkReturn ", 0, true) > -1)
 		{
-			line = _g1668._g1703(line, "__checkReturn ", "", false,true);
+			line = LineTextHelpers.ReplaceWord(line, "__checkReturn ", "", false,true);
 			ConversionComments.AddPendingComment(ConversionIssue.CheckReturnNotAvailable);
 		}
 
-		if (_g1668._g1710(line, "__cdecl ", 0, true) > -1)
+		if (LineTextHelpers.IndexOfWord(line, "__cdecl ", 0, true) > -1)
 		{
-			line = _g1668._g1703(line, "__cdecl ", "", false, true);
+			line = LineTextHelpers.ReplaceWord(line, "__cdecl ", "", false, true);
 			ConversionComments.AddPendingComment(ConversionIssue.CDeclNotAvailable);
 		}
 
 		// interrupt and far are left in the line; only a note is added for them.
-		if (_g1668._g1710(line, "interrupt ", 0, true) > -1)
+		if (LineTextHelpers.IndexOfWord(line, "interrupt ", 0, true) > -1)
 		{
 			//will not know what's available so just comment
 			ConversionComments.AddPendingComment(ConversionIssue.InterruptModifer);
 		}
 
-		if (_g1668._g1710(line, "far ", 0, true) > -1)
+		if (LineTextHelpers.IndexOfWord(line, "far ", 0, true) > -1)
 		{
 			ConversionComments.AddPendingComment(ConversionIssue.FarModifier);
 		}
@@ -863,7 +863,7 @@ internal static class MethodHeaderDefinitionSupport
 		int parameterCount = parameterTypes.Count;
 		int insertIndex = 0;
 
-		string headerIndent = _g1668._g1679(MethodHeader);
+		string headerIndent = LineTextHelpers.Indentation(MethodHeader);
 		string currentScope = StructOrClassName;
 		Stack<string> originFiles = null;
 		// Copies the origin-notes stack so it can be pushed and popped while scanning ahead. The
@@ -886,7 +886,7 @@ internal static class MethodHeaderDefinitionSupport
 		for (int i = IndexOfMethodHeader + 1; i < Lines.Count; i++)
 		{
 			string line = Lines[i].TrimEnd();
-			if (_g1668._g1684(line, 0, _g165._g168, true, true))
+			if (LineTextHelpers.MatchesAt(line, 0, LineComments.SourceLineComment, true, true))
 			{
 				if (Options.Copyright_LorriVik_g691._g707 && originFiles != null)
 				{
@@ -910,15 +910,15 @@ internal static class MethodHeaderDefinitionSupport
 			}
 			else
 			{
-				if (_g1668._g1684(line, 0, '#', true))
+				if (LineTextHelpers.MatchesAt(line, 0, '#', true))
 				{
-					if (_g1668._g1684(line, 0, "#if", true, true))
+					if (LineTextHelpers.MatchesAt(line, 0, "#if", true, true))
 					{
 						preprocessorIndex = i;
 						preprocessorCondition = line.TrimStart().Substring("#if".Length).Trim();
 						continue;
 					}
-					else if (_g1668._g1684(line, 0, "#elif", true, true))
+					else if (LineTextHelpers.MatchesAt(line, 0, "#elif", true, true))
 					{
 						preprocessorIndex = i;
 						preprocessorCondition = line.TrimStart().Substring("#elif".Length).Trim();
@@ -945,7 +945,7 @@ internal static class MethodHeaderDefinitionSupport
 					}
 				}
 
-				_g165._g174(ref line, out string trailingComment);
+				LineComments.SplitTrailingComment(ref line, out string trailingComment);
 				if (line.Length == 0)
 				{
 					//skip it...comment line took up whole non-whitespace line
@@ -954,7 +954,7 @@ internal static class MethodHeaderDefinitionSupport
 
 				TypeNameRegistry.RewriteTypeNames(ref line, true);
 
-				if (_g1668._g1684(line, 0, "namespace ", true, true) && _g904._g909(line,
+				if (LineTextHelpers.MatchesAt(line, 0, "namespace ", true, true) && BlockSearch.HasBody(line,
 					    Lines, i))
 				{
 					currentScope = LineClassifier.GetNamespaceName(line);
@@ -962,16 +962,16 @@ internal static class MethodHeaderDefinitionSupport
 
 				string matchedName = "";
 				bool isMatch = false;
-				if (_g1668._g1707(line, RelativeQualifiedName, 0, true) > -1 || (LooseMatch &&
-					    _g1668._g1709(Copyright_LorriVik_g1636._g1640(line), Copyright_LorriVik_g1636._g1640(RelativeQualifiedName), 0, true) > -1))
+				if (LineTextHelpers.IndexOfCode(line, RelativeQualifiedName, 0, true) > -1 || (LooseMatch &&
+					    LineTextHelpers.IndexOfNameInCompactText(TextEditHelpers.RemoveWhitespace(line), TextEditHelpers.RemoveWhitespace(RelativeQualifiedName), 0, true) > -1))
 				{
 					matchedName = LineText.FindSpelling(line, RelativeQualifiedName);
 					isMatch = true;
 				}
 				else if (currentScope == StructOrClassName)
 				{
-					if (_g1668._g1707(line, FullyQualifiedName, 0, true) > -1 || (LooseMatch &&
-						    _g1668._g1709(Copyright_LorriVik_g1636._g1640(line), Copyright_LorriVik_g1636._g1640(FullyQualifiedName),
+					if (LineTextHelpers.IndexOfCode(line, FullyQualifiedName, 0, true) > -1 || (LooseMatch &&
+						    LineTextHelpers.IndexOfNameInCompactText(TextEditHelpers.RemoveWhitespace(line), TextEditHelpers.RemoveWhitespace(FullyQualifiedName),
 							    0, true) > -1))
 					{
 						matchedName = LineText.FindSpelling(line, FullyQualifiedName);
@@ -987,7 +987,7 @@ internal static class MethodHeaderDefinitionSupport
 					matchedName = WithLeadingQualifiers(line, matchedName);
 				}
 				if (isMatch &&
-				    _g904._g909(line, Lines, i))
+				    BlockSearch.HasBody(line, Lines, i))
 				{
 					if (LineClassifier.IsMethodHeader(line, OriginalMethodName, true, out bool _))
 					{
@@ -998,12 +998,12 @@ internal static class MethodHeaderDefinitionSupport
 						if (LineClassifier.ParameterTypesMatch(parameterTypes, definitionTypes))
 						{
 							string arguments = "";
-							int openParen = _g1668._g1707(line, "(", 0, true);
+							int openParen = LineTextHelpers.IndexOfCode(line, "(", 0, true);
 							int closeParen = -1;
 							if (openParen > -1)
 							{
-								closeParen = _g132._g137(line, openParen);
-								arguments = _g132._g133(line, openParen,
+								closeParen = BracketHelpers.FindClosing(line, openParen);
+								arguments = BracketHelpers.InnerRaw(line, openParen,
 									closeParen);
 							}
 
@@ -1015,7 +1015,7 @@ internal static class MethodHeaderDefinitionSupport
 							{
 								//get all args as string
 								string newArguments = "";
-								List<string> argumentList = _g1668._g1704(arguments, ',', false);
+								List<string> argumentList = LineTextHelpers.SplitOutsideBrackets(arguments, ',', false);
 								for (int argumentIndex = 0; argumentIndex < argumentList.Count; argumentIndex++)
 								{
 									if (argumentIndex > 0)
@@ -1037,10 +1037,10 @@ internal static class MethodHeaderDefinitionSupport
 								}
 
 								//update args on definition header
-								line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, openParen, 1 + closeParen - openParen, "(" + newArguments + ")");
+								line = TextEditHelpers.ReplaceRange(line, openParen, 1 + closeParen - openParen, "(" + newArguments + ")");
 							}
 
-							string definitionIndent = _g1668._g1679(line);
+							string definitionIndent = LineTextHelpers.Indentation(line);
 							// The definition header is taken out first, so index i now points at
 							// the body's first line; the body loop below starts at i - 1 for that
 							// reason.
@@ -1067,15 +1067,15 @@ internal static class MethodHeaderDefinitionSupport
 									hasComments = true;
 									Lines[j] = "ignore";
 								}
-								else if (_g1668._g1684(Lines[j], 0, _g165._g167, true, true))
+								else if (LineTextHelpers.MatchesAt(Lines[j], 0, LineComments.LineCommentStart, true, true))
 								{
 									string comment = Lines[j];
 									//don't remove original file option comments
-									if (!_g1668._g1684(comment, 0, _g165._g167 + "Dorbevo Original File Option Start", true, true) && !_g1668._g1684(comment, 0, _g165._g167 + "Dorbevo Original File Option End", true, true))
+									if (!LineTextHelpers.MatchesAt(comment, 0, LineComments.LineCommentStart + "Dorbevo Original File Option Start", true, true) && !LineTextHelpers.MatchesAt(comment, 0, LineComments.LineCommentStart + "Dorbevo Original File Option End", true, true))
 									{
 										if (!ConversionComments.IsConversionComment(comment))
 										{
-											comment = _g1668._g1733(comment, definitionIndent, headerIndent);
+											comment = LineTextHelpers.ReplaceIndentation(comment, definitionIndent, headerIndent);
 											comments.Push(comment);
 											hasComments = true;
 										}
@@ -1156,7 +1156,7 @@ internal static class MethodHeaderDefinitionSupport
 							}
 
 							//move the method body up to the declaration
-							_g124 braceCounter = new _g124();
+							BraceCounter braceCounter = new BraceCounter();
 							int bodyIndex = i - 1;
 							bool pastEnd = false;
 							string bodyLine;
@@ -1178,25 +1178,25 @@ internal static class MethodHeaderDefinitionSupport
 								}
 								bodyLine = Lines[bodyIndex].TrimEnd();
 
-								_g165._g174(ref bodyLine, out string bodyComment);
+								LineComments.SplitTrailingComment(ref bodyLine, out string bodyComment);
 
-								bodyLine = _g1668._g1733(bodyLine, definitionIndent, headerIndent);
-								if (!_g1668._g1684(bodyLine, 0, _g165._g168, true, true))
+								bodyLine = LineTextHelpers.ReplaceIndentation(bodyLine, definitionIndent, headerIndent);
+								if (!LineTextHelpers.MatchesAt(bodyLine, 0, LineComments.SourceLineComment, true, true))
 								{
-									bodyLine = _g1668.Copyright_LorriVik_g1701(bodyLine, matchedName, MethodName, false, true);
+									bodyLine = LineTextHelpers.ReplaceText(bodyLine, matchedName, MethodName, false, true);
 								}
 
 								Lines.RemoveAt(bodyIndex);
 								insertIndex++;
 								if (bodyComment.Length > 0)
 								{
-									Lines.Insert(insertIndex, bodyLine + " " + _g165._g167 + bodyComment);
+									Lines.Insert(insertIndex, bodyLine + " " + LineComments.LineCommentStart + bodyComment);
 								}
 								else
 								{
 									Lines.Insert(insertIndex, bodyLine);
 								}
-							} while (!braceCounter._g128(bodyLine.Trim(), out bool isClosed) || !isClosed);
+							} while (!braceCounter.Process(bodyLine.Trim(), out bool isClosed) || !isClosed);
 							// Adds a blank separator after the moved body unless it is already
 							// followed by a blank line or a closing brace.
 							if (!pastEnd && insertIndex + 1 < Lines.Count && !string.IsNullOrWhiteSpace(Lines[insertIndex + 1]) && Lines[insertIndex + 1].Trim() != "}" && Lines[insertIndex + 1].Trim() != "};")
@@ -1211,48 +1211,48 @@ internal static class MethodHeaderDefinitionSupport
 							if (hadPreprocessor && bodyIndex < Lines.Count)
 							{
 								//remove any closing preproc.
-								int closingIndex = _g1830._g1884(Lines, bodyIndex);
+								int closingIndex = ExpressionReaders.NextCodeLine(Lines, bodyIndex);
 								if (closingIndex > -1)
 								{
 									string directive = Lines[closingIndex].Trim();
-									if (Copyright_LorriVik_g1636._g1643(directive, "#endif"))
+									if (TextEditHelpers.StartsWithCode(directive, "#endif"))
 									{
 										RemovedPreprocessor = true;
 										Lines[closingIndex] = "ignore";
 									}
-									else if (Copyright_LorriVik_g1636._g1643(directive, "#elif"))
+									else if (TextEditHelpers.StartsWithCode(directive, "#elif"))
 									{
 										RemovedPreprocessor = true;
 										directive = directive.Replace("#elif", "#if");
-										Lines[closingIndex] = _g1668._g1679(Lines[closingIndex]) + directive;
+										Lines[closingIndex] = LineTextHelpers.Indentation(Lines[closingIndex]) + directive;
 									}
-									else if (Copyright_LorriVik_g1636._g1643(directive, "#else"))
+									else if (TextEditHelpers.StartsWithCode(directive, "#else"))
 									{
 										RemovedPreprocessor = true;
-										Lines[closingIndex] = _g1668._g1679(Lines[closingIndex]) + "#if ! " + preprocessorCondition;
+										Lines[closingIndex] = LineTextHelpers.Indentation(Lines[closingIndex]) + "#if ! " + preprocessorCondition;
 									}
 								}
 
 								preprocessorCondition = "";
 							}
 
-							line = _g1668.Copyright_LorriVik_g1701(line, matchedName, MethodName, false, true);
+							line = LineTextHelpers.ReplaceText(line, matchedName, MethodName, false, true);
 							// Keywords that appear only on the declaration (static, virtual,
 							// override, final) are carried over to the merged header, because
 							// definitions usually leave them out.
-							bool keepStatic = _g1668._g1710(MethodHeader, Keywords._g328, 0, true) > -1 && _g1668._g1710(line, Keywords._g328, 0, true) == -1;
-							bool keepVirtual = _g1668._g1710(MethodHeader, Keywords._g1010, 0, true) > -1 && _g1668._g1710(line, Keywords._g1010, 0, true) == -1;
-							bool keepOverride = _g1668._g1710(MethodHeader, Keywords._g997, 0, true) > -1 && _g1668._g1710(line, Keywords._g997, 0, true) == -1;
-							bool keepFinal = _g1668._g1710(MethodHeader, Keywords._g989, 0, true) > -1 && _g1668._g1710(line, Keywords._g989, 0, true) == -1;
+							bool keepStatic = LineTextHelpers.IndexOfWord(MethodHeader, Keywords._g328, 0, true) > -1 && LineTextHelpers.IndexOfWord(line, Keywords._g328, 0, true) == -1;
+							bool keepVirtual = LineTextHelpers.IndexOfWord(MethodHeader, Keywords.Virtual, 0, true) > -1 && LineTextHelpers.IndexOfWord(line, Keywords.Virtual, 0, true) == -1;
+							bool keepOverride = LineTextHelpers.IndexOfWord(MethodHeader, Keywords.Sealed, 0, true) > -1 && LineTextHelpers.IndexOfWord(line, Keywords.Sealed, 0, true) == -1;
+							bool keepFinal = LineTextHelpers.IndexOfWord(MethodHeader, Keywords.Override, 0, true) > -1 && LineTextHelpers.IndexOfWord(line, Keywords.Override, 0, true) == -1;
 							if (IsProperty)
 							{
-								MethodHeader = _g1668._g1679(MethodHeader) + (keepStatic ? Keywords._g328 + " " : "") + (keepVirtual ? Keywords._g1010 + " " : "") + "__property " + line.Trim() + _g165._g167 + trailingComment;
+								MethodHeader = LineTextHelpers.Indentation(MethodHeader) + (keepStatic ? Keywords._g328 + " " : "") + (keepVirtual ? Keywords.Virtual + " " : "") + "__property " + line.Trim() + LineComments.LineCommentStart + trailingComment;
 							}
 							else
 							{
 								// A trailing ") =" suffix on the declaration, such as a pure or
 								// defaulted marker, is added back after the definition header.
-								int assignmentIndex = Copyright_LorriVik_g1636._g1647(MethodHeader, ") =");
+								int assignmentIndex = TextEditHelpers.IndexOfText(MethodHeader, ") =");
 								string assignmentSuffix;
 								if (assignmentIndex > -1)
 								{
@@ -1267,23 +1267,23 @@ internal static class MethodHeaderDefinitionSupport
 									assignmentSuffix = "";
 								}
 
-								MethodHeader = _g1668._g1679(MethodHeader) + (keepStatic ? Keywords._g328 + " " : "") +
-								       (keepVirtual ? Keywords._g1010 + " " : "") + line.Trim() + assignmentSuffix;
+								MethodHeader = LineTextHelpers.Indentation(MethodHeader) + (keepStatic ? Keywords._g328 + " " : "") +
+								       (keepVirtual ? Keywords.Virtual + " " : "") + line.Trim() + assignmentSuffix;
 								if (Options.Copyright_LorriVik_g691._g707 && originFiles != null && originFiles.Count > 0)
 								{
-									MethodHeader = MethodHeader + " " + _g165._g168 + "Method definition originates from: " +
+									MethodHeader = MethodHeader + " " + LineComments.SourceLineComment + "Method definition originates from: " +
 									               originFiles.Peek();
 								}
 							}
 
 							if (keepOverride)
 							{
-								MethodHeader = MethodHeader + " " + Keywords._g997;
+								MethodHeader = MethodHeader + " " + Keywords.Sealed;
 							}
 
 							if (keepFinal)
 							{
-								MethodHeader = MethodHeader + " " + Keywords._g989;
+								MethodHeader = MethodHeader + " " + Keywords.Override;
 							}
 
 							return true;
@@ -1337,7 +1337,7 @@ internal static class MethodHeaderDefinitionSupport
 		RemoveTrailingQualifiers(ref line, isDeclaration, suppressComments, out isConst);
 		RemoveExternLinkage(ref line, methodName);
 
-		int constevalIndex = _g1668._g1710(line, "consteval ", 0, true);
+		int constevalIndex = LineTextHelpers.IndexOfWord(line, "consteval ", 0, true);
 		if (constevalIndex > -1)
 		{
 			line = line.Remove(constevalIndex, "consteval ".Length);
@@ -1351,7 +1351,7 @@ internal static class MethodHeaderDefinitionSupport
 	/// </summary>
 	private static void RemoveNoExcept(ref string line)
 	{
-		int noexceptIndex = Copyright_LorriVik_g1636._g1647(line, "noexcept");
+		int noexceptIndex = TextEditHelpers.IndexOfText(line, "noexcept");
 		bool remove = false;
 		int removeEndIndex = -1;
 		if (noexceptIndex > -1)
@@ -1365,7 +1365,7 @@ internal static class MethodHeaderDefinitionSupport
 			}
 			else
 			{
-				char ch = _g1668._g1723(line, noexceptIndex + "noexcept".Length);
+				char ch = LineTextHelpers.NextNonSpaceChar(line, noexceptIndex + "noexcept".Length);
 				if (ch == ';')
 				{
 					remove = true;
@@ -1374,7 +1374,7 @@ internal static class MethodHeaderDefinitionSupport
 				else if (ch == '(')
 				{
 					int openParen = line.IndexOf('(', noexceptIndex);
-					int closeParen = _g132._g137(line, openParen);
+					int closeParen = BracketHelpers.FindClosing(line, openParen);
 					if (closeParen > -1)
 					{
 						//noexcept with a condition
@@ -1383,7 +1383,7 @@ internal static class MethodHeaderDefinitionSupport
 							remove = true;
 							removeEndIndex = line.Length - 1;
 						}
-						else if (_g1668._g1723(line, closeParen + 1) == ';')
+						else if (LineTextHelpers.NextNonSpaceChar(line, closeParen + 1) == ';')
 						{
 							//next char after whitespace is ';'
 							remove = true;
@@ -1408,12 +1408,12 @@ internal static class MethodHeaderDefinitionSupport
 	private static void RemoveTrailingQualifiers(ref string line, bool isDeclaration, bool suppressComments, out bool isConst)
 	{
 		isConst = false;
-		line = _g1668._g1703(line, "volatile const", "const volatile", false, true);
+		line = LineTextHelpers.ReplaceWord(line, "volatile const", "const volatile", false, true);
 
 		bool const_volatile = false;
 		if (isDeclaration)
 		{
-			if (_g1668._g1685(line, line.Length - 1, "const volatile;", false, true))
+			if (LineTextHelpers.MatchesBefore(line, line.Length - 1, "const volatile;", false, true))
 			{
 				const_volatile = true;
 				line = line.TrimEnd(new char[]
@@ -1423,16 +1423,16 @@ internal static class MethodHeaderDefinitionSupport
 				});
 				line = line.Substring(0, line.Length - "const volatile".Length).TrimEnd() + ";";
 			}
-			else if (Copyright_LorriVik_g1636._g1645(Copyright_LorriVik_g1636._g1640(line), Copyright_LorriVik_g1636._g1640("const volatile=0;")))
+			else if (TextEditHelpers.EndsWithCode(TextEditHelpers.RemoveWhitespace(line), TextEditHelpers.RemoveWhitespace("const volatile=0;")))
 			{
 				//pure virtual
 				const_volatile = true;
-				int qualifierIndex = _g1668._g1713(line, "const volatile", -1, true);
+				int qualifierIndex = LineTextHelpers.LastIndexOfWord(line, "const volatile", -1, true);
 				line = line.Remove(qualifierIndex, "const volatile".Length);
-				_g1668.Copyright_LorriVik_g1711(ref line);
+				LineTextHelpers.CollapseSpaces(ref line);
 			}
 		}
-		else if (_g1668._g1685(line, line.Length - 1, "const volatile", false, true))
+		else if (LineTextHelpers.MatchesBefore(line, line.Length - 1, "const volatile", false, true))
 		{
 			const_volatile = true;
 			line = line.Substring(0, line.Length - "const volatile".Length).TrimEnd();
@@ -1452,7 +1452,7 @@ internal static class MethodHeaderDefinitionSupport
 		if (isDeclaration)
 		{
 			//check the end of the line for const
-			if (_g1668._g1685(line, line.Length - 1, Keywords._g964 + ";", false, true))
+			if (LineTextHelpers.MatchesBefore(line, line.Length - 1, Keywords.Const + ";", false, true))
 			{
 				isConst = true;
 				line = line.TrimEnd(new char[]
@@ -1460,9 +1460,9 @@ internal static class MethodHeaderDefinitionSupport
 					';',
 					' '
 				});
-				line = line.Substring(0, line.Length - Keywords._g964.Length).TrimEnd() + ";";
+				line = line.Substring(0, line.Length - Keywords.Const.Length).TrimEnd() + ";";
 			}
-			else if (_g1668._g1685(line, line.Length - 1, "constexpr;", false, true))
+			else if (LineTextHelpers.MatchesBefore(line, line.Length - 1, "constexpr;", false, true))
 			{
 				isConst = true;
 				line = line.TrimEnd(new char[]
@@ -1472,22 +1472,22 @@ internal static class MethodHeaderDefinitionSupport
 				});
 				line = line.Substring(0, line.Length - "constexpr".Length).TrimEnd() + ";";
 			}
-			else if (Copyright_LorriVik_g1636._g1645(Copyright_LorriVik_g1636._g1640(line), Keywords._g964 + "=0;"))
+			else if (TextEditHelpers.EndsWithCode(TextEditHelpers.RemoveWhitespace(line), Keywords.Const + "=0;"))
 			{
 				//pure virtual
 				isConst = true;
-				int qualifierIndex = _g1668._g1713(line, Keywords._g964, -1, true);
-				line = line.Remove(qualifierIndex, Keywords._g964.Length);
+				int qualifierIndex = LineTextHelpers.LastIndexOfWord(line, Keywords.Const, -1, true);
+				line = line.Remove(qualifierIndex, Keywords.Const.Length);
 				//remove preceding space
-				_g1668.Copyright_LorriVik_g1711(ref line);
+				LineTextHelpers.CollapseSpaces(ref line);
 			}
 		}
-		else if (_g1668._g1685(line, line.Length - 1, Keywords._g964, false, true))
+		else if (LineTextHelpers.MatchesBefore(line, line.Length - 1, Keywords.Const, false, true))
 		{
 			isConst = true;
-			line = line.Substring(0, line.Length - Keywords._g964.Length).TrimEnd();
+			line = line.Substring(0, line.Length - Keywords.Const.Length).TrimEnd();
 		}
-		else if (_g1668._g1685(line, line.Length - 1, "constexpr", false, true))
+		else if (LineTextHelpers.MatchesBefore(line, line.Length - 1, "constexpr", false, true))
 		{
 			isConst = true;
 			line = line.Substring(0, line.Length - "constexpr".Length).TrimEnd();
@@ -1502,7 +1502,7 @@ internal static class MethodHeaderDefinitionSupport
 		if (isDeclaration)
 		{
 			//check the end of the line for volatile
-			if (_g1668._g1685(line, line.Length - 1, "volatile;", false, true))
+			if (LineTextHelpers.MatchesBefore(line, line.Length - 1, "volatile;", false, true))
 			{
 				isVolatile = true;
 				line = line.TrimEnd(new char[]
@@ -1512,16 +1512,16 @@ internal static class MethodHeaderDefinitionSupport
 				});
 				line = line.Substring(0, line.Length - "volatile".Length).TrimEnd() + ";";
 			}
-			else if (Copyright_LorriVik_g1636._g1645(Copyright_LorriVik_g1636._g1640(line), "volatile=0;"))
+			else if (TextEditHelpers.EndsWithCode(TextEditHelpers.RemoveWhitespace(line), "volatile=0;"))
 			{
 				//pure virtual
 				isVolatile = true;
-				int qualifierIndex = _g1668._g1713(line, "volatile", -1, true);
+				int qualifierIndex = LineTextHelpers.LastIndexOfWord(line, "volatile", -1, true);
 				line = line.Remove(qualifierIndex, "volatile".Length);
-				_g1668.Copyright_LorriVik_g1711(ref line);
+				LineTextHelpers.CollapseSpaces(ref line);
 			}
 		}
-		else if (_g1668._g1685(line, line.Length - 1, "volatile", false, true))
+		else if (LineTextHelpers.MatchesBefore(line, line.Length - 1, "volatile", false, true))
 		{
 			isVolatile = true;
 			line = line.Substring(0, line.Length - "volatile".Length).TrimEnd();
@@ -1540,18 +1540,18 @@ internal static class MethodHeaderDefinitionSupport
 	private static void RemoveExternLinkage(ref string line, string methodName)
 	{
 		//remove extern "C" / extern "c" / extern "C++" / extern "c++"
-		line = _g1668._g1703(line, Keywords._g972 + " \"C\" ", "", false, true);
-		line = _g1668._g1703(line, Keywords._g972 + " \"c\" ", "", false, true);
-		line = _g1668._g1703(line, Keywords._g972 + " \"C++\" ", "", false, true);
-		line = _g1668._g1703(line, Keywords._g972 + " \"c++\" ", "", false, true);
+		line = LineTextHelpers.ReplaceWord(line, Keywords.Extern + " \"C\" ", "", false, true);
+		line = LineTextHelpers.ReplaceWord(line, Keywords.Extern + " \"c\" ", "", false, true);
+		line = LineTextHelpers.ReplaceWord(line, Keywords.Extern + " \"C++\" ", "", false, true);
+		line = LineTextHelpers.ReplaceWord(line, Keywords.Extern + " \"c++\" ", "", false, true);
 
-		int methodNameIndex = _g1668._g1710(line, methodName, 0, true);
+		int methodNameIndex = LineTextHelpers.IndexOfWord(line, methodName, 0, true);
 		if (methodNameIndex > -1)
 		{
-			int externIndex = _g1668._g1710(line, Keywords._g972, 0, true);
+			int externIndex = LineTextHelpers.IndexOfWord(line, Keywords.Extern, 0, true);
 			if (externIndex > -1 && externIndex < methodNameIndex)
 			{
-				line = line.Remove(externIndex, Keywords._g972.Length + 1);
+				line = line.Remove(externIndex, Keywords.Extern.Length + 1);
 			}
 		}
 	}
@@ -1562,38 +1562,38 @@ internal static class MethodHeaderDefinitionSupport
 	/// </summary>
 	private static void MoveTrailingModifiersToFront(ref string line, int closeParenIndex)
 	{
-		bool hasTrailingOverride = _g1668._g1707(line, " " + Keywords._g997, 0, true) > closeParenIndex;
-		bool hasTrailingJavaModifier = !hasTrailingOverride && _g1668._g1707(line, " " + Keywords._g974, 0, true) > closeParenIndex;
+		bool hasTrailingOverride = LineTextHelpers.IndexOfCode(line, " " + Keywords.Sealed, 0, true) > closeParenIndex;
+		bool hasTrailingJavaModifier = !hasTrailingOverride && LineTextHelpers.IndexOfCode(line, " " + Keywords.Final, 0, true) > closeParenIndex;
 		if (hasTrailingOverride | hasTrailingJavaModifier)
 		{
 			if (hasTrailingOverride)
 			{
-				line = _g1668.Copyright_LorriVik_g1701(line, " " + Keywords._g997, "", false, true);
+				line = LineTextHelpers.ReplaceText(line, " " + Keywords.Sealed, "", false, true);
 			}
 			else if (hasTrailingJavaModifier)
 			{
-				line = _g1668.Copyright_LorriVik_g1701(line, " " + Keywords._g974, "", false, true);
+				line = LineTextHelpers.ReplaceText(line, " " + Keywords.Final, "", false, true);
 			}
 
-			if (Target._g84)
+			if (Target.TargetLanguageIsCSharp)
 			{
-				line = _g1668._g1679(line) + Keywords._g997 + " " + line.Trim();
+				line = LineTextHelpers.Indentation(line) + Keywords.Sealed + " " + line.Trim();
 			}
-			else if (Target._g85)
+			else if (Target.TargetLanguageIsJava)
 			{
-				line = _g1668._g1679(line) + Keywords._g974 + " " + line.Trim();
+				line = LineTextHelpers.Indentation(line) + Keywords.Final + " " + line.Trim();
 			}
 		}
 
-		if (_g1668._g1707(line, " " + Keywords._g989, 0, true) > closeParenIndex)
+		if (LineTextHelpers.IndexOfCode(line, " " + Keywords.Override, 0, true) > closeParenIndex)
 		{
-			line = _g1668.Copyright_LorriVik_g1701(line, " " + Keywords._g989, "", false, true);
-			if (Target._g84 || Target._g85)
+			line = LineTextHelpers.ReplaceText(line, " " + Keywords.Override, "", false, true);
+			if (Target.TargetLanguageIsCSharp || Target.TargetLanguageIsJava)
 			{
-				line = _g1668._g1679(line) + Keywords._g989 + " " + line.Trim();
+				line = LineTextHelpers.Indentation(line) + Keywords.Override + " " + line.Trim();
 			}
 
-			line = _g1668._g1703(line, Keywords._g1010 + " ", "", false, true);
+			line = LineTextHelpers.ReplaceWord(line, Keywords.Virtual + " ", "", false, true);
 		}
 	}
 
@@ -1603,26 +1603,26 @@ internal static class MethodHeaderDefinitionSupport
 	/// </summary>
 	public static void RemoveLeadingConstKeywords(ref string line, ref int nameIndex)
 	{
-		string indent = _g1668._g1679(line);
+		string indent = LineTextHelpers.Indentation(line);
 		int originalLength = line.Trim().Length;
 		for (int i = 1; i <= 2; i++)
 		{
-			int constIndex = _g1668._g1710(line, Keywords._g964, 0, true);
+			int constIndex = LineTextHelpers.IndexOfWord(line, Keywords.Const, 0, true);
 			if (constIndex <= -1 || constIndex >= nameIndex)
 			{
 				break;
 			}
 
-			int constLength = Keywords._g964.Length;
+			int constLength = Keywords.Const.Length;
 			line = line.Remove(constIndex, constLength);
-			_g1668.Copyright_LorriVik_g1711(ref line);
+			LineTextHelpers.CollapseSpaces(ref line);
 			//addresses potential left over empty whitespace
 			line = indent + line.TrimStart();
 		}
 
 		for (int i = 1; i <= 2; i++)
 		{
-			int constexprIndex = _g1668._g1710(line, "constexpr", 0, true);
+			int constexprIndex = LineTextHelpers.IndexOfWord(line, "constexpr", 0, true);
 			if (constexprIndex <= -1 || constexprIndex >= nameIndex)
 			{
 				break;
@@ -1630,7 +1630,7 @@ internal static class MethodHeaderDefinitionSupport
 
 			int constexprLength = "constexpr".Length;
 			line = line.Remove(constexprIndex, constexprLength);
-			_g1668.Copyright_LorriVik_g1711(ref line);
+			LineTextHelpers.CollapseSpaces(ref line);
 			//addresses potential left over empty whitespace
 			line = indent + line.TrimStart();
 		}
@@ -1645,10 +1645,10 @@ internal static class MethodHeaderDefinitionSupport
 	{
 		// A '>' just before '(' marks a template specialization, but "<=>" is the spaceship
 		// operator and is left unchanged.
-		if (_g1668._g1725(line, openParenIndex - 1) == '>' && !_g1668._g1685(line, openParenIndex - 1, "<=>", true, true))
+		if (LineTextHelpers.PreviousNonSpaceChar(line, openParenIndex - 1) == '>' && !LineTextHelpers.MatchesBefore(line, openParenIndex - 1, "<=>", true, true))
 		{
 			int closeAngleIndex = line.LastIndexOf('>', openParenIndex);
-			int openAngleIndex = _g132._g138(line, closeAngleIndex);
+			int openAngleIndex = BracketHelpers.FindOpening(line, closeAngleIndex);
 			if (openAngleIndex > -1)
 			{
 				line = line.Remove(openAngleIndex, 1 + closeAngleIndex - openAngleIndex);
@@ -1673,10 +1673,10 @@ internal static class MethodHeaderDefinitionSupport
 	{
 		foreach (string keyword in RestrictKeywords)
 		{
-			if (_g1668._g1684(line, index + 1, keyword, true, true) && !_g1668._g1685(line, line.Length - 1, keyword, true, true))
+			if (LineTextHelpers.MatchesAt(line, index + 1, keyword, true, true) && !LineTextHelpers.MatchesBefore(line, line.Length - 1, keyword, true, true))
 			{
 				//keeps restrict when last char
-				int keywordIndex = Copyright_LorriVik_g1636._g1647(line, keyword, index + 1);
+				int keywordIndex = TextEditHelpers.IndexOfText(line, keyword, index + 1);
 				line = line.Remove(keywordIndex, keyword.Length);
 			}
 		}
@@ -1700,7 +1700,7 @@ internal static class MethodHeaderDefinitionSupport
 		}
 
 		// If ')' or '}' comes right before ';', this is an ordinary prototype, not a K&R header.
-		char lastChar = _g1668._g1725(line, line.Length - 2);
+		char lastChar = LineTextHelpers.PreviousNonSpaceChar(line, line.Length - 2);
 		if (lastChar == ')' || lastChar == '}')
 		{
 			return;
@@ -1717,35 +1717,35 @@ internal static class MethodHeaderDefinitionSupport
 			';',
 			' '
 		});
-		if (Copyright_LorriVik_g1636._g1645(trimmedLine, Keywords._g997))
+		if (TextEditHelpers.EndsWithCode(trimmedLine, Keywords.Sealed))
 		{
 			return;
 		}
 
-		if (Copyright_LorriVik_g1636._g1645(trimmedLine, Keywords._g989))
+		if (TextEditHelpers.EndsWithCode(trimmedLine, Keywords.Override))
 		{
 			return;
 		}
 
-		int openParen = _g132._g138(line, closeParen);
+		int openParen = BracketHelpers.FindOpening(line, closeParen);
 		if (openParen == -1)
 		{
 			return;
 		}
 
-		string parameterList = _g132._g134(line, openParen, closeParen);
+		string parameterList = BracketHelpers.Inner(line, openParen, closeParen);
 		if (parameterList.Length == 0)
 		{
 			return;
 		}
 
-		List<string> parameters = _g1668._g1704(parameterList, ',', false);
+		List<string> parameters = LineTextHelpers.SplitOutsideBrackets(parameterList, ',', false);
 		//all parameters must be identifiers (no number literals, etc.)
 
 		foreach (string parameter 
 		         in parameters)
 		{
-			if (_g1069._g1078(parameter, 0) != parameter.Trim())
+			if (IdentifierHelpers.ReadIdentifier(parameter, 0) != parameter.Trim())
 			{
 				return;
 			}
@@ -1757,7 +1757,7 @@ internal static class MethodHeaderDefinitionSupport
 		bool canRemoveDeclarations = true;
 
 		int declarationIndex = lineIndex;
-		while ((declarationIndex = _g1830.Copyright_LorriVik_g1886(lines, declarationIndex + 1, true)) > -1)
+		while ((declarationIndex = ExpressionReaders.NextCodeLine(lines, declarationIndex + 1, true)) > -1)
 		{
 			if (AppCore.CancelRequested)
 			{
@@ -1767,7 +1767,7 @@ internal static class MethodHeaderDefinitionSupport
 			{
 				int previousIndex = declarationIndex - 1;
 				//should be exactly preproc if..., but could be comments line above preproc if
-				if (_g1668._g1684(lines[declarationIndex - 1], 0, "#if", true, true))
+				if (LineTextHelpers.MatchesAt(lines[declarationIndex - 1], 0, "#if", true, true))
 				{
 					ignoredIndexes.Add(declarationIndex - 1);
 					previousIndex--;
@@ -1779,7 +1779,7 @@ internal static class MethodHeaderDefinitionSupport
 				{
 					for (int k = lineIndex + 1; k < previousIndex; k++)
 					{
-						if (_g1668._g1684(lines[k], 0, "#elif", true, true) || _g1668._g1684(lines[k], 0, "#else", true, true))
+						if (LineTextHelpers.MatchesAt(lines[k], 0, "#elif", true, true) || LineTextHelpers.MatchesAt(lines[k], 0, "#else", true, true))
 						{
 							//an alternative branch prevents removing the declarations
 							canRemoveDeclarations = false;
@@ -1790,17 +1790,17 @@ internal static class MethodHeaderDefinitionSupport
 			}
 
 			string declarationLine = lines[declarationIndex].TrimEnd();
-			if (_g1668._g1684(declarationLine, 0, "#elif", true, true) || _g1668._g1684(declarationLine, 0, "#else", true, true))
+			if (LineTextHelpers.MatchesAt(declarationLine, 0, "#elif", true, true) || LineTextHelpers.MatchesAt(declarationLine, 0, "#else", true, true))
 			{
 				ignoredIndexes.Add(declarationIndex);
 				int depth = 0;
 				for (int k = declarationIndex + 1; k < lines.Count; k++)
 				{
-					if (_g1668._g1684(lines[k], 0, "#if", true, true))
+					if (LineTextHelpers.MatchesAt(lines[k], 0, "#if", true, true))
 					{
 						depth += 1;
 					}
-					else if (_g1668._g1684(lines[k], 0, "#endif", true, true))
+					else if (LineTextHelpers.MatchesAt(lines[k], 0, "#endif", true, true))
 					{
 						if (depth == 0)
 						{
@@ -1859,7 +1859,7 @@ internal static class MethodHeaderDefinitionSupport
 			}
 
 			line = line.Substring(0, closeParen + 1);
-			line = Copyright_LorriVik_g1636.Copyright_LorriVik_g1641(line, openParen + 1, closeParen - openParen - 1, newParameters);
+			line = TextEditHelpers.ReplaceRange(line, openParen + 1, closeParen - openParen - 1, newParameters);
 
 			if (canRemoveDeclarations)
 			{
@@ -1901,7 +1901,7 @@ internal static class MethodHeaderDefinitionSupport
 		if (commaIndex > -1)
 		{
 			string firstDeclaration = declaration.Substring(0, commaIndex).TrimEnd();
-			name = _g1069._g1075(firstDeclaration, -1);
+			name = IdentifierHelpers.IdentifierBefore(firstDeclaration, -1);
 			typeName = firstDeclaration.Substring(0, firstDeclaration.Length - name.Length);
 			modifiers = "";
 			for (int i = typeName.Length - 1; i > 0; i--)
@@ -1925,7 +1925,7 @@ internal static class MethodHeaderDefinitionSupport
 			}
 
 			declarations.Add(name, typeName + modifiers);
-			List<string> otherDeclarations = _g1668._g1704(declaration.Substring(commaIndex + 1), ',', false);
+			List<string> otherDeclarations = LineTextHelpers.SplitOutsideBrackets(declaration.Substring(commaIndex + 1), ',', false);
 			for (int i = 0; i < otherDeclarations.Count; i++)
 			{
 				string otherDeclaration = otherDeclarations[i];
@@ -1955,7 +1955,7 @@ internal static class MethodHeaderDefinitionSupport
 			return;
 		}
 
-		string singleName = _g1069._g1075(declaration, -1);
+		string singleName = IdentifierHelpers.IdentifierBefore(declaration, -1);
 		string singleTypeName = declaration.Substring(0, declaration.Length - singleName.Length);
 		declarations.TryAdd(singleName, singleTypeName);
 	}
@@ -1970,13 +1970,13 @@ internal static class MethodHeaderDefinitionSupport
 		elementType = "";
 		if (LineClassifier.IsStdNameImported("initializer_list"))
 		{
-			typeName = _g1668._g1703(typeName, "initializer_list", "std::initializer_list", true, true);
+			typeName = LineTextHelpers.ReplaceWord(typeName, "initializer_list", "std::initializer_list", true, true);
 		}
 
 		if (typeName == "std::initializer_list")
 		{
 			isInitializerList = true;
-			elementType = _g132._g134(fullTypeName, 0);
+			elementType = BracketHelpers.Inner(fullTypeName, 0);
 
 			string vectorTypeName = CollectionTypes.CSharpName(StlContainerKind.STLVector);
 			line = line.Replace("std::initializer_list", vectorTypeName);
@@ -1995,24 +1995,24 @@ internal static class MethodHeaderDefinitionSupport
 	/// </summary>
 	public static bool MoveNestedTypeDefinitionsAfterClass(List<string> lines, int classLineIndex)
 	{
-		string classIndent = _g1668._g1679(lines[classLineIndex]);
+		string classIndent = LineTextHelpers.Indentation(lines[classLineIndex]);
 		bool moved = false;
 		List<string> movedLines = new List<string>();
-		_g124 braceCounter = new _g124();
+		BraceCounter braceCounter = new BraceCounter();
 		int classEndIndex = -1;
 
 		for (int i = classLineIndex + 1; i < lines.Count; i++)
 		{
 			string line = lines[i];
-			if (_g1668._g1684(line, 0, _g165._g168, true, true))
+			if (LineTextHelpers.MatchesAt(line, 0, LineComments.SourceLineComment, true, true))
 			{
 				continue;
 			}
 
-			_g165._g174(ref line, out _);
+			LineComments.SplitTrailingComment(ref line, out _);
 			// A line that closes the outer class brace marks the insertion point and ends the
 			// scan.
-			if (braceCounter._g128(line.Trim(), out bool isClosed))
+			if (braceCounter.Process(line.Trim(), out bool isClosed))
 			{
 				if (!isClosed)
 				{
@@ -2022,7 +2022,7 @@ internal static class MethodHeaderDefinitionSupport
 				break;
 			}
 
-			if (_g904._g909(line, lines, i, out int openBraceIndex))
+			if (BlockSearch.HasBody(line, lines, i, out int openBraceIndex))
 			{
 				bool isFirstKind = LineClassifier.IsStructHeader(line);
 				bool isSecondKind = !isFirstKind && LineClassifier.IsClassHeader(line);
@@ -2034,7 +2034,7 @@ internal static class MethodHeaderDefinitionSupport
 					LineClassifier.IsUnionHeader(line);
 				if (isFirstKind || isSecondKind || isThirdKind || isUnion)
 				{
-					int endIndex = _g904._g910(lines, openBraceIndex);
+					int endIndex = BlockSearch.FindBlockEnd(lines, openBraceIndex);
 					if (endIndex > -1)
 					{
 						if (!lines[endIndex].EndsWith(';'))
@@ -2042,15 +2042,15 @@ internal static class MethodHeaderDefinitionSupport
 							string typeName;
 							if (isFirstKind)
 							{
-								typeName = LineClassifier.GetForwardDeclaredName(line, Keywords._g999);
+								typeName = LineClassifier.GetForwardDeclaredName(line, Keywords.Struct);
 							}
 							else if (isSecondKind)
 							{
-								typeName = LineClassifier.GetForwardDeclaredName(line, Keywords._g963);
+								typeName = LineClassifier.GetForwardDeclaredName(line, Keywords.Class);
 							}
 							else if (isThirdKind)
 							{
-								typeName = LineClassifier.GetForwardDeclaredName(line, Keywords._g970);
+								typeName = LineClassifier.GetForwardDeclaredName(line, Keywords.Enum);
 							}
 							else if (isUnion)
 							{
@@ -2061,16 +2061,16 @@ internal static class MethodHeaderDefinitionSupport
 								return moved;
 							}
 
-							lines[endIndex + 1] = _g1668._g1679(lines[endIndex + 1]) + typeName + " " + lines[endIndex + 1].TrimStart();
+							lines[endIndex + 1] = LineTextHelpers.Indentation(lines[endIndex + 1]) + typeName + " " + lines[endIndex + 1].TrimStart();
 						}
 
-						string typeIndent = _g1668._g1679(line);
+						string typeIndent = LineTextHelpers.Indentation(line);
 
 						moved = true;
 						for (int k = i; k <= endIndex; k++)
 						{
 							string typeLine = lines[k];
-							typeLine = _g1668._g1733(typeLine, typeIndent, classIndent);
+							typeLine = LineTextHelpers.ReplaceIndentation(typeLine, typeIndent, classIndent);
 							movedLines.Add(typeLine);
 							lines[k] = "ignore";
 						}

@@ -96,14 +96,14 @@ public sealed class ConsoleTests : IDisposable
 
 		// The calls of Program and SingleFileConversion.ConvertAsync that follow the licence checks.
 		TextFiles.Read(source, out string input);
-		SharedState._g3();
-		SingleFileProject._g3();
+		SharedState.Reset();
+		SingleFileProject.Reset();
 		var projectInformation = SingleFileProject.GetProjectInformation(input, "two.cpp", basePath);
 		ConversionState.IsMerging = true;
 		try
 		{
-			SharedState._g3();
-			SingleFileProject._g3();
+			SharedState.Reset();
+			SingleFileProject.Reset();
 			var converter = new InputConverter(projectInformation.TextToConvert, false, "two.cpp", projectInformation.UseGlobalsClass);
 			converter.Convert();
 			SingleFileConversion.SaveResult(target, converter.Output);

@@ -25,7 +25,7 @@ public sealed class ConversionTests : IDisposable
 		Environment.SetEnvironmentVariable("DORBEVO_SETTINGS_DIR", Path.Combine(_folder, "settings"));
 		OptionsFile.LoadDefaults();
 		// The per-run reset the program makes before each conversion.
-		SharedState._g3();
+		SharedState.Reset();
 		Console.SetOut(_out);
 	}
 
@@ -41,8 +41,8 @@ public sealed class ConversionTests : IDisposable
 	/// </summary>
 	private static string Convert(string source, string fileName = "sample.cpp")
 	{
-		SharedState._g3();
-		SingleFileProject._g3();
+		SharedState.Reset();
+		SingleFileProject.Reset();
 		var projectInformation = SingleFileProject.GetProjectInformation(source, fileName, Path.GetTempPath());
 		InputConverter converter = new InputConverter(projectInformation.TextToConvert, false, fileName, projectInformation.UseGlobalsClass);
 		converter.Convert();

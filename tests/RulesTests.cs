@@ -50,12 +50,12 @@ public sealed class RulesTests : IDisposable
 	private string ConvertFile(string path, out SingleFileProject.ProjectInformation projectInformation)
 	{
 		TextFiles.Read(path, out string input);
-		SharedState._g3();
-		SingleFileProject._g3();
+		SharedState.Reset();
+		SingleFileProject.Reset();
 		projectInformation = SingleFileProject.GetProjectInformation(input, Path.GetFileName(path), Path.GetDirectoryName(path));
 		_embedded = SingleFileProject.EmbeddedFiles.Select(file => Path.GetRelativePath(_folder, file)).ToArray();
-		SharedState._g3();
-		SingleFileProject._g3();
+		SharedState.Reset();
+		SingleFileProject.Reset();
 		var converter = new InputConverter(projectInformation.TextToConvert, false, Path.GetFileName(path), projectInformation.UseGlobalsClass);
 		converter.Convert();
 		return converter.Output;

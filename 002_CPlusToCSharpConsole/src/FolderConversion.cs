@@ -23,7 +23,7 @@ internal static class FolderConversion
     {
         AppCore.CancelRequested = false;
         // A new run starts from empty shared state, also when the prompt runs several in turn.
-        SharedState._g3();
+        SharedState.Reset();
         RecentPaths.LastSourceFolder = sourcePath;
         RecentPaths.LastTargetFolder = targetPath;
         PassProgress progress = new PassProgress(quiet);

@@ -47,27 +47,27 @@ internal sealed class InputConverter
                 // Worked out once and passed to every later pass, unlike the project conversion
                 // which always passes false.
                 bool hasMacroOrEnum = AcquireSourceInfo.IsCodeSnippet(modifiedInput);
-                AcquireSourceInfo._g4(modifiedInput, ConversionPass.OptimizeCode, hasMacroOrEnum, false, _fileName);
+                AcquireSourceInfo.AcquireSourceInfoPass(modifiedInput, ConversionPass.OptimizeCode, hasMacroOrEnum, false, _fileName);
                 if (AppCore.CancelRequested)
                 {
                     return;
                 }
-                AcquireSourceInfo._g4(modifiedInput, ConversionPass.PreferChar, hasMacroOrEnum, false, _fileName);
+                AcquireSourceInfo.AcquireSourceInfoPass(modifiedInput, ConversionPass.PreferChar, hasMacroOrEnum, false, _fileName);
                 if (AppCore.CancelRequested)
                 {
                     return;
                 }
-                AcquireSourceInfo._g4(modifiedInput, ConversionPass.PreferStringView, hasMacroOrEnum, concatenateStringsWithNoKnownType, _fileName);
+                AcquireSourceInfo.AcquireSourceInfoPass(modifiedInput, ConversionPass.PreferStringView, hasMacroOrEnum, concatenateStringsWithNoKnownType, _fileName);
                 if (AppCore.CancelRequested)
                 {
                     return;
                 }
-                AcquireSourceInfo._g4(modifiedInput, ConversionPass.VbUpgradeComments, hasMacroOrEnum, false, _fileName);
+                AcquireSourceInfo.AcquireSourceInfoPass(modifiedInput, ConversionPass.VbUpgradeComments, hasMacroOrEnum, false, _fileName);
                 if (AppCore.CancelRequested)
                 {
                     return;
                 }
-                AcquireSourceInfo._g4(modifiedInput, ConversionPass.AddDorbevoCommentToCodeLines, hasMacroOrEnum, false, _fileName);
+                AcquireSourceInfo.AcquireSourceInfoPass(modifiedInput, ConversionPass.AddDorbevoCommentToCodeLines, hasMacroOrEnum, false, _fileName);
                 if (AppCore.CancelRequested)
                 {
                     return;
@@ -75,7 +75,7 @@ internal sealed class InputConverter
                 // A fresh set for each call, so static class names are never shared between
                 // conversions.
                 HashSet<string> staticClassNames = new HashSet<string>();
-                modifiedInput = MainPass._g4(modifiedInput, false, false, hasMacroOrEnum, concatenateStringsWithNoKnownType, _fileName, staticClassNames, instancesWithPointerMembers, generatedForLoopIndexVariables);
+                modifiedInput = MainPass.Execute(modifiedInput, false, false, hasMacroOrEnum, concatenateStringsWithNoKnownType, _fileName, staticClassNames, instancesWithPointerMembers, generatedForLoopIndexVariables);
                 if (AppCore.CancelRequested)
                 {
                     return;
@@ -102,7 +102,7 @@ internal sealed class InputConverter
                 modifiedInput += DefineConstantsStore.ClassText;
 
                 // The snippet flag is passed through only to this final pass.
-                string definitions = FinalPass._g4(modifiedInput, staticClassNames, _fileName, _isSnippet);
+                string definitions = FinalPass.Execute(modifiedInput, staticClassNames, _fileName, _isSnippet);
                 if (AppCore.CancelRequested)
                 {
                     return;

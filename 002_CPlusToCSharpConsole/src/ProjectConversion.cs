@@ -48,7 +48,7 @@ internal sealed class ProjectConversion
         // an exception.
         ConversionState.IsConverting = true;
         
-        HelperClassRegistry._g3();
+        HelperClassRegistry.Reset();
         
         HashSet<string> staticClassNames = new HashSet<string>();
         List<string> outputFilePaths = new List<string>();
@@ -105,32 +105,32 @@ internal sealed class ProjectConversion
                 {
                     return;
                 }
-                AcquireSourceInfo._g4(modifiedInput, ConversionPass.OptimizeCode, false, false, sourceFileName);
+                AcquireSourceInfo.AcquireSourceInfoPass(modifiedInput, ConversionPass.OptimizeCode, false, false, sourceFileName);
                 if (AppCore.CancelRequested)
                 {
                     return;
                 }
-                AcquireSourceInfo._g4(modifiedInput, ConversionPass.PreferChar, false, false, sourceFileName);
+                AcquireSourceInfo.AcquireSourceInfoPass(modifiedInput, ConversionPass.PreferChar, false, false, sourceFileName);
                 if (AppCore.CancelRequested)
                 {
                     return;
                 }
-                AcquireSourceInfo._g4(modifiedInput, ConversionPass.PreferStringView, false, concatenateStringsWithNoKnownType, sourceFileName);
+                AcquireSourceInfo.AcquireSourceInfoPass(modifiedInput, ConversionPass.PreferStringView, false, concatenateStringsWithNoKnownType, sourceFileName);
                 if (AppCore.CancelRequested)
                 {
                     return;
                 }
-                AcquireSourceInfo._g4(modifiedInput, ConversionPass.VbUpgradeComments, false, false, sourceFileName);
+                AcquireSourceInfo.AcquireSourceInfoPass(modifiedInput, ConversionPass.VbUpgradeComments, false, false, sourceFileName);
                 if (AppCore.CancelRequested)
                 {
                     return;
                 }
-                AcquireSourceInfo._g4(modifiedInput, ConversionPass.AddDorbevoCommentToCodeLines, false, false, sourceFileName);
+                AcquireSourceInfo.AcquireSourceInfoPass(modifiedInput, ConversionPass.AddDorbevoCommentToCodeLines, false, false, sourceFileName);
                 if (AppCore.CancelRequested)
                 {
                     return;
                 }
-                modifiedInput = MainPass._g4(modifiedInput, false, false, false, concatenateStringsWithNoKnownType, sourceFileName, staticClassNames, instancesWithPointerMembers, generatedForLoopIndexVariables);
+                modifiedInput = MainPass.Execute(modifiedInput, false, false, false, concatenateStringsWithNoKnownType, sourceFileName, staticClassNames, instancesWithPointerMembers, generatedForLoopIndexVariables);
                 if (AppCore.CancelRequested)
                 {
                     return;
@@ -142,10 +142,10 @@ internal sealed class ProjectConversion
                 if (!Options.Copyright_LorriVik_g856._g863)
                 {
                     modifiedInput = modifiedInput + "\r\n\r\n" + GlobalClassConversion.AddClasslessGlobalClassesToCode();
-                    GlobalClassConversion._g3();
+                    GlobalClassConversion.ClearState();
                 }
 
-                modifiedInput = FinalPass._g4(modifiedInput, staticClassNames, sourceFileName, false).TrimStart('\n', '\r');
+                modifiedInput = FinalPass.Execute(modifiedInput, staticClassNames, sourceFileName, false).TrimStart('\n', '\r');
                 
                 // A file that converts to blank text gets no output entry and takes no output
                 // path.
@@ -169,7 +169,7 @@ internal sealed class ProjectConversion
                 foreach (string globalDefinition in GlobalClassConversion.GlobalClassNamespaceKeys)
                 {
                     string updatedDefinition = GlobalClassConversion.GetClasslessGlobalClass(globalDefinition, false);
-                    updatedDefinition = FinalPass._g4(updatedDefinition, null, "ConversionGlobals", false).TrimStart('\n', '\r');
+                    updatedDefinition = FinalPass.Execute(updatedDefinition, null, "ConversionGlobals", false).TrimStart('\n', '\r');
 
                     // Definitions are separated by one blank line, with no separator before the
                     // first.
@@ -189,7 +189,7 @@ internal sealed class ProjectConversion
             string definitions = DefineConstantsStore.ClassText;
             if (definitions.Length > 0)
             {
-                definitions = FinalPass._g4(definitions, null, "DefineConstants", false).TrimStart('\n', '\r');
+                definitions = FinalPass.Execute(definitions, null, "DefineConstants", false).TrimStart('\n', '\r');
 
                 // Add the new file to the output files collection:
                 string definitionsFilePath = "DefineConstants" + Target.TargetFileExtension;
@@ -237,7 +237,7 @@ internal sealed class ProjectConversion
                     namespaceDefinition += "\r\n}";
                 }
 
-                namespaceDefinition = FinalPass._g4(namespaceDefinition, staticClassNames, "", false).TrimStart('\n', '\r');
+                namespaceDefinition = FinalPass.Execute(namespaceDefinition, staticClassNames, "", false).TrimStart('\n', '\r');
 
                 // Add the new file to the output files collection:
                 string globalFilePath = OutputPaths.GetOutputFilePath(_sourceRootPath + Path.DirectorySeparatorChar + globalTypeName + Target.TargetFileExtension, _sourceRootPath, _targetRootPath, outputFilePaths);

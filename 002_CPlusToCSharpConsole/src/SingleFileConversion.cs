@@ -33,8 +33,8 @@ internal static class SingleFileConversion
 
         try
         {
-            SharedState._g3();
-            SingleFileProject._g3();
+            SharedState.Reset();
+            SingleFileProject.Reset();
 
             var projectInformation = SingleFileProject.GetProjectInformation(input, fileName, basePath);
             // A cancelled run returns null, yet the finally block still reports the result it had
@@ -55,8 +55,8 @@ internal static class SingleFileConversion
             ConversionState.IsMerging = true;
             try
             {
-                SharedState._g3();
-                SingleFileProject._g3();
+                SharedState.Reset();
+                SingleFileProject.Reset();
                 if (_g2608._g2617)
                 {
                     result.OutputFileContent = _g1290._g1294();

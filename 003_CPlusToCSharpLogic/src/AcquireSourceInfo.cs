@@ -15,8 +15,6 @@ public static class AcquireSourceInfo
 	    OperatorOverloadFound = false;
     }
 
-    public static void _g3() => Reset();
-    public static void _g4(string source, SourceInfoPass pass, bool startInsideMethod, bool registerGlobals, string fileName) => AcquireSourceInfoPass(source, pass, startInsideMethod, registerGlobals, fileName);
 
     public static void AcquireSourceInfoPass(string source, SourceInfoPass pass, bool startInsideMethod, bool registerGlobals, string fileName)
     {

@@ -575,7 +575,6 @@ internal sealed class AppData : AppDataCore
 	public static AppData Instance { get; } = new AppData();
 
 	public static AppData Current => Instance;
-	public static AppData _g2508 => Instance;
 
 	/// <summary>
 	/// Registers a type found by a source-info pass or a header; baseTypes may be null.
@@ -587,7 +586,6 @@ internal sealed class AppData : AppDataCore
 	/// </summary>
 	public void AddType(string name, string fullyQualifiedClassName, IReadOnlyList<string> templateParameters, ClassKind kind, List<BaseClassWithModifiers> baseTypes) => AddClassConversionCase(name, fullyQualifiedClassName, kind, baseTypes);
 	public void RegisterType(string name, string fullyQualifiedClassName, ClassKind kind) => AddClassConversionCase(name, fullyQualifiedClassName, kind, null);
-	public void Copyright_LorriVik_g776(string name, string fullyQualifiedClassName, ClassKind kind) => AddClassConversionCase(name, fullyQualifiedClassName, kind, null);
 
 	public MemberEntry AddMember(string name, bool isStatic, bool isMutable, string className, string typeName, bool isGlobal, bool isConst, bool isArray, ClassKind typeKind, bool isPointer, string initializer, int declarationIndex, string declaration, bool isExternal) => AddClassMember(name, isStatic, isMutable, className, typeName, isGlobal, isConst, isArray, typeKind, isPointer, initializer, declarationIndex, declaration, isExternal);
 	public MemberEntry AddMemberVariable(string name, bool isStatic, bool isMutable, string className, string typeName, bool isGlobal, bool isConst, bool isArray, ClassKind typeKind, bool isPointer, string initializer, int declarationIndex, string declaration, bool isExternal) => AddClassMember(name, isStatic, isMutable, className, typeName, isGlobal, isConst, isArray, typeKind, isPointer, initializer, declarationIndex, declaration, isExternal);

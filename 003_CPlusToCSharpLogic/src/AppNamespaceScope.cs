@@ -52,7 +52,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 	/// </summary>
 	public void AddEnumTypeDefinedOutsideClass(string cvEnumDefinition)
 	{
-		string enclosingScopeFullName = CustomScope._g2508.GetCurrentTypeName();
+		string enclosingScopeFullName = CustomScope.Current.GetCurrentTypeName();
 		if (enclosingScopeFullName.Length > 0)
 		{
 			// Trailing ';' and spaces are dropped first, so "E;" and "E " record under the same
@@ -99,8 +99,8 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 	{
 		get
 		{
-			if (_enumTypesDefinedOutsideClasses.ContainsKey(CustomScope._g2508.CurrentClassPath))
-				return _enumTypesDefinedOutsideClasses[CustomScope._g2508.CurrentClassPath];
+			if (_enumTypesDefinedOutsideClasses.ContainsKey(CustomScope.Current.CurrentClassPath))
+				return _enumTypesDefinedOutsideClasses[CustomScope.Current.CurrentClassPath];
 			return null;
 		}
 	}
@@ -185,7 +185,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 			else
 				languageConstruct = LanguageConstruct.ClassType;
 
-			AddClassConversionCase(identifier, new ClassConversionCase(identifier, cvClassReferenceFullName, languageConstruct, cvConditionalAccessCase, definitions, CustomScope._g2508.CurrentTemplateParameters));
+			AddClassConversionCase(identifier, new ClassConversionCase(identifier, cvClassReferenceFullName, languageConstruct, cvConditionalAccessCase, definitions, CustomScope.Current.CurrentTemplateParameters));
 		}
 	}
 
@@ -299,7 +299,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 			_checkedEnumTypesByIdentifier.TryAdd(identifier, classCase.Category);
 			return classCase.Category;
 		}
-		if (CustomScope._g2508.IsTypeTemplateParameter(identifier) || CustomScope._g2508.IsMethodTemplateParameter(identifier))
+		if (CustomScope.Current.IsTypeTemplateParameter(identifier) || CustomScope.Current.IsMethodTemplateParameter(identifier))
 		{
 			_checkedEnumTypesByIdentifier.TryAdd(identifier, ConditionalAccessConstCase.TemplateTypeParameter);
 			return ConditionalAccessConstCase.TemplateTypeParameter;
@@ -314,15 +314,15 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 		// as key.
 		if (IdentifierHelpers.IsIdentifier(cvIdentifier))
 		{
-			String fileName = CustomScope._g2508.CurrentFullyQualifiedClassName;
+			String fileName = CustomScope.Current.CurrentFullyQualifiedClassName;
 			if (_namespaceBelievedAliasesByNamespace.ContainsKey(fileName))
 			{
 				List<NamespaceAlias> aliases = _namespaceBelievedAliasesByNamespace[fileName];
 				for (int i = 0; i < aliases.Count; ++i)
 				{
-					// Matches only aliases with exactly one entry in _g1532, whose flag IsStatic is
+					// Matches only aliases with exactly one entry in Objs, whose flag IsStatic is
 					// set, and whose name equals the identifier.
-					if (aliases[i]._g1532 != null && aliases[i]._g1532.Count == 1 && aliases[i]._g1532[0].IsStatic && aliases[i].Declaration._g324 == cvIdentifier)
+					if (aliases[i].Objs != null && aliases[i].Objs.Count == 1 && aliases[i].Objs[0].IsStatic && aliases[i].Declaration.Name == cvIdentifier)
 						return true;
 				}
 			}
@@ -339,7 +339,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 		if (isFullyQualified)
 			return false;
 		
-        if (typeCheckCase_Identifier != null && typeCheckCase_Identifier._g608.IsFundamentalType)
+        if (typeCheckCase_Identifier != null && typeCheckCase_Identifier.Replacement.IsFundamentalType)
         {
             cvTypeCheckCase = typeCheckCase_Identifier;
             return true;
@@ -349,21 +349,21 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 
     public bool IsDefinedType(string identifier)
 	{
-		// Fully qualified and unqualified matches are judged by different flags of _g608.
+		// Fully qualified and unqualified matches are judged by different flags of Replacement.
 		Member typeCheckCase_Identifier = LookupVariable(identifier, out bool isFullyQualified, out bool wrongCaseForPrimitive);
 		
 		if (typeCheckCase_Identifier == null)
 			return false;
 		if (isFullyQualified)
-			return typeCheckCase_Identifier._g608.IsClassOrEnumType;
-		return typeCheckCase_Identifier._g608.IsNonFundamentalType;
+			return typeCheckCase_Identifier.Replacement.IsClassOrEnumType;
+		return typeCheckCase_Identifier.Replacement.IsNonFundamentalType;
 	}
 	
 	private List<FoldedMember> GetFoldedMembers(string cvClassDefinitionName, string cvClassName)
 	{
 		string key = cvClassDefinitionName + "-" + cvClassName;
 		List<FoldedMember> foldedMembers;
-		if (!CustomScope._g2508.IsCollectingSourceInfo && _cachedFoldedMembers.TryGetValue(key, out foldedMembers))
+		if (!CustomScope.Current.IsCollectingSourceInfo && _cachedFoldedMembers.TryGetValue(key, out foldedMembers))
 			return foldedMembers;
 		
 		if (_foldedMembers.Count > 0)
@@ -384,16 +384,16 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 				if (namespaceFoldedMembers != null)
 				{
 					for (int i = 0; i < namespaceFoldedMembers.Count; ++i)
-						if (namespaceFoldedMembers[i].Declaration._g324 == cvClassDefinitionName)
+						if (namespaceFoldedMembers[i].Declaration.Name == cvClassDefinitionName)
 							members.Add(namespaceFoldedMembers[i]);
 				}
 			}
 
-			if (!CustomScope._g2508.IsCollectingSourceInfo)
+			if (!CustomScope.Current.IsCollectingSourceInfo)
 				_cachedFoldedMembers.TryAdd(key, members);
 			return members;
 		}
-		if (!CustomScope._g2508.IsCollectingSourceInfo)
+		if (!CustomScope.Current.IsCollectingSourceInfo)
 			_cachedFoldedMembers.TryAdd(key, null);
 		return null;
 	}
@@ -403,7 +403,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 		List<FoldedMember> foldedMembers = GetFoldedMembers(cvClassDefinitionName, cvClassName);
 		if (foldedMembers != null)
 			foreach (FoldedMember folded in foldedMembers)
-				if (!folded.Declaration._g328)
+				if (!folded.Declaration.IsStatic)
 					return true;
 		return false;
 	}
@@ -416,7 +416,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 		List<FoldedMember> foldedMembers = GetFoldedMembers(cvClassDefinitionName, cvClassName);
 		if (foldedMembers != null)
 			foreach (FoldedMember foldedMember in foldedMembers)
-				if (!foldedMember.Declaration._g328 && cvClassDefinitionLocation >= foldedMember.Declaration.MinArgumentCount && cvClassDefinitionLocation <= foldedMember.Declaration.MaxArgumentCount)
+				if (!foldedMember.Declaration.IsStatic && cvClassDefinitionLocation >= foldedMember.Declaration.MinArgumentCount && cvClassDefinitionLocation <= foldedMember.Declaration.MaxArgumentCount)
 					return true;
 		return false;
 	}
@@ -440,8 +440,8 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 		
 			if (namespaceStaticMembers != null)
 				foreach (Member staticMember in namespaceStaticMembers)
-					if (staticMember._g324 == cvClassDefinitionName)
-						return !staticMember._g328 && !staticMember.IsSpecial;
+					if (staticMember.Name == cvClassDefinitionName)
+						return !staticMember.IsStatic && !staticMember.IsSpecial;
 		}
 		return false;
 	}
@@ -547,16 +547,16 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 		if (typeCheckCase_cvObjectExpression != null)
 		{
 			if (isFullyQualified)
-				return typeCheckCase_cvObjectExpression._g608.HasGenericArgumentsOrArrayDimensions;
-			return typeCheckCase_cvObjectExpression._g608._g338.Length > 0;
+				return typeCheckCase_cvObjectExpression.Replacement.HasGenericArgumentsOrArrayDimensions;
+			return typeCheckCase_cvObjectExpression.Replacement.ArrayDimensions.Length > 0;
 		}
 
 		FoldedMember typeCheckCase_cvObjectExpression2 = FindFunction(cvObjectExpression, true, out isFullyQualified, out wrongCaseForPrimitive);
-		if (typeCheckCase_cvObjectExpression2 != null && typeCheckCase_cvObjectExpression2._g608 != null)
+		if (typeCheckCase_cvObjectExpression2 != null && typeCheckCase_cvObjectExpression2.Accessor != null)
 		{
 			if (isFullyQualified)
-				return typeCheckCase_cvObjectExpression2._g608.HasGenericArgumentsOrArrayDimensions;
-			return typeCheckCase_cvObjectExpression2._g608._g338.Length > 0;
+				return typeCheckCase_cvObjectExpression2.Accessor.HasGenericArgumentsOrArrayDimensions;
+			return typeCheckCase_cvObjectExpression2.Accessor.ArrayDimensions.Length > 0;
 		}
 		return false;
 	}
@@ -572,7 +572,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 		if (!IsKnownType(cvBaseClassName, templateParameterCount))
 			return;
 
-		string currentFileName = CustomScope._g2508.CurrentFullyQualifiedClassName;
+		string currentFileName = CustomScope.Current.CurrentFullyQualifiedClassName;
 		bool isPrivateInheritance = baseClassInheritanceConstruct == InheritanceBaseClassAccessCase.PrivateInheritance;
 		bool isProtectedInheritance = baseClassInheritanceConstruct == InheritanceBaseClassAccessCase.ProtectedInheritance;
 		List<Member> baseMembers;
@@ -582,9 +582,9 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 			{
 				string memberContainerName = (cvFileName.Length > 0 ? cvFileName + "." : "") + (cvClassContainerName.Length > 0 ? cvClassContainerName + "." : "") + cvClassName;
 				Member clonedMember = Member.CreateNested(member, cvClassName, cvClassDefinitionContainerId, memberContainerName, cvBaseClassName, isPrivateInheritance, isProtectedInheritance);
-				if (member._g2563)
+				if (member.IsGlobal)
 				{
-					clonedMember._g2579(templateArgumentList, templateParameterList);
+					clonedMember.ApplyRenames(templateArgumentList, templateParameterList);
 					List<Member> staticMembers;
 					if (_staticMembers.TryGetValue(currentFileName, out staticMembers))
 					{
@@ -598,9 +598,9 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 						_staticMembers[currentFileName].Add(clonedMember);
 					}
 				}
-				else if (!member.Copyright_LorriVik_g991)
+				else if (!member.IsPrivate)
 				{
-					clonedMember._g2579(templateArgumentList, templateParameterList);
+					clonedMember.ApplyRenames(templateArgumentList, templateParameterList);
 					_staticMembers.TryAdd(currentFileName, new List<Member>());
 					if (!_staticMembers[currentFileName].Contains(clonedMember))
 						_staticMembers[currentFileName].Add(clonedMember);
@@ -623,7 +623,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 		{
 			foreach (FoldedMember lvalue in potentialFoldedMembers)
 			{
-				if (!lvalue.Declaration.IsExcluded && !lvalue.Copyright_LorriVik_g991 && !lvalue.HasHashCode)
+				if (!lvalue.Declaration.IsExcluded && !lvalue.IsPrivate && !lvalue.HasHashCode)
 				{
 					if (existingFoldedMembers != null)
 					{
@@ -633,7 +633,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 							// Same static flag, same name and matching parameters mean the member
 							// is already present. Only the base class name is recorded on it,
 							// once.
-							if (folded.Declaration._g328 == lvalue.Declaration._g328 && folded.Declaration._g324 == lvalue.Declaration._g324 && ParameterListsMatch(folded._g1532, lvalue._g1532))
+							if (folded.Declaration.IsStatic == lvalue.Declaration.IsStatic && folded.Declaration.Name == lvalue.Declaration.Name && ParameterListsMatch(folded.Members, lvalue.Members))
 							{
 								matchedParameters = true;
 								if (folded.ParentNames.Contains(cvBaseClassName))
@@ -648,19 +648,19 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 					
 					string memberContainerName = (cvFileName.Length > 0 ? cvFileName + "." : "") + (cvClassContainerName.Length > 0 ? cvClassContainerName + "." : "") + cvClassName;
 					FoldedMember foldedMember = FoldedMember.CreateNested(lvalue, cvClassName, cvClassDefinitionContainerId, memberContainerName, cvBaseClassName, isPrivateInheritance, isProtectedInheritance);
-					if (lvalue._g2563)
+					if (lvalue.IsStatic)
 					{
 						if (foldedMember.HasAccessor)
-							foldedMember._g2579(templateArgumentList, templateParameterList);
+							foldedMember.RenameAccessor(templateArgumentList, templateParameterList);
 						foldedMember.RenameMembers(templateArgumentList, templateParameterList);
 						_foldedMembers.TryAdd(currentFileName, new List<FoldedMember>());
 						if (!_foldedMembers[currentFileName].Contains(foldedMember))
 							_foldedMembers[currentFileName].Add(foldedMember);
 					}
-					else if (!lvalue.Copyright_LorriVik_g991)
+					else if (!lvalue.IsPrivate)
 					{
 						if (foldedMember.HasAccessor)
-							foldedMember._g2579(templateArgumentList, templateParameterList);
+							foldedMember.RenameAccessor(templateArgumentList, templateParameterList);
 						foldedMember.RenameMembers(templateArgumentList, templateParameterList);
 						List<FoldedMember> staticMemberList;
 						if (_foldedMembers.TryGetValue(currentFileName, out staticMemberList))

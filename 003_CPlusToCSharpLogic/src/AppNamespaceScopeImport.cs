@@ -899,7 +899,7 @@ internal abstract class AppNamespaceScopeImport
 		Member member = LookupVariable(word, out bool isFullyQualified, out bool wrongCaseForPrimitive);
 		if (member != null && member.IsSpecial && !wrongCaseForPrimitive)
 			return true;
-		string typeName = _g1770(word, false);
+		string typeName = GetVariableType(word, false);
 		return typeName.Length > 0 && IsKnownEnumType(typeName);
 	}
 
@@ -907,9 +907,9 @@ internal abstract class AppNamespaceScopeImport
 	/// The declared type of a variable or member, "" when unknown. withArguments keeps the
 	/// template arguments and array clause.
 	/// </summary>
-	public string _g1770(string name, bool withArguments)
+	public string GetVariableType(string name, bool withArguments)
 	{
-		if (!_g1772(name, out string typeName, out string typeArguments, out string suffix, withArguments, false))
+		if (!TryGetVariableType(name, out string typeName, out string typeArguments, out string suffix, withArguments, false))
 			return "";
 		return withArguments ? typeName + typeArguments + suffix : typeName;
 	}
@@ -921,7 +921,7 @@ internal abstract class AppNamespaceScopeImport
 	/// member its declared type. With allowIndexing an indexed variable ("v[2]") gives the element
 	/// type; without it an indexed expression is not resolved.
 	/// </summary>
-	public bool _g1772(string nameOrExpression, out string typeName, out string typeArguments, out string suffix, bool withArguments, bool allowIndexing)
+	public bool TryGetVariableType(string nameOrExpression, out string typeName, out string typeArguments, out string suffix, bool withArguments, bool allowIndexing)
 	{
 		typeName = "";
 		typeArguments = "";

@@ -358,7 +358,7 @@ internal static class DeclarationFinder
 	{
 		if (scope != VariableScope.ClassLevel || scopeName.Length == 0)
 			return true;
-		string currentType = CustomScope._g2508.GetCurrentTypeName();
+		string currentType = CustomScope.Current.GetCurrentTypeName();
 		if (currentType.Length == 0 || currentType == scopeName)
 			return true;
 		if (scopeName.EndsWith("." + currentType, StringComparison.Ordinal) || scopeName.EndsWith("::" + currentType, StringComparison.Ordinal))

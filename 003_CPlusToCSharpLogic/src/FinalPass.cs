@@ -4,7 +4,6 @@ using System.Text;
 
 public static class FinalPass
 {
-	public static string _g4(string source, HashSet<string> partialClassNames, string fileName, bool ignoreLineLimit = false) => Execute(source, partialClassNames, fileName, ignoreLineLimit);
 
 	/// <summary>
 	/// Runs the last pass over converted text line by line and returns the finished file text, or

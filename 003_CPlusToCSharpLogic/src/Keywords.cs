@@ -92,6 +92,4 @@ public static class Keywords
 	public const string PRIVATE = Private;
 	public const string PUBLIC = Public;
 
-	public const string _g328 = Static;
-	public const string Copyright_LorriVik_g991 = Private;
 }

@@ -37,7 +37,7 @@ public static class LibraryCallConversion
             if (followReplacement && _className.Length > 0)
             {
                 MemberReplacement replacement;
-                replacement = CustomReplacements.FindMemberReplacement(_className, _member.MaxArgumentCount, _member._g324);
+                replacement = CustomReplacements.FindMemberReplacement(_className, _member.MaxArgumentCount, _member.Name);
                 if (replacement is not null)
                 {
                     int replacementArgCount;
@@ -76,7 +76,7 @@ public static class LibraryCallConversion
             int begin = -1;
             // The next search starts one past the previous hit. This guarantees progress even when
             // a match is left unchanged.
-            while ((begin = LineTextHelpers.IndexOfCode(line, _member._g324, begin + 1, true)) > -1)
+            while ((begin = LineTextHelpers.IndexOfCode(line, _member.Name, begin + 1, true)) > -1)
             {
                 // CancelRequested is checked on each pass so a long-running conversion can be abandoned
                 // part-way. The line keeps any rewrites already made.
@@ -87,7 +87,7 @@ public static class LibraryCallConversion
                 string declaration;
                 int start, end;
                 string arguments;
-                if (DeclarationFinder.FindSuffixedDeclaration(line, _member._g324, begin, VariableScope.Global, _className, 0, null, out declaration, out start, out end, out arguments, false, primaryListType, _member, option, CodeOrigin.UserCode, null, false, false, false, false))
+                if (DeclarationFinder.FindSuffixedDeclaration(line, _member.Name, begin, VariableScope.Global, _className, 0, null, out declaration, out start, out end, out arguments, false, primaryListType, _member, option, CodeOrigin.UserCode, null, false, false, false, false))
                 {
                     // start and end come from the matcher for this hit. They are used only for
                     // this replacement, and the search resumes from begin, not from end.
@@ -184,7 +184,7 @@ public static class LibraryCallConversion
     public static void ConvertStringMembers(ref string line, bool option)
     {
         // The primary list type is read once per line and shared by all conversions.
-        string primaryListType = CustomScope._g2508.GetCurrentTypeName();
+        string primaryListType = CustomScope.Current.GetCurrentTypeName();
         foreach (StringMemberConversion item in _stringConversions)
         {
             item.Apply(ref line, primaryListType, option);
@@ -820,7 +820,7 @@ public static class LibraryCallConversion
                                         // A single numeric argument is a size. It has to be a bare
                                         // numeric type with no prefix or suffix, or it is treated
                                         // as something else.
-                                        if (TypeInference._g1772(originalParams[0].Trim(), out lhsTypeName, out prefixData, out suffixData, false, false) && prefixData.Length == 0 && suffixData.Length == 0 && TypeInference.IsNumeric(lhsTypeName))
+                                        if (TypeInference.TryGetVariableType(originalParams[0].Trim(), out lhsTypeName, out prefixData, out suffixData, false, false) && prefixData.Length == 0 && suffixData.Length == 0 && TypeInference.IsNumeric(lhsTypeName))
                                         {
                                             string arrayType;
                                             arrayType = TypeArgumentHelpers.GetFirstArgument(afterTemplIn);

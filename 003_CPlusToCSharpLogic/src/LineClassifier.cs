@@ -500,7 +500,7 @@ internal static class LineClassifier
 		if (StartsWithWord(s, "template"))
 			isTemplateType = true;
 
-		isNestedType = typeName.Contains("::") || CustomScope._g2508.TypeDepth > 0;
+		isNestedType = typeName.Contains("::") || CustomScope.Current.TypeDepth > 0;
 	}
 
 
@@ -911,7 +911,7 @@ internal static class LineClassifier
 		foreach (string word in name.Split(' ', StringSplitOptions.RemoveEmptyEntries))
 		{
 			if (!FundamentalTypes.Contains(word) && !ValueTypeNames.Contains(word))
-				return AppData._g2508.IsKnownType(name, 0, out UserCode info) && info != null && info.Kind == TypeKind.EnumType;
+				return AppData.Instance.IsKnownType(name, 0, out UserCode info) && info != null && info.Kind == TypeKind.EnumType;
 		}
 		return true;
 	}
@@ -1131,7 +1131,7 @@ internal static class LineClassifier
 	/// </summary>
 	public static bool IsInterfaceType(string baseName, int typeArgumentCount)
 	{
-		if (!AppData._g2508.IsKnownType(baseName, typeArgumentCount, out UserCode info) || info == null)
+		if (!AppData.Instance.IsKnownType(baseName, typeArgumentCount, out UserCode info) || info == null)
 			return false;
 		return info.Kind == TypeKind.InterfaceType || info.IsInterfaceCandidate;
 	}
@@ -1602,7 +1602,7 @@ internal static class LineClassifier
 				return false;
 			string[] words = p.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
 			bool typeLike = words.Length > 1 || p.Contains('*') || p.Contains('&') || p.Contains('<') || FundamentalTypes.Contains(p) || ValueTypeNames.Contains(p);
-			if (!typeLike && !AppData._g2508.IsKnownType(p))
+			if (!typeLike && !AppData.Instance.IsKnownType(p))
 				return false;
 			if (p.Contains('.') || p.Contains("->") || p.Contains('+') || p.Contains('/'))
 				return false;

@@ -410,7 +410,7 @@ internal sealed class LineConverter
                                     if (isFunctionPointer)
                                         statementType = LineKind.FunctionPointer;
                                     else
-                                        statementType = LineClassifier.ClassifyLine(line, hasBody, CustomScope._g2508.GetCurrentTypeName(), lines, lineIndex, closedBlockName.Length > 0, attributes);
+                                        statementType = LineClassifier.ClassifyLine(line, hasBody, CustomScope.Current.GetCurrentTypeName(), lines, lineIndex, closedBlockName.Length > 0, attributes);
 
                                     // A field may directly follow a closed type or enum (for
                                     // example "} name;"), so closedBlockName survives only for
@@ -437,7 +437,7 @@ internal sealed class LineConverter
                                             // a following type header does not reuse them.
                                             if (templateParameters != null)
                                             {
-                                                CustomScope._g2508.SetTemplateParameters(templateParameters);
+                                                CustomScope.Current.SetTemplateParameters(templateParameters);
                                                 templateParameters = null;
                                             }
 
@@ -507,9 +507,9 @@ internal sealed class LineConverter
                                                 {
                                                     string declaration = line.TrimStart();
 
-                                                    if (CustomScope._g2508.TypeDepth == 0 || !CustomScope._g2508.IsProcessed(declaration))
+                                                    if (CustomScope.Current.TypeDepth == 0 || !CustomScope.Current.IsProcessed(declaration))
                                                     {
-                                                        CustomScope._g2508.MarkProcessed(declaration);
+                                                        CustomScope.Current.MarkProcessed(declaration);
                                                         deferredDeclarations.Add(declaration);
                                                     }
 
@@ -535,7 +535,7 @@ internal sealed class LineConverter
                                                     if (includeStack.Count > 0) { trailingComment = "Type originates from: " + includeStack.Peek(); }
                                                 }
 
-                                                UserCode typeInfo = AppData._g2508.CurrentTypeInfo;
+                                                UserCode typeInfo = AppData.Instance.CurrentTypeInfo;
 
                                                 // For a type with this property, a "public:" label,
                                                 // an empty default constructor and a blank line are
@@ -550,7 +550,7 @@ internal sealed class LineConverter
                                                         string memberIndent = LineTextHelpers.Indentation(line) + OutputConstants.Indent;
 
                                                         //if extra indents are being added, remove it here
-                                                        if (CustomScope._g2508.NamespaceDepth > 0 && memberIndent.Length > OutputConstants.Indent.Length)
+                                                        if (CustomScope.Current.NamespaceDepth > 0 && memberIndent.Length > OutputConstants.Indent.Length)
                                                         {
                                                             memberIndent = memberIndent.Substring(OutputConstants.Indent.Length);
                                                         }
@@ -564,7 +564,7 @@ internal sealed class LineConverter
                                                             lines.Insert(braceIndex, "public:");
 
                                                             braceIndex++;
-                                                            lines.Insert(braceIndex, memberIndent + CustomScope._g2508.GetCurrentTypeName() + "()");
+                                                            lines.Insert(braceIndex, memberIndent + CustomScope.Current.GetCurrentTypeName() + "()");
 
                                                             braceIndex++;
                                                             lines.Insert(braceIndex, memberIndent + "{");
@@ -597,7 +597,7 @@ internal sealed class LineConverter
                                             // A top-level enum with no access keyword gets one
                                             // prepended. A nested enum gets the access level in
                                             // effect for its enclosing type.
-                                            if (CustomScope._g2508.TypeDepth == 0)
+                                            if (CustomScope.Current.TypeDepth == 0)
                                             {
                                                 if (!CodeHelpers.StartsWithAccessModifier(line))
                                                 {
@@ -606,7 +606,7 @@ internal sealed class LineConverter
                                             }
                                             else
                                             {
-                                                ExpressionUtility.AddAccessModifierIfNeeded(ref line, defaultAccess, CustomScope._g2508.IsInsideType, false);
+                                                ExpressionUtility.AddAccessModifierIfNeeded(ref line, defaultAccess, CustomScope.Current.IsInsideType, false);
                                             }
 
                                             // "enum class" and "enum struct" are both reduced to
@@ -623,7 +623,7 @@ internal sealed class LineConverter
                                             if (currentEnumName.Length == 0)
                                             {
                                                 currentEnumName = "AnonymousEnum";
-                                                AppData._g2508.AppendTypeNameCounter(ref currentEnumName);
+                                                AppData.Instance.AppendTypeNameCounter(ref currentEnumName);
                                                 ConversionComments.AddPendingComment(ConversionIssue.EnumsMustBeNamed);
                                                 line = LineTextHelpers.ReplaceText(line, Keywords.Enum, Keywords.Enum + " " + currentEnumName, false, true);
                                             }
@@ -671,7 +671,7 @@ internal sealed class LineConverter
 
                                             // At the top level of a file, fields go into the
                                             // static wrapper output instead of the current output.
-                                            if (isStaticContext && CustomScope._g2508.TypeDepth == 0 && !inInterface)
+                                            if (isStaticContext && CustomScope.Current.TypeDepth == 0 && !inInterface)
                                             {
                                                 GlobalClassConversion.GetClassString(ref output);
                                             }
@@ -689,12 +689,12 @@ internal sealed class LineConverter
                                             }
 
 
-                                            bool isStaticField = LineTextHelpers.IndexOfWord(line, Keywords._g328, 0, true) > -1;
+                                            bool isStaticField = LineTextHelpers.IndexOfWord(line, Keywords.Static, 0, true) > -1;
                                             isFieldDeclaration = true;
 
 
                                             string unusedFieldInfo;
-                                            CSharpBuilder.ConvertMemberDeclaration(ref line, lines, lineIndex, ref insertionIndex, CustomScope._g2508.GetCurrentTypeName(), closedBlockName, out declaredType, defaultAccess, ConversionPass.None, out unusedFieldInfo);
+                                            CSharpBuilder.ConvertMemberDeclaration(ref line, lines, lineIndex, ref insertionIndex, CustomScope.Current.GetCurrentTypeName(), closedBlockName, out declaredType, defaultAccess, ConversionPass.None, out unusedFieldInfo);
 
 
                                             // Inside the static wrapper, a field that is not
@@ -702,7 +702,7 @@ internal sealed class LineConverter
                                             // here gets a static prefix.
                                             if (!isStaticField && LineTextHelpers.IndexOfWord(line, Keywords.Const, 0, true) == -1 && GlobalClassConversion.NamespaceAlreadyExists(output))
                                             {
-                                                line = LineTextHelpers.Indentation(line) + Keywords._g328 + " " + line.TrimStart();
+                                                line = LineTextHelpers.Indentation(line) + Keywords.Static + " " + line.TrimStart();
                                             }
 
                                             // Fields in the static wrapper get a fixed access
@@ -713,16 +713,16 @@ internal sealed class LineConverter
                                             {
                                                 if (isStaticField)
                                                 {
-                                                    ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords.Internal, CustomScope._g2508.IsInsideType, false);
+                                                    ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords.Internal, CustomScope.Current.IsInsideType, false);
                                                 }
                                                 else
                                                 {
-                                                    ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords.Public, CustomScope._g2508.IsInsideType, false);
+                                                    ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords.Public, CustomScope.Current.IsInsideType, false);
                                                 }
                                             }
                                             else
                                             {
-                                                ExpressionUtility.AddAccessModifierIfNeeded(ref line, defaultAccess, CustomScope._g2508.IsInsideType, false);
+                                                ExpressionUtility.AddAccessModifierIfNeeded(ref line, defaultAccess, CustomScope.Current.IsInsideType, false);
                                             }
 
                                             closedBlockName = "";
@@ -790,7 +790,7 @@ internal sealed class LineConverter
 
                                             BlockStack.Push(new PreprocessorBlock(BlockType.NamespaceBlock));
 
-                                            CustomScope._g2508.EnterNamespace(CurrentNamespace);
+                                            CustomScope.Current.EnterNamespace(CurrentNamespace);
                                             goto finishWithSpecialCase;
 
                                         // The declaration was not recognised. If it has a body, it
@@ -1047,8 +1047,8 @@ internal sealed class LineConverter
 
                                     // Example: if T is listed, "T()" becomes "default(T)". Both
                                     // lists of type names are applied.
-                                    ConvertDefaultConstructions(ref line, CustomScope._g2508.CurrentTemplateParameters);
-                                    ConvertDefaultConstructions(ref line, CustomScope._g2508.MethodTemplateParameters);
+                                    ConvertDefaultConstructions(ref line, CustomScope.Current.CurrentTemplateParameters);
+                                    ConvertDefaultConstructions(ref line, CustomScope.Current.MethodTemplateParameters);
 
                                     // A member operator is turned into a static method whose first
                                     // parameter is named impliedObject, so "this" in its body is
@@ -1056,7 +1056,7 @@ internal sealed class LineConverter
                                     if (hasOperatorOverload)
                                     {
                                         line = LineTextHelpers.ReplaceWord(line, "this", ImpliedObjectName, true, true);
-                                        AppData._g2508.AddTemplateMethod(ref line, ImpliedObjectName, isLocalDeclaration);
+                                        AppData.Instance.AddTemplateMethod(ref line, ImpliedObjectName, isLocalDeclaration);
                                     }
 
                                     if (ConvertLock(ref line, lines, lineIndex))
@@ -1146,17 +1146,17 @@ internal sealed class LineConverter
                                 StatementRewrites.RemoveCallingConventions(ref line);
 
                                 PointerArrayConversion.IndexIdentifiers(ref line, identifierUsage);
-                                PointerArrayConversion._g737(ref line, Keywords.This);
+                                PointerArrayConversion.RemoveDereference(ref line, Keywords.This);
                                 // "*r" of a parameter passed by reference is its value, "r" in C#.
                                 foreach (string byReferenceParameter in byReferenceParameters)
-                                    PointerArrayConversion._g737(ref line, byReferenceParameter);
+                                    PointerArrayConversion.RemoveDereference(ref line, byReferenceParameter);
 
                                 if (statementType == LineKind.None || statementType == LineKind.FieldDeclaration)
                                 {
                                     PointerArrayConversion.SimplifyAddressOf(ref line);
                                     StandardLibraryConversion.ConvertNumericLimits(ref line);
 
-                                    LineConversionSteps.ConvertBaseClassCalls(ref line, CustomScope._g2508.CurrentBaseTypes, isStaticMethod, "", isLocalDeclaration || isFieldDeclaration);
+                                    LineConversionSteps.ConvertBaseClassCalls(ref line, CustomScope.Current.CurrentBaseTypes, isStaticMethod, "", isLocalDeclaration || isFieldDeclaration);
 
                                     LineConversionSteps.ConvertThisPointer(ref line, isStaticMethod);
                                 }
@@ -1196,9 +1196,9 @@ internal sealed class LineConverter
 
                                     if (!inInterface && statementType == LineKind.None)
                                     {
-                                        AppData._g2508.WrapConstructorCallsForMemberAccess(ref line, false);
-                                        AppData._g2508
-                                            .UpdateConstructorCalls(ref line, CustomScope._g2508.CurrentBaseTypes,
+                                        AppData.Instance.WrapConstructorCallsForMemberAccess(ref line, false);
+                                        AppData.Instance
+                                            .UpdateConstructorCalls(ref line, CustomScope.Current.CurrentBaseTypes,
                                             isLocalDeclaration || statementType == LineKind.FieldDeclaration);
 
                                         ConvertMemberAccess(ref line, statementType, isLocalDeclaration, false);
@@ -1316,7 +1316,7 @@ internal sealed class LineConverter
                     PopBlock(lines, lineIndex, false,
                         out closedClass, out closedInterface, out closedMethod, out closedEnum, out closedNamespace);
 
-                    AppData._g2508.AddMethod(BlockStack.Count + 1);
+                    AppData.Instance.AddMethod(BlockStack.Count + 1);
                 }
             }
         }
@@ -1332,7 +1332,7 @@ internal sealed class LineConverter
     /// </summary>
     private void ResetMethodState()
     {
-        CustomScope._g2508.ClearTemplateParameters();
+        CustomScope.Current.ClearTemplateParameters();
         InMethodBody = false;
         hasOperatorOverload = false;
         CurrentMethodName = "";
@@ -1383,21 +1383,21 @@ internal sealed class LineConverter
     /// </summary>
     private void ConvertMemberAccess(ref string line, LineKind statementType, bool isDeclaration, bool firstPass)
     {
-        AppData._g2508.AddTemplateMethods(ref line, CustomScope._g2508.GetCurrentTypeName(), false, isDeclaration || statementType == LineKind.FieldDeclaration, identifierUsage, firstPass);
+        AppData.Instance.AddTemplateMethods(ref line, CustomScope.Current.GetCurrentTypeName(), false, isDeclaration || statementType == LineKind.FieldDeclaration, identifierUsage, firstPass);
 
-        if (CustomScope._g2508.GetCurrentTypeName().Length > 0)
+        if (CustomScope.Current.GetCurrentTypeName().Length > 0)
         {
-            if (AppData._g2508.NamespaceFullNamesContainingEnum != null)
+            if (AppData.Instance.NamespaceFullNamesContainingEnum != null)
             {
-                foreach (string baseClass in AppData._g2508.NamespaceFullNamesContainingEnum)
+                foreach (string baseClass in AppData.Instance.NamespaceFullNamesContainingEnum)
                 {
-                    AppData._g2508.AddTemplateMethods(ref line, baseClass, true, isDeclaration || statementType == LineKind.FieldDeclaration, identifierUsage, firstPass);
+                    AppData.Instance.AddTemplateMethods(ref line, baseClass, true, isDeclaration || statementType == LineKind.FieldDeclaration, identifierUsage, firstPass);
                 }
             }
         }
 
-        AppData._g2508.AddTemplateMethodsForEnclosingType(ref line, CustomScope._g2508.GetCurrentTypeName(), isDeclaration || statementType == LineKind.FieldDeclaration, identifierUsage, firstPass);
-        AppData._g2508.UpdateQualifiedTemplateMethodCalls(ref line, CustomScope._g2508.GetCurrentTypeName(), isDeclaration || statementType == LineKind.FieldDeclaration, identifierUsage, firstPass);
+        AppData.Instance.AddTemplateMethodsForEnclosingType(ref line, CustomScope.Current.GetCurrentTypeName(), isDeclaration || statementType == LineKind.FieldDeclaration, identifierUsage, firstPass);
+        AppData.Instance.UpdateQualifiedTemplateMethodCalls(ref line, CustomScope.Current.GetCurrentTypeName(), isDeclaration || statementType == LineKind.FieldDeclaration, identifierUsage, firstPass);
     }
 
 
@@ -1407,25 +1407,25 @@ internal sealed class LineConverter
     /// </summary>
     private void ConvertMemberReferences(ref string line, LineKind statementType, bool isDeclaration, out bool ignoreLine, bool firstPass)
     {
-        AppData._g2508.UpdateMembers(ref line, CustomScope._g2508.GetCurrentTypeName(), false, isDeclaration || statementType == LineKind.FieldDeclaration, firstPass);
+        AppData.Instance.UpdateMembers(ref line, CustomScope.Current.GetCurrentTypeName(), false, isDeclaration || statementType == LineKind.FieldDeclaration, firstPass);
 
-        if (CustomScope._g2508.GetCurrentTypeName().Length > 0)
+        if (CustomScope.Current.GetCurrentTypeName().Length > 0)
         {
-            if (AppData._g2508.NamespaceFullNamesContainingEnum != null)
+            if (AppData.Instance.NamespaceFullNamesContainingEnum != null)
             {
-                foreach (string baseClass in AppData._g2508.NamespaceFullNamesContainingEnum)
+                foreach (string baseClass in AppData.Instance.NamespaceFullNamesContainingEnum)
                 {
-                    AppData._g2508.UpdateMembers(ref line, baseClass, true, isDeclaration || statementType == LineKind.FieldDeclaration, firstPass);
+                    AppData.Instance.UpdateMembers(ref line, baseClass, true, isDeclaration || statementType == LineKind.FieldDeclaration, firstPass);
                 }
             }
         }
 
-        AppData._g2508.UpdateMembersForEnclosingType(ref line, CustomScope._g2508.GetCurrentTypeName(), isDeclaration || statementType == LineKind.FieldDeclaration, firstPass);
-        AppData._g2508.UpdateQualifiedMemberReferences(ref line, CustomScope._g2508.GetCurrentTypeName(), isDeclaration || statementType == LineKind.FieldDeclaration, firstPass);
+        AppData.Instance.UpdateMembersForEnclosingType(ref line, CustomScope.Current.GetCurrentTypeName(), isDeclaration || statementType == LineKind.FieldDeclaration, firstPass);
+        AppData.Instance.UpdateQualifiedMemberReferences(ref line, CustomScope.Current.GetCurrentTypeName(), isDeclaration || statementType == LineKind.FieldDeclaration, firstPass);
 
         if (statementType == LineKind.None)
         {
-            AppData._g2508.UpdateGlobalMembers(ref line, CustomScope._g2508.GetCurrentTypeName(), isDeclaration, firstPass);
+            AppData.Instance.UpdateGlobalMembers(ref line, CustomScope.Current.GetCurrentTypeName(), isDeclaration, firstPass);
         }
 
         if (line == "ignore")
@@ -1468,7 +1468,7 @@ internal sealed class LineConverter
             return;
         }
 
-        if (isStaticContext && CustomScope._g2508.TypeDepth == 0 && !inInterface && !isOrphan && !isFunctionPointer)
+        if (isStaticContext && CustomScope.Current.TypeDepth == 0 && !inInterface && !isOrphan && !isFunctionPointer)
         {
             GlobalClassConversion.GetClassString(ref output);
         }
@@ -1478,7 +1478,7 @@ internal sealed class LineConverter
         }
 
 
-        string className = CustomScope._g2508.GetCurrentTypeName();
+        string className = CustomScope.Current.GetCurrentTypeName();
 
         bool isDeclaration = false;
         bool marksDisposable = false;
@@ -1536,7 +1536,7 @@ internal sealed class LineConverter
             return;
         }
 
-        bool isStatic = LineTextHelpers.IndexOfCode(line, Keywords._g328, 0, true) > -1;
+        bool isStatic = LineTextHelpers.IndexOfCode(line, Keywords.Static, 0, true) > -1;
 
         if (!isFunctionPointer && !isDeclaration && !skipAccessModifier)
         {
@@ -1573,7 +1573,7 @@ internal sealed class LineConverter
                 }
                 else
                 {
-                    line = LineComments.CommentOut(line) + "Dorbevo Method Implementation Not Found" + CustomScope._g2508.CurrentFullyQualifiedClassName + "-" + CurrentMethodName;
+                    line = LineComments.CommentOut(line) + "Dorbevo Method Implementation Not Found" + CustomScope.Current.CurrentFullyQualifiedClassName + "-" + CurrentMethodName;
                 }
 
                 commentedOut = true;
@@ -1583,7 +1583,7 @@ internal sealed class LineConverter
         }
         else if (isStatic && isFunctionPointer)
         {
-            line = LineTextHelpers.ReplaceWord(line, Keywords._g328 + " ", "", false, true);
+            line = LineTextHelpers.ReplaceWord(line, Keywords.Static + " ", "", false, true);
             isStatic = false;
         }
 
@@ -1598,21 +1598,21 @@ internal sealed class LineConverter
 
         bool addPendingLines;
         MethodHeaderConverter.ConvertMethodHeader(ref line, lines, ref lineIndex, ref insertionIndex, output, CurrentMethodName,
-            out hasVariadicParameters, pendingLines, className, CustomScope._g2508.CurrentBaseTypes, isDeclaration, isStatic, templateClause, out conceptFlag,
+            out hasVariadicParameters, pendingLines, className, CustomScope.Current.CurrentBaseTypes, isDeclaration, isStatic, templateClause, out conceptFlag,
             false, functionInfos, defaultAccess, false, statementType, this, out conceptSource, out addPendingLines, "");
         PointerArrayConversion.CollectByReferenceParameters(line, byReferenceParameters);
 
         // A base type can require that this override modifier be removed from the header.
         if (LineTextHelpers.IndexOfWord(line, Keywords.Override, 0, true) > -1)
         {
-            IReadOnlyList<BaseTypeInfo> baseTypes = CustomScope._g2508.CurrentBaseTypes;
+            IReadOnlyList<BaseTypeInfo> baseTypes = CustomScope.Current.CurrentBaseTypes;
             if (baseTypes != null)
             {
                 foreach (BaseTypeInfo baseType in baseTypes)
                 {
                     if (baseType.IsUserType)
                     {
-                        UserCode baseTypeInfo = AppData._g2508.GetClassByFullName(baseType.QualifiedName, baseType.TemplateArity);
+                        UserCode baseTypeInfo = AppData.Instance.GetClassByFullName(baseType.QualifiedName, baseType.TemplateArity);
 
                         if (baseTypeInfo != null && baseTypeInfo.HasMethod(CurrentMethodName, ConversionState.CurrentStatement, out bool removeModifier, out _))
                         {
@@ -1632,12 +1632,12 @@ internal sealed class LineConverter
         // Main keeps its name. Other methods can be renamed, and their access changed, when the
         // type-state lookup asks for it. Later steps use the new name.
         if (!LineTextHelpers.MatchesAt(line, 0, "static void Main(", true, true) && !LineTextHelpers.MatchesAt(line, 0, "static int Main(", true, true)
-            && AppData._g2508.TryGetRenamedMethodName(out string newMethodName,
+            && AppData.Instance.TryGetRenamedMethodName(out string newMethodName,
                 out NameConflictKind changeAccessTo))
         {
             if (changeAccessTo != NameConflictKind.None)
             {
-                AppData._g2508.ReportNameConflict(CurrentMethodName, changeAccessTo);
+                AppData.Instance.ReportNameConflict(CurrentMethodName, changeAccessTo);
             }
             line = LineTextHelpers.ReplaceWord(line, CurrentMethodName, newMethodName, false, true);
             CurrentMethodName = newMethodName;
@@ -1645,7 +1645,7 @@ internal sealed class LineConverter
 
         if (!ReferenceEquals(conceptSource, null))
         {
-            conceptInfo = new ValueQualifier(conceptSource.TypeName, conceptSource.TemplateClause, conceptSource._g338, conceptFlag);
+            conceptInfo = new ValueQualifier(conceptSource.TypeName, conceptSource.TemplateClause, conceptSource.ArrayClause, conceptFlag);
         }
         else
         {
@@ -1660,10 +1660,10 @@ internal sealed class LineConverter
 
             // Example: an orphan "Run" in scope "A" adds "Dorbevo Orphaned Method
             // ImplementationRun:A" to the trailing comment.
-            if (CustomScope._g2508.NamespaceDepth > 0)
+            if (CustomScope.Current.NamespaceDepth > 0)
             {
                 string scope = ":";
-                scope += CustomScope._g2508.CurrentNamespace;
+                scope += CustomScope.Current.CurrentNamespace;
                 trailingComment = trailingComment + scope;
             }
         }
@@ -1677,7 +1677,7 @@ internal sealed class LineConverter
             }
             else
             {
-                line = LineComments.CommentOut(line) + "Dorbevo Method Implementation Not Found" + CustomScope._g2508.CurrentFullyQualifiedClassName + "-" + CurrentMethodName;
+                line = LineComments.CommentOut(line) + "Dorbevo Method Implementation Not Found" + CustomScope.Current.CurrentFullyQualifiedClassName + "-" + CurrentMethodName;
             }
 
             commentedOut = true;
@@ -1900,7 +1900,7 @@ internal sealed class LineConverter
         // virtual turned into override. A name that only hides a base member gets new.
         if (!isDeclaration && !isFunctionPointer && statementType == LineKind.StandardMethodHeader && !isOverride)
         {
-            if (AppData._g2508.BaseClassReferencesEnum(CurrentMethodName, CustomScope._g2508.CurrentFullyQualifiedClassName, CustomScope._g2508.CurrentTemplateArity, out bool overridesBase, out bool excluded) && !excluded)
+            if (AppData.Instance.BaseClassReferencesEnum(CurrentMethodName, CustomScope.Current.CurrentFullyQualifiedClassName, CustomScope.Current.CurrentTemplateArity, out bool overridesBase, out bool excluded) && !excluded)
             {
                 if (isVirtual)
                 {
@@ -1932,7 +1932,7 @@ internal sealed class LineConverter
                 // forced static too, as C# requires.
                 if ((GlobalClassConversion.NamespaceAlreadyExists(output) && !isOrphan) || (isOperator && !isOperatorOverload && !isIndirection && !isCallOperator))
                 {
-                    line = LineTextHelpers.Indentation(line) + Keywords._g328 + " " + line.TrimStart();
+                    line = LineTextHelpers.Indentation(line) + Keywords.Static + " " + line.TrimStart();
                 }
             }
 
@@ -1945,26 +1945,26 @@ internal sealed class LineConverter
                 // currently in effect.
                 if (isOrphan)
                 {
-                    ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords.Public, CustomScope._g2508.IsInsideType, isFunctionPointer);
+                    ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords.Public, CustomScope.Current.IsInsideType, isFunctionPointer);
                 }
                 else if (GlobalClassConversion.NamespaceAlreadyExists(output))
                 {
                     if (isStatic)
                     {
-                        ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords.Internal, CustomScope._g2508.IsInsideType, isFunctionPointer);
+                        ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords.Internal, CustomScope.Current.IsInsideType, isFunctionPointer);
                     }
                     else
                     {
-                        ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords.Public, CustomScope._g2508.IsInsideType, isFunctionPointer);
+                        ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords.Public, CustomScope.Current.IsInsideType, isFunctionPointer);
                     }
                 }
                 else if (isFunctionPointer && InMethodBody)
                 {
-                    ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords.Copyright_LorriVik_g991, CustomScope._g2508.IsInsideType, isFunctionPointer);
+                    ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords.Private, CustomScope.Current.IsInsideType, isFunctionPointer);
                 }
                 else
                 {
-                    ExpressionUtility.AddAccessModifierIfNeeded(ref line, defaultAccess, CustomScope._g2508.IsInsideType, isFunctionPointer);
+                    ExpressionUtility.AddAccessModifierIfNeeded(ref line, defaultAccess, CustomScope.Current.IsInsideType, isFunctionPointer);
                 }
             }
         }
@@ -1978,7 +1978,7 @@ internal sealed class LineConverter
 
         // Inside a type the name can be changed by the overload helper, which gets the parameter
         // count taken earlier and whether the method is an instance method.
-        if (CustomScope._g2508.TypeDepth > 0)
+        if (CustomScope.Current.TypeDepth > 0)
         {
             methodName = CurrentMethodName;
 
@@ -2015,7 +2015,7 @@ internal sealed class LineConverter
 
         bool isOrphan = CodeFixMethods.IsOrphanedMethodHeader(statementType, line);
 
-        if (isStaticContext && CustomScope._g2508.TypeDepth == 0 && !inInterface && !isOrphan)
+        if (isStaticContext && CustomScope.Current.TypeDepth == 0 && !inInterface && !isOrphan)
         {
             GlobalClassConversion.GetClassString(ref output);
         }
@@ -2025,7 +2025,7 @@ internal sealed class LineConverter
         }
 
 
-        string className = CustomScope._g2508.GetCurrentTypeName();
+        string className = CustomScope.Current.GetCurrentTypeName();
 
         bool isDeclaration;
         bool implementationNotFound;
@@ -2077,7 +2077,7 @@ internal sealed class LineConverter
         ReturnTypeInfo conceptSource;
         bool addPendingLines;
         MethodHeaderConverter.ConvertMethodHeader(ref line, lines, ref lineIndex, ref insertionIndex, output, CurrentMethodName,
-            out hasVariadicParameters, pendingLines, className, CustomScope._g2508.CurrentBaseTypes, false, false, templateClause, out conceptFlag,
+            out hasVariadicParameters, pendingLines, className, CustomScope.Current.CurrentBaseTypes, false, false, templateClause, out conceptFlag,
             true, functionInfos, defaultAccess, false, statementType, this, out conceptSource, out addPendingLines, "");
         PointerArrayConversion.CollectByReferenceParameters(line, byReferenceParameters);
         templateClause = "";
@@ -2087,10 +2087,10 @@ internal sealed class LineConverter
         {
             trailingComment = trailingComment + "Dorbevo Orphaned Method Implementation" + CurrentMethodName;
 
-            if (CustomScope._g2508.NamespaceDepth > 0)
+            if (CustomScope.Current.NamespaceDepth > 0)
             {
                 string scope = ":";
-                scope += CustomScope._g2508.CurrentNamespace;
+                scope += CustomScope.Current.CurrentNamespace;
                 trailingComment = trailingComment + scope;
             }
         }
@@ -2104,7 +2104,7 @@ internal sealed class LineConverter
             }
             else
             {
-                line = LineComments.CommentOut(line) + "Dorbevo Method Implementation Not Found" + CustomScope._g2508.CurrentFullyQualifiedClassName + "-" + CurrentMethodName;
+                line = LineComments.CommentOut(line) + "Dorbevo Method Implementation Not Found" + CustomScope.Current.CurrentFullyQualifiedClassName + "-" + CurrentMethodName;
             }
 
             commentedOut = true;
@@ -2116,22 +2116,22 @@ internal sealed class LineConverter
         {
             if (GlobalClassConversion.NamespaceAlreadyExists(output) && !isOrphan)
             {
-                line = LineTextHelpers.Indentation(line) + Keywords._g328 + " " + line.TrimStart();
+                line = LineTextHelpers.Indentation(line) + Keywords.Static + " " + line.TrimStart();
             }
 
             if (!isDeclaration)
             {
                 if (isOrphan)
                 {
-                    ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords.Public, CustomScope._g2508.IsInsideType, false);
+                    ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords.Public, CustomScope.Current.IsInsideType, false);
                 }
                 else if (GlobalClassConversion.NamespaceAlreadyExists(output))
                 {
-                    ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords.Public, CustomScope._g2508.IsInsideType, false);
+                    ExpressionUtility.AddAccessModifierIfNeeded(ref line, Keywords.Public, CustomScope.Current.IsInsideType, false);
                 }
                 else
                 {
-                    ExpressionUtility.AddAccessModifierIfNeeded(ref line, defaultAccess, CustomScope._g2508.IsInsideType, false);
+                    ExpressionUtility.AddAccessModifierIfNeeded(ref line, defaultAccess, CustomScope.Current.IsInsideType, false);
                 }
             }
         }
@@ -2165,7 +2165,7 @@ internal sealed class LineConverter
             string memberIndent = LineTextHelpers.Indentation(line);
 
             //if extra indents are being added, remove it here
-            if (CustomScope._g2508.NamespaceDepth > 0 && memberIndent.Length > OutputConstants.Indent.Length)
+            if (CustomScope.Current.NamespaceDepth > 0 && memberIndent.Length > OutputConstants.Indent.Length)
             {
                 memberIndent = memberIndent.Substring(OutputConstants.Indent.Length);
             }
@@ -2173,7 +2173,7 @@ internal sealed class LineConverter
             //no constructor initializer
             bool callsOtherConstructor = LineTextHelpers.IndexOfWord(line, "this(", 0, true) > -1;
 
-            UserCode typeInfo = AppData._g2508.CurrentTypeInfo;
+            UserCode typeInfo = AppData.Instance.CurrentTypeInfo;
             if (callsOtherConstructor == false && typeInfo != null && typeInfo.HasReplacementVariables)
             {
                 insertIndex++;
@@ -2308,7 +2308,7 @@ internal sealed class LineConverter
         if (typeName.Length == 0)
         {
             typeName = "AnonymousClass";
-            AppData._g2508.AppendNameCounter(ref typeName);
+            AppData.Instance.AppendNameCounter(ref typeName);
             ConversionComments.AddPendingComment(ConversionIssue.ClassesMustBeNamed);
 
             line = LineTextHelpers.ReplaceText(line, typeKeyword, typeKeyword + " " + typeName, false, true);
@@ -2330,11 +2330,11 @@ internal sealed class LineConverter
             line = line.Insert(keywordIndex, Keywords.Sealed + " ");
         }
 
-        line = LineTextHelpers.ReplaceText(line, Keywords.Abstract + " " + Keywords.Sealed, Keywords._g328, false, true);
+        line = LineTextHelpers.ReplaceText(line, Keywords.Abstract + " " + Keywords.Sealed, Keywords.Static, false, true);
 
         if (statementType == LineKind.ClassHeader)
         {
-            defaultAccess = Keywords.Copyright_LorriVik_g991;
+            defaultAccess = Keywords.Private;
         }
         else
         {
@@ -2355,7 +2355,7 @@ internal sealed class LineConverter
         // methods) becomes an interface. The keyword is removed and the class keyword swapped.
         if (LineTextHelpers.IndexOfWord(line, Keywords.Abstract, 0, true) > -1)
         {
-            UserCode typeInfo = AppData._g2508.ResolveClass(typeName, templateParameterCount);
+            UserCode typeInfo = AppData.Instance.ResolveClass(typeName, templateParameterCount);
             if (!ReferenceEquals(typeInfo, null) && typeInfo.IsInterfaceCandidate)
             {
                 line = LineTextHelpers.ReplaceWord(line, Keywords.Abstract + " ", "", false, true);
@@ -2410,7 +2410,7 @@ internal sealed class LineConverter
         }
 
 
-        CustomScope._g2508.PushFrame(typeName, templateParameters, TypeKind.ClassType, baseTypes, modifierFlag, secondModifierFlag);
+        CustomScope.Current.PushFrame(typeName, templateParameters, TypeKind.ClassType, baseTypes, modifierFlag, secondModifierFlag);
 
         TypeNameRegistry.RecordGenericParameters(typeName, TypeArgumentHelpers.JoinTypeParameters(templateParameters!));
 
@@ -2431,8 +2431,8 @@ internal sealed class LineConverter
 
         if (duplicateTypes != null)
         {
-            string scopeName = CustomScope._g2508.CurrentNamespace;
-            string fileName = CustomScope._g2508.CurrentClassPath;
+            string scopeName = CustomScope.Current.CurrentNamespace;
+            string fileName = CustomScope.Current.CurrentClassPath;
             // Example: scope "A" and file "b" give the key "A.b", which is stored as "A.b-2" for a
             // type with two template parameters. A second type with the same key is added to
             // duplicateTypes once.
@@ -2451,7 +2451,7 @@ internal sealed class LineConverter
             }
         }
 
-        CustomScope._g2508.SetBaseTypes(baseTypes);
+        CustomScope.Current.SetBaseTypes(baseTypes);
 
 
 
@@ -2470,7 +2470,7 @@ internal sealed class LineConverter
             line = line + baseTypes[baseIndex].FullName + baseTypes[baseIndex].TemplateArguments;
         }
 
-        UserCode currentTypeInfo = AppData._g2508.CurrentTypeInfo;
+        UserCode currentTypeInfo = AppData.Instance.CurrentTypeInfo;
 
         if (currentTypeInfo != null)
         {
@@ -2675,8 +2675,8 @@ internal sealed class LineConverter
                         else if (closedNamespace)
                         {
                             output = outerOutput;
-                            CustomScope._g2508.ExitNamespace();
-                            CurrentNamespace = CustomScope._g2508.GetCurrentNamespace();
+                            CustomScope.Current.ExitNamespace();
+                            CurrentNamespace = CustomScope.Current.GetCurrentNamespace();
                         }
                         else if (closedMethod)
                         {
@@ -2713,13 +2713,13 @@ internal sealed class LineConverter
                         if (closedInterface)
                         {
                             inInterface = false;
-                            CustomScope._g2508.ExitType();
+                            CustomScope.Current.ExitType();
                         }
                         else if (closedClass)
                         {
                             SharedState.ResetTypeState();
                             WriteBlockEndComments(output);
-                            CustomScope._g2508.ExitType();
+                            CustomScope.Current.ExitType();
                             ResetMethodState();
                         }
 
@@ -2761,7 +2761,7 @@ internal sealed class LineConverter
 
                     // Receives the depth the closed block had, which is the stack count after the
                     // pop plus one.
-                    AppData._g2508.AddMethod(BlockStack.Count + 1);
+                    AppData.Instance.AddMethod(BlockStack.Count + 1);
                     return;
                 }
 
@@ -2898,8 +2898,8 @@ internal sealed class LineConverter
 
                         if (NameConversion.Mode != NamingConvention.None)
                         {
-                            AppData._g2508.UpdateQualifiedMemberReferences(ref member, "", false, false);
-                            AppData._g2508.UpdateNestedTypeMembers(ref member, currentEnumName);
+                            AppData.Instance.UpdateQualifiedMemberReferences(ref member, "", false, false);
+                            AppData.Instance.UpdateNestedTypeMembers(ref member, currentEnumName);
                         }
 
                         if (memberIndex < members.Count - 1)
@@ -3227,14 +3227,14 @@ internal sealed class LineConverter
 
                     // For an auto iterator, the element type comes from the container. The vector
                     // type name is mapped to its replacement.
-                    if (containerName.Length > 0 && baseType == Keywords.Auto && TypeInference._g1772(containerName, out string containerType, out string containerArgument, out string containerSecondArgument, false, false))
+                    if (containerName.Length > 0 && baseType == Keywords.Auto && TypeInference.TryGetVariableType(containerName, out string containerType, out string containerArgument, out string containerSecondArgument, false, false))
                     {
                         baseType = (containerType == CollectionTypes.CSharpName(StlContainerKind.STLVector) ? CollectionTypes.CppName(StlContainerKind.STLVector) : containerType);
                         firstArgument = containerArgument;
                         secondArgument = containerSecondArgument;
                     }
 
-                    AppData._g2508.AddGlobalMember(variableName, baseType, BlockStack.Count + 1, isPointer, false, AppData._g2508.GetConditionalAccessConstCase(baseType), false, secondArgument, firstArgument, false);
+                    AppData.Instance.AddGlobalMember(variableName, baseType, BlockStack.Count + 1, isPointer, false, AppData.Instance.GetConditionalAccessConstCase(baseType), false, secondArgument, firstArgument, false);
                 }
             }
         }
@@ -3429,7 +3429,7 @@ internal sealed class LineConverter
 
                     // typeid becomes typeof only when its argument is a known type name. Otherwise
                     // it is reported and left as is.
-                    if (CustomScope._g2508.IsTypeTemplateParameter(argument) || CustomScope._g2508.IsMethodTemplateParameter(argument))
+                    if (CustomScope.Current.IsTypeTemplateParameter(argument) || CustomScope.Current.IsMethodTemplateParameter(argument))
                     {
                         line = TextEditHelpers.ReplaceRange(line, typeIdIndex, "typeid".Length, "typeof");
                     }
@@ -3545,14 +3545,14 @@ internal sealed class LineConverter
 
                 if (argument == Keywords.This)
                 {
-                    if (CustomScope._g2508.GetCurrentTypeName().Length > 0)
+                    if (CustomScope.Current.GetCurrentTypeName().Length > 0)
                     {
-                        line = TextEditHelpers.ReplaceRange(line, argumentOpenParen + 1, argumentCloseParen - argumentOpenParen - 1, CustomScope._g2508.GetCurrentTypeName());
+                        line = TextEditHelpers.ReplaceRange(line, argumentOpenParen + 1, argumentCloseParen - argumentOpenParen - 1, CustomScope.Current.GetCurrentTypeName());
                     }
                 }
-                else if (TypeInference.ParseTypeName(argument) == BuiltInTypeKinds.ClassType && !AppData._g2508.IsKnownType(argument))
+                else if (TypeInference.ParseTypeName(argument) == BuiltInTypeKinds.ClassType && !AppData.Instance.IsKnownType(argument))
                 {
-                    string replacementType = TypeInference._g1770(argument, false);
+                    string replacementType = TypeInference.GetVariableType(argument, false);
 
                     if (replacementType.Length > 0)
                     {
@@ -3605,9 +3605,9 @@ internal sealed class LineConverter
             bool isDisposable = false;
 
 
-            if (!hasDestructor && TypeInference._g1772(target, out string typeName, out _, out _, false, false))
+            if (!hasDestructor && TypeInference.TryGetVariableType(target, out string typeName, out _, out _, false, false))
             {
-                UserCode typeInfo = AppData._g2508.ResolveClass(typeName);
+                UserCode typeInfo = AppData.Instance.ResolveClass(typeName);
 
                 if (typeInfo != null)
                 {

@@ -48,11 +48,6 @@ public static class MainPass
             clarification = null;
         }
     }
-    /// <summary>
-    /// statements1 marks a nested pass over a fragment such as a lambda body: it skips the global
-    /// resets and returns only the converted text, without the using block.
-    /// </summary>
-    public static string _g4(string str, bool statements1, bool TYPETPost, bool statements2, bool oneLine, string traceName, HashSet<string> forwardDeclarations, MixedRealResults m, MixedRealContext mixedReal) => Execute(str, statements1, TYPETPost, statements2, oneLine, traceName, forwardDeclarations, m, mixedReal);
     public static string Execute(string str, bool statements1, bool TYPETPost, bool statements2, bool oneLine, string traceName, HashSet<string> forwardDeclarations, MixedRealResults m, MixedRealContext mixedReal)
     {
         int st = Environment.TickCount;

@@ -34,7 +34,7 @@ internal static class PointerArrayConversion
 	/// Dereferences of an object that C# refers to directly: "(*name)" and a unary "*name"
 	/// become "name" (used for "this").
 	/// </summary>
-	public static void _g737(ref string line, string name)
+	public static void RemoveDereference(ref string line, string name)
 	{
 		// "(*name)" loses its parentheses unless they are a call's ("f(*name)").
 		int group = 0;
@@ -109,7 +109,7 @@ internal static class PointerArrayConversion
 	/// initialiser after the size is dropped, C# arrays start zeroed), "name = {...}" or, for
 	/// strings and arrays (isStringOrArray), a string literal.
 	/// </summary>
-	public static bool _g737(ref string code, string name, bool isStringOrArray, ref int start, ref int end)
+	public static bool IsArrayInitialization(ref string code, string name, bool isStringOrArray, ref int start, ref int end)
 	{
 		int equals = CodeScan.SkipSpaces(code, end);
 		if (equals >= code.Length || code[equals] != '=' || (equals + 1 < code.Length && code[equals + 1] == '='))

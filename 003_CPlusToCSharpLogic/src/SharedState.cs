@@ -13,7 +13,7 @@ internal static class SharedState
 	/// A new conversion run: everything, including what a project run keeps across its files
 	/// (globals, orphaned methods, define constants, helper classes, renames, note counts).
 	/// </summary>
-	internal static void _g3()
+	internal static void Reset()
 	{
 		GlobalClassConversion.ClearState();
 		GlobalClassConversion.ClearClasslessClasses();

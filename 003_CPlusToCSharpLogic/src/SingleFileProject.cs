@@ -28,7 +28,7 @@ internal static class SingleFileProject
 	/// </summary>
 	internal static IReadOnlyList<string> EmbeddedFiles => embeddedFiles;
 
-	internal static void _g3()
+	internal static void Reset()
 	{
 		embeddedFiles.Clear();
 	}

@@ -207,7 +207,7 @@ internal static class TypeHeaderConverter
 	{
 		if (typeName.Length == 0 || Identifiers.IndexOfWholeWord(line, "abstract", 0) > -1)
 			return;
-		UserCode typeInfo = AppData._g2508.ResolveClass(typeName, templateParameterCount);
+		UserCode typeInfo = AppData.Instance.ResolveClass(typeName, templateParameterCount);
 		if (typeInfo == null || !typeInfo.HasAbstractMethods)
 			return;
 		int keywordIndex = Identifiers.IndexOfWholeWord(line, "class", 0);

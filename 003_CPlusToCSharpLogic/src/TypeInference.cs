@@ -338,12 +338,12 @@ internal static class TypeInference
 	/// </summary>
 	public static string GetVariableType(string name, bool withArguments)
 	{
-		return AppData.Instance._g1770(name, withArguments);
+		return AppData.Instance.GetVariableType(name, withArguments);
 	}
 
 	public static bool TryGetVariableType(string nameOrExpression, out string typeName, out string typeArguments, out string suffix, bool withArguments, bool elementType)
 	{
-		return AppData.Instance._g1772(nameOrExpression, out typeName, out typeArguments, out suffix, withArguments, elementType);
+		return AppData.Instance.TryGetVariableType(nameOrExpression, out typeName, out typeArguments, out suffix, withArguments, elementType);
 	}
 
 	/// <summary>
@@ -416,6 +416,4 @@ internal static class TypeInference
 		return NamesMatch(className, typeName.Replace("::", "."));
 	}
 
-	public static string _g1770(string name, bool withArguments) => GetVariableType(name, withArguments);
-	public static bool _g1772(string nameOrExpression, out string typeName, out string typeArguments, out string suffix, bool withArguments, bool elementType) => TryGetVariableType(nameOrExpression, out typeName, out typeArguments, out suffix, withArguments, elementType);
 }

@@ -27,7 +27,7 @@ internal static class TypeLookup
 			isTypeQualifier = true;
 			return new ResolvedType(type.FullName);
 		}
-		string typeName = AppData.Instance._g1770(text, false);
+		string typeName = AppData.Instance.GetVariableType(text, false);
 		if (typeName.Length == 0)
 			return null;
 		UserCode variableType = AppData.Instance.ResolveClass(typeName);

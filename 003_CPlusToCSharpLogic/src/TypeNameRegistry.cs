@@ -60,7 +60,7 @@ internal static class TypeNameRegistry
 		if (declarationScan)
 			return;
 
-		string currentType = CustomScope._g2508.GetCurrentTypeName();
+		string currentType = CustomScope.Current.GetCurrentTypeName();
 		if (currentType.Length == 0 || !genericParameters.TryGetValue(currentType, out string? parameters))
 			return;
 
@@ -117,7 +117,7 @@ internal static class TypeNameRegistry
 	/// </summary>
 	public static void RenameClashingMethod(ref string line, ref string methodName, int parameterCount, bool isInstance)
 	{
-		string currentType = CustomScope._g2508.GetCurrentTypeName();
+		string currentType = CustomScope.Current.GetCurrentTypeName();
 		if (methodName.Length == 0 || methodName.StartsWith('~') || methodName.StartsWith("operator", StringComparison.Ordinal))
 			return;
 

@@ -130,7 +130,7 @@ internal static class CodeHelpers
 				return GetDefaultValue(initializerTypeCode);
 		}
 
-		if (AppData._g2508.IsKnownEnumType(typeName))
+		if (AppData.Instance.IsKnownEnumType(typeName))
 			return "0";
 
 		GenericTypeInfo info = new GenericTypeInfo(typeName, context);

@@ -47,6 +47,4 @@ internal sealed class CodeLine
     public int MinArgumentCount { get; }
     public int MaxArgumentCount { get; }
 
-    public string _g324 => Name;
-    public bool _g328 => IsStatic;
 }

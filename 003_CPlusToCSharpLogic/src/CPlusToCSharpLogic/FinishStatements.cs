@@ -479,8 +479,8 @@ internal static class StatementFinisher
 
         if (namespaceName.Length == 0)
         {
-            if (CustomScope._g2508.CurrentNamespace.Length > 0)
-                key = CustomScope._g2508.CurrentNamespace + ".Globals";
+            if (CustomScope.Current.CurrentNamespace.Length > 0)
+                key = CustomScope.Current.CurrentNamespace + ".Globals";
             else
                 key = "Globals";
                 
@@ -488,7 +488,7 @@ internal static class StatementFinisher
         }
         else
         {
-            key = CustomScope._g2508.CurrentFullyQualifiedClassName;
+            key = CustomScope.Current.CurrentFullyQualifiedClassName;
             namespaceToCompare = namespaceName;
         }
 
@@ -498,10 +498,10 @@ internal static class StatementFinisher
 
             foreach (Struct currentFieldInfo in currentFieldsInfo)
             {
-                if (!currentFieldInfo.Definition._g328)
+                if (!currentFieldInfo.Definition.IsStatic)
                 {
                     int j = -1;
-                    while ((j = LineTextHelpers.IndexOfWord(line, currentFieldInfo.Definition._g324, j + 1, true)) > -1)
+                    while ((j = LineTextHelpers.IndexOfWord(line, currentFieldInfo.Definition.Name, j + 1, true)) > -1)
                     {
                         if (AppCore.CancelRequested)
                             return;
@@ -509,7 +509,7 @@ internal static class StatementFinisher
                         string ignored;
                         int ignorePos, ignorableAssignmentOperatorPos;
                         string classCallPrefix;
-                        if (DeclarationFinder.FindSuffixedDeclaration(line, currentFieldInfo.Definition._g324, j, CodeMemberType.ClassLevel, currentFieldInfo.InstanceName, currentFieldInfo.NestingLevel, currentFieldInfo.ParentNames, out ignored, out ignorePos, out ignorableAssignmentOperatorPos, out classCallPrefix, false, namespaceToCompare, currentFieldInfo.Definition, isStaticContext, TranslatingState.UserCode, currentFieldInfo.Members, currentFieldInfo.IsResolved, currentFieldInfo.IsDeferred, false, false))
+                        if (DeclarationFinder.FindSuffixedDeclaration(line, currentFieldInfo.Definition.Name, j, CodeMemberType.ClassLevel, currentFieldInfo.InstanceName, currentFieldInfo.NestingLevel, currentFieldInfo.ParentNames, out ignored, out ignorePos, out ignorableAssignmentOperatorPos, out classCallPrefix, false, namespaceToCompare, currentFieldInfo.Definition, isStaticContext, TranslatingState.UserCode, currentFieldInfo.Members, currentFieldInfo.IsResolved, currentFieldInfo.IsDeferred, false, false))
                         {
                             line = line.Insert(j, qualifier + ".");
                             // Skips past the inserted prefix so the same match is not found and

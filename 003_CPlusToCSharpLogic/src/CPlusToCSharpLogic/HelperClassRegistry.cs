@@ -55,7 +55,6 @@ public static class HelperClassRegistry
 		}
 	}
 
-	public static void _g3() => Reset();
 
 	/// <summary>
 	/// Appends every needed class in dictionary order and clears its flag, so a second call adds

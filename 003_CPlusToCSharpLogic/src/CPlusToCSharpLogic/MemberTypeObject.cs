@@ -81,7 +81,6 @@ namespace CPlusToCSharpLogic
         public bool AllowInDirectives => IsPointer;
         public bool AllowInMacros => IsReference;
         public bool ConvertSuffixedUses => IsCharPointer;
-        public string _g338 => ArrayDimensions;
 
         /// <summary>
         /// The type is a fundamental type, which converts by a plain cast.
@@ -129,7 +128,7 @@ namespace CPlusToCSharpLogic
             }
 
             UserCode typeInfo;
-            bool isKnownType = AppData._g2508.IsKnownType(TypeName, genericArgumentCount, out typeInfo);
+            bool isKnownType = AppData.Instance.IsKnownType(TypeName, genericArgumentCount, out typeInfo);
 
             IReadOnlyList<BaseTypeInfo> templateParameters;
             if (isKnownType)
@@ -254,7 +253,7 @@ namespace CPlusToCSharpLogic
                     {
                         string templateArg = TypeArgumentHelpers.GetLastArgument(GenericArguments);
 
-                        elementType = new MemberTypeObject(templateArg, false, false, AppData._g2508.GetConditionalAccessConstCase(templateArg), false, "", "");
+                        elementType = new MemberTypeObject(templateArg, false, false, AppData.Instance.GetConditionalAccessConstCase(templateArg), false, "", "");
                     }
 
                     if (typeInfo != null)
@@ -308,7 +307,7 @@ namespace CPlusToCSharpLogic
                 this.CategorizeType(templateParameter.QualifiedName);
 
                 UserCode nestedTypeInfo;
-                if (!TextEditHelpers.StartsWithCode(templateParameter.QualifiedName, "System.") && !TextEditHelpers.StartsWithCode(templateParameter.QualifiedName, "std::") && AppData._g2508.IsKnownType(templateParameter.QualifiedName, templateParameter.TemplateArity, out nestedTypeInfo) && nestedTypeInfo.BaseTypes != null)
+                if (!TextEditHelpers.StartsWithCode(templateParameter.QualifiedName, "System.") && !TextEditHelpers.StartsWithCode(templateParameter.QualifiedName, "std::") && AppData.Instance.IsKnownType(templateParameter.QualifiedName, templateParameter.TemplateArity, out nestedTypeInfo) && nestedTypeInfo.BaseTypes != null)
                 {
                     foreach (BaseTypeInfo p in nestedTypeInfo.BaseTypes)
                     {
@@ -446,7 +445,7 @@ namespace CPlusToCSharpLogic
                     string indexerGenericArguments;
                     string indexerArrayDimensions;
                     ExpressionReaders.SplitTypeName(templateArg, out indexerTypeName, out indexerGenericArguments, out indexerArrayDimensions);
-                    TypeCategory indexerTypeKind = AppData._g2508.GetConditionalAccessConstCase(indexerTypeName);
+                    TypeCategory indexerTypeKind = AppData.Instance.GetConditionalAccessConstCase(indexerTypeName);
 
                     originalIndexerType = new MemberTypeObject(indexerTypeName, false, false, indexerTypeKind, false, indexerGenericArguments, indexerArrayDimensions);
                     return;
@@ -463,7 +462,7 @@ namespace CPlusToCSharpLogic
                 resolvingTypeArgument = TypeName == standardNameForOuterType || TextEditHelpers.EndsWithCode(TypeName, "." + standardNameForOuterType);
                 try
                 {
-                    TypeCategory typeArgumentKind = AppData._g2508.GetConditionalAccessConstCase(standardTypeName);
+                    TypeCategory typeArgumentKind = AppData.Instance.GetConditionalAccessConstCase(standardTypeName);
                     this.typeArgumentIndexerType = new MemberTypeObject(standardTypeName, false, false, typeArgumentKind, false, standardGenericArguments, standardArrayDimensions);
                 }
                 finally
@@ -802,7 +801,7 @@ namespace CPlusToCSharpLogic
             // array.
             if (memberType.IsPointer || memberType.isString || memberType.isArray)
             {
-                arrayedInitialization = PointerArrayConversion._g737(ref code, name, memberType.isString || memberType.isArray, ref start, ref end);
+                arrayedInitialization = PointerArrayConversion.IsArrayInitialization(ref code, name, memberType.isString || memberType.isArray, ref start, ref end);
             }
             if (memberType.isArray)
             {
@@ -1087,7 +1086,7 @@ namespace CPlusToCSharpLogic
                     // becomes "p.Substring(3)", and any Convert.ToString wrapper around the result
                     // is removed because it already yields a string.
                     if (IntegerHelpers.IsIntegerLiteral(stringVariableToAdd) ||
-                        (IdentifierHelpers.IsIdentifier(stringVariableToAdd) && TypeInference.IsIntegral(TypeInference._g1770(stringVariableToAdd, false))))
+                        (IdentifierHelpers.IsIdentifier(stringVariableToAdd) && TypeInference.IsIntegral(TypeInference.GetVariableType(stringVariableToAdd, false))))
                     {
                         int postAdditionPosition = TextEditHelpers.IndexOfText(code, stringVariableToAdd, addPosition) + stringVariableToAdd.Length;
                         string substringStatement = name + ".Substring(" + stringVariableToAdd.Trim() + ")";
@@ -1144,7 +1143,7 @@ namespace CPlusToCSharpLogic
                             return;
                         }
                         string outputNextWord = ExpressionReaders.ExpressionAfter(code, opPos, ExpressionOptions.None).Trim();
-                        if (AppData._g2508.IsEnumValueOrVariable(outputNextWord))
+                        if (AppData.Instance.IsEnumValueOrVariable(outputNextWord))
                         {
                             int nextWordPos = TextEditHelpers.IndexOfText(code, outputNextWord, opPos + 1);
                             if (ExpressionReaders.NeedsParentheses(outputNextWord))

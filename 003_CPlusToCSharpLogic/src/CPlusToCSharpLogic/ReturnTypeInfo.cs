@@ -16,5 +16,4 @@ internal sealed class ReturnTypeInfo
     public string TemplateClause { get; }
     public string ArrayClause { get; }
 
-    public string _g338 => ArrayClause;
 }

@@ -43,7 +43,7 @@ internal sealed class Struct
 
         IsStatic = isStatic;
         IsGlobal = isGlobal;
-        NestingLevel = CustomScope._g2508.CurrentTemplateArity;
+        NestingLevel = CustomScope.Current.CurrentTemplateArity;
 
         TypeName = typeName;
         InstanceName = instanceName;
@@ -82,11 +82,7 @@ internal sealed class Struct
         Accessor is not null;
 
     internal CodeLine Declaration => Definition;
-    internal IReadOnlyList<ObjectDeclaration> _g1532 => Members;
-    internal MemberTypeObject _g608 => Accessor;
-    internal bool _g2563 => IsStatic;
-    internal bool Copyright_LorriVik_g991 => IsGlobal;
-    internal void _g2579(IReadOnlyList<string> namesBefore, IReadOnlyList<string> namesAfter) => RenameAccessor(namesBefore, namesAfter);
+    internal bool IsPrivate => IsGlobal;
     internal void AddTemplateMethods(ref string code, string variableName, bool checkScope, IReadOnlyDictionary<string, List<int>> keywordLocations, bool accessorOnly) => ConvertClassLevel(ref code, variableName, checkScope, keywordLocations, accessorOnly);
     internal void AddTemplateMethodsForEnclosingType(ref string code, string classVariableName, string globalVariableName, bool checkScope, IReadOnlyDictionary<string, List<int>> keywordLocations, bool accessorOnly) => ConvertScoped(ref code, classVariableName, globalVariableName, checkScope, keywordLocations, accessorOnly);
     internal bool TryUpdateQualifiedCall(ref string code, ref int cursor, string variableName, bool checkScope, IReadOnlyDictionary<string, List<int>> keywordLocations, bool accessorOnly) => ConvertGlobalUsage(ref code, ref cursor, variableName, checkScope, keywordLocations, accessorOnly);
@@ -133,7 +129,7 @@ internal sealed class Struct
     internal void SetEnumerator(NameConflictKind enumeratorKind, bool includeReference)
     {
         EnumeratorKind = enumeratorKind;
-        EnumeratorBody = Options._g217._g248(Definition._g324, includeReference, TypeConversionFlags.None);
+        EnumeratorBody = Options._g217._g248(Definition.Name, includeReference, TypeConversionFlags.None);
     }
 
     /// <summary>
@@ -161,17 +157,17 @@ internal sealed class Struct
             if (accessorOnly && !HasAccessorFlags)
                 return false;
 
-            if (DeclarationFinder.FindSuffixedDeclaration(code, Definition._g324, cursor, VariableScope.Global,
+            if (DeclarationFinder.FindSuffixedDeclaration(code, Definition.Name, cursor, VariableScope.Global,
                 InstanceName, NestingLevel, ParentNames, out string baseReference,
                 out int referenceStart, out int referenceEnd, out string keywords, true, variableName, Definition, checkScope, CodeOrigin.UserCode, Members, IsResolved, IsDeferred, false, false))
             {
-                if (Definition._g328)
+                if (Definition.IsStatic)
                 {
                     LineConversionSteps.AdjustMemberReference(ref code, ref baseReference,
-                        Definition._g324, InstanceName, ref referenceEnd, ref cursor);
+                        Definition.Name, InstanceName, ref referenceEnd, ref cursor);
                 }
 
-                if (ConvertReference(ref code, Definition._g324, accessorOnly, baseReference, keywords,
+                if (ConvertReference(ref code, Definition.Name, accessorOnly, baseReference, keywords,
                     keywordLocations, ref referenceStart, ref cursor, ref referenceEnd))
                 {
                     return true;
@@ -199,13 +195,13 @@ internal sealed class Struct
         {
             // check for a pointer to the struct instance/variable
             int baseClassReferenceStart = LineTextHelpers.IndexOfCode(code, "= &" + InstanceName + "." +
-                Definition._g324, 0, true);
+                Definition.Name, 0, true);
             if (baseClassReferenceStart > -1)
             {
                 code = TextEditHelpers.ReplaceRange(code, baseClassReferenceStart, "= &".Length, "= ");
             }
 
-            if (DeclarationFinder.FindDeclaration(code, Definition._g324, cursor, scope, Definition._g328,
+            if (DeclarationFinder.FindDeclaration(code, Definition.Name, cursor, scope, Definition.IsStatic,
                 InstanceName, NestingLevel, ParentNames, out string baseReference,
                 out int referenceStart, out int referenceEnd, true, variableName, checkScope, CodeOrigin.UserCode, false))
             {
@@ -246,9 +242,9 @@ internal sealed class Struct
 
         // A quick search for the pattern anywhere in the code skips the whole conversion loop when
         // the struct is never referenced.
-        if (LineTextHelpers.IndexOfCode(code, Definition._g324, 0, true) > -1)
+        if (LineTextHelpers.IndexOfCode(code, Definition.Name, 0, true) > -1)
         {
-            ConvertAll(ref code, Definition._g324, VariableScope.ClassLevel, variableName,
+            ConvertAll(ref code, Definition.Name, VariableScope.ClassLevel, variableName,
                 checkScope, keywordLocations, accessorOnly);
         }
     }
@@ -261,11 +257,11 @@ internal sealed class Struct
 
         // This definition flag takes priority over the static and global flags: it always converts
         // at class level with the class variable name, and never reaches the global branches.
-        if (Definition._g328)
+        if (Definition.IsStatic)
         {
-            if (LineTextHelpers.IndexOfCode(code, Definition._g324, 0, true) > -1)
+            if (LineTextHelpers.IndexOfCode(code, Definition.Name, 0, true) > -1)
             {
-                ConvertAll(ref code, Definition._g324, VariableScope.ClassLevel,
+                ConvertAll(ref code, Definition.Name, VariableScope.ClassLevel,
                     classVariableName, checkScope, keywordLocations, accessorOnly);
             }
 
@@ -274,17 +270,17 @@ internal sealed class Struct
 
         if (IsStatic)
         {
-            if (LineTextHelpers.IndexOfCode(code, Definition._g324, 0, true) > -1)
+            if (LineTextHelpers.IndexOfCode(code, Definition.Name, 0, true) > -1)
             {
-                ConvertAll(ref code, Definition._g324, VariableScope.Global, globalVariableName,
+                ConvertAll(ref code, Definition.Name, VariableScope.Global, globalVariableName,
                     checkScope, keywordLocations, accessorOnly);
             }
         }
         else if (IsGlobal)
         {
-            if (LineTextHelpers.IndexOfCode(code, Definition._g324, 0, true) > -1)
+            if (LineTextHelpers.IndexOfCode(code, Definition.Name, 0, true) > -1)
             {
-                ConvertAll(ref code, Definition._g324, VariableScope.Global,
+                ConvertAll(ref code, Definition.Name, VariableScope.Global,
                     globalVariableName, checkScope, keywordLocations, accessorOnly);
             }
         }
@@ -328,7 +324,7 @@ internal sealed class Struct
         {
             // check for a pointer to the struct instance/variable
             int nestingLevelReferenceStart = LineTextHelpers.IndexOfCode(code, "= &" + InstanceName + "." +
-                Definition._g324, 0, true);
+                Definition.Name, 0, true);
             if (nestingLevelReferenceStart > -1)
             {
                 code = TextEditHelpers.ReplaceRange(code, nestingLevelReferenceStart, "= &".Length, "= ");
@@ -336,12 +332,12 @@ internal sealed class Struct
 
             int searchStart = -1;
 
-            while ((searchStart = LineTextHelpers.IndexOfCode(code, Definition._g324, searchStart + 1, true)) > -1)
+            while ((searchStart = LineTextHelpers.IndexOfCode(code, Definition.Name, searchStart + 1, true)) > -1)
             {
                 if (AppCore.CancelRequested)
                     return;
 
-                if (DeclarationFinder.FindDeclaration(code, Definition._g324, searchStart, scope, Definition._g328,
+                if (DeclarationFinder.FindDeclaration(code, Definition.Name, searchStart, scope, Definition.IsStatic,
                     InstanceName, NestingLevel, ParentNames, out string baseReference,
                     out int referenceStart, out int referenceEnd, false, variableName, checkScope, CodeOrigin.UserCode, false))
                 {
@@ -391,7 +387,7 @@ internal sealed class Struct
             if (TypeArgumentHelpers.SubstituteTypeArguments(keywords, Accessor.OriginalText, baseReference, ref newClassMacroBodyTranslation, ref newClassTypesEndParentheses,
                 ref newClassControlFunctionPrefix, false))
             {
-                TypeCategory macroInfo = AppData._g2508.GetConditionalAccessConstCase(newClassMacroBodyTranslation);
+                TypeCategory macroInfo = AppData.Instance.GetConditionalAccessConstCase(newClassMacroBodyTranslation);
                 accessor = new(newClassMacroBodyTranslation, false, false,
                     macroInfo, false, newClassTypesEndParentheses, newClassControlFunctionPrefix);
             }
@@ -438,7 +434,7 @@ internal sealed class Struct
             if (followingParenthesesArgument.Length > 0)
             {
                 string newFollowingParenthesesArgument = ExpressionUtility.ConvertToCSharpArrayOrPointerConversions(followingParenthesesArgument, Members, baseReference, keywords,
-                    keywordLocations, Definition._g324);
+                    keywordLocations, Definition.Name);
                 code = TextEditHelpers.ReplaceRange(code, comparisonOperatorIndex + 1, followingParenthesesIndex - comparisonOperatorIndex - 1,
                     newFollowingParenthesesArgument);
 
@@ -504,9 +500,9 @@ internal sealed class Struct
             {
                 if (baseReference.Length == 0)
                 {
-                    if (AppData._g2508.IsMemberOrNestedTypeName(EnumeratorBody) || AppData._g2508.IsRenamedToMemberName(Definition._g324, EnumeratorBody))
+                    if (AppData.Instance.IsMemberOrNestedTypeName(EnumeratorBody) || AppData.Instance.IsRenamedToMemberName(Definition.Name, EnumeratorBody))
                     {
-                        if (Definition._g328)
+                        if (Definition.IsStatic)
                         {
                             newInstance = TypeName;
                         }
@@ -520,9 +516,9 @@ internal sealed class Struct
                 code = TextEditHelpers.ReplaceRange(code, instanceIndex, searchPattern.Length,
                     EnumeratorBody);
             }
-            else if (baseReference.Length == 0 && AppData._g2508.IsMemberVariableName(Definition._g324))
+            else if (baseReference.Length == 0 && AppData.Instance.IsMemberVariableName(Definition.Name))
             {
-                if (Definition._g328)
+                if (Definition.IsStatic)
                 {
                     newInstance = TypeName;
                 }
@@ -574,7 +570,7 @@ internal sealed class Struct
                 {
                     ExpressionReaders.SplitTypeName(namesAfter[j], out string? newMacroBodyTranslation, out string? newClassTypesEndParentheses, out string? newClassControlFunctionPrefix);
                     Accessor = new(newMacroBodyTranslation, false, false,
-                        AppData._g2508.GetConditionalAccessConstCase(newMacroBodyTranslation), false, newClassTypesEndParentheses, newClassControlFunctionPrefix);
+                        AppData.Instance.GetConditionalAccessConstCase(newMacroBodyTranslation), false, newClassTypesEndParentheses, newClassControlFunctionPrefix);
 
                     break;
                 }

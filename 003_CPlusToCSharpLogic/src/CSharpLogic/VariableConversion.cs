@@ -298,24 +298,19 @@ namespace CSharpLogic
 
 		// Names the type registry and the namespace scope use for these members.
 		internal string Name => OriginalName;
-		internal string _g324 => OriginalName;
 		internal bool IsStatic => IsClassMember;
-		internal bool _g328 => IsClassMember;
-		internal bool _g2563 => IsGlobal;
 
 		/// <summary>
 		/// A private member, not inherited: the callers that register class members pass their
 		/// private flag in the slot IsGlobal holds.
 		/// </summary>
-		internal bool Copyright_LorriVik_g991 => IsGlobal;
-		internal ReplacementName _g608 => Replacement;
+		internal bool IsPrivate => IsGlobal;
 
 		/// <summary>
 		/// The name the parameter has after renaming, "" when it keeps its own.
 		/// </summary>
 		internal string RenamedName => ConvertedType;
 
-		internal void _g2579(IReadOnlyList<string> oldNames, IReadOnlyList<string> newNames) => ApplyRenames(oldNames, newNames);
 		internal bool TryUpdateQualifiedReference(ref string code, ref int position, string context, bool searchFlag, bool directivesOnly) => ReplaceDeclaration(ref code, ref position, context, searchFlag, directivesOnly);
 		internal void UpdateMembers(ref string code, string context, bool searchFlag, bool directivesOnly) => ReplaceClassLevelUses(ref code, context, searchFlag, directivesOnly);
 		internal void UpdateMembersForEnclosingType(ref string code, string classContext, string globalContext, bool searchFlag, bool directivesOnly) => ReplaceMemberUses(ref code, classContext, globalContext, searchFlag, directivesOnly);

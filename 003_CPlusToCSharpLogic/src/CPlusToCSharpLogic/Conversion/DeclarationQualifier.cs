@@ -116,7 +116,6 @@ internal sealed class DeclarationQualifier
     // Names the type registry uses for a constructor entry.
     public CodeLine Declaration => Line;
     public bool IsPrivate => IsMember;
-    public IReadOnlyList<ObjectDeclaration> _g1532 => Objs;
     public bool TryUpdateThisCall(ref string code, int index, bool inExpression) => QualifyAssignment(ref code, index, inExpression);
     public bool TryUpdateBaseCall(ref string code, int index, string typeName, bool inExpression) => QualifyInitializer(ref code, index, typeName, inExpression);
     public bool TryUpdateCreation(ref string code, string token, int startIndex, bool inExpression) => QualifyToken(ref code, token, startIndex, inExpression);

@@ -75,7 +75,7 @@ internal static class MethodHeaderDefinitionSupport
 			string delegateName =
 				name + "Delegate";
 			string enclosingTypeName =
-				CustomScope._g2508.CurrentFullyQualifiedClassName;
+				CustomScope.Current.CurrentFullyQualifiedClassName;
 			string qualifiedDelegateName;
 			string qualifiedName;
 			if (enclosingTypeName.Length > 0)
@@ -92,10 +92,10 @@ internal static class MethodHeaderDefinitionSupport
 				qualifiedName = name;
 			}
 
-			AppData._g2508.Copyright_LorriVik_g776(delegateName,
+			AppData.Instance.RegisterType(delegateName,
 				qualifiedDelegateName, TypeCategory.FunctionPointerType);
 			bool isStatic =
-				LineTextHelpers.MatchesAt(line, 0, Keywords._g328, true, true);
+				LineTextHelpers.MatchesAt(line, 0, Keywords.Static, true, true);
 			if (Target.TargetLanguageIsPython && !isStatic)
 			{
 				initialization = delegateName + " " +
@@ -105,7 +105,7 @@ internal static class MethodHeaderDefinitionSupport
 			else
 			{
 				initialization =
-					(isStatic ? Keywords._g328 + " " : "") +
+					(isStatic ? Keywords.Static + " " : "") +
 					delegateName + " " + name +
 					arrayPart + ";";
 			}
@@ -116,7 +116,7 @@ internal static class MethodHeaderDefinitionSupport
 			{
 				//remove "static" from member delegate declaration
 				originalDeclaration =
-					LineTextHelpers.ReplaceWord(originalDeclaration, Keywords._g328 + " ", "",
+					LineTextHelpers.ReplaceWord(originalDeclaration, Keywords.Static + " ", "",
 						false, true);
 				//qualify the name with the enclosing type name
 				originalDeclaration =
@@ -495,9 +495,9 @@ internal static class MethodHeaderDefinitionSupport
 			}
 
 			if (!Target.TargetLanguageIsPython &&
-				LineTextHelpers.IndexOfCode(line, Keywords._g328, 0, true) == -1)
+				LineTextHelpers.IndexOfCode(line, Keywords.Static, 0, true) == -1)
 			{
-				line = LineTextHelpers.Indentation(line) + Keywords._g328 + " " + line.Trim();
+				line = LineTextHelpers.Indentation(line) + Keywords.Static + " " + line.Trim();
 			}
 
 			// The body of main is scanned for argv, argc and return statements. Unless another
@@ -610,7 +610,7 @@ internal static class MethodHeaderDefinitionSupport
 			bool isVirtual =
 				LineTextHelpers.MatchesAt(line, 0, Keywords.Virtual, true, true);
 			UserCode currentType =
-				AppData._g2508.CurrentTypeInfo;
+				AppData.Instance.CurrentTypeInfo;
 			bool hasBaseDestructor =
 				currentType !=
 				null &&
@@ -843,7 +843,7 @@ internal static class MethodHeaderDefinitionSupport
 		string RelativeQualifiedName, FullyQualifiedName;
 		if (!IsFriend)
 		{
-			string namespaceName = CustomScope._g2508.CurrentClassPath.Replace(".", "::");
+			string namespaceName = CustomScope.Current.CurrentClassPath.Replace(".", "::");
 			string scope = (StructOrClassName.Length > 0 && namespaceName.Length > 0 ? StructOrClassName + "::" : StructOrClassName) + namespaceName;
 			RelativeQualifiedName = scope.Length > 0
 				? scope + "::" + MethodName
@@ -1240,13 +1240,13 @@ internal static class MethodHeaderDefinitionSupport
 							// Keywords that appear only on the declaration (static, virtual,
 							// override, final) are carried over to the merged header, because
 							// definitions usually leave them out.
-							bool keepStatic = LineTextHelpers.IndexOfWord(MethodHeader, Keywords._g328, 0, true) > -1 && LineTextHelpers.IndexOfWord(line, Keywords._g328, 0, true) == -1;
+							bool keepStatic = LineTextHelpers.IndexOfWord(MethodHeader, Keywords.Static, 0, true) > -1 && LineTextHelpers.IndexOfWord(line, Keywords.Static, 0, true) == -1;
 							bool keepVirtual = LineTextHelpers.IndexOfWord(MethodHeader, Keywords.Virtual, 0, true) > -1 && LineTextHelpers.IndexOfWord(line, Keywords.Virtual, 0, true) == -1;
 							bool keepOverride = LineTextHelpers.IndexOfWord(MethodHeader, Keywords.Sealed, 0, true) > -1 && LineTextHelpers.IndexOfWord(line, Keywords.Sealed, 0, true) == -1;
 							bool keepFinal = LineTextHelpers.IndexOfWord(MethodHeader, Keywords.Override, 0, true) > -1 && LineTextHelpers.IndexOfWord(line, Keywords.Override, 0, true) == -1;
 							if (IsProperty)
 							{
-								MethodHeader = LineTextHelpers.Indentation(MethodHeader) + (keepStatic ? Keywords._g328 + " " : "") + (keepVirtual ? Keywords.Virtual + " " : "") + "__property " + line.Trim() + LineComments.LineCommentStart + trailingComment;
+								MethodHeader = LineTextHelpers.Indentation(MethodHeader) + (keepStatic ? Keywords.Static + " " : "") + (keepVirtual ? Keywords.Virtual + " " : "") + "__property " + line.Trim() + LineComments.LineCommentStart + trailingComment;
 							}
 							else
 							{
@@ -1267,7 +1267,7 @@ internal static class MethodHeaderDefinitionSupport
 									assignmentSuffix = "";
 								}
 
-								MethodHeader = LineTextHelpers.Indentation(MethodHeader) + (keepStatic ? Keywords._g328 + " " : "") +
+								MethodHeader = LineTextHelpers.Indentation(MethodHeader) + (keepStatic ? Keywords.Static + " " : "") +
 								       (keepVirtual ? Keywords.Virtual + " " : "") + line.Trim() + assignmentSuffix;
 								if (Options.Copyright_LorriVik_g691._g707 && originFiles != null && originFiles.Count > 0)
 								{

@@ -77,7 +77,6 @@ internal sealed class CustomScope : ScopeBase
 
     public static CustomScope Current { get; private set; } = new();
 
-    public static CustomScope _g2508 => Current;
     public static CustomScope Instance => Current;
 
     public CustomScope Snapshot => Clone;

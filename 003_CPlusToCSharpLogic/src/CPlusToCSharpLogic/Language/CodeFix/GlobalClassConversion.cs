@@ -16,7 +16,6 @@ public static class GlobalClassConversion
         _globalClassMembers.Clear();
     }
 
-    public static void _g3() => ClearState();
 
     /// <summary>
     /// Registers a free member found by the source-info pass; the caller passes the largest

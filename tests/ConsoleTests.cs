@@ -166,7 +166,7 @@ public sealed class ConsoleTests : IDisposable
 		Assert.DoesNotContain("Copyright Example", File.ReadAllText(OptionsFile.SettingsFilePath));
 
 		// The options turn the prompt on; a typed source and target convert there too.
-		Assert.True(Options._g217._g228);
+		Assert.True(Options.General.InteractiveConsole);
 		Console.SetIn(new StringReader("\"" + source + "\" \"" + target + "2\"\nexit\n"));
 		await ConsoleCommon.ConsoleLoop();
 		Assert.True(File.Exists(Path.Combine(target + "2", "shapes.cs")));

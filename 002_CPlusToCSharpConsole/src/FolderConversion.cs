@@ -42,7 +42,7 @@ internal static class FolderConversion
 
         // Headers folded into the source file of the same name are not converted on their own.
         List<string> abstractedIncludes = new List<string>();
-        if (Options.Copyright_LorriVik_g691._g717 || Options.Copyright_LorriVik_g691._g719)
+        if (Options.Current.IncludeAllNonSystemHeaderFiles || Options.Current.IncludeAllNonSystemHeaderFilesInQuotes)
         {
             abstractedIncludes = OutputPaths.GetAbstractedIncludes(files);
             if (abstractedIncludes == null)

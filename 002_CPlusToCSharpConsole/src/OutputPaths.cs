@@ -36,7 +36,7 @@ internal static class OutputPaths
     {
         List<string> abstractedIncludes = new List<string>(); // keep track of any abstracted includes         
 
-        if (Options.Copyright_LorriVik_g691._g717 == true || Options.Copyright_LorriVik_g691._g719 == true)
+        if (Options.Current.IncludeAllNonSystemHeaderFiles == true || Options.Current.IncludeAllNonSystemHeaderFilesInQuotes == true)
         {
             for (int index = 0; index < inputFiles.Count; index++)
             {
@@ -63,7 +63,7 @@ internal static class OutputPaths
                         if (testChar == '<')
                         {
                             // Skip the include with <>'s if they aren't to be abstracted:
-                            if (Options.Copyright_LorriVik_g691._g719 == true)
+                            if (Options.Current.IncludeAllNonSystemHeaderFilesInQuotes == true)
                             {
                                 continue;
                             }

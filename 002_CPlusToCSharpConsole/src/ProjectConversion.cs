@@ -139,7 +139,7 @@ internal sealed class ProjectConversion
                 // When the option is off, global definitions are appended to each file and the
                 // shared list is reset; when it is on they are gathered into one ConversionGlobals
                 // file after the loop.
-                if (!Options.Copyright_LorriVik_g856._g863)
+                if (!Options.OutputOptions.OutputOnlyOneFile)
                 {
                     modifiedInput = modifiedInput + "\r\n\r\n" + GlobalClassConversion.AddClasslessGlobalClassesToCode();
                     GlobalClassConversion.ClearState();
@@ -163,7 +163,7 @@ internal sealed class ProjectConversion
             // The contents are gone after this, so ConvertAsync can run only once per instance.
             _fileContents.Clear(); // release memory during long task
             
-            if (Options.Copyright_LorriVik_g856._g863 && GlobalClassConversion.ContainsClasslessClassScopeDeclarations == true)
+            if (Options.OutputOptions.OutputOnlyOneFile && GlobalClassConversion.ContainsClasslessClassScopeDeclarations == true)
             {
                 string updatedGlobalDefinitions = "";
                 foreach (string globalDefinition in GlobalClassConversion.GlobalClassNamespaceKeys)

@@ -1666,7 +1666,7 @@ public static class LibraryCallConversion
                             second = originalParams[1];
                             offset = "0";
                         }
-                        // A source that is neither IsIdentifier nor _g1691 is wrapped in a string
+                        // A source that is neither IsIdentifier nor IsStringLiteral is wrapped in a string
                         // conversion so that a substring call applies.
                         if (!IdentifierHelpers.IsIdentifier(second) && !LineTextHelpers.IsStringLiteral(second))
                         {

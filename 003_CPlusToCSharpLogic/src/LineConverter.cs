@@ -530,7 +530,7 @@ internal sealed class LineConverter
                                                 SharedState.ResetTypeState();
                                                 ConvertTypeHeader(ref line, statementType, lines, lineIndex, duplicateTypes);
 
-                                                if (Options.Copyright_LorriVik_g691._g707)
+                                                if (Options.Current.AddOriginComments)
                                                 {
                                                     if (includeStack.Count > 0) { trailingComment = "Type originates from: " + includeStack.Peek(); }
                                                 }
@@ -634,7 +634,7 @@ internal sealed class LineConverter
                                             BlockStack.Push(new PreprocessorBlock(BlockType.EnumBlock, currentEnumName));
 
 
-                                            if (Options.Copyright_LorriVik_g691._g707)
+                                            if (Options.Current.AddOriginComments)
                                             {
                                                 if (includeStack.Count > 0) { trailingComment = "Type originates from: " + includeStack.Peek(); }
                                             }
@@ -1166,7 +1166,7 @@ internal sealed class LineConverter
                                     // Member references and member access are converted in two
                                     // passes. The first (firstPass true) runs only when this
                                     // option is set. The second always runs for plain statements
-                                    // and fields. Between them, _g471 adjusts the line.
+                                    // and fields. Between them, ConvertArrowOperator adjusts the line.
                                     if (AcquireSourceInfo.OperatorOverloadFound)
                                     {
                                         ConvertMemberReferences(ref line, statementType, isLocalDeclaration, out bool ignoreLine, true);
@@ -1230,7 +1230,7 @@ internal sealed class LineConverter
                                 }
                                 // Declarations are passed to an extra helper only when this option
                                 // is set.
-                                if ((isLocalDeclaration || isFieldDeclaration) && Options._g748._g750)
+                                if ((isLocalDeclaration || isFieldDeclaration) && Options.ConversionOptions.UseTargetTypedNew)
                                 {
                                     CodeHelpers.UseTargetTypedNew(ref line);
                                 }
@@ -1257,7 +1257,7 @@ internal sealed class LineConverter
 
                     // The last rewrite is skipped only when all three conditions fail: the flag is
                     // off, the output is the static wrapper, and the option is set.
-                    if (ConversionState.IsMerging || GlobalClassConversion.NamespaceAlreadyExists(output) == false || Options.Copyright_LorriVik_g856._g863 == false)
+                    if (ConversionState.IsMerging || GlobalClassConversion.NamespaceAlreadyExists(output) == false || Options.OutputOptions.OutputOnlyOneFile == false)
                         UsingTracker.RemoveUnneededUsingStatements(ref line);
                 }
 
@@ -2202,7 +2202,7 @@ internal sealed class LineConverter
             string definition = line.Substring(defineIndex + "#define ".Length).Trim();
             string macroName = IdentifierHelpers.ReadIdentifier(definition, 0);
 
-            if (Options.Copyright_LorriVik_g691.Copyright_LorriVik_g711)
+            if (Options.Current.ReplaceMacrosInline)
             {
                 if (definition != macroName)
                 {
@@ -2211,7 +2211,7 @@ internal sealed class LineConverter
                         ConversionComments.AddPendingComment(ConversionIssue.DefineMacroDefinedInConditionalsCanOnlyBeReplacedWithinConditionalScope);
                     }
 
-                    if (Options.Copyright_LorriVik_g691._g713)
+                    if (Options.Current.NoteMacroReplacements)
                     {
                         ConversionComments.AddPendingComment(ConversionIssue.MacroReplacedInLine);
                     }
@@ -2219,7 +2219,7 @@ internal sealed class LineConverter
 
                 line = LineTextHelpers.Indentation(line) + "#define " + macroName;
             }
-            else if (!Options.Copyright_LorriVik_g691._g713)
+            else if (!Options.Current.NoteMacroReplacements)
             {
                 // With both macro options off, a #define is dropped entirely.
                 return;
@@ -2380,7 +2380,7 @@ internal sealed class LineConverter
         {
             int classBaseCount = 0;
 
-            // Counts class bases in order and stops at the first base _g561 accepts. Multiple
+            // Counts class bases in order and stops at the first base IsInterfaceType accepts. Multiple
             // inheritance is reported once, when a second base is counted.
             foreach (BaseTypeInfo baseType in baseTypes)
             {
@@ -3501,7 +3501,7 @@ internal sealed class LineConverter
             int closeParen = BracketHelpers.FindClosing(line, openParen);
 
             // Example: "sizeof(a) / sizeof(a[0])" becomes "a.Length" (or "(expr).Length" when
-            // _g1906 holds), and the replacement is reported.
+            // NeedsParentheses holds), and the replacement is reported.
             if (LineTextHelpers.NextNonSpaceChar(line, closeParen + 1) == '/')
             {
                 int divideIndex = line.IndexOf('/', closeParen);
@@ -3752,7 +3752,7 @@ internal sealed class LineConverter
 
     private void ConvertThrow(ref string line)
     {
-        // When _g1691 accepts the thrown value, it is wrapped as "new System.Exception(value)".
+        // When IsStringLiteral accepts the thrown value, it is wrapped as "new System.Exception(value)".
         if (LineTextHelpers.MatchesAt(line, 0, Keywords.Throw, true, true))
         {
             int valueIndex = TextEditHelpers.IndexOfText(line, Keywords.Throw) + Keywords.Throw.Length;

@@ -30,7 +30,7 @@ namespace CPlusToCSharpConsole
             DiagnosticLog.Trace("- Main method");
 
             // Start the interactive loop if enabled with the options file or no arguments:
-            if (Options._g217._g228 == true || args.Length == 0)
+            if (Options.General.InteractiveConsole == true || args.Length == 0)
             {
                 await ConsoleCommon.ConsoleLoop();
             }

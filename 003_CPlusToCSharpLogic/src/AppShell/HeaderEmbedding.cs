@@ -100,7 +100,7 @@ public static class HeaderEmbedding
 							TextFiles.Read(headerPath, out string headerText);
 							headerText = headerText.Replace("\r\n", "\n").Replace("\n", newLine);
 							string embedded = EmbedInto(headerText, sourceBaseName, Path.GetDirectoryName(headerPath), seen, embeddedFiles, newLine);
-							if (Options.Copyright_LorriVik_g691._g707)
+							if (Options.Current.AddOriginComments)
 								result.Append(Comments.SourceLineComment).Append("Dorbevo Original File Option Start:").Append(includeName).Append(newLine);
 							result.Append(embedded);
 							if (!embedded.EndsWith("\n"))

@@ -40,7 +40,7 @@ internal static class CodeHelpers
     /// </summary>
     public static void UseTargetTypedNew(ref string line)
     {
-		if (Options._g748._g750)
+		if (Options.ConversionOptions.UseTargetTypedNew)
 		{
 			int assignmentNewPos = LineTextHelpers.IndexOfWord(line, "new", 0, true);
 
@@ -71,7 +71,7 @@ internal static class CodeHelpers
     public static bool IsAccessModifier(string word)
     {
         return word == "public" || word == "private" || word == "internal" || word == "protected" ||
-            (Target._g79 && word == "private protected") || word == "protected internal" || word == "internal protected";
+            (Target.UsesVisualBasicDefaults && word == "private protected") || word == "protected internal" || word == "internal protected";
     }
 
     /// <summary>
@@ -88,7 +88,7 @@ internal static class CodeHelpers
 			case PrimitiveType.String:
 				return "null";
 			case PrimitiveType.Double:
-					if (Target._g79)
+					if (Target.UsesVisualBasicDefaults)
 						return "0R";
 					return "0D";
 			case PrimitiveType.Float:
@@ -104,7 +104,7 @@ internal static class CodeHelpers
 			case PrimitiveType.Decimal:
 					return "0";
 			case PrimitiveType.Date:
-					if (Target._g79)
+					if (Target.UsesVisualBasicDefaults)
 						return "default(System.DateTime)";
 					return "default(DateTime)";
 			case PrimitiveType.IntPtr:

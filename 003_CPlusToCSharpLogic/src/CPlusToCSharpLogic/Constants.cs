@@ -49,7 +49,7 @@ internal static class Constants
 		/// True only for a sibling product whose output uses VB-like defaults ("private protected"
 		/// as one access modifier, "0R" for a double); never true for C# output.
 		/// </summary>
-		public static bool _g79 => false;
+		public static bool UsesVisualBasicDefaults => false;
 
 		public static string TargetLanguageName => LanguageNames.TargetLanguage;
 		public static string TargetFileExtension => FileExtensions.CSharp;

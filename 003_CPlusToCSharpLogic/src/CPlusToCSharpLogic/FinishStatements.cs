@@ -284,7 +284,7 @@ internal static class StatementFinisher
     /// </summary>
     public static void MergeNestedNamespaces(ref string line, List<string> lines, int lineIndex, ref string namespaceName)
     {
-		if (Options.Copyright_LorriVik_g856.Copyright_LorriVik_g851)
+		if (Options.OutputOptions.MergeNestedNamespaces)
 		{
 			int k = lineIndex + 1;
 			while (true)

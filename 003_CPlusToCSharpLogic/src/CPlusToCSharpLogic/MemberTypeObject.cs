@@ -814,7 +814,7 @@ namespace CPlusToCSharpLogic
                 // the name is "this" or "base".
                 if (arrayedInitialization || !memberType.IsPointer || name == "this" || name == "base")
                 {
-                    if (Options.Copyright_LorriVik_g691._g709)
+                    if (Options.Current.ConvertCopyInitialization)
                     {
                         // The statement must begin with "name=" and have nothing but whitespace
                         // before the name.

@@ -129,7 +129,7 @@ internal sealed class Struct
     internal void SetEnumerator(NameConflictKind enumeratorKind, bool includeReference)
     {
         EnumeratorKind = enumeratorKind;
-        EnumeratorBody = Options._g217._g248(Definition.Name, includeReference, TypeConversionFlags.None);
+        EnumeratorBody = Options.Current.ConvertTypeName(Definition.Name, includeReference, TypeConversionFlags.None);
     }
 
     /// <summary>

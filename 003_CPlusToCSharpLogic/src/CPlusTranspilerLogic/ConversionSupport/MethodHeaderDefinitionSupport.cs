@@ -868,7 +868,7 @@ internal static class MethodHeaderDefinitionSupport
 		Stack<string> originFiles = null;
 		// Copies the origin-notes stack so it can be pushed and popped while scanning ahead. The
 		// array is iterated in reverse so the copy keeps the same top element as OriginNotesStack.
-		if (Options.Copyright_LorriVik_g691._g707 && OriginNotesStack != null)
+		if (Options.Current.AddOriginComments && OriginNotesStack != null)
 		{
 			originFiles = new Stack<string>();
 			if (OriginNotesStack.Count > 0)
@@ -888,7 +888,7 @@ internal static class MethodHeaderDefinitionSupport
 			string line = Lines[i].TrimEnd();
 			if (LineTextHelpers.MatchesAt(line, 0, LineComments.SourceLineComment, true, true))
 			{
-				if (Options.Copyright_LorriVik_g691._g707 && originFiles != null)
+				if (Options.Current.AddOriginComments && originFiles != null)
 				{
 					if (line.Contains("Dorbevo Original File Option Start"))
 					{
@@ -1269,7 +1269,7 @@ internal static class MethodHeaderDefinitionSupport
 
 								MethodHeader = LineTextHelpers.Indentation(MethodHeader) + (keepStatic ? Keywords.Static + " " : "") +
 								       (keepVirtual ? Keywords.Virtual + " " : "") + line.Trim() + assignmentSuffix;
-								if (Options.Copyright_LorriVik_g691._g707 && originFiles != null && originFiles.Count > 0)
+								if (Options.Current.AddOriginComments && originFiles != null && originFiles.Count > 0)
 								{
 									MethodHeader = MethodHeader + " " + LineComments.SourceLineComment + "Method definition originates from: " +
 									               originFiles.Peek();

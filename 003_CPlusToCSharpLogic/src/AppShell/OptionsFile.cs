@@ -352,7 +352,7 @@ public static class OptionsFile
 	/// <summary>
 	/// Every settable option: the public static properties with a setter and the public static
 	/// writable fields of the option groups in namespace Options, of type bool, string, a number
-	/// or an enum. Obfuscated group and member names are other names of these and are skipped.
+	/// or an enum.
 	/// </summary>
 	private static List<OptionMember> FindOptionMembers()
 	{
@@ -360,26 +360,21 @@ public static class OptionsFile
 		foreach (Type type in typeof(OptionsFile).Assembly.GetTypes())
 		{
 			bool isOptionGroup = type.Namespace == "Options" || (type.DeclaringType != null && type.DeclaringType.Name == "Options");
-			if (!isOptionGroup || !type.IsAbstract || !type.IsSealed || IsObfuscated(type.Name))
+			if (!isOptionGroup || !type.IsAbstract || !type.IsSealed)
 				continue;
 			foreach (PropertyInfo property in type.GetProperties(BindingFlags.Public | BindingFlags.Static))
 			{
-				if (property.GetIndexParameters().Length == 0 && property.CanRead && property.CanWrite && property.SetMethod.IsPublic && IsStoredType(property.PropertyType) && !IsObfuscated(property.Name))
+				if (property.GetIndexParameters().Length == 0 && property.CanRead && property.CanWrite && property.SetMethod.IsPublic && IsStoredType(property.PropertyType))
 					members.Add(new OptionMember("Options." + type.Name + "." + property.Name, property.PropertyType, () => property.GetValue(null), v => property.SetValue(null, v)));
 			}
 			foreach (FieldInfo field in type.GetFields(BindingFlags.Public | BindingFlags.Static))
 			{
-				if (!field.IsLiteral && !field.IsInitOnly && IsStoredType(field.FieldType) && !IsObfuscated(field.Name))
+				if (!field.IsLiteral && !field.IsInitOnly && IsStoredType(field.FieldType))
 					members.Add(new OptionMember("Options." + type.Name + "." + field.Name, field.FieldType, () => field.GetValue(null), v => field.SetValue(null, v)));
 			}
 		}
 		members.Sort((x, y) => string.CompareOrdinal(x.Key, y.Key));
 		return members;
-	}
-
-	private static bool IsObfuscated(string name)
-	{
-		return name.StartsWith("_g", StringComparison.Ordinal) || name.StartsWith("Copyright_", StringComparison.Ordinal) || name.StartsWith("<", StringComparison.Ordinal);
 	}
 
 	private static bool IsStoredType(Type type)

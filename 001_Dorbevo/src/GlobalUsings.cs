@@ -1,4 +1,4 @@
-// Names the first commit uses for types that exist under another name.
+// Other names the dialogs use for types declared under another name.
 global using DialogResult = PromptResult;
 global using DialogResultType = PromptResult;
 global using IDialogWindow = IResultProvider;

@@ -1,4 +1,4 @@
-// Library classes the console calls under the names the library's GlobalUsings.cs gives them.
+// Library classes of nested namespaces that the console calls by their own names.
 global using HelperClassRegistry = CPlusToCSharpLogic.HelperClassRegistry;
 global using CodeFixMethods = CPlusToCSharpLogic.Language.CodeFix.CodeFixMethods;
 global using GlobalClassConversion = CPlusToCSharpLogic.Language.CodeFix.GlobalClassConversion;

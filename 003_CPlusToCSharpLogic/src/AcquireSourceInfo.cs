@@ -253,7 +253,7 @@ public static class AcquireSourceInfo
 
 					if (trimmed.StartsWith('['))
 					{
-					    AttributeHandler.ExtractAttributes(ref line, out attributes);
+					    ExpressionUtility.ExtractAttributes(ref line, out attributes);
 
 						trimmed = line.Trim();
 						if (trimmed.Length == 0)

@@ -21,7 +21,7 @@ internal sealed class AppData : AppDataCore
 
 	public void AddTemplateMethod(ref string headerCode, string alternateFullyQualifiedClassName, bool includeTemplatePrefix)
 	{
-		TemplateConversionHelpers.AddTemplateMethod(ref headerCode, alternateFullyQualifiedClassName, ProjectDictionaries.Instance.GetCurrentType(), includeTemplatePrefix, TemplateFunctionsFromHeaders, Functions);
+		TemplateConversionHelpers.AddTemplateMethod(ref headerCode, alternateFullyQualifiedClassName, CustomScope.Instance.GetCurrentType(), includeTemplatePrefix, TemplateFunctionsFromHeaders, Functions);
 	}
 
 	public void AddTemplateMethods(ref string headerCode, string alternateFullyQualifiedClassName, bool includeTemplatePrefix, bool includeCurrentNamespaceInAlternateClassString, IReadOnlyDictionary<string, List<int>> fullyQualifiedClassNameLocationsAndInheritersLocations, bool updateTemplateMethodsForRefs)
@@ -32,8 +32,8 @@ internal sealed class AppData : AppDataCore
 		string lookupClassName, enclosingClassName;
 		if (alternateFullyQualifiedClassName.Length == 0)
 		{
-			if (ProjectDictionaries.Instance.CurrentNamespace.Length > 0)
-				lookupClassName = ProjectDictionaries.Instance.CurrentNamespace + ".Globals";
+			if (CustomScope.Instance.CurrentNamespace.Length > 0)
+				lookupClassName = CustomScope.Instance.CurrentNamespace + ".Globals";
 			else
 				lookupClassName = "Globals";
 			// Generated code always refers to the bare "Globals" name, even when the lookup key
@@ -45,7 +45,7 @@ internal sealed class AppData : AppDataCore
 			if (includeTemplatePrefix)
 				lookupClassName = alternateFullyQualifiedClassName;
 			else
-				lookupClassName = ProjectDictionaries.Instance.CurrentFullyQualifiedClassName;
+				lookupClassName = CustomScope.Instance.CurrentFullyQualifiedClassName;
 			enclosingClassName = alternateFullyQualifiedClassName;
 		}
 
@@ -71,10 +71,10 @@ internal sealed class AppData : AppDataCore
 		if (alternateFullyQualifiedClassName.Length == 0)
 			return;
 
-		string currentClassName = ProjectDictionaries.Instance.CurrentFullyQualifiedClassName;
+		string currentClassName = CustomScope.Instance.CurrentFullyQualifiedClassName;
 		// Both the class name and the class path need a dot, so only a nested type has an
 		// enclosing type to look up. For "N.Outer.Inner" the enclosing key is "N.Outer".
-		if (currentClassName.IndexOf('.') > -1 && ProjectDictionaries.Instance.CurrentClassPath.IndexOf('.') > -1)
+		if (currentClassName.IndexOf('.') > -1 && CustomScope.Instance.CurrentClassPath.IndexOf('.') > -1)
 		{
 			int lastDot = currentClassName.LastIndexOf('.');
 			string enclosingTypeName = currentClassName.Substring(0, lastDot);
@@ -96,7 +96,7 @@ internal sealed class AppData : AppDataCore
 			// and the first constructor that accepts the update ends the loop.
 			int thisLocation = CodeSearch.FindText(code, "this(", 0, true);
 			List<ConstructorEntry> currentClassConstructors;
-			if (thisLocation > -1 && Constructors.TryGetValue(ProjectDictionaries.Instance.CurrentFullyQualifiedClassName, out currentClassConstructors))
+			if (thisLocation > -1 && Constructors.TryGetValue(CustomScope.Instance.CurrentFullyQualifiedClassName, out currentClassConstructors))
 			{
 				foreach (ConstructorEntry constructor in currentClassConstructors)
 				{
@@ -152,7 +152,7 @@ internal sealed class AppData : AppDataCore
 						{
 							// A private constructor only matches creations written inside its own
 							// class.
-							if (!constructor.IsPrivate || className == ProjectDictionaries.Instance.CurrentFullyQualifiedClassName)
+							if (!constructor.IsPrivate || className == CustomScope.Instance.CurrentFullyQualifiedClassName)
 							{
 								if (constructorName == null)
 									constructorName = ExpressionHelpers.GetTypeName(typeName);
@@ -209,7 +209,7 @@ internal sealed class AppData : AppDataCore
 					bool isTypeQualifier;
 					ResolvedType? resolvedType = TypeLookup.Resolve(qualifier, out isTypeQualifier);
 					List<TemplateFunction> templateFunctionsFromHeader;
-					if (resolvedType != null && resolvedType.FullyQualifiedName != ProjectDictionaries.Instance.CurrentFullyQualifiedClassName && TemplateFunctionsFromHeaders.TryGetValue(resolvedType.FullyQualifiedName, out templateFunctionsFromHeader))
+					if (resolvedType != null && resolvedType.FullyQualifiedName != CustomScope.Instance.CurrentFullyQualifiedClassName && TemplateFunctionsFromHeaders.TryGetValue(resolvedType.FullyQualifiedName, out templateFunctionsFromHeader))
 					{
 						foreach (TemplateFunction templateFunctionFromHeader in templateFunctionsFromHeader)
 						{
@@ -269,8 +269,8 @@ internal sealed class AppData : AppDataCore
 		if (className.Length == 0)
 		{
 			enclosingClassName = "Globals";
-			if (ProjectDictionaries.Instance.CurrentNamespace.Length > 0)
-				fullyQualifiedClassName = ProjectDictionaries.Instance.CurrentNamespace + "." + enclosingClassName;
+			if (CustomScope.Instance.CurrentNamespace.Length > 0)
+				fullyQualifiedClassName = CustomScope.Instance.CurrentNamespace + "." + enclosingClassName;
 			else
 				fullyQualifiedClassName = enclosingClassName;
 
@@ -284,7 +284,7 @@ internal sealed class AppData : AppDataCore
 		else
 		{
 			enclosingClassName = className;
-			fullyQualifiedClassName = ProjectDictionaries.Instance.CurrentFullyQualifiedClassName;
+			fullyQualifiedClassName = CustomScope.Instance.CurrentFullyQualifiedClassName;
 		}
 
 		string finalName = Options.Current.GetMemberName(name, convertedName, isStatic, nameConflict != NameConflict.None);
@@ -349,8 +349,8 @@ internal sealed class AppData : AppDataCore
 		if (className.Length == 0)
 		{
 			enclosingClassName = "Globals";
-			if (ProjectDictionaries.Instance.CurrentNamespace.Length > 0)
-				fullyQualifiedClassName = ProjectDictionaries.Instance.CurrentNamespace + "." + enclosingClassName;
+			if (CustomScope.Instance.CurrentNamespace.Length > 0)
+				fullyQualifiedClassName = CustomScope.Instance.CurrentNamespace + "." + enclosingClassName;
 			else
 				fullyQualifiedClassName = enclosingClassName;
 
@@ -362,7 +362,7 @@ internal sealed class AppData : AppDataCore
 		else
 		{
 			enclosingClassName = className;
-			fullyQualifiedClassName = ProjectDictionaries.Instance.CurrentFullyQualifiedClassName;
+			fullyQualifiedClassName = CustomScope.Instance.CurrentFullyQualifiedClassName;
 		}
 
 		finalName = Options.Current.GetFunctionName(name, convertedName, isStatic, nameConflict != NameConflict.None);
@@ -385,7 +385,7 @@ internal sealed class AppData : AppDataCore
 		if (name.Length == 0)
 			return;
 
-		string fullyQualifiedClassName = ProjectDictionaries.Instance.CurrentFullyQualifiedClassName;
+		string fullyQualifiedClassName = CustomScope.Instance.CurrentFullyQualifiedClassName;
 		ConstructorEntry constructor = new ConstructorEntry(name, fullyQualifiedClassName, isPrivate, location, indentLevel, parameters);
 		MemberRegistry.RegisterConstructor(constructor, Constructors);
 
@@ -411,7 +411,7 @@ internal sealed class AppData : AppDataCore
 			return;
 
 		string fullyQualifiedTypeName;
-		string currentClassName = ProjectDictionaries.Instance.CurrentFullyQualifiedClassName;
+		string currentClassName = CustomScope.Instance.CurrentFullyQualifiedClassName;
 		// At top level the nested type name is used as it stands. Otherwise it is appended to the
 		// current class, for example "N.Outer" plus "Inner" gives "N.Outer.Inner".
 		if (currentClassName.Length == 0)
@@ -435,8 +435,8 @@ internal sealed class AppData : AppDataCore
 		string lookupClassName, enclosingClassName;
 		if (alternateFullyQualifiedClassName.Length == 0)
 		{
-			if (ProjectDictionaries.Instance.CurrentNamespace.Length > 0)
-				lookupClassName = ProjectDictionaries.Instance.CurrentNamespace + ".Globals";
+			if (CustomScope.Instance.CurrentNamespace.Length > 0)
+				lookupClassName = CustomScope.Instance.CurrentNamespace + ".Globals";
 			else
 				lookupClassName = "Globals";
 			enclosingClassName = "Globals";
@@ -446,7 +446,7 @@ internal sealed class AppData : AppDataCore
 			if (includeTemplatePrefix)
 				lookupClassName = alternateFullyQualifiedClassName;
 			else
-				lookupClassName = ProjectDictionaries.Instance.CurrentFullyQualifiedClassName;
+				lookupClassName = CustomScope.Instance.CurrentFullyQualifiedClassName;
 			enclosingClassName = alternateFullyQualifiedClassName;
 		}
 
@@ -466,8 +466,8 @@ internal sealed class AppData : AppDataCore
 		if (alternateFullyQualifiedClassName.Length == 0)
 			return;
 
-		string currentClassName = ProjectDictionaries.Instance.CurrentFullyQualifiedClassName;
-		if (currentClassName.IndexOf('.') > -1 && ProjectDictionaries.Instance.CurrentClassPath.IndexOf('.') > -1)
+		string currentClassName = CustomScope.Instance.CurrentFullyQualifiedClassName;
+		if (currentClassName.IndexOf('.') > -1 && CustomScope.Instance.CurrentClassPath.IndexOf('.') > -1)
 		{
 			int lastDot = currentClassName.LastIndexOf('.');
 			string enclosingTypeName = currentClassName.Substring(0, lastDot);
@@ -511,7 +511,7 @@ internal sealed class AppData : AppDataCore
 					bool isTypeQualifier;
 					ResolvedType? resolvedType = TypeLookup.Resolve(qualifier, out isTypeQualifier);
 					List<MemberEntry> classMembers;
-					if (resolvedType != null && resolvedType.FullyQualifiedName != ProjectDictionaries.Instance.CurrentFullyQualifiedClassName && Functions.TryGetValue(resolvedType.FullyQualifiedName, out classMembers))
+					if (resolvedType != null && resolvedType.FullyQualifiedName != CustomScope.Instance.CurrentFullyQualifiedClassName && Functions.TryGetValue(resolvedType.FullyQualifiedName, out classMembers))
 					{
 						foreach (MemberEntry member in classMembers)
 						{
@@ -560,12 +560,12 @@ internal sealed class AppData : AppDataCore
 
 	public IReadOnlyList<string> GetCurrentBaseClassNames()
 	{
-		return GetBaseClassNames(ProjectDictionaries.Instance.CurrentFullyQualifiedClassName);
+		return GetBaseClassNames(CustomScope.Instance.CurrentFullyQualifiedClassName);
 	}
 
 	public IReadOnlyList<string> GetCurrentInheritingClassNames()
 	{
-		return GetInheritingClassNames(ProjectDictionaries.Instance.CurrentFullyQualifiedClassName);
+		return GetInheritingClassNames(CustomScope.Instance.CurrentFullyQualifiedClassName);
 	}
 
 	/// <summary>

@@ -48,7 +48,7 @@ internal static class AppMemoryVariableConstraintsExtensions
 				LineNormalizer.NormalizeMethodLine(ref lvalue);
 				bool wrongCase = false, isCase;
 				
-				if (ExpressionReaders.IsVariableDeclaration(lvalue, out wrongCase, out isCase) && LineTextHelpers.MatchesAt(lvalue, 0, ReplaceableTokenCasePreserver.Static + " ", true, true))
+				if (ExpressionReaders.IsVariableDeclaration(lvalue, out wrongCase, out isCase) && LineTextHelpers.MatchesAt(lvalue, 0, Keywords.Static + " ", true, true))
 				{
 					sourceLines[j] = LineComments.CommentOut(sourceLines[j]);
 					ConversionComments.InsertComment(sourceLines, j, ConversionIssue.StaticLocalVariableMoved);
@@ -56,7 +56,7 @@ internal static class AppMemoryVariableConstraintsExtensions
 					++j;
 					hasLocalStatics = true;
 					
-					lvalue = LineTextHelpers.ReplaceText(lvalue, ReplaceableTokenCasePreserver.Static + " ", "", false, true);
+					lvalue = LineTextHelpers.ReplaceText(lvalue, Keywords.Static + " ", "", false, true);
 					
 					string type = ExpressionReaders.ExpressionAfter(lvalue, -1, ExpressionOptions.None).Trim();
 					string typeMinusPtr = type.TrimEnd(new char[] { '*', ' ' });
@@ -69,7 +69,7 @@ internal static class AppMemoryVariableConstraintsExtensions
 						// next lines in order.
 						for (int z = multipleVariables.Count - 1; z > 0; z--)
 						{
-							string nextVariable = LineTextHelpers.Indentation(lvalue) + ReplaceableTokenCasePreserver.Static + " " + type + " " + multipleVariables[z];
+							string nextVariable = LineTextHelpers.Indentation(lvalue) + Keywords.Static + " " + type + " " + multipleVariables[z];
 							if (!nextVariable.EndsWith(';'))
 								nextVariable += ";";
 							sourceLines.Insert(j + 1, nextVariable);
@@ -84,7 +84,7 @@ internal static class AppMemoryVariableConstraintsExtensions
 					string transformed = nonStaticCopy;
 					transformed += lvalue.Trim();
 					if (madeStatic)
-						transformed = nonStaticCopy + ReplaceableTokenCasePreserver.Static + " " + transformed.TrimStart();
+						transformed = nonStaticCopy + Keywords.Static + " " + transformed.TrimStart();
 
 					transformed = LineTextHelpers.ReplaceWord(transformed, staticVariableName, cvConversionPrefix + "_" + staticVariableName, true, true);
 					transformedStatics.Add(transformed);

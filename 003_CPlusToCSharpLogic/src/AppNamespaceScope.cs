@@ -156,12 +156,12 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 	/// <summary>
 	/// -1 as location makes the other overload use the location-free lookup.
 	/// </summary>
-	public void AddClassConversionCase(string identifier, string cvClassReferenceFullName, ConditionalAccessConstCase cvConditionalAccessCase, List<ClassDefinition> definitions)
+	public void AddClassConversionCase(string identifier, string cvClassReferenceFullName, TypeCategory cvConditionalAccessCase, List<ClassDefinition> definitions)
 	{
 		AddClassConversionCase(identifier, cvClassReferenceFullName, -1, cvConditionalAccessCase, definitions);
 	}
 	
-	public void AddClassConversionCase(string identifier, string cvClassReferenceFullName, int cvLocation, ConditionalAccessConstCase cvConditionalAccessCase, List<ClassDefinition> definitions)
+	public void AddClassConversionCase(string identifier, string cvClassReferenceFullName, int cvLocation, TypeCategory cvConditionalAccessCase, List<ClassDefinition> definitions)
 	{
 		ClassConversionCase classConversionCase;
 		if (cvLocation > -1)
@@ -180,7 +180,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 		{
 			LanguageConstruct languageConstruct;
 			// Every kind other than EnumType is registered as ClassType.
-			if (cvConditionalAccessCase == ConditionalAccessConstCase.EnumType)
+			if (cvConditionalAccessCase == TypeCategory.EnumType)
 				languageConstruct = LanguageConstruct.EnumType;
 			else
 				languageConstruct = LanguageConstruct.ClassType;
@@ -273,25 +273,25 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 	/// below runs only if the earlier ones did not match. Unmatched identifiers are cached as
 	/// ClassicUserDefinedType too. ResetTypeState clears the cache.
 	/// </summary>
-	public ConditionalAccessConstCase GetConditionalAccessConstCase(string identifier)
+	public TypeCategory GetConditionalAccessConstCase(string identifier)
 	{
 		if (_checkedEnumTypesByIdentifier.ContainsKey(identifier))
 			return _checkedEnumTypesByIdentifier[identifier];
 		if (TypeInference.ParseTypeName(identifier) != PrimitiveType.None)
 		{
-			_checkedEnumTypesByIdentifier.TryAdd(identifier, ConditionalAccessConstCase.FundamentalType);
-			return ConditionalAccessConstCase.FundamentalType;
+			_checkedEnumTypesByIdentifier.TryAdd(identifier, TypeCategory.FundamentalType);
+			return TypeCategory.FundamentalType;
 		}
 		if (CollectionTypes.IsContainer(identifier) || CollectionTypes.IsOtherStlType(identifier))
 		{
-			_checkedEnumTypesByIdentifier.TryAdd(identifier, ConditionalAccessConstCase.ClassicUserDefinedType);
-			return ConditionalAccessConstCase.ClassicUserDefinedType;
+			_checkedEnumTypesByIdentifier.TryAdd(identifier, TypeCategory.ClassicUserDefinedType);
+			return TypeCategory.ClassicUserDefinedType;
 		}
 		// The "java.util." rule applies only while Target.TargetLanguageIsJava is set.
 		if (Target.TargetLanguageIsJava && TextEditHelpers.StartsWithCode(identifier, "java.util."))
 		{
-			_checkedEnumTypesByIdentifier.TryAdd(identifier, ConditionalAccessConstCase.ClassicUserDefinedType);
-			return ConditionalAccessConstCase.ClassicUserDefinedType;
+			_checkedEnumTypesByIdentifier.TryAdd(identifier, TypeCategory.ClassicUserDefinedType);
+			return TypeCategory.ClassicUserDefinedType;
 		}
 		ClassConversionCase classCase = ResolveClass(identifier);
 		if (classCase != null)
@@ -301,11 +301,11 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 		}
 		if (CustomScope.Current.IsTypeTemplateParameter(identifier) || CustomScope.Current.IsMethodTemplateParameter(identifier))
 		{
-			_checkedEnumTypesByIdentifier.TryAdd(identifier, ConditionalAccessConstCase.TemplateTypeParameter);
-			return ConditionalAccessConstCase.TemplateTypeParameter;
+			_checkedEnumTypesByIdentifier.TryAdd(identifier, TypeCategory.TemplateTypeParameter);
+			return TypeCategory.TemplateTypeParameter;
 		}
-		_checkedEnumTypesByIdentifier.TryAdd(identifier, ConditionalAccessConstCase.ClassicUserDefinedType);
-		return ConditionalAccessConstCase.ClassicUserDefinedType;
+		_checkedEnumTypesByIdentifier.TryAdd(identifier, TypeCategory.ClassicUserDefinedType);
+		return TypeCategory.ClassicUserDefinedType;
 	}
 
 	public bool IsNamespaceAliasIdentifier(string cvIdentifier)
@@ -462,7 +462,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 			if (typeName.Length == 0) continue;
 			foreach (ClassConversionCase traverser in _shadowedMembersOfType[typeName])
 			{
-				if (traverser.Category == ConditionalAccessConstCase.ClassicUserDefinedType)
+				if (traverser.Category == TypeCategory.ClassicUserDefinedType)
 				{
 					int searchStartPosition = -1;
 					while ((searchStartPosition = LineTextHelpers.IndexOfCode(convertedCode, typeName, searchStartPosition + 1, true)) > -1)
@@ -472,9 +472,9 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 						int expressionStartPosition;
 						if (IdentifierHelpers.IsScopeQualified(convertedCode, searchStartPosition, out int expressionSourceLocation))
 						{
-							string expression = ExpressionReaders.ExpressionBefore(convertedCode, expressionSourceLocation, WhichTypeSymbolicConstantsToRemove.None);
-							if (TextEditHelpers.StartsWithCode(expression, GenericSequenceRemainingTypeNameCondition.New + " "))
-								expression = expression.Substring((GenericSequenceRemainingTypeNameCondition.New + " ").Length);
+							string expression = ExpressionReaders.ExpressionBefore(convertedCode, expressionSourceLocation, ExpressionOptions.None);
+							if (TextEditHelpers.StartsWithCode(expression, Keywords.New + " "))
+								expression = expression.Substring((Keywords.New + " ").Length);
 							expressionStartPosition = TextEditHelpers.LastIndexOfWord(convertedCode, expression, expressionSourceLocation);
 						}
 						else
@@ -527,10 +527,10 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 							// never doubled when it already precedes the expression.
 							if (cvQualifiedAccessPresent || expressionStartPosition > convertedCode.Length - convertedCode.TrimStart().Length)
 							{
-								if (IdentifierHelpers.WordBefore(convertedCode, expressionStartPosition - 1) != GenericSequenceRemainingTypeNameCondition.New)
+								if (IdentifierHelpers.WordBefore(convertedCode, expressionStartPosition - 1) != Keywords.New)
 								{
-									convertedCode = convertedCode.Insert(expressionStartPosition, GenericSequenceRemainingTypeNameCondition.New + " ");
-									searchStartPosition += GenericSequenceRemainingTypeNameCondition.New.Length + 1;
+									convertedCode = convertedCode.Insert(expressionStartPosition, Keywords.New + " ");
+									searchStartPosition += Keywords.New.Length + 1;
 								}
 							}
 						}
@@ -566,15 +566,15 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 	/// class's container name. For file "f", empty container and class "C", that name is "f.C".
 	/// Nothing happens when IsKnownType rejects the base class name with this argument count.
 	/// </summary>
-	public void InheritMembers(string cvBaseClassName, IReadOnlyList<string> templateArgumentList, IReadOnlyList<string> templateParameterList, string cvClassName, int cvClassDefinitionContainerId, string cvClassContainerName, string cvFileName, InheritanceBaseClassAccessCase baseClassInheritanceConstruct)
+	public void InheritMembers(string cvBaseClassName, IReadOnlyList<string> templateArgumentList, IReadOnlyList<string> templateParameterList, string cvClassName, int cvClassDefinitionContainerId, string cvClassContainerName, string cvFileName, InheritanceKind baseClassInheritanceConstruct)
 	{
 		int templateParameterCount = templateArgumentList == null ? 0 : templateArgumentList.Count;
 		if (!IsKnownType(cvBaseClassName, templateParameterCount))
 			return;
 
 		string currentFileName = CustomScope.Current.CurrentFullyQualifiedClassName;
-		bool isPrivateInheritance = baseClassInheritanceConstruct == InheritanceBaseClassAccessCase.PrivateInheritance;
-		bool isProtectedInheritance = baseClassInheritanceConstruct == InheritanceBaseClassAccessCase.ProtectedInheritance;
+		bool isPrivateInheritance = baseClassInheritanceConstruct == InheritanceKind.PrivateInheritance;
+		bool isProtectedInheritance = baseClassInheritanceConstruct == InheritanceKind.ProtectedInheritance;
 		List<Member> baseMembers;
 		if (_staticMembers.TryGetValue(cvBaseClassName, out baseMembers))
 		{
@@ -681,5 +681,5 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 	
     private readonly Dictionary<string, HashSet<string>> _enumTypesDefinedOutsideClasses = new();
 	private readonly Dictionary<string, List<FoldedMember>> _cachedFoldedMembers = new();
-	private readonly Dictionary<string, ConditionalAccessConstCase> _checkedEnumTypesByIdentifier = new();
+	private readonly Dictionary<string, TypeCategory> _checkedEnumTypesByIdentifier = new();
 }

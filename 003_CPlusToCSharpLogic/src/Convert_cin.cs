@@ -40,7 +40,7 @@ static class Convert_cin {
             bool cinToCin;
             string cinToCinSetLine;
             if (convertCode(line, lines, i, out cinToCin, out cinToCinSetLine, nextLineCouldBePartOfMultiLine)) {
-                UsingResolver.addUsingDirectivesForIncompleteTypes(UsingType.ConsoleInput);
+                UsingResolver.addUsingDirectivesForIncompleteTypes(HelperKind.ConsoleInput);
                 // For conditions such as "if (cin >> x)", the rewritten condition replaces the
                 // line and no helper methods are written.
                 if (cinToCin) {

@@ -446,7 +446,7 @@ internal static class ExpressionLogic
         arraySize = 0;
         if (Types.SectionIsBuiltInType(claimedType) is false &&
             LanguageConversion.LanguageConverter.TryGetEnumVariableByType(claimedType, Generic.Int32Parse(arguments), out var enumVariable) is true &&
-            enumVariable.IsExpressionList != ExpressionListId.EnumType &&
+            enumVariable.IsExpressionList != TypeKind.EnumType &&
             initializer.IndexOfEnclosedInParenthesis(claimedType, 0, true) == -1)
         {
             enumVariables = LanguageConversion.LanguageConverter.GetEnumVariablesFromExpressionList(enumVariable.ExpressionList);

@@ -27,7 +27,7 @@ public static class FinalPass
 		bool namespaceHandled = false;
 		bool namespaceAdded = false;
 		int convertedLineCount = 0;
-		bool logPerformance = PerformanceLog.IsEnabled;
+		bool logPerformance = DiagnosticLog.IsEnabled;
 		int lineIndex = -1;
 		// While merging, the loop keeps going past the last line until the pending orphaned
 		// methods have all been appended.
@@ -50,7 +50,7 @@ public static class FinalPass
 			if (!(line == "ignore"))
 			{
 				if (logPerformance)
-					PerformanceLog.LogLine(line, "FinalPass.Execute", fileName);
+					DiagnosticLog.LogLine(line, "FinalPass.Execute", fileName);
 				ConversionComments.ClearPendingComments();
 				bool appendWithoutNewLine = false;
 				string trailingComment = "";
@@ -325,7 +325,7 @@ public static class FinalPass
 		OutputCleanup.Clean(ref result);
 		ConversionState.CurrentLine = "";
 		if (logPerformance)
-			PerformanceLog.LogTiming(fileName, Environment.TickCount - startTime, "FP");
+			DiagnosticLog.LogTiming(fileName, Environment.TickCount - startTime, "FP");
 		if (fileName.Length > 0 && Options.General.FileHeader.Length > 0)
 			result = Options.General.FileHeader + result;
 		// The trial header is added after the file header, so it appears first.

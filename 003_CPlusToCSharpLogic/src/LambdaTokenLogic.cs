@@ -53,7 +53,7 @@ internal static class LambdaTokenLogic
                 if (s.Length > 0)
                 {
                     bool changed = false;
-                    string s2 = ParameterLogic.ConvertParameters(line, TextHelper.SplitOutsideBrackets(s, ',', false), new List<MethodParameter>(), "", sb, _file, index, ref tab, new List<string>(), "", null, "", false, false, LogicUnit.MethodLogic, ref changed, true, clarification.BlockStack.Count, clarification, out _);
+                    string s2 = ParameterLogic.ConvertParameters(line, TextHelper.SplitOutsideBrackets(s, ',', false), new List<MethodParameter>(), "", sb, _file, index, ref tab, new List<string>(), "", null, "", false, false, LineKind.MethodLogic, ref changed, true, clarification.BlockStack.Count, clarification, out _);
                     line = StringEdit.ReplaceRange(line, i + 1, StringLogic.GetInnerText(line, i).Length, s2);
                 }
                 // The closing bracket is found again after the parameters have been rewritten,

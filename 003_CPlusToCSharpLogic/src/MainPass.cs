@@ -94,7 +94,7 @@ public static class MainPass
             MultiLineStatementLogic.PrepareLines(_file);
         }
 
-        bool bComp = Profiler.Enabled;
+        bool bComp = DiagnosticLog.Enabled;
 
         int index = -1;
         // index is advanced by the loop and may also be moved by ProcessLine, which can remove
@@ -112,7 +112,7 @@ public static class MainPass
                 continue;
 
             if (bComp)
-                Profiler.Trace(line, "MainPass.Execute", traceName, statements1);
+                DiagnosticLog.Trace(line, "MainPass.Execute", traceName, statements1);
 
             if (TextHelper.IsAt(line, 0, '#', true))
                 LayoutLogic.HandleDirective(line.TrimStart(), _file, index, stackClarifications, ref cla, preprocessBlock);
@@ -132,7 +132,7 @@ public static class MainPass
             ConsoleInput.StdinText = ""; //reset stdin input
 
         if (bComp)
-            Profiler.Record(traceName, Environment.TickCount - st, "MP");
+            DiagnosticLog.Record(traceName, Environment.TickCount - st, "MP");
 
         if (statements1)
             return file.ToString();

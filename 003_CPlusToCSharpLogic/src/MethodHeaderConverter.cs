@@ -749,11 +749,11 @@ internal static class MethodHeaderConverter
 						if (context != null)
 						{
 							// The delegate definition is appended only if the same text is not
-							// already in DelegateRegistry, so repeated signatures are emitted
+							// already in CustomScope, so repeated signatures are emitted
 							// once.
-							if (DelegateRegistry.Instance.Count == 0 || !DelegateRegistry.Instance.Contains(delegateDefinition))
+							if (CustomScope.Instance.Count == 0 || !CustomScope.Instance.Contains(delegateDefinition))
 							{
-								DelegateRegistry.Instance.Add(delegateDefinition);
+								CustomScope.Instance.Add(delegateDefinition);
 								declarationBlock.Append("\r\n" + TextUtilities.GetLeadingWhitespace(declaration) + delegateDefinition + "\r\n");
 							}
 						}
@@ -761,7 +761,7 @@ internal static class MethodHeaderConverter
 
 					string delegateTypeName = delegateName + "Delegate";
 
-					string currentClassOrStructName = DelegateRegistry.Instance.CurrentClassOrStructName;
+					string currentClassOrStructName = CustomScope.Instance.CurrentClassOrStructName;
 
                     string fullDelegateTypeName;
 
@@ -1423,9 +1423,9 @@ internal static class MethodHeaderConverter
 
 				if (context != null)
 				{
-					if (DelegateRegistry.Instance.Count == 0 || !DelegateRegistry.Instance.Contains(delegateDefinition))
+					if (CustomScope.Instance.Count == 0 || !CustomScope.Instance.Contains(delegateDefinition))
 					{
-						DelegateRegistry.Instance.Add(delegateDefinition);
+						CustomScope.Instance.Add(delegateDefinition);
 						declarationBlock.Append("\r\n" + TextUtilities.GetLeadingWhitespace(declaration) + delegateDefinition + "\r\n");
 					}
 				}
@@ -1433,7 +1433,7 @@ internal static class MethodHeaderConverter
 
 			string delegateTypeName = delegateName + "Delegate";
 
-			string currentClassOrStructName = DelegateRegistry.Instance.CurrentClassOrStructName;
+			string currentClassOrStructName = CustomScope.Instance.CurrentClassOrStructName;
 
 			string fullDelegateTypeName;
 

@@ -42,7 +42,7 @@ namespace CPlusToCSharpLogic
             // Template arguments are taken from the statement by the declarator conversion, as for members.
             typeName = TypeHelper.WithoutTemplateArguments(typeName);
 
-            CSharpDataType dataType = ConversionSession.Current.GetDataType(typeName);
+            TypeCategory dataType = ConversionSession.Current.GetDataType(typeName);
             bool isPointer, isMultiplePointer, isReference, isArray, isString, isStringPointer, isStringArray;
             string typeArguments, arrayRank;
             int arraySize;
@@ -138,7 +138,7 @@ namespace CPlusToCSharpLogic
             statement = InitializerLayout.Format(statement);
         }
 
-        public static void ConvertMemberDeclaration(ref string statement, List<string> variableNames, int lineIndex, ref int position, string className, string scopeName, out string variableName, string access, DeclarationContext context, out string declaredTypeName)
+        public static void ConvertMemberDeclaration(ref string statement, List<string> variableNames, int lineIndex, ref int position, string className, string scopeName, out string variableName, string access, ConversionPass context, out string declaredTypeName)
         {
             bool endsWithSemicolon = statement.EndsWith(';');
             string typeName;
@@ -149,7 +149,7 @@ namespace CPlusToCSharpLogic
                 return;
             }
 
-            CSharpDataType dataType = ConversionSession.Current.GetDataType(typeName);
+            TypeCategory dataType = ConversionSession.Current.GetDataType(typeName);
             bool isPointer, isMultiplePointer, isReference, isArray, isString, isStringPointer, isStringArray;
             string typeArguments, arrayRank;
             int arraySize;
@@ -198,7 +198,7 @@ namespace CPlusToCSharpLogic
                     }
                     else
                     {
-                        if (context == DeclarationContext.None && StringHelper.IndexOfOutsideLiterals(statement, '=', 0) == -1 && TypeHelper.TryGetDefaultValue(typeName, typeArguments, isArray, isReference, isPointer, false, out string defaultValue))
+                        if (context == ConversionPass.None && StringHelper.IndexOfOutsideLiterals(statement, '=', 0) == -1 && TypeHelper.TryGetDefaultValue(typeName, typeArguments, isArray, isReference, isPointer, false, out string defaultValue))
                         {
                             statement = statement.TrimEnd(';', ' ') + " = " + defaultValue + ";";
                         }
@@ -207,7 +207,7 @@ namespace CPlusToCSharpLogic
                 currentClass = ConversionSession.Current.CurrentClass;
                 if (!isStatic && className.Length > 0)
                 {
-                    if (context == DeclarationContext.FieldInitializers || context == DeclarationContext.None)
+                    if (context == ConversionPass.FieldInitializers || context == ConversionPass.None)
                     {
                         int equalsPos = statement.IndexOf('=');
                         if (equalsPos > -1)
@@ -255,14 +255,14 @@ namespace CPlusToCSharpLogic
                             if (referencesMembers && currentClass != null)
                             {
                                 string assignment = variableName + " = " + initializer + ";";
-                                if (context == DeclarationContext.FieldInitializers)
+                                if (context == ConversionPass.FieldInitializers)
                                 {
                                     currentClass.AddFieldInitializer(assignment);
                                     initializerMoved = true;
                                 }
                                 else
                                 {
-                                    if (context == DeclarationContext.None)
+                                    if (context == ConversionPass.None)
                                     {
                                         if (currentClass.TryAddConstructorInitializer(assignment))
                                             initializerMoved = true;
@@ -280,7 +280,7 @@ namespace CPlusToCSharpLogic
                         }
                     }
                 }
-                if (context == DeclarationContext.Members)
+                if (context == ConversionPass.Members)
                 {
                     bool isPrivate = access == LanguageKeywords.Private;
                     bool isProtected = !isPrivate && access == LanguageKeywords.Protected;
@@ -334,7 +334,7 @@ namespace CPlusToCSharpLogic
                     }
                 }
                 // check for properties (do last after all other processing)
-                if (context == DeclarationContext.None && Options.Conversion.UseAutoProperties && !(isConst | constWithStringValue) && !isReadonly && access == "public")
+                if (context == ConversionPass.None && Options.Conversion.UseAutoProperties && !(isConst | constWithStringValue) && !isReadonly && access == "public")
                 {
                     int equalsPos = statement.IndexOf('=');
                     if (equalsPos == -1)
@@ -356,7 +356,7 @@ namespace CPlusToCSharpLogic
         /// shape found. The statement is rebuilt from indentation and type only, so everything else
         /// must be reattached from the declarator.
         /// </summary>
-        private static void ConvertDeclarator(ref string statement, string variableName, string typeName, List<string> variableNames, int lineIndex, ref int position, out bool isPointer, out bool isMultiplePointer, out bool isReference, out bool isArray, out bool isString, out bool isStringPointer, out bool isStringArray, CSharpDataType dataType, out string typeArguments, bool isConst, bool isStatic, bool isVolatile, out string arrayRank, out int arraySize, bool isMember)
+        private static void ConvertDeclarator(ref string statement, string variableName, string typeName, List<string> variableNames, int lineIndex, ref int position, out bool isPointer, out bool isMultiplePointer, out bool isReference, out bool isArray, out bool isString, out bool isStringPointer, out bool isStringArray, TypeCategory dataType, out string typeArguments, bool isConst, bool isStatic, bool isVolatile, out string arrayRank, out int arraySize, bool isMember)
         {
             isString = false;
             isStringPointer = false;

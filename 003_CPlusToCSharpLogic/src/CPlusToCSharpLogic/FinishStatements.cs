@@ -509,7 +509,7 @@ internal static class StatementFinisher
                         string ignored;
                         int ignorePos, ignorableAssignmentOperatorPos;
                         string classCallPrefix;
-                        if (DeclarationFinder.FindSuffixedDeclaration(line, currentFieldInfo.Definition.Name, j, CodeMemberType.ClassLevel, currentFieldInfo.InstanceName, currentFieldInfo.NestingLevel, currentFieldInfo.ParentNames, out ignored, out ignorePos, out ignorableAssignmentOperatorPos, out classCallPrefix, false, namespaceToCompare, currentFieldInfo.Definition, isStaticContext, TranslatingState.UserCode, currentFieldInfo.Members, currentFieldInfo.IsResolved, currentFieldInfo.IsDeferred, false, false))
+                        if (DeclarationFinder.FindSuffixedDeclaration(line, currentFieldInfo.Definition.Name, j, VariableScope.ClassLevel, currentFieldInfo.InstanceName, currentFieldInfo.NestingLevel, currentFieldInfo.ParentNames, out ignored, out ignorePos, out ignorableAssignmentOperatorPos, out classCallPrefix, false, namespaceToCompare, currentFieldInfo.Definition, isStaticContext, CodeOrigin.UserCode, currentFieldInfo.Members, currentFieldInfo.IsResolved, currentFieldInfo.IsDeferred, false, false))
                         {
                             line = line.Insert(j, qualifier + ".");
                             // Skips past the inserted prefix so the same match is not found and
@@ -541,7 +541,7 @@ internal static class StatementFinisher
                         
                         string ignored;
                         int ignorePos, ignorableAssignmentOperatorPos;
-                        if (DeclarationFinder.FindDeclaration(line, currentVariableInfo.OriginalName, j, CodeMemberType.ClassLevel, currentVariableInfo.IsClassMember, currentVariableInfo.ScopeName, currentVariableInfo.NestingLevel, currentVariableInfo.EnclosingScopes, out ignored, out ignorePos, out ignorableAssignmentOperatorPos, false, namespaceToCompare, isStaticContext, TranslatingState.UserCode, false))
+                        if (DeclarationFinder.FindDeclaration(line, currentVariableInfo.OriginalName, j, VariableScope.ClassLevel, currentVariableInfo.IsClassMember, currentVariableInfo.ScopeName, currentVariableInfo.NestingLevel, currentVariableInfo.EnclosingScopes, out ignored, out ignorePos, out ignorableAssignmentOperatorPos, false, namespaceToCompare, isStaticContext, CodeOrigin.UserCode, false))
                         {
                             line = line.Insert(j, qualifier + ".");
                             j += qualifier.Length + 1;

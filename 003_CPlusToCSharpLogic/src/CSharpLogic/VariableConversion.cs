@@ -29,7 +29,7 @@ namespace CSharpLogic
 		internal NameConflictKind TypeKind {get; private set;}
 		internal string ConvertedType {get; private set;}
 		internal List<string> EnclosingScopes {get; private set;} = new List<string>();
-		internal VariableConversion(string originalName, bool requiresQualification, string className, string scopeName, bool isGlobal, bool isExternal, string replacementName, bool isClassMember, bool replacementFlag1, bool replacementFlag2, NameStyle nameStyle, int declarationIndex, string commentStart, string commentEnd, int declarationOrder, bool replacementFlag3, bool isSpecial, NameConflictKind typeKind, string convertedType)
+		internal VariableConversion(string originalName, bool requiresQualification, string className, string scopeName, bool isGlobal, bool isExternal, string replacementName, bool isClassMember, bool replacementFlag1, bool replacementFlag2, TypeCategory nameStyle, int declarationIndex, string commentStart, string commentEnd, int declarationOrder, bool replacementFlag3, bool isSpecial, NameConflictKind typeKind, string convertedType)
 		{
 			OriginalName = originalName;
 			IsClassMember = isClassMember;
@@ -107,7 +107,7 @@ namespace CSharpLogic
 		}
 		private bool ReplaceSuffixedDeclaration(ref string code, DeclarationScope scope, string context, bool searchFlag, ref int position)
 		{
-			SuffixSearchData data = new SuffixSearchData(OriginalName, true, false, false, -1, -1, false, false, false);
+			CodeLine data = new CodeLine(OriginalName, true, false, false, -1, -1, false, false, false);
 			
 			string modifiedLocalVariableType;
 			int end, top;
@@ -194,7 +194,7 @@ namespace CSharpLogic
 			string commentEnd = Replacement.CommentEnd;
 			if (GenericArgumentHelpers.SubstituteTypeArguments("", Replacement.OriginalText, declarationType, ref replacementName, ref commentStart, ref commentEnd, false))
 			{
-				NameStyle nameStyle = ConversionContext.Current.GetNameStyle(replacementName);
+				TypeCategory nameStyle = ConversionContext.Current.GetNameStyle(replacementName);
 				scopeSpecifier = new ReplacementName(replacementName, false, false, nameStyle, false, commentStart, commentEnd);
 			}
 			else
@@ -260,7 +260,7 @@ namespace CSharpLogic
 			{
 				if (AppCore.CancelRequested)
 					return;
-				SuffixSearchData data = new SuffixSearchData(OriginalName, true, false, false, -1, -1, false, false, false);
+				CodeLine data = new CodeLine(OriginalName, true, false, false, -1, -1, false, false, false);
 				
 				string modifiedLocalVariableType;
 				int end, top;

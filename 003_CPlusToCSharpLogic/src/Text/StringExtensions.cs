@@ -305,7 +305,7 @@ internal static class StringExtensions
 			return false;
 		}
 		// A function of an open namespace ("void ns::f()" inside namespace ns) names no class.
-		string openNamespaces = ClassTracker.Instance.CurrentNamespace ?? "";
+		string openNamespaces = CustomScope.Instance.CurrentNamespace ?? "";
 		if (Array.IndexOf(openNamespaces.Split('.'), qualifier) > -1)
 		{
 			return false;

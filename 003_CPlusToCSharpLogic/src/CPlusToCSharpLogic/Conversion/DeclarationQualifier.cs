@@ -1,4 +1,4 @@
-using CPlusToCSharpLogic.Conversion.Helpers._2;
+using CPlusToCSharpLogic.Conversion.Helpers;
 using CPlusToCSharpLogic.Conversion.Scope.Qualifying;
 using CPlusToCSharpLogic.Custom;
 using static CPlusToCSharpLogic.Constants;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using CPlusToCSharpLogic.Custom;
 
-namespace CPlusToCSharpLogic.Conversion.Helpers._2;
+namespace CPlusToCSharpLogic.Conversion.Helpers;
 
 /// <summary>
 /// Qualifies the arguments of a constructor call for the types of the parameters they are

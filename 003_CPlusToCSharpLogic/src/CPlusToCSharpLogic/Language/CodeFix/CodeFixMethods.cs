@@ -71,17 +71,17 @@ public static class CodeFixMethods
     /// A header counts as orphaned only when nothing sits outside braces and it names no method of
     /// the current class. Every other header type is never orphaned.
     /// </summary>
-    internal static bool IsOrphanedMethodHeader(HeaderType headerType, string line)
+    internal static bool IsOrphanedMethodHeader(LineKind headerType, string line)
     {
         if (line.ContainsCodeOutOfBraces())
             return false;
 
         switch (headerType)
         {
-            case HeaderType.DeclspecProperty:
-            case HeaderType.StandardMethodHeader:
-            case HeaderType.ConstructorMethodHeader:
-                if (line.HasNoMethodReferencesOutsideBraces(ClassTracker.Instance.CurrentClassName))
+            case LineKind.DeclspecProperty:
+            case LineKind.StandardMethodHeader:
+            case LineKind.ConstructorMethodHeader:
+                if (line.HasNoMethodReferencesOutsideBraces(CustomScope.Instance.CurrentClassName))
                 {
                     if (ProgramOptions.DisplayCommentForOutdentMismatches)
                         GetCommentMarkers(CodeFixLogMessages.MethodDeclarationNotFound);

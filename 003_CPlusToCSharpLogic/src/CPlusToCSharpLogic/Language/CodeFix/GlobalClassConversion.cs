@@ -82,7 +82,7 @@ public static class GlobalClassConversion
     /// </summary>
     internal static void GetClassString(ref StringBuilder classString)
     {
-        var currentNamespace = ClassTracker.Instance.CurrentNamespace;
+        var currentNamespace = CustomScope.Instance.CurrentNamespace;
         _globalClassMembers.TryAdd(currentNamespace, new StringBuilder());
         classString = _globalClassMembers[currentNamespace];
     }
@@ -256,7 +256,7 @@ public static class GlobalClassConversion
 
             // Unqualified uses inside the owning namespace at file scope need no prefix, because
             // they sit in the same scope as the generated class.
-            var inGlobalScope = ClassTracker.Instance.GetEnclosingClassName().Length == 0 && _namespaceString == ClassTracker.Instance.CurrentNamespace;
+            var inGlobalScope = CustomScope.Instance.GetEnclosingClassName().Length == 0 && _namespaceString == CustomScope.Instance.CurrentNamespace;
             var index = -1;
 
             // Always search from index + 1. After each insertion, index is moved past the inserted

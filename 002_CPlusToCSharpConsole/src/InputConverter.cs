@@ -8,18 +8,18 @@ internal sealed class InputConverter
 {
     private readonly bool _isSnippet;
     private readonly string _fileName = string.Empty;
-    private readonly bool _concatenateStringsWithNoKnownType;
+    private readonly bool _useGlobalsClass;
 
     private readonly string _input = string.Empty;
 
     public string Output { get; private set; } = string.Empty;
 
-    public InputConverter(string input, bool isSnippet, string fileName, bool concatenateStringsWithNoKnownType)
+    public InputConverter(string input, bool isSnippet, string fileName, bool useGlobalsClass)
     {
         _input = input;
         _isSnippet = isSnippet;
         _fileName = fileName;
-        _concatenateStringsWithNoKnownType = concatenateStringsWithNoKnownType;
+        _useGlobalsClass = useGlobalsClass;
     }
     public void Convert()
     {
@@ -30,11 +30,11 @@ internal sealed class InputConverter
             // Empty input leaves Output as an empty string.
             if (_input.Length > 0)
             {
-                bool concatenateStringsWithNoKnownType = _concatenateStringsWithNoKnownType;
-                MixedRealResults instancesWithPointerMembers = new MixedRealResults();
-                MixedRealContext generatedForLoopIndexVariables = new MixedRealContext();
+                bool useGlobalsClass = _useGlobalsClass;
+                MixedRealResults includeGuards = new MixedRealResults();
+                MixedRealContext conditionalMacros = new MixedRealContext();
 
-                string modifiedInput = MultiLineStatementLogic.JoinStatements(_input, true, _isSnippet, _fileName, ref concatenateStringsWithNoKnownType, instancesWithPointerMembers, generatedForLoopIndexVariables);
+                string modifiedInput = MultiLineStatementLogic.JoinStatements(_input, true, _isSnippet, _fileName, ref useGlobalsClass, includeGuards, conditionalMacros);
                 if (AppCore.CancelRequested)
                 {
                     return;
@@ -46,36 +46,36 @@ internal sealed class InputConverter
                 }
                 // Worked out once and passed to every later pass, unlike the project conversion
                 // which always passes false.
-                bool hasMacroOrEnum = AcquireSourceInfo.IsCodeSnippet(modifiedInput);
-                AcquireSourceInfo.AcquireSourceInfoPass(modifiedInput, ConversionPass.OptimizeCode, hasMacroOrEnum, false, _fileName);
+                bool isCodeSnippet = AcquireSourceInfo.IsCodeSnippet(modifiedInput);
+                AcquireSourceInfo.AcquireSourceInfoPass(modifiedInput, ConversionPass.OptimizeCode, isCodeSnippet, false, _fileName);
                 if (AppCore.CancelRequested)
                 {
                     return;
                 }
-                AcquireSourceInfo.AcquireSourceInfoPass(modifiedInput, ConversionPass.PreferChar, hasMacroOrEnum, false, _fileName);
+                AcquireSourceInfo.AcquireSourceInfoPass(modifiedInput, ConversionPass.PreferChar, isCodeSnippet, false, _fileName);
                 if (AppCore.CancelRequested)
                 {
                     return;
                 }
-                AcquireSourceInfo.AcquireSourceInfoPass(modifiedInput, ConversionPass.PreferStringView, hasMacroOrEnum, concatenateStringsWithNoKnownType, _fileName);
+                AcquireSourceInfo.AcquireSourceInfoPass(modifiedInput, ConversionPass.PreferStringView, isCodeSnippet, useGlobalsClass, _fileName);
                 if (AppCore.CancelRequested)
                 {
                     return;
                 }
-                AcquireSourceInfo.AcquireSourceInfoPass(modifiedInput, ConversionPass.VbUpgradeComments, hasMacroOrEnum, false, _fileName);
+                AcquireSourceInfo.AcquireSourceInfoPass(modifiedInput, ConversionPass.VbUpgradeComments, isCodeSnippet, false, _fileName);
                 if (AppCore.CancelRequested)
                 {
                     return;
                 }
-                AcquireSourceInfo.AcquireSourceInfoPass(modifiedInput, ConversionPass.AddDorbevoCommentToCodeLines, hasMacroOrEnum, false, _fileName);
+                AcquireSourceInfo.AcquireSourceInfoPass(modifiedInput, ConversionPass.AddDorbevoCommentToCodeLines, isCodeSnippet, false, _fileName);
                 if (AppCore.CancelRequested)
                 {
                     return;
                 }
-                // A fresh set for each call, so static class names are never shared between
+                // A fresh set for each call, so partial class names are never shared between
                 // conversions.
-                HashSet<string> staticClassNames = new HashSet<string>();
-                modifiedInput = MainPass.Execute(modifiedInput, false, false, hasMacroOrEnum, concatenateStringsWithNoKnownType, _fileName, staticClassNames, instancesWithPointerMembers, generatedForLoopIndexVariables);
+                HashSet<string> partialClassNames = new HashSet<string>();
+                modifiedInput = MainPass.Execute(modifiedInput, false, false, isCodeSnippet, useGlobalsClass, _fileName, partialClassNames, includeGuards, conditionalMacros);
                 if (AppCore.CancelRequested)
                 {
                     return;
@@ -102,7 +102,7 @@ internal sealed class InputConverter
                 modifiedInput += DefineConstantsStore.ClassText;
 
                 // The snippet flag is passed through only to this final pass.
-                string definitions = FinalPass.Execute(modifiedInput, staticClassNames, _fileName, _isSnippet);
+                string definitions = FinalPass.Execute(modifiedInput, partialClassNames, _fileName, _isSnippet);
                 if (AppCore.CancelRequested)
                 {
                     return;

@@ -50,7 +50,7 @@ internal sealed class ProjectConversion
         
         HelperClassRegistry.Reset();
         
-        HashSet<string> staticClassNames = new HashSet<string>();
+        HashSet<string> partialClassNames = new HashSet<string>();
         List<string> outputFilePaths = new List<string>();
         
         _progress.Report("Second pass");
@@ -89,13 +89,13 @@ internal sealed class ProjectConversion
 
                 // Passed by ref so the first pass can switch it on for the later passes of the
                 // same file.
-                bool concatenateStringsWithNoKnownType = false;
-                // New per file, so pointer-member and loop-index tracking never leaks from one
+                bool useGlobalsClass = false;
+                // New per file, so include-guard and conditional-macro tracking never leaks from one
                 // file into the next.
-                MixedRealResults instancesWithPointerMembers = new MixedRealResults();
-                MixedRealContext generatedForLoopIndexVariables = new MixedRealContext();
+                MixedRealResults includeGuards = new MixedRealResults();
+                MixedRealContext conditionalMacros = new MixedRealContext();
 
-                string modifiedInput = MultiLineStatementLogic.JoinStatements(inputContent, false, false, sourceFileName, ref concatenateStringsWithNoKnownType, instancesWithPointerMembers, generatedForLoopIndexVariables);
+                string modifiedInput = MultiLineStatementLogic.JoinStatements(inputContent, false, false, sourceFileName, ref useGlobalsClass, includeGuards, conditionalMacros);
                 if (AppCore.CancelRequested)
                 {
                     return;
@@ -115,7 +115,7 @@ internal sealed class ProjectConversion
                 {
                     return;
                 }
-                AcquireSourceInfo.AcquireSourceInfoPass(modifiedInput, ConversionPass.PreferStringView, false, concatenateStringsWithNoKnownType, sourceFileName);
+                AcquireSourceInfo.AcquireSourceInfoPass(modifiedInput, ConversionPass.PreferStringView, false, useGlobalsClass, sourceFileName);
                 if (AppCore.CancelRequested)
                 {
                     return;
@@ -130,7 +130,7 @@ internal sealed class ProjectConversion
                 {
                     return;
                 }
-                modifiedInput = MainPass.Execute(modifiedInput, false, false, false, concatenateStringsWithNoKnownType, sourceFileName, staticClassNames, instancesWithPointerMembers, generatedForLoopIndexVariables);
+                modifiedInput = MainPass.Execute(modifiedInput, false, false, false, useGlobalsClass, sourceFileName, partialClassNames, includeGuards, conditionalMacros);
                 if (AppCore.CancelRequested)
                 {
                     return;
@@ -145,7 +145,7 @@ internal sealed class ProjectConversion
                     GlobalClassConversion.ClearState();
                 }
 
-                modifiedInput = FinalPass.Execute(modifiedInput, staticClassNames, sourceFileName, false).TrimStart('\n', '\r');
+                modifiedInput = FinalPass.Execute(modifiedInput, partialClassNames, sourceFileName, false).TrimStart('\n', '\r');
                 
                 // A file that converts to blank text gets no output entry and takes no output
                 // path.
@@ -237,7 +237,7 @@ internal sealed class ProjectConversion
                     namespaceDefinition += "\r\n}";
                 }
 
-                namespaceDefinition = FinalPass.Execute(namespaceDefinition, staticClassNames, "", false).TrimStart('\n', '\r');
+                namespaceDefinition = FinalPass.Execute(namespaceDefinition, partialClassNames, "", false).TrimStart('\n', '\r');
 
                 // Add the new file to the output files collection:
                 string globalFilePath = OutputPaths.GetOutputFilePath(_sourceRootPath + Path.DirectorySeparatorChar + globalTypeName + Target.TargetFileExtension, _sourceRootPath, _targetRootPath, outputFilePaths);

@@ -78,7 +78,7 @@ namespace CPlusToCSharpConsole
                     SingleFileConversion.ConversionResult result = await SingleFileConversion.ConvertAsync(sourceInput, Path.GetFileName(myOriginalFile), basePath);
                     // An empty result writes nothing and leaves any existing target file
                     // untouched.
-                    if ((result.OutputFileContent).Length > 0)
+                    if (result.OutputFileContent.Length > 0)
                     {
                         SingleFileConversion.SaveResult(myFinalOutput, result.OutputFileContent);
                         CPlusToCSharpLogic.ConversionHistory.Add("File", myOriginalFile, myFinalOutput);

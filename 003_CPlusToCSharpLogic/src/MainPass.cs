@@ -13,7 +13,7 @@ public static class MainPass
     /// Execute call without a clarification builds its own.
     /// </summary>
     private static Clarification clarification;
-    internal static string Apply(string str, bool statements2 = true, Clarification _clarification = null, bool TYPETPost = false)
+    internal static string Apply(string str, bool startInsideMethod = true, Clarification _clarification = null, bool forceIndent = false)
     {
         try
         {
@@ -21,14 +21,14 @@ public static class MainPass
             // clarification.
             clarification = _clarification == null ? null : _clarification.Clone;
 
-            return Execute(str, true, TYPETPost, statements2, false, "", null, null, null);
+            return Execute(str, true, forceIndent, startInsideMethod, false, "", null, null, null);
         }
         finally
         {
             clarification = null;
         }
     }
-    internal static string ConvertStatement(string str, bool statements2 = true, Clarification _clarification = null, bool TYPETPost = false) => Apply(str, statements2, _clarification, TYPETPost);
+    internal static string ConvertStatement(string str, bool startInsideMethod = true, Clarification _clarification = null, bool forceIndent = false) => Apply(str, startInsideMethod, _clarification, forceIndent);
     internal static string ApplyWithClarification(string str, Clarification _clarification)
     {
         // Without a clarification the text comes back unconverted.
@@ -48,36 +48,36 @@ public static class MainPass
             clarification = null;
         }
     }
-    public static string Execute(string str, bool statements1, bool TYPETPost, bool statements2, bool oneLine, string traceName, HashSet<string> forwardDeclarations, MixedRealResults m, MixedRealContext mixedReal)
+    public static string Execute(string str, bool isNestedFragment, bool forceIndent, bool startInsideMethod, bool useGlobalsClass, string fileName, HashSet<string> partialClassNames, MixedRealResults includeGuards, MixedRealContext conditionalMacros)
     {
         int st = Environment.TickCount;
 
-        Stack<string> ternaryStack = new Stack<string>();
+        Stack<string> includeStack = new Stack<string>();
 
         StringBuilder file = new StringBuilder(str.Length);
         StringBuilder header = file;
         int headers = 0;
 
         Clarification cla;
-        if (statements1 && clarification != null)
+        if (isNestedFragment && clarification != null)
             cla = clarification;
         else
         {
             cla = new Clarification();
-            cla.SetInMethodBody(statements2);
+            cla.SetInMethodBody(startInsideMethod);
         }
 
         Stack<Clarification> stackClarifications = new Stack<Clarification>();
         Stack<PreprocessBlock> preprocessBlock = new Stack<PreprocessBlock>();
 
-        List<string> lambdas = new List<string>();
+        List<string> directiveLines = new List<string>();
         StringBuilder includes = new StringBuilder();
 
         List<string> _file = TextHelper.SplitLines(str);
 
         // Typedefs, namespaces, defines and aliases are reset only for a top-level pass, so nested
         // passes keep the enclosing file's state.
-        if (!statements1)
+        if (!isNestedFragment)
         {
             // The source-info passes are done: the scope now belongs to the conversion.
             CustomScope.Current.Initialize(false);
@@ -112,29 +112,29 @@ public static class MainPass
                 continue;
 
             if (bComp)
-                DiagnosticLog.Trace(line, "MainPass.Execute", traceName, statements1);
+                DiagnosticLog.Trace(line, "MainPass.Execute", fileName, isNestedFragment);
 
             if (TextHelper.IsAt(line, 0, '#', true))
                 LayoutLogic.HandleDirective(line.TrimStart(), _file, index, stackClarifications, ref cla, preprocessBlock);
 
-            cla.ProcessLine(ref line, _file, ref index, statements1, TYPETPost, lambdas, includes, file, ref header, ref headers, oneLine, m, stackClarifications.Count > 0, mixedReal, ternaryStack, forwardDeclarations);
+            cla.ProcessLine(ref line, _file, ref index, isNestedFragment, forceIndent, directiveLines, includes, file, ref header, ref headers, useGlobalsClass, includeGuards, stackClarifications.Count > 0, conditionalMacros, includeStack, partialClassNames);
         }
 
-        if (!statements1)
+        if (!isNestedFragment)
         {
             cla.WriteBlockEndComments(header);
 
-            if (lambdas.Count > 0)
-                LineConversionSteps.FlushDirectiveLines(lambdas, header, GlobalClassConversion.NamespaceAlreadyExists(header), ref headers);
+            if (directiveLines.Count > 0)
+                LineConversionSteps.FlushDirectiveLines(directiveLines, header, GlobalClassConversion.NamespaceAlreadyExists(header), ref headers);
         }
 
-        if (!statements1)
+        if (!isNestedFragment)
             ConsoleInput.StdinText = ""; //reset stdin input
 
         if (bComp)
-            DiagnosticLog.Record(traceName, Environment.TickCount - st, "MP");
+            DiagnosticLog.Record(fileName, Environment.TickCount - st, "MP");
 
-        if (statements1)
+        if (isNestedFragment)
             return file.ToString();
 
         string using_ = "";

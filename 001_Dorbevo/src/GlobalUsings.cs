@@ -1,7 +1,4 @@
 // Other names the dialogs use for types declared under another name.
 global using DialogResult = PromptResult;
-global using DialogResultType = PromptResult;
-global using IDialogWindow = IResultProvider;
-global using IDialogResultWindow = IResultProvider;
 global using MessageKind = ConversionIssue;
 global using MessageText = LanguageConverter.CodeIssueCategory;

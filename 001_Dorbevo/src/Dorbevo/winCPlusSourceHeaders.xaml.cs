@@ -11,11 +11,11 @@ using Avalonia.Interactivity;
 using Avalonia.Markup.Xaml;
 
 namespace Dorbevo {
-	partial class winCPlusSourceHeaders : Window, IDialogWindow {
+	partial class winCPlusSourceHeaders : Window, IResultProvider {
 
-		public DialogResultType DialogResult {
+		public PromptResult DialogResult {
 			get; private set;
-		} = DialogResultType.Cancel;
+		} = PromptResult.Cancel;
 
 		PromptResult IResultProvider.Result => DialogResult;
 
@@ -85,7 +85,7 @@ namespace Dorbevo {
 			}
 
 			IncludeFolderSettings.SetFolders(folders);
-			DialogResult = DialogResultType.OK;
+			DialogResult = PromptResult.OK;
 
 			Close();
 		}

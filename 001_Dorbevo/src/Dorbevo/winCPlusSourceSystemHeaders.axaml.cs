@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace Dorbevo
 {
-    internal partial class winCPlusSourceSystemHeaders : Window, IDialogResultWindow
+    internal partial class winCPlusSourceSystemHeaders : Window, IResultProvider
     {
         private readonly DefaultSystemHeadersViewModel _viewModel;
 

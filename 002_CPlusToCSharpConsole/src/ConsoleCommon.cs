@@ -64,12 +64,12 @@ internal static class ConsoleCommon
         {
             // An options file is only checked when there are at least two arguments, and only the
             // last argument is checked; the old .dat format is turned away.
-            if (TextEditHelpers.EndsWithCode(args[args.Length - 1].ToLower(), ".dat"))
+            if (TextEdit.EndsWithCode(args[args.Length - 1].ToLower(), ".dat"))
             {
                 Console.WriteLine(@"Command line conversion now only accepts the options file ('.opt' extension). You can generate this from the UI version of the converter via the File menu."); // to stdout stream
                 return false;
             }
-            if (TextEditHelpers.EndsWithCode(args[args.Length - 1].ToLower(), ".opt"))
+            if (TextEdit.EndsWithCode(args[args.Length - 1].ToLower(), ".opt"))
             {
                 _importedOptions = true;
 
@@ -110,7 +110,7 @@ internal static class ConsoleCommon
                 Console.WriteLine("  [args]            Perform a new conversion with the specified arguments - examples below");
                 Console.WriteLine();
                 
-                string[] lines = LineTextHelpers.SplitOutsideBrackets(OutputConstants.CommandLineExamples.Replace("\n\n", "\n"), '\n', false).ToArray();
+                string[] lines = LineText.SplitOutsideBrackets(OutputConstants.CommandLineExamples.Replace("\n\n", "\n"), '\n', false).ToArray();
                 foreach (var line in lines) 
                 {
                     Console.WriteLine(line); 

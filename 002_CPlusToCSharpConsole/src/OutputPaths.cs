@@ -6,7 +6,7 @@ internal static class OutputPaths
     // Returns a concatenated path that doesn't duplicate any common prefixes (while the modified source path is only relative after the root project path):
     public static string GetOutputFilePath(string sourcePath, string sourceRootPath, string targetRootPath, List<string> existingPaths)
     {
-        string modifiedSourcePath = LineTextHelpers.ReplaceInPath(sourcePath, sourceRootPath, targetRootPath, false, true);
+        string modifiedSourcePath = LineText.ReplaceText(sourcePath, sourceRootPath, targetRootPath, false, true);
 
         // Handle duplicate filenames due to .h extension noise
         int extensionIndex = modifiedSourcePath.LastIndexOf('.');
@@ -50,7 +50,7 @@ internal static class OutputPaths
                     int idx = -1;
                     // Searching resumes one character past the last match, so each #include is
                     // seen once.
-                    while ((idx = LineTextHelpers.IndexOfWord(FileContent, "#include", idx + 1, true)) > -1)
+                    while ((idx = LineText.IndexOfWord(FileContent, "#include", idx + 1, true)) > -1)
                     {
                         if (AppCore.CancelRequested)
                         {
@@ -59,7 +59,7 @@ internal static class OutputPaths
 
                         int test = idx + "#include".Length;
                         string includeText;
-                        char testChar = LineTextHelpers.NextNonSpaceChar(FileContent, test);
+                        char testChar = LineText.NextNonSpaceChar(FileContent, test);
                         if (testChar == '<')
                         {
                             // Skip the include with <>'s if they aren't to be abstracted:
@@ -108,7 +108,7 @@ internal static class OutputPaths
                             if (extensionIndex > -1)
                             {
                                 filenameonly = fi.Name.Substring(0, extensionIndex);
-                                if (TextEditHelpers.EqualsIgnoreCase(filenameonly, testNamespace))
+                                if (TextEdit.EqualsIgnoreCase(filenameonly, testNamespace))
                                 {
                                     abstractedIncludes.Add(testNamespace.ToUpper());
                                 }

@@ -81,10 +81,10 @@ internal sealed class ProjectConversion
                 string fileOnlyUsings = MultiLineStatementLogic.GetFileUsings(inputContent, _globalNamespaces);
 
                 // The usings are prepended only when this file needs some, wrapped between start
-                // and end markers built from LineComments.SourceLineComment.
+                // and end markers built from Comments.SourceLineComment.
                 if (fileOnlyUsings.Length > 0)
                 {
-                    inputContent = LineComments.SourceLineComment + "Dorbevo Process Only Start\r\n" + fileOnlyUsings + "\r\n" + LineComments.SourceLineComment + "Dorbevo Process Only End\r\n" + inputContent;
+                    inputContent = Comments.SourceLineComment + "Dorbevo Process Only Start\r\n" + fileOnlyUsings + "\r\n" + Comments.SourceLineComment + "Dorbevo Process Only End\r\n" + inputContent;
                 }
 
                 // Passed by ref so the first pass can switch it on for the later passes of the

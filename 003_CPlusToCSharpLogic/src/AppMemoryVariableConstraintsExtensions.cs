@@ -11,7 +11,7 @@ internal static class AppMemoryVariableConstraintsExtensions
 	{
 		if (cvClassReferences.Count > 0 && cvPointerIdentifier.Length > 0)
 			for (int i = 0; i < cvClassReferences.Count; ++i)
-				cvObjectExpression = LineTextHelpers.ReplaceWord(cvObjectExpression, cvClassReferences[i], cvPointerIdentifier + "_" + cvClassReferences[i], true, true);
+				cvObjectExpression = LineText.ReplaceWord(cvObjectExpression, cvClassReferences[i], cvPointerIdentifier + "_" + cvClassReferences[i], true, true);
 	}
 	
 	/// <summary>
@@ -22,7 +22,7 @@ internal static class AppMemoryVariableConstraintsExtensions
 	/// </summary>
 	public static bool MoveStaticLocalVariables(List<string> sourceLines, int cvLineIndex, bool madeStatic, List<string> cvDefinedIdentifiers, string cvConversionPrefix, string cvNamespaceTypeAccessModifier)
 	{
-		 string nonStaticCopy = LineTextHelpers.Indentation(sourceLines[cvLineIndex]);
+		 string nonStaticCopy = LineText.Indentation(sourceLines[cvLineIndex]);
 		 bool hasLocalStatics = false;
 		 List<string> transformedStatics = new List<string>();
 		 
@@ -30,11 +30,11 @@ internal static class AppMemoryVariableConstraintsExtensions
 		for (int j = cvLineIndex + 1; j < sourceLines.Count; j++)
 		{	
 			string lvalue = sourceLines[j];
-			if (LineTextHelpers.MatchesAt(lvalue, 0, LineComments.SourceLineComment, true, true))
+			if (LineText.MatchesAt(lvalue, 0, Comments.SourceLineComment, true, true))
 				continue;
 			
 			string lvalue_dup;
-			LineComments.SplitTrailingComment(ref lvalue, out lvalue_dup);
+			Comments.SplitTrailingComment(ref lvalue, out lvalue_dup);
 			
 			bool isDelimitor;
 			if (staticStringMutations.Process(lvalue.Trim(), out isDelimitor))
@@ -48,20 +48,20 @@ internal static class AppMemoryVariableConstraintsExtensions
 				LineNormalizer.NormalizeMethodLine(ref lvalue);
 				bool wrongCase = false, isCase;
 				
-				if (ExpressionReaders.IsVariableDeclaration(lvalue, out wrongCase, out isCase) && LineTextHelpers.MatchesAt(lvalue, 0, Keywords.Static + " ", true, true))
+				if (Expressions.IsVariableDeclaration(lvalue, out wrongCase, out isCase) && LineText.MatchesAt(lvalue, 0, Keywords.Static + " ", true, true))
 				{
-					sourceLines[j] = LineComments.CommentOut(sourceLines[j]);
+					sourceLines[j] = Comments.CommentOut(sourceLines[j]);
 					ConversionComments.InsertComment(sourceLines, j, ConversionIssue.StaticLocalVariableMoved);
 					// Skips the marker line just inserted so j stays on the declaration.
 					++j;
 					hasLocalStatics = true;
 					
-					lvalue = LineTextHelpers.ReplaceText(lvalue, Keywords.Static + " ", "", false, true);
+					lvalue = LineText.ReplaceText(lvalue, Keywords.Static + " ", "", false, true);
 					
-					string type = ExpressionReaders.ExpressionAfter(lvalue, -1, ExpressionOptions.None).Trim();
+					string type = Expressions.ExpressionAfter(lvalue, -1, ExpressionOptions.None).Trim();
 					string typeMinusPtr = type.TrimEnd(new char[] { '*', ' ' });
 					
-					List<string> multipleVariables = LineTextHelpers.SplitOutsideBrackets(lvalue, ',', false);
+					List<string> multipleVariables = LineText.SplitOutsideBrackets(lvalue, ',', false);
 					if (multipleVariables.Count > 1)
 					{
 						// Inserting at j + 1 from the last variable backwards keeps the original
@@ -69,7 +69,7 @@ internal static class AppMemoryVariableConstraintsExtensions
 						// next lines in order.
 						for (int z = multipleVariables.Count - 1; z > 0; z--)
 						{
-							string nextVariable = LineTextHelpers.Indentation(lvalue) + Keywords.Static + " " + type + " " + multipleVariables[z];
+							string nextVariable = LineText.Indentation(lvalue) + Keywords.Static + " " + type + " " + multipleVariables[z];
 							if (!nextVariable.EndsWith(';'))
 								nextVariable += ";";
 							sourceLines.Insert(j + 1, nextVariable);
@@ -86,7 +86,7 @@ internal static class AppMemoryVariableConstraintsExtensions
 					if (madeStatic)
 						transformed = nonStaticCopy + Keywords.Static + " " + transformed.TrimStart();
 
-					transformed = LineTextHelpers.ReplaceWord(transformed, staticVariableName, cvConversionPrefix + "_" + staticVariableName, true, true);
+					transformed = LineText.ReplaceWord(transformed, staticVariableName, cvConversionPrefix + "_" + staticVariableName, true, true);
 					transformedStatics.Add(transformed);
 				}
 			}

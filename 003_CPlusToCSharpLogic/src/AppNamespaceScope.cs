@@ -57,7 +57,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 		{
 			// Trailing ';' and spaces are dropped first, so "E;" and "E " record under the same
 			// key as "E".
-			string definition = IdentifierHelpers.IdentifierBefore(cvEnumDefinition.TrimEnd(new char[] { ';', ' ' }), -1);
+			string definition = Identifiers.IdentifierBefore(cvEnumDefinition.TrimEnd(new char[] { ';', ' ' }), -1);
 			if (definition.Length > 0)
 			{
 				if (!_enumTypesDefinedOutsideClasses.ContainsKey(definition))
@@ -122,7 +122,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 	{
 		// Identifiers accepted by StartsWithCode with "DefineConstants." count as enum identifiers without
 		// any further lookup.
-		if (TextEditHelpers.StartsWithCode(cvIdentifier, "DefineConstants."))
+		if (TextEdit.StartsWithCode(cvIdentifier, "DefineConstants."))
 			return true;
 
 		bool isFullyQualified, wrongCaseForPrimitive;
@@ -288,7 +288,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 			return TypeCategory.ClassicUserDefinedType;
 		}
 		// The "java.util." rule applies only while Target.TargetLanguageIsJava is set.
-		if (Target.TargetLanguageIsJava && TextEditHelpers.StartsWithCode(identifier, "java.util."))
+		if (Target.TargetLanguageIsJava && TextEdit.StartsWithCode(identifier, "java.util."))
 		{
 			_checkedEnumTypesByIdentifier.TryAdd(identifier, TypeCategory.ClassicUserDefinedType);
 			return TypeCategory.ClassicUserDefinedType;
@@ -312,7 +312,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 	{
 		// Only identifiers accepted by IsIdentifier are looked up. The lookup uses the current file name
 		// as key.
-		if (IdentifierHelpers.IsIdentifier(cvIdentifier))
+		if (Identifiers.IsIdentifier(cvIdentifier))
 		{
 			String fileName = CustomScope.Current.CurrentFullyQualifiedClassName;
 			if (_namespaceBelievedAliasesByNamespace.ContainsKey(fileName))
@@ -369,7 +369,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 		if (_foldedMembers.Count > 0)
 		{
 			List<FoldedMember> members = new List<FoldedMember>();
-			if (IdentifierHelpers.IsIdentifier(cvClassDefinitionName))
+			if (Identifiers.IsIdentifier(cvClassDefinitionName))
 			{
 				List<FoldedMember> namespaceFoldedMembers;
 				// Tries an exact key first, then the first key related to cvClassName through
@@ -427,7 +427,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 	/// </summary>
 	public bool IsInstanceMember(string cvClassDefinitionName, string cvClassName)
 	{
-		if (_staticMembers.Count > 0 && IdentifierHelpers.IsIdentifier(cvClassDefinitionName))
+		if (_staticMembers.Count > 0 && Identifiers.IsIdentifier(cvClassDefinitionName))
 		{
 			List<Member> namespaceStaticMembers;
 			if (!_staticMembers.TryGetValue(cvClassName, out namespaceStaticMembers))
@@ -465,17 +465,17 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 				if (traverser.Category == TypeCategory.ClassicUserDefinedType)
 				{
 					int searchStartPosition = -1;
-					while ((searchStartPosition = LineTextHelpers.IndexOfCode(convertedCode, typeName, searchStartPosition + 1, true)) > -1)
+					while ((searchStartPosition = LineText.IndexOfCode(convertedCode, typeName, searchStartPosition + 1, true)) > -1)
 					{
 						if (AppCore.CancelRequested) return;
 
 						int expressionStartPosition;
-						if (IdentifierHelpers.IsScopeQualified(convertedCode, searchStartPosition, out int expressionSourceLocation))
+						if (Identifiers.IsScopeQualified(convertedCode, searchStartPosition, out int expressionSourceLocation))
 						{
-							string expression = ExpressionReaders.ExpressionBefore(convertedCode, expressionSourceLocation, ExpressionOptions.None);
-							if (TextEditHelpers.StartsWithCode(expression, Keywords.New + " "))
+							string expression = Expressions.ExpressionBefore(convertedCode, expressionSourceLocation, ExpressionOptions.None);
+							if (TextEdit.StartsWithCode(expression, Keywords.New + " "))
 								expression = expression.Substring((Keywords.New + " ").Length);
-							expressionStartPosition = TextEditHelpers.LastIndexOfWord(convertedCode, expression, expressionSourceLocation);
+							expressionStartPosition = TextEdit.LastIndexOfWord(convertedCode, expression, expressionSourceLocation);
 						}
 						else
 							expressionStartPosition = searchStartPosition;
@@ -483,7 +483,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 						// Type name at the very end of the code means nothing can follow it.
 						if (searchFirstDelimitorPosition == convertedCode.Length)
 							break;
-						char firstCharAfterSearchString = LineTextHelpers.NextNonSpaceChar(convertedCode, searchFirstDelimitorPosition);
+						char firstCharAfterSearchString = LineText.NextNonSpaceChar(convertedCode, searchFirstDelimitorPosition);
 						
 						int functionCallOpenParenIndex;
 						// Template arguments are skipped by matching the angle brackets, so
@@ -491,11 +491,11 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 						if (firstCharAfterSearchString == '<')
 						{
 							int expressionFunctionTemplateArgumentsOpenAngleIndex = convertedCode.IndexOf('<', searchFirstDelimitorPosition);
-							int expressionFunctionTemplateArgumentsCloseAngleIndex = BracketHelpers.FindClosingAngle(convertedCode, expressionFunctionTemplateArgumentsOpenAngleIndex);
+							int expressionFunctionTemplateArgumentsCloseAngleIndex = Brackets.FindClosingAngle(convertedCode, expressionFunctionTemplateArgumentsOpenAngleIndex);
 							if (expressionFunctionTemplateArgumentsCloseAngleIndex == -1 || expressionFunctionTemplateArgumentsCloseAngleIndex + 1 == convertedCode.Length)
 								continue;
 							functionCallOpenParenIndex = expressionFunctionTemplateArgumentsCloseAngleIndex + 1;
-							firstCharAfterSearchString = LineTextHelpers.NextNonSpaceChar(convertedCode, functionCallOpenParenIndex);
+							firstCharAfterSearchString = LineText.NextNonSpaceChar(convertedCode, functionCallOpenParenIndex);
 						}
 						else if (firstCharAfterSearchString == '(')
 						{
@@ -507,11 +507,11 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 						if (firstCharAfterSearchString == '(')
 						{
 							int functionCallExpressionOpenParenIndex = convertedCode.IndexOf('(', functionCallOpenParenIndex);
-							int functionCallExpressionCloseParenIndex = BracketHelpers.FindClosing(convertedCode, functionCallExpressionOpenParenIndex);
+							int functionCallExpressionCloseParenIndex = Brackets.FindClosing(convertedCode, functionCallExpressionOpenParenIndex);
 							// An unbalanced parenthesis ends the whole pass, not just this match.
 							if (functionCallExpressionCloseParenIndex == -1)
 								return;
-							if (functionCallExpressionCloseParenIndex + 1 < convertedCode.Length && LineTextHelpers.NextNonSpaceChar(convertedCode, functionCallExpressionCloseParenIndex + 1) == '.')
+							if (functionCallExpressionCloseParenIndex + 1 < convertedCode.Length && LineText.NextNonSpaceChar(convertedCode, functionCallExpressionCloseParenIndex + 1) == '.')
 							{
 								// The ')' goes in first, at the higher index, so the '(' insertion
 								// does not move it. The two increments keep both positions on the
@@ -527,7 +527,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 							// never doubled when it already precedes the expression.
 							if (cvQualifiedAccessPresent || expressionStartPosition > convertedCode.Length - convertedCode.TrimStart().Length)
 							{
-								if (IdentifierHelpers.WordBefore(convertedCode, expressionStartPosition - 1) != Keywords.New)
+								if (Identifiers.WordBefore(convertedCode, expressionStartPosition - 1) != Keywords.New)
 								{
 									convertedCode = convertedCode.Insert(expressionStartPosition, Keywords.New + " ");
 									searchStartPosition += Keywords.New.Length + 1;

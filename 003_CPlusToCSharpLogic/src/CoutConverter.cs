@@ -244,7 +244,7 @@ internal static class CoutConverter
 			case "fill":
 				// C# formatting pads with spaces only.
 				ConversionComments.AddPendingComment(ConversionIssue.CoutFillFunction);
-				line = LineComments.CommentOut(line);
+				line = Comments.CommentOut(line);
 				break;
 		}
 	}

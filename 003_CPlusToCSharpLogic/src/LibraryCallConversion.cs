@@ -49,7 +49,7 @@ public static class LibraryCallConversion
                     }
                     else
                     {
-                        replacementArgCount = LineTextHelpers.SplitOutsideBrackets(replacement.ReplacementArguments, ',', false).Count;
+                        replacementArgCount = LineText.SplitOutsideBrackets(replacement.ReplacementArguments, ',', false).Count;
                     }
 
                     if (replacement.KeepClass)
@@ -76,7 +76,7 @@ public static class LibraryCallConversion
             int begin = -1;
             // The next search starts one past the previous hit. This guarantees progress even when
             // a match is left unchanged.
-            while ((begin = LineTextHelpers.IndexOfCode(line, _member.Name, begin + 1, true)) > -1)
+            while ((begin = LineText.IndexOfCode(line, _member.Name, begin + 1, true)) > -1)
             {
                 // CancelRequested is checked on each pass so a long-running conversion can be abandoned
                 // part-way. The line keeps any rewrites already made.
@@ -199,38 +199,38 @@ public static class LibraryCallConversion
     {
         // The call must be at the start of the line. A scanf used inside a larger expression is
         // not converted.
-        if (!LineTextHelpers.MatchesAt(line, 0, functionName + "(", true, true))
+        if (!LineText.MatchesAt(line, 0, functionName + "(", true, true))
         {
             return false;
         }
         int nameEnd;
         nameEnd = line.IndexOf('(');
         // A second call to the same function on one line is not handled.
-        if (LineTextHelpers.IndexOfWord(line, functionName + "(", nameEnd, true) != -1)
+        if (LineText.IndexOfWord(line, functionName + "(", nameEnd, true) != -1)
         {
             return false;
         }
         string arguments;
-        arguments = BracketHelpers.Inner(line, nameEnd);
+        arguments = Brackets.Inner(line, nameEnd);
         if (arguments.Length == 0)
         {
             return false;
         }
 
         System.Collections.Generic.List<string> args;
-        args = LineTextHelpers.SplitOutsideBrackets(arguments, ',', false);
+        args = LineText.SplitOutsideBrackets(arguments, ',', false);
         // A single argument means there are no targets to read into, so there is nothing to
         // convert.
         if (args.Count == 1)
         {
             return false;
         }
-        if (!LineTextHelpers.MatchesAt(args[0], 0, "\"", true, true))
+        if (!LineText.MatchesAt(args[0], 0, "\"", true, true))
         {
             return false;
         }
         // Scansets ("["), "%n" and "%p" have no mapping here, so the whole call is left alone.
-        if (args[0].IndexOf('[') != -1 || TextEditHelpers.IndexOfText(args[0], "%n") != -1 || TextEditHelpers.IndexOfText(args[0], "%p") != -1)
+        if (args[0].IndexOf('[') != -1 || TextEdit.IndexOfText(args[0], "%n") != -1 || TextEdit.IndexOfText(args[0], "%p") != -1)
         {
             return false;
         }
@@ -243,7 +243,7 @@ public static class LibraryCallConversion
         // string and it is incremented before each use.
         int argument = 0;
         int firstLineIndex = lineIndex;
-        string indent = LineTextHelpers.Indentation(line);
+        string indent = LineText.Indentation(line);
         // A format without any '%' reads nothing, so the call is left as is.
         if (args0Inner.IndexOf('%') == -1)
         {
@@ -517,32 +517,32 @@ public static class LibraryCallConversion
     public static bool ConvertGets(ref string line, string functionName)
     {
         bool result = false;
-        if (LineTextHelpers.MatchesAt(line, 0, functionName, true, true))
+        if (LineText.MatchesAt(line, 0, functionName, true, true))
         {
-            int nameEnd = LineTextHelpers.IndexOfWord(line, functionName, 0, true);
+            int nameEnd = LineText.IndexOfWord(line, functionName, 0, true);
             // The replaced span runs from the function name through its closing parenthesis. For
             // example, "gets(buf);" becomes "buf = Console.ReadLine();".
-            int start = LineTextHelpers.IndexOfCode(line, '(', nameEnd);
-            int end = BracketHelpers.FindClosing(line, start);
+            int start = LineText.IndexOfCode(line, '(', nameEnd);
+            int end = Brackets.FindClosing(line, start);
             if (end > -1)
             {
-                string inner = BracketHelpers.Inner(line, start, end);
+                string inner = Brackets.Inner(line, start, end);
                 if (inner.Length > 0)
                 {
-                    System.Collections.Generic.List<string> originalParams = LineTextHelpers.SplitOutsideBrackets(inner, ',', false);
+                    System.Collections.Generic.List<string> originalParams = LineText.SplitOutsideBrackets(inner, ',', false);
                     if (originalParams.Count == 1)
                     {
                         if (Target.TargetLanguageIsJava)
                         {
-                            line = TextEditHelpers.ReplaceRange(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = new Scanner(System.in).nextLine()");
+                            line = TextEdit.ReplaceRange(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = new Scanner(System.in).nextLine()");
                         }
                         else if (Target.TargetLanguageIsCSharp)
                         {
-                            line = TextEditHelpers.ReplaceRange(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = Console.ReadLine()");
+                            line = TextEdit.ReplaceRange(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = Console.ReadLine()");
                         }
                         else if (Target.TargetLanguageIsPython)
                         {
-                            line = TextEditHelpers.ReplaceRange(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = input()");
+                            line = TextEdit.ReplaceRange(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = input()");
                         }
                         result = true;
                     }
@@ -558,30 +558,30 @@ public static class LibraryCallConversion
     public static bool ConvertCgets(ref string line, string functionName)
     {
         bool result = false;
-        if (LineTextHelpers.MatchesAt(line, 0, functionName, true, true))
+        if (LineText.MatchesAt(line, 0, functionName, true, true))
         {
-            int nameEnd = LineTextHelpers.IndexOfWord(line, functionName, 0, true);
-            int start = LineTextHelpers.IndexOfCode(line, '(', nameEnd);
-            int end = BracketHelpers.FindClosing(line, start);
+            int nameEnd = LineText.IndexOfWord(line, functionName, 0, true);
+            int start = LineText.IndexOfCode(line, '(', nameEnd);
+            int end = Brackets.FindClosing(line, start);
             if (end > -1)
             {
-                string inner = BracketHelpers.Inner(line, start, end);
+                string inner = Brackets.Inner(line, start, end);
                 if (inner.Length > 0)
                 {
-                    System.Collections.Generic.List<string> originalParams = LineTextHelpers.SplitOutsideBrackets(inner, ',', false);
+                    System.Collections.Generic.List<string> originalParams = LineText.SplitOutsideBrackets(inner, ',', false);
                     if (originalParams.Count == 1)
                     {
                         if (Target.TargetLanguageIsJava)
                         {
-                            line = TextEditHelpers.ReplaceRange(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = new Scanner(System.in).nextLine()");
+                            line = TextEdit.ReplaceRange(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = new Scanner(System.in).nextLine()");
                         }
                         else if (Target.TargetLanguageIsCSharp)
                         {
-                            line = TextEditHelpers.ReplaceRange(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = Console.ReadLine()");
+                            line = TextEdit.ReplaceRange(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = Console.ReadLine()");
                         }
                         else if (Target.TargetLanguageIsPython)
                         {
-                            line = TextEditHelpers.ReplaceRange(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = input()");
+                            line = TextEdit.ReplaceRange(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = input()");
                         }
                         result = true;
                     }
@@ -599,7 +599,7 @@ public static class LibraryCallConversion
     public static void RemoveContextArgument(ref string line, string functionName)
     {
         int begin = -1;
-        while ((begin = LineTextHelpers.IndexOfWord(line, functionName, begin + 1, true)) > -1)
+        while ((begin = LineText.IndexOfWord(line, functionName, begin + 1, true)) > -1)
         {
             if (AppCore.CancelRequested)
             {
@@ -607,18 +607,18 @@ public static class LibraryCallConversion
             }
             // The name must be immediately followed by '('. A longer identifier or a non-call use
             // does not match.
-            if (LineTextHelpers.NextNonSpaceChar(line, begin + functionName.Length) == '(')
+            if (LineText.NextNonSpaceChar(line, begin + functionName.Length) == '(')
             {
                 // The '(' searched from begin is the one checked above, because NextNonSpaceChar found it
                 // right after the name.
                 int parenPos = line.IndexOf('(', begin);
-                int end = BracketHelpers.FindClosing(line, parenPos);
+                int end = Brackets.FindClosing(line, parenPos);
                 if (end > -1)
                 {
-                    string inner = BracketHelpers.Inner(line, parenPos, end);
+                    string inner = Brackets.Inner(line, parenPos, end);
                     if (inner.Length > 0)
                     {
-                        System.Collections.Generic.List<string> originalParams = LineTextHelpers.SplitOutsideBrackets(inner, ',', false);
+                        System.Collections.Generic.List<string> originalParams = LineText.SplitOutsideBrackets(inner, ',', false);
                         if (originalParams.Count == 3)
                         {
                             // The result is rebuilt from the trimmed arguments, so spacing inside
@@ -636,7 +636,7 @@ public static class LibraryCallConversion
                             }
                             result += ")";
 
-                            line = TextEditHelpers.ReplaceRange(line, parenPos, 1 + end - parenPos, result);
+                            line = TextEdit.ReplaceRange(line, parenPos, 1 + end - parenPos, result);
                         }
                     }
                 }
@@ -734,7 +734,7 @@ public static class LibraryCallConversion
         foreach (string listType in _listTypes)
         {
             int from = -1;
-            while ((from = LineTextHelpers.IndexOfCode(line, listType, from + 1, true)) > -1)
+            while ((from = LineText.IndexOfCode(line, listType, from + 1, true)) > -1)
             {
                 if (AppCore.CancelRequested)
                 {
@@ -744,11 +744,11 @@ public static class LibraryCallConversion
                 // When the type is qualified, typeStart is moved back to the start of the
                 // qualifier. Both the "new" insertion and the helper replacements then cover the
                 // whole name.
-                if (IdentifierHelpers.IsScopeQualified(line, from, out typeStart))
+                if (Identifiers.IsScopeQualified(line, from, out typeStart))
                 {
                     string before;
-                    before = IdentifierHelpers.WordBefore(line, typeStart - 1);
-                    typeStart = TextEditHelpers.LastIndexOfWord(line, before, typeStart);
+                    before = Identifiers.WordBefore(line, typeStart - 1);
+                    typeStart = TextEdit.LastIndexOfWord(line, before, typeStart);
                 }
                 else
                 {
@@ -765,13 +765,13 @@ public static class LibraryCallConversion
                 }
 
                 // A type used as a template argument (directly after '<') is not a construction.
-                if (typeStart > 0 && LineTextHelpers.PreviousNonSpaceChar(line, typeStart - 1) == '<')
+                if (typeStart > 0 && LineText.PreviousNonSpaceChar(line, typeStart - 1) == '<')
                 {
                     continue;
                 }
 
                 char charAfter;
-                charAfter = LineTextHelpers.NextNonSpaceChar(line, afterIndex);
+                charAfter = LineText.NextNonSpaceChar(line, afterIndex);
                 // Only "Type(...)" or "Type<...>(...)" counts as a construction. Anything else is
                 // left alone.
                 if (charAfter == '(' || charAfter == '<')
@@ -787,31 +787,31 @@ public static class LibraryCallConversion
                         int fromTemplIn;
                         fromTemplIn = line.IndexOf('<', afterIndex);
                         int templInEnd;
-                        templInEnd = BracketHelpers.FindClosingAngle(line, fromTemplIn);
+                        templInEnd = Brackets.FindClosingAngle(line, fromTemplIn);
                         // The template argument list must be closed and directly followed by '('.
-                        if (templInEnd == -1 || templInEnd + 1 == line.Length || LineTextHelpers.NextNonSpaceChar(line, templInEnd + 1) != '(')
+                        if (templInEnd == -1 || templInEnd + 1 == line.Length || LineText.NextNonSpaceChar(line, templInEnd + 1) != '(')
                         {
                             continue;
                         }
                         string afterTemplIn;
                         afterTemplIn = line.Substring(fromTemplIn, 1 + templInEnd - fromTemplIn);
-                        if (LineTextHelpers.NextNonSpaceChar(line, templInEnd + 1) == '(')
+                        if (LineText.NextNonSpaceChar(line, templInEnd + 1) == '(')
                         {
                             int fromParen;
                             fromParen = line.IndexOf('(', templInEnd + 1);
                             int end;
-                            end = BracketHelpers.FindClosing(line, fromParen);
+                            end = Brackets.FindClosing(line, fromParen);
                             // The vector-specific rewrites apply only when this list type is the
                             // STL vector name. Other types fall through to the plain "new"
                             // insertion.
                             if (end > -1 && listType == CollectionTypes.CSharpName(StlContainerKind.STLVector))
                             {
                                 string inner;
-                                inner = BracketHelpers.Inner(line, fromParen, end);
+                                inner = Brackets.Inner(line, fromParen, end);
                                 if (inner.Length > 0)
                                 {
                                     System.Collections.Generic.List<string> originalParams;
-                                    originalParams = LineTextHelpers.SplitOutsideBrackets(inner, ',', false);
+                                    originalParams = LineText.SplitOutsideBrackets(inner, ',', false);
                                     if (originalParams.Count == 1)
                                     {
                                         string lhsTypeName;
@@ -835,13 +835,13 @@ public static class LibraryCallConversion
                                                 // the text between the parentheses. Python replaces
                                                 // from the type name through ")" because it has no
                                                 // constructor call.
-                                                line = TextEditHelpers.ReplaceRange(line, fromParen + 1, end - fromParen - 1, result);
+                                                line = TextEdit.ReplaceRange(line, fromParen + 1, end - fromParen - 1, result);
                                             }
                                             else if (Target.TargetLanguageIsJava)
                                             {
                                                 string result;
                                                 result = "Arrays.asList(new " + arrayType + "[" + listSize + "])";
-                                                line = TextEditHelpers.ReplaceRange(line, fromParen + 1, end - fromParen - 1, result);
+                                                line = TextEdit.ReplaceRange(line, fromParen + 1, end - fromParen - 1, result);
                                             }
                                             else if (Target.TargetLanguageIsPython)
                                             {
@@ -880,14 +880,14 @@ public static class LibraryCallConversion
                                                 // For example, "vector<int>(3)" becomes "[0 for _ in
                                                 // range(3)]".
                                                 result = '[' + initValue + " for _ in range(" + listSize + ")]";
-                                                line = TextEditHelpers.ReplaceRange(line, from, 1 + end - from, result);
+                                                line = TextEdit.ReplaceRange(line, from, 1 + end - from, result);
                                                 // A "new" keyword left from an earlier pass before
                                                 // the replaced text is removed, because the result
                                                 // is now a Python list expression.
-                                                if (LineTextHelpers.MatchesBefore(line, from - 1, "new ", false, true))
+                                                if (LineText.MatchesBefore(line, from - 1, "new ", false, true))
                                                 {
                                                     int keywordStart;
-                                                    keywordStart = TextEditHelpers.LastIndexOfWord(line, "new ", from);
+                                                    keywordStart = TextEdit.LastIndexOfWord(line, "new ", from);
                                                     line = line.Remove(keywordStart, "new ".Length);
                                                 }
                                             }
@@ -901,13 +901,13 @@ public static class LibraryCallConversion
                                         secondParam = originalParams[1].Trim();
                                         // A two-argument form starting with "x.begin()" or
                                         // "x.cbegin()" is an iterator-range copy from container x.
-                                        if (TextEditHelpers.EndsWithCode(firstParam, ".begin()") || TextEditHelpers.EndsWithCode(firstParam, ".cbegin()")) // is list
+                                        if (TextEdit.EndsWithCode(firstParam, ".begin()") || TextEdit.EndsWithCode(firstParam, ".cbegin()")) // is list
                                         {
                                             int iDot;
                                             iDot = firstParam.LastIndexOf('.');
                                             string list;
                                             list = firstParam.Substring(0, iDot);
-                                            if (TextEditHelpers.EndsWithCode(secondParam, ".end()") || TextEditHelpers.EndsWithCode(secondParam, ".cend()")) // copy whole list
+                                            if (TextEdit.EndsWithCode(secondParam, ".end()") || TextEdit.EndsWithCode(secondParam, ".cend()")) // copy whole list
                                             {
                                                 int iDot2;
                                                 iDot2 = secondParam.LastIndexOf('.');
@@ -921,15 +921,15 @@ public static class LibraryCallConversion
                                                     if (Target.TargetLanguageIsPython) // copy whole list
                                                     {
                                                         wantNewKeyword = false;
-                                                        line = TextEditHelpers.ReplaceRange(line, from, 1 + end - from, list + "[:]");
+                                                        line = TextEdit.ReplaceRange(line, from, 1 + end - from, list + "[:]");
                                                     }
                                                     else
                                                     {
-                                                        line = TextEditHelpers.ReplaceRange(line, fromParen + 1, end - fromParen - 1, list);
+                                                        line = TextEdit.ReplaceRange(line, fromParen + 1, end - fromParen - 1, list);
                                                     }
                                                 }
                                             }
-                                            else if (TextEditHelpers.StartsWithCode(secondParam, list + ".begin()") || TextEditHelpers.StartsWithCode(secondParam, list + ".cbegin()")) // iterator-range (partial-list) constructor
+                                            else if (TextEdit.StartsWithCode(secondParam, list + ".begin()") || TextEdit.StartsWithCode(secondParam, list + ".cbegin()")) // iterator-range (partial-list) constructor
                                             {
                                                 // Handles "(v.begin(), v.begin() + n)", which copies
                                                 // the first n elements.
@@ -948,27 +948,27 @@ public static class LibraryCallConversion
                                                         endPos = afterDot.TrimStart('+', ' ');
                                                         if (Target.TargetLanguageIsJava)
                                                         {
-                                                            line = TextEditHelpers.ReplaceRange(line, fromParen + 1, end - fromParen - 1, list + ".subList(0, " + endPos + ")");
+                                                            line = TextEdit.ReplaceRange(line, fromParen + 1, end - fromParen - 1, list + ".subList(0, " + endPos + ")");
                                                         }
                                                         else if (Target.TargetLanguageIsCSharp)
                                                         {
-                                                            line = TextEditHelpers.ReplaceRange(line, fromParen + 1, end - fromParen - 1, list + ".GetRange(0, " + endPos + ")");
+                                                            line = TextEdit.ReplaceRange(line, fromParen + 1, end - fromParen - 1, list + ".GetRange(0, " + endPos + ")");
                                                         }
                                                         else if (Target.TargetLanguageIsPython)
                                                         {
                                                             wantNewKeyword = false;
-                                                            line = TextEditHelpers.ReplaceRange(line, from, 1 + end - from, list + "[:" + endPos + "]");
+                                                            line = TextEdit.ReplaceRange(line, from, 1 + end - from, list + "[:" + endPos + "]");
                                                         }
                                                     }
                                                 }
                                             }
                                         }
-                                        else if (LineTextHelpers.IndexOfCode(firstParam, ".begin() + ", 0, true) != -1 || LineTextHelpers.IndexOfCode(firstParam, ".cbegin() + ", 0, true) != -1)
+                                        else if (LineText.IndexOfCode(firstParam, ".begin() + ", 0, true) != -1 || LineText.IndexOfCode(firstParam, ".cbegin() + ", 0, true) != -1)
                                         {
-                                            int iDot = LineTextHelpers.IndexOfCode(firstParam, ".begin() + ", 0, true);
+                                            int iDot = LineText.IndexOfCode(firstParam, ".begin() + ", 0, true);
                                             if (iDot == -1)
                                             {
-                                                iDot = LineTextHelpers.IndexOfCode(firstParam, ".cbegin() + ", 0, true);
+                                                iDot = LineText.IndexOfCode(firstParam, ".cbegin() + ", 0, true);
                                             }
                                             string list;
                                             list = firstParam.Substring(0, iDot);
@@ -983,80 +983,80 @@ public static class LibraryCallConversion
                                             {
                                                 if (Target.TargetLanguageIsJava)
                                                 {
-                                                    line = TextEditHelpers.ReplaceRange(line, fromParen + 1, end - fromParen - 1, list + ".subList(" + startPos + ", " + list + ".size())");
+                                                    line = TextEdit.ReplaceRange(line, fromParen + 1, end - fromParen - 1, list + ".subList(" + startPos + ", " + list + ".size())");
                                                 }
                                                 else if (Target.TargetLanguageIsCSharp)
                                                 {
                                                     // C# GetRange takes a count, not an end index.
                                                     // "(v.begin() + 2, v.end())" becomes "v.GetRange(2,
                                                     // v.Count - 2)".
-                                                    line = TextEditHelpers.ReplaceRange(line, fromParen + 1, end - fromParen - 1, list + ".GetRange(" + startPos + ", " + list + ".Count - " + startPos + ")");
+                                                    line = TextEdit.ReplaceRange(line, fromParen + 1, end - fromParen - 1, list + ".GetRange(" + startPos + ", " + list + ".Count - " + startPos + ")");
                                                 }
                                                 else if (Target.TargetLanguageIsPython)
                                                 {
                                                     wantNewKeyword = false;
-                                                    line = TextEditHelpers.ReplaceRange(line, from, 1 + end - from, list + "[" + startPos + ":]");
+                                                    line = TextEdit.ReplaceRange(line, from, 1 + end - from, list + "[" + startPos + ":]");
                                                 }
                                             }
-                                            else if (TextEditHelpers.StartsWithCode(secondParam, list + ".begin() + ") || TextEditHelpers.StartsWithCode(secondParam, list + ".cbegin() + "))
+                                            else if (TextEdit.StartsWithCode(secondParam, list + ".begin() + ") || TextEdit.StartsWithCode(secondParam, list + ".cbegin() + "))
                                             {
-                                                iDot = LineTextHelpers.IndexOfCode(secondParam, ".begin() + ", 0, true);
+                                                iDot = LineText.IndexOfCode(secondParam, ".begin() + ", 0, true);
                                                 if (iDot == -1)
                                                 {
-                                                    iDot = LineTextHelpers.IndexOfCode(secondParam, ".cbegin() + ", 0, true);
+                                                    iDot = LineText.IndexOfCode(secondParam, ".cbegin() + ", 0, true);
                                                 }
                                                 iPlus = secondParam.IndexOf('+', iDot);
                                                 string endPos;
                                                 endPos = secondParam.Substring(iPlus + 1).TrimStart();
                                                 if (Target.TargetLanguageIsJava)
                                                 {
-                                                    line = TextEditHelpers.ReplaceRange(line, fromParen + 1, end - fromParen - 1, list + ".subList(" + startPos + ", " + endPos + ")");
+                                                    line = TextEdit.ReplaceRange(line, fromParen + 1, end - fromParen - 1, list + ".subList(" + startPos + ", " + endPos + ")");
                                                 }
                                                 else if (Target.TargetLanguageIsCSharp)
                                                 {
                                                     // When both offsets are numeric literals, the count
                                                     // is computed now. Offsets 2 and 5 give "GetRange(2,
                                                     // 3)". Otherwise the subtraction is emitted as text.
-                                                    if (IntegerHelpers.IsInteger(startPos) && IntegerHelpers.IsInteger(endPos))
+                                                    if (NumberHelper.IsInteger(startPos) && NumberHelper.IsInteger(endPos))
                                                     {
                                                         int length;
-                                                        length = IntegerHelpers.ToInteger(endPos) - IntegerHelpers.ToInteger(startPos);
-                                                        line = TextEditHelpers.ReplaceRange(line, fromParen + 1, end - fromParen - 1, list + ".GetRange(" + startPos + ", " + length.ToString() + ")");
+                                                        length = NumberHelper.ToInteger(endPos) - NumberHelper.ToInteger(startPos);
+                                                        line = TextEdit.ReplaceRange(line, fromParen + 1, end - fromParen - 1, list + ".GetRange(" + startPos + ", " + length.ToString() + ")");
                                                     }
                                                     else
                                                     {
-                                                        line = TextEditHelpers.ReplaceRange(line, fromParen + 1, end - fromParen - 1, list + ".GetRange(" + startPos + ", " + endPos + " - " + startPos + ")");
+                                                        line = TextEdit.ReplaceRange(line, fromParen + 1, end - fromParen - 1, list + ".GetRange(" + startPos + ", " + endPos + " - " + startPos + ")");
                                                     }
                                                 }
                                                 else if (Target.TargetLanguageIsPython)
                                                 {
                                                     wantNewKeyword = false;
-                                                    line = TextEditHelpers.ReplaceRange(line, from, 1 + end - from, list + "[" + startPos + ":" + endPos + "]");
+                                                    line = TextEdit.ReplaceRange(line, from, 1 + end - from, list + "[" + startPos + ":" + endPos + "]");
                                                 }
                                             }
                                         }
-                                        else if (TextEditHelpers.StartsWithCode(firstParam, "std::begin(") || TextEditHelpers.StartsWithCode(firstParam, "std::cbegin(") || (usageDirective && TextEditHelpers.StartsWithCode(firstParam, "begin(")) || (usageDirective && TextEditHelpers.StartsWithCode(firstParam, "cbegin(")))
+                                        else if (TextEdit.StartsWithCode(firstParam, "std::begin(") || TextEdit.StartsWithCode(firstParam, "std::cbegin(") || (usageDirective && TextEdit.StartsWithCode(firstParam, "begin(")) || (usageDirective && TextEdit.StartsWithCode(firstParam, "cbegin(")))
                                         {
                                             int parenPos;
                                             parenPos = firstParam.IndexOf('(');
                                             int paramEnd;
-                                            paramEnd = BracketHelpers.FindClosing(firstParam, parenPos);
+                                            paramEnd = Brackets.FindClosing(firstParam, parenPos);
                                             if (paramEnd > -1)
                                             {
                                                 string param;
-                                                param = BracketHelpers.Inner(firstParam, parenPos, paramEnd);
-                                                if (TextEditHelpers.StartsWithCode(secondParam, "std::end(") || TextEditHelpers.StartsWithCode(secondParam, "std::cend(") || (usageDirective && TextEditHelpers.StartsWithCode(secondParam, "end(")) || (usageDirective && TextEditHelpers.StartsWithCode(secondParam, "cend(")))
+                                                param = Brackets.Inner(firstParam, parenPos, paramEnd);
+                                                if (TextEdit.StartsWithCode(secondParam, "std::end(") || TextEdit.StartsWithCode(secondParam, "std::cend(") || (usageDirective && TextEdit.StartsWithCode(secondParam, "end(")) || (usageDirective && TextEdit.StartsWithCode(secondParam, "cend(")))
                                                 {
                                                     int parenPos2;
                                                     parenPos2 = secondParam.IndexOf('(');
                                                     int end2;
-                                                    end2 = BracketHelpers.FindClosing(secondParam, parenPos2);
+                                                    end2 = Brackets.FindClosing(secondParam, parenPos2);
                                                     // The end call must end the argument exactly. A
                                                     // trailing "+ n" on std::end is not converted.
                                                     if (end2 == secondParam.Length - 1)
                                                     {
                                                         string param2;
-                                                        param2 = BracketHelpers.Inner(secondParam, parenPos2, end2);
+                                                        param2 = Brackets.Inner(secondParam, parenPos2, end2);
                                                         if (param == param2)
                                                         {
                                                             // No offset after the begin call means the whole
@@ -1066,11 +1066,11 @@ public static class LibraryCallConversion
                                                                 if (Target.TargetLanguageIsPython)
                                                                 {
                                                                     wantNewKeyword = false;
-                                                                    line = TextEditHelpers.ReplaceRange(line, from, 1 + end - from, param + "[:]");
+                                                                    line = TextEdit.ReplaceRange(line, from, 1 + end - from, param + "[:]");
                                                                 }
                                                                 else
                                                                 {
-                                                                    line = TextEditHelpers.ReplaceRange(line, fromParen + 1, end - fromParen - 1, param);
+                                                                    line = TextEdit.ReplaceRange(line, fromParen + 1, end - fromParen - 1, param);
                                                                 }
                                                             }
                                                             else
@@ -1083,34 +1083,34 @@ public static class LibraryCallConversion
                                                                     arrayCount = afterParen.TrimStart('+', ' ');
                                                                     if (Target.TargetLanguageIsJava)
                                                                     {
-                                                                        line = TextEditHelpers.ReplaceRange(line, fromParen + 1, end - fromParen - 1, param + ".subList(" + arrayCount + ", " + param + ".size())");
+                                                                        line = TextEdit.ReplaceRange(line, fromParen + 1, end - fromParen - 1, param + ".subList(" + arrayCount + ", " + param + ".size())");
                                                                     }
                                                                     else if (Target.TargetLanguageIsCSharp)
                                                                     {
-                                                                        line = TextEditHelpers.ReplaceRange(line, fromParen + 1, end - fromParen - 1, param + ".GetRange(" + arrayCount + ", " + param + ".Count - " + arrayCount + ")");
+                                                                        line = TextEdit.ReplaceRange(line, fromParen + 1, end - fromParen - 1, param + ".GetRange(" + arrayCount + ", " + param + ".Count - " + arrayCount + ")");
                                                                     }
                                                                     else if (Target.TargetLanguageIsPython)
                                                                     {
                                                                         wantNewKeyword = false;
-                                                                        line = TextEditHelpers.ReplaceRange(line, from, 1 + end - from, param + '[' + arrayCount + ":]");
+                                                                        line = TextEdit.ReplaceRange(line, from, 1 + end - from, param + '[' + arrayCount + ":]");
                                                                     }
                                                                 }
                                                             }
                                                         }
                                                     }
                                                 }
-                                                else if (TextEditHelpers.StartsWithCode(secondParam, "std::begin(") || TextEditHelpers.StartsWithCode(secondParam, "std::cbegin(") || (usageDirective && TextEditHelpers.StartsWithCode(secondParam, "begin(")) || (usageDirective && TextEditHelpers.StartsWithCode(secondParam, "cbegin(")))
+                                                else if (TextEdit.StartsWithCode(secondParam, "std::begin(") || TextEdit.StartsWithCode(secondParam, "std::cbegin(") || (usageDirective && TextEdit.StartsWithCode(secondParam, "begin(")) || (usageDirective && TextEdit.StartsWithCode(secondParam, "cbegin(")))
                                                 {
                                                     int parenPos2;
                                                     parenPos2 = secondParam.IndexOf('(');
                                                     int end2;
-                                                    end2 = BracketHelpers.FindClosing(secondParam, parenPos2);
+                                                    end2 = Brackets.FindClosing(secondParam, parenPos2);
                                                     // Here the second argument is "begin(a) + n", so it
                                                     // must have text after its ')'.
                                                     if (end2 < secondParam.Length - 1)
                                                     {
                                                         string param2;
-                                                        param2 = BracketHelpers.Inner(secondParam, parenPos2, end2);
+                                                        param2 = Brackets.Inner(secondParam, parenPos2, end2);
                                                         if (param == param2)
                                                         {
                                                             string afterParen;
@@ -1127,16 +1127,16 @@ public static class LibraryCallConversion
                                                                 {
                                                                     if (Target.TargetLanguageIsJava)
                                                                     {
-                                                                        line = TextEditHelpers.ReplaceRange(line, fromParen + 1, end - fromParen - 1, param + ".subList(0, " + arrayCount + ")");
+                                                                        line = TextEdit.ReplaceRange(line, fromParen + 1, end - fromParen - 1, param + ".subList(0, " + arrayCount + ")");
                                                                     }
                                                                     else if (Target.TargetLanguageIsCSharp)
                                                                     {
-                                                                        line = TextEditHelpers.ReplaceRange(line, fromParen + 1, end - fromParen - 1, param + ".GetRange(0, " + arrayCount + ")");
+                                                                        line = TextEdit.ReplaceRange(line, fromParen + 1, end - fromParen - 1, param + ".GetRange(0, " + arrayCount + ")");
                                                                     }
                                                                     else if (Target.TargetLanguageIsPython)
                                                                     {
                                                                         wantNewKeyword = false;
-                                                                        line = TextEditHelpers.ReplaceRange(line, from, 1 + end - from, param + "[:" + arrayCount + "]");
+                                                                        line = TextEdit.ReplaceRange(line, from, 1 + end - from, param + "[:" + arrayCount + "]");
                                                                     }
                                                                 }
                                                                 else
@@ -1149,27 +1149,27 @@ public static class LibraryCallConversion
                                                                         startPos = afterParen3.TrimStart('+', ' ');
                                                                         if (Target.TargetLanguageIsJava)
                                                                         {
-                                                                            line = TextEditHelpers.ReplaceRange(line, fromParen + 1, end - fromParen - 1, param + ".subList(" + startPos + ", " + arrayCount + ")");
+                                                                            line = TextEdit.ReplaceRange(line, fromParen + 1, end - fromParen - 1, param + ".subList(" + startPos + ", " + arrayCount + ")");
                                                                         }
                                                                         else if (Target.TargetLanguageIsCSharp)
                                                                         {
                                                                             // As above, literal offsets are turned into a count.
                                                                             // Start 1 and end 4 give "GetRange(1, 3)".
-                                                                            if (IntegerHelpers.IsInteger(startPos) && IntegerHelpers.IsInteger(arrayCount))
+                                                                            if (NumberHelper.IsInteger(startPos) && NumberHelper.IsInteger(arrayCount))
                                                                             {
                                                                                 int length;
-                                                                                length = IntegerHelpers.ToInteger(arrayCount) - IntegerHelpers.ToInteger(startPos);
-                                                                                line = TextEditHelpers.ReplaceRange(line, fromParen + 1, end - fromParen - 1, param + ".GetRange(" + startPos + ", " + length.ToString() + ")");
+                                                                                length = NumberHelper.ToInteger(arrayCount) - NumberHelper.ToInteger(startPos);
+                                                                                line = TextEdit.ReplaceRange(line, fromParen + 1, end - fromParen - 1, param + ".GetRange(" + startPos + ", " + length.ToString() + ")");
                                                                             }
                                                                             else
                                                                             {
-                                                                                line = TextEditHelpers.ReplaceRange(line, fromParen + 1, end - fromParen - 1, param + ".GetRange(" + startPos + ", " + arrayCount + " - " + startPos + ")");
+                                                                                line = TextEdit.ReplaceRange(line, fromParen + 1, end - fromParen - 1, param + ".GetRange(" + startPos + ", " + arrayCount + " - " + startPos + ")");
                                                                             }
                                                                         }
                                                                         else if (Target.TargetLanguageIsPython)
                                                                         {
                                                                             wantNewKeyword = false;
-                                                                            line = TextEditHelpers.ReplaceRange(line, from, 1 + end - from, param + "[" + startPos + ":" + arrayCount + "]");
+                                                                            line = TextEdit.ReplaceRange(line, from, 1 + end - from, param + "[" + startPos + ":" + arrayCount + "]");
                                                                         }
                                                                     }
                                                                 }
@@ -1203,15 +1203,15 @@ public static class LibraryCallConversion
                                                     // itself the vector type with its own template
                                                     // argument. That is the nested-list case, handled by
                                                     // the helper's NestedList.
-                                                    if (TextEditHelpers.StartsWithCode(argType, primaryListType))
+                                                    if (TextEdit.StartsWithCode(argType, primaryListType))
                                                     {
-                                                        wantColorList = LineTextHelpers.MatchesAt(argType, primaryListType.Length, '<', true);
+                                                        wantColorList = LineText.MatchesAt(argType, primaryListType.Length, '<', true);
                                                         if (wantColorList)
                                                         {
                                                             int intAppendPos;
                                                             intAppendPos = argType.IndexOf('<');
                                                             int intAppendEnd;
-                                                            intAppendEnd = BracketHelpers.FindClosingAngle(argType, intAppendPos);
+                                                            intAppendEnd = Brackets.FindClosingAngle(argType, intAppendPos);
                                                             if (intAppendEnd == argType.Length - 1)
                                                             {
                                                                 string setTypeArg;
@@ -1219,7 +1219,7 @@ public static class LibraryCallConversion
                                                                 // Only one level of nesting is supported. A deeper
                                                                 // vector inside the element type is left to the
                                                                 // plain fill path below.
-                                                                if (TextEditHelpers.IndexOfText(setTypeArg, primaryListType) == -1) // if no nested list
+                                                                if (TextEdit.IndexOfText(setTypeArg, primaryListType) == -1) // if no nested list
                                                                 {
                                                                     // The inner value must be a constructor call such as
                                                                     // "vector<int>(m)" or "vector<int>(m, x)". Its one
@@ -1230,15 +1230,15 @@ public static class LibraryCallConversion
                                                                         int fromCtor;
                                                                         fromCtor = secondParam.Length - 1;
                                                                         int ctorStart;
-                                                                        ctorStart = BracketHelpers.FindOpening(secondParam, fromCtor);
+                                                                        ctorStart = Brackets.FindOpening(secondParam, fromCtor);
                                                                         if (ctorStart > -1)
                                                                         {
                                                                             string ctorInner;
-                                                                            ctorInner = BracketHelpers.Inner(secondParam, ctorStart, fromCtor);
+                                                                            ctorInner = Brackets.Inner(secondParam, ctorStart, fromCtor);
                                                                             if (ctorInner.Length > 0)
                                                                             {
                                                                                 System.Collections.Generic.List<string> ctorParams;
-                                                                                ctorParams = LineTextHelpers.SplitOutsideBrackets(ctorInner, ',', false);
+                                                                                ctorParams = LineText.SplitOutsideBrackets(ctorInner, ',', false);
                                                                                 if (ctorParams.Count == 1 || ctorParams.Count == 2)
                                                                                 {
                                                                                     string second;
@@ -1257,9 +1257,9 @@ public static class LibraryCallConversion
                                                                                     // A "new" already present before the type is
                                                                                     // included in the replaced span, so the helper call
                                                                                     // is not preceded by "new".
-                                                                                    if (IdentifierHelpers.WordBefore(line, typeStart - 1) == Keywords.New)
+                                                                                    if (Identifiers.WordBefore(line, typeStart - 1) == Keywords.New)
                                                                                     {
-                                                                                        insertPoint = TextEditHelpers.LastIndexOfWord(line, Keywords.New, typeStart);
+                                                                                        insertPoint = TextEdit.LastIndexOfWord(line, Keywords.New, typeStart);
                                                                                     }
                                                                                     else
                                                                                     {
@@ -1272,7 +1272,7 @@ public static class LibraryCallConversion
                                                                                     // m)" and "(n, vector<int>(m, 0))" becomes
                                                                                     // "...NestedList(n, m, 0)".
                                                                                     string replacement = HelperClasses.VectorHelperClassName + ".NestedList" + (third.Length == 0 ? "<" + setTypeArg + ">" : "") + "(" + typeParam + ", " + second + (third.Length > 0 ? ", " + third : "") + ")";
-                                                                                    line = TextEditHelpers.ReplaceRange(line, insertPoint, 1 + end - insertPoint, replacement);
+                                                                                    line = TextEdit.ReplaceRange(line, insertPoint, 1 + end - insertPoint, replacement);
                                                                                     // Records that the vector helper class must be
                                                                                     // generated for this output.
                                                                                     HelperClassRegistry.MarkNeeded(HelperKind.VectorHelper);
@@ -1295,9 +1295,9 @@ public static class LibraryCallConversion
                                                         fillValue = originalParams[1].Trim();
 
                                                         int insertPoint;
-                                                        if (IdentifierHelpers.WordBefore(line, typeStart - 1) == Keywords.New)
+                                                        if (Identifiers.WordBefore(line, typeStart - 1) == Keywords.New)
                                                         {
-                                                            insertPoint = TextEditHelpers.LastIndexOfWord(line, Keywords.New, typeStart);
+                                                            insertPoint = TextEdit.LastIndexOfWord(line, Keywords.New, typeStart);
                                                         }
                                                         else
                                                         {
@@ -1307,7 +1307,7 @@ public static class LibraryCallConversion
                                                         // For example, "vector<int>(n, 7)" becomes
                                                         // "<helper>.InitializedList(n, 7)".
                                                         string replacement = HelperClasses.VectorHelperClassName + ".InitializedList(" + typeParam + ", " + fillValue + ")";
-                                                        line = TextEditHelpers.ReplaceRange(line, insertPoint, 1 + end - insertPoint, replacement);
+                                                        line = TextEdit.ReplaceRange(line, insertPoint, 1 + end - insertPoint, replacement);
                                                         HelperClassRegistry.MarkNeeded(HelperKind.VectorHelper);
                                                         wantNewKeyword = false;
                                                     }
@@ -1323,13 +1323,13 @@ public static class LibraryCallConversion
                     {
                         int startPos = line.IndexOf('(', from);
                         int endPos;
-                        endPos = BracketHelpers.FindClosing(line, startPos);
+                        endPos = Brackets.FindClosing(line, startPos);
                         if (endPos > -1)
                         {
-                            string parameter = BracketHelpers.Inner(line, startPos, endPos);
+                            string parameter = Brackets.Inner(line, startPos, endPos);
                             if (parameter.Length > 0)
                             {
-                                System.Collections.Generic.List<string> parameters = LineTextHelpers.SplitOutsideBrackets(parameter, ',', false);
+                                System.Collections.Generic.List<string> parameters = LineText.SplitOutsideBrackets(parameter, ',', false);
                                 if (parameters.Count == 2)
                                 {
                                     string first;
@@ -1342,7 +1342,7 @@ public static class LibraryCallConversion
                                         string second;
                                         second = parameters[1].Trim();
 
-                                        line = TextEditHelpers.ReplaceRange(line, startPos + 1, endPos - startPos - 1, second + ", " + first);
+                                        line = TextEdit.ReplaceRange(line, startPos + 1, endPos - startPos - 1, second + ", " + first);
                                         // The string is already a valid construction after the
                                         // swap, so the "new" insertion below is skipped for this
                                         // match.
@@ -1358,7 +1358,7 @@ public static class LibraryCallConversion
                         // the line and is not already preceded by the keyword. At line start this
                         // is taken to be a declaration.
                         if (typeStart > line.Length - line.TrimStart().Length &&
-                            IdentifierHelpers.WordBefore(line, typeStart - 1) != Keywords.New)
+                            Identifiers.WordBefore(line, typeStart - 1) != Keywords.New)
                         {
                             line = line.Insert(typeStart, Keywords.New + ' ');
                             // Advances past the inserted "new " so the next search does not find
@@ -1378,20 +1378,20 @@ public static class LibraryCallConversion
     /// </summary>
     public static void ConvertReverseSort(ref string line, string listName, int start, int end)
     {
-        if (end >= line.Length || !LineTextHelpers.MatchesAt(line, end, ".rbegin()", false, true))
+        if (end >= line.Length || !LineText.MatchesAt(line, end, ".rbegin()", false, true))
         {
             return;
         }
         // start must be past position 1 and preceded by '('. This rules out a list name at the
         // very start of the line.
-        if (start - 1 <= 0 || LineTextHelpers.PreviousNonSpaceChar(line, start - 1) != '(')
+        if (start - 1 <= 0 || LineText.PreviousNonSpaceChar(line, start - 1) != '(')
         {
             return;
         }
         int firstParen;
         firstParen = line.LastIndexOf('(', start);
         int secondParen;
-        secondParen = BracketHelpers.FindClosing(line, firstParen);
+        secondParen = Brackets.FindClosing(line, firstParen);
         if (secondParen == -1)
         {
             return;
@@ -1399,21 +1399,21 @@ public static class LibraryCallConversion
         string funcName = line.Substring(0, firstParen).Trim();
         // Both the text before '(' and the line start must be sort or std::sort. A sort call
         // nested in another expression is ignored.
-        if (funcName != "std::sort" && funcName != "sort" || !LineTextHelpers.MatchesAt(line, 0, "std::sort", true, true) && !LineTextHelpers.MatchesAt(line, 0, "sort", true, true))
+        if (funcName != "std::sort" && funcName != "sort" || !LineText.MatchesAt(line, 0, "std::sort", true, true) && !LineText.MatchesAt(line, 0, "sort", true, true))
         {
             return;
         }
         string parameter;
-        parameter = BracketHelpers.Inner(line, firstParen, secondParen);
+        parameter = Brackets.Inner(line, firstParen, secondParen);
         if (parameter.Length == 0)
         {
             return;
         }
-        System.Collections.Generic.List<string> parameters = LineTextHelpers.SplitOutsideBrackets(parameter, ',', false);
+        System.Collections.Generic.List<string> parameters = LineText.SplitOutsideBrackets(parameter, ',', false);
         // The comparator is always std::greater<int>, whatever the element type.
         if (parameters.Count == 2 && parameters[0].Trim() == listName + ".rbegin()" && parameters[1].Trim() == listName + ".rend()")
         {
-            line = TextEditHelpers.ReplaceRange(line, firstParen + 1, secondParen - firstParen - 1, listName + ".begin(), " + listName + ".end(), std::greater<int>()");
+            line = TextEdit.ReplaceRange(line, firstParen + 1, secondParen - firstParen - 1, listName + ".begin(), " + listName + ".end(), std::greater<int>()");
         }
     }
 
@@ -1425,91 +1425,91 @@ public static class LibraryCallConversion
     public static void ConvertIteratorMembers(ref string line, string listName, ref int start, ref int end)
     {
         // end must point at the ')' closing the call, or nothing is rewritten.
-        if (start <= 0 || end >= line.Length || LineTextHelpers.NextNonSpaceChar(line, end) != ')')
+        if (start <= 0 || end >= line.Length || LineText.NextNonSpaceChar(line, end) != ')')
         {
             return;
         }
         // The qualified forms are tested before the bare ones. The bare "begin(" and "end(" texts
         // also end the qualified calls.
-        if (LineTextHelpers.MatchesBefore(line, start - 1, "std::begin(", false, true))
+        if (LineText.MatchesBefore(line, start - 1, "std::begin(", false, true))
         {
             int pos2;
-            pos2 = TextEditHelpers.LastIndexOfWord(line, "std::begin", start);
+            pos2 = TextEdit.LastIndexOfWord(line, "std::begin", start);
             int end0pos2;
             end0pos2 = line.IndexOf(')', end);
-            line = TextEditHelpers.ReplaceRange(line, pos2, 1 + end0pos2 - pos2, listName + ".begin()");
+            line = TextEdit.ReplaceRange(line, pos2, 1 + end0pos2 - pos2, listName + ".begin()");
             start = pos2;
             end = start + listName.Length;
         }
-        else if (LineTextHelpers.MatchesBefore(line, start - 1, "std::cbegin(", false, true))
+        else if (LineText.MatchesBefore(line, start - 1, "std::cbegin(", false, true))
         {
             int pos2;
-            pos2 = TextEditHelpers.LastIndexOfWord(line, "std::cbegin", start);
+            pos2 = TextEdit.LastIndexOfWord(line, "std::cbegin", start);
             int end0Pos2;
             end0Pos2 = line.IndexOf(')', end);
             // cbegin and cend become begin and end. The target containers have no separate const
             // iterators.
-            line = TextEditHelpers.ReplaceRange(line, pos2, 1 + end0Pos2 - pos2, listName + ".begin()");
+            line = TextEdit.ReplaceRange(line, pos2, 1 + end0Pos2 - pos2, listName + ".begin()");
             start = pos2;
             end = start + listName.Length;
         }
-        else if (LineTextHelpers.MatchesBefore(line, start - 1, "begin(", false, true))
+        else if (LineText.MatchesBefore(line, start - 1, "begin(", false, true))
         {
             int pos2;
-            pos2 = TextEditHelpers.LastIndexOfWord(line, "begin", start);
+            pos2 = TextEdit.LastIndexOfWord(line, "begin", start);
             int end0pos2;
             end0pos2 = line.IndexOf(')', end);
-            line = TextEditHelpers.ReplaceRange(line, pos2, 1 + end0pos2 - pos2, listName + ".begin()");
+            line = TextEdit.ReplaceRange(line, pos2, 1 + end0pos2 - pos2, listName + ".begin()");
             start = pos2;
             end = start + listName.Length;
         }
-        else if (LineTextHelpers.MatchesBefore(line, start - 1, "cbegin(", false, true))
+        else if (LineText.MatchesBefore(line, start - 1, "cbegin(", false, true))
         {
             int pos2;
-            pos2 = TextEditHelpers.LastIndexOfWord(line, "cbegin", start);
+            pos2 = TextEdit.LastIndexOfWord(line, "cbegin", start);
             int end0pos2;
             end0pos2 = line.IndexOf(')', end);
-            line = TextEditHelpers.ReplaceRange(line, pos2, 1 + end0pos2 - pos2, listName + ".begin()");
+            line = TextEdit.ReplaceRange(line, pos2, 1 + end0pos2 - pos2, listName + ".begin()");
             start = pos2;
             end = start + listName.Length;
         }
-        else if (LineTextHelpers.MatchesBefore(line, start - 1, "std::end(", false, true))
+        else if (LineText.MatchesBefore(line, start - 1, "std::end(", false, true))
         {
             int pos2;
-            pos2 = TextEditHelpers.LastIndexOfWord(line, "std::end", start);
+            pos2 = TextEdit.LastIndexOfWord(line, "std::end", start);
             int end0pos2;
             end0pos2 = line.IndexOf(')', end);
-            line = TextEditHelpers.ReplaceRange(line, pos2, 1 + end0pos2 - pos2, listName + ".end()");
+            line = TextEdit.ReplaceRange(line, pos2, 1 + end0pos2 - pos2, listName + ".end()");
             start = pos2;
             end = start + listName.Length;
         }
-        else if (LineTextHelpers.MatchesBefore(line, start - 1, "std::cend(", false, true))
+        else if (LineText.MatchesBefore(line, start - 1, "std::cend(", false, true))
         {
             int pos2;
-            pos2 = TextEditHelpers.LastIndexOfWord(line, "std::cend", start);
+            pos2 = TextEdit.LastIndexOfWord(line, "std::cend", start);
             int end0Pos2;
             end0Pos2 = line.IndexOf(')', end);
-            line = TextEditHelpers.ReplaceRange(line, pos2, 1 + end0Pos2 - pos2, listName + ".end()");
+            line = TextEdit.ReplaceRange(line, pos2, 1 + end0Pos2 - pos2, listName + ".end()");
             start = pos2;
             end = start + listName.Length;
         }
-        else if (LineTextHelpers.MatchesBefore(line, start - 1, "end(", false, true))
+        else if (LineText.MatchesBefore(line, start - 1, "end(", false, true))
         {
             int pos2;
-            pos2 = TextEditHelpers.LastIndexOfWord(line, "end", start);
+            pos2 = TextEdit.LastIndexOfWord(line, "end", start);
             int end0pos2;
             end0pos2 = line.IndexOf(')', end);
-            line = TextEditHelpers.ReplaceRange(line, pos2, 1 + end0pos2 - pos2, listName + ".end()");
+            line = TextEdit.ReplaceRange(line, pos2, 1 + end0pos2 - pos2, listName + ".end()");
             start = pos2;
             end = start + listName.Length;
         }
-        else if (LineTextHelpers.MatchesBefore(line, start - 1, "cend(", false, true))
+        else if (LineText.MatchesBefore(line, start - 1, "cend(", false, true))
         {
             int pos2;
-            pos2 = TextEditHelpers.LastIndexOfWord(line, "cend", start);
+            pos2 = TextEdit.LastIndexOfWord(line, "cend", start);
             int end0pos2;
             end0pos2 = line.IndexOf(')', end);
-            line = TextEditHelpers.ReplaceRange(line, pos2, 1 + end0pos2 - pos2, listName + ".end()");
+            line = TextEdit.ReplaceRange(line, pos2, 1 + end0pos2 - pos2, listName + ".end()");
             start = pos2;
             end = start + listName.Length;
         }
@@ -1523,23 +1523,23 @@ public static class LibraryCallConversion
     private static void ConvertStrdup(ref string line, string functionName)
     {
         int from = -1;
-        while ((from = LineTextHelpers.IndexOfWord(line, functionName, from + 1, true)) > -1)
+        while ((from = LineText.IndexOfWord(line, functionName, from + 1, true)) > -1)
         {
             if (AppCore.CancelRequested)
             {
                 return;
             }
-            if (LineTextHelpers.NextNonSpaceChar(line, from + functionName.Length) == '(')
+            if (LineText.NextNonSpaceChar(line, from + functionName.Length) == '(')
             {
                 int parenPos = line.IndexOf('(', from);
                 int end;
-                end = BracketHelpers.FindClosing(line, parenPos);
+                end = Brackets.FindClosing(line, parenPos);
                 if (end > -1)
                 {
-                    string inner = BracketHelpers.Inner(line, parenPos, end);
+                    string inner = Brackets.Inner(line, parenPos, end);
                     if (inner.Length > 0)
                     {
-                        int numArgs = LineTextHelpers.SplitOutsideBrackets(inner, ',', false).Count;
+                        int numArgs = LineText.SplitOutsideBrackets(inner, ',', false).Count;
                         if (numArgs == 1)
                         {
                             // The closing paren is removed first, then the opening one, then the
@@ -1561,33 +1561,33 @@ public static class LibraryCallConversion
     /// </summary>
     private static void ConvertStrcat(ref string line, string functionName)
     {
-        if (LineTextHelpers.MatchesAt(line, 0, functionName, true, true))
+        if (LineText.MatchesAt(line, 0, functionName, true, true))
         {
-            int nameEnd = LineTextHelpers.IndexOfWord(line, functionName, 0, true);
-            int start = LineTextHelpers.IndexOfCode(line, '(', nameEnd);
-            int end = BracketHelpers.FindClosing(line, start);
+            int nameEnd = LineText.IndexOfWord(line, functionName, 0, true);
+            int start = LineText.IndexOfCode(line, '(', nameEnd);
+            int end = Brackets.FindClosing(line, start);
             if (end > -1)
             {
-                string inner = BracketHelpers.Inner(line, start, end);
+                string inner = Brackets.Inner(line, start, end);
                 if (inner.Length > 0)
                 {
-                    System.Collections.Generic.List<string> originalParams = LineTextHelpers.SplitOutsideBrackets(inner, ',', false);
+                    System.Collections.Generic.List<string> originalParams = LineText.SplitOutsideBrackets(inner, ',', false);
                     if (originalParams.Count == 2)
                     {
                         // IsFunctionDefined reports names already handled elsewhere for that argument count.
                         // Those calls are left unchanged.
                         if (!UserDefinitions.IsFunctionDefined(functionName, 2))
                         {
-                            line = TextEditHelpers.ReplaceRange(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " += " + originalParams[1].Trim().TrimStart('&', ' '));
+                            line = TextEdit.ReplaceRange(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " += " + originalParams[1].Trim().TrimStart('&', ' '));
                         }
                     }
                     else if (originalParams.Count == 3)
                     {
-                        if (TextEditHelpers.EndsWithCode(functionName, "_s"))
+                        if (TextEdit.EndsWithCode(functionName, "_s"))
                         {
                             if (!UserDefinitions.IsFunctionDefined(functionName, 3))
                             {
-                                line = TextEditHelpers.ReplaceRange(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " += " + originalParams[2].Trim().TrimStart('&', ' '));
+                                line = TextEdit.ReplaceRange(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " += " + originalParams[2].Trim().TrimStart('&', ' '));
                             }
                         }
                     }
@@ -1602,31 +1602,31 @@ public static class LibraryCallConversion
     /// </summary>
     private static void ConvertStrcpy(ref string line, string functionName)
     {
-        if (LineTextHelpers.MatchesAt(line, 0, functionName, true, true))
+        if (LineText.MatchesAt(line, 0, functionName, true, true))
         {
-            int nameEnd = LineTextHelpers.IndexOfWord(line, functionName, 0, true);
-            int start = LineTextHelpers.IndexOfCode(line, '(', nameEnd);
-            int end = BracketHelpers.FindClosing(line, start);
+            int nameEnd = LineText.IndexOfWord(line, functionName, 0, true);
+            int start = LineText.IndexOfCode(line, '(', nameEnd);
+            int end = Brackets.FindClosing(line, start);
             if (end > -1)
             {
-                string inner = BracketHelpers.Inner(line, start, end);
+                string inner = Brackets.Inner(line, start, end);
                 if (inner.Length > 0)
                 {
-                    System.Collections.Generic.List<string> originalParams = LineTextHelpers.SplitOutsideBrackets(inner, ',', false);
+                    System.Collections.Generic.List<string> originalParams = LineText.SplitOutsideBrackets(inner, ',', false);
                     if (originalParams.Count == 2)
                     {
                         if (!UserDefinitions.IsFunctionDefined(functionName, 2))
                         {
-                            line = TextEditHelpers.ReplaceRange(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = " + originalParams[1].Trim().TrimStart('&', ' '));
+                            line = TextEdit.ReplaceRange(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = " + originalParams[1].Trim().TrimStart('&', ' '));
                         }
                     }
                     else if (originalParams.Count == 3)
                     {
-                        if (TextEditHelpers.EndsWithCode(functionName, "_s"))
+                        if (TextEdit.EndsWithCode(functionName, "_s"))
                         {
                             if (!UserDefinitions.IsFunctionDefined(functionName, 3))
                             {
-                                line = TextEditHelpers.ReplaceRange(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = " + originalParams[2].Trim().TrimStart('&', ' '));
+                                line = TextEdit.ReplaceRange(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = " + originalParams[2].Trim().TrimStart('&', ' '));
                             }
                         }
                     }
@@ -1641,23 +1641,23 @@ public static class LibraryCallConversion
     /// </summary>
     private static void ConvertStrncpy(ref string line, string functionName)
     {
-        if (LineTextHelpers.MatchesAt(line, 0, functionName, true, true))
+        if (LineText.MatchesAt(line, 0, functionName, true, true))
         {
-            int nameEnd = LineTextHelpers.IndexOfWord(line, functionName, 0, true);
-            int start = LineTextHelpers.IndexOfCode(line, '(', nameEnd);
-            int end = BracketHelpers.FindClosing(line, start);
+            int nameEnd = LineText.IndexOfWord(line, functionName, 0, true);
+            int start = LineText.IndexOfCode(line, '(', nameEnd);
+            int end = Brackets.FindClosing(line, start);
             if (end > -1)
             {
-                string inner = BracketHelpers.Inner(line, start, end);
+                string inner = Brackets.Inner(line, start, end);
                 if (inner.Length > 0)
                 {
-                    System.Collections.Generic.List<string> originalParams = LineTextHelpers.SplitOutsideBrackets(inner, ',', false);
+                    System.Collections.Generic.List<string> originalParams = LineText.SplitOutsideBrackets(inner, ',', false);
                     if (originalParams.Count == 3)
                     {
                         // A leading '&' is dropped before the source is split into base and
                         // offset.
                         originalParams[1] = originalParams[1].Trim().TrimStart('&', ' ');
-                        originalParams[1] = ExpressionReaders.StripOuterParentheses(originalParams[1].Trim());
+                        originalParams[1] = Expressions.StripOuterParentheses(originalParams[1].Trim());
                         string second;
                         string offset;
                         // With no '+' in the source, copying starts at offset "0".
@@ -1668,7 +1668,7 @@ public static class LibraryCallConversion
                         }
                         // A source that is neither IsIdentifier nor IsStringLiteral is wrapped in a string
                         // conversion so that a substring call applies.
-                        if (!IdentifierHelpers.IsIdentifier(second) && !LineTextHelpers.IsStringLiteral(second))
+                        if (!Identifiers.IsIdentifier(second) && !LineText.IsStringLiteral(second))
                         {
                             if (Target.TargetLanguageIsJava)
                             {
@@ -1690,11 +1690,11 @@ public static class LibraryCallConversion
                         {
                             if (Target.TargetLanguageIsJava)
                             {
-                                line = TextEditHelpers.ReplaceRange(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = " + second + ".substring(" + offset + ", " + offset + " + " + originalParams[2].Trim() + ")");
+                                line = TextEdit.ReplaceRange(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = " + second + ".substring(" + offset + ", " + offset + " + " + originalParams[2].Trim() + ")");
                             }
                             else if (Target.TargetLanguageIsCSharp)
                             {
-                                line = TextEditHelpers.ReplaceRange(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = " + second + ".Substring(" + offset + ", " + originalParams[2].Trim() + ")");
+                                line = TextEdit.ReplaceRange(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = " + second + ".Substring(" + offset + ", " + originalParams[2].Trim() + ")");
                             }
                         }
                     }
@@ -1736,7 +1736,7 @@ public static class LibraryCallConversion
         foreach (string func in _allocFunctions)
         {
             int from = -1;
-            while ((from = LineTextHelpers.IndexOfWord(line, func + '(', from + 1, true)) > -1)
+            while ((from = LineText.IndexOfWord(line, func + '(', from + 1, true)) > -1)
             {
                 if (AppCore.CancelRequested)
                 {
@@ -1745,30 +1745,30 @@ public static class LibraryCallConversion
 
                 int start = line.IndexOf('(', from);
                 int end;
-                end = BracketHelpers.FindClosing(line, start);
+                end = Brackets.FindClosing(line, start);
                 if (end > -1)
                 {
-                    string inner = BracketHelpers.Inner(line, start, end);
+                    string inner = Brackets.Inner(line, start, end);
                     // Only the exact form where the whole argument is "sizeof(T)" is converted.
                     // "malloc(n * sizeof(T))" is left as is.
-                    if (TextEditHelpers.StartsWithCode(inner, "sizeof("))
+                    if (TextEdit.StartsWithCode(inner, "sizeof("))
                     {
                         int openParen = inner.IndexOf('(');
-                        int closeParen = BracketHelpers.FindClosing(inner, openParen);
+                        int closeParen = Brackets.FindClosing(inner, openParen);
                         if (closeParen == inner.Length - 1)
                         {
                             string type;
-                            type = BracketHelpers.Inner(inner, openParen, closeParen);
-                            if (type.Length > 0 && IdentifierHelpers.IsIdentifier(type))
+                            type = Brackets.Inner(inner, openParen, closeParen);
+                            if (type.Length > 0 && Identifiers.IsIdentifier(type))
                             {
-                                line = TextEditHelpers.ReplaceRange(line, from, 1 + end - from, Keywords.New + " " + type + "()");
+                                line = TextEdit.ReplaceRange(line, from, 1 + end - from, Keywords.New + " " + type + "()");
 
                                 // A matching "(T)" cast directly before the allocation is removed,
                                 // because the "new" expression already has the type.
                                 string cast = '(' + type + ')';
-                                if (LineTextHelpers.MatchesBefore(line, from - 1, cast, true, true))
+                                if (LineText.MatchesBefore(line, from - 1, cast, true, true))
                                 {
-                                    int castPos = TextEditHelpers.LastIndexOfWord(line, cast, from);
+                                    int castPos = TextEdit.LastIndexOfWord(line, cast, from);
                                     line = line.Remove(castPos, cast.Length);
                                 }
                             }
@@ -1779,26 +1779,26 @@ public static class LibraryCallConversion
         }
 
         // The std:: prefix is removed first, so one check covers both spellings.
-        line = LineTextHelpers.ReplaceWord(line, "std::free", "free", true, true);
-        if (LineTextHelpers.MatchesAt(line, 0, "free(", true, true))
+        line = LineText.ReplaceWord(line, "std::free", "free", true, true);
+        if (LineText.MatchesAt(line, 0, "free(", true, true))
         {
             bool found;
             found = false;
             int start;
             start = line.IndexOf('(');
             int end;
-            end = BracketHelpers.FindClosing(line, start);
+            end = Brackets.FindClosing(line, start);
             if (end > -1)
             {
                 string arg;
-                arg = BracketHelpers.Inner(line, start, end);
+                arg = Brackets.Inner(line, start, end);
                 // Only a plain identifier whose type is unknown (PrimitiveType.None) is cleared. For
                 // example, "free(p);" becomes "p = <Null>;". Anything else is reported.
-                if (arg.Length > 0 && IdentifierHelpers.IsIdentifier(arg) && TypeInference.InferVariableType(arg) == PrimitiveType.None)
+                if (arg.Length > 0 && Identifiers.IsIdentifier(arg) && TypeInference.InferVariableType(arg) == PrimitiveType.None)
                 {
                     found = true;
                     string assignHead;
-                    assignHead = LineTextHelpers.Indentation(line);
+                    assignHead = LineText.Indentation(line);
                     line = assignHead + arg + " = " + Keywords.Null;
                     line = line + ';';
                 }
@@ -1809,7 +1809,7 @@ public static class LibraryCallConversion
                 ConversionComments.AddPendingComment(ConversionIssue.MemoryMgtFunction, "free");
             }
         }
-        else if (LineTextHelpers.MatchesAt(line, 0, "hfree(", true, true))
+        else if (LineText.MatchesAt(line, 0, "hfree(", true, true))
         {
             ConversionComments.AddPendingComment(ConversionIssue.MemoryMgtFunction, "hfree");
         }
@@ -1819,8 +1819,8 @@ public static class LibraryCallConversion
             // prefix is removed.
             foreach (string func2 in _memoryFunctions)
             {
-                line = LineTextHelpers.ReplaceWord(line, "std::" + func2, func2, true, true);
-                if (LineTextHelpers.IndexOfWord(line, func2 + '(', 0, true) > -1)
+                line = LineText.ReplaceWord(line, "std::" + func2, func2, true, true);
+                if (LineText.IndexOfWord(line, func2 + '(', 0, true) > -1)
                 {
                     ConversionComments.AddPendingComment(ConversionIssue.MemoryMgtFunction, func2);
                 }
@@ -1839,20 +1839,20 @@ public static class LibraryCallConversion
         {
             // Under the usage directive, bare "format" is first qualified, so the loop below needs
             // to look for only one spelling.
-            line = LineTextHelpers.ReplaceWord(line, "format", "std::format", true, true);
+            line = LineText.ReplaceWord(line, "format", "std::format", true, true);
         }
         int from = -1;
-        while ((from = LineTextHelpers.IndexOfWord(line, "std::format", from + 1, true)) > -1)
+        while ((from = LineText.IndexOfWord(line, "std::format", from + 1, true)) > -1)
         {
             if (AppCore.CancelRequested)
             {
                 return;
             }
-            if (LineTextHelpers.NextNonSpaceChar(line, from + "std::format".Length) == '(')
+            if (LineText.NextNonSpaceChar(line, from + "std::format".Length) == '(')
             {
                 int start = line.IndexOf('(', from);
                 int end;
-                end = BracketHelpers.FindClosing(line, start);
+                end = Brackets.FindClosing(line, start);
                 // An unbalanced call ends processing of the line. Later calls could not be parsed
                 // reliably.
                 if (end == -1)
@@ -1860,13 +1860,13 @@ public static class LibraryCallConversion
                     return;
                 }
 
-                string inner = BracketHelpers.Inner(line, start, end);
+                string inner = Brackets.Inner(line, start, end);
                 if (inner.Length == 0)
                 {
                     continue;
                 }
                 System.Collections.Generic.List<string> parameters;
-                parameters = LineTextHelpers.SplitOutsideBrackets(inner, ',', false);
+                parameters = LineText.SplitOutsideBrackets(inner, ',', false);
                 if (parameters.Count < 2)
                 {
                     continue;
@@ -1874,8 +1874,8 @@ public static class LibraryCallConversion
 
                 string fmt;
                 fmt = parameters[0].Trim();
-                if (!TextEditHelpers.StartsWithCode(fmt, "\"") || 
-                    !TextEditHelpers.EndsWithCode(fmt, "\"") || 
+                if (!TextEdit.StartsWithCode(fmt, "\"") || 
+                    !TextEdit.EndsWithCode(fmt, "\"") || 
                     fmt.IndexOf('{') == -1 || 
                     fmt.IndexOf('}') == -1)
                 {
@@ -1895,7 +1895,7 @@ public static class LibraryCallConversion
                     }
                     // Python's str.format accepts the {} placeholders as they are, so only the
                     // call shape changes.
-                    line = TextEditHelpers.ReplaceRange(line, from, 1 + end - from, fmt + ".format(" + args + ")");
+                    line = TextEdit.ReplaceRange(line, from, 1 + end - from, fmt + ".format(" + args + ")");
                 }
                 else
                 {
@@ -1907,8 +1907,8 @@ public static class LibraryCallConversion
                         // The literal is replaced by text match, and the name is replaced
                         // afterwards at "from". That order works because the literal comes after
                         // the name.
-                        line = LineTextHelpers.ReplaceText(line, fmt, converted, false, true);
-                        line = TextEditHelpers.ReplaceRange(line, from, "std::format".Length, TypeInference.ToCSharpName(PrimitiveType.String) + (Target.TargetLanguageIsJava ? ".format" : ".Format"));
+                        line = LineText.ReplaceText(line, fmt, converted, false, true);
+                        line = TextEdit.ReplaceRange(line, from, "std::format".Length, TypeInference.ToCSharpName(PrimitiveType.String) + (Target.TargetLanguageIsJava ? ".format" : ".Format"));
                     }
                 }
             }
@@ -1924,7 +1924,7 @@ public static class LibraryCallConversion
     {
         string fmt;
         fmt = format;
-        if (TextEditHelpers.StartsWithCode(fmt, "\"") && TextEditHelpers.EndsWithCode(fmt, "\""))
+        if (TextEdit.StartsWithCode(fmt, "\"") && TextEdit.EndsWithCode(fmt, "\""))
         {
             fmt = fmt.Substring(1, fmt.Length - 2);
         }
@@ -1966,7 +1966,7 @@ public static class LibraryCallConversion
             }
 
             int end;
-            end = BracketHelpers.FindClosing(fmt, curlyBracePos);
+            end = Brackets.FindClosing(fmt, curlyBracePos);
             if (end == -1)
             {
                 return "";
@@ -1976,7 +1976,7 @@ public static class LibraryCallConversion
             argInnerNested = fmt.Substring(curlyBracePos, 1 + end - curlyBracePos);
 
             string argInner;
-            argInner = BracketHelpers.InnerRaw(fmt, curlyBracePos, end);
+            argInner = Brackets.InnerRaw(fmt, curlyBracePos, end);
 
             int colonPos;
             colonPos = argInner.IndexOf(':');
@@ -2012,7 +2012,7 @@ public static class LibraryCallConversion
                 argPos = argInner.Substring(0, colonPos).Trim();
                 if (argPos.Length > 0)
                 {
-                    placeholderIndex = IntegerHelpers.ToInteger(argPos); // nonempty argument index
+                    placeholderIndex = NumberHelper.ToInteger(argPos); // nonempty argument index
                 }
                 else
                 {
@@ -2023,7 +2023,7 @@ public static class LibraryCallConversion
             else
             {
                 // In explicit mode a placeholder without ':' holds only its index, as "{1}".
-                placeholderIndex = IntegerHelpers.ToInteger(argInner.Trim());
+                placeholderIndex = NumberHelper.ToInteger(argInner.Trim());
                 argInner = "";
             }
 
@@ -2160,7 +2160,7 @@ public static class LibraryCallConversion
             if (argInner.Trim().Length == 1)
             {
                 formatType = argInner.Trim();
-                if (!IdentifierHelpers.IsIdentifierStart(formatType[0]))
+                if (!Identifiers.IsIdentifierStart(formatType[0]))
                 {
                     return "";
                 }
@@ -2281,7 +2281,7 @@ public static class LibraryCallConversion
                 curPlaceholderString += "}";
                 // The placeholder is replaced in place. The next '{' search starts after the
                 // replacement's own '{', so the new text is never re-parsed as a placeholder.
-                fmt = TextEditHelpers.ReplaceRange(fmt, curlyBracePos, argInnerNested.Length, curPlaceholderString);
+                fmt = TextEdit.ReplaceRange(fmt, curlyBracePos, argInnerNested.Length, curPlaceholderString);
             }
             else if (Target.TargetLanguageIsJava)
             {
@@ -2303,7 +2303,7 @@ public static class LibraryCallConversion
                     formatString = formatString + '.' + precisionWidth; // precision amount
                 }
                 formatString += formatType;
-                fmt = TextEditHelpers.ReplaceRange(fmt, curlyBracePos, argInnerNested.Length, formatString);
+                fmt = TextEdit.ReplaceRange(fmt, curlyBracePos, argInnerNested.Length, formatString);
             }
         }
         // Java specifiers hold no braces, so what is left of "{{" and "}}" is a literal brace.

@@ -1090,7 +1090,7 @@ internal static class LineClassifier
 		switch (operandCount)
 		{
 			case 0:
-				return symbol is "+" or "-" or "*" or "!" or "~" or "++" or "--" or "->" || (symbol.Length > 0 && IdentifierHelpers.IsIdentifierStart(symbol[0]));
+				return symbol is "+" or "-" or "*" or "!" or "~" or "++" or "--" or "->" || (symbol.Length > 0 && Identifiers.IsIdentifierStart(symbol[0]));
 			case 1:
 				return symbol is "+" or "-" or "*" or "/" or "%" or "^" or "&" or "|" or "<<" or ">>" or "<" or ">" or "==" or "!=" or "<=" or ">=";
 			default:

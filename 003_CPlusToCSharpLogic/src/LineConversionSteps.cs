@@ -128,7 +128,7 @@ internal static class LineConversionSteps
 		if (body.StartsWith("enum ", StringComparison.Ordinal))
 		{
 			ConversionComments.AddPendingComment(ConversionIssue.UsingEnum);
-			line = LineComments.CommentOut(line);
+			line = Comments.CommentOut(line);
 			finishNow = true;
 			return true;
 		}
@@ -141,7 +141,7 @@ internal static class LineConversionSteps
 			if (templateClause.Length > 0 || target.Length == 0)
 			{
 				ConversionComments.AddPendingComment(ConversionIssue.NoEquivalentToCPlusTemplatesAliases);
-				line = LineComments.CommentOut(line);
+				line = Comments.CommentOut(line);
 				templateClause = "";
 				finishNow = true;
 				return true;
@@ -190,13 +190,13 @@ internal static class LineConversionSteps
 		if (s.EndsWith("=delete", StringComparison.Ordinal))
 		{
 			ConversionComments.AddPendingComment(ConversionIssue.NoEquivalentToEqualsDelete);
-			line = LineComments.CommentOut(line);
+			line = Comments.CommentOut(line);
 			return true;
 		}
 		if (s.EndsWith("=default", StringComparison.Ordinal))
 		{
 			ConversionComments.AddPendingComment(ConversionIssue.NoEquivalentToEqualsDefault);
-			line = LineComments.CommentOut(line);
+			line = Comments.CommentOut(line);
 			return true;
 		}
 		return false;

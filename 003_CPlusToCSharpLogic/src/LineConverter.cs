@@ -56,20 +56,20 @@ internal sealed class LineConverter
         {
             LineConverter newConverterClass = (LineConverter)MemberwiseClone();
 
-            newConverterClass.defaultAccessStack = CollectionCloner.Clone(defaultAccessStack);
-            newConverterClass.blockEndComments = CollectionCloner.Clone(blockEndComments); //string
+            newConverterClass.defaultAccessStack = CollectionHelpers.Clone(defaultAccessStack);
+            newConverterClass.blockEndComments = CollectionHelpers.Clone(blockEndComments); //string
 
-            newConverterClass.identifierUsage = CollectionCloner.Clone(identifierUsage,
-                c_ => CollectionCloner.Clone(c_));
-            newConverterClass.BlockStack = CollectionCloner.Clone(BlockStack,
+            newConverterClass.identifierUsage = CollectionHelpers.Clone(identifierUsage,
+                c_ => CollectionHelpers.Clone(c_));
+            newConverterClass.BlockStack = CollectionHelpers.Clone(BlockStack,
                 c_ => c_.Copy);
-            newConverterClass.declaredTypeKeys = CollectionCloner.Clone(declaredTypeKeys); //string
-            newConverterClass.functionInfos = CollectionCloner.Clone(functionInfos,
+            newConverterClass.declaredTypeKeys = CollectionHelpers.Clone(declaredTypeKeys); //string
+            newConverterClass.functionInfos = CollectionHelpers.Clone(functionInfos,
                 c_ => c_.Clone);
-            newConverterClass.templateParameters = CollectionCloner.Clone(templateParameters); //string
-            newConverterClass.deferredDeclarations = CollectionCloner.Clone(deferredDeclarations); //string
-            newConverterClass.replacements = CollectionCloner.Clone(replacements);
-            newConverterClass.methodLocals = CollectionCloner.Clone(methodLocals); //string
+            newConverterClass.templateParameters = CollectionHelpers.Clone(templateParameters); //string
+            newConverterClass.deferredDeclarations = CollectionHelpers.Clone(deferredDeclarations); //string
+            newConverterClass.replacements = CollectionHelpers.Clone(replacements);
+            newConverterClass.methodLocals = CollectionHelpers.Clone(methodLocals); //string
 
             newConverterClass.UsingTracker = UsingTracker.Clone;
 
@@ -109,7 +109,7 @@ internal sealed class LineConverter
         // continuation keeps the indent of its first line.
         if (!continuing || forceIndent)
         {
-            LineTextHelpers.CurrentIndentation = LineTextHelpers.Indentation(line);
+            LineText.CurrentIndentation = LineText.Indentation(line);
         }
 
         bool skipLine = false;
@@ -145,7 +145,7 @@ internal sealed class LineConverter
             {
                 SharedState.ResetForNewStatement();
 
-                LineComments.SplitTrailingComment(ref line, out trailingComment);
+                Comments.SplitTrailingComment(ref line, out trailingComment);
 
                 bool finishNow;
 
@@ -199,7 +199,7 @@ internal sealed class LineConverter
                 // Directive lines are not emitted at once. They are collected in directiveLines
                 // and flushed later, next to converted code. A closing #endif or #endregion
                 // flushes them here, because no code line will follow to carry them.
-                if (LineTextHelpers.MatchesAt(line, 0, '#', true))
+                if (LineText.MatchesAt(line, 0, '#', true))
                 {
                     ConversionState.CurrentStatement = line;
 
@@ -207,7 +207,7 @@ internal sealed class LineConverter
 
                     if (directiveLines.Count > 0)
                     {
-                        if (LineTextHelpers.MatchesAt(line, 0, "#endif", true, true) || LineTextHelpers.MatchesAt(line, 0, "#endregion", true, true))
+                        if (LineText.MatchesAt(line, 0, "#endif", true, true) || LineText.MatchesAt(line, 0, "#endregion", true, true))
                         {
                             LineConversionSteps.FlushDirectiveLines(directiveLines, output, GlobalClassConversion.NamespaceAlreadyExists(output), ref outputLineCount);
                         }
@@ -219,14 +219,14 @@ internal sealed class LineConverter
                 if (LineClassifier.IsFriendDeclaration(line))
                 {
                     ConversionComments.AddPendingComment(ConversionIssue.TargetLanguageHasNoConceptOfFriendFunction);
-                    line = LineComments.CommentOut(line);
+                    line = Comments.CommentOut(line);
                 }
                 else if (LineClassifier.IsTemplateHeader(line))
                 {
                     // Only a non-specialised template header is parsed into templateClause,
                     // templateParameters and requiresClause. The header line itself produces no
                     // output, and the state it sets is used by the next type or method header.
-                    if (!TextEditHelpers.StartsWithCode(TextEditHelpers.RemoveWhitespace(line), "template<>"))
+                    if (!TextEdit.StartsWithCode(TextEdit.RemoveWhitespace(line), "template<>"))
                     {
                         LineClassifier.ParseTemplateHeader(line, out templateClause, out templateParameters, out requiresClause);
 
@@ -250,7 +250,7 @@ internal sealed class LineConverter
 
                     // Leading attributes are split off first, so that statement classification
                     // only sees the declaration.
-                    if (LineTextHelpers.MatchesAt(line, 0, '[', true))
+                    if (LineText.MatchesAt(line, 0, '[', true))
                     {
                         ConversionState.CurrentStatement = line;
                         ExpressionUtility.ExtractAttributes(ref line, out attributes);
@@ -272,7 +272,7 @@ internal sealed class LineConverter
                         {
                             // Attributes containing event_source or event_receiver are dropped
                             // instead of being copied to the C# output.
-                            if (TextEditHelpers.IndexOfText(attributes, "event_source") > -1 || TextEditHelpers.IndexOfText(attributes, "event_receiver") > -1)
+                            if (TextEdit.IndexOfText(attributes, "event_source") > -1 || TextEdit.IndexOfText(attributes, "event_receiver") > -1)
                             {
                                 attributes = "";
                             }
@@ -305,7 +305,7 @@ internal sealed class LineConverter
                     // 'extern "C"' before a brace opens a linkage block, whose braces give no output.
                     if (LineClassifier.IsLinkageSpecification(line))
                     {
-                        int braceIndex = ExpressionReaders.NextCodeLine(lines, lineIndex + 1, true);
+                        int braceIndex = LineSearch.NextCodeLine(lines, lineIndex + 1, true);
                         if (braceIndex > -1 && lines[braceIndex].Trim() == "{")
                             BlockStack.Push(new PreprocessorBlock(BlockType.ExternBlock));
                     }
@@ -362,9 +362,9 @@ internal sealed class LineConverter
                                 // of its own at member indentation.
                                 if (trailingComment.Trim().Length > 0)
                                 {
-                                    int memberIndex = ExpressionReaders.NextCodeLine(lines, lineIndex + 1, true);
-                                    string memberIndent = memberIndex > -1 ? LineTextHelpers.Indentation(lines[memberIndex]) : LineTextHelpers.Indentation(line) + OutputConstants.Indent;
-                                    output.Append((output.Length > 0 ? "\r\n" : "") + memberIndent + LineComments.LineCommentStart + trailingComment);
+                                    int memberIndex = LineSearch.NextCodeLine(lines, lineIndex + 1, true);
+                                    string memberIndent = memberIndex > -1 ? LineText.Indentation(lines[memberIndex]) : LineText.Indentation(line) + OutputConstants.Indent;
+                                    output.Append((output.Length > 0 ? "\r\n" : "") + memberIndent + Comments.LineCommentStart + trailingComment);
                                 }
 
                                 return;
@@ -386,7 +386,7 @@ internal sealed class LineConverter
 
                                 LineNormalizer.Normalize(ref line, InMethodBody);
 
-                                bool hasBody = BlockSearch.HasBody(line, lines, lineIndex);
+                                bool hasBody = LineSearch.HasBody(line, lines, lineIndex);
                                 bool isFunctionPointer;
 
                                 // A line that has a body cannot be a function pointer declaration,
@@ -481,7 +481,7 @@ internal sealed class LineConverter
                                                 // positions.
                                                 if (needsEndif)
                                                 {
-                                                    int closingIndex = BlockSearch.FindBlockEnd(lines, lineIndex + 1);
+                                                    int closingIndex = LineSearch.FindBlockEnd(lines, lineIndex + 1);
                                                     if (closingIndex > -1)
                                                         lines.Insert(closingIndex + 1, "#endif");
                                                 }
@@ -544,10 +544,10 @@ internal sealed class LineConverter
                                                 // and are converted normally later.
                                                 if (typeInfo != null && typeInfo.HasReplacementVariables)
                                                 {
-                                                    int braceIndex = ExpressionReaders.NextCodeLine(lines, lineIndex + 1);
-                                                    if (braceIndex > -1 && LineTextHelpers.MatchesAt(lines[braceIndex], 0, '{', true))
+                                                    int braceIndex = LineSearch.NextCodeLine(lines, lineIndex + 1);
+                                                    if (braceIndex > -1 && LineText.MatchesAt(lines[braceIndex], 0, '{', true))
                                                     {
-                                                        string memberIndent = LineTextHelpers.Indentation(line) + OutputConstants.Indent;
+                                                        string memberIndent = LineText.Indentation(line) + OutputConstants.Indent;
 
                                                         //if extra indents are being added, remove it here
                                                         if (CustomScope.Current.NamespaceDepth > 0 && memberIndent.Length > OutputConstants.Indent.Length)
@@ -589,9 +589,9 @@ internal sealed class LineConverter
 
                                             inEnumBlock = true;
 
-                                            if (LineTextHelpers.MatchesAt(line, 0, "export ", true, true))
+                                            if (LineText.MatchesAt(line, 0, "export ", true, true))
                                             {
-                                                line = LineTextHelpers.ReplaceWord(line, "export ", "", false, true);
+                                                line = LineText.ReplaceWord(line, "export ", "", false, true);
                                             }
 
                                             // A top-level enum with no access keyword gets one
@@ -601,7 +601,7 @@ internal sealed class LineConverter
                                             {
                                                 if (!CodeHelpers.StartsWithAccessModifier(line))
                                                 {
-                                                    line = LineTextHelpers.Indentation(line) + Keywords.Public + " " + line.Trim();
+                                                    line = LineText.Indentation(line) + Keywords.Public + " " + line.Trim();
                                                 }
                                             }
                                             else
@@ -611,8 +611,8 @@ internal sealed class LineConverter
 
                                             // "enum class" and "enum struct" are both reduced to
                                             // the plain enum keyword.
-                                            line = LineTextHelpers.ReplaceText(line, Keywords.Enum + " " + Keywords.Class, Keywords.Enum, false, true);
-                                            line = LineTextHelpers.ReplaceText(line, Keywords.Enum + " " + Keywords.Struct, Keywords.Enum, false, true);
+                                            line = LineText.ReplaceText(line, Keywords.Enum + " " + Keywords.Class, Keywords.Enum, false, true);
+                                            line = LineText.ReplaceText(line, Keywords.Enum + " " + Keywords.Struct, Keywords.Enum, false, true);
 
 
                                             currentEnumName = LineClassifier.GetEnumName(line);
@@ -625,7 +625,7 @@ internal sealed class LineConverter
                                                 currentEnumName = "AnonymousEnum";
                                                 AppData.Instance.AppendTypeNameCounter(ref currentEnumName);
                                                 ConversionComments.AddPendingComment(ConversionIssue.EnumsMustBeNamed);
-                                                line = LineTextHelpers.ReplaceText(line, Keywords.Enum, Keywords.Enum + " " + currentEnumName, false, true);
+                                                line = LineText.ReplaceText(line, Keywords.Enum, Keywords.Enum + " " + currentEnumName, false, true);
                                             }
 
 
@@ -644,7 +644,7 @@ internal sealed class LineConverter
 
                                             if (NameConversion.TryGetNewName(currentEnumName, out originalName))
                                             {
-                                                line = LineTextHelpers.ReplaceWord(line, currentEnumName, originalName, false, true);
+                                                line = LineText.ReplaceWord(line, currentEnumName, originalName, false, true);
                                             }
 
                                             break;
@@ -653,7 +653,7 @@ internal sealed class LineConverter
 
                                             ConversionComments.AddPendingComment(ConversionIssue.AccessDeclarations);
 
-                                            line = LineComments.CommentOut(line);
+                                            line = Comments.CommentOut(line);
 
                                             goto finishWithSpecialCase;
 
@@ -680,16 +680,16 @@ internal sealed class LineConverter
 
                                             // Extern variable declarations are reported and
                                             // commented out, not converted.
-                                            if (LineTextHelpers.IndexOfCode(line, Keywords.Extern, 0, true) > -1)
+                                            if (LineText.IndexOfCode(line, Keywords.Extern, 0, true) > -1)
                                             {
                                                 ConversionComments.AddPendingComment(ConversionIssue.ExternVariableDeclarations);
-                                                line = LineComments.CommentOut(line);
+                                                line = Comments.CommentOut(line);
 
                                                 goto finishWithSpecialCase;
                                             }
 
 
-                                            bool isStaticField = LineTextHelpers.IndexOfWord(line, Keywords.Static, 0, true) > -1;
+                                            bool isStaticField = LineText.IndexOfWord(line, Keywords.Static, 0, true) > -1;
                                             isFieldDeclaration = true;
 
 
@@ -700,9 +700,9 @@ internal sealed class LineConverter
                                             // Inside the static wrapper, a field that is not
                                             // already static and lacks the other modifier checked
                                             // here gets a static prefix.
-                                            if (!isStaticField && LineTextHelpers.IndexOfWord(line, Keywords.Const, 0, true) == -1 && GlobalClassConversion.NamespaceAlreadyExists(output))
+                                            if (!isStaticField && LineText.IndexOfWord(line, Keywords.Const, 0, true) == -1 && GlobalClassConversion.NamespaceAlreadyExists(output))
                                             {
-                                                line = LineTextHelpers.Indentation(line) + Keywords.Static + " " + line.TrimStart();
+                                                line = LineText.Indentation(line) + Keywords.Static + " " + line.TrimStart();
                                             }
 
                                             // Fields in the static wrapper get a fixed access
@@ -739,7 +739,7 @@ internal sealed class LineConverter
                                             if (aliasParts.Length == 2)
                                                 TypedefLogic.AddNamespaceAlias(aliasParts[0].Trim(), aliasParts[1].Trim());
 
-                                            line = LineTextHelpers.ReplaceText(line, "namespace", "using", false, true);
+                                            line = LineText.ReplaceText(line, "namespace", "using", false, true);
 
                                             line = line.Replace("::", ".");
 
@@ -760,17 +760,17 @@ internal sealed class LineConverter
                                             if (namespaceName.Length == 0)
                                             {
                                                 ConversionComments.AddPendingComment(ConversionIssue.AnonymousNamespace);
-                                                line = LineComments.CommentOut(line);
+                                                line = Comments.CommentOut(line);
 
-                                                int openBraceIndex = ExpressionReaders.NextCodeLine(lines, lineIndex + 1, true);
-                                                if (openBraceIndex > -1 && LineTextHelpers.MatchesAt(lines[openBraceIndex], 0, '{', true))
+                                                int openBraceIndex = LineSearch.NextCodeLine(lines, lineIndex + 1, true);
+                                                if (openBraceIndex > -1 && LineText.MatchesAt(lines[openBraceIndex], 0, '{', true))
                                                 {
-                                                    int closeBraceIndex = BlockSearch.FindBlockEnd(lines, openBraceIndex);
+                                                    int closeBraceIndex = LineSearch.FindBlockEnd(lines, openBraceIndex);
 
                                                     if (closeBraceIndex > -1)
                                                     {
                                                         lines[openBraceIndex] = "ignore";
-                                                        lines[closeBraceIndex] = LineComments.LineCommentStart + "Dorbevo Anonymous Namespace End";
+                                                        lines[closeBraceIndex] = Comments.LineCommentStart + "Dorbevo Anonymous Namespace End";
                                                     }
                                                 }
 
@@ -805,7 +805,7 @@ internal sealed class LineConverter
                                                 if (line != unrecognized)
                                                     goto finishWithSpecialCase;
 
-                                                if (BlockSearch.HasBody(line, lines, lineIndex))
+                                                if (LineSearch.HasBody(line, lines, lineIndex))
                                                 {
                                                     InMethodBody = true;
                                                     BlockType blockType = BlockType.MethodBlock;
@@ -831,7 +831,7 @@ internal sealed class LineConverter
                                         // also covers code that the classifier reached at top
                                         // level.
                                         InMethodBody = true;
-                                        BlockSearch.EnsureBracedBody(lines, lineIndex); //can't combine conditional with declaration, except in for statements
+                                        LineSearch.EnsureBracedBody(lines, lineIndex); //can't combine conditional with declaration, except in for statements
 
                                         LineClassifier.SplitConditionDeclaration(line, lines, lineIndex, BlockKind.IfBlock, out bool ifSplit);
                                         if (ifSplit)
@@ -848,7 +848,7 @@ internal sealed class LineConverter
                                     else if (ControlStatementParser.IsElseIfStatement(line))
                                     {
                                         InMethodBody = true;
-                                        BlockSearch.EnsureBracedBody(lines, lineIndex); // braces, as for "if"
+                                        LineSearch.EnsureBracedBody(lines, lineIndex); // braces, as for "if"
 
                                         LineClassifier.SplitConditionDeclaration(line, lines, lineIndex, BlockKind.ElseIfBlock, out bool elseIfSplit);
                                         if (elseIfSplit)
@@ -864,7 +864,7 @@ internal sealed class LineConverter
                                     {
                                         InMethodBody = true;
 
-                                        BlockSearch.EnsureBracedBody(lines, lineIndex); //can't combine conditional with declaration, except in for statements
+                                        LineSearch.EnsureBracedBody(lines, lineIndex); //can't combine conditional with declaration, except in for statements
 
                                         // ConvertForStatement may emit the init-statement to
                                         // outerOutput ahead of the loop, and may hand back a
@@ -904,12 +904,12 @@ internal sealed class LineConverter
                                             // emitted as two lines.
                                             if (line.EndsWith(';'))
                                             {
-                                                lines.Insert(lineIndex + 1, LineTextHelpers.Indentation(line) + OutputConstants.Indent + ";");
+                                                lines.Insert(lineIndex + 1, LineText.Indentation(line) + OutputConstants.Indent + ";");
 
                                                 line = line.TrimEnd(';');
                                             }
 
-                                            BlockSearch.EnsureBracedBody(lines, lineIndex); //can't combine conditional with declaration, except in for statements
+                                            LineSearch.EnsureBracedBody(lines, lineIndex); //can't combine conditional with declaration, except in for statements
 
                                             BlockStack.Push(new PreprocessorBlock(BlockType.WhileBlock));
                                         }
@@ -924,47 +924,47 @@ internal sealed class LineConverter
                                             }
                                         }
                                     }
-                                    else if (LineTextHelpers.MatchesAt(line, 0, Keywords.Catch, true, true)) //catch block
+                                    else if (LineText.MatchesAt(line, 0, Keywords.Catch, true, true)) //catch block
                                     {
                                         // "catch (...)" becomes a bare catch.
-                                        if (TextEditHelpers.RemoveWhitespace(line) == Keywords.Catch + "(...)")
+                                        if (TextEdit.RemoveWhitespace(line) == Keywords.Catch + "(...)")
                                         {
-                                            line = LineTextHelpers.Indentation(line) + Keywords.Catch;
+                                            line = LineText.Indentation(line) + Keywords.Catch;
                                         }
                                         else
                                         {
                                             int openParen = line.IndexOf('(');
                                             if (openParen > -1)
                                             {
-                                                int closeParen = BracketHelpers.FindClosing(line, openParen);
+                                                int closeParen = Brackets.FindClosing(line, openParen);
                                                 // Trailing '&', '*' and spaces are removed from the
                                                 // caught type. Example: "const E& e" gives "const
                                                 // E". A declaration that still contains a space is
                                                 // converted like a local variable. A single name is
                                                 // kept as is.
-                                                string exceptionDeclaration = BracketHelpers.Inner(line, openParen).TrimEnd(new char[3] { '&', '*', ' ' });
+                                                string exceptionDeclaration = Brackets.Inner(line, openParen).TrimEnd(new char[3] { '&', '*', ' ' });
                                                 if (exceptionDeclaration.IndexOf(' ') > -1)
                                                 {
                                                     string declarationStatement = exceptionDeclaration + ";";
                                                     CSharpBuilder.ConvertLocalDeclaration(ref declarationStatement, lines, lineIndex, ref insertionIndex, false, BlockStack.Count, out declaredType);
-                                                    line = TextEditHelpers.ReplaceRange(line, openParen + 1, closeParen - openParen - 1, declarationStatement.TrimEnd(';'));
+                                                    line = TextEdit.ReplaceRange(line, openParen + 1, closeParen - openParen - 1, declarationStatement.TrimEnd(';'));
                                                 }
                                                 else
                                                 {
-                                                    line = TextEditHelpers.ReplaceRange(line, openParen + 1, closeParen - openParen - 1, exceptionDeclaration);
+                                                    line = TextEdit.ReplaceRange(line, openParen + 1, closeParen - openParen - 1, exceptionDeclaration);
                                                 }
                                             }
                                         }
 
                                         BlockStack.Push(new PreprocessorBlock(BlockType.CatchBlock));
                                     }
-                                    else if (LineTextHelpers.MatchesAt(line, 0, "__except", true, true))
+                                    else if (LineText.MatchesAt(line, 0, "__except", true, true))
                                     {
                                         ConversionComments.AddPendingComment(ConversionIssue.ExceptBlocks);
                                         BlockStack.Push(new PreprocessorBlock(BlockType.ExceptBlock));
                                         goto finishWithSpecialCase;
                                     }
-                                    else if (LineTextHelpers.MatchesAt(line, 0, Keywords.Case, true, true))
+                                    else if (LineText.MatchesAt(line, 0, Keywords.Case, true, true))
                                     {
                                         InMethodBody = true;
 
@@ -972,10 +972,10 @@ internal sealed class LineConverter
                                         // explicit "goto" to the label is written before it.
                                         if (ControlStatementParser.PreviousSectionFallsThrough(line, lines, lineIndex))
                                         {
-                                            outerOutput.Append("\r\n" + LineTextHelpers.Indentation(line) + OutputConstants.Indent + "goto " + line.Trim().TrimEnd(new char[2] { ':', ' ' }) + ";");
+                                            outerOutput.Append("\r\n" + LineText.Indentation(line) + OutputConstants.Indent + "goto " + line.Trim().TrimEnd(new char[2] { ':', ' ' }) + ";");
                                         }
                                     }
-                                    else if (LineTextHelpers.MatchesAt(line, 0, Keywords.Switch, true, true)) //switch
+                                    else if (LineText.MatchesAt(line, 0, Keywords.Switch, true, true)) //switch
                                     {
                                         InMethodBody = true;
 
@@ -988,35 +988,35 @@ internal sealed class LineConverter
 
                                         BlockStack.Push(new PreprocessorBlock(BlockType.SwitchBlock));
                                     }
-                                    else if (TextEditHelpers.RemoveWhitespace(line) == Keywords.Default + ":")
+                                    else if (TextEdit.RemoveWhitespace(line) == Keywords.Default + ":")
                                     {
                                         InMethodBody = true;
 
                                         if (ControlStatementParser.PreviousSectionFallsThrough(line, lines, lineIndex))
                                         {
-                                            outerOutput.Append("\r\n" + LineTextHelpers.Indentation(line) + OutputConstants.Indent + "goto " + line.Trim().TrimEnd(new char[2] { ':', ' ' }) + ";");
+                                            outerOutput.Append("\r\n" + LineText.Indentation(line) + OutputConstants.Indent + "goto " + line.Trim().TrimEnd(new char[2] { ':', ' ' }) + ";");
                                         }
 
                                         // A case or default label that directly precedes '}' gets
                                         // a "break;" inserted, so the final section has a
                                         // terminating statement.
-                                        int nextIndex = ExpressionReaders.NextCodeLine(lines, lineIndex + 1);
+                                        int nextIndex = LineSearch.NextCodeLine(lines, lineIndex + 1);
                                         if (nextIndex > -1 && lines[nextIndex].Trim().StartsWith('}'))
                                         {
-                                            lines.Insert(nextIndex, LineTextHelpers.Indentation(line) + OutputConstants.Indent + "break;");
+                                            lines.Insert(nextIndex, LineText.Indentation(line) + OutputConstants.Indent + "break;");
                                         }
                                     }
                                     else if (LineClassifier.HasMultipleStatements(line))
                                     {
-                                        BlockSearch.ConvertMultiStatementLine(ref line, lines, lineIndex);
+                                        LineSearch.ConvertMultiStatementLine(ref line, lines, lineIndex);
                                         return;
                                     }
-                                    else if (InMethodBody && ExpressionReaders.IsVariableDeclaration(line, out bool isMemberPointer, out bool isRValueReference))
+                                    else if (InMethodBody && Expressions.IsVariableDeclaration(line, out bool isMemberPointer, out bool isRValueReference))
                                     {
-                                        if (LineTextHelpers.IndexOfCode(line, Keywords.Extern, 0, true) > -1)
+                                        if (LineText.IndexOfCode(line, Keywords.Extern, 0, true) > -1)
                                         {
                                             ConversionComments.AddPendingComment(ConversionIssue.ExternVariableDeclarations);
-                                            line = LineComments.CommentOut(line);
+                                            line = Comments.CommentOut(line);
 
                                             goto finishWithSpecialCase;
                                         }
@@ -1027,7 +1027,7 @@ internal sealed class LineConverter
                                         if (isMemberPointer)
                                         {
                                             ConversionComments.AddPendingComment(ConversionIssue.DataMemberPointer);
-                                            line = LineComments.CommentOut(line);
+                                            line = Comments.CommentOut(line);
 
                                             goto finishWithSpecialCase;
                                         }
@@ -1055,7 +1055,7 @@ internal sealed class LineConverter
                                     // renamed to match.
                                     if (hasOperatorOverload)
                                     {
-                                        line = LineTextHelpers.ReplaceWord(line, "this", ImpliedObjectName, true, true);
+                                        line = LineText.ReplaceWord(line, "this", ImpliedObjectName, true, true);
                                         AppData.Instance.AddTemplateMethod(ref line, ImpliedObjectName, isLocalDeclaration);
                                     }
 
@@ -1130,15 +1130,15 @@ internal sealed class LineConverter
 
                                 // Inside a method that has concept information, the expression
                                 // after this keyword is rewritten when the helper can do it.
-                                if (statementType == LineKind.None && LineTextHelpers.MatchesAt(line, 0, Keywords.Return, true, true) && !object.ReferenceEquals(conceptInfo, null))
+                                if (statementType == LineKind.None && LineText.MatchesAt(line, 0, Keywords.Return, true, true) && !object.ReferenceEquals(conceptInfo, null))
                                 {
-                                    int keywordIndex = TextEditHelpers.IndexOfText(line, Keywords.Return);
+                                    int keywordIndex = TextEdit.IndexOfText(line, Keywords.Return);
                                     if (keywordIndex > -1)
                                     {
                                         string expression = line.Substring(keywordIndex + Keywords.Return.Length).TrimStart().TrimEnd(new char[2] { ';', ' ' });
                                         if (conceptInfo.QualifyValue(ref expression, false))
                                         {
-                                            line = LineTextHelpers.Indentation(line) + Keywords.Return + " " + expression + ";";
+                                            line = LineText.Indentation(line) + Keywords.Return + " " + expression + ";";
                                         }
                                     }
                                 }
@@ -1249,7 +1249,7 @@ internal sealed class LineConverter
             {
 
                 // Lines that are already comments skip the final rewrites.
-                if (line.Length > 0 && !LineTextHelpers.MatchesAt(line, 0, LineComments.LineCommentStart, true, true))
+                if (line.Length > 0 && !LineText.MatchesAt(line, 0, Comments.LineCommentStart, true, true))
                 {
                     StandardLibraryConversion.ConvertOptionalType(ref line);
 
@@ -1276,9 +1276,9 @@ internal sealed class LineConverter
                     foreach (string attribute in SplitAttributes(attributes))
                     {
                         if (GlobalClassConversion.NamespaceAlreadyExists(output))
-                            output.Append("\r\n" + OutputConstants.Indent + LineTextHelpers.Indentation(line) + attribute);
+                            output.Append("\r\n" + OutputConstants.Indent + LineText.Indentation(line) + attribute);
                         else
-                            output.Append("\r\n" + LineTextHelpers.Indentation(line) + attribute);
+                            output.Append("\r\n" + LineText.Indentation(line) + attribute);
                     }
                 }
 
@@ -1299,7 +1299,7 @@ internal sealed class LineConverter
 
                 if (trailingComment.Length > 0)
                 {
-                    output.Append(" " + LineComments.LineCommentStart + trailingComment);
+                    output.Append(" " + Comments.LineCommentStart + trailingComment);
                 }
 
 
@@ -1453,7 +1453,7 @@ internal sealed class LineConverter
         if (LineClassifier.IsMacroMethodHeader(line))
         {
             commentedOut = true;
-            line = LineComments.CommentOut(line);
+            line = Comments.CommentOut(line);
             trailingComment = "";
             return;
         }
@@ -1488,7 +1488,7 @@ internal sealed class LineConverter
         bool implementationNotFound;
         bool skipAccessModifier;
         MethodHeaderDefinitionSupport.ConvertMethodHeaderDeclaration(ref line, ref statementType, true, lines, ref lineIndex,
-            output, ref insertionIndex, hasBody, className, closedBlockName, attributes, IdentifierHelpers.IdentifierBefore(CurrentNamespace, -1),
+            output, ref insertionIndex, hasBody, className, closedBlockName, attributes, Identifiers.IdentifierBefore(CurrentNamespace, -1),
                 out alreadyConverted, out isPrototype, out methodName,
                 out implementationNotFound, out skipAccessModifier, extraLines, out needsEndif, null);
 
@@ -1536,7 +1536,7 @@ internal sealed class LineConverter
             return;
         }
 
-        bool isStatic = LineTextHelpers.IndexOfCode(line, Keywords.Static, 0, true) > -1;
+        bool isStatic = LineText.IndexOfCode(line, Keywords.Static, 0, true) > -1;
 
         if (!isFunctionPointer && !isDeclaration && !skipAccessModifier)
         {
@@ -1569,11 +1569,11 @@ internal sealed class LineConverter
                 if (ConversionState.IsMerging)
                 {
                     ConversionComments.AddPendingComment(ConversionIssue.MethodImplementationNotFound);
-                    line = LineComments.CommentOut(line);
+                    line = Comments.CommentOut(line);
                 }
                 else
                 {
-                    line = LineComments.CommentOut(line) + "Dorbevo Method Implementation Not Found" + CustomScope.Current.CurrentFullyQualifiedClassName + "-" + CurrentMethodName;
+                    line = Comments.CommentOut(line) + "Dorbevo Method Implementation Not Found" + CustomScope.Current.CurrentFullyQualifiedClassName + "-" + CurrentMethodName;
                 }
 
                 commentedOut = true;
@@ -1583,7 +1583,7 @@ internal sealed class LineConverter
         }
         else if (isStatic && isFunctionPointer)
         {
-            line = LineTextHelpers.ReplaceWord(line, Keywords.Static + " ", "", false, true);
+            line = LineText.ReplaceWord(line, Keywords.Static + " ", "", false, true);
             isStatic = false;
         }
 
@@ -1603,7 +1603,7 @@ internal sealed class LineConverter
         PointerArrayConversion.CollectByReferenceParameters(line, byReferenceParameters);
 
         // A base type can require that this override modifier be removed from the header.
-        if (LineTextHelpers.IndexOfWord(line, Keywords.Override, 0, true) > -1)
+        if (LineText.IndexOfWord(line, Keywords.Override, 0, true) > -1)
         {
             IReadOnlyList<BaseTypeInfo> baseTypes = CustomScope.Current.CurrentBaseTypes;
             if (baseTypes != null)
@@ -1618,7 +1618,7 @@ internal sealed class LineConverter
                         {
                             if (removeModifier)
                             {
-                                line = LineTextHelpers.ReplaceWord(line, Keywords.Override + " ", "", false, true);
+                                line = LineText.ReplaceWord(line, Keywords.Override + " ", "", false, true);
                             }
                         }
                     }
@@ -1631,7 +1631,7 @@ internal sealed class LineConverter
 
         // Main keeps its name. Other methods can be renamed, and their access changed, when the
         // type-state lookup asks for it. Later steps use the new name.
-        if (!LineTextHelpers.MatchesAt(line, 0, "static void Main(", true, true) && !LineTextHelpers.MatchesAt(line, 0, "static int Main(", true, true)
+        if (!LineText.MatchesAt(line, 0, "static void Main(", true, true) && !LineText.MatchesAt(line, 0, "static int Main(", true, true)
             && AppData.Instance.TryGetRenamedMethodName(out string newMethodName,
                 out NameConflictKind changeAccessTo))
         {
@@ -1639,7 +1639,7 @@ internal sealed class LineConverter
             {
                 AppData.Instance.ReportNameConflict(CurrentMethodName, changeAccessTo);
             }
-            line = LineTextHelpers.ReplaceWord(line, CurrentMethodName, newMethodName, false, true);
+            line = LineText.ReplaceWord(line, CurrentMethodName, newMethodName, false, true);
             CurrentMethodName = newMethodName;
         }
 
@@ -1673,11 +1673,11 @@ internal sealed class LineConverter
             if (ConversionState.IsMerging)
             {
                 ConversionComments.AddPendingComment(ConversionIssue.MethodImplementationNotFound);
-                line = LineComments.CommentOut(line);
+                line = Comments.CommentOut(line);
             }
             else
             {
-                line = LineComments.CommentOut(line) + "Dorbevo Method Implementation Not Found" + CustomScope.Current.CurrentFullyQualifiedClassName + "-" + CurrentMethodName;
+                line = Comments.CommentOut(line) + "Dorbevo Method Implementation Not Found" + CustomScope.Current.CurrentFullyQualifiedClassName + "-" + CurrentMethodName;
             }
 
             commentedOut = true;
@@ -1688,20 +1688,20 @@ internal sealed class LineConverter
 
         if (isDeclaration)
         {
-            if (LineTextHelpers.MatchesAt(line, 0, Keywords.Virtual, true, true))
+            if (LineText.MatchesAt(line, 0, Keywords.Virtual, true, true))
             {
-                line = LineTextHelpers.ReplaceWord(line, Keywords.Virtual + " ", "", false, true);
+                line = LineText.ReplaceWord(line, Keywords.Virtual + " ", "", false, true);
             }
 
             // A pure virtual "... = 0;" declaration gets the abstract prefix unless it is an
             // interface member, where members carry no such keyword.
-            if (TextEditHelpers.EndsWithCode(TextEditHelpers.RemoveWhitespace(line), "=0;"))
+            if (TextEdit.EndsWithCode(TextEdit.RemoveWhitespace(line), "=0;"))
             {
                 MethodHeaderDefinitionSupport.RemoveZeroInitializations(ref line);
 
                 if (!inInterface)
                 {
-                    line = LineTextHelpers.Indentation(line) + Keywords.Abstract + " " + line.Trim();
+                    line = LineText.Indentation(line) + Keywords.Abstract + " " + line.Trim();
                 }
 
             }
@@ -1716,7 +1716,7 @@ internal sealed class LineConverter
             if (SourcePreScanner.IsPropertyAccessor(CurrentMethodName, out string declspecPropertyName, out bool isGetAccessor))
             {
                 string accessorName = (isGetAccessor ? DeclarationParser.GetterPrefix : DeclarationParser.SetterPrefix) + declspecPropertyName;
-                line = LineTextHelpers.ReplaceText(line, " " + CurrentMethodName, " " + accessorName, false, true);
+                line = LineText.ReplaceText(line, " " + CurrentMethodName, " " + accessorName, false, true);
                 CurrentMethodName = accessorName;
             }
 
@@ -1729,9 +1729,9 @@ internal sealed class LineConverter
                 MethodHeaderConverter.ConvertAccessorToProperty(ref line, this, propertyName, lines, lineIndex, className, output);
             }
 
-            line = LineTextHelpers.ReplaceText(line, " " + CurrentMethodName, " " + propertyName, false, true);
+            line = LineText.ReplaceText(line, " " + CurrentMethodName, " " + propertyName, false, true);
 
-            int propertyIndex = LineTextHelpers.IndexOfWord(line, "__property ", 0, true);
+            int propertyIndex = LineText.IndexOfWord(line, "__property ", 0, true);
             // When a trailing comment exists, the comment is dropped and "__property " is removed
             // from the line.
             if (propertyIndex > -1 && trailingComment.Length > 0)
@@ -1745,7 +1745,7 @@ internal sealed class LineConverter
         {
             isOperatorOverload = true;
 
-            bool returnsReference = TextEditHelpers.RemoveWhitespace(ConversionState.CurrentStatement).Contains("&operator");
+            bool returnsReference = TextEdit.RemoveWhitespace(ConversionState.CurrentStatement).Contains("&operator");
 
             MethodHeaderConverter.ConvertIndexerOperator(ref line, lines, lineIndex, isDeclaration, returnsReference);
         }
@@ -1757,7 +1757,7 @@ internal sealed class LineConverter
 
         if (!isOperatorOverload)
         {
-            isOperator = LineTextHelpers.MatchesAt(CurrentMethodName, 0, Keywords.Operator, false, true);
+            isOperator = LineText.MatchesAt(CurrentMethodName, 0, Keywords.Operator, false, true);
 
             string operatorSymbol = "";
             bool cannotOverload = false;
@@ -1768,7 +1768,7 @@ internal sealed class LineConverter
                 // For conversion operators the '*' is removed before the parameter list. They are
                 // marked explicit when the source says explicit, and implicit when the operator
                 // symbol starts with a character IsIdentifierStart accepts, except for new and delete.
-                if (LineTextHelpers.IndexOfWord(line, "explicit", 0, true) > -1)
+                if (LineText.IndexOfWord(line, "explicit", 0, true) > -1)
                 {
                     line = line.Replace("*(", "(");
                     line = line.Replace("* (", "(");
@@ -1776,13 +1776,13 @@ internal sealed class LineConverter
                     if (isOrphan)
                     {
                         trailingComment = trailingComment.Replace("Dorbevo Orphaned Method Implementation", "Dorbevo Orphaned Method Implementationexplicit ");
-                        line = LineTextHelpers.ReplaceWord(line, "explicit ", "", false, true);
-                        line = LineTextHelpers.ReplaceText(line, Keywords.Operator, "explicit " + Keywords.Operator, false, true);
+                        line = LineText.ReplaceWord(line, "explicit ", "", false, true);
+                        line = LineText.ReplaceText(line, Keywords.Operator, "explicit " + Keywords.Operator, false, true);
                     }
                 }
-                else if ((operatorSymbol.Length > 0 && IdentifierHelpers.IsIdentifierStart(operatorSymbol[0]) && operatorSymbol != "delete" && operatorSymbol != "delete[]" && operatorSymbol != "new" && operatorSymbol != "new[]"))
+                else if ((operatorSymbol.Length > 0 && Identifiers.IsIdentifierStart(operatorSymbol[0]) && operatorSymbol != "delete" && operatorSymbol != "delete[]" && operatorSymbol != "new" && operatorSymbol != "new[]"))
                 {
-                    line = LineTextHelpers.ReplaceText(line, Keywords.Operator, "implicit " + Keywords.Operator, false, true);
+                    line = LineText.ReplaceText(line, Keywords.Operator, "implicit " + Keywords.Operator, false, true);
                     line = line.Replace("*(", "(");
                     line = line.Replace("* (", "(");
 
@@ -1808,7 +1808,7 @@ internal sealed class LineConverter
             {
                 // The header must end with ')'. openParen is the match of that final parenthesis,
                 // so the parameter list is the text between them.
-                int openParen = BracketHelpers.FindOpening(line, line.Length - 1);
+                int openParen = Brackets.FindOpening(line, line.Length - 1);
 
                 if (openParen > -1)
                 {
@@ -1818,16 +1818,16 @@ internal sealed class LineConverter
                     {
                         isCallOperator = true;
 
-                        line = LineTextHelpers.ReplaceWord(line, Keywords.Operator + " ()", TypeHandlerConversion.FunctorMethodName, false, true);
+                        line = LineText.ReplaceWord(line, Keywords.Operator + " ()", TypeHandlerConversion.FunctorMethodName, false, true);
                     }
                     else if (!isStatic)
                     {
-                        string parameters = BracketHelpers.InnerRaw(line, openParen);
+                        string parameters = Brackets.InnerRaw(line, openParen);
                         int operandCount;
                         if (parameters.Length > 0)
                         {
                             // Operands are counted by top-level commas. An empty list counts as 0.
-                            operandCount = LineTextHelpers.SplitOutsideBrackets(parameters, ',', false).Count;
+                            operandCount = LineText.SplitOutsideBrackets(parameters, ',', false).Count;
                         }
                         else
                         {
@@ -1866,7 +1866,7 @@ internal sealed class LineConverter
                                     newParameters = className + " " + ImpliedObjectName;
                                 }
 
-                                line = TextEditHelpers.ReplaceRange(line, openParen + 1, line.Length - openParen - 2, newParameters);
+                                line = TextEdit.ReplaceRange(line, openParen + 1, line.Length - openParen - 2, newParameters);
                             }
                         }
                     }
@@ -1874,23 +1874,23 @@ internal sealed class LineConverter
             }
         }
 
-        bool isVirtual = LineTextHelpers.IndexOfWord(line, Keywords.Virtual, 0, true) > -1;
-        bool isSealed = LineTextHelpers.IndexOfWord(line, Keywords.Sealed, 0, true) > -1;
+        bool isVirtual = LineText.IndexOfWord(line, Keywords.Virtual, 0, true) > -1;
+        bool isSealed = LineText.IndexOfWord(line, Keywords.Sealed, 0, true) > -1;
 
         // C# does not allow virtual together with sealed, so both keywords are removed. The sealed
         // and override case below may add them back.
         if (isVirtual && isSealed)
         {
-            line = LineTextHelpers.ReplaceWord(line, Keywords.Virtual + " ", "", false, true);
-            line = LineTextHelpers.ReplaceWord(line, Keywords.Sealed + " ", "", false, true);
+            line = LineText.ReplaceWord(line, Keywords.Virtual + " ", "", false, true);
+            line = LineText.ReplaceWord(line, Keywords.Sealed + " ", "", false, true);
         }
 
-        bool isOverride = LineTextHelpers.IndexOfWord(line, Keywords.Override, 0, true) > -1;
+        bool isOverride = LineText.IndexOfWord(line, Keywords.Override, 0, true) > -1;
 
         // An override cannot also be declared virtual, so virtual is removed.
         if (isVirtual && isOverride)
         {
-            line = LineTextHelpers.ReplaceWord(line, Keywords.Virtual + " ", "", false, true);
+            line = LineText.ReplaceWord(line, Keywords.Virtual + " ", "", false, true);
             isVirtual = false;
         }
 
@@ -1906,20 +1906,20 @@ internal sealed class LineConverter
                 {
                     if (isSealed)
                     {
-                        line = LineTextHelpers.Indentation(line) + Keywords.Sealed + " " + Keywords.Override + " " + line.TrimStart();
+                        line = LineText.Indentation(line) + Keywords.Sealed + " " + Keywords.Override + " " + line.TrimStart();
                     }
                     else
                     {
-                        line = LineTextHelpers.ReplaceWord(line, Keywords.Virtual, Keywords.Override, false, true);
+                        line = LineText.ReplaceWord(line, Keywords.Virtual, Keywords.Override, false, true);
                     }
                 }
                 else if (overridesBase)
                 {
-                    line = LineTextHelpers.Indentation(line) + Keywords.Override + " " + line.TrimStart();
+                    line = LineText.Indentation(line) + Keywords.Override + " " + line.TrimStart();
                 }
                 else
                 {
-                    line = LineTextHelpers.Indentation(line) + Keywords.New + " " + line.TrimStart();
+                    line = LineText.Indentation(line) + Keywords.New + " " + line.TrimStart();
                 }
             }
         }
@@ -1932,7 +1932,7 @@ internal sealed class LineConverter
                 // forced static too, as C# requires.
                 if ((GlobalClassConversion.NamespaceAlreadyExists(output) && !isOrphan) || (isOperator && !isOperatorOverload && !isIndirection && !isCallOperator))
                 {
-                    line = LineTextHelpers.Indentation(line) + Keywords.Static + " " + line.TrimStart();
+                    line = LineText.Indentation(line) + Keywords.Static + " " + line.TrimStart();
                 }
             }
 
@@ -1973,7 +1973,7 @@ internal sealed class LineConverter
         // outcome is the same as with '&&'.
         if (pendingLines.Count > 0 & addPendingLines)
         {
-            MethodHeaderConverter.AddOverloadsForDefaultArguments(this, line, pendingLines, output, false, LineTextHelpers.IndexOfWord(line, Keywords.Void, 0, true) == -1);
+            MethodHeaderConverter.AddOverloadsForDefaultArguments(this, line, pendingLines, output, false, LineText.IndexOfWord(line, Keywords.Void, 0, true) == -1);
         }
 
         // Inside a type the name can be changed by the overload helper, which gets the parameter
@@ -2034,7 +2034,7 @@ internal sealed class LineConverter
 
         MethodHeaderDefinitionSupport.ConvertConstructorDeclaration(ref line, statementType, true, lines, ref lineIndex,
             out isDeclaration, null,
-            className, IdentifierHelpers.IdentifierBefore(CurrentNamespace, -1), attributes, out implementationNotFound,
+            className, Identifiers.IdentifierBefore(CurrentNamespace, -1), attributes, out implementationNotFound,
                 out alreadyConverted, out constructorName, extraLines, out needsEndif, null);
 
         CurrentMethodName = constructorName;
@@ -2100,11 +2100,11 @@ internal sealed class LineConverter
             if (ConversionState.IsMerging)
             {
                 ConversionComments.AddPendingComment(ConversionIssue.MethodImplementationNotFound);
-                line = LineComments.CommentOut(line);
+                line = Comments.CommentOut(line);
             }
             else
             {
-                line = LineComments.CommentOut(line) + "Dorbevo Method Implementation Not Found" + CustomScope.Current.CurrentFullyQualifiedClassName + "-" + CurrentMethodName;
+                line = Comments.CommentOut(line) + "Dorbevo Method Implementation Not Found" + CustomScope.Current.CurrentFullyQualifiedClassName + "-" + CurrentMethodName;
             }
 
             commentedOut = true;
@@ -2116,7 +2116,7 @@ internal sealed class LineConverter
         {
             if (GlobalClassConversion.NamespaceAlreadyExists(output) && !isOrphan)
             {
-                line = LineTextHelpers.Indentation(line) + Keywords.Static + " " + line.TrimStart();
+                line = LineText.Indentation(line) + Keywords.Static + " " + line.TrimStart();
             }
 
             if (!isDeclaration)
@@ -2138,7 +2138,7 @@ internal sealed class LineConverter
 
         if (pendingLines.Count > 0 & addPendingLines)
         {
-            MethodHeaderConverter.AddOverloadsForDefaultArguments(this, line, pendingLines, output, true, LineTextHelpers.IndexOfWord(line, Keywords.Void, 0, true) == -1);
+            MethodHeaderConverter.AddOverloadsForDefaultArguments(this, line, pendingLines, output, true, LineText.IndexOfWord(line, Keywords.Void, 0, true) == -1);
         }
 
         if (requiresClause.Length > 0)
@@ -2149,20 +2149,20 @@ internal sealed class LineConverter
 
         if (NameConversion.TryGetNewName(CurrentMethodName, out string originalName))
         {
-            line = LineTextHelpers.ReplaceWord(line, CurrentMethodName, originalName, false, true);
+            line = LineText.ReplaceWord(line, CurrentMethodName, originalName, false, true);
         }
 
 
 
-        int braceIndex = ExpressionReaders.NextCodeLine(lines, lineIndex + 1);
+        int braceIndex = LineSearch.NextCodeLine(lines, lineIndex + 1);
 
         // If the constructor does not already call another constructor with "this(", a call line
         // is inserted right after its opening brace, for types with this property.
-        if (braceIndex > -1 && LineTextHelpers.MatchesAt(lines[braceIndex], 0, '{', true))
+        if (braceIndex > -1 && LineText.MatchesAt(lines[braceIndex], 0, '{', true))
         {
             int insertIndex = braceIndex;
 
-            string memberIndent = LineTextHelpers.Indentation(line);
+            string memberIndent = LineText.Indentation(line);
 
             //if extra indents are being added, remove it here
             if (CustomScope.Current.NamespaceDepth > 0 && memberIndent.Length > OutputConstants.Indent.Length)
@@ -2171,7 +2171,7 @@ internal sealed class LineConverter
             }
 
             //no constructor initializer
-            bool callsOtherConstructor = LineTextHelpers.IndexOfWord(line, "this(", 0, true) > -1;
+            bool callsOtherConstructor = LineText.IndexOfWord(line, "this(", 0, true) > -1;
 
             UserCode typeInfo = AppData.Instance.CurrentTypeInfo;
             if (callsOtherConstructor == false && typeInfo != null && typeInfo.HasReplacementVariables)
@@ -2196,11 +2196,11 @@ internal sealed class LineConverter
             return;
         }
 
-        if (LineTextHelpers.MatchesAt(line, 0, "#define ", true, true))
+        if (LineText.MatchesAt(line, 0, "#define ", true, true))
         {
-            int defineIndex = TextEditHelpers.IndexOfText(line, "#define ");
+            int defineIndex = TextEdit.IndexOfText(line, "#define ");
             string definition = line.Substring(defineIndex + "#define ".Length).Trim();
-            string macroName = IdentifierHelpers.ReadIdentifier(definition, 0);
+            string macroName = Identifiers.ReadIdentifier(definition, 0);
 
             if (Options.Current.ReplaceMacrosInline)
             {
@@ -2217,7 +2217,7 @@ internal sealed class LineConverter
                     }
                 }
 
-                line = LineTextHelpers.Indentation(line) + "#define " + macroName;
+                line = LineText.Indentation(line) + "#define " + macroName;
             }
             else if (!Options.Current.NoteMacroReplacements)
             {
@@ -2237,7 +2237,7 @@ internal sealed class LineConverter
         // A trailing comment stays attached to the directive it followed.
         if (trailingComment.Length > 0)
         {
-            line = line + " " + LineComments.LineCommentStart + trailingComment;
+            line = line + " " + Comments.LineCommentStart + trailingComment;
             trailingComment = "";
         }
 
@@ -2257,15 +2257,15 @@ internal sealed class LineConverter
         {
             ConversionComments.AddPendingComment(ConversionIssue.UnionsNotSupported);
 
-            int closingIndex = BlockSearch.FindBlockEnd(lines, lineIndex);
+            int closingIndex = LineSearch.FindBlockEnd(lines, lineIndex);
 
             if (closingIndex > -1)
             {
-                BlockSearch.ConvertUnion(ref line, lines, lineIndex);
+                LineSearch.ConvertUnion(ref line, lines, lineIndex);
 
                 if (!lines[closingIndex].EndsWith(';') && closingIndex + 1 < lines.Count && lines[closingIndex + 1].EndsWith(';'))
                 {
-                    lines[closingIndex + 1] = LineComments.CommentOut(lines[closingIndex + 1]);
+                    lines[closingIndex + 1] = Comments.CommentOut(lines[closingIndex + 1]);
                 }
             }
 
@@ -2311,10 +2311,10 @@ internal sealed class LineConverter
             AppData.Instance.AppendNameCounter(ref typeName);
             ConversionComments.AddPendingComment(ConversionIssue.ClassesMustBeNamed);
 
-            line = LineTextHelpers.ReplaceText(line, typeKeyword, typeKeyword + " " + typeName, false, true);
+            line = LineText.ReplaceText(line, typeKeyword, typeKeyword + " " + typeName, false, true);
         }
 
-        line = LineTextHelpers.ReplaceWord(line, Keywords.Struct, Keywords.Class, false, true);
+        line = LineText.ReplaceWord(line, Keywords.Struct, Keywords.Class, false, true);
 
         string classKeyword = Keywords.Class;
 
@@ -2322,15 +2322,15 @@ internal sealed class LineConverter
 
         // The modifier found here is replaced by a sealed-style keyword inserted before the class
         // keyword.
-        if (LineTextHelpers.IndexOfCode(line, " " + Keywords.Final, 0, true) > -1)
+        if (LineText.IndexOfCode(line, " " + Keywords.Final, 0, true) > -1)
         {
-            line = LineTextHelpers.ReplaceText(line, " " + Keywords.Final, "", false, true);
-            int keywordIndex = LineTextHelpers.IndexOfWord(line, classKeyword, 0, true);
+            line = LineText.ReplaceText(line, " " + Keywords.Final, "", false, true);
+            int keywordIndex = LineText.IndexOfWord(line, classKeyword, 0, true);
 
             line = line.Insert(keywordIndex, Keywords.Sealed + " ");
         }
 
-        line = LineTextHelpers.ReplaceText(line, Keywords.Abstract + " " + Keywords.Sealed, Keywords.Static, false, true);
+        line = LineText.ReplaceText(line, Keywords.Abstract + " " + Keywords.Sealed, Keywords.Static, false, true);
 
         if (statementType == LineKind.ClassHeader)
         {
@@ -2353,14 +2353,14 @@ internal sealed class LineConverter
 
         // A type that carries this keyword and is flagged in type info (nothing but pure virtual
         // methods) becomes an interface. The keyword is removed and the class keyword swapped.
-        if (LineTextHelpers.IndexOfWord(line, Keywords.Abstract, 0, true) > -1)
+        if (LineText.IndexOfWord(line, Keywords.Abstract, 0, true) > -1)
         {
             UserCode typeInfo = AppData.Instance.ResolveClass(typeName, templateParameterCount);
             if (!ReferenceEquals(typeInfo, null) && typeInfo.IsInterfaceCandidate)
             {
-                line = LineTextHelpers.ReplaceWord(line, Keywords.Abstract + " ", "", false, true);
+                line = LineText.ReplaceWord(line, Keywords.Abstract + " ", "", false, true);
 
-                line = LineTextHelpers.ReplaceWord(line, Keywords.Class, Keywords.Interface, false, true);
+                line = LineText.ReplaceWord(line, Keywords.Class, Keywords.Interface, false, true);
 
                 isInterface = true;
                 inInterface = true;
@@ -2404,7 +2404,7 @@ internal sealed class LineConverter
         if (templateClause.Length > 0)
         {
             line = line + " " + templateClause;
-            LineTextHelpers.CollapseSpaces(ref line);
+            LineText.CollapseSpaces(ref line);
 
             templateClause = "";
         }
@@ -2484,7 +2484,7 @@ internal sealed class LineConverter
 
             if (currentTypeInfo.IsDisposable && currentTypeInfo.BaseIsDisposable == false)
             {
-                if (TextEditHelpers.IndexOfText(line, "IDisposable") == -1)
+                if (TextEdit.IndexOfText(line, "IDisposable") == -1)
                 {
                     if (baseTypes.Count == 0 && !currentTypeInfo.IsException)
                     {
@@ -2501,7 +2501,7 @@ internal sealed class LineConverter
 
         if (NameConversion.TryGetNewName(typeName, out string originalName))
         {
-            line = LineTextHelpers.ReplaceWord(line, typeName, originalName, false, true);
+            line = LineText.ReplaceWord(line, typeName, originalName, false, true);
         }
 
 
@@ -2510,7 +2510,7 @@ internal sealed class LineConverter
         // done.
         if ((secondModifierFlag || modifierFlag) && StatementFinisher.IsListedException(typeName))
         {
-            line = LineTextHelpers.ReplaceWord(line, Keywords.Class, Keywords.Struct, false, true);
+            line = LineText.ReplaceWord(line, Keywords.Class, Keywords.Struct, false, true);
         }
 
 
@@ -2633,12 +2633,12 @@ internal sealed class LineConverter
                                     if (closeComment > -1)
                                         closeCode = closeCode.Substring(0, closeComment);
                                     string declarators = closeCode.Trim().Substring(1).Trim();
-                                    if (declarators.Length > 1 && declarators.EndsWith(';') && !LineTextHelpers.MatchesAt(declarators, 0, "else", true, true))
+                                    if (declarators.Length > 1 && declarators.EndsWith(';') && !LineText.MatchesAt(declarators, 0, "else", true, true))
                                     {
                                         // "} x, y;": the brace closes the type here and the
                                         // declarators follow as a line of their own, which is
                                         // then converted as fields of the closed type.
-                                        string braceIndent = LineTextHelpers.Indentation(line);
+                                        string braceIndent = LineText.Indentation(line);
                                         lines.Insert(lineIndex + 1, braceIndent + declarators + line.Substring(closeCode.Length));
                                         line = braceIndent + "}";
                                     }
@@ -2651,10 +2651,10 @@ internal sealed class LineConverter
                                     // from Break is appended at the indent of the previous line.
                                     if (ControlStatementParser.PreviousSectionFallsThrough(line, lines, lineIndex))
                                     {
-                                        int previousIndex = ExpressionReaders.PreviousCodeLine(lines, lineIndex - 1);
+                                        int previousIndex = LineSearch.PreviousCodeLine(lines, lineIndex - 1);
                                         if (previousIndex > -1)
                                         {
-                                            string previousIndent = LineTextHelpers.Indentation(lines[previousIndex]);
+                                            string previousIndent = LineText.Indentation(lines[previousIndex]);
                                             output.Append("\r\n" + WrapperIndent(output) + previousIndent + Keywords.Break + ";");
                                         }
                                     }
@@ -2684,7 +2684,7 @@ internal sealed class LineConverter
                             // before its closing brace.
                             if (callsBaseDispose)
                             {
-                                outerOutput.Append("\r\n" + LineTextHelpers.Indentation(line) + OutputConstants.Indent + "base.Dispose();");
+                                outerOutput.Append("\r\n" + LineText.Indentation(line) + OutputConstants.Indent + "base.Dispose();");
                             }
 
                             ResetMethodState();
@@ -2749,9 +2749,9 @@ internal sealed class LineConverter
                                 foreach (string declaration in deferredDeclarations)
                                 {
                                     if (GlobalClassConversion.NamespaceAlreadyExists(output))
-                                        output.Append("\r\n\r\n" + OutputConstants.Indent + LineTextHelpers.Indentation(line) + declaration);
+                                        output.Append("\r\n\r\n" + OutputConstants.Indent + LineText.Indentation(line) + declaration);
                                     else
-                                        output.Append("\r\n\r\n" + LineTextHelpers.Indentation(line) + declaration);
+                                        output.Append("\r\n\r\n" + LineText.Indentation(line) + declaration);
                                 }
 
                                 deferredDeclarations.Clear();
@@ -2771,7 +2771,7 @@ internal sealed class LineConverter
 
                     // Like "do", an "else" whose statement has no braces gets them, so the block
                     // pushed here is closed by its own brace and not by the method's.
-                    BlockSearch.EnsureBracedBody(lines, lineIndex);
+                    LineSearch.EnsureBracedBody(lines, lineIndex);
 
                     BlockStack.Push(new PreprocessorBlock(BlockType.ElseBlock));
                 }
@@ -2794,7 +2794,7 @@ internal sealed class LineConverter
                 {
                     InMethodBody = true;
 
-                    BlockSearch.EnsureBracedBody(lines, lineIndex);
+                    LineSearch.EnsureBracedBody(lines, lineIndex);
 
                     BlockStack.Push(new PreprocessorBlock(BlockType.DoWhileBlock));
                 }
@@ -2817,14 +2817,14 @@ internal sealed class LineConverter
             if (AppCore.CancelRequested)
                 return null;
 
-            closeIndex = BracketHelpers.FindClosing(attributes, openIndex);
+            closeIndex = Brackets.FindClosing(attributes, openIndex);
 
             if (closeIndex == -1)
                 return null;
 
             attributeList.Add(attributes.Substring(openIndex, 1 + closeIndex - openIndex));
 
-            if (closeIndex + 1 == attributes.Length || LineTextHelpers.NextNonSpaceChar(attributes, closeIndex + 1) != '[')
+            if (closeIndex + 1 == attributes.Length || LineText.NextNonSpaceChar(attributes, closeIndex + 1) != '[')
                 break;
         }
 
@@ -2844,14 +2844,14 @@ internal sealed class LineConverter
         {
             if (line.Trim() != "{" && line.Trim() != "};")
             {
-                string indent = LineTextHelpers.Indentation(line);
+                string indent = LineText.Indentation(line);
 
                 if (hasAttributes)
                 {
                     output.Append("\r\n" + indent + attributes);
                 }
 
-                List<string> members = LineTextHelpers.SplitOutsideBrackets(line, ',', false);
+                List<string> members = LineText.SplitOutsideBrackets(line, ',', false);
 
                 for (int memberIndex = 0; memberIndex < members.Count; memberIndex++)
                 {
@@ -2889,11 +2889,11 @@ internal sealed class LineConverter
                             }
                         }
 
-                        string memberName = IdentifierHelpers.ReadIdentifier(member, 0);
+                        string memberName = Identifiers.ReadIdentifier(member, 0);
 
                         if (NameConversion.ConvertEnumMemberName(memberName, out string newName))
                         {
-                            member = LineTextHelpers.ReplaceWord(member, memberName, newName, false, true);
+                            member = LineText.ReplaceWord(member, memberName, newName, false, true);
                         }
 
                         if (NameConversion.Mode != NamingConvention.None)
@@ -2925,7 +2925,7 @@ internal sealed class LineConverter
 
                 if (trailingComment.Length > 0)
                 {
-                    output.Append(" " + LineComments.LineCommentStart + trailingComment);
+                    output.Append(" " + Comments.LineCommentStart + trailingComment);
                     trailingComment = "";
                 }
 
@@ -2947,19 +2947,19 @@ internal sealed class LineConverter
         replacementLoop = "";
 
         int openParen = line.IndexOf('(');
-        string forContent = BracketHelpers.Inner(line, openParen);
+        string forContent = Brackets.Inner(line, openParen);
 
         if (forContent.Length == 0)
         {
             return;
         }
 
-        if (TextEditHelpers.StartsWithCode(forContent, "const "))
+        if (TextEdit.StartsWithCode(forContent, "const "))
         {
             forContent = forContent.Substring("const ".Length);
         }
 
-        List<string> forParts = LineTextHelpers.SplitOutsideBrackets(forContent, ';', false);
+        List<string> forParts = LineText.SplitOutsideBrackets(forContent, ';', false);
 
         // A range-for with an init statement ("for (init; x : v)") has its init statement written
         // before the loop, and what remains is parsed as a range-for.
@@ -2967,12 +2967,12 @@ internal sealed class LineConverter
         {
             string initStatement = forParts[0].Trim() + ";";
             forContent = forParts[1].Trim();
-            forParts = LineTextHelpers.SplitOutsideBrackets(forContent, ';', false);
+            forParts = LineText.SplitOutsideBrackets(forContent, ';', false);
 
 
             initStatement = MainPass.Apply(initStatement, true, this, false);
 
-            outerOutput.Append("\r\n" + LineTextHelpers.Indentation(line) + initStatement);
+            outerOutput.Append("\r\n" + LineText.Indentation(line) + initStatement);
         }
 
         if (forParts.Count == 1)
@@ -2995,9 +2995,9 @@ internal sealed class LineConverter
             {
                 string loopVariable = forContent.Substring(0, colonIndex).Trim();
                 loopVariable = loopVariable.Replace("&", " ");
-                LineTextHelpers.CollapseSpaces(ref loopVariable);
+                LineText.CollapseSpaces(ref loopVariable);
 
-                bool usesAuto = LineTextHelpers.MatchesAt(loopVariable, 0, "auto", false, true);
+                bool usesAuto = LineText.MatchesAt(loopVariable, 0, "auto", false, true);
                 string rangeExpression = forContent.Substring(colonIndex + 1).Trim();
                 string firstElement = "";
 
@@ -3010,10 +3010,10 @@ internal sealed class LineConverter
                 {
                     if (usesAuto)
                     {
-                        string initializerList = BracketHelpers.Inner(rangeExpression, 0);
+                        string initializerList = Brackets.Inner(rangeExpression, 0);
                         if (initializerList.Length > 0)
                         {
-                            firstElement = LineTextHelpers.SplitOutsideBrackets(initializerList, ',', false)[0].Trim();
+                            firstElement = LineText.SplitOutsideBrackets(initializerList, ',', false)[0].Trim();
 
                             LineClassifier.InferInitializerType(firstElement, out string elementType, out string indirection, out string arraysAndOrCallerIDString);
                             if (elementType.Length > 0)
@@ -3047,7 +3047,7 @@ internal sealed class LineConverter
                 }
 
                 // Structured bindings ("auto [a, b]") are not sent through declaration conversion.
-                if (!usesAuto || (!TextEditHelpers.StartsWithCode(declaration, "auto[") && !TextEditHelpers.StartsWithCode(declaration, "auto [")))
+                if (!usesAuto || (!TextEdit.StartsWithCode(declaration, "auto[") && !TextEdit.StartsWithCode(declaration, "auto [")))
                 {
                     CSharpBuilder.ConvertLocalDeclaration(ref declaration, lines, lineIndex, ref insertionIndex, false, BlockStack.Count, out declaredType);
                 }
@@ -3063,7 +3063,7 @@ internal sealed class LineConverter
                 }
 
                 // Example: "for (int x : v)" becomes "foreach (int x in v)".
-                line = LineTextHelpers.Indentation(line) + "foreach (" + declaration + " in " + rangeExpression + ")";
+                line = LineText.Indentation(line) + "foreach (" + declaration + " in " + rangeExpression + ")";
 
                 return;
             }
@@ -3081,7 +3081,7 @@ internal sealed class LineConverter
 
         if (!string.IsNullOrWhiteSpace(forParts[0]))
         {
-            List<string> initParts = LineTextHelpers.SplitOutsideBrackets(forParts[0], ',', false);
+            List<string> initParts = LineText.SplitOutsideBrackets(forParts[0], ',', false);
 
             string firstType = "";
 
@@ -3142,14 +3142,14 @@ internal sealed class LineConverter
                 // match.
                 if (variableType.EndsWith('>'))
                 {
-                    int openAngle = BracketHelpers.FindOpening(variableType, variableType.Length - 1);
+                    int openAngle = Brackets.FindOpening(variableType, variableType.Length - 1);
 
                     if (openAngle > -1)
                     {
-                        string typeArguments = BracketHelpers.Inner(variableType, openAngle, variableType.Length - 1);
+                        string typeArguments = Brackets.Inner(variableType, openAngle, variableType.Length - 1);
                         typeArguments = typeArguments.Replace("*", "");
 
-                        LineTextHelpers.CollapseSpaces(ref typeArguments);
+                        LineText.CollapseSpaces(ref typeArguments);
 
                         {
                             string cleanedType = variableType.Substring(0, openAngle) + "<" + typeArguments + ">";
@@ -3170,57 +3170,57 @@ internal sealed class LineConverter
 
                 if (firstType.Length > 0)
                 {
-                    ExpressionReaders.SplitTypeName(firstType, out string baseType, out string firstArgument, out string secondArgument);
+                    GenericArgumentHelpers.SplitTypeName(firstType, out string baseType, out string firstArgument, out string secondArgument);
                     string containerName = "";
 
                     // Free begin(c) and end(c) calls, with or without std:: and the c prefix,
                     // become c.begin() and c.end() in the line, the loop content and the
                     // initialisers, so all three stay consistent.
-                    if (TextEditHelpers.StartsWithCode(initialValue, "std::begin(") || TextEditHelpers.StartsWithCode(initialValue, "std::cbegin(") || (LineClassifier.IsStdNameImported("begin") && (TextEditHelpers.StartsWithCode(initialValue, "begin(") || TextEditHelpers.StartsWithCode(initialValue, "cbegin("))))
+                    if (TextEdit.StartsWithCode(initialValue, "std::begin(") || TextEdit.StartsWithCode(initialValue, "std::cbegin(") || (LineClassifier.IsStdNameImported("begin") && (TextEdit.StartsWithCode(initialValue, "begin(") || TextEdit.StartsWithCode(initialValue, "cbegin("))))
                     {
                         openParen = initialValue.IndexOf('(');
 
-                        int closeParen = BracketHelpers.FindClosing(initialValue, openParen);
+                        int closeParen = Brackets.FindClosing(initialValue, openParen);
 
                         if (closeParen > -1)
                         {
-                            containerName = BracketHelpers.Inner(initialValue, openParen, closeParen);
+                            containerName = Brackets.Inner(initialValue, openParen, closeParen);
 
-                            line = LineTextHelpers.ReplaceWord(line, "std::begin(" + containerName + ")", containerName + ".begin()", false, true);
-                            line = LineTextHelpers.ReplaceWord(line, "std::cbegin(" + containerName + ")", containerName + ".begin()", false, true);
-                            line = LineTextHelpers.ReplaceWord(line, "std::end(" + containerName + ")", containerName + ".end()", false, true);
-                            line = LineTextHelpers.ReplaceWord(line, "std::cend(" + containerName + ")", containerName + ".end()", false, true);
-                            line = LineTextHelpers.ReplaceWord(line, "begin(" + containerName + ")", containerName + ".begin()", false, true);
-                            line = LineTextHelpers.ReplaceWord(line, "cbegin(" + containerName + ")", containerName + ".begin()", false, true);
-                            line = LineTextHelpers.ReplaceWord(line, "end(" + containerName + ")", containerName + ".end()", false, true);
-                            line = LineTextHelpers.ReplaceWord(line, "cend(" + containerName + ")", containerName + ".end()", false, true);
-                            forContent = LineTextHelpers.ReplaceWord(forContent, "std::begin(" + containerName + ")", containerName + ".begin()", false, true);
-                            forContent = LineTextHelpers.ReplaceWord(forContent, "std::cbegin(" + containerName + ")", containerName + ".begin()", false, true);
-                            forContent = LineTextHelpers.ReplaceWord(forContent, "std::end(" + containerName + ")", containerName + ".end()", false, true);
-                            forContent = LineTextHelpers.ReplaceWord(forContent, "std::cend(" + containerName + ")", containerName + ".end()", false, true);
-                            forContent = LineTextHelpers.ReplaceWord(forContent, "begin(" + containerName + ")", containerName + ".begin()", false, true);
-                            forContent = LineTextHelpers.ReplaceWord(forContent, "cbegin(" + containerName + ")", containerName + ".begin()", false, true);
-                            forContent = LineTextHelpers.ReplaceWord(forContent, "end(" + containerName + ")", containerName + ".end()", false, true);
-                            forContent = LineTextHelpers.ReplaceWord(forContent, "cend(" + containerName + ")", containerName + ".end()", false, true);
+                            line = LineText.ReplaceWord(line, "std::begin(" + containerName + ")", containerName + ".begin()", false, true);
+                            line = LineText.ReplaceWord(line, "std::cbegin(" + containerName + ")", containerName + ".begin()", false, true);
+                            line = LineText.ReplaceWord(line, "std::end(" + containerName + ")", containerName + ".end()", false, true);
+                            line = LineText.ReplaceWord(line, "std::cend(" + containerName + ")", containerName + ".end()", false, true);
+                            line = LineText.ReplaceWord(line, "begin(" + containerName + ")", containerName + ".begin()", false, true);
+                            line = LineText.ReplaceWord(line, "cbegin(" + containerName + ")", containerName + ".begin()", false, true);
+                            line = LineText.ReplaceWord(line, "end(" + containerName + ")", containerName + ".end()", false, true);
+                            line = LineText.ReplaceWord(line, "cend(" + containerName + ")", containerName + ".end()", false, true);
+                            forContent = LineText.ReplaceWord(forContent, "std::begin(" + containerName + ")", containerName + ".begin()", false, true);
+                            forContent = LineText.ReplaceWord(forContent, "std::cbegin(" + containerName + ")", containerName + ".begin()", false, true);
+                            forContent = LineText.ReplaceWord(forContent, "std::end(" + containerName + ")", containerName + ".end()", false, true);
+                            forContent = LineText.ReplaceWord(forContent, "std::cend(" + containerName + ")", containerName + ".end()", false, true);
+                            forContent = LineText.ReplaceWord(forContent, "begin(" + containerName + ")", containerName + ".begin()", false, true);
+                            forContent = LineText.ReplaceWord(forContent, "cbegin(" + containerName + ")", containerName + ".begin()", false, true);
+                            forContent = LineText.ReplaceWord(forContent, "end(" + containerName + ")", containerName + ".end()", false, true);
+                            forContent = LineText.ReplaceWord(forContent, "cend(" + containerName + ")", containerName + ".end()", false, true);
 
                             if (initializers.Length > 0)
                             {
-                                initializers = LineTextHelpers.ReplaceWord(initializers, "std::begin(" + containerName + ")", containerName + ".begin()", false, true);
-                                initializers = LineTextHelpers.ReplaceWord(initializers, "std::cbegin(" + containerName + ")", containerName + ".begin()", false, true);
-                                initializers = LineTextHelpers.ReplaceWord(initializers, "std::end(" + containerName + ")", containerName + ".end()", false, true);
-                                initializers = LineTextHelpers.ReplaceWord(initializers, "std::cend(" + containerName + ")", containerName + ".end()", false, true);
-                                initializers = LineTextHelpers.ReplaceWord(initializers, "begin(" + containerName + ")", containerName + ".begin()", false, true);
-                                initializers = LineTextHelpers.ReplaceWord(initializers, "cbegin(" + containerName + ")", containerName + ".begin()", false, true);
-                                initializers = LineTextHelpers.ReplaceWord(initializers, "end(" + containerName + ")", containerName + ".end()", false, true);
-                                initializers = LineTextHelpers.ReplaceWord(initializers, "cend(" + containerName + ")", containerName + ".end()", false, true);
+                                initializers = LineText.ReplaceWord(initializers, "std::begin(" + containerName + ")", containerName + ".begin()", false, true);
+                                initializers = LineText.ReplaceWord(initializers, "std::cbegin(" + containerName + ")", containerName + ".begin()", false, true);
+                                initializers = LineText.ReplaceWord(initializers, "std::end(" + containerName + ")", containerName + ".end()", false, true);
+                                initializers = LineText.ReplaceWord(initializers, "std::cend(" + containerName + ")", containerName + ".end()", false, true);
+                                initializers = LineText.ReplaceWord(initializers, "begin(" + containerName + ")", containerName + ".begin()", false, true);
+                                initializers = LineText.ReplaceWord(initializers, "cbegin(" + containerName + ")", containerName + ".begin()", false, true);
+                                initializers = LineText.ReplaceWord(initializers, "end(" + containerName + ")", containerName + ".end()", false, true);
+                                initializers = LineText.ReplaceWord(initializers, "cend(" + containerName + ")", containerName + ".end()", false, true);
                             }
                         }
                     }
-                    else if (TextEditHelpers.EndsWithCode(initialValue, ".begin()"))
+                    else if (TextEdit.EndsWithCode(initialValue, ".begin()"))
                     {
                         containerName = initialValue.Substring(0, initialValue.Length - ".begin()".Length);
                     }
-                    else if (TextEditHelpers.EndsWithCode(initialValue, ".cbegin()"))
+                    else if (TextEdit.EndsWithCode(initialValue, ".cbegin()"))
                     {
                         containerName = initialValue.Substring(0, initialValue.Length - ".cbegin()".Length);
                     }
@@ -3245,9 +3245,9 @@ internal sealed class LineConverter
         {
             if (initializers.Length > 0)
             {
-                List<string> loopParts = LineTextHelpers.SplitOutsideBrackets(forContent, ';', false);
+                List<string> loopParts = LineText.SplitOutsideBrackets(forContent, ';', false);
 
-                line = LineTextHelpers.Indentation(line) + Keywords.For + " (" + initializers + "; " + loopParts[1].Trim() + "; " + loopParts[2].Trim() + ")";
+                line = LineText.Indentation(line) + Keywords.For + " (" + initializers + "; " + loopParts[1].Trim() + "; " + loopParts[2].Trim() + ")";
             }
         }
     }
@@ -3269,7 +3269,7 @@ internal sealed class LineConverter
         int staticCastIndex = -1;
         int dynamicCastIndex = -1;
 
-        while ((staticCastIndex = LineTextHelpers.IndexOfCode(line, "static_cast<", castIndex + 1, true)) > -1 || (dynamicCastIndex = LineTextHelpers.IndexOfCode(line, "dynamic_cast<", castIndex + 1, true)) > -1)
+        while ((staticCastIndex = LineText.IndexOfCode(line, "static_cast<", castIndex + 1, true)) > -1 || (dynamicCastIndex = LineText.IndexOfCode(line, "dynamic_cast<", castIndex + 1, true)) > -1)
         {
             if (AppCore.CancelRequested)
             {
@@ -3291,15 +3291,15 @@ internal sealed class LineConverter
 
             // A cast already preceded by '(' is skipped. After inserting '(' the index moves one
             // place, so the next search starts past this cast.
-            if (castIndex == 0 || LineTextHelpers.PreviousNonSpaceChar(line, castIndex - 1) != '(')
+            if (castIndex == 0 || LineText.PreviousNonSpaceChar(line, castIndex - 1) != '(')
             {
                 int openAngle = line.IndexOf('<', castIndex);
-                int closeAngle = BracketHelpers.FindClosingAngle(line, openAngle);
+                int closeAngle = Brackets.FindClosingAngle(line, openAngle);
 
-                if (closeAngle > -1 && LineTextHelpers.NextNonSpaceChar(line, closeAngle + 1) == '(')
+                if (closeAngle > -1 && LineText.NextNonSpaceChar(line, closeAngle + 1) == '(')
                 {
                     int openParen = line.IndexOf('(', closeAngle + 1);
-                    int closeParen = BracketHelpers.FindClosing(line, openParen);
+                    int closeParen = Brackets.FindClosing(line, openParen);
 
                     if (closeParen > -1)
                     {
@@ -3307,7 +3307,7 @@ internal sealed class LineConverter
 
                         if (afterCast < line.Length)
                         {
-                            if (LineTextHelpers.NextNonSpaceChar(line, afterCast) == '.' || LineTextHelpers.MatchesAt(line, afterCast, "->", false, true))
+                            if (LineText.NextNonSpaceChar(line, afterCast) == '.' || LineText.MatchesAt(line, afterCast, "->", false, true))
                             {
                                 line = line.Insert(afterCast, ")");
                                 line = line.Insert(castIndex, "(");
@@ -3321,7 +3321,7 @@ internal sealed class LineConverter
 
         castIndex = -1;
 
-        while ((staticCastIndex = LineTextHelpers.IndexOfCode(line, "(static_cast<", castIndex + 1, true)) > -1 || (dynamicCastIndex = LineTextHelpers.IndexOfCode(line, "(dynamic_cast<", castIndex + 1, true)) > -1)
+        while ((staticCastIndex = LineText.IndexOfCode(line, "(static_cast<", castIndex + 1, true)) > -1 || (dynamicCastIndex = LineText.IndexOfCode(line, "(dynamic_cast<", castIndex + 1, true)) > -1)
         {
             if (AppCore.CancelRequested)
                 return;
@@ -3335,27 +3335,27 @@ internal sealed class LineConverter
             else
                 break;
 
-            int closeParen = BracketHelpers.FindClosing(line, castIndex);
+            int closeParen = Brackets.FindClosing(line, castIndex);
 
             if (closeParen == -1)
                 break;
 
             int afterCast = closeParen + 1;
 
-            bool isMemberAccess = LineTextHelpers.NextNonSpaceChar(line, afterCast) == '.';
+            bool isMemberAccess = LineText.NextNonSpaceChar(line, afterCast) == '.';
 
             // "->" after a parenthesised cast becomes '.', because C# uses '.' for member access
             // through references.
-            if (!isMemberAccess && LineTextHelpers.MatchesAt(line, afterCast, "->", false, true))
+            if (!isMemberAccess && LineText.MatchesAt(line, afterCast, "->", false, true))
             {
-                line = TextEditHelpers.ReplaceRange(line, afterCast, "->".Length, '.');
+                line = TextEdit.ReplaceRange(line, afterCast, "->".Length, '.');
                 isMemberAccess = true;
             }
 
             if (isMemberAccess)
             {
                 int openAngle = line.IndexOf('<', castIndex);
-                string castType = BracketHelpers.Inner(line, openAngle);
+                string castType = Brackets.Inner(line, openAngle);
 
                 bool isPointer = castType.EndsWith('*');
                 bool isReference = castType.EndsWith('&');
@@ -3365,7 +3365,7 @@ internal sealed class LineConverter
                 if (castType.Length == 0)
                     break;
 
-                ExpressionReaders.SplitTypeName(castType, out string baseType, out string firstArgument, out string secondArgument);
+                GenericArgumentHelpers.SplitTypeName(castType, out string baseType, out string firstArgument, out string secondArgument);
 
                 MemberTypeObject castInfo = new MemberTypeObject(baseType, isPointer, isReference, TypeCategory.ClassicUserDefinedType, false, firstArgument, secondArgument);
 
@@ -3391,19 +3391,19 @@ internal sealed class LineConverter
         if (openParen == -1)
             return; // nothing to do
 
-        string compactLine = TextEditHelpers.RemoveWhitespace(line);
+        string compactLine = TextEdit.RemoveWhitespace(line);
 
-        if (TextEditHelpers.StartsWithCode(compactLine, "if(") || TextEditHelpers.StartsWithCode(compactLine, "else if(") || TextEditHelpers.StartsWithCode(compactLine, "while(") || TextEditHelpers.StartsWithCode(compactLine, "}while("))
+        if (TextEdit.StartsWithCode(compactLine, "if(") || TextEdit.StartsWithCode(compactLine, "else if(") || TextEdit.StartsWithCode(compactLine, "while(") || TextEdit.StartsWithCode(compactLine, "}while("))
         {
-            int closeParen = BracketHelpers.FindClosing(line, openParen);
+            int closeParen = Brackets.FindClosing(line, openParen);
 
             if (closeParen > -1)
             {
-                string condition = BracketHelpers.Inner(line, openParen, closeParen);
+                string condition = Brackets.Inner(line, openParen, closeParen);
 
                 if (ExpressionLogic.ReverseConditionLogic(ref condition, false))
                 {
-                    line = TextEditHelpers.ReplaceRange(line, openParen + 1, closeParen - openParen - 1, condition);
+                    line = TextEdit.ReplaceRange(line, openParen + 1, closeParen - openParen - 1, condition);
                 }
             }
         }
@@ -3415,23 +3415,23 @@ internal sealed class LineConverter
         {
             int typeIdIndex = -1;
 
-            while ((typeIdIndex = LineTextHelpers.IndexOfWord(line, "typeid(", typeIdIndex + 1, true)) > -1)
+            while ((typeIdIndex = LineText.IndexOfWord(line, "typeid(", typeIdIndex + 1, true)) > -1)
             {
                 if (AppCore.CancelRequested)
                     return;
 
                 int openParen = line.IndexOf('(', typeIdIndex);
-                int closeParen = BracketHelpers.FindClosing(line, openParen);
+                int closeParen = Brackets.FindClosing(line, openParen);
 
                 if (closeParen > -1)
                 {
-                    string argument = BracketHelpers.Inner(line, openParen, closeParen);
+                    string argument = Brackets.Inner(line, openParen, closeParen);
 
                     // typeid becomes typeof only when its argument is a known type name. Otherwise
                     // it is reported and left as is.
                     if (CustomScope.Current.IsTypeTemplateParameter(argument) || CustomScope.Current.IsMethodTemplateParameter(argument))
                     {
-                        line = TextEditHelpers.ReplaceRange(line, typeIdIndex, "typeid".Length, "typeof");
+                        line = TextEdit.ReplaceRange(line, typeIdIndex, "typeid".Length, "typeof");
                     }
                     else
                     {
@@ -3450,78 +3450,78 @@ internal sealed class LineConverter
     {
         int sizeofIndex = -1;
 
-        while ((sizeofIndex = LineTextHelpers.IndexOfWord(line, "sizeof", sizeofIndex + 1, true)) > -1)
+        while ((sizeofIndex = LineText.IndexOfWord(line, "sizeof", sizeofIndex + 1, true)) > -1)
         {
             if (AppCore.CancelRequested)
                 return;
 
             int afterKeyword = sizeofIndex + "sizeof".Length;
 
-            if (LineTextHelpers.NextNonSpaceChar(line, afterKeyword) == '(')
+            if (LineText.NextNonSpaceChar(line, afterKeyword) == '(')
             {
                 int openParen = line.IndexOf('(', sizeofIndex);
-                int closeParen = BracketHelpers.FindClosing(line, openParen);
+                int closeParen = Brackets.FindClosing(line, openParen);
 
                 if (closeParen > -1)
                 {
-                    string argument = BracketHelpers.Inner(line, openParen, closeParen);
+                    string argument = Brackets.Inner(line, openParen, closeParen);
                     string originalArgument = argument;
 
                     LineConversionSteps.ConvertSizeofType(ref argument);
 
                     if (argument != originalArgument)
                     {
-                        line = TextEditHelpers.ReplaceRange(line, openParen + 1, closeParen - openParen - 1, argument);
+                        line = TextEdit.ReplaceRange(line, openParen + 1, closeParen - openParen - 1, argument);
                     }
                 }
             }
-            else if (LineTextHelpers.NextNonSpaceChar(line, afterKeyword) != '*')
+            else if (LineText.NextNonSpaceChar(line, afterKeyword) != '*')
             {
-                string operand = ExpressionReaders.ExpressionAfter(line, afterKeyword, ExpressionOptions.None);
+                string operand = Expressions.ExpressionAfter(line, afterKeyword, ExpressionOptions.None);
 
                 // Operands starting with '.' are not parenthesised, because they continue a member
                 // access.
                 if (operand.Length > 0 && operand[0] != '.')
                 {
-                    int operandIndex = LineTextHelpers.IndexOfCode(line, operand, afterKeyword, true);
+                    int operandIndex = LineText.IndexOfCode(line, operand, afterKeyword, true);
 
-                    line = TextEditHelpers.ReplaceRange(line, operandIndex, operand.Length, "(" + operand + ")");
+                    line = TextEdit.ReplaceRange(line, operandIndex, operand.Length, "(" + operand + ")");
                 }
             }
         }
 
         sizeofIndex = -1;
 
-        while ((sizeofIndex = LineTextHelpers.IndexOfWord(line, "sizeof", sizeofIndex + 1, true)) > -1)
+        while ((sizeofIndex = LineText.IndexOfWord(line, "sizeof", sizeofIndex + 1, true)) > -1)
         {
             if (AppCore.CancelRequested)
                 return;
 
             int openParen = line.IndexOf('(', sizeofIndex);
-            int closeParen = BracketHelpers.FindClosing(line, openParen);
+            int closeParen = Brackets.FindClosing(line, openParen);
 
             // Example: "sizeof(a) / sizeof(a[0])" becomes "a.Length" (or "(expr).Length" when
             // NeedsParentheses holds), and the replacement is reported.
-            if (LineTextHelpers.NextNonSpaceChar(line, closeParen + 1) == '/')
+            if (LineText.NextNonSpaceChar(line, closeParen + 1) == '/')
             {
                 int divideIndex = line.IndexOf('/', closeParen);
 
-                if (LineTextHelpers.MatchesAt(line, divideIndex + 1, "sizeof", true, true))
+                if (LineText.MatchesAt(line, divideIndex + 1, "sizeof", true, true))
                 {
-                    int secondSizeofIndex = TextEditHelpers.IndexOfText(line, "sizeof", divideIndex);
+                    int secondSizeofIndex = TextEdit.IndexOfText(line, "sizeof", divideIndex);
 
-                    if (LineTextHelpers.NextNonSpaceChar(line, secondSizeofIndex + "sizeof".Length) == '(')
+                    if (LineText.NextNonSpaceChar(line, secondSizeofIndex + "sizeof".Length) == '(')
                     {
                         int secondOpenParen = line.IndexOf('(', secondSizeofIndex);
-                        int secondCloseParen = BracketHelpers.FindClosing(line, secondOpenParen);
+                        int secondCloseParen = Brackets.FindClosing(line, secondOpenParen);
 
                         if (secondCloseParen > -1)
                         {
-                            string arrayName = BracketHelpers.Inner(line, openParen, closeParen);
+                            string arrayName = Brackets.Inner(line, openParen, closeParen);
 
                             string lengthExpression;
 
-                            if (ExpressionReaders.NeedsParentheses(arrayName))
+                            if (Expressions.NeedsParentheses(arrayName))
                             {
                                 lengthExpression = "(" + arrayName + ").Length";
                             }
@@ -3530,7 +3530,7 @@ internal sealed class LineConverter
                                 lengthExpression = arrayName + ".Length";
                             }
 
-                            line = TextEditHelpers.ReplaceRange(line, sizeofIndex, 1 + secondCloseParen - sizeofIndex, lengthExpression);
+                            line = TextEdit.ReplaceRange(line, sizeofIndex, 1 + secondCloseParen - sizeofIndex, lengthExpression);
 
                             ConversionComments.AddPendingComment(ConversionIssue.SizeOfRatioWasReplaced);
                         }
@@ -3540,14 +3540,14 @@ internal sealed class LineConverter
             else
             {
                 int argumentOpenParen = line.IndexOf('(', sizeofIndex);
-                int argumentCloseParen = BracketHelpers.FindClosing(line, argumentOpenParen);
-                string argument = BracketHelpers.Inner(line, argumentOpenParen, argumentCloseParen);
+                int argumentCloseParen = Brackets.FindClosing(line, argumentOpenParen);
+                string argument = Brackets.Inner(line, argumentOpenParen, argumentCloseParen);
 
                 if (argument == Keywords.This)
                 {
                     if (CustomScope.Current.GetCurrentTypeName().Length > 0)
                     {
-                        line = TextEditHelpers.ReplaceRange(line, argumentOpenParen + 1, argumentCloseParen - argumentOpenParen - 1, CustomScope.Current.GetCurrentTypeName());
+                        line = TextEdit.ReplaceRange(line, argumentOpenParen + 1, argumentCloseParen - argumentOpenParen - 1, CustomScope.Current.GetCurrentTypeName());
                     }
                 }
                 else if (TypeInference.ParseTypeName(argument) == BuiltInTypeKinds.ClassType && !AppData.Instance.IsKnownType(argument))
@@ -3556,7 +3556,7 @@ internal sealed class LineConverter
 
                     if (replacementType.Length > 0)
                     {
-                        line = TextEditHelpers.ReplaceRange(line, argumentOpenParen + 1, argumentCloseParen - argumentOpenParen - 1, replacementType);
+                        line = TextEdit.ReplaceRange(line, argumentOpenParen + 1, argumentCloseParen - argumentOpenParen - 1, replacementType);
                     }
                 }
             }
@@ -3569,7 +3569,7 @@ internal sealed class LineConverter
         {
             foreach (string typeName in typeNames)
             {
-                line = LineTextHelpers.ReplaceWord(line, typeName + "()", "default(" + typeName + ")", true, true);
+                line = LineText.ReplaceWord(line, typeName + "()", "default(" + typeName + ")", true, true);
             }
         }
     }
@@ -3581,24 +3581,24 @@ internal sealed class LineConverter
     /// </summary>
     private void ConvertDelete(ref string line)
     {
-        if (LineTextHelpers.MatchesAt(line, 0, "delete", true, true))
+        if (LineText.MatchesAt(line, 0, "delete", true, true))
         {
             string target;
             bool isArray = false;
 
-            if (TextEditHelpers.StartsWithCode(TextEditHelpers.RemoveWhitespace(line), "delete[]"))
+            if (TextEdit.StartsWithCode(TextEdit.RemoveWhitespace(line), "delete[]"))
             {
                 isArray = true;
                 int closeBracket = line.IndexOf(']');
                 target = line.Substring(closeBracket + 1).Trim().TrimEnd(';');
             }
-            else if (TextEditHelpers.StartsWithCode(TextEditHelpers.RemoveWhitespace(line), "delete("))
+            else if (TextEdit.StartsWithCode(TextEdit.RemoveWhitespace(line), "delete("))
             {
                 return;
             }
             else
             {
-                int deleteIndex = TextEditHelpers.IndexOfText(line, "delete");
+                int deleteIndex = TextEdit.IndexOfText(line, "delete");
                 target = line.Substring(deleteIndex + "delete".Length).Trim().TrimEnd(';');
             }
 
@@ -3620,7 +3620,7 @@ internal sealed class LineConverter
 
             if (hasDestructor || isDisposable)
             {
-                string indent = LineTextHelpers.Indentation(line);
+                string indent = LineText.Indentation(line);
 
                 if (isArray)
                 {
@@ -3645,7 +3645,7 @@ internal sealed class LineConverter
             }
             else
             {
-                line = LineTextHelpers.Indentation(line) + target + " = null;";
+                line = LineText.Indentation(line) + target + " = null;";
             }
         }
     }
@@ -3659,7 +3659,7 @@ internal sealed class LineConverter
     {
         string constraints = requiresClause.Substring("requires".Length).Trim();
 
-        if (TextEditHelpers.IndexOfText(constraints, "||") == -1)
+        if (TextEdit.IndexOfText(constraints, "||") == -1)
         {
             if (constraints.Contains("&&") || constraints.Contains("||"))
             {
@@ -3677,7 +3677,7 @@ internal sealed class LineConverter
 
             if (constraints.StartsWith('(') && constraints.EndsWith(')'))
             {
-                List<string> parts = LineTextHelpers.SplitOutsideBrackets(constraints.Substring(1, constraints.Length - 2), '&', false);
+                List<string> parts = LineText.SplitOutsideBrackets(constraints.Substring(1, constraints.Length - 2), '&', false);
 
                 for (int partIndex = 0; partIndex < parts.Count; partIndex++)
                 {
@@ -3694,10 +3694,10 @@ internal sealed class LineConverter
 
             foreach (string condition in conditions)
             {
-                if (TextEditHelpers.StartsWithCode(condition, "derived_from<") || TextEditHelpers.StartsWithCode(condition, "std::derived_from<"))
+                if (TextEdit.StartsWithCode(condition, "derived_from<") || TextEdit.StartsWithCode(condition, "std::derived_from<"))
                 {
                     int openAngle = condition.IndexOf('<');
-                    List<string> arguments = LineTextHelpers.SplitOutsideBrackets(BracketHelpers.Inner(condition, openAngle), ',', false);
+                    List<string> arguments = LineText.SplitOutsideBrackets(Brackets.Inner(condition, openAngle), ',', false);
 
                     if (arguments.Count == 2)
                     {
@@ -3708,11 +3708,11 @@ internal sealed class LineConverter
                         baseConstraints[typeParameter].Add(baseType);
                     }
                 }
-                else if (TextEditHelpers.StartsWithCode(condition, "default_constructible") || TextEditHelpers.StartsWithCode(condition, "std::default_constructible")
-                    || TextEditHelpers.StartsWithCode(condition, "default_initializable") || TextEditHelpers.StartsWithCode(condition, "std::default_initializable"))
+                else if (TextEdit.StartsWithCode(condition, "default_constructible") || TextEdit.StartsWithCode(condition, "std::default_constructible")
+                    || TextEdit.StartsWithCode(condition, "default_initializable") || TextEdit.StartsWithCode(condition, "std::default_initializable"))
                 {
                     int openAngle = condition.IndexOf('<');
-                    string typeParameter = BracketHelpers.Inner(condition, openAngle);
+                    string typeParameter = Brackets.Inner(condition, openAngle);
 
                     constructibleTypes.Add(typeParameter);
                 }
@@ -3753,14 +3753,14 @@ internal sealed class LineConverter
     private void ConvertThrow(ref string line)
     {
         // When IsStringLiteral accepts the thrown value, it is wrapped as "new System.Exception(value)".
-        if (LineTextHelpers.MatchesAt(line, 0, Keywords.Throw, true, true))
+        if (LineText.MatchesAt(line, 0, Keywords.Throw, true, true))
         {
-            int valueIndex = TextEditHelpers.IndexOfText(line, Keywords.Throw) + Keywords.Throw.Length;
+            int valueIndex = TextEdit.IndexOfText(line, Keywords.Throw) + Keywords.Throw.Length;
             string thrownValue = line.Substring(valueIndex).Trim().TrimEnd(new char[2] { ';', ' ' });
 
-            if (LineTextHelpers.IsStringLiteral(thrownValue))
+            if (LineText.IsStringLiteral(thrownValue))
             {
-                line = LineTextHelpers.Indentation(line) + Keywords.Throw + " new System.Exception(" + thrownValue + ");";
+                line = LineText.Indentation(line) + Keywords.Throw + " new System.Exception(" + thrownValue + ");";
             }
         }
     }
@@ -3771,11 +3771,11 @@ internal sealed class LineConverter
     /// </summary>
     private bool JoinFollowingLine(ref string line, List<string> lines, int lineIndex)
     {
-        int nextIndex = ExpressionReaders.NextCodeLine(lines, lineIndex + 1, true);
+        int nextIndex = LineSearch.NextCodeLine(lines, lineIndex + 1, true);
 
         if (nextIndex > -1 && LineClassifier.IsLockGuardDeclaration(lines[nextIndex]))
         {
-            string indent = LineTextHelpers.Indentation(line);
+            string indent = LineText.Indentation(line);
 
             line = indent + lines[nextIndex].Trim();
             lines[nextIndex] = indent + "{";
@@ -3792,23 +3792,23 @@ internal sealed class LineConverter
     /// </summary>
     private bool ConvertLock(ref string line, List<string> lines, int lineIndex)
     {
-        if (LineClassifier.IsLockGuardDeclaration(line) && TextEditHelpers.EndsWithCode(line, ");"))
+        if (LineClassifier.IsLockGuardDeclaration(line) && TextEdit.EndsWithCode(line, ");"))
         {
             int closeParen = line.LastIndexOf(')');
-            int openParen = BracketHelpers.FindOpening(line, closeParen);
+            int openParen = Brackets.FindOpening(line, closeParen);
 
             if (openParen > -1)
             {
-                int nextIndex = ExpressionReaders.NextCodeLine(lines, lineIndex + 1, true);
-                bool needsIndent = nextIndex > -1 && !LineTextHelpers.MatchesAt(lines[nextIndex], 0, '{', true);
+                int nextIndex = LineSearch.NextCodeLine(lines, lineIndex + 1, true);
+                bool needsIndent = nextIndex > -1 && !LineText.MatchesAt(lines[nextIndex], 0, '{', true);
 
-                BlockSearch.EnsureBracedBody(lines, lineIndex);
+                LineSearch.EnsureBracedBody(lines, lineIndex);
 
-                string lockTarget = BracketHelpers.Inner(line, openParen, closeParen);
+                string lockTarget = Brackets.Inner(line, openParen, closeParen);
 
-                line = LineTextHelpers.Indentation(line) + "lock (" + lockTarget + ")";
+                line = LineText.Indentation(line) + "lock (" + lockTarget + ")";
 
-                int closingIndex = BlockSearch.FindBlockEnd(lines, lineIndex);
+                int closingIndex = LineSearch.FindBlockEnd(lines, lineIndex);
 
                 if (needsIndent)
                 {
@@ -3831,21 +3831,21 @@ internal sealed class LineConverter
     /// </summary>
     private void ConvertStructuredBinding(ref string line)
     {
-        if (LineTextHelpers.MatchesAt(line, 0, Keywords.Auto, true, true))
+        if (LineText.MatchesAt(line, 0, Keywords.Auto, true, true))
         {
-            int keywordIndex = TextEditHelpers.IndexOfText(line, Keywords.Auto);
+            int keywordIndex = TextEdit.IndexOfText(line, Keywords.Auto);
             int afterKeyword = keywordIndex + Keywords.Auto.Length;
 
-            if (LineTextHelpers.NextNonSpaceChar(line, afterKeyword) == '[')
+            if (LineText.NextNonSpaceChar(line, afterKeyword) == '[')
             {
                 int openBracket = line.IndexOf('[', afterKeyword);
-                int closeBracket = BracketHelpers.FindClosing(line, openBracket);
+                int closeBracket = Brackets.FindClosing(line, openBracket);
 
-                if (closeBracket > -1 && closeBracket + 1 < line.Length && LineTextHelpers.NextNonSpaceChar(line, closeBracket + 1) == '=')
+                if (closeBracket > -1 && closeBracket + 1 < line.Length && LineText.NextNonSpaceChar(line, closeBracket + 1) == '=')
                 {
-                    string names = BracketHelpers.Inner(line, openBracket, closeBracket);
+                    string names = Brackets.Inner(line, openBracket, closeBracket);
 
-                    line = TextEditHelpers.ReplaceRange(line, keywordIndex, 1 + closeBracket - keywordIndex, "var (" + names + ")");
+                    line = TextEdit.ReplaceRange(line, keywordIndex, 1 + closeBracket - keywordIndex, "var (" + names + ")");
                 }
             }
         }
@@ -3860,35 +3860,35 @@ internal sealed class LineConverter
     {
         handled = false;
 
-        if (LineTextHelpers.MatchesAt(line, 0, "va_list ", true, true))
+        if (LineText.MatchesAt(line, 0, "va_list ", true, true))
         {
-            line = LineComments.CommentOut(line);
+            line = Comments.CommentOut(line);
 
             handled = true;
             return;
         }
 
-        if (LineTextHelpers.MatchesAt(line, 0, "va_start(", true, true) || LineTextHelpers.MatchesAt(line, 0, "va_start (", true, true))
+        if (LineText.MatchesAt(line, 0, "va_start(", true, true) || LineText.MatchesAt(line, 0, "va_start (", true, true))
         {
             if (paramCountDeclared)
             {
-                output.Append("\r\n" + WrapperIndent(output) + LineTextHelpers.Indentation(line) + "paramCount = -1;");
+                output.Append("\r\n" + WrapperIndent(output) + LineText.Indentation(line) + "paramCount = -1;");
             }
             else
             {
                 paramCountDeclared = true;
-                output.Append("\r\n" + WrapperIndent(output) + LineTextHelpers.Indentation(line) + "int paramCount = -1;");
+                output.Append("\r\n" + WrapperIndent(output) + LineText.Indentation(line) + "int paramCount = -1;");
             }
 
-            line = LineComments.CommentOut(line);
+            line = Comments.CommentOut(line);
 
             handled = true;
             return;
         }
 
-        if (LineTextHelpers.MatchesAt(line, 0, "va_end(", true, true) || LineTextHelpers.MatchesAt(line, 0, "va_end (", true, true))
+        if (LineText.MatchesAt(line, 0, "va_end(", true, true) || LineText.MatchesAt(line, 0, "va_end (", true, true))
         {
-            line = LineComments.CommentOut(line);
+            line = Comments.CommentOut(line);
 
             handled = true;
             return;
@@ -3896,21 +3896,21 @@ internal sealed class LineConverter
 
         int antiInfiniteLoop = -1;
 
-        while ((antiInfiniteLoop = LineTextHelpers.IndexOfCode(line, "va_arg", antiInfiniteLoop + 1, true)) > -1)
+        while ((antiInfiniteLoop = LineText.IndexOfCode(line, "va_arg", antiInfiniteLoop + 1, true)) > -1)
         {
             if (AppCore.CancelRequested)
                 return;
 
-            int openParen = LineTextHelpers.IndexOfCode(line, '(', antiInfiniteLoop);
+            int openParen = LineText.IndexOfCode(line, '(', antiInfiniteLoop);
 
             // The '(' must come directly after va_arg, or after one space.
             if (openParen == antiInfiniteLoop + "va_arg".Length || openParen == antiInfiniteLoop + "va_arg".Length + 1)
             {
-                int closeParen = BracketHelpers.FindClosing(line, openParen);
+                int closeParen = Brackets.FindClosing(line, openParen);
 
                 if (closeParen > -1)
                 {
-                    List<string> arguments = LineTextHelpers.SplitOutsideBrackets(BracketHelpers.Inner(line, openParen, closeParen), ',', false);
+                    List<string> arguments = LineText.SplitOutsideBrackets(Brackets.Inner(line, openParen, closeParen), ',', false);
 
                     if (arguments.Count == 2)
                     {
@@ -3918,9 +3918,9 @@ internal sealed class LineConverter
 
                         // Example: "va_arg(ap, int)" becomes "(int)legacyParamArray[paramCount]",
                         // and "paramCount++;" is written to output before this line is emitted.
-                        line = TextEditHelpers.ReplaceRange(line, antiInfiniteLoop, 1 + closeParen - antiInfiniteLoop, "(" + argumentType + ")legacyParamArray[paramCount]");
+                        line = TextEdit.ReplaceRange(line, antiInfiniteLoop, 1 + closeParen - antiInfiniteLoop, "(" + argumentType + ")legacyParamArray[paramCount]");
 
-                        output.Append("\r\n" + WrapperIndent(output) + LineTextHelpers.Indentation(line) + "paramCount++;");
+                        output.Append("\r\n" + WrapperIndent(output) + LineText.Indentation(line) + "paramCount++;");
                     }
                 }
             }

@@ -100,7 +100,7 @@ internal static class StatementRewrites
 			s.Substring(s.IndexOf("assert", StringComparison.Ordinal) + "assert".Length).TrimStart().StartsWith('('))
 		{
 			ConversionComments.AddPendingComment(ConversionIssue.StaticAssert);
-			line = LineComments.CommentOut(line);
+			line = Comments.CommentOut(line);
 		}
 	}
 

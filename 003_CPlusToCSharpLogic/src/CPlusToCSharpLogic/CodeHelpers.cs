@@ -42,9 +42,9 @@ internal static class CodeHelpers
     {
 		if (Options.ConversionOptions.UseTargetTypedNew)
 		{
-			int assignmentNewPos = LineTextHelpers.IndexOfWord(line, "new", 0, true);
+			int assignmentNewPos = LineText.IndexOfWord(line, "new", 0, true);
 
-			if (assignmentNewPos > 0 && LineTextHelpers.PreviousNonSpaceChar(line, assignmentNewPos - 1) == '=')
+			if (assignmentNewPos > 0 && LineText.PreviousNonSpaceChar(line, assignmentNewPos - 1) == '=')
 			{
 				int bracketPos = line.IndexOf('(', assignmentNewPos);
 
@@ -54,7 +54,7 @@ internal static class CodeHelpers
 
 					string potentialTypeName = line.Substring(nameEnds, bracketPos - nameEnds).Trim();
 
-					if (TextEditHelpers.IndexOfText(line, potentialTypeName) < assignmentNewPos)
+					if (TextEdit.IndexOfText(line, potentialTypeName) < assignmentNewPos)
 						line = line.Remove(nameEnds, bracketPos - nameEnds);
 				}
 			}
@@ -65,7 +65,7 @@ internal static class CodeHelpers
     {
         string input = line.TrimStart();
 
-		return TextEditHelpers.StartsWithCode(input, "private ") || TextEditHelpers.StartsWithCode(input, "public ") || TextEditHelpers.StartsWithCode(input, "protected ") || TextEditHelpers.StartsWithCode(input, "internal ");
+		return TextEdit.StartsWithCode(input, "private ") || TextEdit.StartsWithCode(input, "public ") || TextEdit.StartsWithCode(input, "protected ") || TextEdit.StartsWithCode(input, "internal ");
     }
 
     public static bool IsAccessModifier(string word)

@@ -94,11 +94,11 @@ internal static class StatementFinisher
 		{
 			string line = lines[j];
 			string comment;
-			LineComments.SplitTrailingComment(ref line, out comment);
+			Comments.SplitTrailingComment(ref line, out comment);
 
-			if (LineTextHelpers.IndexOfCode(line, LineClassifier.GetGetterName(name), 0, true) > -1 && LineClassifier.IsPropertyAccessorHeader(line))
+			if (LineText.IndexOfCode(line, LineClassifier.GetGetterName(name), 0, true) > -1 && LineClassifier.IsPropertyAccessorHeader(line))
 			{
-				bool smartPointerDeclaration = BlockSearch.HasBody(line, lines, j);
+				bool smartPointerDeclaration = LineSearch.HasBody(line, lines, j);
 
 				bool ignore;
 				if (LineClassifier.IsMethodHeader(line, "", smartPointerDeclaration, out ignore))
@@ -127,8 +127,8 @@ internal static class StatementFinisher
 						if (vals.Count == 1 && vars.Count == 1 && typeName == vals[0])
 						{
 							string temp2 = vars[0];
-							string indent = LineTextHelpers.CurrentIndentation;
-							string indentPlusComment = LineTextHelpers.Indentation(line);
+							string indent = LineText.CurrentIndentation;
+							string indentPlusComment = LineText.Indentation(line);
 
 							// Removing line j shifts every later line up by one, so m starts at j
 							// and is incremented before each read.
@@ -160,10 +160,10 @@ internal static class StatementFinisher
 
 								string replacementLine = lines[m];
 								string replacementLineComment;
-								LineComments.SplitTrailingComment(ref replacementLine, out replacementLineComment);
+								Comments.SplitTrailingComment(ref replacementLine, out replacementLineComment);
 
-								replacementLine = LineTextHelpers.ReplaceIndentation(replacementLine, indentPlusComment, indent);
-								replacementLine = LineTextHelpers.ReplaceText(replacementLine, temp2, Keywords.Value, true, true);
+								replacementLine = LineText.ReplaceIndentation(replacementLine, indentPlusComment, indent);
+								replacementLine = LineText.ReplaceText(replacementLine, temp2, Keywords.Value, true, true);
 
 								lines.RemoveAt(m);
 								k++;
@@ -171,7 +171,7 @@ internal static class StatementFinisher
 								// The trailing comment is split off before re-indenting and
 								// appended again after the rewritten code.
 								if (replacementLineComment.Length > 0)
-									lines.Insert(k, OutputConstants.Indent + replacementLine + " " + LineComments.LineCommentStart + replacementLineComment);
+									lines.Insert(k, OutputConstants.Indent + replacementLine + " " + Comments.LineCommentStart + replacementLineComment);
 								else
 									lines.Insert(k, OutputConstants.Indent + replacementLine);
 
@@ -200,11 +200,11 @@ internal static class StatementFinisher
 		{
 			string line = lines[j];
 			string comment;
-			LineComments.SplitTrailingComment(ref line, out comment);
+			Comments.SplitTrailingComment(ref line, out comment);
 
-			if (LineTextHelpers.IndexOfCode(line, LineClassifier.GetSetterName(name), 0, true) > -1 && LineClassifier.IsPropertyAccessorHeader(line))
+			if (LineText.IndexOfCode(line, LineClassifier.GetSetterName(name), 0, true) > -1 && LineClassifier.IsPropertyAccessorHeader(line))
 			{
-				bool smartPointerDeclaration = BlockSearch.HasBody(line, lines, j);
+				bool smartPointerDeclaration = LineSearch.HasBody(line, lines, j);
 
 				bool ignore;
 				if (LineClassifier.IsMethodHeader(line, "", smartPointerDeclaration, out ignore))
@@ -224,13 +224,13 @@ internal static class StatementFinisher
 					{
 						// The type is taken from the text that comes before the variable name, so
 						// a declaration like "T x" yields T for the comparison.
-						int nameEnds = TextEditHelpers.IndexOfText(line, LineClassifier.GetSetterName(name));
-						string type = IdentifierHelpers.IdentifierBefore(line.Substring(0, nameEnds), -1);
+						int nameEnds = TextEdit.IndexOfText(line, LineClassifier.GetSetterName(name));
+						string type = Identifiers.IdentifierBefore(line.Substring(0, nameEnds), -1);
 
 						if (typeName == type)
 						{
-							string indent = LineTextHelpers.CurrentIndentation;
-							string indentPlusComment = LineTextHelpers.Indentation(line);
+							string indent = LineText.CurrentIndentation;
+							string indentPlusComment = LineText.Indentation(line);
 
 							lines.RemoveAt(j);
 
@@ -252,15 +252,15 @@ internal static class StatementFinisher
 
 								string replacementLine = lines[m];
 								string replacementLineComment;
-								LineComments.SplitTrailingComment(ref replacementLine, out replacementLineComment);
+								Comments.SplitTrailingComment(ref replacementLine, out replacementLineComment);
 
-								replacementLine = LineTextHelpers.ReplaceIndentation(replacementLine, indentPlusComment, indent);
+								replacementLine = LineText.ReplaceIndentation(replacementLine, indentPlusComment, indent);
 
 								lines.RemoveAt(m);
 								k++;
 
 								if (replacementLineComment.Length > 0)
-									lines.Insert(k, OutputConstants.Indent + replacementLine + " " + LineComments.LineCommentStart + replacementLineComment);
+									lines.Insert(k, OutputConstants.Indent + replacementLine + " " + Comments.LineCommentStart + replacementLineComment);
 								else
 									lines.Insert(k, OutputConstants.Indent + replacementLine);
 
@@ -292,36 +292,36 @@ internal static class StatementFinisher
                 if (AppCore.CancelRequested)
                     return;
 				
-				int j = ExpressionReaders.NextCodeLine(lines, k, true);
+				int j = LineSearch.NextCodeLine(lines, k, true);
 
-				if (j <= -1 || !LineTextHelpers.MatchesAt(lines[j], 0, '{', true))
+				if (j <= -1 || !LineText.MatchesAt(lines[j], 0, '{', true))
 					break;
 
-				int m = ExpressionReaders.NextCodeLine(lines, j + 1, true);
+				int m = LineSearch.NextCodeLine(lines, j + 1, true);
 
 				// The test j <= -1 can never be true here, because the earlier check already
 				// stopped the loop in that case.
-				if (m <= -1 || !LineTextHelpers.MatchesAt(lines[m], 0, "namespace ", true, true) || j <= -1)
+				if (m <= -1 || !LineText.MatchesAt(lines[m], 0, "namespace ", true, true) || j <= -1)
 					break;
 
-				int n = BlockSearch.FindBlockEnd(lines, j);
+				int n = LineSearch.FindBlockEnd(lines, j);
 
 				if (n <= -1)
 					break;
 
 				namespaceName = namespaceName + "::" + LineClassifier.GetNamespaceName(lines[m]);
-				line = LineTextHelpers.Indentation(line) + "namespace " + namespaceName;
+				line = LineText.Indentation(line) + "namespace " + namespaceName;
 
-				int codeLength = LineTextHelpers.Indentation(lines[m]).Length;
+				int codeLength = LineText.Indentation(lines[m]).Length;
 
 				// The body is de-indented by one indent width only when the inner namespace is
 				// indented more than the outer line.
-				if (codeLength > LineTextHelpers.Indentation(line).Length && codeLength >= OutputConstants.Indent.Length)
+				if (codeLength > LineText.Indentation(line).Length && codeLength >= OutputConstants.Indent.Length)
 				{
 					for (int l = j + 1; l < n; l++)
 					{
 						string temp = lines[l];
-						temp = LineTextHelpers.Outdent(temp, OutputConstants.Indent.Length);
+						temp = LineText.Outdent(temp, OutputConstants.Indent.Length);
 
 						lines[l] = temp;
 					}
@@ -345,15 +345,15 @@ internal static class StatementFinisher
     public static void ConvertContractAttributes(ref string line, List<string> lines, int lineIndex)
     {
         int bracePos;
-        if (BlockSearch.FindLineStartingWith(lines, "{", lineIndex + 1, true, false, out bracePos, "", false))
+        if (LineSearch.FindLineStartingWith(lines, "{", lineIndex + 1, true, false, out bracePos, "", false))
         {
             bool converted = false;
 
-			int expectCommentPos = TextEditHelpers.IndexOfText(line, "[[expects");
+			int expectCommentPos = TextEdit.IndexOfText(line, "[[expects");
 
 			if (expectCommentPos > -1)
 			{
-				int expectCommentEnds = BracketHelpers.FindClosing(line, expectCommentPos);
+				int expectCommentEnds = Brackets.FindClosing(line, expectCommentPos);
 
 				if (expectCommentEnds > -1)
 				{
@@ -367,7 +367,7 @@ internal static class StatementFinisher
 
 						line = line.Remove(expectCommentPos, 1 + expectCommentEnds - expectCommentPos);
 
-						string replacementLine = LineTextHelpers.Indentation(line) + OutputConstants.Indent + 
+						string replacementLine = LineText.Indentation(line) + OutputConstants.Indent + 
                             "System.Diagnostics.Contracts.Contract.Requires(" + requiresCondition + ");";
 
 						// Both calls are inserted at bracePos + 1, so an Ensures call ends up
@@ -384,11 +384,11 @@ internal static class StatementFinisher
 				}
 			}
 
-			int ensuresCommentPos = TextEditHelpers.IndexOfText(line, "[[ensures");
+			int ensuresCommentPos = TextEdit.IndexOfText(line, "[[ensures");
 
 			if (ensuresCommentPos > -1)
 			{
-				int ensuresCommentEnds = BracketHelpers.FindClosing(line, ensuresCommentPos);
+				int ensuresCommentEnds = Brackets.FindClosing(line, ensuresCommentPos);
 
 				if (ensuresCommentEnds > -1)
 				{
@@ -400,7 +400,7 @@ internal static class StatementFinisher
 
 						line = line.Remove(ensuresCommentPos, 1 + ensuresCommentEnds - ensuresCommentPos);
 
-						string replacementLine = LineTextHelpers.Indentation(line) + OutputConstants.Indent + "System.Diagnostics.Contracts.Contract.Ensures(" + ensuresCondition + ");";
+						string replacementLine = LineText.Indentation(line) + OutputConstants.Indent + "System.Diagnostics.Contracts.Contract.Ensures(" + ensuresCondition + ");";
 
 						lines.Insert(bracePos + 1, replacementLine);
 						if (!converted)
@@ -421,7 +421,7 @@ internal static class StatementFinisher
     /// </summary>
     public static bool CanConvertOperator(string operatorName)
     {
-		if (TextEditHelpers.StartsWithCode(operatorName, "\"\""))
+		if (TextEdit.StartsWithCode(operatorName, "\"\""))
 		{
 			CodeComment.AddPendingComment(ConversionIssue.NoEquivalentToCPlusUserDefinedLiterals);
 			return false;
@@ -432,7 +432,7 @@ internal static class StatementFinisher
 
 		// Compound assignments, &&, ||, ->*, delete, comma and plain assignment return false;
 		// every operator not listed returns true.
-		switch (TextEditHelpers.RemoveWhitespace(operatorName))
+		switch (TextEdit.RemoveWhitespace(operatorName))
 		{
 			case "--":
 			case "++":
@@ -501,7 +501,7 @@ internal static class StatementFinisher
                 if (!currentFieldInfo.Definition.IsStatic)
                 {
                     int j = -1;
-                    while ((j = LineTextHelpers.IndexOfWord(line, currentFieldInfo.Definition.Name, j + 1, true)) > -1)
+                    while ((j = LineText.IndexOfWord(line, currentFieldInfo.Definition.Name, j + 1, true)) > -1)
                     {
                         if (AppCore.CancelRequested)
                             return;
@@ -534,7 +534,7 @@ internal static class StatementFinisher
                 if (!currentVariableInfo.IsClassMember)
                 {
                     int j = -1;
-                    while ((j = LineTextHelpers.IndexOfWord(line, currentVariableInfo.OriginalName, j + 1, true)) > -1)
+                    while ((j = LineText.IndexOfWord(line, currentVariableInfo.OriginalName, j + 1, true)) > -1)
                     {
                         if (AppCore.CancelRequested)
                             return;

@@ -124,7 +124,7 @@ namespace CPlusToCSharpLogic
                 ArrayDimensions = arrayDimensions;
                 // Counts '[' characters, so "[][][]" gives 3 jagged dimensions. A rectangular
                 // "[,]" gives 1.
-                jaggedDimensionCount = LineTextHelpers.CountChar(ArrayDimensions, '[');
+                jaggedDimensionCount = TextEdit.CountChar(ArrayDimensions, '[');
             }
 
             UserCode typeInfo;
@@ -143,7 +143,7 @@ namespace CPlusToCSharpLogic
             typeHandlers = TypeHandlerConversion.GetTypeHandlers(TypeName, GenericArguments, templateParameters);
 
             // A name in std:: or System. is not searched for nested template parameters.
-            bool isUsingCSharpSystemNamespace = TextEditHelpers.StartsWithCode(TypeName, "std::") || TextEditHelpers.StartsWithCode(TypeName, "System.");
+            bool isUsingCSharpSystemNamespace = TextEdit.StartsWithCode(TypeName, "std::") || TextEdit.StartsWithCode(TypeName, "System.");
 
             if (ArrayDimensions.Length > 0)
             {
@@ -307,7 +307,7 @@ namespace CPlusToCSharpLogic
                 this.CategorizeType(templateParameter.QualifiedName);
 
                 UserCode nestedTypeInfo;
-                if (!TextEditHelpers.StartsWithCode(templateParameter.QualifiedName, "System.") && !TextEditHelpers.StartsWithCode(templateParameter.QualifiedName, "std::") && AppData.Instance.IsKnownType(templateParameter.QualifiedName, templateParameter.TemplateArity, out nestedTypeInfo) && nestedTypeInfo.BaseTypes != null)
+                if (!TextEdit.StartsWithCode(templateParameter.QualifiedName, "System.") && !TextEdit.StartsWithCode(templateParameter.QualifiedName, "std::") && AppData.Instance.IsKnownType(templateParameter.QualifiedName, templateParameter.TemplateArity, out nestedTypeInfo) && nestedTypeInfo.BaseTypes != null)
                 {
                     foreach (BaseTypeInfo p in nestedTypeInfo.BaseTypes)
                     {
@@ -426,7 +426,7 @@ namespace CPlusToCSharpLogic
             {
                 // Only types known to define an original indexer get an element type reached
                 // through "[]".
-                this.HasOriginalIndexer = ExpressionReaders.HasIndexer(TypeName);
+                this.HasOriginalIndexer = Expressions.HasIndexer(TypeName);
 
                 if (this.HasOriginalIndexer)
                 {
@@ -444,7 +444,7 @@ namespace CPlusToCSharpLogic
                     string indexerTypeName;
                     string indexerGenericArguments;
                     string indexerArrayDimensions;
-                    ExpressionReaders.SplitTypeName(templateArg, out indexerTypeName, out indexerGenericArguments, out indexerArrayDimensions);
+                    GenericArgumentHelpers.SplitTypeName(templateArg, out indexerTypeName, out indexerGenericArguments, out indexerArrayDimensions);
                     TypeCategory indexerTypeKind = AppData.Instance.GetConditionalAccessConstCase(indexerTypeName);
 
                     originalIndexerType = new MemberTypeObject(indexerTypeName, false, false, indexerTypeKind, false, indexerGenericArguments, indexerArrayDimensions);
@@ -454,12 +454,12 @@ namespace CPlusToCSharpLogic
             else if (HasTypeArguments && !resolvingTypeArgument && typeArgumentInfos != null)
             {
                 string standardTypeName, standardGenericArguments, standardArrayDimensions;
-                ExpressionReaders.SplitTypeName(typeArgumentInfos[0].ElementType, out standardTypeName, out standardGenericArguments, out standardArrayDimensions);
+                GenericArgumentHelpers.SplitTypeName(typeArgumentInfos[0].ElementType, out standardTypeName, out standardGenericArguments, out standardArrayDimensions);
 
-                string standardNameForOuterType = ExpressionReaders.UnqualifiedName(standardTypeName);
+                string standardNameForOuterType = Identifiers.UnqualifiedName(standardTypeName);
                 // For example, TypeName "Ns.Node" with a standard outer name of "Node" matches
                 // through the "." suffix test, and so does an exact "Node".
-                resolvingTypeArgument = TypeName == standardNameForOuterType || TextEditHelpers.EndsWithCode(TypeName, "." + standardNameForOuterType);
+                resolvingTypeArgument = TypeName == standardNameForOuterType || TextEdit.EndsWithCode(TypeName, "." + standardNameForOuterType);
                 try
                 {
                     TypeCategory typeArgumentKind = AppData.Instance.GetConditionalAccessConstCase(standardTypeName);
@@ -485,10 +485,10 @@ namespace CPlusToCSharpLogic
             referenceKind = IndexedTypeKind.None;
             if (ArrayDimensions.Length > 0)
             {
-                if (position < code.Length && LineTextHelpers.NextNonSpaceChar(code, position) == '[')
+                if (position < code.Length && LineText.NextNonSpaceChar(code, position) == '[')
                 {
                     int index = code.IndexOf('[', position);
-                    char nextChar = LineTextHelpers.NextNonSpaceChar(code, index + 1);
+                    char nextChar = LineText.NextNonSpaceChar(code, index + 1);
                     // An empty "[]", a "[," or a "[[" directly after the opening bracket is not an
                     // element access, so no element type is returned.
                     if (nextChar != ']' && nextChar != ',' && nextChar != '[')
@@ -497,7 +497,7 @@ namespace CPlusToCSharpLogic
                         // position moves past the matched brackets even when fewer than
                         // jaggedDimensionCount were found. In that case the method still returns
                         // null.
-                        end = BracketHelpers.FindSubscriptsEnd(code, index, this.jaggedDimensionCount, out matchedCount);
+                        end = Brackets.FindSubscriptsEnd(code, index, this.jaggedDimensionCount, out matchedCount);
                         if (end > -1)
                         {
                             position = end + 1;
@@ -526,10 +526,10 @@ namespace CPlusToCSharpLogic
                 if (originalIndexerType == null)
                     return null;
 
-                if (position < code.Length && LineTextHelpers.NextNonSpaceChar(code, position) == '[')
+                if (position < code.Length && LineText.NextNonSpaceChar(code, position) == '[')
                 {
                     int index = code.IndexOf('[', position);
-                    int end = BracketHelpers.FindClosing(code, index);
+                    int end = Brackets.FindClosing(code, index);
                     if (end > -1)
                     {
                         // The slice starts at position, not at index, so any whitespace between
@@ -541,12 +541,12 @@ namespace CPlusToCSharpLogic
                     }
                 }
             }
-            else if (typeArgumentIndexerType != null && position < code.Length && LineTextHelpers.NextNonSpaceChar(code, position) == '[')
+            else if (typeArgumentIndexerType != null && position < code.Length && LineText.NextNonSpaceChar(code, position) == '[')
             {
                 int index = code.IndexOf('[', position);
-                if (LineTextHelpers.NextNonSpaceChar(code, index + 1) != ']')
+                if (LineText.NextNonSpaceChar(code, index + 1) != ']')
                 {
-                    int end = BracketHelpers.FindClosing(code, index);
+                    int end = Brackets.FindClosing(code, index);
                     if (end > -1)
                     {
                         accessText = accessText + code.Substring(position, 1 + end - position);
@@ -566,7 +566,7 @@ namespace CPlusToCSharpLogic
         /// </summary>
         public static void ConvertAccess(MemberTypeObject memberType, ref string code, ref int start, ref int end, bool suppressAssignmentRewrite, bool isIndirection)
         {
-            bool isQuoted = ExpressionReaders.IsQuoted(code, start, end);
+            bool isQuoted = LineText.IsQuoted(code, start, end);
             if (isQuoted)
             {
                 //want to get to the outside of the quotes
@@ -592,7 +592,7 @@ namespace CPlusToCSharpLogic
                         int afterIndexEnd = indexEnd + 1;
                         ConvertAccess(memberType, ref code, ref indexStart, ref afterIndexEnd, false, false);
 
-                        int newIndex = LineTextHelpers.IndexOfWord(code, name, start, true);
+                        int newIndex = LineText.IndexOfWord(code, name, start, true);
 
                         if (newIndex != start)
                         {
@@ -743,7 +743,7 @@ namespace CPlusToCSharpLogic
                                 // conversion is applied to the text after ".Current", so
                                 // comparisons and casts act on the element value rather than on
                                 // the iterator.
-                                if (end < code.Length && LineTextHelpers.MatchesAt(code, end, ".Current", false, true))
+                                if (end < code.Length && LineText.MatchesAt(code, end, ".Current", false, true))
                                 {
                                     int currentEnd = end + ".Current".Length;
                                     MemberTypeObject.ConvertAccess(memberType.elementType, ref code, ref start, ref currentEnd, suppressAssignmentRewrite, isIndirection);
@@ -783,13 +783,13 @@ namespace CPlusToCSharpLogic
 
         private static void AdjustVariableUsage(ref string code, MemberTypeObject memberType, string name, ref int start, ref int end)
         {
-            ExpressionReaders.StripParenthesesAroundName(ref code, name);
+            Expressions.StripParenthesesAroundName(ref code, name);
 
             if (memberType.isArray)
             {
                 // Spacing "]=" as "] =" lets the array helpers below match an assignment after a
                 // subscript.
-                code = LineTextHelpers.ReplaceText(code, "]=", "] =", true, true);
+                code = LineText.ReplaceText(code, "]=", "] =", true, true);
             }
             if (memberType.isArray)
             {
@@ -818,11 +818,11 @@ namespace CPlusToCSharpLogic
                     {
                         // The statement must begin with "name=" and have nothing but whitespace
                         // before the name.
-                        if (string.IsNullOrWhiteSpace(code.Substring(0, start)) && LineTextHelpers.MatchesAt(TextEditHelpers.RemoveWhitespace(code), 0, name + "=", false, true))
+                        if (string.IsNullOrWhiteSpace(code.Substring(0, start)) && LineText.MatchesAt(TextEdit.RemoveWhitespace(code), 0, name + "=", false, true))
                         {
                             TypeHandlerConversion.ConvertCopyAssignment(ref code, name, memberType.TypeKind, memberType.IsPointer, memberType.TypeName, memberType.GenericArguments, arrayedInitialization);
                         }
-                        else if (code.Substring(0, start).Trim() == Keywords.Return && LineTextHelpers.NextNonSpaceChar(code, end) == ';')
+                        else if (code.Substring(0, start).Trim() == Keywords.Return && LineText.NextNonSpaceChar(code, end) == ';')
                         {
                             TypeHandlerConversion.ConvertCopyReturn(ref code, name, memberType, ref start, ref end);
                         }
@@ -853,14 +853,14 @@ namespace CPlusToCSharpLogic
 
             // "s[i] = c" with a single '=' is a character store, which C# strings do not allow.
             // "==" is a comparison and is left for other handling.
-            if (!isPointer && !suppressAssignmentRewrite && LineTextHelpers.NextNonSpaceChar(code, end) == '[')
+            if (!isPointer && !suppressAssignmentRewrite && LineText.NextNonSpaceChar(code, end) == '[')
             {
                 int openIndex = code.IndexOf('[', end);
-                int closeIndex = BracketHelpers.FindClosing(code, openIndex);
-                if (closeIndex > -1 && closeIndex + 1 < code.Length && LineTextHelpers.NextNonSpaceChar(code, closeIndex + 1) == '=')
+                int closeIndex = Brackets.FindClosing(code, openIndex);
+                if (closeIndex > -1 && closeIndex + 1 < code.Length && LineText.NextNonSpaceChar(code, closeIndex + 1) == '=')
                 {
                     int eqIndex = code.IndexOf('=', closeIndex + 1);
-                    if (eqIndex + 1 < code.Length && LineTextHelpers.NextNonSpaceChar(code, eqIndex + 1) != '=')
+                    if (eqIndex + 1 < code.Length && LineText.NextNonSpaceChar(code, eqIndex + 1) != '=')
                     {
                         ConvertCharacterAssignment(ref code, name, openIndex, closeIndex);
                         return;
@@ -891,16 +891,16 @@ namespace CPlusToCSharpLogic
                     return false;
                 }
                 string comparisonType = "";
-                char currentChar = LineTextHelpers.NextNonSpaceChar(code, end);
+                char currentChar = LineText.NextNonSpaceChar(code, end);
                 if (currentChar == '<')
                 {
                     // "<<" and ">>" are shift or stream operators, not comparisons.
-                    if (LineTextHelpers.MatchesAt(code, end, "<<", true, true))
+                    if (LineText.MatchesAt(code, end, "<<", true, true))
                     {
                         return false;
                     }
-                    code = LineTextHelpers.ReplaceText(code, name + "<", name + " <", false, true);
-                    if (end < code.Length && LineTextHelpers.MatchesAt(code, end, "<=", true, true))
+                    code = LineText.ReplaceText(code, name + "<", name + " <", false, true);
+                    if (end < code.Length && LineText.MatchesAt(code, end, "<=", true, true))
                     {
                         comparisonType = "<=";
                     }
@@ -911,14 +911,14 @@ namespace CPlusToCSharpLogic
                 }
                 else if (currentChar == '>')
                 {
-                    if (LineTextHelpers.MatchesAt(code, end, ">>", true, true))
+                    if (LineText.MatchesAt(code, end, ">>", true, true))
                     {
                         return false;
                     }
                     char beforeChar;
                     if (start > 0)
                     {
-                        beforeChar = LineTextHelpers.PreviousNonSpaceChar(code, start - 1);
+                        beforeChar = LineText.PreviousNonSpaceChar(code, start - 1);
                     }
                     else
                     {
@@ -927,8 +927,8 @@ namespace CPlusToCSharpLogic
                     // A '>' after '<' or ',' closes a generic argument list rather than comparing.
                     if (beforeChar != '<' && beforeChar != ',')
                     {
-                        code = LineTextHelpers.ReplaceText(code, name + ">", name + " >", false, true);
-                        if (end < code.Length && LineTextHelpers.MatchesAt(code, end, ">=", true, true))
+                        code = LineText.ReplaceText(code, name + ">", name + " >", false, true);
+                        if (end < code.Length && LineText.MatchesAt(code, end, ">=", true, true))
                         {
                             comparisonType = ">=";
                         }
@@ -942,7 +942,7 @@ namespace CPlusToCSharpLogic
                 {
                     if (start > 0)
                     {
-                        char charToCheck = LineTextHelpers.PreviousNonSpaceChar(code, start - 1);
+                        char charToCheck = LineText.PreviousNonSpaceChar(code, start - 1);
                         // When a unary or arithmetic operator comes right before the name, the
                         // string is only part of a larger operand, so wrapping it alone would
                         // change the meaning.
@@ -959,14 +959,14 @@ namespace CPlusToCSharpLogic
                         code = code.Insert(afterComparisonTypeSpot, " ");
                     }
 
-                    int spot = TextEditHelpers.IndexOfText(code, comparisonType, end);
-                    string possibleComparisonVariable = ExpressionReaders.ExpressionAfter(code, spot + comparisonType.Length - 1, ExpressionOptions.None);
+                    int spot = TextEdit.IndexOfText(code, comparisonType, end);
+                    string possibleComparisonVariable = Expressions.ExpressionAfter(code, spot + comparisonType.Length - 1, ExpressionOptions.None);
 
                     // A comparison with null stays a plain reference comparison.
                     if (possibleComparisonVariable.Trim() != "null")
                     {
-                        int endOfVariablePos = TextEditHelpers.IndexOfText(code, possibleComparisonVariable, spot) + possibleComparisonVariable.Length;
-                        code = TextEditHelpers.ReplaceRange(code, start, endOfVariablePos - start, "string.CompareOrdinal(" + name + ", " + possibleComparisonVariable.Trim() + ") " + comparisonType + " 0");
+                        int endOfVariablePos = TextEdit.IndexOfText(code, possibleComparisonVariable, spot) + possibleComparisonVariable.Length;
+                        code = TextEdit.ReplaceRange(code, start, endOfVariablePos - start, "string.CompareOrdinal(" + name + ", " + possibleComparisonVariable.Trim() + ") " + comparisonType + " 0");
                     }
                     return true;
                 }
@@ -984,11 +984,11 @@ namespace CPlusToCSharpLogic
             bool result = false;
             if (start > 0)
             {
-                if (LineTextHelpers.PreviousNonSpaceChar(code, start - 1) == '[')
+                if (LineText.PreviousNonSpaceChar(code, start - 1) == '[')
                 {
                     result = true;
                 }
-                else if (LineTextHelpers.PreviousNonSpaceChar(code, start - 1) == ',' && end < code.Length && LineTextHelpers.NextNonSpaceChar(code, end) == ']')
+                else if (LineText.PreviousNonSpaceChar(code, start - 1) == ',' && end < code.Length && LineText.NextNonSpaceChar(code, end) == ']')
                 {
                     result = true;
                 }
@@ -999,7 +999,7 @@ namespace CPlusToCSharpLogic
                 code = code.Insert(start, "(int)");
                 // The name is looked up again after the insert, because it shifted by five
                 // characters.
-                start = LineTextHelpers.IndexOfWord(code, name, start, true);
+                start = LineText.IndexOfWord(code, name, start, true);
                 end = start + name.Length;
             }
         }
@@ -1014,7 +1014,7 @@ namespace CPlusToCSharpLogic
             string ss = code.Substring(0, start).TrimEnd();
             // C# needs an int shift count, so long, unsigned long and unsigned int variables used
             // after "<<" or ">>" get an (int) cast. For example, "x << n" becomes "x << (int)n".
-            if (TextEditHelpers.EndsWithCode(ss, "<<") || TextEditHelpers.EndsWithCode(ss, ">>"))
+            if (TextEdit.EndsWithCode(ss, "<<") || TextEdit.EndsWithCode(ss, ">>"))
             {
                 code = code.Insert(start, "(int)");
                 start = start + "(int)".Length;
@@ -1027,51 +1027,51 @@ namespace CPlusToCSharpLogic
         /// </summary>
         private static void ConvertCharPointerArithmetic(ref string code, string name, int start, int end)
         {
-            string statement = TextEditHelpers.RemoveWhitespace(code);
+            string statement = TextEdit.RemoveWhitespace(code);
 
             // Writing 0 at index 0 sets the string to a constant. Writing 0 at index n truncates
             // it, so "p[n]=0;" becomes "p = p.Substring(0, n);".
-            if (TextEditHelpers.EndsWithCode(statement.TrimEnd(';'), "]=0"))
+            if (TextEdit.EndsWithCode(statement.TrimEnd(';'), "]=0"))
             {
                 if (statement.TrimEnd(';') == name + "[0]=0")
                 {
-                    code = LineTextHelpers.Indentation(code) + name + " = " + Keywords.Null + ";";
+                    code = LineText.Indentation(code) + name + " = " + Keywords.Null + ";";
                     return;
                 }
                 else
                 {
                     int lastClosingBracketLoc = code.LastIndexOf(']');
-                    int OpeningBracketLoc = BracketHelpers.FindOpening(code, lastClosingBracketLoc);
-                    if (OpeningBracketLoc > -1 && statement == name + TextEditHelpers.RemoveWhitespace(code.Substring(OpeningBracketLoc)))
+                    int OpeningBracketLoc = Brackets.FindOpening(code, lastClosingBracketLoc);
+                    if (OpeningBracketLoc > -1 && statement == name + TextEdit.RemoveWhitespace(code.Substring(OpeningBracketLoc)))
                     {
-                        string arraySubscriptString = BracketHelpers.Inner(code, OpeningBracketLoc, lastClosingBracketLoc);
+                        string arraySubscriptString = Brackets.Inner(code, OpeningBracketLoc, lastClosingBracketLoc);
 
-                        code = LineTextHelpers.Indentation(code) + name + " = " + name + ".Substring(0, " + arraySubscriptString + ");";
+                        code = LineText.Indentation(code) + name + " = " + name + ".Substring(0, " + arraySubscriptString + ");";
                         return;
                     }
                 }
             }
 
-            code = LineTextHelpers.ReplaceWord(code, name + "+", name + " +", true, true);
+            code = LineText.ReplaceWord(code, name + "+", name + " +", true, true);
 
             // "p++;" and "++p;" both become "p = p + 1;", which the pointer-addition step below
             // can turn into a Substring call.
-            if (TextEditHelpers.RemoveWhitespace(code) == name + "++;")
+            if (TextEdit.RemoveWhitespace(code) == name + "++;")
             {
-                code = LineTextHelpers.Indentation(code) + name + " = " + name + " + 1;";
+                code = LineText.Indentation(code) + name + " = " + name + " + 1;";
             }
-            else if (TextEditHelpers.RemoveWhitespace(code) == "++" + name + ";")
+            else if (TextEdit.RemoveWhitespace(code) == "++" + name + ";")
             {
-                code = LineTextHelpers.Indentation(code) + name + " = " + name + " + 1;";
+                code = LineText.Indentation(code) + name + " = " + name + " + 1;";
             }
 
-            if (TextEditHelpers.StartsWithCode(TextEditHelpers.RemoveWhitespace(code), name + "+="))
+            if (TextEdit.StartsWithCode(TextEdit.RemoveWhitespace(code), name + "+="))
             {
-                code = LineTextHelpers.ReplaceText(code, "+=", "= " + name + " +", false, true);
+                code = LineText.ReplaceText(code, "+=", "= " + name + " +", false, true);
             }
 
             //Just in case it is a pointer we need to deal with like an array, add a substring instead:
-            if (end < code.Length && LineTextHelpers.NextNonSpaceChar(code, end) == '+')
+            if (end < code.Length && LineText.NextNonSpaceChar(code, end) == '+')
             {
                 int addPosition = code.IndexOf('+', end) + 1;
                 // "++" and "+=" are not pointer additions.
@@ -1081,18 +1081,18 @@ namespace CPlusToCSharpLogic
                     {
                         code = code.Insert(addPosition, " ");
                     }
-                    string stringVariableToAdd = ExpressionReaders.ExpressionAfter(code, addPosition, ExpressionOptions.None);
+                    string stringVariableToAdd = Expressions.ExpressionAfter(code, addPosition, ExpressionOptions.None);
                     // Only an integer literal or a numeric variable counts as an offset. "p + 3"
                     // becomes "p.Substring(3)", and any Convert.ToString wrapper around the result
                     // is removed because it already yields a string.
-                    if (IntegerHelpers.IsIntegerLiteral(stringVariableToAdd) ||
-                        (IdentifierHelpers.IsIdentifier(stringVariableToAdd) && TypeInference.IsIntegral(TypeInference.GetVariableType(stringVariableToAdd, false))))
+                    if (NumberHelper.IsIntegerLiteral(stringVariableToAdd) ||
+                        (Identifiers.IsIdentifier(stringVariableToAdd) && TypeInference.IsIntegral(TypeInference.GetVariableType(stringVariableToAdd, false))))
                     {
-                        int postAdditionPosition = TextEditHelpers.IndexOfText(code, stringVariableToAdd, addPosition) + stringVariableToAdd.Length;
+                        int postAdditionPosition = TextEdit.IndexOfText(code, stringVariableToAdd, addPosition) + stringVariableToAdd.Length;
                         string substringStatement = name + ".Substring(" + stringVariableToAdd.Trim() + ")";
-                        code = TextEditHelpers.ReplaceRange(code, start, postAdditionPosition - start, substringStatement);
-                        code = LineTextHelpers.ReplaceWord(code, "Convert.ToString(" + substringStatement + ")", substringStatement, true, true);
-                        code = LineTextHelpers.ReplaceWord(code, "System.Convert.ToString(" + substringStatement + ")", substringStatement, true, true);
+                        code = TextEdit.ReplaceRange(code, start, postAdditionPosition - start, substringStatement);
+                        code = LineText.ReplaceWord(code, "Convert.ToString(" + substringStatement + ")", substringStatement, true, true);
+                        code = LineText.ReplaceWord(code, "System.Convert.ToString(" + substringStatement + ")", substringStatement, true, true);
                     }
                 }
             }
@@ -1105,14 +1105,14 @@ namespace CPlusToCSharpLogic
         /// </summary>
         private static void ConvertCharacterAssignment(ref string code, string name, int openIndex, int closeIndex)
         {
-            if (LineTextHelpers.MatchesAt(code, 0, name + "[", true, true))
+            if (LineText.MatchesAt(code, 0, name + "[", true, true))
             {
                 int eqIndex = code.IndexOf('=', closeIndex);
                 string rightSideOfAssignment = code.Substring(eqIndex + 1).Trim().TrimEnd(';');
-                string firstIndex = BracketHelpers.InnerRaw(code, openIndex);
+                string firstIndex = Brackets.InnerRaw(code, openIndex);
                 string changedText = HelperClasses.StringFunctionsClassName + "." + "ChangeCharacter" + "(" + name + ", " + firstIndex + ", " + rightSideOfAssignment + ");";
 
-                code = LineTextHelpers.Indentation(code) + name + " = " + changedText;
+                code = LineText.Indentation(code) + name + " = " + changedText;
 
                 HelperClassRegistry.MarkNeeded(HelperKind.StringFunctionsHelper);
             }
@@ -1128,7 +1128,7 @@ namespace CPlusToCSharpLogic
         {
             if (end < code.Length)
             {
-                char nextChar = LineTextHelpers.NextNonSpaceChar(code, end);
+                char nextChar = LineText.NextNonSpaceChar(code, end);
                 if (LineClassifier.OperatorCharacters.Contains(nextChar))
                 {
                     int opPos = code.IndexOf(nextChar, end);
@@ -1142,11 +1142,11 @@ namespace CPlusToCSharpLogic
                         {
                             return;
                         }
-                        string outputNextWord = ExpressionReaders.ExpressionAfter(code, opPos, ExpressionOptions.None).Trim();
+                        string outputNextWord = Expressions.ExpressionAfter(code, opPos, ExpressionOptions.None).Trim();
                         if (AppData.Instance.IsEnumValueOrVariable(outputNextWord))
                         {
-                            int nextWordPos = TextEditHelpers.IndexOfText(code, outputNextWord, opPos + 1);
-                            if (ExpressionReaders.NeedsParentheses(outputNextWord))
+                            int nextWordPos = TextEdit.IndexOfText(code, outputNextWord, opPos + 1);
+                            if (Expressions.NeedsParentheses(outputNextWord))
                             {
                                 code = code.Insert(nextWordPos + outputNextWord.Length, ")");
                                 code = code.Insert(nextWordPos, "(" + typeName + ")(");

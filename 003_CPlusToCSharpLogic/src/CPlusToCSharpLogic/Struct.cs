@@ -72,8 +72,8 @@ internal sealed class Struct
             // lists, so a parent name added to a nested clone would also show up on the parent;
             // both lists are rebuilt here.
             Struct lClass = (Struct)MemberwiseClone();
-            lClass.Members = CollectionCloner.Clone(Members, c => c.Clone);
-            lClass.ParentNames = CollectionCloner.Clone(ParentNames, null);
+            lClass.Members = CollectionHelpers.Clone(Members, c => c.Clone);
+            lClass.ParentNames = CollectionHelpers.Clone(ParentNames, null);
             return lClass;
         }
     }
@@ -194,11 +194,11 @@ internal sealed class Struct
         if (!Definition.FixObjectReference)
         {
             // check for a pointer to the struct instance/variable
-            int baseClassReferenceStart = LineTextHelpers.IndexOfCode(code, "= &" + InstanceName + "." +
+            int baseClassReferenceStart = LineText.IndexOfCode(code, "= &" + InstanceName + "." +
                 Definition.Name, 0, true);
             if (baseClassReferenceStart > -1)
             {
-                code = TextEditHelpers.ReplaceRange(code, baseClassReferenceStart, "= &".Length, "= ");
+                code = TextEdit.ReplaceRange(code, baseClassReferenceStart, "= &".Length, "= ");
             }
 
             if (DeclarationFinder.FindDeclaration(code, Definition.Name, cursor, scope, Definition.IsStatic,
@@ -209,13 +209,13 @@ internal sealed class Struct
                 // the text from the comma index up to and including the inner ')' is removed. The
                 // cursor is moved back by the same length so it still points at the same
                 // character.
-                if (referenceStart - 1 > 0 && LineTextHelpers.PreviousNonSpaceChar(code, referenceStart - 1) == ')')
+                if (referenceStart - 1 > 0 && LineText.PreviousNonSpaceChar(code, referenceStart - 1) == ')')
                 {
                     int doubleParenthesesIndex = code.LastIndexOf(')', cursor - 1);
 
-                    if (doubleParenthesesIndex - 1 > 0 && LineTextHelpers.PreviousNonSpaceChar(code, doubleParenthesesIndex - 1) == ')')
+                    if (doubleParenthesesIndex - 1 > 0 && LineText.PreviousNonSpaceChar(code, doubleParenthesesIndex - 1) == ')')
                     {
-                        int commaIndex = BracketHelpers.FindOpening(code, doubleParenthesesIndex);
+                        int commaIndex = Brackets.FindOpening(code, doubleParenthesesIndex);
                         if (commaIndex > -1)
                         {
                             // The count includes both ends. For example, a comma at 10 and ')' at
@@ -242,7 +242,7 @@ internal sealed class Struct
 
         // A quick search for the pattern anywhere in the code skips the whole conversion loop when
         // the struct is never referenced.
-        if (LineTextHelpers.IndexOfCode(code, Definition.Name, 0, true) > -1)
+        if (LineText.IndexOfCode(code, Definition.Name, 0, true) > -1)
         {
             ConvertAll(ref code, Definition.Name, VariableScope.ClassLevel, variableName,
                 checkScope, keywordLocations, accessorOnly);
@@ -259,7 +259,7 @@ internal sealed class Struct
         // at class level with the class variable name, and never reaches the global branches.
         if (Definition.IsStatic)
         {
-            if (LineTextHelpers.IndexOfCode(code, Definition.Name, 0, true) > -1)
+            if (LineText.IndexOfCode(code, Definition.Name, 0, true) > -1)
             {
                 ConvertAll(ref code, Definition.Name, VariableScope.ClassLevel,
                     classVariableName, checkScope, keywordLocations, accessorOnly);
@@ -270,7 +270,7 @@ internal sealed class Struct
 
         if (IsStatic)
         {
-            if (LineTextHelpers.IndexOfCode(code, Definition.Name, 0, true) > -1)
+            if (LineText.IndexOfCode(code, Definition.Name, 0, true) > -1)
             {
                 ConvertAll(ref code, Definition.Name, VariableScope.Global, globalVariableName,
                     checkScope, keywordLocations, accessorOnly);
@@ -278,7 +278,7 @@ internal sealed class Struct
         }
         else if (IsGlobal)
         {
-            if (LineTextHelpers.IndexOfCode(code, Definition.Name, 0, true) > -1)
+            if (LineText.IndexOfCode(code, Definition.Name, 0, true) > -1)
             {
                 ConvertAll(ref code, Definition.Name, VariableScope.Global,
                     globalVariableName, checkScope, keywordLocations, accessorOnly);
@@ -298,7 +298,7 @@ internal sealed class Struct
 
         int searchStart = -1;
 
-        while ((searchStart = LineTextHelpers.IndexOfCode(code, searchPattern, searchStart + 1, true)) > -1)
+        while ((searchStart = LineText.IndexOfCode(code, searchPattern, searchStart + 1, true)) > -1)
         {
             // Checked on each match so that a long loop can stop early while the code is only
             // partly converted.
@@ -323,16 +323,16 @@ internal sealed class Struct
         if (!Definition.FixObjectReference)
         {
             // check for a pointer to the struct instance/variable
-            int nestingLevelReferenceStart = LineTextHelpers.IndexOfCode(code, "= &" + InstanceName + "." +
+            int nestingLevelReferenceStart = LineText.IndexOfCode(code, "= &" + InstanceName + "." +
                 Definition.Name, 0, true);
             if (nestingLevelReferenceStart > -1)
             {
-                code = TextEditHelpers.ReplaceRange(code, nestingLevelReferenceStart, "= &".Length, "= ");
+                code = TextEdit.ReplaceRange(code, nestingLevelReferenceStart, "= &".Length, "= ");
             }
 
             int searchStart = -1;
 
-            while ((searchStart = LineTextHelpers.IndexOfCode(code, Definition.Name, searchStart + 1, true)) > -1)
+            while ((searchStart = LineText.IndexOfCode(code, Definition.Name, searchStart + 1, true)) > -1)
             {
                 if (AppCore.CancelRequested)
                     return;
@@ -341,13 +341,13 @@ internal sealed class Struct
                     InstanceName, NestingLevel, ParentNames, out string baseReference,
                     out int referenceStart, out int referenceEnd, false, variableName, checkScope, CodeOrigin.UserCode, false))
                 {
-                    if (referenceStart - 1 > 0 && LineTextHelpers.PreviousNonSpaceChar(code, referenceStart - 1) == ')')
+                    if (referenceStart - 1 > 0 && LineText.PreviousNonSpaceChar(code, referenceStart - 1) == ')')
                     {
                         int doubleParenthesesIndex = code.LastIndexOf(')', searchStart - 1);
 
-                        if (doubleParenthesesIndex - 1 > 0 && LineTextHelpers.PreviousNonSpaceChar(code, doubleParenthesesIndex - 1) == ')')
+                        if (doubleParenthesesIndex - 1 > 0 && LineText.PreviousNonSpaceChar(code, doubleParenthesesIndex - 1) == ')')
                         {
-                            int commaIndex = BracketHelpers.FindOpening(code, doubleParenthesesIndex);
+                            int commaIndex = Brackets.FindOpening(code, doubleParenthesesIndex);
                             if (commaIndex > -1)
                             {
                                 int commaRemoveLength = 1 + doubleParenthesesIndex - commaIndex;
@@ -420,29 +420,29 @@ internal sealed class Struct
 
         if (!Definition.FixObjectReference)
         {
-            int comparisonOperatorIndex = ExpressionReaders.FindComparisonOperator(code, instanceIndex, searchPattern, out keywords);
+            int comparisonOperatorIndex = Expressions.FindComparisonOperator(code, instanceIndex, searchPattern, out keywords);
             // Without a comparison operator followed by a parenthesised argument, the use is left
             // unchanged and reported as not converted.
             if (comparisonOperatorIndex == -1)
                 return false;
 
-            int followingParenthesesIndex = BracketHelpers.FindClosing(code, comparisonOperatorIndex);
+            int followingParenthesesIndex = Brackets.FindClosing(code, comparisonOperatorIndex);
             if (followingParenthesesIndex == -1)
                 return false;
 
-            string followingParenthesesArgument = BracketHelpers.Inner(code, comparisonOperatorIndex, followingParenthesesIndex);
+            string followingParenthesesArgument = Brackets.Inner(code, comparisonOperatorIndex, followingParenthesesIndex);
             if (followingParenthesesArgument.Length > 0)
             {
                 string newFollowingParenthesesArgument = ExpressionUtility.ConvertToCSharpArrayOrPointerConversions(followingParenthesesArgument, Members, baseReference, keywords,
                     keywordLocations, Definition.Name);
-                code = TextEditHelpers.ReplaceRange(code, comparisonOperatorIndex + 1, followingParenthesesIndex - comparisonOperatorIndex - 1,
+                code = TextEdit.ReplaceRange(code, comparisonOperatorIndex + 1, followingParenthesesIndex - comparisonOperatorIndex - 1,
                     newFollowingParenthesesArgument);
 
                 // The argument is rewritten in place, which moves its closing parenthesis.
                 // referenceEnd is shifted by the same distance so it still marks the end of the
                 // reference.
                 int followingParenthesesIndexBackup = followingParenthesesIndex;
-                followingParenthesesIndex = BracketHelpers.FindClosing(code, comparisonOperatorIndex);
+                followingParenthesesIndex = Brackets.FindClosing(code, comparisonOperatorIndex);
 
                 if (followingParenthesesIndex < followingParenthesesIndexBackup)
                 {
@@ -457,12 +457,12 @@ internal sealed class Struct
 
         // remove any double parentheses
 
-        if (referenceStart > 0 && referenceEnd < code.Length && LineTextHelpers.MatchesBefore(code, referenceStart - 1, "((", true, true))
+        if (referenceStart > 0 && referenceEnd < code.Length && LineText.MatchesBefore(code, referenceStart - 1, "((", true, true))
         {
             // Both "((" just before the start and "))" at the end must match; only then is one
             // parenthesis removed on each side. The later one is removed first so the earlier
             // index stays valid.
-            if (LineTextHelpers.MatchesAt(code, referenceEnd, "))", true, true))
+            if (LineText.MatchesAt(code, referenceEnd, "))", true, true))
             {
                 int extraParenthesesIndex = code.IndexOf(')', referenceEnd);
                 code = code.Remove(extraParenthesesIndex, 1);
@@ -480,14 +480,14 @@ internal sealed class Struct
 
         // The accessor is applied only while the pattern is still at instanceIndex, because the
         // earlier edits may have moved it.
-        if (accessor is not null && instanceIndex < code.Length && LineTextHelpers.MatchesAt(code, instanceIndex, searchPattern, false, true))
+        if (accessor is not null && instanceIndex < code.Length && LineText.MatchesAt(code, instanceIndex, searchPattern, false, true))
         {
             int extraLength = referenceStart;
             MemberTypeObject.ConvertAccess(accessor, ref code, ref referenceStart, ref referenceEnd, true, false);
             instanceIndex += referenceStart - extraLength;
         }
 
-        if (instanceIndex < code.Length && LineTextHelpers.MatchesAt(code, instanceIndex, searchPattern, false, true))
+        if (instanceIndex < code.Length && LineText.MatchesAt(code, instanceIndex, searchPattern, false, true))
         {
             // get new instance name
 
@@ -513,7 +513,7 @@ internal sealed class Struct
                     }
                 }
 
-                code = TextEditHelpers.ReplaceRange(code, instanceIndex, searchPattern.Length,
+                code = TextEdit.ReplaceRange(code, instanceIndex, searchPattern.Length,
                     EnumeratorBody);
             }
             else if (baseReference.Length == 0 && AppData.Instance.IsMemberVariableName(Definition.Name))
@@ -568,7 +568,7 @@ internal sealed class Struct
                 // the options and flags of the old one.
                 if (Accessor.TypeName == namesBefore[j])
                 {
-                    ExpressionReaders.SplitTypeName(namesAfter[j], out string? newMacroBodyTranslation, out string? newClassTypesEndParentheses, out string? newClassControlFunctionPrefix);
+                    GenericArgumentHelpers.SplitTypeName(namesAfter[j], out string? newMacroBodyTranslation, out string? newClassTypesEndParentheses, out string? newClassControlFunctionPrefix);
                     Accessor = new(newMacroBodyTranslation, false, false,
                         AppData.Instance.GetConditionalAccessConstCase(newMacroBodyTranslation), false, newClassTypesEndParentheses, newClassControlFunctionPrefix);
 

@@ -88,11 +88,11 @@ internal sealed class UserCode : UserTypeInfo
         }
         else if (methodName == "operator *")
         {
-            int operatorIndex = TextEditHelpers.IndexOfText(declaration, "operator *");
+            int operatorIndex = TextEdit.IndexOfText(declaration, "operator *");
             int leftParenthesesIndex = declaration.IndexOf('(', operatorIndex);
             // Only an empty argument list counts as dereference, so a binary multiplication
             // "operator *" is not mistaken for one.
-            if (leftParenthesesIndex > -1 && BracketHelpers.Inner(declaration, leftParenthesesIndex).Length == 0)
+            if (leftParenthesesIndex > -1 && Brackets.Inner(declaration, leftParenthesesIndex).Length == 0)
             {
                 HasDereferenceOperator = true;
                 isArrowCall = true;

@@ -8,9 +8,9 @@ internal static class MethodHeaderDefinitionSupport
 {
 	public static void RemoveZeroInitializations(ref string line)
 	{
-		line = LineTextHelpers.ReplaceText(line, "=0;", ";", false, true);
-		line = LineTextHelpers.ReplaceText(line, "= 0;", ";", false, true);
-		line = LineTextHelpers.ReplaceText(line, " ;", ";", false, true);
+		line = LineText.ReplaceText(line, "=0;", ";", false, true);
+		line = LineText.ReplaceText(line, "= 0;", ";", false, true);
+		line = LineText.ReplaceText(line, " ;", ";", false, true);
 	}
 
 	/// <summary>
@@ -21,33 +21,33 @@ internal static class MethodHeaderDefinitionSupport
 	public static void ConvertFunctionPointerDeclaration(ref string line, List<string> lines, ref int lineIndex, bool isInsideMethod, bool isParameter, bool isTypeDefinition,
 		string className)
 	{
-		if (TextEditHelpers.EndsWithCode(line, "=null;") || TextEditHelpers.EndsWithCode(line, "= null;"))
+		if (TextEdit.EndsWithCode(line, "=null;") || TextEdit.EndsWithCode(line, "= null;"))
 		{
 			//remove initialization to null
 			int equalsIndex = line.LastIndexOf('=');
 			line = line.Substring(0, equalsIndex).TrimEnd() + ";";
 		}
 
-		bool isTypedef = LineTextHelpers.MatchesAt(line, 0, "typedef", true, true);
+		bool isTypedef = LineText.MatchesAt(line, 0, "typedef", true, true);
 		if (isTypedef)
 		{
-			line = LineTextHelpers.ReplaceText(line, "typedef ", "", false, true);
+			line = LineText.ReplaceText(line, "typedef ", "", false, true);
 		}
 		// closeParen marks the end of the "(*name)" group. Every later edit made before this
 		// position must adjust closeParen to keep it in step.
-		int openParen = LineTextHelpers.IndexOfCode(line, '(', 0);
-		int closeParen = BracketHelpers.FindClosing(line, openParen);
+		int openParen = LineText.IndexOfCode(line, '(', 0);
+		int closeParen = Brackets.FindClosing(line, openParen);
 		string name =
 			LineClassifier.GetFunctionPointerName(line, out int nameIndex);
 		string initialization = "";
 		if (isTypedef == false && isParameter == false && isTypeDefinition == false)
 		{
 			string arrayPart;
-			if (LineTextHelpers.NextNonSpaceChar(line, nameIndex) == '[')
+			if (LineText.NextNonSpaceChar(line, nameIndex) == '[')
 			{
 				//array of function pointers
 				int openBracket = line.IndexOf('[', nameIndex);
-				int closeBracket = BracketHelpers.FindClosingBracket(line, openBracket);
+				int closeBracket = Brackets.FindClosingBracket(line, openBracket);
 				arrayPart = line.Substring(openBracket, 1 + closeBracket - openBracket);
 				line = line.Remove(openBracket, arrayPart.Length);
 				// The array suffix is taken out of the signature and added back only in the
@@ -95,7 +95,7 @@ internal static class MethodHeaderDefinitionSupport
 			AppData.Instance.RegisterType(delegateName,
 				qualifiedDelegateName, TypeCategory.FunctionPointerType);
 			bool isStatic =
-				LineTextHelpers.MatchesAt(line, 0, Keywords.Static, true, true);
+				LineText.MatchesAt(line, 0, Keywords.Static, true, true);
 			if (Target.TargetLanguageIsPython && !isStatic)
 			{
 				initialization = delegateName + " " +
@@ -112,17 +112,17 @@ internal static class MethodHeaderDefinitionSupport
 
 			// For a static member, the matching out-of-class "T (*Cls::name)(...)" definition is
 			// turned into "ignore" here, because the initialization line replaces it.
-			if (isStatic && TextEditHelpers.IndexOfText(qualifiedName, "::") > -1)
+			if (isStatic && TextEdit.IndexOfText(qualifiedName, "::") > -1)
 			{
 				//remove "static" from member delegate declaration
 				originalDeclaration =
-					LineTextHelpers.ReplaceWord(originalDeclaration, Keywords.Static + " ", "",
+					LineText.ReplaceWord(originalDeclaration, Keywords.Static + " ", "",
 						false, true);
 				//qualify the name with the enclosing type name
 				originalDeclaration =
-					LineTextHelpers.ReplaceWord(originalDeclaration,
+					LineText.ReplaceWord(originalDeclaration,
 						name, qualifiedName, false, true);
-				if (BlockSearch.FindLineStartingWith(lines,
+				if (LineSearch.FindLineStartingWith(lines,
 					    originalDeclaration, lineIndex, false, true, out int definitionIndex))
 				{
 					//drop the out-of-class definition
@@ -132,14 +132,14 @@ internal static class MethodHeaderDefinitionSupport
 		}
 
 		int parameterOpenParen = line.IndexOf('(', closeParen);
-		int parameterCloseParen = BracketHelpers.FindClosing(line, parameterOpenParen);
+		int parameterCloseParen = Brackets.FindClosing(line, parameterOpenParen);
 		if (line.Length > parameterCloseParen + 1)
 		{
 			// An initializer that follows the parameter list, whether "= f" or "const = f", is
 			// moved into the delegate initialization with any leading '&' removed. If there is no
 			// delegate initialization, it is moved to a separate assignment line instead.
-			if (LineTextHelpers.NextNonSpaceChar(line, parameterCloseParen + 1) == '=' ||
-			    TextEditHelpers.StartsWithCode(TextEditHelpers.RemoveWhitespace(line.Substring(parameterCloseParen + 1)),
+			if (LineText.NextNonSpaceChar(line, parameterCloseParen + 1) == '=' ||
+			    TextEdit.StartsWithCode(TextEdit.RemoveWhitespace(line.Substring(parameterCloseParen + 1)),
 				    Keywords.Const + "="))
 			{
 				int equalsIndex = line.IndexOf('=', parameterCloseParen);
@@ -161,7 +161,7 @@ internal static class MethodHeaderDefinitionSupport
 					// lineIndex is moved forward to each inserted line, so the caller continues
 					// after everything this method added.
 					lineIndex = lineIndex + 1;
-					lines.Insert(lineIndex, LineTextHelpers.CurrentIndentation + name + " " +
+					lines.Insert(lineIndex, LineText.CurrentIndentation + name + " " +
 					               line.Substring(equalsIndex));
 				}
 
@@ -174,10 +174,10 @@ internal static class MethodHeaderDefinitionSupport
 		{
 			//insert initialization after declaration
 			lineIndex = lineIndex + 1;
-			lines.Insert(lineIndex, LineTextHelpers.CurrentIndentation + initialization);
+			lines.Insert(lineIndex, LineText.CurrentIndentation + initialization);
 		}
 
-		if (LineTextHelpers.MatchesBefore(line, line.Length - 1, Keywords.Const + ";", false, true))
+		if (LineText.MatchesBefore(line, line.Length - 1, Keywords.Const + ";", false, true))
 		{
 			ConversionComments.AddPendingComment(ConversionIssue.ConstDelegates);
 			line = line.TrimEnd(new char[]
@@ -251,14 +251,14 @@ internal static class MethodHeaderDefinitionSupport
 		methodName = LineClassifier.GetMethodName(line);
 
 		bool friend;
-		if (LineTextHelpers.MatchesAt(line, 0, "friend ", true, true))
+		if (LineText.MatchesAt(line, 0, "friend ", true, true))
 		{
 			if (addComments)
 			{
 				ConversionComments.AddPendingComment(ConversionIssue.TargetLanguageHasNoConceptOfFriendFunction);
 			}
 
-			line = LineTextHelpers.ReplaceText(line, "friend ", "", false, true);
+			line = LineText.ReplaceText(line, "friend ", "", false, true);
 			friend = true;
 		}
 		else
@@ -275,7 +275,7 @@ internal static class MethodHeaderDefinitionSupport
 				if (headerPrefix.Length > 0)
 				{
 					//this allows partial join to method implementation
-					lines[lineIndex] = LineTextHelpers.Indentation(line) + headerPrefix + " " + line.TrimStart();
+					lines[lineIndex] = LineText.Indentation(line) + headerPrefix + " " + line.TrimStart();
 				}
 				else
 				{
@@ -314,16 +314,16 @@ internal static class MethodHeaderDefinitionSupport
 		isDeclaration = false;
 		removedPreprocessor = false;
 
-		if (LineTextHelpers.MatchesAt(line, 0, "export ", true, true))
+		if (LineText.MatchesAt(line, 0, "export ", true, true))
 		{
-			line = LineTextHelpers.ReplaceWord(line, "export ", "", false, true);
+			line = LineText.ReplaceWord(line, "export ", "", false, true);
 		}
 
 		//check for suffix return type.  Do this check before checking for standard header declaration
-		int arrowIndex = TextEditHelpers.IndexOfText(line, "->");
+		int arrowIndex = TextEdit.IndexOfText(line, "->");
 		// A "->" right after ')' that is not inside parentheses is a trailing return type. Any
 		// "->" inside the parameter list is left unchanged.
-		if (arrowIndex > -1 && LineTextHelpers.PreviousNonSpaceChar(line, arrowIndex - 1) == ')' && !BracketHelpers.IsInside(line, arrowIndex, BracketKind.Round))
+		if (arrowIndex > -1 && LineText.PreviousNonSpaceChar(line, arrowIndex - 1) == ')' && !Brackets.IsInside(line, arrowIndex, BracketKind.Round))
 		{
 			ConversionComments.AddPendingComment(ConversionIssue.NoEquivalentToCPlusSuffixReturnTypeSyntax);
 			if (line.EndsWith(';'))
@@ -346,14 +346,14 @@ internal static class MethodHeaderDefinitionSupport
 		}
 
 		bool friend;
-		if (LineTextHelpers.MatchesAt(line, 0, "friend ", true, true))
+		if (LineText.MatchesAt(line, 0, "friend ", true, true))
 		{
 			if (addComments)
 			{
 				ConversionComments.AddPendingComment(ConversionIssue.TargetLanguageHasNoConceptOfFriendFunction);
 			}
 
-			line = LineTextHelpers.ReplaceText(line, "friend ", "", false, true);
+			line = LineText.ReplaceText(line, "friend ", "", false, true);
 			friend = true;
 		}
 		else
@@ -361,9 +361,9 @@ internal static class MethodHeaderDefinitionSupport
 			friend = false;
 		}
 
-		if (LineTextHelpers.MatchesAt(line, 0, "volatile ", true, true))
+		if (LineText.MatchesAt(line, 0, "volatile ", true, true))
 		{
-			line = LineTextHelpers.ReplaceText(line, "volatile ", "", false, true);
+			line = LineText.ReplaceText(line, "volatile ", "", false, true);
 		}
 
 		if (headerType == LineKind.StandardMethodHeaderDeclaration)
@@ -379,7 +379,7 @@ internal static class MethodHeaderDefinitionSupport
 				return;
 			}
 
-			bool isOperator = LineTextHelpers.MatchesAt(methodName, 0, Keywords.Operator, false, true);
+			bool isOperator = LineText.MatchesAt(methodName, 0, Keywords.Operator, false, true);
 			bool isProperty = LineClassifier.IsPropertyAccessorHeader(line);
 			if (JoinDeclarationWithDefinition(ref line, lines, lineIndex, className, otherDefinitions, originalMethodName, methodName, friend,
 				    isOperator, isProperty,
@@ -388,7 +388,7 @@ internal static class MethodHeaderDefinitionSupport
 				if (headerPrefix.Length > 0)
 				{
 					//this allows partial join to method implementation
-					lines[lineIndex] = LineTextHelpers.Indentation(line) + headerPrefix + " " + line.TrimStart();
+					lines[lineIndex] = LineText.Indentation(line) + headerPrefix + " " + line.TrimStart();
 				}
 				else
 				{
@@ -415,33 +415,33 @@ internal static class MethodHeaderDefinitionSupport
 	private static bool SplitMultipleDeclarations(ref string line,
 		List<string> lines, ref int insertionIndex)
 	{
-		if (!LineTextHelpers.MatchesBefore(line, line.Length - 1, ';', true))
+		if (!LineText.MatchesBefore(line, line.Length - 1, ';', true))
 		{
 			return false;
 		}
 
 		//confirm line includes a parameter list
-		int openParen = LineTextHelpers.IndexOfCode(line, '(', 0);
+		int openParen = LineText.IndexOfCode(line, '(', 0);
 		if (-1 < openParen)
 		{
-			int closeParen = BracketHelpers.FindClosing(line, openParen);
+			int closeParen = Brackets.FindClosing(line, openParen);
 			if (closeParen > -1 &&
 			    closeParen < line.Length - 2)
 			{
 				//see if there's another pair of parens after the first parameter list
-				int nextOpenParen = LineTextHelpers.IndexOfCode(line, '(', closeParen + 1);
+				int nextOpenParen = LineText.IndexOfCode(line, '(', closeParen + 1);
 				if (nextOpenParen > -1)
 				{
 					//now verify that the char after the parameter list is , or =0,
-					if (LineTextHelpers.NextNonSpaceChar(line, closeParen + 1) == ',' ||
-					    TextEditHelpers.StartsWithCode(TextEditHelpers.RemoveWhitespace(line.Substring(closeParen + 1)), "=0,"))
+					if (LineText.NextNonSpaceChar(line, closeParen + 1) == ',' ||
+					    TextEdit.StartsWithCode(TextEdit.RemoveWhitespace(line.Substring(closeParen + 1)), "=0,"))
 					{
 						// The comma that separates the declarations is the last one before the
 						// next parameter list.
 						int commaIndex = line.LastIndexOf(',', nextOpenParen);
 						//this is possible collection of multiple method decl
-						string firstName = IdentifierHelpers.WordBefore(line, openParen - 1);
-						int firstNameIndex = TextEditHelpers.LastIndexOfWord(line, firstName, openParen);
+						string firstName = Identifiers.WordBefore(line, openParen - 1);
+						int firstNameIndex = TextEdit.LastIndexOfWord(line, firstName, openParen);
 						string nextDeclaration = line.Substring(0, firstNameIndex) + line.Substring(commaIndex + 1).TrimStart(new char[]
 						{
 							'*',
@@ -475,14 +475,14 @@ internal static class MethodHeaderDefinitionSupport
 		isDestructor = false;
 		methodName = LineClassifier.GetMethodName(line);
 		if (Target.TargetLanguageIsCSharp && methodName == Keywords.Operator + " =" &&
-		    LineTextHelpers.IndexOfCode(line, "&&", 0, true) == -1)
+		    LineText.IndexOfCode(line, "&&", 0, true) == -1)
 		{
 			if (addComments)
 			{
 				ConversionComments.AddPendingComment(ConversionIssue.CopyFromMethodConvertedFromCopyAssignmentOperator);
 			}
 
-			line = LineTextHelpers.ReplaceText(line, Keywords.Operator + " =", LineClassifier.CopyAssignmentMethodName, false, true);
+			line = LineText.ReplaceText(line, Keywords.Operator + " =", LineClassifier.CopyAssignmentMethodName, false, true);
 			methodName = LineClassifier.CopyAssignmentMethodName;
 		}
 
@@ -490,19 +490,19 @@ internal static class MethodHeaderDefinitionSupport
 		{
 			if (Target.TargetLanguageIsCSharp)
 			{
-				line = LineTextHelpers.ReplaceText(line, "main", "Main", false, true);
+				line = LineText.ReplaceText(line, "main", "Main", false, true);
 				methodName = "Main";
 			}
 
 			if (!Target.TargetLanguageIsPython &&
-				LineTextHelpers.IndexOfCode(line, Keywords.Static, 0, true) == -1)
+				LineText.IndexOfCode(line, Keywords.Static, 0, true) == -1)
 			{
-				line = LineTextHelpers.Indentation(line) + Keywords.Static + " " + line.Trim();
+				line = LineText.Indentation(line) + Keywords.Static + " " + line.Trim();
 			}
 
 			// The body of main is scanned for argv, argc and return statements. Unless another
 			// return value is found, an int Main becomes void and its "return 0" lines are dropped.
-			int bodyEndIndex = BlockSearch.FindBlockEnd(lines, lineIndex);
+			int bodyEndIndex = LineSearch.FindBlockEnd(lines, lineIndex);
 			if (bodyEndIndex > -1)
 			{
 				string intTypeName = TypeInference.ToCSharpName(PrimitiveType.Int);
@@ -510,33 +510,33 @@ internal static class MethodHeaderDefinitionSupport
 				bool returnsInt;
 				if (Target.TargetLanguageIsPython)
 				{
-					returnsInt = LineTextHelpers.MatchesAt(line, 0, intTypeName + " ", true, true);
+					returnsInt = LineText.MatchesAt(line, 0, intTypeName + " ", true, true);
 				}
 				else
 				{
-					returnsInt = LineTextHelpers.MatchesAt(line, 0, "static " + intTypeName + " ", true, true);
+					returnsInt = LineText.MatchesAt(line, 0, "static " + intTypeName + " ", true, true);
 				}
 
 				//if this is set then main returns something other than 0, so then don't make main void
 				bool returnsValue = false;
 				List<int> returnZeroIndexes = new List<int>();
 				bool argcUsedInBody = false;
-				bool argcUsed = LineTextHelpers.IndexOfWord(line, "argc", 0, true) > -1;
-				bool argvUsed = LineTextHelpers.IndexOfWord(line, "argv", 0, true) > -1;
+				bool argcUsed = LineText.IndexOfWord(line, "argc", 0, true) > -1;
+				bool argvUsed = LineText.IndexOfWord(line, "argv", 0, true) > -1;
 				if (Target.TargetLanguageIsJava && !argvUsed)
 				{
 					//ensure main has an args parameter
 					int openParen = line.IndexOf('(');
 					// Adds an args parameter only when the parameter list is empty, that is, when
 					// the next non-space character after '(' is ')'.
-					if (LineTextHelpers.NextNonSpaceChar(line, openParen + 1) == ')')
+					if (LineText.NextNonSpaceChar(line, openParen + 1) == ')')
 					{
 						line = line.Insert(openParen + 1, "char** args");
 					}
 				}
 				if (argvUsed)
 				{
-					line = LineTextHelpers.ReplaceWord(line, "argv", "args", true, true);
+					line = LineText.ReplaceWord(line, "argv", "args", true, true);
 				}
 
 				for (int i = lineIndex + 1; i < bodyEndIndex; i++)
@@ -544,13 +544,13 @@ internal static class MethodHeaderDefinitionSupport
 					string bodyLine = lines[i];
 					if (argvUsed)
 					{
-						bodyLine = LineTextHelpers.ReplaceWord(bodyLine, "argv", "args", true, true);
+						bodyLine = LineText.ReplaceWord(bodyLine, "argv", "args", true, true);
 						lines[i] = bodyLine;
 					}
-					if (returnsInt && LineTextHelpers.MatchesAt(bodyLine, 0, Keywords.Return + " ", true,
+					if (returnsInt && LineText.MatchesAt(bodyLine, 0, Keywords.Return + " ", true,
 						    true))
 					{
-						if (LineTextHelpers.MatchesAt(bodyLine, 0, Keywords.Return + " 0", true, true))
+						if (LineText.MatchesAt(bodyLine, 0, Keywords.Return + " 0", true, true))
 						{
 							returnZeroIndexes.Add(i);
 						}
@@ -560,7 +560,7 @@ internal static class MethodHeaderDefinitionSupport
 						}
 					}
 
-					if (argcUsed && LineTextHelpers.IndexOfWord(bodyLine, "argc", 0, true) > -1)
+					if (argcUsed && LineText.IndexOfWord(bodyLine, "argc", 0, true) > -1)
 					{
 						argcUsedInBody = true;
 					}
@@ -568,7 +568,7 @@ internal static class MethodHeaderDefinitionSupport
 
 				if (returnsInt && !returnsValue)
 				{
-					line = LineTextHelpers.ReplaceWord(line, intTypeName, "void", false, true);
+					line = LineText.ReplaceWord(line, intTypeName, "void", false, true);
 					foreach (int returnZeroIndex in returnZeroIndexes)
 					{
 						lines[returnZeroIndex] = "ignore";
@@ -604,11 +604,11 @@ internal static class MethodHeaderDefinitionSupport
 		}
 
 		RemoveExplicitKeyword(ref line);
-		if (LineTextHelpers.MatchesAt(line, 0, '~', true) || LineTextHelpers.MatchesAt(line, 0, Keywords.Virtual + " ~", true, true))
+		if (LineText.MatchesAt(line, 0, '~', true) || LineText.MatchesAt(line, 0, Keywords.Virtual + " ~", true, true))
 		{
 			isDestructor = true;
 			bool isVirtual =
-				LineTextHelpers.MatchesAt(line, 0, Keywords.Virtual, true, true);
+				LineText.MatchesAt(line, 0, Keywords.Virtual, true, true);
 			UserCode currentType =
 				AppData.Instance.CurrentTypeInfo;
 			bool hasBaseDestructor =
@@ -634,30 +634,30 @@ internal static class MethodHeaderDefinitionSupport
 			{
 				if (isDeclaration)
 				{
-					line = LineTextHelpers.Indentation(line) + Keywords.Public + " " + Keywords.Void + " Dispose();";
+					line = LineText.Indentation(line) + Keywords.Public + " " + Keywords.Void + " Dispose();";
 				}
 				else if (hasBaseDestructor)
 				{
 					if (isVirtual)
 					{
-						line = LineTextHelpers.Indentation(line) + Keywords.Public + " " + Keywords.Override + " " +
+						line = LineText.Indentation(line) + Keywords.Public + " " + Keywords.Override + " " +
 						      Keywords.Void + " Dispose()";
 					}
 					else
 					{
-						line = LineTextHelpers.Indentation(line) + Keywords.Public + " " + Keywords.New + " " +
+						line = LineText.Indentation(line) + Keywords.Public + " " + Keywords.New + " " +
 						      Keywords.Void + " Dispose()";
 					}
 				}
 				else if (isVirtual)
 				{
 					//virtual destructor
-					line = LineTextHelpers.Indentation(line) + Keywords.Public + " " + Keywords.Virtual + " " +
+					line = LineText.Indentation(line) + Keywords.Public + " " + Keywords.Virtual + " " +
 					      Keywords.Void + " Dispose()";
 				}
 				else
 				{
-					line = LineTextHelpers.Indentation(line) + Keywords.Public + " " + Keywords.Void + " Dispose()";
+					line = LineText.Indentation(line) + Keywords.Public + " " + Keywords.Void + " Dispose()";
 				}
 			}
 			else if (Target.TargetLanguageIsJava)
@@ -665,11 +665,11 @@ internal static class MethodHeaderDefinitionSupport
 				//close() method
 				if (isVirtual)
 				{
-					line = LineTextHelpers.Indentation(line) + Keywords.Public + " " + Keywords.Void + " close()";
+					line = LineText.Indentation(line) + Keywords.Public + " " + Keywords.Void + " close()";
 				}
 				else
 				{
-					line = LineTextHelpers.Indentation(line) + Keywords.Public + " " + Keywords.Final + " " +
+					line = LineText.Indentation(line) + Keywords.Public + " " + Keywords.Final + " " +
 					      Keywords.Void + " close()";
 				}
 				if (isDeclaration)
@@ -679,14 +679,14 @@ internal static class MethodHeaderDefinitionSupport
 			}
 			else if (Target.TargetLanguageIsPython)
 			{
-				line = LineTextHelpers.Indentation(line) + "def close(self):";
+				line = LineText.Indentation(line) + "def close(self):";
 				if (isDeclaration)
 				{
 					// The three inserts are placed at the same index, so they end up in reverse
 					// order: "{", then "pass", then "}".
-					lines.Insert(lineIndex + 1, LineTextHelpers.Indentation(line) + "}");
-					lines.Insert(lineIndex + 1, LineTextHelpers.Indentation(line) + OutputConstants.Indent + "pass");
-					lines.Insert(lineIndex + 1, LineTextHelpers.Indentation(line) + "{");
+					lines.Insert(lineIndex + 1, LineText.Indentation(line) + "}");
+					lines.Insert(lineIndex + 1, LineText.Indentation(line) + OutputConstants.Indent + "pass");
+					lines.Insert(lineIndex + 1, LineText.Indentation(line) + "{");
 				}
 			}
 
@@ -703,7 +703,7 @@ internal static class MethodHeaderDefinitionSupport
 
 			RemoveCallingConventionModifiers(ref line);
 
-			int explicitObjectIndex = LineTextHelpers.IndexOfWord(line, Keywords.This + " ", 0, true);
+			int explicitObjectIndex = LineText.IndexOfWord(line, Keywords.This + " ", 0, true);
 			if (explicitObjectIndex > -1)
 			{
 				line = line.Remove(explicitObjectIndex, Keywords.This.Length + 1);
@@ -719,13 +719,13 @@ internal static class MethodHeaderDefinitionSupport
 	/// </summary>
 	private static void RemoveExplicitKeyword(ref string line)
 	{
-		if (LineTextHelpers.MatchesAt(line, 0, "explicit", true, true))
+		if (LineText.MatchesAt(line, 0, "explicit", true, true))
 		{
-			if (!LineTextHelpers.MatchesAt(line, 0, "explicit " + Keywords.Operator, true, true))
+			if (!LineText.MatchesAt(line, 0, "explicit " + Keywords.Operator, true, true))
 			{
-				if (LineTextHelpers.IndexOfCode(line, "::operator", 0, true) == -1)
+				if (LineText.IndexOfCode(line, "::operator", 0, true) == -1)
 				{
-					line = LineTextHelpers.ReplaceText(line, "explicit ", "", false, true);
+					line = LineText.ReplaceText(line, "explicit ", "", false, true);
 				}
 			}
 		}
@@ -734,89 +734,89 @@ internal static class MethodHeaderDefinitionSupport
 	private static void RemoveCallingConventionModifiers(ref string line)
 	{
 		// Only one of inline and forceinline is removed per call.
-		if (LineTextHelpers.IndexOfWord(line, "inline ", 0, true) > -1)
+		if (LineText.IndexOfWord(line, "inline ", 0, true) > -1)
 		{
-			line = LineTextHelpers.ReplaceWord(line, "inline ", "", false, true);
+			line = LineText.ReplaceWord(line, "inline ", "", false, true);
 		}
-		else if (LineTextHelpers.IndexOfWord(line, "forceinline ", 0, true) > -1)
+		else if (LineText.IndexOfWord(line, "forceinline ", 0, true) > -1)
 		{
-			line = LineTextHelpers.ReplaceWord(line, "forceinline ", "", false, true);
+			line = LineText.ReplaceWord(line, "forceinline ", "", false, true);
 		}
 
-		if (LineTextHelpers.IndexOfWord(line, "CALLBACK ", 0, true) > -1)
+		if (LineText.IndexOfWord(line, "CALLBACK ", 0, true) > -1)
 		{
-			line = LineTextHelpers.ReplaceWord(line, "CALLBACK ", "", false, true);
+			line = LineText.ReplaceWord(line, "CALLBACK ", "", false, true);
 			ConversionComments.AddPendingComment(ConversionIssue.CallbackNotAvailable);
 		}
 
-		if (LineTextHelpers.IndexOfWord(line, "WINAPI ", 0, true) > -1)
+		if (LineText.IndexOfWord(line, "WINAPI ", 0, true) > -1)
 		{
-			line = LineTextHelpers.ReplaceWord(line, "WINAPI ", "", false, true);
+			line = LineText.ReplaceWord(line, "WINAPI ", "", false, true);
 			ConversionComments.AddPendingComment(ConversionIssue.WINAPINotAvailable);
 		}
 
-		if (LineTextHelpers.IndexOfWord(line, "APIENTRY ", 0, true) > -1)
+		if (LineText.IndexOfWord(line, "APIENTRY ", 0, true) > -1)
 		{
-			line = LineTextHelpers.ReplaceWord(line, "APIENTRY ", "", false, true);
+			line = LineText.ReplaceWord(line, "APIENTRY ", "", false, true);
 			ConversionComments.AddPendingComment(ConversionIssue.APIENTRYNotAvailable);
 		}
 
-		if (LineTextHelpers.IndexOfWord(line, "EXPORT ", 0, true) > -1)
+		if (LineText.IndexOfWord(line, "EXPORT ", 0, true) > -1)
 		{
-			line = LineTextHelpers.ReplaceWord(line, "EXPORT ", "", false, true);
+			line = LineText.ReplaceWord(line, "EXPORT ", "", false, true);
 			ConversionComments.AddPendingComment(ConversionIssue.EXPORTNotAvailable);
 		}
 
-		if (LineTextHelpers.IndexOfWord(line, "EXAPI ", 0, true) > -1)
+		if (LineText.IndexOfWord(line, "EXAPI ", 0, true) > -1)
 		{
-			line = LineTextHelpers.ReplaceWord(line, "EXAPI ", "", false, true);
+			line = LineText.ReplaceWord(line, "EXAPI ", "", false, true);
 			ConversionComments.AddPendingComment(ConversionIssue.EXAPINotAvailable);
 		}
 
-		if (LineTextHelpers.IndexOfWord(line, "_fastcall ", 0, true) > -1)
+		if (LineText.IndexOfWord(line, "_fastcall ", 0, true) > -1)
 		{
-			line = LineTextHelpers.ReplaceWord(line, "_fastcall ", "", false, true);
+			line = LineText.ReplaceWord(line, "_fastcall ", "", false, true);
 			ConversionComments.AddPendingComment(ConversionIssue.FastcallNotAvailable);
 		}
 
-		if (LineTextHelpers.IndexOfWord(line, "__fastcall ", 0, true) > -1)
+		if (LineText.IndexOfWord(line, "__fastcall ", 0, true) > -1)
 		{
-			line = LineTextHelpers.ReplaceWord(line, "__fastcall ", "", false, true);
+			line = LineText.ReplaceWord(line, "__fastcall ", "", false, true);
 			ConversionComments.AddPendingComment(ConversionIssue.FastcallNotAvailable);
 		}
 
-		if (LineTextHelpers.IndexOfWord(line, "_saveregs ", 0, true) > -1)
+		if (LineText.IndexOfWord(line, "_saveregs ", 0, true) > -1)
 		{
-			line = LineTextHelpers.ReplaceWord(line, "_saveregs ", "", false, true);
+			line = LineText.ReplaceWord(line, "_saveregs ", "", false, true);
 			ConversionComments.AddPendingComment(ConversionIssue.SaveregsNotAvailable);
 		}
 
-		if (LineTextHelpers.IndexOfWord(line, "__stdcall ", 0, true) > -1)
+		if (LineText.IndexOfWord(line, "__stdcall ", 0, true) > -1)
 		{
-			line = LineTextHelpers.ReplaceWord(line, "__stdcall ", "", false, true);
+			line = LineText.ReplaceWord(line, "__stdcall ", "", false, true);
 			ConversionComments.AddPendingComment(ConversionIssue.StdcallNotAvailable);
 		}
 
-		if (LineTextHelpers.IndexOfWord(line, "__checkReturn ", 0, true) > -1)
+		if (LineText.IndexOfWord(line, "__checkReturn ", 0, true) > -1)
 		{
-			line = LineTextHelpers.ReplaceWord(line, "__checkReturn ", "", false,true);
+			line = LineText.ReplaceWord(line, "__checkReturn ", "", false,true);
 			ConversionComments.AddPendingComment(ConversionIssue.CheckReturnNotAvailable);
 		}
 
-		if (LineTextHelpers.IndexOfWord(line, "__cdecl ", 0, true) > -1)
+		if (LineText.IndexOfWord(line, "__cdecl ", 0, true) > -1)
 		{
-			line = LineTextHelpers.ReplaceWord(line, "__cdecl ", "", false, true);
+			line = LineText.ReplaceWord(line, "__cdecl ", "", false, true);
 			ConversionComments.AddPendingComment(ConversionIssue.CDeclNotAvailable);
 		}
 
 		// interrupt and far are left in the line; only a note is added for them.
-		if (LineTextHelpers.IndexOfWord(line, "interrupt ", 0, true) > -1)
+		if (LineText.IndexOfWord(line, "interrupt ", 0, true) > -1)
 		{
 			//will not know what's available so just comment
 			ConversionComments.AddPendingComment(ConversionIssue.InterruptModifer);
 		}
 
-		if (LineTextHelpers.IndexOfWord(line, "far ", 0, true) > -1)
+		if (LineText.IndexOfWord(line, "far ", 0, true) > -1)
 		{
 			ConversionComments.AddPendingComment(ConversionIssue.FarModifier);
 		}
@@ -863,7 +863,7 @@ internal static class MethodHeaderDefinitionSupport
 		int parameterCount = parameterTypes.Count;
 		int insertIndex = 0;
 
-		string headerIndent = LineTextHelpers.Indentation(MethodHeader);
+		string headerIndent = LineText.Indentation(MethodHeader);
 		string currentScope = StructOrClassName;
 		Stack<string> originFiles = null;
 		// Copies the origin-notes stack so it can be pushed and popped while scanning ahead. The
@@ -886,7 +886,7 @@ internal static class MethodHeaderDefinitionSupport
 		for (int i = IndexOfMethodHeader + 1; i < Lines.Count; i++)
 		{
 			string line = Lines[i].TrimEnd();
-			if (LineTextHelpers.MatchesAt(line, 0, LineComments.SourceLineComment, true, true))
+			if (LineText.MatchesAt(line, 0, Comments.SourceLineComment, true, true))
 			{
 				if (Options.Current.AddOriginComments && originFiles != null)
 				{
@@ -910,15 +910,15 @@ internal static class MethodHeaderDefinitionSupport
 			}
 			else
 			{
-				if (LineTextHelpers.MatchesAt(line, 0, '#', true))
+				if (LineText.MatchesAt(line, 0, '#', true))
 				{
-					if (LineTextHelpers.MatchesAt(line, 0, "#if", true, true))
+					if (LineText.MatchesAt(line, 0, "#if", true, true))
 					{
 						preprocessorIndex = i;
 						preprocessorCondition = line.TrimStart().Substring("#if".Length).Trim();
 						continue;
 					}
-					else if (LineTextHelpers.MatchesAt(line, 0, "#elif", true, true))
+					else if (LineText.MatchesAt(line, 0, "#elif", true, true))
 					{
 						preprocessorIndex = i;
 						preprocessorCondition = line.TrimStart().Substring("#elif".Length).Trim();
@@ -945,7 +945,7 @@ internal static class MethodHeaderDefinitionSupport
 					}
 				}
 
-				LineComments.SplitTrailingComment(ref line, out string trailingComment);
+				Comments.SplitTrailingComment(ref line, out string trailingComment);
 				if (line.Length == 0)
 				{
 					//skip it...comment line took up whole non-whitespace line
@@ -954,7 +954,7 @@ internal static class MethodHeaderDefinitionSupport
 
 				TypeNameRegistry.RewriteTypeNames(ref line, true);
 
-				if (LineTextHelpers.MatchesAt(line, 0, "namespace ", true, true) && BlockSearch.HasBody(line,
+				if (LineText.MatchesAt(line, 0, "namespace ", true, true) && LineSearch.HasBody(line,
 					    Lines, i))
 				{
 					currentScope = LineClassifier.GetNamespaceName(line);
@@ -962,16 +962,16 @@ internal static class MethodHeaderDefinitionSupport
 
 				string matchedName = "";
 				bool isMatch = false;
-				if (LineTextHelpers.IndexOfCode(line, RelativeQualifiedName, 0, true) > -1 || (LooseMatch &&
-					    LineTextHelpers.IndexOfNameInCompactText(TextEditHelpers.RemoveWhitespace(line), TextEditHelpers.RemoveWhitespace(RelativeQualifiedName), 0, true) > -1))
+				if (LineText.IndexOfCode(line, RelativeQualifiedName, 0, true) > -1 || (LooseMatch &&
+					    LineText.IndexOfNameInCompactText(TextEdit.RemoveWhitespace(line), TextEdit.RemoveWhitespace(RelativeQualifiedName), 0, true) > -1))
 				{
 					matchedName = LineText.FindSpelling(line, RelativeQualifiedName);
 					isMatch = true;
 				}
 				else if (currentScope == StructOrClassName)
 				{
-					if (LineTextHelpers.IndexOfCode(line, FullyQualifiedName, 0, true) > -1 || (LooseMatch &&
-						    LineTextHelpers.IndexOfNameInCompactText(TextEditHelpers.RemoveWhitespace(line), TextEditHelpers.RemoveWhitespace(FullyQualifiedName),
+					if (LineText.IndexOfCode(line, FullyQualifiedName, 0, true) > -1 || (LooseMatch &&
+						    LineText.IndexOfNameInCompactText(TextEdit.RemoveWhitespace(line), TextEdit.RemoveWhitespace(FullyQualifiedName),
 							    0, true) > -1))
 					{
 						matchedName = LineText.FindSpelling(line, FullyQualifiedName);
@@ -987,7 +987,7 @@ internal static class MethodHeaderDefinitionSupport
 					matchedName = WithLeadingQualifiers(line, matchedName);
 				}
 				if (isMatch &&
-				    BlockSearch.HasBody(line, Lines, i))
+				    LineSearch.HasBody(line, Lines, i))
 				{
 					if (LineClassifier.IsMethodHeader(line, OriginalMethodName, true, out bool _))
 					{
@@ -998,12 +998,12 @@ internal static class MethodHeaderDefinitionSupport
 						if (LineClassifier.ParameterTypesMatch(parameterTypes, definitionTypes))
 						{
 							string arguments = "";
-							int openParen = LineTextHelpers.IndexOfCode(line, "(", 0, true);
+							int openParen = LineText.IndexOfCode(line, "(", 0, true);
 							int closeParen = -1;
 							if (openParen > -1)
 							{
-								closeParen = BracketHelpers.FindClosing(line, openParen);
-								arguments = BracketHelpers.InnerRaw(line, openParen,
+								closeParen = Brackets.FindClosing(line, openParen);
+								arguments = Brackets.InnerRaw(line, openParen,
 									closeParen);
 							}
 
@@ -1015,7 +1015,7 @@ internal static class MethodHeaderDefinitionSupport
 							{
 								//get all args as string
 								string newArguments = "";
-								List<string> argumentList = LineTextHelpers.SplitOutsideBrackets(arguments, ',', false);
+								List<string> argumentList = LineText.SplitOutsideBrackets(arguments, ',', false);
 								for (int argumentIndex = 0; argumentIndex < argumentList.Count; argumentIndex++)
 								{
 									if (argumentIndex > 0)
@@ -1037,10 +1037,10 @@ internal static class MethodHeaderDefinitionSupport
 								}
 
 								//update args on definition header
-								line = TextEditHelpers.ReplaceRange(line, openParen, 1 + closeParen - openParen, "(" + newArguments + ")");
+								line = TextEdit.ReplaceRange(line, openParen, 1 + closeParen - openParen, "(" + newArguments + ")");
 							}
 
-							string definitionIndent = LineTextHelpers.Indentation(line);
+							string definitionIndent = LineText.Indentation(line);
 							// The definition header is taken out first, so index i now points at
 							// the body's first line; the body loop below starts at i - 1 for that
 							// reason.
@@ -1067,15 +1067,15 @@ internal static class MethodHeaderDefinitionSupport
 									hasComments = true;
 									Lines[j] = "ignore";
 								}
-								else if (LineTextHelpers.MatchesAt(Lines[j], 0, LineComments.LineCommentStart, true, true))
+								else if (LineText.MatchesAt(Lines[j], 0, Comments.LineCommentStart, true, true))
 								{
 									string comment = Lines[j];
 									//don't remove original file option comments
-									if (!LineTextHelpers.MatchesAt(comment, 0, LineComments.LineCommentStart + "Dorbevo Original File Option Start", true, true) && !LineTextHelpers.MatchesAt(comment, 0, LineComments.LineCommentStart + "Dorbevo Original File Option End", true, true))
+									if (!LineText.MatchesAt(comment, 0, Comments.LineCommentStart + "Dorbevo Original File Option Start", true, true) && !LineText.MatchesAt(comment, 0, Comments.LineCommentStart + "Dorbevo Original File Option End", true, true))
 									{
 										if (!ConversionComments.IsConversionComment(comment))
 										{
-											comment = LineTextHelpers.ReplaceIndentation(comment, definitionIndent, headerIndent);
+											comment = LineText.ReplaceIndentation(comment, definitionIndent, headerIndent);
 											comments.Push(comment);
 											hasComments = true;
 										}
@@ -1178,19 +1178,19 @@ internal static class MethodHeaderDefinitionSupport
 								}
 								bodyLine = Lines[bodyIndex].TrimEnd();
 
-								LineComments.SplitTrailingComment(ref bodyLine, out string bodyComment);
+								Comments.SplitTrailingComment(ref bodyLine, out string bodyComment);
 
-								bodyLine = LineTextHelpers.ReplaceIndentation(bodyLine, definitionIndent, headerIndent);
-								if (!LineTextHelpers.MatchesAt(bodyLine, 0, LineComments.SourceLineComment, true, true))
+								bodyLine = LineText.ReplaceIndentation(bodyLine, definitionIndent, headerIndent);
+								if (!LineText.MatchesAt(bodyLine, 0, Comments.SourceLineComment, true, true))
 								{
-									bodyLine = LineTextHelpers.ReplaceText(bodyLine, matchedName, MethodName, false, true);
+									bodyLine = LineText.ReplaceText(bodyLine, matchedName, MethodName, false, true);
 								}
 
 								Lines.RemoveAt(bodyIndex);
 								insertIndex++;
 								if (bodyComment.Length > 0)
 								{
-									Lines.Insert(insertIndex, bodyLine + " " + LineComments.LineCommentStart + bodyComment);
+									Lines.Insert(insertIndex, bodyLine + " " + Comments.LineCommentStart + bodyComment);
 								}
 								else
 								{
@@ -1211,48 +1211,48 @@ internal static class MethodHeaderDefinitionSupport
 							if (hadPreprocessor && bodyIndex < Lines.Count)
 							{
 								//remove any closing preproc.
-								int closingIndex = ExpressionReaders.NextCodeLine(Lines, bodyIndex);
+								int closingIndex = LineSearch.NextCodeLine(Lines, bodyIndex);
 								if (closingIndex > -1)
 								{
 									string directive = Lines[closingIndex].Trim();
-									if (TextEditHelpers.StartsWithCode(directive, "#endif"))
+									if (TextEdit.StartsWithCode(directive, "#endif"))
 									{
 										RemovedPreprocessor = true;
 										Lines[closingIndex] = "ignore";
 									}
-									else if (TextEditHelpers.StartsWithCode(directive, "#elif"))
+									else if (TextEdit.StartsWithCode(directive, "#elif"))
 									{
 										RemovedPreprocessor = true;
 										directive = directive.Replace("#elif", "#if");
-										Lines[closingIndex] = LineTextHelpers.Indentation(Lines[closingIndex]) + directive;
+										Lines[closingIndex] = LineText.Indentation(Lines[closingIndex]) + directive;
 									}
-									else if (TextEditHelpers.StartsWithCode(directive, "#else"))
+									else if (TextEdit.StartsWithCode(directive, "#else"))
 									{
 										RemovedPreprocessor = true;
-										Lines[closingIndex] = LineTextHelpers.Indentation(Lines[closingIndex]) + "#if ! " + preprocessorCondition;
+										Lines[closingIndex] = LineText.Indentation(Lines[closingIndex]) + "#if ! " + preprocessorCondition;
 									}
 								}
 
 								preprocessorCondition = "";
 							}
 
-							line = LineTextHelpers.ReplaceText(line, matchedName, MethodName, false, true);
+							line = LineText.ReplaceText(line, matchedName, MethodName, false, true);
 							// Keywords that appear only on the declaration (static, virtual,
 							// override, final) are carried over to the merged header, because
 							// definitions usually leave them out.
-							bool keepStatic = LineTextHelpers.IndexOfWord(MethodHeader, Keywords.Static, 0, true) > -1 && LineTextHelpers.IndexOfWord(line, Keywords.Static, 0, true) == -1;
-							bool keepVirtual = LineTextHelpers.IndexOfWord(MethodHeader, Keywords.Virtual, 0, true) > -1 && LineTextHelpers.IndexOfWord(line, Keywords.Virtual, 0, true) == -1;
-							bool keepOverride = LineTextHelpers.IndexOfWord(MethodHeader, Keywords.Sealed, 0, true) > -1 && LineTextHelpers.IndexOfWord(line, Keywords.Sealed, 0, true) == -1;
-							bool keepFinal = LineTextHelpers.IndexOfWord(MethodHeader, Keywords.Override, 0, true) > -1 && LineTextHelpers.IndexOfWord(line, Keywords.Override, 0, true) == -1;
+							bool keepStatic = LineText.IndexOfWord(MethodHeader, Keywords.Static, 0, true) > -1 && LineText.IndexOfWord(line, Keywords.Static, 0, true) == -1;
+							bool keepVirtual = LineText.IndexOfWord(MethodHeader, Keywords.Virtual, 0, true) > -1 && LineText.IndexOfWord(line, Keywords.Virtual, 0, true) == -1;
+							bool keepOverride = LineText.IndexOfWord(MethodHeader, Keywords.Sealed, 0, true) > -1 && LineText.IndexOfWord(line, Keywords.Sealed, 0, true) == -1;
+							bool keepFinal = LineText.IndexOfWord(MethodHeader, Keywords.Override, 0, true) > -1 && LineText.IndexOfWord(line, Keywords.Override, 0, true) == -1;
 							if (IsProperty)
 							{
-								MethodHeader = LineTextHelpers.Indentation(MethodHeader) + (keepStatic ? Keywords.Static + " " : "") + (keepVirtual ? Keywords.Virtual + " " : "") + "__property " + line.Trim() + LineComments.LineCommentStart + trailingComment;
+								MethodHeader = LineText.Indentation(MethodHeader) + (keepStatic ? Keywords.Static + " " : "") + (keepVirtual ? Keywords.Virtual + " " : "") + "__property " + line.Trim() + Comments.LineCommentStart + trailingComment;
 							}
 							else
 							{
 								// A trailing ") =" suffix on the declaration, such as a pure or
 								// defaulted marker, is added back after the definition header.
-								int assignmentIndex = TextEditHelpers.IndexOfText(MethodHeader, ") =");
+								int assignmentIndex = TextEdit.IndexOfText(MethodHeader, ") =");
 								string assignmentSuffix;
 								if (assignmentIndex > -1)
 								{
@@ -1267,11 +1267,11 @@ internal static class MethodHeaderDefinitionSupport
 									assignmentSuffix = "";
 								}
 
-								MethodHeader = LineTextHelpers.Indentation(MethodHeader) + (keepStatic ? Keywords.Static + " " : "") +
+								MethodHeader = LineText.Indentation(MethodHeader) + (keepStatic ? Keywords.Static + " " : "") +
 								       (keepVirtual ? Keywords.Virtual + " " : "") + line.Trim() + assignmentSuffix;
 								if (Options.Current.AddOriginComments && originFiles != null && originFiles.Count > 0)
 								{
-									MethodHeader = MethodHeader + " " + LineComments.SourceLineComment + "Method definition originates from: " +
+									MethodHeader = MethodHeader + " " + Comments.SourceLineComment + "Method definition originates from: " +
 									               originFiles.Peek();
 								}
 							}
@@ -1337,7 +1337,7 @@ internal static class MethodHeaderDefinitionSupport
 		RemoveTrailingQualifiers(ref line, isDeclaration, suppressComments, out isConst);
 		RemoveExternLinkage(ref line, methodName);
 
-		int constevalIndex = LineTextHelpers.IndexOfWord(line, "consteval ", 0, true);
+		int constevalIndex = LineText.IndexOfWord(line, "consteval ", 0, true);
 		if (constevalIndex > -1)
 		{
 			line = line.Remove(constevalIndex, "consteval ".Length);
@@ -1351,7 +1351,7 @@ internal static class MethodHeaderDefinitionSupport
 	/// </summary>
 	private static void RemoveNoExcept(ref string line)
 	{
-		int noexceptIndex = TextEditHelpers.IndexOfText(line, "noexcept");
+		int noexceptIndex = TextEdit.IndexOfText(line, "noexcept");
 		bool remove = false;
 		int removeEndIndex = -1;
 		if (noexceptIndex > -1)
@@ -1365,7 +1365,7 @@ internal static class MethodHeaderDefinitionSupport
 			}
 			else
 			{
-				char ch = LineTextHelpers.NextNonSpaceChar(line, noexceptIndex + "noexcept".Length);
+				char ch = LineText.NextNonSpaceChar(line, noexceptIndex + "noexcept".Length);
 				if (ch == ';')
 				{
 					remove = true;
@@ -1374,7 +1374,7 @@ internal static class MethodHeaderDefinitionSupport
 				else if (ch == '(')
 				{
 					int openParen = line.IndexOf('(', noexceptIndex);
-					int closeParen = BracketHelpers.FindClosing(line, openParen);
+					int closeParen = Brackets.FindClosing(line, openParen);
 					if (closeParen > -1)
 					{
 						//noexcept with a condition
@@ -1383,7 +1383,7 @@ internal static class MethodHeaderDefinitionSupport
 							remove = true;
 							removeEndIndex = line.Length - 1;
 						}
-						else if (LineTextHelpers.NextNonSpaceChar(line, closeParen + 1) == ';')
+						else if (LineText.NextNonSpaceChar(line, closeParen + 1) == ';')
 						{
 							//next char after whitespace is ';'
 							remove = true;
@@ -1408,12 +1408,12 @@ internal static class MethodHeaderDefinitionSupport
 	private static void RemoveTrailingQualifiers(ref string line, bool isDeclaration, bool suppressComments, out bool isConst)
 	{
 		isConst = false;
-		line = LineTextHelpers.ReplaceWord(line, "volatile const", "const volatile", false, true);
+		line = LineText.ReplaceWord(line, "volatile const", "const volatile", false, true);
 
 		bool const_volatile = false;
 		if (isDeclaration)
 		{
-			if (LineTextHelpers.MatchesBefore(line, line.Length - 1, "const volatile;", false, true))
+			if (LineText.MatchesBefore(line, line.Length - 1, "const volatile;", false, true))
 			{
 				const_volatile = true;
 				line = line.TrimEnd(new char[]
@@ -1423,16 +1423,16 @@ internal static class MethodHeaderDefinitionSupport
 				});
 				line = line.Substring(0, line.Length - "const volatile".Length).TrimEnd() + ";";
 			}
-			else if (TextEditHelpers.EndsWithCode(TextEditHelpers.RemoveWhitespace(line), TextEditHelpers.RemoveWhitespace("const volatile=0;")))
+			else if (TextEdit.EndsWithCode(TextEdit.RemoveWhitespace(line), TextEdit.RemoveWhitespace("const volatile=0;")))
 			{
 				//pure virtual
 				const_volatile = true;
-				int qualifierIndex = LineTextHelpers.LastIndexOfWord(line, "const volatile", -1, true);
+				int qualifierIndex = LineText.LastIndexOfWord(line, "const volatile", -1, true);
 				line = line.Remove(qualifierIndex, "const volatile".Length);
-				LineTextHelpers.CollapseSpaces(ref line);
+				LineText.CollapseSpaces(ref line);
 			}
 		}
-		else if (LineTextHelpers.MatchesBefore(line, line.Length - 1, "const volatile", false, true))
+		else if (LineText.MatchesBefore(line, line.Length - 1, "const volatile", false, true))
 		{
 			const_volatile = true;
 			line = line.Substring(0, line.Length - "const volatile".Length).TrimEnd();
@@ -1452,7 +1452,7 @@ internal static class MethodHeaderDefinitionSupport
 		if (isDeclaration)
 		{
 			//check the end of the line for const
-			if (LineTextHelpers.MatchesBefore(line, line.Length - 1, Keywords.Const + ";", false, true))
+			if (LineText.MatchesBefore(line, line.Length - 1, Keywords.Const + ";", false, true))
 			{
 				isConst = true;
 				line = line.TrimEnd(new char[]
@@ -1462,7 +1462,7 @@ internal static class MethodHeaderDefinitionSupport
 				});
 				line = line.Substring(0, line.Length - Keywords.Const.Length).TrimEnd() + ";";
 			}
-			else if (LineTextHelpers.MatchesBefore(line, line.Length - 1, "constexpr;", false, true))
+			else if (LineText.MatchesBefore(line, line.Length - 1, "constexpr;", false, true))
 			{
 				isConst = true;
 				line = line.TrimEnd(new char[]
@@ -1472,22 +1472,22 @@ internal static class MethodHeaderDefinitionSupport
 				});
 				line = line.Substring(0, line.Length - "constexpr".Length).TrimEnd() + ";";
 			}
-			else if (TextEditHelpers.EndsWithCode(TextEditHelpers.RemoveWhitespace(line), Keywords.Const + "=0;"))
+			else if (TextEdit.EndsWithCode(TextEdit.RemoveWhitespace(line), Keywords.Const + "=0;"))
 			{
 				//pure virtual
 				isConst = true;
-				int qualifierIndex = LineTextHelpers.LastIndexOfWord(line, Keywords.Const, -1, true);
+				int qualifierIndex = LineText.LastIndexOfWord(line, Keywords.Const, -1, true);
 				line = line.Remove(qualifierIndex, Keywords.Const.Length);
 				//remove preceding space
-				LineTextHelpers.CollapseSpaces(ref line);
+				LineText.CollapseSpaces(ref line);
 			}
 		}
-		else if (LineTextHelpers.MatchesBefore(line, line.Length - 1, Keywords.Const, false, true))
+		else if (LineText.MatchesBefore(line, line.Length - 1, Keywords.Const, false, true))
 		{
 			isConst = true;
 			line = line.Substring(0, line.Length - Keywords.Const.Length).TrimEnd();
 		}
-		else if (LineTextHelpers.MatchesBefore(line, line.Length - 1, "constexpr", false, true))
+		else if (LineText.MatchesBefore(line, line.Length - 1, "constexpr", false, true))
 		{
 			isConst = true;
 			line = line.Substring(0, line.Length - "constexpr".Length).TrimEnd();
@@ -1502,7 +1502,7 @@ internal static class MethodHeaderDefinitionSupport
 		if (isDeclaration)
 		{
 			//check the end of the line for volatile
-			if (LineTextHelpers.MatchesBefore(line, line.Length - 1, "volatile;", false, true))
+			if (LineText.MatchesBefore(line, line.Length - 1, "volatile;", false, true))
 			{
 				isVolatile = true;
 				line = line.TrimEnd(new char[]
@@ -1512,16 +1512,16 @@ internal static class MethodHeaderDefinitionSupport
 				});
 				line = line.Substring(0, line.Length - "volatile".Length).TrimEnd() + ";";
 			}
-			else if (TextEditHelpers.EndsWithCode(TextEditHelpers.RemoveWhitespace(line), "volatile=0;"))
+			else if (TextEdit.EndsWithCode(TextEdit.RemoveWhitespace(line), "volatile=0;"))
 			{
 				//pure virtual
 				isVolatile = true;
-				int qualifierIndex = LineTextHelpers.LastIndexOfWord(line, "volatile", -1, true);
+				int qualifierIndex = LineText.LastIndexOfWord(line, "volatile", -1, true);
 				line = line.Remove(qualifierIndex, "volatile".Length);
-				LineTextHelpers.CollapseSpaces(ref line);
+				LineText.CollapseSpaces(ref line);
 			}
 		}
-		else if (LineTextHelpers.MatchesBefore(line, line.Length - 1, "volatile", false, true))
+		else if (LineText.MatchesBefore(line, line.Length - 1, "volatile", false, true))
 		{
 			isVolatile = true;
 			line = line.Substring(0, line.Length - "volatile".Length).TrimEnd();
@@ -1540,15 +1540,15 @@ internal static class MethodHeaderDefinitionSupport
 	private static void RemoveExternLinkage(ref string line, string methodName)
 	{
 		//remove extern "C" / extern "c" / extern "C++" / extern "c++"
-		line = LineTextHelpers.ReplaceWord(line, Keywords.Extern + " \"C\" ", "", false, true);
-		line = LineTextHelpers.ReplaceWord(line, Keywords.Extern + " \"c\" ", "", false, true);
-		line = LineTextHelpers.ReplaceWord(line, Keywords.Extern + " \"C++\" ", "", false, true);
-		line = LineTextHelpers.ReplaceWord(line, Keywords.Extern + " \"c++\" ", "", false, true);
+		line = LineText.ReplaceWord(line, Keywords.Extern + " \"C\" ", "", false, true);
+		line = LineText.ReplaceWord(line, Keywords.Extern + " \"c\" ", "", false, true);
+		line = LineText.ReplaceWord(line, Keywords.Extern + " \"C++\" ", "", false, true);
+		line = LineText.ReplaceWord(line, Keywords.Extern + " \"c++\" ", "", false, true);
 
-		int methodNameIndex = LineTextHelpers.IndexOfWord(line, methodName, 0, true);
+		int methodNameIndex = LineText.IndexOfWord(line, methodName, 0, true);
 		if (methodNameIndex > -1)
 		{
-			int externIndex = LineTextHelpers.IndexOfWord(line, Keywords.Extern, 0, true);
+			int externIndex = LineText.IndexOfWord(line, Keywords.Extern, 0, true);
 			if (externIndex > -1 && externIndex < methodNameIndex)
 			{
 				line = line.Remove(externIndex, Keywords.Extern.Length + 1);
@@ -1562,38 +1562,38 @@ internal static class MethodHeaderDefinitionSupport
 	/// </summary>
 	private static void MoveTrailingModifiersToFront(ref string line, int closeParenIndex)
 	{
-		bool hasTrailingOverride = LineTextHelpers.IndexOfCode(line, " " + Keywords.Sealed, 0, true) > closeParenIndex;
-		bool hasTrailingJavaModifier = !hasTrailingOverride && LineTextHelpers.IndexOfCode(line, " " + Keywords.Final, 0, true) > closeParenIndex;
+		bool hasTrailingOverride = LineText.IndexOfCode(line, " " + Keywords.Sealed, 0, true) > closeParenIndex;
+		bool hasTrailingJavaModifier = !hasTrailingOverride && LineText.IndexOfCode(line, " " + Keywords.Final, 0, true) > closeParenIndex;
 		if (hasTrailingOverride | hasTrailingJavaModifier)
 		{
 			if (hasTrailingOverride)
 			{
-				line = LineTextHelpers.ReplaceText(line, " " + Keywords.Sealed, "", false, true);
+				line = LineText.ReplaceText(line, " " + Keywords.Sealed, "", false, true);
 			}
 			else if (hasTrailingJavaModifier)
 			{
-				line = LineTextHelpers.ReplaceText(line, " " + Keywords.Final, "", false, true);
+				line = LineText.ReplaceText(line, " " + Keywords.Final, "", false, true);
 			}
 
 			if (Target.TargetLanguageIsCSharp)
 			{
-				line = LineTextHelpers.Indentation(line) + Keywords.Sealed + " " + line.Trim();
+				line = LineText.Indentation(line) + Keywords.Sealed + " " + line.Trim();
 			}
 			else if (Target.TargetLanguageIsJava)
 			{
-				line = LineTextHelpers.Indentation(line) + Keywords.Final + " " + line.Trim();
+				line = LineText.Indentation(line) + Keywords.Final + " " + line.Trim();
 			}
 		}
 
-		if (LineTextHelpers.IndexOfCode(line, " " + Keywords.Override, 0, true) > closeParenIndex)
+		if (LineText.IndexOfCode(line, " " + Keywords.Override, 0, true) > closeParenIndex)
 		{
-			line = LineTextHelpers.ReplaceText(line, " " + Keywords.Override, "", false, true);
+			line = LineText.ReplaceText(line, " " + Keywords.Override, "", false, true);
 			if (Target.TargetLanguageIsCSharp || Target.TargetLanguageIsJava)
 			{
-				line = LineTextHelpers.Indentation(line) + Keywords.Override + " " + line.Trim();
+				line = LineText.Indentation(line) + Keywords.Override + " " + line.Trim();
 			}
 
-			line = LineTextHelpers.ReplaceWord(line, Keywords.Virtual + " ", "", false, true);
+			line = LineText.ReplaceWord(line, Keywords.Virtual + " ", "", false, true);
 		}
 	}
 
@@ -1603,11 +1603,11 @@ internal static class MethodHeaderDefinitionSupport
 	/// </summary>
 	public static void RemoveLeadingConstKeywords(ref string line, ref int nameIndex)
 	{
-		string indent = LineTextHelpers.Indentation(line);
+		string indent = LineText.Indentation(line);
 		int originalLength = line.Trim().Length;
 		for (int i = 1; i <= 2; i++)
 		{
-			int constIndex = LineTextHelpers.IndexOfWord(line, Keywords.Const, 0, true);
+			int constIndex = LineText.IndexOfWord(line, Keywords.Const, 0, true);
 			if (constIndex <= -1 || constIndex >= nameIndex)
 			{
 				break;
@@ -1615,14 +1615,14 @@ internal static class MethodHeaderDefinitionSupport
 
 			int constLength = Keywords.Const.Length;
 			line = line.Remove(constIndex, constLength);
-			LineTextHelpers.CollapseSpaces(ref line);
+			LineText.CollapseSpaces(ref line);
 			//addresses potential left over empty whitespace
 			line = indent + line.TrimStart();
 		}
 
 		for (int i = 1; i <= 2; i++)
 		{
-			int constexprIndex = LineTextHelpers.IndexOfWord(line, "constexpr", 0, true);
+			int constexprIndex = LineText.IndexOfWord(line, "constexpr", 0, true);
 			if (constexprIndex <= -1 || constexprIndex >= nameIndex)
 			{
 				break;
@@ -1630,7 +1630,7 @@ internal static class MethodHeaderDefinitionSupport
 
 			int constexprLength = "constexpr".Length;
 			line = line.Remove(constexprIndex, constexprLength);
-			LineTextHelpers.CollapseSpaces(ref line);
+			LineText.CollapseSpaces(ref line);
 			//addresses potential left over empty whitespace
 			line = indent + line.TrimStart();
 		}
@@ -1645,10 +1645,10 @@ internal static class MethodHeaderDefinitionSupport
 	{
 		// A '>' just before '(' marks a template specialization, but "<=>" is the spaceship
 		// operator and is left unchanged.
-		if (LineTextHelpers.PreviousNonSpaceChar(line, openParenIndex - 1) == '>' && !LineTextHelpers.MatchesBefore(line, openParenIndex - 1, "<=>", true, true))
+		if (LineText.PreviousNonSpaceChar(line, openParenIndex - 1) == '>' && !LineText.MatchesBefore(line, openParenIndex - 1, "<=>", true, true))
 		{
 			int closeAngleIndex = line.LastIndexOf('>', openParenIndex);
-			int openAngleIndex = BracketHelpers.FindOpening(line, closeAngleIndex);
+			int openAngleIndex = Brackets.FindOpening(line, closeAngleIndex);
 			if (openAngleIndex > -1)
 			{
 				line = line.Remove(openAngleIndex, 1 + closeAngleIndex - openAngleIndex);
@@ -1673,10 +1673,10 @@ internal static class MethodHeaderDefinitionSupport
 	{
 		foreach (string keyword in RestrictKeywords)
 		{
-			if (LineTextHelpers.MatchesAt(line, index + 1, keyword, true, true) && !LineTextHelpers.MatchesBefore(line, line.Length - 1, keyword, true, true))
+			if (LineText.MatchesAt(line, index + 1, keyword, true, true) && !LineText.MatchesBefore(line, line.Length - 1, keyword, true, true))
 			{
 				//keeps restrict when last char
-				int keywordIndex = TextEditHelpers.IndexOfText(line, keyword, index + 1);
+				int keywordIndex = TextEdit.IndexOfText(line, keyword, index + 1);
 				line = line.Remove(keywordIndex, keyword.Length);
 			}
 		}
@@ -1700,7 +1700,7 @@ internal static class MethodHeaderDefinitionSupport
 		}
 
 		// If ')' or '}' comes right before ';', this is an ordinary prototype, not a K&R header.
-		char lastChar = LineTextHelpers.PreviousNonSpaceChar(line, line.Length - 2);
+		char lastChar = LineText.PreviousNonSpaceChar(line, line.Length - 2);
 		if (lastChar == ')' || lastChar == '}')
 		{
 			return;
@@ -1717,35 +1717,35 @@ internal static class MethodHeaderDefinitionSupport
 			';',
 			' '
 		});
-		if (TextEditHelpers.EndsWithCode(trimmedLine, Keywords.Sealed))
+		if (TextEdit.EndsWithCode(trimmedLine, Keywords.Sealed))
 		{
 			return;
 		}
 
-		if (TextEditHelpers.EndsWithCode(trimmedLine, Keywords.Override))
+		if (TextEdit.EndsWithCode(trimmedLine, Keywords.Override))
 		{
 			return;
 		}
 
-		int openParen = BracketHelpers.FindOpening(line, closeParen);
+		int openParen = Brackets.FindOpening(line, closeParen);
 		if (openParen == -1)
 		{
 			return;
 		}
 
-		string parameterList = BracketHelpers.Inner(line, openParen, closeParen);
+		string parameterList = Brackets.Inner(line, openParen, closeParen);
 		if (parameterList.Length == 0)
 		{
 			return;
 		}
 
-		List<string> parameters = LineTextHelpers.SplitOutsideBrackets(parameterList, ',', false);
+		List<string> parameters = LineText.SplitOutsideBrackets(parameterList, ',', false);
 		//all parameters must be identifiers (no number literals, etc.)
 
 		foreach (string parameter 
 		         in parameters)
 		{
-			if (IdentifierHelpers.ReadIdentifier(parameter, 0) != parameter.Trim())
+			if (Identifiers.ReadIdentifier(parameter, 0) != parameter.Trim())
 			{
 				return;
 			}
@@ -1757,7 +1757,7 @@ internal static class MethodHeaderDefinitionSupport
 		bool canRemoveDeclarations = true;
 
 		int declarationIndex = lineIndex;
-		while ((declarationIndex = ExpressionReaders.NextCodeLine(lines, declarationIndex + 1, true)) > -1)
+		while ((declarationIndex = LineSearch.NextCodeLine(lines, declarationIndex + 1, true)) > -1)
 		{
 			if (AppCore.CancelRequested)
 			{
@@ -1767,7 +1767,7 @@ internal static class MethodHeaderDefinitionSupport
 			{
 				int previousIndex = declarationIndex - 1;
 				//should be exactly preproc if..., but could be comments line above preproc if
-				if (LineTextHelpers.MatchesAt(lines[declarationIndex - 1], 0, "#if", true, true))
+				if (LineText.MatchesAt(lines[declarationIndex - 1], 0, "#if", true, true))
 				{
 					ignoredIndexes.Add(declarationIndex - 1);
 					previousIndex--;
@@ -1779,7 +1779,7 @@ internal static class MethodHeaderDefinitionSupport
 				{
 					for (int k = lineIndex + 1; k < previousIndex; k++)
 					{
-						if (LineTextHelpers.MatchesAt(lines[k], 0, "#elif", true, true) || LineTextHelpers.MatchesAt(lines[k], 0, "#else", true, true))
+						if (LineText.MatchesAt(lines[k], 0, "#elif", true, true) || LineText.MatchesAt(lines[k], 0, "#else", true, true))
 						{
 							//an alternative branch prevents removing the declarations
 							canRemoveDeclarations = false;
@@ -1790,17 +1790,17 @@ internal static class MethodHeaderDefinitionSupport
 			}
 
 			string declarationLine = lines[declarationIndex].TrimEnd();
-			if (LineTextHelpers.MatchesAt(declarationLine, 0, "#elif", true, true) || LineTextHelpers.MatchesAt(declarationLine, 0, "#else", true, true))
+			if (LineText.MatchesAt(declarationLine, 0, "#elif", true, true) || LineText.MatchesAt(declarationLine, 0, "#else", true, true))
 			{
 				ignoredIndexes.Add(declarationIndex);
 				int depth = 0;
 				for (int k = declarationIndex + 1; k < lines.Count; k++)
 				{
-					if (LineTextHelpers.MatchesAt(lines[k], 0, "#if", true, true))
+					if (LineText.MatchesAt(lines[k], 0, "#if", true, true))
 					{
 						depth += 1;
 					}
-					else if (LineTextHelpers.MatchesAt(lines[k], 0, "#endif", true, true))
+					else if (LineText.MatchesAt(lines[k], 0, "#endif", true, true))
 					{
 						if (depth == 0)
 						{
@@ -1859,7 +1859,7 @@ internal static class MethodHeaderDefinitionSupport
 			}
 
 			line = line.Substring(0, closeParen + 1);
-			line = TextEditHelpers.ReplaceRange(line, openParen + 1, closeParen - openParen - 1, newParameters);
+			line = TextEdit.ReplaceRange(line, openParen + 1, closeParen - openParen - 1, newParameters);
 
 			if (canRemoveDeclarations)
 			{
@@ -1901,7 +1901,7 @@ internal static class MethodHeaderDefinitionSupport
 		if (commaIndex > -1)
 		{
 			string firstDeclaration = declaration.Substring(0, commaIndex).TrimEnd();
-			name = IdentifierHelpers.IdentifierBefore(firstDeclaration, -1);
+			name = Identifiers.IdentifierBefore(firstDeclaration, -1);
 			typeName = firstDeclaration.Substring(0, firstDeclaration.Length - name.Length);
 			modifiers = "";
 			for (int i = typeName.Length - 1; i > 0; i--)
@@ -1925,7 +1925,7 @@ internal static class MethodHeaderDefinitionSupport
 			}
 
 			declarations.Add(name, typeName + modifiers);
-			List<string> otherDeclarations = LineTextHelpers.SplitOutsideBrackets(declaration.Substring(commaIndex + 1), ',', false);
+			List<string> otherDeclarations = LineText.SplitOutsideBrackets(declaration.Substring(commaIndex + 1), ',', false);
 			for (int i = 0; i < otherDeclarations.Count; i++)
 			{
 				string otherDeclaration = otherDeclarations[i];
@@ -1955,7 +1955,7 @@ internal static class MethodHeaderDefinitionSupport
 			return;
 		}
 
-		string singleName = IdentifierHelpers.IdentifierBefore(declaration, -1);
+		string singleName = Identifiers.IdentifierBefore(declaration, -1);
 		string singleTypeName = declaration.Substring(0, declaration.Length - singleName.Length);
 		declarations.TryAdd(singleName, singleTypeName);
 	}
@@ -1970,13 +1970,13 @@ internal static class MethodHeaderDefinitionSupport
 		elementType = "";
 		if (LineClassifier.IsStdNameImported("initializer_list"))
 		{
-			typeName = LineTextHelpers.ReplaceWord(typeName, "initializer_list", "std::initializer_list", true, true);
+			typeName = LineText.ReplaceWord(typeName, "initializer_list", "std::initializer_list", true, true);
 		}
 
 		if (typeName == "std::initializer_list")
 		{
 			isInitializerList = true;
-			elementType = BracketHelpers.Inner(fullTypeName, 0);
+			elementType = Brackets.Inner(fullTypeName, 0);
 
 			string vectorTypeName = CollectionTypes.CSharpName(StlContainerKind.STLVector);
 			line = line.Replace("std::initializer_list", vectorTypeName);
@@ -1995,7 +1995,7 @@ internal static class MethodHeaderDefinitionSupport
 	/// </summary>
 	public static bool MoveNestedTypeDefinitionsAfterClass(List<string> lines, int classLineIndex)
 	{
-		string classIndent = LineTextHelpers.Indentation(lines[classLineIndex]);
+		string classIndent = LineText.Indentation(lines[classLineIndex]);
 		bool moved = false;
 		List<string> movedLines = new List<string>();
 		BraceCounter braceCounter = new BraceCounter();
@@ -2004,12 +2004,12 @@ internal static class MethodHeaderDefinitionSupport
 		for (int i = classLineIndex + 1; i < lines.Count; i++)
 		{
 			string line = lines[i];
-			if (LineTextHelpers.MatchesAt(line, 0, LineComments.SourceLineComment, true, true))
+			if (LineText.MatchesAt(line, 0, Comments.SourceLineComment, true, true))
 			{
 				continue;
 			}
 
-			LineComments.SplitTrailingComment(ref line, out _);
+			Comments.SplitTrailingComment(ref line, out _);
 			// A line that closes the outer class brace marks the insertion point and ends the
 			// scan.
 			if (braceCounter.Process(line.Trim(), out bool isClosed))
@@ -2022,7 +2022,7 @@ internal static class MethodHeaderDefinitionSupport
 				break;
 			}
 
-			if (BlockSearch.HasBody(line, lines, i, out int openBraceIndex))
+			if (LineSearch.HasBody(line, lines, i, out int openBraceIndex))
 			{
 				bool isFirstKind = LineClassifier.IsStructHeader(line);
 				bool isSecondKind = !isFirstKind && LineClassifier.IsClassHeader(line);
@@ -2034,7 +2034,7 @@ internal static class MethodHeaderDefinitionSupport
 					LineClassifier.IsUnionHeader(line);
 				if (isFirstKind || isSecondKind || isThirdKind || isUnion)
 				{
-					int endIndex = BlockSearch.FindBlockEnd(lines, openBraceIndex);
+					int endIndex = LineSearch.FindBlockEnd(lines, openBraceIndex);
 					if (endIndex > -1)
 					{
 						if (!lines[endIndex].EndsWith(';'))
@@ -2061,16 +2061,16 @@ internal static class MethodHeaderDefinitionSupport
 								return moved;
 							}
 
-							lines[endIndex + 1] = LineTextHelpers.Indentation(lines[endIndex + 1]) + typeName + " " + lines[endIndex + 1].TrimStart();
+							lines[endIndex + 1] = LineText.Indentation(lines[endIndex + 1]) + typeName + " " + lines[endIndex + 1].TrimStart();
 						}
 
-						string typeIndent = LineTextHelpers.Indentation(line);
+						string typeIndent = LineText.Indentation(line);
 
 						moved = true;
 						for (int k = i; k <= endIndex; k++)
 						{
 							string typeLine = lines[k];
-							typeLine = LineTextHelpers.ReplaceIndentation(typeLine, typeIndent, classIndent);
+							typeLine = LineText.ReplaceIndentation(typeLine, typeIndent, classIndent);
 							movedLines.Add(typeLine);
 							lines[k] = "ignore";
 						}

@@ -30,7 +30,7 @@ public sealed class ConsoleTests : IDisposable
 		Environment.SetEnvironmentVariable("DORBEVO_SETTINGS_DIR", Path.Combine(_folder, "settings"));
 		// What InitializeConsoleApp does after its licence check, before any argument is read.
 		Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
-		OptionsFile.LoadDefaults();
+		OptionsFile.LoadSettings();
 		Console.SetOut(_out);
 	}
 
@@ -40,7 +40,7 @@ public sealed class ConsoleTests : IDisposable
 		typeof(ConsoleCommon).GetProperty(nameof(ConsoleCommon._importedOptions)).SetValue(null, false);
 		Console.SetOut(_originalOut);
 		Console.SetIn(_originalIn);
-		OptionsFile.LoadDefaults();
+		OptionsFile.LoadSettings();
 		Directory.Delete(_folder, true);
 	}
 

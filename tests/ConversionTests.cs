@@ -23,7 +23,7 @@ public sealed class ConversionTests : IDisposable
 	{
 		Directory.CreateDirectory(_folder);
 		Environment.SetEnvironmentVariable("DORBEVO_SETTINGS_DIR", Path.Combine(_folder, "settings"));
-		OptionsFile.LoadDefaults();
+		OptionsFile.LoadSettings();
 		// The per-run reset the program makes before each conversion.
 		SharedState.Reset();
 		Console.SetOut(_out);
@@ -32,7 +32,7 @@ public sealed class ConversionTests : IDisposable
 	public void Dispose()
 	{
 		Console.SetOut(_originalOut);
-		OptionsFile.LoadDefaults();
+		OptionsFile.LoadSettings();
 		Directory.Delete(_folder, true);
 	}
 

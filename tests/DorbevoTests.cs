@@ -62,7 +62,7 @@ public class DorbevoTests
 		string folder = Path.Combine(_tempRoot, Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(folder);
 		Environment.SetEnvironmentVariable(OptionsFile.SettingsFolderVariable, folder);
-		OptionsFile.LoadDefaults();
+		OptionsFile.LoadSettings();
 	}
 
 	private static string TempFolder(params string[] files)
@@ -207,7 +207,7 @@ public class DorbevoTests
 		Assert.Equal(PromptResult.OK, dialog.DialogResult);
 
 		// Read back from the settings file, a new dialog shows what was saved.
-		OptionsFile.LoadDefaults();
+		OptionsFile.LoadSettings();
 		Assert.Equal(new[] { "mylib" }, SystemHeaderSettings.AdditionalSystemHeaders);
 		Assert.Equal(new[] { HeaderFileNames.DefaultSystemHeaders[1] }, SystemHeaderSettings.ExcludedDefaultHeaders);
 		winCPlusSourceSystemHeaders reopened = Show(new winCPlusSourceSystemHeaders());
@@ -252,7 +252,7 @@ public class DorbevoTests
 		Click(dialog.cmdOK);
 		Assert.Equal(PromptResult.OK, dialog.DialogResult);
 
-		OptionsFile.LoadDefaults();
+		OptionsFile.LoadSettings();
 		Assert.True(Options.Current.PromptForMissingHeaderFiles);
 		Assert.True(Options.Current.IncludeAllNonSystemHeaderFilesInQuotes);
 		Assert.False(Options.Current.IncludeAllNonSystemHeaderFiles);
@@ -264,7 +264,7 @@ public class DorbevoTests
 		// Cancel saves nothing.
 		reopened.optOmitFromConversion.IsChecked = true;
 		Click(reopened.cmdCancel);
-		OptionsFile.LoadDefaults();
+		OptionsFile.LoadSettings();
 		Assert.True(Options.Current.PromptForMissingHeaderFiles);
 	}
 
@@ -277,7 +277,7 @@ public class DorbevoTests
 		ConversionIssue switchedOff = MessageSettings.Messages.Keys.First();
 		MessageSettings.SetMessageActive(switchedOff, false);
 		OptionsFile.SaveSettings();
-		OptionsFile.LoadDefaults();
+		OptionsFile.LoadSettings();
 
 		List<SingleMessage> messages = new MessageActivationViewModel()._messages.ToList();
 		Assert.Equal(MessageSettings.Messages.Count, messages.Count);
@@ -296,7 +296,7 @@ public class DorbevoTests
 		UseTempSettings();
 		ConversionHistory.Add("File", "/src/a.cpp", "/out/a.cs");
 		ConversionHistory.Add("Folder", "/src", "/out");
-		OptionsFile.LoadDefaults();
+		OptionsFile.LoadSettings();
 
 		List<HistoryItem> items = new MainWindowHistoryViewModel()._historyItemList.ToList();
 		Assert.Equal(new[] { "Folder|/src|/out", "File|/src/a.cpp|/out/a.cs" }, items.Select(item => item._kind + "|" + item._source + "|" + item._target));

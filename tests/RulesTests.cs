@@ -24,14 +24,14 @@ public sealed class RulesTests : IDisposable
 	{
 		Directory.CreateDirectory(_folder);
 		Environment.SetEnvironmentVariable("DORBEVO_SETTINGS_DIR", Path.Combine(_folder, "settings"));
-		OptionsFile.LoadDefaults();
+		OptionsFile.LoadSettings();
 		Console.SetOut(new StringWriter());
 	}
 
 	public void Dispose()
 	{
 		Console.SetOut(_originalOut);
-		OptionsFile.LoadDefaults();
+		OptionsFile.LoadSettings();
 		Directory.Delete(_folder, true);
 	}
 

@@ -17,7 +17,7 @@ namespace Dorbevo
         public override void OnFrameworkInitializationCompleted()
         {
             if (!Avalonia.Controls.Design.IsDesignMode)
-                OptionsFile.LoadDefaults();
+                OptionsFile.LoadSettings();
             base.OnFrameworkInitializationCompleted();
         }
     }

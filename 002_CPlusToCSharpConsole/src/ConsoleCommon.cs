@@ -57,7 +57,7 @@ internal static class ConsoleCommon
         // written again.
         Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
 
-        OptionsFile.LoadDefaults();
+        OptionsFile.LoadSettings();
 
         // Only the last argument may define an options file to use
         if (args.Length > 1)

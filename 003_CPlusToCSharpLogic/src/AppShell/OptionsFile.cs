@@ -50,11 +50,11 @@ public static class OptionsFile
 	public static string SettingsFilePath => Path.Combine(SettingsFolder, SettingsFileName);
 
 	/// <summary>
-	/// LoadDefaults: puts every option and setting back to its built-in value, then reads the
+	/// Puts every option and setting back to its built-in value, then reads the
 	/// program's settings file if there is one. A missing or unreadable file leaves the
 	/// built-in values.
 	/// </summary>
-	public static void LoadDefaults()
+	public static void LoadSettings()
 	{
 		lock (_lock)
 		{
@@ -66,7 +66,7 @@ public static class OptionsFile
 	}
 
 	/// <summary>
-	/// Load: reads an exported .opt file on top of the current values. Keys the file does not
+	/// Reads an exported .opt file on top of the current values. Keys the file does not
 	/// name keep their values; unknown keys and malformed lines are skipped. Returns false only
 	/// when the file does not exist. The values hold for this run and are not saved into the
 	/// program's settings file.

@@ -375,13 +375,13 @@ public static class AcquireSourceInfo
 
 					LineNormalizer.Normalize(ref line, insideMethod);
 
-					bool isStatement = LineSearch.HasBody(line, lines, lineIndex);
+					bool hasBody = LineSearch.HasBody(line, lines, lineIndex);
 
 					bool isFunctionPointer;
 
 					// Statements are never treated as function pointer declarations, which keeps
 					// calls through a pointer from being registered as members.
-					if (isStatement)
+					if (hasBody)
 						isFunctionPointer = false;
 					else
 						isFunctionPointer = LineClassifier.IsFunctionPointerDeclaration(line);
@@ -427,7 +427,7 @@ public static class AcquireSourceInfo
 							if (pass == SourceInfoPass.Members)
 							{
 								var methodKind = LineKind.MethodLogic;
-								MethodHeaderDefinitionSupport.ConvertMethodHeaderDeclaration(ref line, ref methodKind, false, lines, ref lineIndex, null, ref endIndex, isStatement, TypeContext.Current.GetCurrentTypeName(), closedTypeName, attributes, currentNamespace, out bool handled, out bool skipped, out string pointerReturnType, out bool pointerFlag, out bool pointerFlag2, null, out bool pointerFlag3, null);
+								MethodHeaderDefinitionSupport.ConvertMethodHeaderDeclaration(ref line, ref methodKind, false, lines, ref lineIndex, null, ref endIndex, hasBody, TypeContext.Current.GetCurrentTypeName(), closedTypeName, attributes, currentNamespace, out bool handled, out bool skipped, out string pointerReturnType, out bool pointerFlag, out bool pointerFlag2, null, out bool pointerFlag3, null);
 
 							    if (!handled  &&  !skipped)
 									MethodHeaderDefinitionSupport.ConvertFunctionPointerDeclaration(ref line, lines, ref endIndex, insideMethod, false, false, currentAccess);
@@ -455,7 +455,7 @@ public static class AcquireSourceInfo
 					if (isFunctionPointer  ||  isFunctionPointerTypedef)
 					    kind = LineKind.FunctionPointer;
 					else
-						kind = LineClassifier.ClassifyLine(line, isStatement, currentTypeName, lines, lineIndex, closedTypeName.Length > 0, attributes);
+						kind = LineClassifier.ClassifyLine(line, hasBody, currentTypeName, lines, lineIndex, closedTypeName.Length > 0, attributes);
 
 					// The closed type name only carries over to a field declaration on the very
 					// next line, such as "} instance;". Any other kind of line breaks that link.
@@ -521,11 +521,11 @@ public static class AcquireSourceInfo
 								    bool lineConsumed;
                                     bool abort = false;
 
-                                    string returnType;
-                                    bool methodFlag = false;
+                                    string methodName;
+                                    bool isDeclaration = false;
 
 								    bool constructorFlag = false;
-								    bool updatesConstructor = false;
+								    bool isDestructor = false;
 								    bool isConstructor = false;
 								    // A defaulted or deleted destructor is commented out, so the type gets no Dispose.
 								    string compactHeader = line.Replace(" ", "").Replace("\t", "").TrimEnd(';');
@@ -539,22 +539,22 @@ public static class AcquireSourceInfo
 
 									    if (isConstructor)
 									    {
-											MethodHeaderDefinitionSupport.ConvertConstructorDeclaration(ref line, kind, false, lines, ref lineIndex, out bool constructorResult, null, currentTypeName, currentNamespace, attributes, out bool constructorResult2, out lineConsumed, out returnType, null, out bool constructorResult3, null);
+											MethodHeaderDefinitionSupport.ConvertConstructorDeclaration(ref line, kind, false, lines, ref lineIndex, out bool constructorResult, null, currentTypeName, currentNamespace, attributes, out bool constructorResult2, out lineConsumed, out methodName, null, out bool constructorResult3, null);
 									    }
 									    else
 									    {
-											MethodHeaderDefinitionSupport.ConvertMethodHeaderDeclaration(ref line, ref kind, false, lines, ref lineIndex, null, ref endIndex, isStatement, currentTypeName, closedTypeName, attributes, currentNamespace, out lineConsumed, out abort, out returnType, out bool headerFlag, out bool headerFlag2, null, out bool headerFlag3, null);
+											MethodHeaderDefinitionSupport.ConvertMethodHeaderDeclaration(ref line, ref kind, false, lines, ref lineIndex, null, ref endIndex, hasBody, currentTypeName, closedTypeName, attributes, currentNamespace, out lineConsumed, out abort, out methodName, out bool headerFlag, out bool headerFlag2, null, out bool headerFlag3, null);
 
 										if (!lineConsumed  &&  !abort)
 										{
 											if (LineClassifier.IsFunctionPointerDeclaration(line) && LineClassifier.TryGetFunctionPointerType(line, out string pointerType))
 												MethodHeaderConverter.ConvertFunctionPointerDeclaration(ref line, ref pointerType, null, lines, lineIndex, ref endIndex, null, currentAccess);
 
-											MethodHeaderDefinitionSupport.ConvertMethodHeader(ref line, kind, false, lines, lineIndex, currentTypeName, out abort, ref returnType, out methodFlag, headerFlag, out bool signatureResult, out constructorFlag, out updatesConstructor);
+											MethodHeaderDefinitionSupport.ConvertMethodHeader(ref line, kind, false, lines, lineIndex, currentTypeName, out abort, ref methodName, out isDeclaration, headerFlag, out bool signatureResult, out constructorFlag, out isDestructor);
 										}
 									}
 
-									if (updatesConstructor && !isDefaultedOrDeleted)
+									if (isDestructor && !isDefaultedOrDeleted)
 									{
 										var constructorType = TypeRegistry.Current.CurrentType;
 										if (constructorType != null)
@@ -593,7 +593,7 @@ public static class AcquireSourceInfo
 
 								    // The header is converted on a copy, so the property keyword
 								    // removed from line only affects what the second switch sees.
-								    MethodSignatureConverter.ConvertMethodHeader(ref headerLine, lines, ref lineIndex, ref endIndex, null, returnType, out bool convertResult, convertedParameters, currentTypeName, null, methodFlag, isStaticMethod, templateHeader, out bool convertResult2, isConstructor, null, currentAccess, true, kind, null, out MethodSignature signature, out bool convertResult3, propertyComment);
+								    MethodSignatureConverter.ConvertMethodHeader(ref headerLine, lines, ref lineIndex, ref endIndex, null, methodName, out bool convertResult, convertedParameters, currentTypeName, null, isDeclaration, isStaticMethod, templateHeader, out bool convertResult2, isConstructor, null, currentAccess, true, kind, null, out MethodSignature signature, out bool convertResult3, propertyComment);
 
 									TypeContext.Current.ClearTemplateParameters();
 								}
@@ -1228,9 +1228,9 @@ public static class AcquireSourceInfo
 
 			CommentHandler.StripTrailingComment(ref line, out _);
 
-			bool isStatement = LineSearch.HasBody(line, lines, index);
+			bool hasBody = LineSearch.HasBody(line, lines, index);
 
-			if (!isStatement)
+			if (!hasBody)
 			{
 				if (TextUtil.StartsWithText(line, Keywords.Return + " "))
 					return true;
@@ -1245,9 +1245,9 @@ public static class AcquireSourceInfo
 					return true;
 			}
 
-			var kind = LineClassifier.ClassifyLine(line, isStatement, "", lines, index, false, "");
+			var kind = LineClassifier.ClassifyLine(line, hasBody, "", lines, index, false, "");
 
-			if (!isStatement)
+			if (!hasBody)
 			{
 				if (kind == LineKind.StandardMethodHeaderDeclaration || kind == LineKind.ConstructorMethodHeaderDeclaration)
 				{

@@ -22,11 +22,11 @@ internal static class AppMemoryVariableConstraintsExtensions
 	/// </summary>
 	public static bool MoveStaticLocalVariables(List<string> sourceLines, int cvLineIndex, bool madeStatic, List<string> cvDefinedIdentifiers, string cvConversionPrefix, string cvNamespaceTypeAccessModifier)
 	{
-		 string nonStaticCopy = LineText.Indentation(sourceLines[cvLineIndex]);
+		 string indentation = LineText.Indentation(sourceLines[cvLineIndex]);
 		 bool hasLocalStatics = false;
 		 List<string> transformedStatics = new List<string>();
 		 
-		BraceCounter staticStringMutations = new BraceCounter();
+		BraceCounter braceCounter = new BraceCounter();
 		for (int j = cvLineIndex + 1; j < sourceLines.Count; j++)
 		{	
 			string lvalue = sourceLines[j];
@@ -37,7 +37,7 @@ internal static class AppMemoryVariableConstraintsExtensions
 			Comments.SplitTrailingComment(ref lvalue, out lvalue_dup);
 			
 			bool isDelimitor;
-			if (staticStringMutations.Process(lvalue.Trim(), out isDelimitor))
+			if (braceCounter.Process(lvalue.Trim(), out isDelimitor))
 			{
 				if (!isDelimitor)
 					continue;
@@ -81,10 +81,10 @@ internal static class AppMemoryVariableConstraintsExtensions
 					if (cvDefinedIdentifiers != null)
 						cvDefinedIdentifiers.Add(staticVariableName);
 					
-					string transformed = nonStaticCopy;
+					string transformed = indentation;
 					transformed += lvalue.Trim();
 					if (madeStatic)
-						transformed = nonStaticCopy + Keywords.Static + " " + transformed.TrimStart();
+						transformed = indentation + Keywords.Static + " " + transformed.TrimStart();
 
 					transformed = LineText.ReplaceWord(transformed, staticVariableName, cvConversionPrefix + "_" + staticVariableName, true, true);
 					transformedStatics.Add(transformed);

@@ -193,10 +193,10 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 	/// Walks the base class definitions depth-first, recursing into each definition's own bases.
 	/// The first definition with no conversion case ends the whole search with false.
 	/// </summary>
-	public bool BaseClassReferencesEnum(string cvClassReferenceFullName, string cvBaseClassReferenceFullName, int cvBaseClassDefinitionFile, out bool cvBaseClassHasIncompleteDetection, out bool cvReferencedEnumIsInMemory)
+	public bool BaseClassReferencesEnum(string methodName, string cvBaseClassReferenceFullName, int templateArity, out bool cvBaseClassHasIncompleteDetection, out bool cvReferencedEnumIsInMemory)
 	{
 		cvBaseClassHasIncompleteDetection = cvReferencedEnumIsInMemory = false;
-		ClassConversionCase baseClassDefinitionCase = GetClassByFullName(cvBaseClassReferenceFullName, cvBaseClassDefinitionFile);
+		ClassConversionCase baseClassDefinitionCase = GetClassByFullName(cvBaseClassReferenceFullName, templateArity);
 		if (baseClassDefinitionCase != null)
 		{
 			IReadOnlyList<ClassDefinition> baseClassDefinitions = baseClassDefinitionCase.BaseTypes;
@@ -212,7 +212,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 					if (caseOfClassClassicReferencesEnum != null)
 					{
 						bool baseOfBaseClassHasIncompleteDetection;
-						if (caseOfClassClassicReferencesEnum.HasMethod(cvClassReferenceFullName, "", out cvBaseClassHasIncompleteDetection, out baseOfBaseClassHasIncompleteDetection) && caseOfClassClassicReferencesEnum.HasMethod(cvClassReferenceFullName, ConversionState.CurrentStatement, out _, out _))
+						if (caseOfClassClassicReferencesEnum.HasMethod(methodName, "", out cvBaseClassHasIncompleteDetection, out baseOfBaseClassHasIncompleteDetection) && caseOfClassClassicReferencesEnum.HasMethod(methodName, ConversionState.CurrentStatement, out _, out _))
 						{
 							// A match that reports incomplete detection further up is rejected
 							// rather than accepted.
@@ -228,7 +228,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 					// When AppCore.CancelRequested is set, the walk stops before recursing and returns false.
 					if (AppCore.CancelRequested)
 						return false;
-					if (BaseClassReferencesEnum(cvClassReferenceFullName, classDefinition.QualifiedName, classDefinition.TemplateArity, out cvBaseClassHasIncompleteDetection, out cvReferencedEnumIsInMemory))
+					if (BaseClassReferencesEnum(methodName, classDefinition.QualifiedName, classDefinition.TemplateArity, out cvBaseClassHasIncompleteDetection, out cvReferencedEnumIsInMemory))
 						return true;
 				}
 			}
@@ -240,7 +240,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 	/// Only definitions from cvBaseClassDefinitionFile are considered. The relation is tested both
 	/// ways with NamesMatch before following the forward declaration's own case.
 	/// </summary>
-	public bool ForwardDeclarationInheritsFrom(ClassConversionCase cvForwardDeclarationCase, string cvClassReferenceFullName, int cvBaseClassDefinitionFile)
+	public bool ForwardDeclarationInheritsFrom(ClassConversionCase cvForwardDeclarationCase, string cvClassReferenceFullName, int templateArity)
 	{
 		if (cvForwardDeclarationCase == null)
 			return false;
@@ -251,7 +251,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 				if (AppCore.CancelRequested)
 					return false;
 
-				if (classDefinition.TemplateArity == cvBaseClassDefinitionFile)
+				if (classDefinition.TemplateArity == templateArity)
 				{
 					if (TypeInference.NamesMatch(cvClassReferenceFullName, classDefinition.QualifiedName) || TypeInference.NamesMatch(classDefinition.QualifiedName, cvClassReferenceFullName))
 						return true;
@@ -261,7 +261,7 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 
 					ClassConversionCase forwardDeclarationInheritedFromBaseClass = GetClassByFullName(classDefinition.QualifiedName, classDefinition.TemplateArity);
 					if (forwardDeclarationInheritedFromBaseClass != null && forwardDeclarationInheritedFromBaseClass != cvForwardDeclarationCase)
-						return ForwardDeclarationInheritsFrom(forwardDeclarationInheritedFromBaseClass, cvClassReferenceFullName, cvBaseClassDefinitionFile);
+						return ForwardDeclarationInheritsFrom(forwardDeclarationInheritedFromBaseClass, cvClassReferenceFullName, templateArity);
 				}
 			}
 		}
@@ -411,12 +411,12 @@ internal abstract partial class AppNamespaceScope : AppNamespaceScopeImport
 	/// <summary>
 	/// The location must fall inside the member's range, with both ends inclusive.
 	/// </summary>
-	public bool HasNonStaticFoldedMember(string cvClassDefinitionName, int cvClassDefinitionLocation, string cvClassName)
+	public bool HasNonStaticFoldedMember(string cvClassDefinitionName, int argumentCount, string cvClassName)
 	{
 		List<FoldedMember> foldedMembers = GetFoldedMembers(cvClassDefinitionName, cvClassName);
 		if (foldedMembers != null)
 			foreach (FoldedMember foldedMember in foldedMembers)
-				if (!foldedMember.Declaration.IsStatic && cvClassDefinitionLocation >= foldedMember.Declaration.MinArgumentCount && cvClassDefinitionLocation <= foldedMember.Declaration.MaxArgumentCount)
+				if (!foldedMember.Declaration.IsStatic && argumentCount >= foldedMember.Declaration.MinArgumentCount && argumentCount <= foldedMember.Declaration.MaxArgumentCount)
 					return true;
 		return false;
 	}

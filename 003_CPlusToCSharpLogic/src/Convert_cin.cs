@@ -239,9 +239,8 @@ static class Convert_cin {
                     variableName = strToConvert.Substring(index + 2).Trim().TrimEnd(';');
                 }
 
-                // Despite its name, isVariable is true for manipulators, which need no read. It is
-                // set false for an actual read target.
-                bool isVariable = true;
+                // Manipulators need no read; isManipulator is set false for an actual read target.
+                bool isManipulator = true;
                 switch (variableName) {
                     case "boolalpha":
                     case "cin.boolalpha":
@@ -357,41 +356,40 @@ static class Convert_cin {
                                     handleCinModifier(flag == "16" ? "ios::hex" : flag == "8" ? "ios::oct" : "", true);
                                 }
                                 else {
-                                    isVariable = false;
+                                    isManipulator = false;
                                 }
                             }
                             else {
-                                isVariable = false;
+                                isManipulator = false;
                             }
 
                             break;
                         }
                 }
 
-                if (!isVariable) {
+                if (!isManipulator) {
                     EnumType enumType = VariableTypes.getEnumType(variableName);
 
                     string wordLine = "";
-                    // boolAlpha actually carries the skip-whitespace setting, passed as "true" or
-                    // "false" to ReadToWhiteSpace.
-                    string boolAlpha = copyWhiteSpace.ToString().ToLower();
+                    // The skip-whitespace setting, passed as "true" or "false" to ReadToWhiteSpace.
+                    string skipLeadingWhiteSpace = copyWhiteSpace.ToString().ToLower();
                     // A char target takes only the first character of the token: indexing for
                     // C-like targets, Chars(0) otherwise.
                     if (enumType == EnumType.Char) {
                         if (Constants.TargetLanguageIsCLike) {
-                            wordLine = variableName + " = ConsoleInput.ReadToWhiteSpace(" + boolAlpha + ")[0]";
+                            wordLine = variableName + " = ConsoleInput.ReadToWhiteSpace(" + skipLeadingWhiteSpace + ")[0]";
                         }
                         else {
-                            wordLine = variableName + " = ConsoleInput.ReadToWhiteSpace(" + boolAlpha + ").Chars(0)";
+                            wordLine = variableName + " = ConsoleInput.ReadToWhiteSpace(" + skipLeadingWhiteSpace + ").Chars(0)";
                         }
                     }
                     else {
                         string method = TypeConversions.getEnumTypeString(enumType);
                         if (method.Length > 0) {
-                            wordLine = variableName + " = " + method + "(ConsoleInput.ReadToWhiteSpace(" + boolAlpha + "))";
+                            wordLine = variableName + " = " + method + "(ConsoleInput.ReadToWhiteSpace(" + skipLeadingWhiteSpace + "))";
                         }
                         else {
-                            wordLine = variableName + " = ConsoleInput.ReadToWhiteSpace(" + boolAlpha + ")";
+                            wordLine = variableName + " = ConsoleInput.ReadToWhiteSpace(" + skipLeadingWhiteSpace + ")";
                         }
                     }
 

@@ -907,13 +907,13 @@ internal static class DeclarationConverter
 			line = TextOps.ReplaceRange(line, openBrace, 1 + closeBrace - openBrace, result);
 	}
 
-	public static string ConvertDeclarator(string line, string className, string typeName, bool isLocal, List<string> lines, int index, TypeCategory typeCategory, string templateArguments, out string pointerPrefix, bool isStatic, bool isConst, bool isReadOnly, out bool isPointer, out bool isDoublePointer, out bool isReference, out int equalsIndex)
+	public static string ConvertDeclarator(string line, string variableName, string typeName, bool isLocal, List<string> lines, int index, TypeCategory typeCategory, string templateArguments, out string pointerPrefix, bool isStatic, bool isConst, bool isReadOnly, out bool isPointer, out bool isDoublePointer, out bool isReference, out int equalsIndex)
 	{
 		string declarator = line.Trim().TrimEnd(';')[typeName.Length..];
 		int pointerDepth = 0;
 		// Only single-star declarators are checked for array use; pointerDepth from that check
 		// sets how many levels a double pointer keeps.
-		bool usedAsArray = CodeText.StartsWithAt(declarator, 0, '*', true) && PointerUsage.IsUsedAsArray(className, lines, index, typeName, line, isLocal, out pointerDepth);
+		bool usedAsArray = CodeText.StartsWithAt(declarator, 0, '*', true) && PointerUsage.IsUsedAsArray(variableName, lines, index, typeName, line, isLocal, out pointerDepth);
 
 		isDoublePointer = TextOps.StartsWithText(declarator.TrimStart(), "**");
 		if (isDoublePointer)
@@ -944,7 +944,7 @@ internal static class DeclarationConverter
 				declarator = declarator.TrimStart(['*', ' ']);
 				convertToArray = true;
 			}
-			else if (TypeAnalysis.HasPointerArithmetic(className, lines, index, isLocal))
+			else if (TypeAnalysis.HasPointerArithmetic(variableName, lines, index, isLocal))
 			{
 				pointerPrefix = "";
 				isPointer = false;

@@ -34,7 +34,7 @@ internal static class ExpressionLogic
 
         // Only a section that resolves to a single typed expression with nothing left over is
         // rewritten; anything else falls through and is restored.
-        if (Types.SectionIsVariableDeclarationWithOrWithoutInitializer(convertedCode, out var convertedType, out var convertedIdentifier, out var remainingNoInitializer, false, false) && remainingNoInitializer.Length == 0)
+        if (Types.SectionIsVariableDeclarationWithOrWithoutInitializer(convertedCode, out var convertedType, out var typeArguments, out var remainingNoInitializer, false, false) && remainingNoInitializer.Length == 0)
         {
             var primitiveType = convertedType.PrimitiveType();
             if (primitiveType == PrimitiveTypeId.Boolean)
@@ -211,7 +211,7 @@ internal static class ExpressionLogic
                     }
                     return true;
                 }
-                else if ((convertedType == "optional" || convertedType == "std::optional") && Types.SectionIsValuelessType(Generic.GetTemplateArgument(convertedIdentifier)))
+                else if ((convertedType == "optional" || convertedType == "std::optional") && Types.SectionIsValuelessType(Generic.GetTemplateArgument(typeArguments)))
                 {
                     if (Constants.Options.TargetLanguageIsCSharp)
                     {
@@ -254,7 +254,7 @@ internal static class ExpressionLogic
     /// declTypeIdentStart through the closing brace is replaced in place, and the declaration is
     /// left untouched when no branch applies.
     /// </summary>
-    public static void AddExpressionListConstructor(ref string convertedDeclaration, int declTypeIdentStart, string convertedReferenceType, string args, string nestedClass)
+    public static void AddExpressionListConstructor(ref string convertedDeclaration, int declTypeIdentStart, string convertedReferenceType, string args, string arrayDimensions)
     {
         // Variable-length argument declarations are never rewritten.
         if (Variables.SectionIsVariableLengthArgumentModifier(convertedReferenceType))
@@ -274,7 +274,7 @@ internal static class ExpressionLogic
 
             // This branch is for non-array declarations outside a nested class; the else branch
             // handles arrays.
-            if (convertedDeclaration.IndexOf('[', 0, declTypeIdentStart) == -1 && nestedClass.Length == 0)
+            if (convertedDeclaration.IndexOf('[', 0, declTypeIdentStart) == -1 && arrayDimensions.Length == 0)
             {
                 if (LanguageConversion.LanguageConverter.IsClassForNamespace(Namespaces.RemoveQualifier(convertedReferenceType, -1))) // add array [] when initializing object
                 {

@@ -311,19 +311,19 @@ public static class LibraryCallConversion
                 fieldWidth = "-1"; // no field-width present
             }
 
-            bool isAssigned;
+            bool isSuppressed;
             string arg;
             // "%*" reads and discards. No target argument is consumed, so argument stays
             // unchanged.
             if (args0Inner[i + 1] == '*')
             {
-                isAssigned = true;
+                isSuppressed = true;
                 ++i;
                 arg = "";
             }
             else
             {
-                isAssigned = false;
+                isSuppressed = false;
                 ++argument;
                 // A leading '&' is removed because the target languages assign directly instead of
                 // passing an address. For example, "&x" becomes "x".
@@ -409,7 +409,7 @@ public static class LibraryCallConversion
                     scanfMethod = "";
                 }
                 // A suppressed read emits only the helper call, with no variable or assignment.
-                if (isAssigned) // This is "%*" in the format-string that causes the argument not to be assigned.
+                if (isSuppressed) // This is "%*" in the format-string that causes the argument not to be assigned.
                 {
                     lineIndex = lineIndex + 1;
                     // The width-bearing form is used whenever a width exists, even when the prefix

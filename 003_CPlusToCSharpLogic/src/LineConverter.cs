@@ -444,18 +444,18 @@ internal sealed class LineConverter
 
                                             List<string> extraLines = new List<string>();
                                             bool needsEndif;
-                                            bool isPrototype;
-                                            bool isMacro;
+                                            bool skipRest;
+                                            bool commentedOut;
 
                                             if (statementType == LineKind.ConstructorMethodHeader || statementType == LineKind.ConstructorMethodHeaderDeclaration)
                                             {
                                                 ConvertConstructorHeader(ref line, ref statementType, isStaticContext, ref output, outerOutput, lines, ref lineIndex, ref insertionIndex,
-                                                    attributes, ref trailingComment, out isPrototype, out isMacro, extraLines, out needsEndif);
+                                                    attributes, ref trailingComment, out skipRest, out commentedOut, extraLines, out needsEndif);
                                             }
                                             else
                                             {
                                                 ConvertMethodHeader(ref line, ref statementType, isStaticContext, ref output, outerOutput, lines, ref lineIndex, ref insertionIndex,
-                                                    hasBody, attributes, isFunctionPointer, ref trailingComment, out isPrototype, out isMacro, extraLines, out needsEndif);
+                                                    hasBody, attributes, isFunctionPointer, ref trailingComment, out skipRest, out commentedOut, extraLines, out needsEndif);
                                             }
 
                                             // The header converter produced extra lines. They are
@@ -488,12 +488,12 @@ internal sealed class LineConverter
 
                                                 return;
                                             }
-                                            else if (isPrototype)
+                                            else if (skipRest)
                                             {
                                                 ConversionComments.WritePendingComments(outerOutput);
                                                 return; //for a prototype
                                             }
-                                            else if (isMacro)
+                                            else if (commentedOut)
                                             {
                                                 goto finishWithSpecialCase;
                                             }
@@ -640,11 +640,11 @@ internal sealed class LineConverter
                                             }
 
 
-                                            string originalName;
+                                            string newName;
 
-                                            if (NameConversion.TryGetNewName(currentEnumName, out originalName))
+                                            if (NameConversion.TryGetNewName(currentEnumName, out newName))
                                             {
-                                                line = LineText.ReplaceWord(line, currentEnumName, originalName, false, true);
+                                                line = LineText.ReplaceWord(line, currentEnumName, newName, false, true);
                                             }
 
                                             break;
@@ -1707,7 +1707,7 @@ internal sealed class LineConverter
             }
         }
 
-        bool isOperatorOverload = false;
+        bool isIndexer = false;
 
         if (statementType == LineKind.DeclspecProperty)
         {
@@ -1743,7 +1743,7 @@ internal sealed class LineConverter
         else
         if (LineClassifier.IsIndexerOperator(line))
         {
-            isOperatorOverload = true;
+            isIndexer = true;
 
             bool returnsReference = TextEdit.RemoveWhitespace(ConversionState.CurrentStatement).Contains("&operator");
 
@@ -1755,7 +1755,7 @@ internal sealed class LineConverter
         bool isIndirection = false;
         bool isCallOperator = false;
 
-        if (!isOperatorOverload)
+        if (!isIndexer)
         {
             isOperator = LineText.MatchesAt(CurrentMethodName, 0, Keywords.Operator, false, true);
 
@@ -1930,7 +1930,7 @@ internal sealed class LineConverter
             {
                 // In the static wrapper every member must be static. Conversion operators are
                 // forced static too, as C# requires.
-                if ((GlobalClassConversion.NamespaceAlreadyExists(output) && !isOrphan) || (isOperator && !isOperatorOverload && !isIndirection && !isCallOperator))
+                if ((GlobalClassConversion.NamespaceAlreadyExists(output) && !isOrphan) || (isOperator && !isIndexer && !isIndirection && !isCallOperator))
                 {
                     line = LineText.Indentation(line) + Keywords.Static + " " + line.TrimStart();
                 }
@@ -2147,9 +2147,9 @@ internal sealed class LineConverter
             requiresClause = "";
         }
 
-        if (NameConversion.TryGetNewName(CurrentMethodName, out string originalName))
+        if (NameConversion.TryGetNewName(CurrentMethodName, out string newName))
         {
-            line = LineText.ReplaceWord(line, CurrentMethodName, originalName, false, true);
+            line = LineText.ReplaceWord(line, CurrentMethodName, newName, false, true);
         }
 
 
@@ -2272,12 +2272,12 @@ internal sealed class LineConverter
             return;
         }
 
-        bool modifierFlag;
-        bool secondModifierFlag;
+        bool isTemplateType;
+        bool isNestedType;
         string typeKeyword;
         string typeName;
 
-        LineClassifier.ParseTypeHeader(line, statementType, out modifierFlag, out secondModifierFlag, out typeKeyword, out typeName);
+        LineClassifier.ParseTypeHeader(line, statementType, out isTemplateType, out isNestedType, out typeKeyword, out typeName);
 
         if (statementType != LineKind.UnionHeader)
         {
@@ -2292,7 +2292,7 @@ internal sealed class LineConverter
         int templateParameterCount = templateParameters?.Count ?? 0;
 
         TypeHeaderConverter.AddTypeAccessModifier(ref line, typeName, templateParameterCount,
-            typeKeyword, CodeHelpers.StartsWithAccessModifier(line), defaultAccess, secondModifierFlag);
+            typeKeyword, CodeHelpers.StartsWithAccessModifier(line), defaultAccess, isNestedType);
 
         List<BaseTypeInfo> baseTypes = new List<BaseTypeInfo>();
 
@@ -2410,7 +2410,7 @@ internal sealed class LineConverter
         }
 
 
-        CustomScope.Current.PushFrame(typeName, templateParameters, TypeKind.ClassType, baseTypes, modifierFlag, secondModifierFlag);
+        CustomScope.Current.PushFrame(typeName, templateParameters, TypeKind.ClassType, baseTypes, isTemplateType, isNestedType);
 
         TypeNameRegistry.RecordGenericParameters(typeName, TypeArgumentHelpers.JoinTypeParameters(templateParameters!));
 
@@ -2499,16 +2499,16 @@ internal sealed class LineConverter
         }
 
 
-        if (NameConversion.TryGetNewName(typeName, out string originalName))
+        if (NameConversion.TryGetNewName(typeName, out string newName))
         {
-            line = LineText.ReplaceWord(line, typeName, originalName, false, true);
+            line = LineText.ReplaceWord(line, typeName, newName, false, true);
         }
 
 
 
         // Some modified types switch back to the other type keyword after all other rewrites are
         // done.
-        if ((secondModifierFlag || modifierFlag) && StatementFinisher.IsListedException(typeName))
+        if ((isNestedType || isTemplateType) && StatementFinisher.IsListedException(typeName))
         {
             line = LineText.ReplaceWord(line, Keywords.Class, Keywords.Struct, false, true);
         }
@@ -3894,17 +3894,17 @@ internal sealed class LineConverter
             return;
         }
 
-        int antiInfiniteLoop = -1;
+        int vaArgIndex = -1;
 
-        while ((antiInfiniteLoop = LineText.IndexOfCode(line, "va_arg", antiInfiniteLoop + 1, true)) > -1)
+        while ((vaArgIndex = LineText.IndexOfCode(line, "va_arg", vaArgIndex + 1, true)) > -1)
         {
             if (AppCore.CancelRequested)
                 return;
 
-            int openParen = LineText.IndexOfCode(line, '(', antiInfiniteLoop);
+            int openParen = LineText.IndexOfCode(line, '(', vaArgIndex);
 
             // The '(' must come directly after va_arg, or after one space.
-            if (openParen == antiInfiniteLoop + "va_arg".Length || openParen == antiInfiniteLoop + "va_arg".Length + 1)
+            if (openParen == vaArgIndex + "va_arg".Length || openParen == vaArgIndex + "va_arg".Length + 1)
             {
                 int closeParen = Brackets.FindClosing(line, openParen);
 
@@ -3918,7 +3918,7 @@ internal sealed class LineConverter
 
                         // Example: "va_arg(ap, int)" becomes "(int)legacyParamArray[paramCount]",
                         // and "paramCount++;" is written to output before this line is emitted.
-                        line = TextEdit.ReplaceRange(line, antiInfiniteLoop, 1 + closeParen - antiInfiniteLoop, "(" + argumentType + ")legacyParamArray[paramCount]");
+                        line = TextEdit.ReplaceRange(line, vaArgIndex, 1 + closeParen - vaArgIndex, "(" + argumentType + ")legacyParamArray[paramCount]");
 
                         output.Append("\r\n" + WrapperIndent(output) + LineText.Indentation(line) + "paramCount++;");
                     }

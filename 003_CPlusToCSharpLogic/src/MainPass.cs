@@ -56,7 +56,7 @@ public static class MainPass
 
         StringBuilder file = new StringBuilder(str.Length);
         StringBuilder header = file;
-        int headers = 0;
+        int outputLineCount = 0;
 
         Clarification cla;
         if (isNestedFragment && clarification != null)
@@ -117,7 +117,7 @@ public static class MainPass
             if (TextHelper.IsAt(line, 0, '#', true))
                 LayoutLogic.HandleDirective(line.TrimStart(), _file, index, stackClarifications, ref cla, preprocessBlock);
 
-            cla.ProcessLine(ref line, _file, ref index, isNestedFragment, forceIndent, directiveLines, includes, file, ref header, ref headers, useGlobalsClass, includeGuards, stackClarifications.Count > 0, conditionalMacros, includeStack, partialClassNames);
+            cla.ProcessLine(ref line, _file, ref index, isNestedFragment, forceIndent, directiveLines, includes, file, ref header, ref outputLineCount, useGlobalsClass, includeGuards, stackClarifications.Count > 0, conditionalMacros, includeStack, partialClassNames);
         }
 
         if (!isNestedFragment)
@@ -125,7 +125,7 @@ public static class MainPass
             cla.WriteBlockEndComments(header);
 
             if (directiveLines.Count > 0)
-                LineConversionSteps.FlushDirectiveLines(directiveLines, header, GlobalClassConversion.NamespaceAlreadyExists(header), ref headers);
+                LineConversionSteps.FlushDirectiveLines(directiveLines, header, GlobalClassConversion.NamespaceAlreadyExists(header), ref outputLineCount);
         }
 
         if (!isNestedFragment)

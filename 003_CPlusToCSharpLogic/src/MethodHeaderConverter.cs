@@ -481,9 +481,9 @@ internal static class MethodHeaderConverter
 
 				if (returnTypeEndChar == ']')
 				{
-					int openingBracket = declaration.LastIndexOf(']', declarationEndOffset - 1);
-					int returnTypeOffset = BracketMatcher.FindArrayClauseStart(declaration, openingBracket);
-					returnTypeArrayClause = declaration.Substring(returnTypeOffset, 1 + openingBracket - returnTypeOffset);
+					int closingBracket = declaration.LastIndexOf(']', declarationEndOffset - 1);
+					int returnTypeOffset = BracketMatcher.FindArrayClauseStart(declaration, closingBracket);
+					returnTypeArrayClause = declaration.Substring(returnTypeOffset, 1 + closingBracket - returnTypeOffset);
 					pointerTypeName = DeclarationScanner.GetTypeBefore(declaration, returnTypeOffset, ScanOptions.None).Trim();
 				}
 				else if (returnTypeEndChar == '*')
@@ -635,7 +635,7 @@ internal static class MethodHeaderConverter
 				{
 					// This is the parameter count minus the number of collected default values.
 					// For example, 3 parameters with 1 default gives 2.
-					int numberOfOptionalParameters = parameterCount - defaultValues.Count;
+					int numberOfRequiredParameters = parameterCount - defaultValues.Count;
 
 					bool isPublic = accessModifier == Keywords.Public;
 					bool isProtected = !isPublic && accessModifier == Keywords.Protected;
@@ -644,7 +644,7 @@ internal static class MethodHeaderConverter
 					{
 						// Static constructors are not registered.
 						if (!isStatic)
-							TypeRegistry.Instance.RegisterConstructor(className, isPublic, isProtected, parameterCount, numberOfOptionalParameters, parameterDescriptors);
+							TypeRegistry.Instance.RegisterConstructor(className, isPublic, isProtected, parameterCount, numberOfRequiredParameters, parameterDescriptors);
 					}
 					else
 					{
@@ -665,7 +665,7 @@ internal static class MethodHeaderConverter
 
 						bool returnTypeExplicitlyIsRef = TextUtilities.FindWholeWord(declaration, Keywords.ReferenceMarker, 0, true) > -1;
 
-						TypeRegistry.Instance.RegisterMethod(methodOrOperatorName, className, isPublic, isProtected, isStatic, parameterCount, numberOfOptionalParameters, parameterDescriptors, fixedArray, returnTypeIsArray, isNameMethodOrOperator, pointerTypeName, returnTypeTemplateClause, returnTypeArrayClause, returnTypeKnown, returnsPointer, foundLValueReference, declarationText, returnTypeIsPointerAlready, isPrototype, returnTypeExplicitlyIsRef);
+						TypeRegistry.Instance.RegisterMethod(methodOrOperatorName, className, isPublic, isProtected, isStatic, parameterCount, numberOfRequiredParameters, parameterDescriptors, fixedArray, returnTypeIsArray, isNameMethodOrOperator, pointerTypeName, returnTypeTemplateClause, returnTypeArrayClause, returnTypeKnown, returnsPointer, foundLValueReference, declarationText, returnTypeIsPointerAlready, isPrototype, returnTypeExplicitlyIsRef);
 					}
 				}
 			}
@@ -906,19 +906,19 @@ internal static class MethodHeaderConverter
 				{
 					string pointerPortion = parameter.Substring(doubleAsteriskOffset);
 
-					int canSubstituteArrayOfSizeOne = 0;
+					int arrayLevels = 0;
 
-					bool isNumericType;
+					bool isUsedAsArray;
 					if (parameter.IndexOf('[') == -1)
 					{
-						isNumericType = ArrayDetector.IsUsedAsArray(WordParser.GetLastWord(parameter, -1), lines, lineIndex, parameterType, declaration, false, out canSubstituteArrayOfSizeOne);
+						isUsedAsArray = ArrayDetector.IsUsedAsArray(WordParser.GetLastWord(parameter, -1), lines, lineIndex, parameterType, declaration, false, out arrayLevels);
 					}
 					else
-						isNumericType = false;
+						isUsedAsArray = false;
 
 					int originalPointerCount = TextUtilities.CountCharsFrom(pointerPortion, '*', 0);
 
-					pointerPortion = DeclarationParser.ConvertMultiplePointers(pointerPortion, parameterType, canSubstituteArrayOfSizeOne);
+					pointerPortion = DeclarationParser.ConvertMultiplePointers(pointerPortion, parameterType, arrayLevels);
 
 					parameter = parameter.Substring(0, doubleAsteriskOffset).TrimEnd() + " " + pointerPortion;
 
@@ -953,7 +953,7 @@ internal static class MethodHeaderConverter
 						}
 					}
 
-					if (originalPointerCount != canSubstituteArrayOfSizeOne && parameterTypeDoubleNullable && !DeclarationParser.IsCharType(parameterType))
+					if (originalPointerCount != arrayLevels && parameterTypeDoubleNullable && !DeclarationParser.IsCharType(parameterType))
 						ConversionNotes.Add(ConversionNote.NoEquivalentToPointersToValueTypes);
 				}
 
@@ -1015,8 +1015,8 @@ internal static class MethodHeaderConverter
 						// as by-reference.
 						if (parameter.EndsWith(')'))
 						{
-							int closingParenthesis = BracketMatcher.FindOpening(parameter, parameter.Length - 1);
-							if (closingParenthesis > -1)
+							int openingParenthesis = BracketMatcher.FindOpening(parameter, parameter.Length - 1);
+							if (openingParenthesis > -1)
 							{
 								isByReference = false;
 								if (parameter.Contains("(*"))
@@ -1024,7 +1024,7 @@ internal static class MethodHeaderConverter
 								parameter = parameter.Replace("(*", "(* ");
 								parameter = parameter.Replace("(&", "(& ");
 								parameter = parameter.Remove(parameter.Length - 1, 1);
-								parameter = parameter.Remove(closingParenthesis, 1);
+								parameter = parameter.Remove(openingParenthesis, 1);
 							}
 						}
 						else
@@ -1285,7 +1285,7 @@ internal static class MethodHeaderConverter
 	/// trailing parameters. For example, with 3 parameters and 2 defaults: j=1 declares 2
 	/// parameters and passes default 2 of 2, and j=2 declares 1 parameter and passes both defaults.
 	/// </summary>
-	public static void AddOverloadsForDefaultArguments(MethodContext context, string methodBody, IReadOnlyList<string> actualParameterList, StringBuilder declarationBlock, bool isConstructor, bool isStaticOrExtensionMethod)
+	public static void AddOverloadsForDefaultArguments(MethodContext context, string methodBody, IReadOnlyList<string> actualParameterList, StringBuilder declarationBlock, bool isConstructor, bool hasReturnValue)
 	{
 		int parenthesisOffset = methodBody.IndexOf('(');
 		if (parenthesisOffset > -1)
@@ -1310,7 +1310,7 @@ internal static class MethodHeaderConverter
 					string defaultArgList;
 					if (isConstructor)
 						defaultArgList = "this(";
-					else if (isStaticOrExtensionMethod)
+					else if (hasReturnValue)
 						defaultArgList = Keywords.Return + " " + context.Name + "(";
 					else
 						defaultArgList = context.Name + "(";

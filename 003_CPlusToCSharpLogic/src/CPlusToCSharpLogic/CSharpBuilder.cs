@@ -356,7 +356,7 @@ namespace CPlusToCSharpLogic
         /// shape found. The statement is rebuilt from indentation and type only, so everything else
         /// must be reattached from the declarator.
         /// </summary>
-        private static void ConvertDeclarator(ref string statement, string variableName, string typeName, List<string> variableNames, int lineIndex, ref int position, out bool isPointer, out bool isMultiplePointer, out bool isReference, out bool isArray, out bool isString, out bool isStringPointer, out bool isStringArray, TypeCategory dataType, out string typeArguments, bool isConst, bool isStatic, bool isVolatile, out string arrayRank, out int arraySize, bool isMember)
+        private static void ConvertDeclarator(ref string statement, string variableName, string typeName, List<string> lines, int lineIndex, ref int position, out bool isPointer, out bool isMultiplePointer, out bool isReference, out bool isArray, out bool isString, out bool isStringPointer, out bool isStringArray, TypeCategory dataType, out string typeArguments, bool isConst, bool isStatic, bool isVolatile, out string arrayRank, out int arraySize, bool isMember)
         {
             isString = false;
             isStringPointer = false;
@@ -365,12 +365,12 @@ namespace CPlusToCSharpLogic
             bool endsWithSemicolon = statement.EndsWith(';');
             string indentation = StringHelper.GetLeadingWhitespace(statement);
             DeclarationConverter.ExtractTemplateArguments(ref statement, typeName, out typeArguments);
-            DeclarationConverter.SplitMultipleDeclarators(ref statement, typeName, typeArguments, isStatic, isConst, isVolatile, variableNames, ref position);
+            DeclarationConverter.SplitMultipleDeclarators(ref statement, typeName, typeArguments, isStatic, isConst, isVolatile, lines, ref position);
 
             string declarator, pointerSuffix;
             int assignmentPos;
 
-            declarator = DeclarationConverter.ConvertDeclarator(statement, variableName, typeName, !isMember, variableNames, lineIndex, dataType, typeArguments, out pointerSuffix, isConst, isStatic, isVolatile, out isPointer, out isMultiplePointer, out isReference, out assignmentPos);
+            declarator = DeclarationConverter.ConvertDeclarator(statement, variableName, typeName, !isMember, lines, lineIndex, dataType, typeArguments, out pointerSuffix, isConst, isStatic, isVolatile, out isPointer, out isMultiplePointer, out isReference, out assignmentPos);
             statement = indentation + typeName + typeArguments;
             // True when the initializer begins with the declared type name, as in T x = T(...);
             // such declarators go through the constructor-call path below.

@@ -71,9 +71,9 @@ internal static class StatementFinisher
     /// </summary>
     public static bool IsListedException(string typeName)
     {
-		foreach (string unusedExceptionName in StandardLibraryNames.ExceptionTypeNames)
+		foreach (string exceptionName in StandardLibraryNames.ExceptionTypeNames)
 		{
-			string name = unusedExceptionName.Replace("::", ".");
+			string name = exceptionName.Replace("::", ".");
 
 			if (name == typeName)
 				return true;
@@ -98,12 +98,12 @@ internal static class StatementFinisher
 
 			if (LineText.IndexOfCode(line, LineClassifier.GetGetterName(name), 0, true) > -1 && LineClassifier.IsPropertyAccessorHeader(line))
 			{
-				bool smartPointerDeclaration = LineSearch.HasBody(line, lines, j);
+				bool hasBody = LineSearch.HasBody(line, lines, j);
 
 				bool ignore;
-				if (LineClassifier.IsMethodHeader(line, "", smartPointerDeclaration, out ignore))
+				if (LineClassifier.IsMethodHeader(line, "", hasBody, out ignore))
 				{
-					if (!smartPointerDeclaration)
+					if (!hasBody)
 					{
 						string temp = line.TrimEnd();
 						bool ignoreRef;
@@ -204,12 +204,12 @@ internal static class StatementFinisher
 
 			if (LineText.IndexOfCode(line, LineClassifier.GetSetterName(name), 0, true) > -1 && LineClassifier.IsPropertyAccessorHeader(line))
 			{
-				bool smartPointerDeclaration = LineSearch.HasBody(line, lines, j);
+				bool hasBody = LineSearch.HasBody(line, lines, j);
 
 				bool ignore;
-				if (LineClassifier.IsMethodHeader(line, "", smartPointerDeclaration, out ignore))
+				if (LineClassifier.IsMethodHeader(line, "", hasBody, out ignore))
 				{
-					if (!smartPointerDeclaration)
+					if (!hasBody)
 					{
 						string temp = line.TrimEnd();
 						bool ignoreRef;

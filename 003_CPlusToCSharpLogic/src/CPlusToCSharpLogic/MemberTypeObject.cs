@@ -30,7 +30,7 @@ namespace CPlusToCSharpLogic
         private readonly bool isString;
         private readonly bool isComplex;
         private readonly bool needsReferenceHandling;
-        private readonly IReadOnlyList<IndexerInfo> typeArgumentInfos;
+        private readonly IReadOnlyList<IndexerInfo> indexers;
         private readonly int jaggedDimensionCount;
         private readonly int genericArgumentCount;
         private bool isVector;
@@ -257,11 +257,11 @@ namespace CPlusToCSharpLogic
                     }
 
                     if (typeInfo != null)
-                        typeArgumentInfos = typeInfo.Indexers;
+                        indexers = typeInfo.Indexers;
                     else
-                        typeArgumentInfos = null;
+                        indexers = null;
 
-                    HasTypeArguments = typeArgumentInfos != null && typeArgumentInfos.Count > 0;
+                    HasTypeArguments = indexers != null && indexers.Count > 0;
                     ResolveIfThereIsOriginalContainedTemplateArgument();
                 }
             }
@@ -451,10 +451,10 @@ namespace CPlusToCSharpLogic
                     return;
                 }
             }
-            else if (HasTypeArguments && !resolvingTypeArgument && typeArgumentInfos != null)
+            else if (HasTypeArguments && !resolvingTypeArgument && indexers != null)
             {
                 string standardTypeName, standardGenericArguments, standardArrayDimensions;
-                GenericArgumentHelpers.SplitTypeName(typeArgumentInfos[0].ElementType, out standardTypeName, out standardGenericArguments, out standardArrayDimensions);
+                GenericArgumentHelpers.SplitTypeName(indexers[0].ElementType, out standardTypeName, out standardGenericArguments, out standardArrayDimensions);
 
                 string standardNameForOuterType = Identifiers.UnqualifiedName(standardTypeName);
                 // For example, TypeName "Ns.Node" with a standard outer name of "Node" matches

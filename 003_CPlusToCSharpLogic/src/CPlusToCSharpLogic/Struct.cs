@@ -28,13 +28,13 @@ internal sealed class Struct
 
     internal Struct(string declaration, string typeName,
         string instanceName, bool isStatic, bool isGlobal, bool isReference, int pointerDepth, int arrayDepth,
-        IReadOnlyList<ObjectDeclaration> members, bool modifyAccessor, bool hasAccessor, bool isConst, string macroBody, string macroName,
-        string macroCall, TypeCategory macroInfo, bool accessorOption1, bool accessorOption2, NameConflictKind enumeratorKind,
+        IReadOnlyList<ObjectDeclaration> members, bool modifyAccessor, bool hasAccessor, bool isConst, string accessorTypeName, string accessorGenericArguments,
+        string accessorArrayDimensions, TypeCategory accessorTypeKind, bool accessorIsPointer, bool accessorIsReference, NameConflictKind enumeratorKind,
         string enumeratorBody, bool hasComparator, bool hasEqualityComparer, bool hasHashCode)
     {
         Members = members;
-        GenericTypeInfo macroBodyTranslation = new(macroBody,
-            macroName);
+        GenericTypeInfo macroBodyTranslation = new(accessorTypeName,
+            accessorGenericArguments);
 
         Definition = new(declaration, hasAccessor, false, isConst,
             pointerDepth, arrayDepth, false, isReference, macroBodyTranslation.HasGenericArguments);
@@ -54,13 +54,13 @@ internal sealed class Struct
         HasEqualityComparer = hasEqualityComparer;
         HasHashCode = hasHashCode;
 
-        // An accessor is built when one is requested, or when the definition flag is set and a
-        // macro body exists; with an empty macro body and no request, Accessor stays null and
+        // An accessor is built when one is requested, or when the definition flag is set and an
+        // accessor type is named; with no accessor type and no request, Accessor stays null and
         // HasAccessor is false.
-        if (hasAccessor || Definition.FixObjectReference && macroBody.Length > 0)
+        if (hasAccessor || Definition.FixObjectReference && accessorTypeName.Length > 0)
         {
-            Accessor = new(macroBody, accessorOption1, accessorOption2,
-                macroInfo, modifyAccessor, macroName, macroCall);
+            Accessor = new(accessorTypeName, accessorIsPointer, accessorIsReference,
+                accessorTypeKind, modifyAccessor, accessorGenericArguments, accessorArrayDimensions);
         }
     }
 
@@ -323,11 +323,11 @@ internal sealed class Struct
         if (!Definition.FixObjectReference)
         {
             // check for a pointer to the struct instance/variable
-            int nestingLevelReferenceStart = LineText.IndexOfCode(code, "= &" + InstanceName + "." +
+            int addressOfIndex = LineText.IndexOfCode(code, "= &" + InstanceName + "." +
                 Definition.Name, 0, true);
-            if (nestingLevelReferenceStart > -1)
+            if (addressOfIndex > -1)
             {
-                code = TextEdit.ReplaceRange(code, nestingLevelReferenceStart, "= &".Length, "= ");
+                code = TextEdit.ReplaceRange(code, addressOfIndex, "= &".Length, "= ");
             }
 
             int searchStart = -1;
@@ -378,17 +378,17 @@ internal sealed class Struct
                 keywords = TypeArgumentHelpers.GetTypeArgumentsAt(code, instanceIndex, referenceEnd, Members);
             }
 
-            string newClassMacroBodyTranslation = Accessor.TypeName;
+            string accessorTypeName = Accessor.TypeName;
             string newClassTypesEndParentheses = Accessor.GenericArguments;
             string newClassControlFunctionPrefix = Accessor.ArrayDimensions;
 
             // When the keywords change the accessor parts, a new accessor is built for this use
             // only, and the struct's own Accessor stays unchanged.
-            if (TypeArgumentHelpers.SubstituteTypeArguments(keywords, Accessor.OriginalText, baseReference, ref newClassMacroBodyTranslation, ref newClassTypesEndParentheses,
+            if (TypeArgumentHelpers.SubstituteTypeArguments(keywords, Accessor.OriginalText, baseReference, ref accessorTypeName, ref newClassTypesEndParentheses,
                 ref newClassControlFunctionPrefix, false))
             {
-                TypeCategory macroInfo = AppData.Instance.GetConditionalAccessConstCase(newClassMacroBodyTranslation);
-                accessor = new(newClassMacroBodyTranslation, false, false,
+                TypeCategory macroInfo = AppData.Instance.GetConditionalAccessConstCase(accessorTypeName);
+                accessor = new(accessorTypeName, false, false,
                     macroInfo, false, newClassTypesEndParentheses, newClassControlFunctionPrefix);
             }
             else

@@ -19,7 +19,7 @@ internal static class MethodHeaderDefinitionSupport
 	/// variable line after the declaration.
 	/// </summary>
 	public static void ConvertFunctionPointerDeclaration(ref string line, List<string> lines, ref int lineIndex, bool isInsideMethod, bool isParameter, bool isTypeDefinition,
-		string className)
+		string accessModifier)
 	{
 		if (TextEdit.EndsWithCode(line, "=null;") || TextEdit.EndsWithCode(line, "= null;"))
 		{
@@ -1242,8 +1242,8 @@ internal static class MethodHeaderDefinitionSupport
 							// definitions usually leave them out.
 							bool keepStatic = LineText.IndexOfWord(MethodHeader, Keywords.Static, 0, true) > -1 && LineText.IndexOfWord(line, Keywords.Static, 0, true) == -1;
 							bool keepVirtual = LineText.IndexOfWord(MethodHeader, Keywords.Virtual, 0, true) > -1 && LineText.IndexOfWord(line, Keywords.Virtual, 0, true) == -1;
-							bool keepOverride = LineText.IndexOfWord(MethodHeader, Keywords.Sealed, 0, true) > -1 && LineText.IndexOfWord(line, Keywords.Sealed, 0, true) == -1;
-							bool keepFinal = LineText.IndexOfWord(MethodHeader, Keywords.Override, 0, true) > -1 && LineText.IndexOfWord(line, Keywords.Override, 0, true) == -1;
+							bool keepSealed = LineText.IndexOfWord(MethodHeader, Keywords.Sealed, 0, true) > -1 && LineText.IndexOfWord(line, Keywords.Sealed, 0, true) == -1;
+							bool keepOverride = LineText.IndexOfWord(MethodHeader, Keywords.Override, 0, true) > -1 && LineText.IndexOfWord(line, Keywords.Override, 0, true) == -1;
 							if (IsProperty)
 							{
 								MethodHeader = LineText.Indentation(MethodHeader) + (keepStatic ? Keywords.Static + " " : "") + (keepVirtual ? Keywords.Virtual + " " : "") + "__property " + line.Trim() + Comments.LineCommentStart + trailingComment;
@@ -1276,12 +1276,12 @@ internal static class MethodHeaderDefinitionSupport
 								}
 							}
 
-							if (keepOverride)
+							if (keepSealed)
 							{
 								MethodHeader = MethodHeader + " " + Keywords.Sealed;
 							}
 
-							if (keepFinal)
+							if (keepOverride)
 							{
 								MethodHeader = MethodHeader + " " + Keywords.Override;
 							}
@@ -2024,15 +2024,15 @@ internal static class MethodHeaderDefinitionSupport
 
 			if (LineSearch.HasBody(line, lines, i, out int openBraceIndex))
 			{
-				bool isFirstKind = LineClassifier.IsStructHeader(line);
-				bool isSecondKind = !isFirstKind && LineClassifier.IsClassHeader(line);
-				bool isThirdKind = !isFirstKind && !isSecondKind && LineClassifier.IsEnumHeader(line);
+				bool isStruct = LineClassifier.IsStructHeader(line);
+				bool isClass = !isStruct && LineClassifier.IsClassHeader(line);
+				bool isEnum = !isStruct && !isClass && LineClassifier.IsEnumHeader(line);
 				bool isUnion =
-					!isFirstKind &&
-					!isSecondKind &&
-					!isThirdKind &&
+					!isStruct &&
+					!isClass &&
+					!isEnum &&
 					LineClassifier.IsUnionHeader(line);
-				if (isFirstKind || isSecondKind || isThirdKind || isUnion)
+				if (isStruct || isClass || isEnum || isUnion)
 				{
 					int endIndex = LineSearch.FindBlockEnd(lines, openBraceIndex);
 					if (endIndex > -1)
@@ -2040,15 +2040,15 @@ internal static class MethodHeaderDefinitionSupport
 						if (!lines[endIndex].EndsWith(';'))
 						{
 							string typeName;
-							if (isFirstKind)
+							if (isStruct)
 							{
 								typeName = LineClassifier.GetForwardDeclaredName(line, Keywords.Struct);
 							}
-							else if (isSecondKind)
+							else if (isClass)
 							{
 								typeName = LineClassifier.GetForwardDeclaredName(line, Keywords.Class);
 							}
-							else if (isThirdKind)
+							else if (isEnum)
 							{
 								typeName = LineClassifier.GetForwardDeclaredName(line, Keywords.Enum);
 							}

@@ -519,10 +519,10 @@ public static class LibraryCallConversion
         bool result = false;
         if (LineText.MatchesAt(line, 0, functionName, true, true))
         {
-            int nameEnd = LineText.IndexOfWord(line, functionName, 0, true);
+            int nameStart = LineText.IndexOfWord(line, functionName, 0, true);
             // The replaced span runs from the function name through its closing parenthesis. For
             // example, "gets(buf);" becomes "buf = Console.ReadLine();".
-            int start = LineText.IndexOfCode(line, '(', nameEnd);
+            int start = LineText.IndexOfCode(line, '(', nameStart);
             int end = Brackets.FindClosing(line, start);
             if (end > -1)
             {
@@ -534,15 +534,15 @@ public static class LibraryCallConversion
                     {
                         if (Target.TargetLanguageIsJava)
                         {
-                            line = TextEdit.ReplaceRange(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = new Scanner(System.in).nextLine()");
+                            line = TextEdit.ReplaceRange(line, nameStart, 1 + end - nameStart, originalParams[0].Trim() + " = new Scanner(System.in).nextLine()");
                         }
                         else if (Target.TargetLanguageIsCSharp)
                         {
-                            line = TextEdit.ReplaceRange(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = Console.ReadLine()");
+                            line = TextEdit.ReplaceRange(line, nameStart, 1 + end - nameStart, originalParams[0].Trim() + " = Console.ReadLine()");
                         }
                         else if (Target.TargetLanguageIsPython)
                         {
-                            line = TextEdit.ReplaceRange(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = input()");
+                            line = TextEdit.ReplaceRange(line, nameStart, 1 + end - nameStart, originalParams[0].Trim() + " = input()");
                         }
                         result = true;
                     }
@@ -560,8 +560,8 @@ public static class LibraryCallConversion
         bool result = false;
         if (LineText.MatchesAt(line, 0, functionName, true, true))
         {
-            int nameEnd = LineText.IndexOfWord(line, functionName, 0, true);
-            int start = LineText.IndexOfCode(line, '(', nameEnd);
+            int nameStart = LineText.IndexOfWord(line, functionName, 0, true);
+            int start = LineText.IndexOfCode(line, '(', nameStart);
             int end = Brackets.FindClosing(line, start);
             if (end > -1)
             {
@@ -573,15 +573,15 @@ public static class LibraryCallConversion
                     {
                         if (Target.TargetLanguageIsJava)
                         {
-                            line = TextEdit.ReplaceRange(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = new Scanner(System.in).nextLine()");
+                            line = TextEdit.ReplaceRange(line, nameStart, 1 + end - nameStart, originalParams[0].Trim() + " = new Scanner(System.in).nextLine()");
                         }
                         else if (Target.TargetLanguageIsCSharp)
                         {
-                            line = TextEdit.ReplaceRange(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = Console.ReadLine()");
+                            line = TextEdit.ReplaceRange(line, nameStart, 1 + end - nameStart, originalParams[0].Trim() + " = Console.ReadLine()");
                         }
                         else if (Target.TargetLanguageIsPython)
                         {
-                            line = TextEdit.ReplaceRange(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = input()");
+                            line = TextEdit.ReplaceRange(line, nameStart, 1 + end - nameStart, originalParams[0].Trim() + " = input()");
                         }
                         result = true;
                     }
@@ -1563,8 +1563,8 @@ public static class LibraryCallConversion
     {
         if (LineText.MatchesAt(line, 0, functionName, true, true))
         {
-            int nameEnd = LineText.IndexOfWord(line, functionName, 0, true);
-            int start = LineText.IndexOfCode(line, '(', nameEnd);
+            int nameStart = LineText.IndexOfWord(line, functionName, 0, true);
+            int start = LineText.IndexOfCode(line, '(', nameStart);
             int end = Brackets.FindClosing(line, start);
             if (end > -1)
             {
@@ -1578,7 +1578,7 @@ public static class LibraryCallConversion
                         // Those calls are left unchanged.
                         if (!UserDefinitions.IsFunctionDefined(functionName, 2))
                         {
-                            line = TextEdit.ReplaceRange(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " += " + originalParams[1].Trim().TrimStart('&', ' '));
+                            line = TextEdit.ReplaceRange(line, nameStart, 1 + end - nameStart, originalParams[0].Trim() + " += " + originalParams[1].Trim().TrimStart('&', ' '));
                         }
                     }
                     else if (originalParams.Count == 3)
@@ -1587,7 +1587,7 @@ public static class LibraryCallConversion
                         {
                             if (!UserDefinitions.IsFunctionDefined(functionName, 3))
                             {
-                                line = TextEdit.ReplaceRange(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " += " + originalParams[2].Trim().TrimStart('&', ' '));
+                                line = TextEdit.ReplaceRange(line, nameStart, 1 + end - nameStart, originalParams[0].Trim() + " += " + originalParams[2].Trim().TrimStart('&', ' '));
                             }
                         }
                     }
@@ -1604,8 +1604,8 @@ public static class LibraryCallConversion
     {
         if (LineText.MatchesAt(line, 0, functionName, true, true))
         {
-            int nameEnd = LineText.IndexOfWord(line, functionName, 0, true);
-            int start = LineText.IndexOfCode(line, '(', nameEnd);
+            int nameStart = LineText.IndexOfWord(line, functionName, 0, true);
+            int start = LineText.IndexOfCode(line, '(', nameStart);
             int end = Brackets.FindClosing(line, start);
             if (end > -1)
             {
@@ -1617,7 +1617,7 @@ public static class LibraryCallConversion
                     {
                         if (!UserDefinitions.IsFunctionDefined(functionName, 2))
                         {
-                            line = TextEdit.ReplaceRange(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = " + originalParams[1].Trim().TrimStart('&', ' '));
+                            line = TextEdit.ReplaceRange(line, nameStart, 1 + end - nameStart, originalParams[0].Trim() + " = " + originalParams[1].Trim().TrimStart('&', ' '));
                         }
                     }
                     else if (originalParams.Count == 3)
@@ -1626,7 +1626,7 @@ public static class LibraryCallConversion
                         {
                             if (!UserDefinitions.IsFunctionDefined(functionName, 3))
                             {
-                                line = TextEdit.ReplaceRange(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = " + originalParams[2].Trim().TrimStart('&', ' '));
+                                line = TextEdit.ReplaceRange(line, nameStart, 1 + end - nameStart, originalParams[0].Trim() + " = " + originalParams[2].Trim().TrimStart('&', ' '));
                             }
                         }
                     }
@@ -1643,8 +1643,8 @@ public static class LibraryCallConversion
     {
         if (LineText.MatchesAt(line, 0, functionName, true, true))
         {
-            int nameEnd = LineText.IndexOfWord(line, functionName, 0, true);
-            int start = LineText.IndexOfCode(line, '(', nameEnd);
+            int nameStart = LineText.IndexOfWord(line, functionName, 0, true);
+            int start = LineText.IndexOfCode(line, '(', nameStart);
             int end = Brackets.FindClosing(line, start);
             if (end > -1)
             {
@@ -1690,11 +1690,11 @@ public static class LibraryCallConversion
                         {
                             if (Target.TargetLanguageIsJava)
                             {
-                                line = TextEdit.ReplaceRange(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = " + second + ".substring(" + offset + ", " + offset + " + " + originalParams[2].Trim() + ")");
+                                line = TextEdit.ReplaceRange(line, nameStart, 1 + end - nameStart, originalParams[0].Trim() + " = " + second + ".substring(" + offset + ", " + offset + " + " + originalParams[2].Trim() + ")");
                             }
                             else if (Target.TargetLanguageIsCSharp)
                             {
-                                line = TextEdit.ReplaceRange(line, nameEnd, 1 + end - nameEnd, originalParams[0].Trim() + " = " + second + ".Substring(" + offset + ", " + originalParams[2].Trim() + ")");
+                                line = TextEdit.ReplaceRange(line, nameStart, 1 + end - nameStart, originalParams[0].Trim() + " = " + second + ".Substring(" + offset + ", " + originalParams[2].Trim() + ")");
                             }
                         }
                     }

@@ -823,7 +823,7 @@ public static class LibraryCallConversion
                                         if (TypeInference.TryGetVariableType(originalParams[0].Trim(), out lhsTypeName, out prefixData, out suffixData, false, false) && prefixData.Length == 0 && suffixData.Length == 0 && TypeInference.IsNumeric(lhsTypeName))
                                         {
                                             string arrayType;
-                                            arrayType = TypeArgumentHelpers.GetFirstArgument(afterTemplIn);
+                                            arrayType = GenericArgumentHelpers.GetFirstArgument(afterTemplIn);
 
                                             string listSize;
                                             listSize = originalParams[0].Trim();
@@ -1190,7 +1190,7 @@ public static class LibraryCallConversion
                                             {
                                                 string argType;
 
-                                                argType = TypeArgumentHelpers.GetFirstArgument(afterTemplIn);
+                                                argType = GenericArgumentHelpers.GetFirstArgument(afterTemplIn);
                                                 if (argType.Length > 0)
                                                 {
                                                     bool wantColorList;
@@ -1215,7 +1215,7 @@ public static class LibraryCallConversion
                                                             if (intAppendEnd == argType.Length - 1)
                                                             {
                                                                 string setTypeArg;
-                                                                setTypeArg = TypeArgumentHelpers.GetFirstArgument(argType.Substring(intAppendPos, 1 + intAppendEnd - intAppendPos));
+                                                                setTypeArg = GenericArgumentHelpers.GetFirstArgument(argType.Substring(intAppendPos, 1 + intAppendEnd - intAppendPos));
                                                                 // Only one level of nesting is supported. A deeper
                                                                 // vector inside the element type is left to the
                                                                 // plain fill path below.

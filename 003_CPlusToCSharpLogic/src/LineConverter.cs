@@ -2412,7 +2412,7 @@ internal sealed class LineConverter
 
         CustomScope.Current.PushFrame(typeName, templateParameters, TypeKind.ClassType, baseTypes, isTemplateType, isNestedType);
 
-        TypeNameRegistry.RecordGenericParameters(typeName, TypeArgumentHelpers.JoinTypeParameters(templateParameters!));
+        TypeNameRegistry.RecordGenericParameters(typeName, GenericArgumentHelpers.JoinTypeParameters(templateParameters!));
 
         templateParameters = null;
 

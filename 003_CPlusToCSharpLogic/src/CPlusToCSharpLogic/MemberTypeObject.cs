@@ -116,7 +116,7 @@ namespace CPlusToCSharpLogic
 
             if (GenericArguments.Length > 0)
             {
-                genericArgumentCount = TypeArgumentHelpers.CountArguments(GenericArguments);
+                genericArgumentCount = GenericArgumentHelpers.CountArguments(GenericArguments);
             }
 
             if (arrayDimensions.Length > 0)
@@ -197,7 +197,7 @@ namespace CPlusToCSharpLogic
                                 // The container is treated as holding a value only when its first
                                 // type argument passes this check. defaultTypeArgumentValue is
                                 // then computed from that argument.
-                                if (TypeInference.IsValueType(TypeArgumentHelpers.GetFirstArgument(GenericArguments)))
+                                if (TypeInference.IsValueType(GenericArgumentHelpers.GetFirstArgument(GenericArguments)))
                                     isGenericValueContainer = true;
                             }
                             else if (!IsCharPointer)
@@ -216,7 +216,7 @@ namespace CPlusToCSharpLogic
 
                             if (isWrappedGenericType || isGenericValueContainer)
                             {
-                                string genericArgs = TypeArgumentHelpers.GetFirstArgument(this.GenericArguments);
+                                string genericArgs = GenericArgumentHelpers.GetFirstArgument(this.GenericArguments);
                                 defaultTypeArgumentValue = CodeHelpers.GetDefaultValue(genericArgs, "", false);
                             }
 
@@ -249,9 +249,9 @@ namespace CPlusToCSharpLogic
                     IsIterator = isContainerIterator || isCharEnumerator;
                     if (isCharEnumerator)
                         elementType = new MemberTypeObject("char", false, false, TypeCategory.FundamentalType, false, "", "");
-                    else if (isContainerIterator && GenericArguments.Length > 0 && TypeArgumentHelpers.CountArguments(GenericArguments) == 1)
+                    else if (isContainerIterator && GenericArguments.Length > 0 && GenericArgumentHelpers.CountArguments(GenericArguments) == 1)
                     {
-                        string templateArg = TypeArgumentHelpers.GetLastArgument(GenericArguments);
+                        string templateArg = GenericArgumentHelpers.GetLastArgument(GenericArguments);
 
                         elementType = new MemberTypeObject(templateArg, false, false, AppData.Instance.GetConditionalAccessConstCase(templateArg), false, "", "");
                     }
@@ -430,7 +430,7 @@ namespace CPlusToCSharpLogic
 
                 if (this.HasOriginalIndexer)
                 {
-                    string templateArg = TypeArgumentHelpers.GetFirstArgument(this.GenericArguments);
+                    string templateArg = GenericArgumentHelpers.GetFirstArgument(this.GenericArguments);
                     // Without a first type argument there is nothing to index into, so the indexer
                     // flag is withdrawn.
                     if (templateArg.Length == 0)

@@ -384,7 +384,7 @@ internal sealed class Struct
 
             // When the keywords change the accessor parts, a new accessor is built for this use
             // only, and the struct's own Accessor stays unchanged.
-            if (TypeArgumentHelpers.SubstituteTypeArguments(keywords, Accessor.OriginalText, baseReference, ref accessorTypeName, ref newClassTypesEndParentheses,
+            if (GenericArgumentHelpers.SubstituteTypeArguments(keywords, Accessor.OriginalText, baseReference, ref accessorTypeName, ref newClassTypesEndParentheses,
                 ref newClassControlFunctionPrefix, false))
             {
                 TypeCategory macroInfo = AppData.Instance.GetConditionalAccessConstCase(accessorTypeName);
